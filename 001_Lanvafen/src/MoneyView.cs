@@ -1,0 +1,9 @@
+/// <summary>
+/// Money view with no members of its own beyond its base view.
+/// </summary>
+public class MoneyView : PersonalNextView
+{
+    public MoneyView()
+    {
+    }
+}
