@@ -31,7 +31,7 @@ public class AddProductionController : UIController {
             // Shows a waiting state while the designer home and plan list requests are pending.
             APIHelper.DoWaiting();
             APIHelper.GetDesignerHome((DesignerHome r, HTTPStatus s) => {
-                if (s == HTTPStatus.ok) {
+                if (s == HTTPStatus.OK) {
                     // The plan list is fetched once and cached in PersonalModel; later openings
                     // use the cache.
                     if (Singleton<PersonalModel>.Instance.isFirstRequestDesignList)
@@ -39,7 +39,7 @@ public class AddProductionController : UIController {
                         // The argument 0 is passed to the API as given; the list is then reversed
                         // into infos, e.g. [a,b,c] becomes [c,b,a].
                         APIHelper.GetHousePlans(0, (List<HousePlanInfo> result, HTTPStatus status) => {
-                            if (status == HTTPStatus.ok)
+                            if (status == HTTPStatus.OK)
                             {
                                 List<HousePlanInfo> infos = new List<HousePlanInfo>();
                                 for (int i = result.Count - 1; i >= 00; i--)
@@ -97,7 +97,7 @@ public class AddProductionController : UIController {
                                             UIClickListener.Get(workselect.gameObject).ClickHandler = null;
                                             workselect.GetComponent<Button>().enabled = false;
                                         }
-                                        else if (myHousePlans[i].AccessLevel == (int)AccessLevel.Private)
+                                        else if (myHousePlans[i].AccessLevel == 1) // 1 = 方案保密, the first of ConfigHelper.PlanAccessLevels
                                         {
                                             workselect.Find("UnableSelectFlag").gameObject.SetActive(true);
                                             workselect.Find("UnableSelectFlag/Text").GetComponent<Text>().text = "方案保密";

@@ -1,9 +1,7 @@
-using strange.extensions.mediation.impl;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using ProtoBuf;
 using UnityEngine.Events;
 
 /// <summary>

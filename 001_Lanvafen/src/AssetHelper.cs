@@ -6,7 +6,7 @@ using Lanvafen.MelvoVio;
 using Lanvafen.MelvoVio.Models;
 using Lanvafen.HouseBox;
 using Lanvafen.HouseBox.Models;
-using MJLitJson;
+using LitJson;
 using UnityEngine;
 using UnityEngine.Events;
 using APIHelper = Lanvafen.HouseBox.APIHelper;

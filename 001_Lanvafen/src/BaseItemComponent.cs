@@ -1,9 +1,6 @@
 using UnityEngine; 
 using System.Collections; 
-using Parameter;
-using Commands;
 using WELDAREX.Extand;
-using HomeLiving;
 using System;
 using System.IO.Compression;
 using System.Runtime.Serialization.Formatters.Binary;

@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO.Compression;
-using Parameter;
 using UnityEngine;
 using UnityEngine.Events;
 using WELDAREX.Extand;
-using HomeLiving;
 /// <summary>
 /// 基本模型控制类，定义模型基本行为
 /// 应包含自有贴膜

@@ -1,6 +1,7 @@
 using Lanvafen.HouseBox.Models;
 using System.Collections.Generic;
 using UnityEngine;
+using ProBuilder2.Common;
 /// <summary>
 /// Holds one decoration root and the shape controllers under it, keyed by child object name, which
 /// equals the saved shape Id. Saving and loading share that key.

@@ -5,6 +5,7 @@ using ProBuilder2.Common;
 using ProBuilder2.MeshOperations;
 using System;
 using Lanvafen.MelvoVio.Models;
+using IVector2 = Lanvafen.HouseBox.Models.IVector2;
 
 public class BuiderModelManager : Singleton<BuiderModelManager>
 {
@@ -775,7 +776,7 @@ public class BuiderModelManager : Singleton<BuiderModelManager>
         Outline.Clear();
         if (idstr.Length == 2 && idstr[0] == "ceiling")
         {
-            Room room = HousePlanHelper.Plan.Rooms.Find(r => r.Id == idstr[1]);
+            Lanvafen.MelvoVio.Models.Room room = HousePlanHelper.Plan.Rooms.Find(r => r.Id == idstr[1]);
             Vector2 _temp;
             foreach (Wall wall in room.WallSurfaces)
             {
@@ -1261,7 +1262,7 @@ public class BuiderModelManager : Singleton<BuiderModelManager>
     {
         if (currentModel.areas.ContainsKey(areaId))
         {
-            for (int i = 0, n = currentModel.areas[areaId].wallArray.Count; i < n; ++i)
+            for (int i = 0, n = currentModel.areas[areaId].wallArray.Length; i < n; ++i)
             {
                 if (currentModel.areas[areaId].wallArray[i].selected)
                 {

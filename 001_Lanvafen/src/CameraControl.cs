@@ -1,7 +1,5 @@
 using UnityEngine;
 using Lanvafen.MelvoVio.Models;
-using Lanvafen.MelvoVio.Engine.Enums;
-using Lanvafen.MelvoVio.Engine.Commands;
 using UnityEngine.EventSystems;
 using UnityEngine.XR;
 using System.Collections.Generic;

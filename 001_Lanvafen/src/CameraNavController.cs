@@ -20,7 +20,7 @@ public class CameraNavController : UIController {
 
     private void ChangeLanguageEvent(LauguageType lauguageType) {
         foreach (Button item in cameraNavView.views) {
-            if (lauguageType == LauguageType.ChineseSimplified || lauguageType==LauguageType.ChineseTraditional) {
+            if (lauguageType == LauguageType.Chinese || lauguageType==LauguageType.ChineseTraditional) {
                 Object.Destroy(item.GetComponent<UITipListener>());
 
                 item.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);

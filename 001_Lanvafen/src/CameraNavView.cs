@@ -34,7 +34,7 @@ public class CameraNavView : ViewPresenter , IPointerDownHandler,IDragHandler,IP
 
     public void SwitchCameraView(CameraView cameraView) {
         if (selectedCameraBtn) {
-            if (Singleton<LanguageManager>.Instance.Lauguage == LauguageType.ChineseSimplified || Singleton<LanguageManager>.Instance.Lauguage == LauguageType.ChineseTraditional)
+            if (Singleton<LanguageManager>.Instance.Lauguage == LauguageType.Chinese || Singleton<LanguageManager>.Instance.Lauguage == LauguageType.ChineseTraditional)
             {
                 selectedCameraBtn.GetComponentInChildren<Text>().color = new Color(1f, 1f, 1f, 1f);
             }
@@ -46,7 +46,7 @@ public class CameraNavView : ViewPresenter , IPointerDownHandler,IDragHandler,IP
         Transform target = view.Find(cameraView.ToString());
         if (target) {
             selectedCameraBtn = target.gameObject;
-            if (Singleton<LanguageManager>.Instance.Lauguage == LauguageType.ChineseSimplified || Singleton<LanguageManager>.Instance.Lauguage == LauguageType.ChineseTraditional)
+            if (Singleton<LanguageManager>.Instance.Lauguage == LauguageType.Chinese || Singleton<LanguageManager>.Instance.Lauguage == LauguageType.ChineseTraditional)
             {
                 selectedCameraBtn.GetComponentInChildren<Text>().color = new Color32(255, 140, 20, 255);
             }

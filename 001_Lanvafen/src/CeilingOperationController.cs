@@ -105,7 +105,7 @@ public class CeilingOperationController : UIController
                 }
                 RectTransform tmpRecTra = (Singleton<UIManager>.Instance.GetController(UIType.CustonDrawLineView).View as CustonDrawLineView).canvas.GetComponent<RectTransform>();
                 
-                CustonDrawLineManager.Instance.Init(CustonDrawLineManager.OpenType.create, tmpRecTra,item.Key, AreaVect2IVector2: areaVect2IVector2);
+                CustonDrawLineManager.Instance.Init(CustonDrawLineManager.OpenType.create, tmpRecTra,item.Key, m_track: areaVect2IVector2);
                 // Hides the add-custom-ceiling panel while the line editor is open.
                 AddCustonCeillingPanelActive = false;
                 break;

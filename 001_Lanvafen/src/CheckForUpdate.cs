@@ -1,4 +1,3 @@
-using Lanvafen.Utility;
 using Lanvafen.MelvoVio;
 using Lanvafen.MelvoVio.Models;
 using System.Diagnostics;

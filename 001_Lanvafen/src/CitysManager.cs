@@ -9,9 +9,9 @@ public class CitysManager : Singleton<CitysManager>
     }
     public string GetCity(int id)
     {
-        foreach (Province province in ConfigHelper.Provinces)
+        foreach (Lanvafen.HouseBox.Models.Province province in ConfigHelper.Provinces)
         {
-            City city = province.Cities.Find(x => x.Id == id);
+            Lanvafen.HouseBox.Models.City city = province.Cities.Find(x => x.Id == id);
             if (city != null)
             {
                 return city.Name;

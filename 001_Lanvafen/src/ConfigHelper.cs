@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using MJLitJson;
-using Lanvafen.HouseBox.Models;
+using LitJson;
 using Lanvafen.MelvoVio.Models;
 using DG.Tweening;
 
@@ -29,13 +28,13 @@ public class ConfigHelper
         ProductSetting = Resources.Load<ProductSetting>("Configs/HouseBoxSetting");
 
 
-        Countries = JsonMapper.ToObject<List<Country>>(Resources.Load<TextAsset>("Configs/Countries").text);
+        Countries = JsonMapper.ToObject<List<Lanvafen.HouseBox.Models.Country>>(Resources.Load<TextAsset>("Configs/Countries").text);
 
         // Find returns null if no country matches CountryId, and then .Provinces throws inside the
         // static constructor.
         Provinces = Countries.Find(m => m.Id == ProductSetting.CountryId).Provinces;
 
-        Citys = new List<City>();
+        Citys = new List<Lanvafen.HouseBox.Models.City>();
     
         // Citys is a flat list of every city in the configured country's provinces, in province
         // order.
@@ -80,19 +79,19 @@ public class ConfigHelper
         if (unitSetting == null)
             unitSetting = UnitOptions.First();
 
-        AssetAccessLevels = new List<AccessLevel>()
+        AssetAccessLevels = new List<Lanvafen.MelvoVio.Models.AccessLevel>()
         {
-            new AccessLevel()
+            new Lanvafen.MelvoVio.Models.AccessLevel()
             {
                 Id=0,
                 Name="个人可见"
             },
-            new AccessLevel()
+            new Lanvafen.MelvoVio.Models.AccessLevel()
             {
                 Id=1,
                 Name="企业内可见"
             },
-            new AccessLevel()
+            new Lanvafen.MelvoVio.Models.AccessLevel()
             {
                 Id=2,
                 Name="完全公开"
@@ -101,19 +100,19 @@ public class ConfigHelper
 
         // Plan levels start at 1, while asset levels start at 0, so the two id sets must not be
         // mixed.
-        PlanAccessLevels = new List<AccessLevel>()
+        PlanAccessLevels = new List<Lanvafen.MelvoVio.Models.AccessLevel>()
         {
-            new AccessLevel()
+            new Lanvafen.MelvoVio.Models.AccessLevel()
             {
                 Id=1,
                 Name="方案保密"
             },
-            new AccessLevel()
+            new Lanvafen.MelvoVio.Models.AccessLevel()
             {
                 Id=2,
                 Name="企业内公开"
             },
-            new AccessLevel()
+            new Lanvafen.MelvoVio.Models.AccessLevel()
             {
                 Id=3,
                 Name="方案公开"
@@ -124,11 +123,11 @@ public class ConfigHelper
 
     public static Config WebConfig { get; private set; }
 
-    public static List<Country> Countries { get; private set; }
+    public static List<Lanvafen.HouseBox.Models.Country> Countries { get; private set; }
 
-    public static List<Province> Provinces { get; private set; }
+    public static List<Lanvafen.HouseBox.Models.Province> Provinces { get; private set; }
 
-    public static List<City> Citys { get; private set; }
+    public static List<Lanvafen.HouseBox.Models.City> Citys { get; private set; }
 
 
     public static CategoryConfig Category { get; private set; }
@@ -137,9 +136,9 @@ public class ConfigHelper
 
     public static List<UnitSetting> UnitOptions { get; private set; }
 
-    public static List<AccessLevel> AssetAccessLevels { get; private set; }
+    public static List<Lanvafen.MelvoVio.Models.AccessLevel> AssetAccessLevels { get; private set; }
 
-    public static List<AccessLevel> PlanAccessLevels { get; private set; }
+    public static List<Lanvafen.MelvoVio.Models.AccessLevel> PlanAccessLevels { get; private set; }
 
     public static UnitSetting Unit
     {

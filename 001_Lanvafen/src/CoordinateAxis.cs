@@ -1,17 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 using WELDAREX.Extand;
-using BezierSolution;
 using UnityEngine.EventSystems;
 using DG.Tweening;
-
-public enum SelectType
-{
-    none,
-    move,
-    scale,
-    rotate,
-}
 
 public class CoordinateAxis
 {

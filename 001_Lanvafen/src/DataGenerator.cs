@@ -193,7 +193,7 @@ public partial class DataGenerator : Singleton<DataGenerator>
         //基础虚线处理
         plan.Vertexs = new List<Vertex>();
         plan.Walls = new List<Wall>();
-        plan.Rooms = new List<Room>();
+        plan.Rooms = new List<Lanvafen.MelvoVio.Models.Room>();
         plan.Doorways = new List<Doorway>();
         wallList.Clear();
 
@@ -319,7 +319,7 @@ public partial class DataGenerator : Singleton<DataGenerator>
                     //单独给房间创建一个墙面，后续的禁止创建墙面，在碰撞时创建墙面与墙的关系
                 }
                 List<Wall> wallSurfaces = WallSurfaces(ref walls, newPointId);
-                Room room = new Room
+                Lanvafen.MelvoVio.Models.Room room = new Lanvafen.MelvoVio.Models.Room
                 {
                     Id = callBack.ids[i],
                     VertexIds = newPointId,
@@ -804,7 +804,7 @@ public partial class DataGenerator : Singleton<DataGenerator>
     }
 
     //比较两房间
-    public bool ComparisonRoom(Room oldRoom, Room newRoom, ref Dictionary<Wall, Wall> oldToNew, ref Dictionary<Wall, Wall> newToOld)
+    public bool ComparisonRoom(Lanvafen.MelvoVio.Models.Room oldRoom, Lanvafen.MelvoVio.Models.Room newRoom, ref Dictionary<Wall, Wall> oldToNew, ref Dictionary<Wall, Wall> newToOld)
     {
         // Counts must match, and every old surface must match a new one whose two ends lie within
         // 0.1.
@@ -851,7 +851,7 @@ public partial class DataGenerator : Singleton<DataGenerator>
         return true;
     }
 
-    public bool ComparisonRoom(Room oldRoom, Room newRoom)
+    public bool ComparisonRoom(Lanvafen.MelvoVio.Models.Room oldRoom, Lanvafen.MelvoVio.Models.Room newRoom)
     {
         int oldVcount = oldRoom.VertexIds.Count;
         int newVcount = newRoom.VertexIds.Count;
@@ -885,7 +885,7 @@ public partial class DataGenerator : Singleton<DataGenerator>
         return true;
     }
 
-    private Vector2 GetVertexData(Room Room, string id)
+    private Vector2 GetVertexData(Lanvafen.MelvoVio.Models.Room Room, string id)
     {
         foreach (var wall in Room.Walls)
         {
@@ -997,7 +997,7 @@ public partial class DataGenerator : Singleton<DataGenerator>
     private HousePlan BuildPlanUp()
     {
         planUp = new HousePlan();
-        planUp.Rooms = new List<Room>();
+        planUp.Rooms = new List<Lanvafen.MelvoVio.Models.Room>();
         planUp.Walls = new List<Wall>();
         planUp.Vertexs = new List<Vertex>();
         planUp.Doorways = new List<Doorway>();
@@ -1302,7 +1302,7 @@ public partial class DataGenerator : Singleton<DataGenerator>
         }
     }
 
-    public void MergeRooms(List<Room> rooms, List<Wall> walls)
+    public void MergeRooms(List<Lanvafen.MelvoVio.Models.Room> rooms, List<Wall> walls)
     {
 
         wallList.Clear();//新wallList要通过添加vertex创建
@@ -1310,7 +1310,7 @@ public partial class DataGenerator : Singleton<DataGenerator>
         wallWidths.Clear();
         List<MyVector2<Vector2> > touchVec = new List<MyVector2<Vector2> >();
         //添加新墙
-        foreach (Room item in rooms)
+        foreach (Lanvafen.MelvoVio.Models.Room item in rooms)
         {
             //旧房间墙的对比
             foreach (Wall wall in item.Walls)
@@ -1325,7 +1325,7 @@ public partial class DataGenerator : Singleton<DataGenerator>
 
         //删除旧墙，作废某些旧墙的顶点，会带来vertex删除警报
         //删除专用函数而不是DeleteFormPlan
-        foreach (Room item in rooms)
+        foreach (Lanvafen.MelvoVio.Models.Room item in rooms)
         {
             Singleton<RoomManager>.Instance.ExecuteDelete(item);
         }
@@ -1978,7 +1978,7 @@ public partial class DataGenerator : Singleton<DataGenerator>
     }
 
     //单个房间区域比对
-    public bool PolygonInPolygon(Room room)
+    public bool PolygonInPolygon(Lanvafen.MelvoVio.Models.Room room)
     {
         List<Vector2> ptPolygon = RoomPoints(room);
         // Wall midpoints are also tested, to catch overlaps where no vertex lies inside the other
@@ -2019,7 +2019,7 @@ public partial class DataGenerator : Singleton<DataGenerator>
     }
 
     //获得多边形区域所有的顶点
-    public List<Vector2> RoomPoints(Room room)
+    public List<Vector2> RoomPoints(Lanvafen.MelvoVio.Models.Room room)
     {
         List<Vector2> ptPolygon = new List<Vector2>();
         if (room == null || room.VertexIds == null)
@@ -2034,7 +2034,7 @@ public partial class DataGenerator : Singleton<DataGenerator>
     }
 
     //获得多边形所有的中点
-    private List<Vector2> WallMidPoints(Room room)
+    private List<Vector2> WallMidPoints(Lanvafen.MelvoVio.Models.Room room)
     {
         List<Vector2> ptPolygon = new List<Vector2>();
         if (room == null)

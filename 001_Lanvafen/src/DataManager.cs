@@ -1,9 +1,6 @@
 using DG.Tweening;
-using House.CameraControl;
 using House.Wall;
 using Lanvafen.MelvoVio.Models;
-using Lanvafen.HousePlanIo;
-using lanvafen.housetypelite;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -236,7 +233,7 @@ public class DataManager
     /// </summary>
     /// <param name="name"></param>
     /// <returns></returns>
-    internal static Room FindRoom(string name)
+    internal static Lanvafen.MelvoVio.Models.Room FindRoom(string name)
     {
         foreach (var item in CurPlan.Rooms)
         {

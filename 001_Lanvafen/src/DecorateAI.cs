@@ -1,5 +1,4 @@
 using UnityEngine;
-using Lanvafen.MelvoVio.Kernel;
 
 class DecorateAI : ISingleton<DecorateAI>
 {

@@ -1,13 +1,7 @@
 using DG.Tweening;
-using I2.Loc;
 using ICSharpCode.SharpZipLib.Zip;
-using Lanvafen.DecorationProject.uscript;
 using Lanvafen.MelvoVio;
-using Lanvafen.MelvoVio.HomeBuilder;
 using Lanvafen.MelvoVio.Models;
-using Lanvafen.MelvoVio.Objs.Models;
-using Lanvafen.MelvoVio.WebServicesManager;
-using Pathfinding;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using House.Wall;
-using RALRAREX;
 using WELDAREX.Extand;
 
 public class DecorateManager
@@ -91,7 +90,7 @@ public class DecorateManager
     }
  
     //RayObjDecorate
-    internal void FoundCreateor(GoodsItem obj, Ray arg2)
+    internal void FoundCreateor(GoodsItem obj, Ray arg2 = default(Ray))
     {
         //墙纸,墙裙,墙漆,地砖
         if (obj.ResType <= 3)
@@ -625,7 +624,7 @@ public class DecorateManager
 
         Room room;
 
-        public void PickTest(DecoData arg1, Vector3 curpoint, Room _room)
+        public void PickTest(DecoData arg1, Vector3 curpoint, Room _room = null)
         {
             // Item types 3 and below are textures, so no placeholder box is created for them.
             if (arg1.itemobjtype > 3)

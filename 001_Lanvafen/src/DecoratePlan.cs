@@ -5,11 +5,8 @@ using WELDAREX.Extand;
 using Lanvafen.MelvoVio.Models;
 using System.Collections;
 using DG.Tweening;
-using XM.Tools;
 using WELDAREX;
 using Floor = DecorateFloortile.Floor;
-using Lanvafen.MelvoVio.Helpers;
-using Lanvafen.MelvoVio.Common;
 /// <summary>
 /// Holds one room's decoration items for one plan; items are added through commands and removed
 /// through the DeleteAItem/RemoveAItem/RemoveFromPlan chain, which also clears stored data.

@@ -1,5 +1,4 @@
 using System;
-using Common;
 using Lanvafen.MelvoVio.Models;
 using UnityEngine;
 using UnityEngine.Events;

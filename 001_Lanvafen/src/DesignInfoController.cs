@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DG.Tweening;
-using LibWebAPI;
 using Lanvafen.MelvoVio;
 using Lanvafen.MelvoVio.Models;
 using UnityEngine;

@@ -58,11 +58,11 @@ public class DesignItemView : ViewPresenter
             Lanvafen.MelvoVio.APIHelper.DoWaiting();
             Lanvafen.MelvoVio.APIHelper.GetDesignWorkPlanInfo(design.Id, (info, status) =>
               {
-                  if (status == HTTPStatus.Successful)
+                  if (status == HTTPStatus.OK)
                   {
                       Lanvafen.MelvoVio.APIHelper.GetDesignWorkPlan(info.Id, (plan, s) =>
                      {
-                         if (s == HTTPStatus.Successful)
+                         if (s == HTTPStatus.OK)
                          {
                              (Singleton<UIManager>.Instance.GetController(UIType.NewPurePersonalView) as NewPurePersonalController).AddTitle(Tabpage.PlanDesign, null, true);
                              GlobalFunc.OpenPlan(info, plan, true);

@@ -23,9 +23,9 @@ public class DisplayView : ViewPresenter
 
     List<RoomItem> roomitem;
 
-    Dictionary<Room, List<DecorAssetItem>> DecoritemsDic;
+    Dictionary<Lanvafen.MelvoVio.Models.Room, List<DecorAssetItem>> DecoritemsDic;
 
-    Room roomAdd;
+    Lanvafen.MelvoVio.Models.Room roomAdd;
     protected override void WhenAwake()
     {
         content = transform.Find("Bottom/Scroll View/Viewport/Content");
@@ -36,7 +36,7 @@ public class DisplayView : ViewPresenter
 
         scrollRect = transform.Find("Bottom/Scroll View").GetComponent<ScrollRect>();
 
-        DecoritemsDic = new Dictionary<Room, List<DecorAssetItem>>();
+        DecoritemsDic = new Dictionary<Lanvafen.MelvoVio.Models.Room, List<DecorAssetItem>>();
 
         roomitem = new List<RoomItem>();
 
@@ -159,9 +159,9 @@ public class DisplayView : ViewPresenter
         }
     }
 
-    public Dictionary<Room, List<DecorAssetItem>> GetDecorItems()
+    public Dictionary<Lanvafen.MelvoVio.Models.Room, List<DecorAssetItem>> GetDecorItems()
     {
-        Dictionary<Room, List<DecorAssetItem>> itemsDic = new Dictionary<Room, List<DecorAssetItem>>();
+        Dictionary<Lanvafen.MelvoVio.Models.Room, List<DecorAssetItem>> itemsDic = new Dictionary<Lanvafen.MelvoVio.Models.Room, List<DecorAssetItem>>();
         foreach (var item in HousePlanHelper.Plan.Rooms)
         {
             // Only goods with ResType above 10 are listed as furniture; rooms with none still get

@@ -1,9 +1,8 @@
 using System.Collections.Generic;
-using HomeLiving;
-using Parameter;
 using UnityEngine;
 using UnityEngine.Events;
 using WELDAREX.Extand;
+using WELDAREX;
 
 /// <summary>
 /// 门窗组件接口

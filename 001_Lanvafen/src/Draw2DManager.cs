@@ -378,9 +378,9 @@ public class Draw2DManager : Singleton<Draw2DManager>
                                 m_PointData[m_Lines[i].strackIndex][m_Lines[i].lineStartIndex], m_PointData[m_Lines[j].strackIndex][m_Lines[j].lineEndIndex], m_PointData[m_Lines[j].strackIndex][m_Lines[j].lineStartIndex]);
                             switch (state)
                             {
-                                case MyMathf.LineSegmentState.not:
+                                case MyMathf.LineSegmentState.none:
                                     break;
-                                case MyMathf.LineSegmentState.end:
+                                case MyMathf.LineSegmentState.corss:
                                     break;
                                 case MyMathf.LineSegmentState.contain:
                                 case MyMathf.LineSegmentState.same:

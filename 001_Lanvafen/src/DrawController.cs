@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnitySocketService;
 using ZXing.QrCode;
 /// <summary>
 /// Controller of the wall-drawing panel: binds the draw toggles, the draggable part icons, the wall

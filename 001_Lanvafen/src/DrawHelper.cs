@@ -1,5 +1,4 @@
 using Lanvafen.MelvoVio;
-using Lanvafen.MelvoVio.Services;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;

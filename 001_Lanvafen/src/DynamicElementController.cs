@@ -1,7 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using strange.extensions.mediation.impl;
-using ProtoBuf;
 
 /// <summary>
 /// Controller that opens DynamicElementView on the middle UI layer and passes camera-type changes

@@ -1,6 +1,4 @@
 using Lanvafen.HouseBox.Models;
-using Lanvafen.HouseBox.Repository;
-using Lanvafen.HouseBox.Utility;
 using Lanvafen.MelvoVio.Models;
 using System.Collections.Generic;
 using System;
@@ -8,7 +6,6 @@ using System.Linq;
 using UnityEngine.UI;
 using UnityEngine;
 using DG.Tweening;
-using ElementType = Tordator.Framework.VirtualResource.Models.ElementType;
 /// <summary>
 /// Controller for the interaction icon panel: builds one DynamicItem per interaction element or per
 /// child light, and drives single or Ctrl multi-select into the lighting editor.
@@ -45,7 +42,7 @@ public class DynamicShowController : UIController
                 DynamicItem item = UnityEngine.Object.Instantiate((view as DynamicShowView).item, (view as DynamicShowView).grid);
 
                 InteractionElement element = new InteractionElement();
-                element.Type = Tordator.Framework.VirtualResource.Models.ElementType.Lighting.ToString();
+                element.Type = ElementType.Lighting.ToString();
                 element.Name = light.type.ToString();
                 element.Position = light.transform.localPosition;
                 element.Scale = light.transform.localScale;
@@ -135,7 +132,7 @@ public class DynamicShowController : UIController
                 DynamicItem item = UnityEngine.Object.Instantiate((view as DynamicShowView).item, (view as DynamicShowView).grid);
 
                 InteractionElement element = new InteractionElement();
-                element.Type = Tordator.Framework.VirtualResource.Models.ElementType.Lighting.ToString();
+                element.Type = ElementType.Lighting.ToString();
                 element.Name = light.type.ToString();
                 element.Position = light.transform.localPosition;
                 element.Scale = light.transform.localScale;

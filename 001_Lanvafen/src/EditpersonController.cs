@@ -89,7 +89,7 @@ public class EditpersonController : UIController
     {
         // Returns the first city with this id across all provinces, or an empty string when none
         // matches.
-        foreach (Province item in ConfigHelper.Provinces)
+        foreach (Lanvafen.HouseBox.Models.Province item in ConfigHelper.Provinces)
         {
             City temp = item.Cities.Find(m => m.Id == id);
             if (temp != null)

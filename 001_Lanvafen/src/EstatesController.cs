@@ -42,7 +42,7 @@ public class EstatesController : UIController
                                             //变量小区信息赋值相关数据
         (view as EstatesView).titleText.text = this.estate.Name;    //标头标题
         (view as EstatesView).estateName.text = this.estate.Name;   //小区名
-        Singleton<RawImageManager>.Instance.SetRawImage(RawImageFlag.Plan, this.estate.Picture, (view as EstatesView).estateRawImage.rawImage, action: () =>
+        Singleton<RawImageManager>.Instance.SetRawImage(RawImageFlag.Plan, this.estate.Picture, (view as EstatesView).estateRawImage.rawImage, callback: () =>
         {
             UIUtility.ImageResize((view as EstatesView).estateRawImage.rawImage);   //当加载大图的时候自动解析原图框比例
         });

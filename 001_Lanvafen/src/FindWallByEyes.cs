@@ -100,7 +100,7 @@ public class FindWallByEyes : MonoBehaviour
                 }
             }
 
-            List<Room> rooms = HousePlanHelper.FindWallRoomIn(wallList);
+            List<Lanvafen.MelvoVio.Models.Room> rooms = HousePlanHelper.FindWallRoomIn(wallList);
 
             foreach (var item in HousePlanHelper.Plan.Rooms)
             {

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO.Compression;
-using Parameter;
 using UnityEngine;
 using WELDAREX.Extand;
-using HomeLiving;
 
 /// <summary>
 /// 模型框控制基类

@@ -1,7 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
 using System;
-using Nirvana;
 
 /// <summary>
 /// 遗弃的方法。。

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Lanvafen.MelvoVio.Models;
-using Lanvafen.MelvoVio.APIHelper;
+using Lanvafen.MelvoVio;
 
 public class GetCode : MonoBehaviour
 {

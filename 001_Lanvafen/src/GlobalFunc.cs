@@ -64,7 +64,7 @@ public class GlobalFunc
     /// Sets up the editor for a new plan; info and plan are not read here. A blank camera view plus
     /// SelectTypeView lets the user pick how to start.
     /// </summary>
-    public static void NewPlan(HousePlanInfo info, HousePlan plan, bool go3d)
+    public static void NewPlan(HousePlanInfo info = null, HousePlan plan = null, bool go3d = false)
     {
         CameraControl.Instance.SetCameraView(CameraView.BlankView);
         Singleton<UIManager>.Instance.ShowUI(UIType.ToolsView, null, new object[0]);
@@ -92,7 +92,7 @@ public class GlobalFunc
     /// created and its info used. Info given without a plan is used as it stands, and a null info
     /// with a plan given throws at info.Id.
     /// </summary>
-    public static void OpenPlan(HousePlanInfo info, HousePlan plan, bool go3d)
+    public static void OpenPlan(HousePlanInfo info = null, HousePlan plan = null, bool go3d = false)
     {
         bool flag = false;
         if (plan != null)
@@ -118,7 +118,7 @@ public class GlobalFunc
             HousePlanHelper.Load2DData();
         }
         // 3D opens in the room view, 2D in the floor plan view.
-        CameraControl.Instance.SetCameraView(go3d ? CameraView.RoomView : CameraView.HouseTypeView);
+        CameraControl.Instance.SetCameraView(go3d ? CameraView.BirdView : CameraView.LayoutView);
         Singleton<UIManager>.Instance.ShowUI(UIType.MainView, null, new object[0]);
         Singleton<UIManager>.Instance.ShowUI(UIType.DecorateView, null, new object[0]);
         // MiniView is told the mode so its preview matches the main view.

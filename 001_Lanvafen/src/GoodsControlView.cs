@@ -3,17 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Three-way state of the Constraint button, derived from how many of the length, width and height
-/// lock toggles are on.
-/// </summary>
-public enum ConstraintState
-{
-    UnCheck,
-    NotAll,
-    Check
-}
-
-/// <summary>
 /// Panel for the selected furnishing: sliders for angle and length, width, height in world units,
 /// plus size-line and move/rotate/scale gizmo toggles. Call Init only after sizeValue, scaleValue
 /// and angleValue are set, because the slider ranges and start values are taken from them.

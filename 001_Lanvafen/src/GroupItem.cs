@@ -1,4 +1,3 @@
-using DecorateHelper;
 using House;
 using LitJson;
 using System.Collections.Generic;

@@ -258,7 +258,7 @@ public class GuideTipsBoxManager : MonoBehaviour
     /// <summary>
     /// Actions are kept on the shared dto, so a later hover display passes them to the new popup.
     /// </summary>
-    public static void RegisterAction(Transform transform, Action knowAction,Action nextTimeAction, string tipsDescribe = null)
+    public static void RegisterAction(Transform transform, Action knowAction,Action nextTimeAction = null, string tipsDescribe = null)
     {
         var guideTipsBoxView = transform.GetComponent<GuideTipsBoxView>();
         if (guideTipsBoxView != null && guideTipsBoxView.guideTipsBoxDto != null)

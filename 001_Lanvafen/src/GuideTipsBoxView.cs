@@ -56,9 +56,3 @@ public class GuideTipsBoxView : MonoBehaviour
         }
     }
 }
-public enum ShowType
-{
-    OnClick,
-    Auto,
-    Invok
-}

@@ -51,7 +51,7 @@ public class HTTPEvents
     /// The flag tells listeners whether waiting ended because of an error; tips carries the message
     /// to show.
     /// </summary>
-    public static void EndWaitingHandle(bool error, string tips)
+    public static void EndWaitingHandle(bool error, string tips = null)
     {
         if (OnEndWaitingEvent != null)
         {

@@ -107,6 +107,6 @@ public class Helper
         }
         // This is a deep copy through a JSON round trip, so only members that the JSON mapper
         // serializes are copied.
-        return MJLitJson.JsonMapper.ToObject<T>(MJLitJson.JsonMapper.ToJson(source));
+        return LitJson.JsonMapper.ToObject<T>(LitJson.JsonMapper.ToJson(source));
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.Events;
-using XFramework;
 
 public class HomeController : UIController
 {

@@ -2,11 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Lanvafen.MelvoVio.Models;
-using HousePlan.DesignScheme.Models;
-using Room = Lanvafen.MelvoVio.Models.Room;
 using TreeDataModel = Lanvafen.MelvoVio.Models.TreeDataModel;
 
-using HousePlan.Scripts.MenuButton;
 using System;
 
 /// <summary>
@@ -61,7 +58,7 @@ public class HomePlan
                         break;
                     case OperationHandler.HouseStruct.Room:
                         Debug.Log(param.operation);
-                        string roomid = (obj as Room).Id;
+                        string roomid = (obj as Lanvafen.MelvoVio.Models.Room).Id;
                         switch (param.operation)
                         {
                             case OperationHandler.Operation.None:

@@ -1,5 +1,4 @@
 using UnityEngine;
-using XFramework;
 
 /// <summary>
 /// Controller for the pop-up menu; all of its behaviour is in HouseBoxView.

@@ -2,7 +2,6 @@ using DG.Tweening;
 using System.Diagnostics;
 using UnityEngine;
 using UnityEngine.UI;
-using XFramework;
 using Debug = UnityEngine.Debug;
 /// <summary>
 /// Pop-up menu of design and library buttons, driven by NewPurePersonalController, which it tells

@@ -88,7 +88,7 @@ public class IndependentfaceItem : BaseItemComponent
         item.itemid = Common.SetID();
         item.CreateItem(item.itempath,true);
         
-        curcommand.Decitem = item;
+        (curcommand as Command).Decitem = item;
 
     }
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Lanvafen.MelvoVio.Models.Parse;
 using System;
 using System.Collections.Generic;
 using Lanvafen.MelvoVio.Models;
@@ -9,7 +8,6 @@ using System.Linq;
 using House;
 using House.Wall;
 using DG.Tweening;
-using XM.SPlan;
 
 /// <summary>
 /// Reads the config file, prepare the items and create the right item component

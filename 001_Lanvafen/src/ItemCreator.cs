@@ -74,7 +74,7 @@ public class ItemCreator : IItemCreator
     private void InitItemData(GoodsItem goods, GameObject attchob, bool replace, int goodslayer, string wf, DecorateItem item)
     {
         string roomname = Common.DM.PointInRoom(Common.DM.curhitpoint).roomname;
-        DecoData data = null;
+        DecoData data;
         data = new DecoData();
         if (goods.ResType > 3)
             item.fittingslist = DecorateManager.FittingProc(goods);

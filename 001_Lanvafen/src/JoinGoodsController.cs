@@ -3,8 +3,7 @@ using Lanvafen.MelvoVio;
 using Lanvafen.MelvoVio.Models;
 using Lanvafen.HouseBox;
 using Lanvafen.HouseBox.Models;
-using Lanvafen.HouseBox.Web;
-using Lanvafen.HouseBox.Web.Models;
+using APIHelper = Lanvafen.HouseBox.APIHelper;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -150,7 +149,7 @@ public class JoinGoodsController : UIController
         {
             switch (status)
             {
-                case HTTPStatus._0:
+                case HTTPStatus.OK:
                     if (list.Count == 0)
                     {
                         joinGoodsView.noText.gameObject.SetActive(true);
@@ -287,7 +286,7 @@ public class JoinGoodsController : UIController
             {
                 switch (status)
                 {
-                    case HTTPStatus._0:
+                    case HTTPStatus.OK:
                         joinGoodsView.supScrollView.DestoryItem();
                         Singleton<JoinGoodsModel>.Instance.goodsItemDict = new Dictionary<int, AssetItem>();
                         for (int i = 0; i < list.Items.Count; i++)
@@ -347,7 +346,7 @@ public class JoinGoodsController : UIController
             {
                 switch (status)
                 {
-                    case HTTPStatus._0:
+                    case HTTPStatus.OK:
                         if (list.Count == 0)
                         {
                             joinGoodsView.noText.gameObject.SetActive(true);
@@ -390,7 +389,7 @@ public class JoinGoodsController : UIController
             {
                 switch (status)
                 {
-                    case HTTPStatus._0:
+                    case HTTPStatus.OK:
                         // An empty page adds nothing, so CurCount stays unchanged.
                         if (list.Count != 0)
                         {

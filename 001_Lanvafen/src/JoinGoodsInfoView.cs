@@ -5,6 +5,7 @@ using Lanvafen.HouseBox.Models;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using IVector3 = Lanvafen.MelvoVio.Models.IVector3;
 
 /// <summary>
 /// Detail popup for one catalogue product: shows its styles as thumbnails, and its name, size,

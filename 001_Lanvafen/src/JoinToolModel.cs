@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Lanvafen.HouseBox.Models;
+using Lanvafen.HouseBox;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;

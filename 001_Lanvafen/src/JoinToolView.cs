@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using ICSharpCode.SharpZipLib.Zip;
 using DG.Tweening;
 using Lanvafen.HouseBox.Models;
-using SimpleJson;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;

@@ -43,7 +43,7 @@ public class LanguageEntryModel : Singleton<LanguageEntryModel>
                 viewLanguageDict.Add(item.name, dic);
             }
             //第2步 多语言JSON文件
-            KeyValuesInfo keyPairs = StorageHelper.Read<KeyValuesInfo>(Singleton<LanguageManager>.Instance.Lauguage + item.name, useJson: true);
+            KeyValuesInfo keyPairs = StorageHelper.Read<KeyValuesInfo>(Singleton<LanguageManager>.Instance.Lauguage + item.name, nullable: true);
             if (keyPairs == null)
             {
                 //这里我们第一次加载的是JSON文件，但是还没有文件，所以只能手动加载一次

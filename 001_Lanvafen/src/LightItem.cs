@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Lanvafen.MelvoVio.Common;
 using WELDAREX.Extand;
-using Lanvafen.MelvoVio.Kernel;
 using Lanvafen.MelvoVio.Models;
 
 public class LightItem : LightN
@@ -506,7 +504,7 @@ public class LightItem : LightN
 
     private void LightMaterial(bool enable)
     {
-        Material[] mats = LightingMatTool.GetLightingMatIndex(lightob);
+        List<Material> mats = LightingMatTool.GetLightingMatIndex(lightob);
         foreach (Material mat in mats)
         {
             if (enable)

@@ -432,13 +432,13 @@ public class LightManageView : ViewPresenter
         // once the "全部" toggle is switched on at the end of this method.
         lightingDict = new Dictionary<string, LightManItem>();
         LightRoomItem rm = Instantiate(lightRoomItem, topScrContent);
-        Room room = new Room();
+        Lanvafen.MelvoVio.Models.Room room = new Lanvafen.MelvoVio.Models.Room();
         room.Name = "全部";
         List<Lighting> allLight = new List<Lighting>();
         // The per-room light lists are rebuilt on every call; CreateItem reads them to find each
         // light's room name in the "全部" view.
         Singleton<LightManageModel>.Instance.lightRoomList = new List<LightingRoom>();
-        foreach (Room item in decolist.Rooms)
+        foreach (Lanvafen.MelvoVio.Models.Room item in decolist.Rooms)
         {
             allLight.AddRange(HousePlanHelper.GetLightings(item.Id));
             LightingRoom lightRoom = new LightingRoom();
@@ -470,7 +470,7 @@ public class LightManageView : ViewPresenter
     /// 创建每个房间单元
     /// </summary>
     /// <param name="room"></param>
-    private void CreateRoomToggle(Room room)
+    private void CreateRoomToggle(Lanvafen.MelvoVio.Models.Room room)
     {
         // The outdoor space gets no room entry of its own, but its lights still appear under "全部".
         if (room.Name.Equals("室外空间")) return;
@@ -485,7 +485,7 @@ public class LightManageView : ViewPresenter
     /// 选中的房间处理函数
     /// </summary>
     /// <param name="room"></param>
-    private void SelectRoomHandler(Room room, List<Lighting> lightingList)
+    private void SelectRoomHandler(Lanvafen.MelvoVio.Models.Room room, List<Lighting> lightingList)
     {
         ClearSelect();
         Singleton<LightManageModel>.Instance.curRoomLightList = lightingList;
@@ -507,7 +507,7 @@ public class LightManageView : ViewPresenter
     /// </summary>
     /// <param name="room"></param>
     /// <param name="lightting"></param>
-    void CreateItem(Room room, Lighting lightting)
+    void CreateItem(Lanvafen.MelvoVio.Models.Room room, Lighting lightting)
     {
         // An item is created only when its scene icon could be created, so the list and the 3D
         // icons stay in step.

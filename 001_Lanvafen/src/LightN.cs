@@ -1,8 +1,6 @@
 using Lanvafen.MelvoVio.Models;
 using UnityEngine;
-using Lanvafen.MelvoVio.Common;
 using WELDAREX.Extand;
-using Lanvafen.MelvoVio.Kernel;
 
 public class LightN
 {
@@ -11,6 +9,10 @@ public class LightN
     public int lighttype;
     public Vector3 angle;
     public Vector3 position;
+    /// <summary>
+    /// True for a main light source: its halo sits on layer 14, the test EnableShadow makes.
+    /// </summary>
+    public bool isprimary { get { return mlight != null && mlight.layer == 14; } }
 
     public LightN()
     {

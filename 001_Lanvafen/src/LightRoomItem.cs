@@ -14,11 +14,11 @@ public class LightRoomItem : MonoBehaviour
 
     private Text label;
 
-    private Room room;
+    private Lanvafen.MelvoVio.Models.Room room;
 
     private List<Lighting> lightList;
 
-    public Action<Room, List<Lighting>> Action;
+    public Action<Lanvafen.MelvoVio.Models.Room, List<Lighting>> Action;
 
     private void Awake()
     {
@@ -37,7 +37,7 @@ public class LightRoomItem : MonoBehaviour
         }
     }
 
-    public void FillItem(Room room, Action<Room, List<Lighting>> Action)
+    public void FillItem(Lanvafen.MelvoVio.Models.Room room, Action<Lanvafen.MelvoVio.Models.Room, List<Lighting>> Action)
     {
         this.room = room;
         this.Action = Action;
@@ -46,7 +46,7 @@ public class LightRoomItem : MonoBehaviour
         this.lightList = HousePlanHelper.GetLightings(room.Id);
     }
 
-    public void FillAllItem(Room room, List<Lighting> lightList, Action<Room, List<Lighting>> Action)
+    public void FillAllItem(Lanvafen.MelvoVio.Models.Room room, List<Lighting> lightList, Action<Lanvafen.MelvoVio.Models.Room, List<Lighting>> Action)
     {
         this.room = room;
         this.Action = Action;

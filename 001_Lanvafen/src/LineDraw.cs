@@ -385,7 +385,7 @@ public partial class LineDraw : MonoBehaviour
 			}
 			else
 			{
-				Room room = HousePlanHelper.Plan.Rooms.Find((Room r) => r.Id == showInfoObj.name);
+				Lanvafen.MelvoVio.Models.Room room = HousePlanHelper.Plan.Rooms.Find((Lanvafen.MelvoVio.Models.Room r) => r.Id == showInfoObj.name);
 				Singleton<RoomManager>.Instance.DeleteRoom(room);
 			}
 			Singleton<DataController>.Instance.MoveInfoClear();
@@ -433,7 +433,7 @@ public partial class LineDraw : MonoBehaviour
 					ViewHelper.Close();
 					ISelect select = Singleton<DataController>.Instance.GetSelect(showInfoObj.name, showInfoObj.transform.parent.name);
 					WallController wallController = select as WallController;
-					Room arg = HousePlanHelper.Plan.Rooms.Find((Room r) => r.Walls.Contains(wallController.Model));
+					Lanvafen.MelvoVio.Models.Room arg = HousePlanHelper.Plan.Rooms.Find((Lanvafen.MelvoVio.Models.Room r) => r.Walls.Contains(wallController.Model));
 					if (wallController != null && !GlobalValue.copySetting)
 					{
 						wallController.ShowAB();
@@ -1350,6 +1350,59 @@ public partial class LineDraw : MonoBehaviour
 				point.x = align.x;
 			}
 			if (displayAlignY)
+			{
+				point.y = align.y;
+			}
+		}
+	}
+	/// <summary>
+	/// Turns a screen position into a plan point, then snaps it as AlignPoint(ref) does.
+	/// </summary>
+	private void AlignPoint(out Vector2 point, Vector2 mousePosition)
+	{
+		point = Helper.Vec3ToVec2(m_Camera.ScreenToWorldPoint(mousePosition));
+		AlignPoint(ref point);
+	}
+	/// <summary>
+	/// With orthogonal drawing on, the point is put square to startPos: on the horizontal or the
+	/// vertical through it, whichever is nearer to the cursor's direction.
+	/// </summary>
+	private void CheckPoint(ref Vector2 point, Vector2 startPos)
+	{
+		if (!DrawHelper.Orthogonality)
+		{
+			return;
+		}
+		Vector2 d = point - startPos;
+		if (Mathf.Abs(d.x) >= Mathf.Abs(d.y))
+		{
+			point.y = startPos.y;
+		}
+		else
+		{
+			point.x = startPos.x;
+		}
+	}
+	/// <summary>
+	/// Orthogonal drawing: the end point is the cursor (world point) put square to startPos, then
+	/// snapped along the line to an alignment guide when one is shown.
+	/// </summary>
+	private void AlignCrossPoint(out Vector2 point, Vector3 worldPoint, Vector2 startPos)
+	{
+		point = Helper.Vec3ToVec2(worldPoint);
+		Vector2 d = point - startPos;
+		if (Mathf.Abs(d.x) >= Mathf.Abs(d.y))
+		{
+			point.y = startPos.y;
+			if (DrawHelper.Align && displayAlignX)
+			{
+				point.x = align.x;
+			}
+		}
+		else
+		{
+			point.x = startPos.x;
+			if (DrawHelper.Align && displayAlignY)
 			{
 				point.y = align.y;
 			}

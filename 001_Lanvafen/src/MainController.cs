@@ -253,7 +253,7 @@ public class MainController : UIController
     private void Personal(GameObject go)
     {
         // Tab actions are ignored unless line drawing is in the Normal state.
-        if (LineDraw.State != LineDraw.PlanState.Normal)
+        if (LineDraw.State != DrawState.none)
         {
             return;
         }
@@ -411,7 +411,7 @@ public class MainController : UIController
     #region 标签
     public void PlanAdd(GameObject go)
     {
-        if (LineDraw.State != LineDraw.PlanState.Normal)
+        if (LineDraw.State != DrawState.none)
         {
             return;
         }
@@ -428,7 +428,7 @@ public class MainController : UIController
         (Singleton<UIManager>.Instance.GetController(UIType.NewPurePersonalView) as NewPurePersonalController).ResetAllToggle();
         (Singleton<UIManager>.Instance.GetController(UIType.NewPurePersonalView) as NewPurePersonalController)
             .StartDeginBtnClick();
-        if (LineDraw.State != LineDraw.PlanState.Normal)
+        if (LineDraw.State != DrawState.none)
         {
             return;
         }
@@ -515,7 +515,7 @@ public class MainController : UIController
         Singleton<WallManager>.Instance.CloseAB();
         Singleton<UIManager>.Instance.DestroyUI(UIType.PictureAdjustView);
         Singleton<UIManager>.Instance.DestroyUI(UIType.PlanEffectView);
-        if (LineDraw.State != LineDraw.PlanState.Normal)
+        if (LineDraw.State != DrawState.none)
         {
             return;
         }

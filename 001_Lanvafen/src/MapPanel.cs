@@ -115,7 +115,7 @@ public class MapPanel : MonoBehaviour
             personalAssetDetail.AllowCopying
             , 0, string.Empty, 0, (r, s) =>
             {
-                if (s == HTTPStatus.Ok)
+                if (s == HTTPStatus.OK)
                 {
                     Debug.Log(r.Guid);
                     personalAssetDetail.Id = r.Guid;
@@ -123,7 +123,7 @@ public class MapPanel : MonoBehaviour
             }
         );
         // Fires without waiting for the request above. Id changes only when the answer is Ok.
-        EventDispatcher.TriggerEvent(Lanvafen.HouseBox.ModelEventType.StartEditModel);
+        EventDispatcher.TriggerEvent(ModelEventType.StartEditModel);
     }
 
     private void OnDestroy()

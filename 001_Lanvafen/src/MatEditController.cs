@@ -2,9 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using Lanvafen.QFarmClient;
-using Puerts;
-using DarkTonic.MasterAudio;
 using DG.Tweening;
 
 #if Script

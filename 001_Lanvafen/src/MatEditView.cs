@@ -1,4 +1,3 @@
-using Lanvafen.I18N;
 using UnityEngine;
 using UnityEngine.UI;
 /// <summary>

@@ -3,7 +3,6 @@ using DG.Tweening;
 using Lanvafen.MelvoVio.Models;
 using Lanvafen.HouseBox;
 using Lanvafen.HouseBox.Models;
-using MyUIExtension;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -72,7 +72,7 @@ public class MatSettingView : ViewPresenter
     public void Start()
     {
         // The furniture render type has no dynamic-elements tab.
-        if (Singleton<UploadModelManager>.Instance.renderType == RenderType.Furniture)
+        if (Singleton<UploadModelManager>.Instance.renderType == RenderType.Model)
         {
             elementBtn.gameObject.SetActive(false);
         }

@@ -197,7 +197,7 @@ public class ModelController : MonoBehaviour
     {
         Vector3 size = gameObject.GetComponent<BoxCollider>().size;
         Vector3 center = Singleton<UploadModelManager>.Instance.Center;
-        if (Singleton<UploadModelManager>.Instance.assistPlaneType.Equals(Lanvafen.HouseBox.AssistPlaneType.Celling))
+        if (Singleton<UploadModelManager>.Instance.assistPlaneType.Equals(AssistPlaneType.Celling))
         {
             // The ceiling target height is delta - center - half size.
             float delta = 2.9f;
@@ -225,7 +225,7 @@ public class ModelController : MonoBehaviour
                     break;
             }
         }
-        else if (Singleton<UploadModelManager>.Instance.assistPlaneType.Equals(Lanvafen.HouseBox.AssistPlaneType.Wall))
+        else if (Singleton<UploadModelManager>.Instance.assistPlaneType.Equals(AssistPlaneType.Wall))
         {
             switch (faceDir)
             {

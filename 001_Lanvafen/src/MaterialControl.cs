@@ -4,12 +4,10 @@ using System;
 using Lanvafen.MelvoVio.Models;
 using DG.Tweening;
 using Lanvafen.MelvoVio;
-using MJSLoad;
 using Lanvafen.HouseBox;
 using Lanvafen.HouseBox.Models;
 using System.IO;
-using GHMyDeco;
-using MJLitJson;
+using LitJson;
 
 /// <summary>
 /// Binds one Unity material to its saved model so that edits made through the named actions change

@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using DG.Tweening;
-using Lanvafen.MelvoVio.DAL.WorkSpaceDesignDAL;
 using Lanvafen.MelvoVio.Models;
-using Lanvafen.HouseBox.DAL.Room;
 using Lanvafen.HouseBox.Models;
-using ProgressBar;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

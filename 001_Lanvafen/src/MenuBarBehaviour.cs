@@ -126,7 +126,7 @@ public static class MenuBarBehaviour
     /// <summary>
     /// 保存方案
     /// </summary>
-    public static void Save(float result, Action<bool> _success = null)
+    public static void Save(float result = -1f, Action<bool> _success = null)
     {
         // A plan with no rooms is refused before any layout or area is computed.
         if (HousePlanHelper.Plan.Rooms.Count == 0)

@@ -109,7 +109,7 @@ public class MessageBoxView : ViewPresenter
         Instance.canvas.DOFade(1, 0.2f).Play();
     }
 
-    public static void DisplayWithContent(string titleStr, string contextStr, string trueStr, string falseStr, string cancelStr, UnityEngine.Events.UnityAction trueCallback, UnityEngine.Events.UnityAction falseCallback, UnityEngine.Events.UnityAction cancelCallback)
+    public static void DisplayWithContent(string titleStr, string contextStr, string trueStr, string falseStr = null, string cancelStr = null, UnityEngine.Events.UnityAction trueCallback = null, UnityEngine.Events.UnityAction falseCallback = null, UnityEngine.Events.UnityAction cancelCallback = null)
     {
         if (Instance.gameObject.activeSelf) return;
         // The text keys are localized in place before use.
@@ -120,7 +120,7 @@ public class MessageBoxView : ViewPresenter
         Display(titleStr, trueStr, falseStr, cancelStr, trueCallback, falseCallback, cancelCallback);
     }
 
-    public static void DisplayWithInput(string titleStr, string inputStr, string trueStr, string falseStr, string cancelStr, UnityEngine.Events.UnityAction trueCallback, UnityEngine.Events.UnityAction falseCallback, UnityEngine.Events.UnityAction cancelCallback)
+    public static void DisplayWithInput(string titleStr, string inputStr, string trueStr, string falseStr = null, string cancelStr = null, UnityEngine.Events.UnityAction trueCallback = null, UnityEngine.Events.UnityAction falseCallback = null, UnityEngine.Events.UnityAction cancelCallback = null)
     {
         if (Instance.gameObject.activeSelf) return;
         LanguageHelper.GetMessageInfo(ref titleStr, ref trueStr, ref falseStr, ref cancelStr);

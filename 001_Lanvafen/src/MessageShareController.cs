@@ -60,7 +60,7 @@ public class MessageShareController : UIController
         // on failure the input stays for another try.
         APIHelper.CreateShareContent(messageShareView.accountInput.text.text.ToString(), expiredtime, panorama.Id,
             panorama.PanoId == 0 ? 2 : 1, title, messageShareView.infoInputField.text,
-            new System.Action<Empty, HTTPStatus>(delegate (Empty e, HTTPStatus statue) { if (statue == HTTPStatus.SUCCESS) { DestroyView(null); } }));
+            new System.Action<Empty, HTTPStatus>(delegate (Empty e, HTTPStatus statue) { if (statue == HTTPStatus.OK) { DestroyView(null); } }));
     }
 
     private void ForeverToggleChanged(bool ison)

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityStandardAssets.ImageEffects;
 using Lanvafen.MelvoVio;
 using Lanvafen.MelvoVio.Models;
 
@@ -64,7 +63,7 @@ public partial class MiniModel
             Rectangle rectangle2 = new Rectangle(b.extents.x * 2, b.extents.z * 2, new Vector2(b.center.x, b.center.z));
             rectangle.Add(rectangle2);
         }
-        Room hmroom = HousePlanHelper.Plan.Rooms.Find(m => m.Id == roomId);
+        Lanvafen.MelvoVio.Models.Room hmroom = HousePlanHelper.Plan.Rooms.Find(m => m.Id == roomId);
         Rectangle src = new Rectangle(hmroom.Size.X, hmroom.Size.Y, hmroom.MidVert);
         var vec2s = Singleton<RoomManager>.Instance.GetRoomInner(hmroom).ToArray();
         float bgSize = hmroom.Size.X < hmroom.Size.Y ? hmroom.Size.X : hmroom.Size.Y;
@@ -93,6 +92,42 @@ public partial class MiniModel
             return new Vector3(4, 3, HousePlanHelper.FloorHeight);
         }
         return emptyLayout;
+    }
+
+    /// <summary>
+    /// Works out where the cameras start on the current plan. layoutCenter and layoutSize frame
+    /// the room meshes under JZ/Rooms (the size as GetEmptyLayoutSize gives it). The roaming
+    /// camera stands at wanderCenter, a free spot of the selected room (the first room when none
+    /// is selected) at navCameraOffset height, and faces roomCenter, the middle of that room.
+    /// Plan points (x, y) become world (x, 0, y).
+    /// </summary>
+    public static void Calcule(ref Vector3 layoutCenter, ref Vector3 wanderCenter, ref Vector3 roomCenter, ref Vector3 layoutSize)
+    {
+        Transform rooms = GlobalValue.JZ.Find("Rooms");
+        layoutCenter = rooms ? CombineMeshes.GetBounds(rooms.gameObject).center : Vector3.zero;
+        layoutSize = GetEmptyLayoutSize();
+
+        Vector2 middle = new Vector2(layoutCenter.x, layoutCenter.z);
+        Vector2 stand = middle;
+        List<Lanvafen.MelvoVio.Models.Room> planRooms = HousePlanHelper.Plan == null ? null : HousePlanHelper.Plan.Rooms;
+        if (planRooms != null && planRooms.Count > 0)
+        {
+            Lanvafen.MelvoVio.Models.Room room = planRooms.Find(m => m.Id == DecorateMenuModel.curSelectRoomId) ?? planRooms[0];
+            Vector2[] outline = Singleton<RoomManager>.Instance.GetRoomInner(room).ToArray();
+            if (outline.Length > 0)
+            {
+                middle = MyMathf.CalMidVert(outline);
+            }
+            stand = GetRoomCenter(room.Id);
+            if (stand == GlobalValue.initVec2)
+            {
+                stand = middle;
+            }
+        }
+        wanderCenter = new Vector3(stand.x, navCameraOffset, stand.y);
+        // Standing on the middle itself would leave no direction to face, so the camera then
+        // looks along +z.
+        roomCenter = stand == middle ? new Vector3(middle.x, navCameraOffset, middle.y + 1f) : new Vector3(middle.x, navCameraOffset, middle.y);
     }
 
     /// <summary>

@@ -133,12 +133,12 @@ public class MiniView : ViewPresenter
 	}
 
 	/// <summary>
-	/// Does nothing unless the line drawer is in floor-plan state. The hidden button takes the
+	/// Does nothing unless the line drawer is idle (no line being drawn). The hidden button takes the
 	/// shown one's anchored position, so both buttons occupy one slot.
 	/// </summary>
 	public void GoDecorate(bool go)
 	{
-		if (LineDraw.State != LineDraw.LineState.DrawFloorplan) return;
+		if (LineDraw.State != DrawState.none) return;
 		if (go == true)
 		{
 			display.gameObject.SetActive(true);

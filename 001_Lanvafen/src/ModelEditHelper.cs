@@ -1,12 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using HouseBox.UI;
-using Lanvafen.HouseBox.Controllers;
 using Lanvafen.HouseBox.Models;
-using Lanvafen.HouseBox.Models.Asset;
-using Lanvafen.HouseBox.Models.Config;
-using Lanvafen.HouseBox.Models.Web;
-using Models;
 using UnityEngine;
 
 
@@ -65,7 +59,7 @@ public static class ModelEditHelper
         {
             // Textures return before any rotation, so they also skip the legacy correction and
             // recentering below.
-            if (Singleton<UploadModelManager>.Instance.renderType == RenderType.Texture)
+            if (Singleton<UploadModelManager>.Instance.renderType == RenderType.Map)
             {
                 //贴图不存储角度
                 return;

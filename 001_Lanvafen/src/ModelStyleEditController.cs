@@ -382,7 +382,7 @@ public class ModelStyleEditController : UIController
                 // resubmitting unedited styles. A copy always submits every remaining style.
                 if (ModelRedoHelper.styleInfoDict.ContainsKey(item.Key) && Singleton<ModelEditModel>.Instance.editType != EditType.EditCopy)
                 {
-                    string newStr = GarreLia.JsonMapper.ToJson(item.Value);
+                    string newStr = LitJson.JsonMapper.ToJson(item.Value);
                     if (ModelRedoHelper.styleInfoDict[item.Key] == newStr)
                     {
                         continue;

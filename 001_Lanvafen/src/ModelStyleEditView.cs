@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using LanlanexAPI;
 
 /// <summary>
 /// Presenter for the style edit page; it finds its child controls by path and turns a click on the

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using ConfigurationSpace;
 
 /// <summary>
 /// One entry in the style list. It keeps its style's name in materialDto.Styles in step with the

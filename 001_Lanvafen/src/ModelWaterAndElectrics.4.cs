@@ -1,6 +1,4 @@
 using DG.Tweening;
-using TALTAZAWidget.Electric;
-using MyUnityMethod;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -321,6 +321,7 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
 						continue;
 					}
 
+					{ // own scope: the door-hole loop above declares the same local names
 					GameObject wirePrefab = GameObject.Instantiate(Pipe_BendObj);
 					wirePrefab.transform.SetParent(theParent.transform);
 					wire = wirePrefab.AddComponent<WireItem>();
@@ -363,6 +364,7 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
 					wire.WireId = index;
 					index++;
 					wireitems.Add(wire);
+					}
 				}	
 				else if (!isUpForModel)
 				{

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using HydropowerHelper;
 using Lanvafen.MelvoVio.Models;
-using RefreshRequesters;
 using ProBuilder2.Common;
-using DATA;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -13,16 +10,8 @@ using UnityEngine.UI;
 /// Singleton that rewrites a saved route's points in HydropowerConfig.ModelVectors whenever
 /// HydropowerConfig.IsChangedLineAlignment selects a new alignment mode.
 /// </summary>
-public class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics> {
+public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics> {
 
-    public WireItem item;
-
-    /// <summary>
-    /// Static and shared by every route; FromCeilingToFloor and FromFloorToCeiling compare point
-    /// heights against it for exact equality, so it must hold the same float the routes were built
-    /// with.
-    /// </summary>
-    public static float CeilingHeight;
 
 
     /// <summary>
@@ -41,15 +30,15 @@ public class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics> {
         List<IVector3> changedVectors = new List<IVector3>();
         // Each mode picks a target height per asset type and chooses between keeping the stored
         // X/Z with the live heights or calling a reshaping helper.
-        if (HydropowerConfig.IsChangedLineAlignment == 0)
+        if (HydropowerHelper.HydropowerConfig.IsChangedLineAlignment == 0)
         {
             baooardheight = 0;
-            for (int i = 0; i < HydropowerConfig.ModelVectors.Count; i++)
+            for (int i = 0; i < HydropowerHelper.HydropowerConfig.ModelVectors.Count; i++)
             {
-                if (HydropowerConfig.ModelVectors[i].ModelId == item.Id)
+                if (HydropowerHelper.HydropowerConfig.ModelVectors[i].ModelId == item.Id)
                 {
                     index = i;
-                    changedVectors = HydropowerConfig.ModelVectors[i].ModelVectors;
+                    changedVectors = HydropowerHelper.HydropowerConfig.ModelVectors[i].ModelVectors;
                     // A WeakElectricSocket, or a route whose point count did not change, keeps its
                     // stored X/Z and takes its heights from the live route point by point; this
                     // assumes vectors has at least as many points as changedVectors.
@@ -74,16 +63,16 @@ public class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics> {
                 }
             }
         }
-        else if (HydropowerConfig.IsChangedLineAlignment == 1)
+        else if (HydropowerHelper.HydropowerConfig.IsChangedLineAlignment == 1)
         {
-            for (int i = 0; i < HydropowerConfig.ModelVectors.Count; i++)
+            for (int i = 0; i < HydropowerHelper.HydropowerConfig.ModelVectors.Count; i++)
             {
-                if (HydropowerConfig.ModelVectors[i].ModelId == item.Id)
+                if (HydropowerHelper.HydropowerConfig.ModelVectors[i].ModelId == item.Id)
                 {
                     index = i;
                     // Mode 1 sends every asset type to the ceiling.
                     baooardheight = CeilingHeight;
-                    changedVectors = HydropowerConfig.ModelVectors[i].ModelVectors;
+                    changedVectors = HydropowerHelper.HydropowerConfig.ModelVectors[i].ModelVectors;
                     // Unlike mode 0, here non-socket assets are copied point by point even when
                     // counts differ; only a socket with a changed count is rebuilt.
                     if (item.Type != HydropowerAssetType.WeakElectricSocket || changedVectors.Count == vectors.Count)
@@ -101,11 +90,11 @@ public class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics> {
                 }
             }
         }
-        else if (HydropowerConfig.IsChangedLineAlignment == 2)
+        else if (HydropowerHelper.HydropowerConfig.IsChangedLineAlignment == 2)
         {
-            for (int i = 0; i < HydropowerConfig.ModelVectors.Count; i++)
+            for (int i = 0; i < HydropowerHelper.HydropowerConfig.ModelVectors.Count; i++)
             {
-                if (HydropowerConfig.ModelVectors[i].ModelId == item.Id)
+                if (HydropowerHelper.HydropowerConfig.ModelVectors[i].ModelId == item.Id)
                 {
                     index = i;
                     // Sockets stay on the floor while every other asset goes to the ceiling.
@@ -117,7 +106,7 @@ public class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics> {
                     {
                         baooardheight = CeilingHeight;
                     }
-                    changedVectors = HydropowerConfig.ModelVectors[i].ModelVectors;
+                    changedVectors = HydropowerHelper.HydropowerConfig.ModelVectors[i].ModelVectors;
                     // When counts differ, a socket gets no points at all and its stored route is
                     // cleared by the write-back.
                     if (changedVectors.Count == vectors.Count)
@@ -135,17 +124,17 @@ public class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics> {
                     }
                 }
             }
-        }else if (HydropowerConfig.IsChangedLineAlignment == 3)
+        }else if (HydropowerHelper.HydropowerConfig.IsChangedLineAlignment == 3)
         {
-            for (int i = 0; i < HydropowerConfig.ModelVectors.Count; i++)
+            for (int i = 0; i < HydropowerHelper.HydropowerConfig.ModelVectors.Count; i++)
             {
-                if (HydropowerConfig.ModelVectors[i].ModelId == item.Id)
+                if (HydropowerHelper.HydropowerConfig.ModelVectors[i].ModelId == item.Id)
                 {
                     index = i;
                     // Mode 3 sends every asset type to the ceiling and reshapes on any count
                     // mismatch.
                     baooardheight = CeilingHeight;
-                    changedVectors = HydropowerConfig.ModelVectors[i].ModelVectors;
+                    changedVectors = HydropowerHelper.HydropowerConfig.ModelVectors[i].ModelVectors;
                     if (changedVectors.Count == vectors.Count)
                     {
                         for (int j = 0; j < changedVectors.Count; j++)
@@ -160,11 +149,11 @@ public class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics> {
                     }
                 }
             }
-        } else if (HydropowerConfig.IsChangedLineAlignment == 4)
+        } else if (HydropowerHelper.HydropowerConfig.IsChangedLineAlignment == 4)
         {
-            for (int i = 0; i<HydropowerConfig.ModelVectors.Count; i++)
+            for (int i = 0; i<HydropowerHelper.HydropowerConfig.ModelVectors.Count; i++)
             {
-                if (HydropowerConfig.ModelVectors[i].ModelId == item.Id)
+                if (HydropowerHelper.HydropowerConfig.ModelVectors[i].ModelId == item.Id)
                 {
                     index = i;
                     // Same heights as mode 2, but only sockets are reshaped, floor-ward; other
@@ -177,7 +166,7 @@ public class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics> {
                     {
                         baooardheight = CeilingHeight;
                     }
-                    changedVectors = HydropowerConfig.ModelVectors[i].ModelVectors;
+                    changedVectors = HydropowerHelper.HydropowerConfig.ModelVectors[i].ModelVectors;
                     if (changedVectors.Count == vectors.Count)
                     {
                         for (int j = 0; j < changedVectors.Count; j++)
@@ -193,16 +182,16 @@ public class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics> {
                 }
             }
         }
-        else if (HydropowerConfig.IsChangedLineAlignment == 5)
+        else if (HydropowerHelper.HydropowerConfig.IsChangedLineAlignment == 5)
         {
             // Mode 5 sends every asset type to the floor.
             baooardheight = 0;
-            for (int i = 0; i < HydropowerConfig.ModelVectors.Count; i++)
+            for (int i = 0; i < HydropowerHelper.HydropowerConfig.ModelVectors.Count; i++)
             {
-                if (HydropowerConfig.ModelVectors[i].ModelId == item.Id)
+                if (HydropowerHelper.HydropowerConfig.ModelVectors[i].ModelId == item.Id)
                 {
                     index = i;
-                    changedVectors = HydropowerConfig.ModelVectors[i].ModelVectors;
+                    changedVectors = HydropowerHelper.HydropowerConfig.ModelVectors[i].ModelVectors;
                     if (changedVectors.Count == vectors.Count)
                     {
                         for (int j = 0; j < changedVectors.Count; j++)
@@ -227,7 +216,7 @@ public class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics> {
         }
         // Stores the result, so a second call with the same mode starts from the already reshaped
         // points.
-        HydropowerConfig.ModelVectors[index].ModelVectors = points1;
+        HydropowerHelper.HydropowerConfig.ModelVectors[index].ModelVectors = points1;
         return newVectors2;
     }
 

@@ -29,7 +29,7 @@ public class ModifyController : UIController
         // entered values.
         APIHelper.ModifyPassword(code,pwd,phone,(empty, status) =>
         {
-            if (status == HTTPStatus.SUCCESS)
+            if (status == HTTPStatus.OK)
             {
                 Singleton<UIManager>.Instance.BackUI();
                 Debug.Log("修改成功");
@@ -47,7 +47,7 @@ public class ModifyController : UIController
         // restored either way.
         APIHelper.ApplyAuthCode(phone, 3,(empty, status) =>
         {
-            if (status == HTTPStatus.SUCCESS)
+            if (status == HTTPStatus.OK)
             {
                 Debug.Log("发送成功");
                 (view as ModifyView).StartTimeCount();

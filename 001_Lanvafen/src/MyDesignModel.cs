@@ -176,7 +176,7 @@ public class MyDesignModel : Singleton<MyDesignModel>
 
     public void RecycelBin()
     {
-        UIManager.Instance.ShowUI(Lanvafen.MelvoVio.UIType.NewRecycleBinView);
+        UIManager.Instance.ShowUI(UIType.NewRecycleBinView);
     }
 
     public void SetStyle(GameObject go)

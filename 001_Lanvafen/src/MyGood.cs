@@ -166,7 +166,7 @@ public class MyGood : GoodBase, IDragHandler, IEndDragHandler, IBeginDragHandler
         // The cache is rebuilt on every language change; Add throws on a duplicate key, which the
         // source dictionaries, being dictionaries themselves, cannot produce.
         dicLauguageCache.Clear();
-        if (lauguageType == LauguageType.CN)
+        if (lauguageType == LauguageType.Chinese)
         {
             foreach (var item in Singleton<LanguageManager>.Instance.DicLauguageCache_CN)
             {

@@ -1171,7 +1171,7 @@ public class MyGoodView : ViewPresenter
         {
             foreach (var styleInfo in Singleton<UploadModelManager>.Instance.materialDto.Styles)
             {
-                string styleInfoJson = MJLitJson.JsonMapper.ToJson(styleInfo.Value);
+                string styleInfoJson = LitJson.JsonMapper.ToJson(styleInfo.Value);
                 ModelRedoHelper.styleInfoDict.Add(styleInfo.Key, styleInfoJson);
             }
         }

@@ -406,6 +406,41 @@ public partial class MyMathf {
         return new Vector2((left.x + right.x) * .5f, (left.y + right.y) * .5f);
     }
 
+    /// <summary>
+    /// Centre of the bounding box of vertex, with size set to the box's width and height.
+    /// </summary>
+    public static Vector2 CalMidVert(Vector2[] vertex, out Vector2 size) {
+        Vector2 min;
+        Vector2 max;
+        ExtremePoint(vertex, out min, out max);
+        size = new Vector2(max.x - min.x, max.y - min.y);
+        return new Vector2((min.x + max.x) * .5f, (min.y + max.y) * .5f);
+    }
+
+    /// <summary>
+    /// Corners of the axis-aligned bounding box of vertex: min holds the smallest x and y, max the
+    /// largest. vertex[0] is read first, so the array must not be empty.
+    /// </summary>
+    public static void ExtremePoint(Vector2[] vertex, out Vector2 min, out Vector2 max) {
+        min = vertex[0];
+        max = vertex[0];
+        for (int i = 1; i < vertex.Length; i++) {
+            min = new Vector2(Mathf.Min(min.x, vertex[i].x), Mathf.Min(min.y, vertex[i].y));
+            max = new Vector2(Mathf.Max(max.x, vertex[i].x), Mathf.Max(max.y, vertex[i].y));
+        }
+    }
+
+    /// <summary>
+    /// Rectangle of an area light whose diagonal is line (from line.x to line.y): position is its
+    /// middle; size.x and size.y are its extent along world x and z, the light being turned -90°
+    /// about x to face up; size.z is the height between the two ends.
+    /// </summary>
+    public static void AreaLight(MyVector2<Vector3> line, ref Vector3 size, ref Vector3 position) {
+        position = (line.x + line.y) * 0.5f;
+        Vector3 diagonal = line.y - line.x;
+        size = new Vector3(Mathf.Abs(diagonal.x), Mathf.Abs(diagonal.z), Mathf.Abs(diagonal.y));
+    }
+
 
 
     /// <summary>

@@ -1,5 +1,4 @@
 using Lanvafen;
-using Lanvafen.DataLite;
 using Lanvafen.MelvoVio.Models;
 using Lanvafen.HouseBox.Models;
 using System;

@@ -1,9 +1,5 @@
 using DG.Tweening;
 using Lanvafen.MelvoVio.Models;
-using PU3DCloud.Dll;
-using SP3DCloud.Dll;
-using SP3DCloud.Mgr;
-using SP3DCloud.Mgr.PanelMgr;
 using System;
 using System.Collections.Generic;
 using System.Linq;

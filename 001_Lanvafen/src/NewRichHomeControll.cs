@@ -121,7 +121,7 @@ public class NewRichHomeControll : UIController
             // Adds a LanguageItem component on every SetView call, so repeated view creation can
             // stack components on the same object.
             newRichHomeView.editText.gameObject.AddComponent<LanguageItem>();
-            City city = WebConfigHelper.HotCities.Find(c => c.Id == UserHelper.User.City);
+            Lanvafen.HouseBox.Models.City city = WebConfigHelper.HotCities.Find(c => c.Id == UserHelper.User.City);
             if (city != null)
             {
                 newRichHomeView.address.text = city.Name;

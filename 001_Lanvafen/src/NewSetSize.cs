@@ -4,9 +4,10 @@ using Lanvafen.MelvoVio;
 using Lanvafen.MelvoVio.Models;
 using Lanvafen.HouseBox;
 using Lanvafen.HouseBox.Models;
-using GarreLia;
+using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
+using IVector3 = Lanvafen.MelvoVio.Models.IVector3;
 
 public class NewSetSize : MonoBehaviour
 {

@@ -482,7 +482,7 @@ public class NewSingleDesignView : ViewPresenter, IBeginDragHandler, IDragHandle
 
         string cache_strBuildName = string.Empty;
 
-        City cache_modelCity = WebConfigHelper.HotCities.Find(c => c.Id == info.CityId);
+        Lanvafen.HouseBox.Models.City cache_modelCity = WebConfigHelper.HotCities.Find(c => c.Id == info.CityId);
 
         string str_CityName = "无";
         if (cache_modelCity != null)

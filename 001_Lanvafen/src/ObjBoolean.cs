@@ -1,6 +1,7 @@
 using UnityEngine;
 using Parabox.CSG;
 using ProBuilder2.MeshOperations;
+using ProBuilder2.Common;
 /// <summary>
 /// 创建boolean_union时使用并集运算 创建boolean_subtraction时使用差集运算 创建boolean_intersection时使用交集运算
 /// </summary>

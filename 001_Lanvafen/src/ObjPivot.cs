@@ -1,4 +1,5 @@
 using UnityEngine;
+using ProBuilder2.Common;
 
 /// <summary>
 /// 物体轴心点设置

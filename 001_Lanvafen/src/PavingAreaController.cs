@@ -12,6 +12,7 @@ using WELDAREX.Extand;
 using Color = UnityEngine.Color;
 using Math = System.Math;
 using Object = UnityEngine.Object;
+using IVector2 = Lanvafen.MelvoVio.Models.IVector2;
 
 /// <summary>
 /// 铺装区域控制器

@@ -384,7 +384,7 @@ public class PavingAreaManager : Singleton<PavingAreaManager>
                 // All queued offsets for the room are summed into one move.
                 offset += vector;
             }
-            Room room = HousePlanHelper.Plan.Rooms.Find(r => r.Id == item.Key);
+            Lanvafen.MelvoVio.Models.Room room = HousePlanHelper.Plan.Rooms.Find(r => r.Id == item.Key);
 
             attachId = "floor_" + item.Key;//有拼花则更改
             // State is set before each surface because VertexDragUpdate and UpdateMesh branch on
@@ -463,7 +463,7 @@ public class PavingAreaManager : Singleton<PavingAreaManager>
         }
     }
 
-    void VertexDragUpdate(Room room, string attachId)
+    void VertexDragUpdate(Lanvafen.MelvoVio.Models.Room room, string attachId)
     {
         List<PavingArea> areasInFace = HousePlanHelper.Plan.PavingAreas.FindAll(a => a.AttachId == attachId);
         List<PavingArea> addAreas = new List<PavingArea>();     //处理波打线
@@ -529,7 +529,7 @@ public class PavingAreaManager : Singleton<PavingAreaManager>
     /// <param name="area"></param>
     /// <param name="room"></param>
     /// <returns></returns>
-    PavingArea UpdateMesh(PavingArea area,Room room)
+    PavingArea UpdateMesh(PavingArea area,Lanvafen.MelvoVio.Models.Room room)
     {
         // Refreshes the generator's vertex list before moving individual vertices.
         PavingGenerator.Instance.UpdateAllVertexList(true);

@@ -1,6 +1,4 @@
-using ConfigHelper;
 using DG.Tweening;
-using Lanvafen.MelvoVio.ViewModels;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -268,7 +268,7 @@ public class PavingGenerator : Singleton<PavingGenerator>
 		AreaDraw.firstPaving = true;
 		if (State == AreaState.floor || State == AreaState.ceiling)
 		{
-			Room r = HousePlanHelper.Plan.Rooms.Find(room => room.Id == strs[1]);
+			Lanvafen.MelvoVio.Models.Room r = HousePlanHelper.Plan.Rooms.Find(room => room.Id == strs[1]);
 			if (r != null)
 			{
 				foreach (var region in r.WallSurfaces)

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Framework;
 using Lanvafen.MelvoVio.Models;
 using Lanvafen.HouseBox;
 using Lanvafen.HouseBox.Models;

@@ -671,7 +671,7 @@ public class PlanEffectController : UIController
     /// A null list leaves the current video items in place. Otherwise the list is rebuilt from
     /// scratch.
     /// </summary>
-    private void SetRecordContent(List<Navway> navways)
+    private void SetRecordContent(List<Lanvafen.HouseBox.Models.Navway> navways)
     {
         if (navways == null)
         {

@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Lanvafen.MelvoVio;
 using Lanvafen.MelvoVio.Models;
-using MJLitJson;
-using MJFramework;
+using LitJson;
 using System.Collections.Concurrent;
 using DG.Tweening;
 
@@ -228,7 +227,7 @@ public class PlanEffectModel : Singleton<PlanEffectModel> {
     /// <param name="imageSizeType"></param>
     public void CaptureCamera(EffectPicture pic, ImageSizeType imageSizeType = ImageSizeType.HD) {
         // 绘制状态不允许截图
-        if (LineDraw.State != DrawState.Normal) {
+        if (LineDraw.State != DrawState.none) {
             return;
         }
 

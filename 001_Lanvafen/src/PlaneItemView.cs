@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using SdkClient.Model.Result;
 using Lanvafen.MelvoVio.Models;
 
 /// <summary>

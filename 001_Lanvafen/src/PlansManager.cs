@@ -3,9 +3,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 using Lanvafen.MelvoVio.Models;
-using HousePlan.DesignScheme.Models;
 using TreeDataModel = Lanvafen.MelvoVio.Models.TreeDataModel;
-using HousePlan.Scripts.MenuButton;
 
 /// <summary>
 /// Owns every open HomePlan and routes UI events to the current plan, held in curplan. Most

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using Lanvafen.MelvoVio;
-using Lanvafen.MelvoVio.APIRequest;
 using Lanvafen.MelvoVio.Models;
 using UnityEngine;
 using UnityEngine.Events;

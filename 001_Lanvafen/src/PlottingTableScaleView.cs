@@ -1,6 +1,5 @@
 using DG.Tweening;
 using Lanvafen.MelvoVio.Models;
-using Lanvafen.MelvoVio.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 

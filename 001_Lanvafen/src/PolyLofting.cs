@@ -1,9 +1,6 @@
-using BrimeZo.DataCenter;
-using BrimeZo.Structs;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using VoxelBusters.CoreLibrary;
 
 public class PolyLofting : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ConfigurationSpace;
 using UnityEngine.UI;
 
 /// <summary>

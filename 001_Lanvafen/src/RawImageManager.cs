@@ -4,26 +4,6 @@ using UnityEngine.Networking;
 using UnityEngine.UI;
 
 /// <summary>
-/// Tags that group loaded textures, so that each group can be freed together later.
-/// </summary>
-public enum RawImageFlag
-{
-    //切换Rich和Pure首页清除缓存
-    HomeViewTex = 1,
-    //切界面清择缓存
-    ChangeUiTex = 2,
-
-    //切Viewer页清除缓存
-    ViewerPageWithin,
-
-    ArtworkControllerTex,
-    ContactListViewTex,
-    ChatViewTex,
-    OtherGenderDesignHomePage,
-    InspirationController
-}
-
-/// <summary>
 /// Loads images into RawImages with placeholders and remembers each path under a flag so the
 /// textures can be freed by group.
 /// </summary>
@@ -94,13 +74,13 @@ public class RawImageManager : Singleton<RawImageManager>
     /// <param name="rawImage">需要设置的RawImage</param>
     /// <param name="avatar">是否是头像</param>
     /// <param name="callback">回调</param>
-    public void SetRawImage(RawImageFlag flag, string path, RawImage rawImage, bool avatar = false, System.Action callback = null, PlaceHolderType placeholderType = PlaceHolderType.X1x1)
+    public void SetRawImage(RawImageFlag flag, string path, RawImage rawImage, bool avatar = false, System.Action callback = null, PlaceHolderType placeHolderType = PlaceHolderType.X1x1)
     {
         if (!avatar)
         {
             if (string.IsNullOrEmpty(path))
             {
-                rawImage.texture = NoTexture(placeholderType);
+                rawImage.texture = NoTexture(placeHolderType);
             }
             else
             {
@@ -117,7 +97,7 @@ public class RawImageManager : Singleton<RawImageManager>
                     }
 
                     CacheTex(flag, path);
-                }, placeholderType: placeholderType];
+                }, placeholderType: placeHolderType];
             }
         }
         else

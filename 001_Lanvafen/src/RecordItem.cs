@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Lanvafen.MelvoVio.Models;
+using Lanvafen.HouseBox.Models;
 
 /// <summary>
 /// A recorded walkthrough route in the list; hovering previews its nodes through the manager.
@@ -47,7 +48,7 @@ public class RecordItem : MonoBehaviour
 
     void RenderItemMouseEnter(GameObject obj)
     {
-        PlanEffectManager.Instance.CreateRecordingItem(navway.Nodes);
+        PlanEffectManager.Instance.CreateRecordingItem(navway.Nodes.ConvertAll(n => new NavNode { Position = n }));
         obj.GetComponent<Image>().enabled = true;
     }
 

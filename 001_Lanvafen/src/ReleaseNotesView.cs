@@ -1,8 +1,6 @@
 using DG.Tweening;
 using Lanvafen.MelvoVio.Models;
 using UnityEngine.UI;
-using Lanvafen.MelvoVio.Utility;
-using UIWidgets;
 using UnityEngine;
 
 public class ReleaseNotesView : ViewPresenter

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ThreeD;
 /// <summary>
 /// 渲染图片
 /// </summary>

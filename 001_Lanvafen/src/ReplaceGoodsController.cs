@@ -1,7 +1,5 @@
 using DG.Tweening;
 using Lanvafen.MelvoVio.Models;
-using Lanvafen.MelvoVio.Datas;
-using Lanvafen.MelvoVio.Models.Datas;
 using Lanvafen.HouseBox;
 using Lanvafen.HouseBox.Models;
 using System.Collections.Generic;
@@ -80,9 +78,9 @@ public class ReplaceGoodsController : UIController
         replaceGoodsView.styleFilterBox.FillItem(WebConfigHelper.GetCategory(AssetHelper.GetAssetAttribute(id).Category), replaceGoodsView.privateTg.isOn, ActionHandler);
         // Textures of the previous list are released before the new request goes out.
         Singleton<JoinGoodsModel>.Instance.ReleaseTexture();
-        APIHelper.GetAssetItems(AssetHelper.GetAssetAttribute(id).Category, 1, 16, keyword, TransformFileter(filterDict), TransformFileter(stylefilterDict), spaceID, tag, string.Empty, WebConfigHelper.GetLibraryTypeId(Lanvafen.HouseBox.LibraryType.Goods), -1, -1, (list, status) =>
+        APIHelper.GetAssetItems(AssetHelper.GetAssetAttribute(id).Category, 1, 16, keyword, TransformFileter(filterDict), TransformFileter(stylefilterDict), spaceID, tag, string.Empty, WebConfigHelper.GetLibraryTypeId(LibraryType.Goods), -1, -1, (list, status) =>
         {
-            if (status == Lanvafen.HouseBox.HTTPStatus.Sucess && list != null)
+            if (status == HTTPStatus.OK && list != null)
             {
                 // list.Count is the total the server reports, not the size of this page;
                 // FillCurScrollView gets both.
@@ -215,9 +213,9 @@ public class ReplaceGoodsController : UIController
     /// </summary>
     private void Collect()
     {
-        APIHelper.GetFavoriteAssets(AssetHelper.GetAssetAttribute(id).Category, 1, 16, keyword, brandId, TransformFileter(filterDict), TransformFileter(stylefilterDict), string.Empty, 0, string.Empty, WebConfigHelper.GetLibraryTypeId(Lanvafen.HouseBox.LibraryType.Goods), (list, status) =>
+        APIHelper.GetFavoriteAssets(AssetHelper.GetAssetAttribute(id).Category, 1, 16, keyword, brandId, TransformFileter(filterDict), TransformFileter(stylefilterDict), string.Empty, 0, string.Empty, WebConfigHelper.GetLibraryTypeId(LibraryType.Goods), (list, status) =>
         {
-            if (status == Lanvafen.HouseBox.HTTPStatus.Sucess && list != null)
+            if (status == HTTPStatus.OK && list != null)
             {
                 if (list.Count == 0)
                 {
@@ -350,9 +348,9 @@ public class ReplaceGoodsController : UIController
     {
         if (replaceGoodsView.collectionTg.isOn)
         {
-            APIHelper.GetFavoriteAssets(AssetHelper.GetAssetAttribute(id).Category, replaceGoodsView.supScrollView.CurPage, 16, keyword, brandId, TransformFileter(filterDict), TransformFileter(stylefilterDict), string.Empty, 0, string.Empty, WebConfigHelper.GetLibraryTypeId(Lanvafen.HouseBox.LibraryType.Goods), (list, status) =>
+            APIHelper.GetFavoriteAssets(AssetHelper.GetAssetAttribute(id).Category, replaceGoodsView.supScrollView.CurPage, 16, keyword, brandId, TransformFileter(filterDict), TransformFileter(stylefilterDict), string.Empty, 0, string.Empty, WebConfigHelper.GetLibraryTypeId(LibraryType.Goods), (list, status) =>
             {
-                if (status == Lanvafen.HouseBox.HTTPStatus.Sucess && list != null)
+                if (status == HTTPStatus.OK && list != null)
                 {
                     // Keys keep running: with 16 items held, the next page is stored at keys
                     // 16..31.
@@ -370,11 +368,11 @@ public class ReplaceGoodsController : UIController
         }
         else
         {
-            APIHelper.GetAssetItems(AssetHelper.GetAssetAttribute(id).Category, replaceGoodsView.supScrollView.CurPage, 16, keyword, TransformFileter(filterDict), TransformFileter(stylefilterDict), spaceID, tag, string.Empty, WebConfigHelper.GetLibraryTypeId(Lanvafen.HouseBox.LibraryType.Goods), -1, -1, (list, status) =>
+            APIHelper.GetAssetItems(AssetHelper.GetAssetAttribute(id).Category, replaceGoodsView.supScrollView.CurPage, 16, keyword, TransformFileter(filterDict), TransformFileter(stylefilterDict), spaceID, tag, string.Empty, WebConfigHelper.GetLibraryTypeId(LibraryType.Goods), -1, -1, (list, status) =>
             {
                 // Unlike the favourites branch, an empty catalogue page adds nothing and leaves
                 // CurCount as it is.
-                if (status == Lanvafen.HouseBox.HTTPStatus.Sucess && list != null && list.Count != 0)
+                if (status == HTTPStatus.OK && list != null && list.Count != 0)
                 {
                     int startIndex = Singleton<JoinGoodsModel>.Instance.goodsItemDict.Count;
 

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
-using zxing.common.detector;
 using WELDAREX;
 using Object = UnityEngine.Object;
-using Polygon;
 using WELDAREX.Extand;
 
 /// <summary>
@@ -192,7 +190,7 @@ public class Room
     {
         Sides.Add(side);
         WallIds.Add(side.wpm.id);
-        House.Wall.WALL wp = ISingleton<PlansManager>.Instance.curplan.housetype.FindWall(side.wpm.id);
+        WALL wp = ISingleton<PlansManager>.Instance.curplan.housetype.FindWall(side.wpm.id);
         (wp as House.Wall.WinDoorWall).SetRoomid(roomname);
 
         wp.inside = GetInnerSide4(side);
@@ -747,6 +745,8 @@ public class Area
     public float _width = 0f;
     public float _height = 0f;
     public float _area;
+    public Vector3 center { get { return _center; } }
+    public Vector3 Size { get { return _size; } }
 
     public Area()
     {

@@ -1,5 +1,3 @@
-using DataModel;
-using Lanvafen.MelvoVio.Framework.FarseerPhysics.Common;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -7,7 +5,6 @@ using UnityEngine;
 using WELDAREX.Extand;
 using Lanvafen.MelvoVio.Models;
 using Newtonsoft.Json.Linq;
-using Lanvafen.MelvoVio.Service;
 
 public class RoomsManager 
 {//室内空间块
@@ -702,6 +699,10 @@ public enum CameraView
     BlankView,
     ScreenShotView,
 }
+/// <summary>
+/// Three-way state of the Constraint button, derived from how many of the length, width and height
+/// lock toggles are on.
+/// </summary>
 public enum ConstraintState
 {
     UnCheck,
@@ -839,7 +840,7 @@ public enum Foundmode
 public delegate void GlobleCallBack();
 public enum HTTPStatus
 {
-    OK, Error, Abort
+    OK, Error, Abort, Success = OK
 }
 public delegate void HighlightingEventHandler(bool state, bool zWrite);
 public enum HotKeyType
@@ -941,6 +942,10 @@ public interface ISelect
     void UnSelect();
     void Select();
 }
+/// <summary>
+/// A reversible edit. Keyframe false means the step is grouped with the keyframe step that follows
+/// it.
+/// </summary>
 public interface IStep
 {
 
@@ -1013,7 +1018,9 @@ public enum ItemType
     //硬装配件
     im_fittings,
     //水电产品
-    im_surface
+    im_surface,
+    //no item is created with these two; the checks that name them never match
+    im_model, im_normal
 
 }
 public enum LauguageType
@@ -1096,7 +1103,7 @@ public enum ObjBehaviour
     /// Modelling is pinned to 22, leaving 20 and 21 unused; SizeLine, CoordinateXYZ and Create
     /// follow as 23 to 25.
     /// </summary>
-    None, Remove, Rotate, Face, Mirror, Replace, Copy, Switch, Closeup, Buy, More, Scale, Light, Trans, Paving, Group, UnGroup, ChangeStyle, Addon, ChangeAddOnsStyle, Modelling = 22, SizeLine, CoordinateXYZ, Create
+    None, Remove, Rotate, Face, Mirror, Replace, Copy, Switch, Closeup, Buy, More, Scale, Light, Trans, Paving, Group, UnGroup, ChangeStyle, Addon, ChangeAddOnsStyle, Modelling = 22, SizeLine, CoordinateXYZ, Create, Save, Undo, ChangeRoom
 }
 
 public delegate void ObjectBehaviour<T>(Behaviour behaviour, T result);
@@ -1156,7 +1163,12 @@ public enum PolyModelEventType
 }
 public enum PolygonType
 {
-    Builder, Lofting
+    Builder, Lofting,
+    // Shape codes kept in LowPoly.Type (see LowPoly.LowPolyType): primitives below 100, 0 being a
+    // saved custom mesh; lofts from 100 on, as BuiderModelController's numeric cases read them.
+    Custom = 0, Cube, Stair, Prism, Cylinder, Pipe, Cone, Arch, Icosphere, Torus, Plylinder = Cylinder, Sphere = Icosphere,
+    LoftBase8000 = 100, LoftingRect = 101, LoftingTemplet1 = 201, LoftingTemplet2 = 301, LoftingTemplet3 = 401,
+    LoftingTemplet4 = 501, LoftingTemplet5 = 601, LoftingTempletCuston = 999
 }
 [Serializable]
 public enum PostionType
@@ -1184,6 +1196,9 @@ public enum Quality
     High,
     VeryHigh
 }
+/// <summary>
+/// Tags that group loaded textures, so that each group can be freed together later.
+/// </summary>
 public enum RawImageFlag
 {
     None, Goods, Plan, Avatar, banner, lacunch, HomeLogo, Picture, CopyPic, Paving,
@@ -1256,7 +1271,7 @@ public enum SelectType
 [Serializable]
 public enum ShowType
 {
-    Click, Auto, Invok, InOut
+    Click, Auto, Invok, InOut, None, OnClick = Click
 }
 public enum SizeLineType
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Com.TormeTo.Render;
+using Lanvafen.HouseBox;
 
 public class ScreenShotController : UIController
 {

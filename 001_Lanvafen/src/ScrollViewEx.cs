@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Framework;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

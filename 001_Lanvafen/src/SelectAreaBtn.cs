@@ -177,7 +177,7 @@ public class SelectAreaBtn : ViewPresenter
             {
                 if (i < count)
                 {
-                    CreateToggle(citys[i]);
+                    CreateToggle((Lanvafen.MelvoVio.Models.City)citys[i]);
                 }
             }
         }

@@ -118,7 +118,7 @@ public class SelectBrand : MonoBehaviour {
                 // Only an exact name match gets a real id; otherwise the typed name is kept with
                 // id -1.
                 APIHelper.GetBrands(brandInputField.text, (List<Brand> list,HTTPStatus status)=> {
-                    if(status == HTTPStatus.SUCCESS)
+                    if(status == HTTPStatus.OK)
                     {
                         //查找符合的品牌
                         Brand model = list.Find(x => x.Name == brandInputField.text);
@@ -159,7 +159,7 @@ public class SelectBrand : MonoBehaviour {
                     return;
                 }
                 APIHelper.GetBrands(brandInputField.text, (List<Brand> list, HTTPStatus status) => {
-                    if (status == HTTPStatus.SUCCESS)
+                    if (status == HTTPStatus.OK)
                     {
                         //查找符合的品牌
                         Brand model = list.Find(x => x.Name == brandInputField.text);
@@ -318,7 +318,7 @@ public class SelectBrand : MonoBehaviour {
         {
             //网络请求数据
             APIHelper.GetBrands(brandInputField.text, (List<Brand> list, HTTPStatus status) => {
-                if (status == HTTPStatus.SUCCESS)
+                if (status == HTTPStatus.OK)
                 {
                     if (list == null || list.Count == 0)
                     {
@@ -396,7 +396,7 @@ public class SelectBrand : MonoBehaviour {
 
             //从网络请求数据
             APIHelper.GetBrands(value, (List<Brand> list, HTTPStatus status) => {
-                if (status == HTTPStatus.SUCCESS)
+                if (status == HTTPStatus.OK)
                 {
                     CreateBrands(list);
                 }

@@ -214,7 +214,7 @@ public class SelectStyleAttributes : MonoBehaviour {
     /// </summary>
     private void GetAttributes(int type, int categoryID)
     {
-        attriButeInfos.Clear();
+        this.attriButeInfos.Clear();
         atriButeInfos.Clear();
         Category category = WebConfigHelper.Category.Categorys.Find(m => m.Id == categoryID);
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using Lanvafen.MelvoVio.Models;
-using Lanvafen.MelvoVio.APIHelper;
-using Lanvafen.MelvoVio.StringHelper;
 
 /// <summary>
 /// 设置楼层高度

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Lanvafen.MelvoVio.StringHelper;
 using Lanvafen.MelvoVio.Models;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Lanvafen.MelvoVio.Models;
-using Lanvafen.MelvoVio.APIHelper;
-using Lanvafen.MelvoVio.StringHelper;
+using Lanvafen.MelvoVio;
 
 /// <summary>
 /// 修改密码

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Lanvafen.HouseBox.Models;
-using Lanvafen.HouseBox.APIHelper;
-using Lanvafen.HouseBox.StringHelper;
+using Lanvafen.HouseBox;
 
 /// <summary>
 /// 设置手机

@@ -66,7 +66,7 @@ public class SetSunView : ViewPresenter, IPointerDownHandler
 
     void Update()
     {
-        if (LineDraw.State != LineState.None)
+        if (LineDraw.State != DrawState.none)
             return;
 
         // A drag starts only once the pointer moves more than 1 pixel from where it went down.
@@ -84,7 +84,7 @@ public class SetSunView : ViewPresenter, IPointerDownHandler
             lastMouseDownPos = Input.mousePosition;
             if (Input.GetMouseButtonUp(0))
             {
-                if (LineDraw.State==LineState.None)
+                if (LineDraw.State==DrawState.none)
                 {
                     drag = false;
                     EventDispatcher.TriggerEvent(MyEventType.UpdateSun, (Vector2)HousePlanHelper.Plan.SunLight.Position);
@@ -133,7 +133,7 @@ public class SetSunView : ViewPresenter, IPointerDownHandler
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        if (LineDraw.State != LineState.None)
+        if (LineDraw.State != DrawState.none)
             return;
 
         tipGroup.gameObject.SetActive(true);

@@ -4,8 +4,6 @@ using System.IO;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using System.Diagnostics;
-using Lanvafen.HouseBox.APIHelper;
-using Lanvafen.HouseBox.StringHelper;
 
 public class SettingView : PersonalNextView
 {

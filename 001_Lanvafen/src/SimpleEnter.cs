@@ -24,7 +24,7 @@ public class SimpleEnter : MonoBehaviour
         // Throws if the file is absent; this demo has no fallback for it.
         string planString = System.IO.File.ReadAllText(path);
 
-        Lanvafen.MelvoVio.Models.HousePlan plan = MJLitJson.JsonMapper.ToObject<Lanvafen.MelvoVio.Models.HousePlan>(planString);
+        Lanvafen.MelvoVio.Models.HousePlan plan = LitJson.JsonMapper.ToObject<Lanvafen.MelvoVio.Models.HousePlan>(planString);
         Lanvafen.MelvoVio.Models.HousePlanInfo info = new Lanvafen.MelvoVio.Models.HousePlanInfo();
 
         HousePlanHelper.Create(info, plan);

@@ -3,11 +3,9 @@ using Lanvafen.MelvoVio.Models;
 using Lanvafen.HouseBox;
 using Lanvafen.HouseBox.Models;
 using System;
-using UI;
-using UI.Language;
 using UnityEngine;
 using UnityEngine.UI;
-using Vive;
+using IVector3 = Lanvafen.MelvoVio.Models.IVector3;
 /// <summary>
 /// Panel showing one product's picture, name, size and brand, plus a strip of style variants;
 /// dragging or clicking the picture either hands the goods to the scene directly or spawns a drag

@@ -1,4 +1,4 @@
-using MJLitJson;
+using LitJson;
 using System;
 using System.IO;
 using System.Text;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Lanvafen.MelvoVio.HttpHelper;
 using Lanvafen.HouseBox.Models;
 using UnityEngine;
 using UnityEngine.UI;

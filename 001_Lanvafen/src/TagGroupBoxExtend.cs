@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
 using Lanvafen.MelvoVio.Models;
-using Lanvafen.MelvoVio.Enums;
 using Lanvafen.MelvoVio;
 
 /// <summary>

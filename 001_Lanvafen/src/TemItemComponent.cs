@@ -1,8 +1,7 @@
-using HomeLiving;
-using Parameter;
 using UnityEngine;
 using WELDAREX.Extand;
 using System.IO.Compression;
+using WELDAREX;
 
 /// <summary>
 /// 临时模型控制类，特性如下：

@@ -1,7 +1,6 @@
 using Lanvafen.HouseBox.Models;
 using System;
 using System.Collections.Generic;
-using UI.Language;
 using UnityEngine;
 using UnityEngine.UI;
 

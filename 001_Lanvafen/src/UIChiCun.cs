@@ -4,7 +4,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using System;
 using Lanvafen.MelvoVio.Models;
-using Lanvafen.MelvoVio.ThreeDim.Proto;
 using UObject = UnityEngine.Object;
 
 public class UIChiCun : MonoBehaviour

@@ -3,6 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using UnityEngine.EventSystems;
+using Lanvafen.MelvoVio;
+using Lanvafen.HouseBox;
 
 public class UIManager : Singleton<UIManager>
 {
@@ -13,7 +15,7 @@ public class UIManager : Singleton<UIManager>
 	public Transform uiTop;
 	public Camera uiCamera;
 	public Transform eventSystem;
-	public UIType currentUI = UIType.Null; //当前activeInHierarchy状态的ui
+	public UIType currentUI = UIType.None; //当前activeInHierarchy状态的ui
 	public string picturePath;
     public string uiPath = "NewUI/";
     private string spritePath = "Sprites/";
@@ -294,11 +296,11 @@ public class UIManager : Singleton<UIManager>
     }
 
     /// <param name="args">params object[] 保留字段，只提供显示单一类别的 ui，不提供刷新</param>
-    public void ShowUI(UIType type, Action callback, params object[] args)
+    public void ShowUI(UIType type, Action callback = null, params object[] args)
     {
         if (uiControllerDic.ContainsKey(type) && uiControllerDic[type] != null)
         {
-            if (currentUI != UIType.Null && currentUI != type) //把父view参数传出去
+            if (currentUI != UIType.None && currentUI != type) //把父view参数传出去
             {
                 uiControllerDic[type].preUI = currentUI;
             }
@@ -459,9 +461,9 @@ public class UIManager : Singleton<UIManager>
 	public void BackUI(params object[] args)
 	{
 
-        if (currentUI == UIType.Null || uiControllerDic[currentUI] == null)
+        if (currentUI == UIType.None || uiControllerDic[currentUI] == null)
             return;
-        if (uiControllerDic[currentUI].preUI == UIType.Null)
+        if (uiControllerDic[currentUI].preUI == UIType.None)
             return;
 
         // preUI is read before DestroyUI, because DestroyUI moves currentUI back to that same

@@ -16,7 +16,7 @@ public static class UIUtility
         eventData.position = Input.mousePosition;
         EventSystem.current.RaycastAll(eventData, raycastResults);
     }
-    public static bool IsHitUI(Transform ui,Action trueAction,Action falseAction)
+    public static bool IsHitUI(Transform ui,Action trueAction = null,Action falseAction = null)
     {
         List<RaycastResult> raycastResults;
         GetRaycastResults(out raycastResults);
@@ -79,7 +79,7 @@ public static class UIUtility
             falseAction();
 		return null;
     }
-    public static void CheckItem(int count, GameObject initObj, Transform parent, Action<GameObject> action)
+    public static void CheckItem(int count, GameObject initObj, Transform parent, Action<GameObject> action = null)
     {
         // Negative counts are treated as 0, which removes all the children.
         if (count < 0)

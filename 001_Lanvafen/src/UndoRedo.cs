@@ -3,16 +3,6 @@ using System.Collections.Generic;
 using Lanvafen.MelvoVio.Models;
 using UnityEngine;
 
-/// <summary>
-/// A reversible edit. Keyframe false means the step is grouped with the keyframe step that follows
-/// it.
-/// </summary>
-public interface IStep {
-    void Forward();
-    void Rollback();
-    bool Keyframe();
-}
-
 public class UndoRedo {
     private Stack<IStep> _history = new Stack<IStep>();
     private Stack<IStep> _forward = new Stack<IStep>();

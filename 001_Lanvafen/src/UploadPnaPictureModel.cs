@@ -58,7 +58,7 @@ public class UploadPnaPictureModel : Singleton<UploadPnaPictureModel>
              HousePlanHelper.Plan.Id, picInfo.RoomId, picInfo.Name, picInfo.Description, picInfo.Position.ToString(), picInfo.Angle.ToString(), fileData, 1, type, -1, pixel,
              (p, state) =>
              {
-                 Debug.Log(MJLitJson.JsonMapper.ToJson(p));
+                 Debug.Log(LitJson.JsonMapper.ToJson(p));
                  Debug.Log("上传成功");
                  addPmoAction(p);
 

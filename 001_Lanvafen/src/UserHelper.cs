@@ -1,4 +1,3 @@
-using Com.Zaldelor.HouseBox.Models;
 using Lanvafen.MelvoVio.Models;
 using Lanvafen.HouseBox;
 using Lanvafen.HouseBox.Models;

@@ -1,5 +1,4 @@
 using Lanvafen.MelvoVio.Models;
-using Lanvafen.MelvoVio.Renderer;
 using UnityEngine;
 using Vertex = Lanvafen.MelvoVio.Models.Vertex;
 

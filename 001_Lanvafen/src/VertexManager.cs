@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Lanvafen.MelvoVio.Renderer;
 using UnityEngine;
 using Vertex = Lanvafen.MelvoVio.Models.Vertex;
 using DG.Tweening;

@@ -45,7 +45,7 @@ public class WallControlView : MonoBehaviour, IControlView
         heightGroup = this.transform.Find("Height").GetComponent<CanvasGroup>();
 
         // 初始化ToggleType
-        if (wall.Type == WallType.Height)
+        if (wall.Type == (int)WallType.WallShort)
         {
             // Height is editable only for low walls; other types show it dimmed to 0.3 alpha and
             // locked.
@@ -55,7 +55,7 @@ public class WallControlView : MonoBehaviour, IControlView
         }
         else
         {
-            if (wall.Type == WallType.Bearing)
+            if (wall.Type == (int)WallType.WallMain)
             {
                 bearingWallToggle.isOn = true;
             }
@@ -75,14 +75,14 @@ public class WallControlView : MonoBehaviour, IControlView
                     bearingWallToggle.isOn = false;
                 }
                 // 打开矮墙编辑
-                ViewHelper.Execute("Type", (int)WallType.Height);
+                ViewHelper.Execute("Type", (int)WallType.WallShort);
                 heightGroup.DOFade(1, .5f).Play();
                 heightGroup.interactable = true;
             }
             else
             {
                 // 关闭矮墙编辑
-                ViewHelper.Execute("Type", (int)WallType.Default);
+                ViewHelper.Execute("Type", (int)WallType.Wall);
                 heightGroup.DOFade(.3f, .5f).Play();
                 heightGroup.interactable = false;
             }
@@ -100,12 +100,12 @@ public class WallControlView : MonoBehaviour, IControlView
                     lowWallToggle.isOn = false;
                 }
                 // 打开承重墙编辑
-                ViewHelper.Execute("Type", (int)WallType.Bearing);
+                ViewHelper.Execute("Type", (int)WallType.WallMain);
             }
             else
             {
                 // 关闭承重墙编辑
-                ViewHelper.Execute("Type", (int)WallType.Default);
+                ViewHelper.Execute("Type", (int)WallType.Wall);
             }
         });
 

@@ -38,14 +38,14 @@ public class WallFace
     }
 
     /// <summary>
-    /// WallFace_Top maps to the front vertices and material; every other type maps to the back.
+    /// FR maps to the front vertices and material; every other type maps to the back.
     /// </summary>
     public void Init(WALL _wall, WallFaceType type)
     {
         this.ownwall = _wall;
         this.wallid = _wall.wpm.id;
         this.facetype = type;
-        if (type == WallFaceType.WallFace_Top)
+        if (type == WallFaceType.FR)
         {
             facemat = _wall.GetMaterial(_wall.wall, "FR (Instance)");
             // This keeps a reference to the wall's own list, not a copy.

@@ -79,7 +79,7 @@ public class WallItem : BaseItemComponent
         item.itemid = Common.SetID();
         item.CreateItem(item.itempath,true);
         
-        curcommand.Decitem = item;
+        (curcommand as Command).Decitem = item;
 
     }
     void SetTexture(Vector3 _scale)

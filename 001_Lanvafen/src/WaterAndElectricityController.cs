@@ -2,7 +2,6 @@ using UnityEngine.UI;
 using UnityEngine;
 using Lanvafen.MelvoVio.Models;
 using System.Collections.Generic;
-using Lanvafen.MelvoVio.UI;
 
 /// <summary>
 /// FileName:WaterAndElectricityController.cs

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.IO;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 using ICSharpCode.SharpZipLib.Zip;
 
 /// <summary>
@@ -14,7 +14,7 @@ public static class ZipUtility
 
 	static ZipUtility()
 	{
-		ZipConstants.DefaultCodePage = Encoding.Default.CodePage;
+		ZipStrings.CodePage = Encoding.Default.CodePage;
 	}
 
 	#endregion
@@ -116,6 +116,7 @@ public static class ZipUtility
 				if (file.Exists)
 					file.Delete();
 
+				file.Directory.Create();
 				fileStream = file.Create();
 
 				int size = 2048;
@@ -179,7 +180,7 @@ public static class ZipUtility
 				FileStream fileStream = File.OpenRead(file);
 				byte[] buffer = new byte[fileStream.Length];
 				fileStream.Read(buffer, 0, buffer.Length);
-				string tempFile = file.Substring(sourceFilePath.LastIndexOf("\\") + 1);
+				string tempFile = file.Substring(sourceFilePath.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 				ZipEntry entry = new ZipEntry(tempFile);
 				entry.CompressionMethod = CompressionMethod.Stored;
 				entry.DateTime = DateTime.Now;

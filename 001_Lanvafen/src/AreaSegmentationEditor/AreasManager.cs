@@ -58,7 +58,7 @@ namespace AreaSegmentationEditor
             if(names.Length == 2)
             {
                 // If no room has this Id, no points are collected.
-                Room uiRoom = HousePlanHelper.Plan.Rooms.Find(r => r.Id == names[1]);
+                Lanvafen.MelvoVio.Models.Room uiRoom = HousePlanHelper.Plan.Rooms.Find(r => r.Id == names[1]);
                 if(uiRoom != null)
                 {
                     foreach (var item in uiRoom.WallSurfaces)

@@ -152,6 +152,7 @@ namespace CAD
                 if (findWallWidth)
                 {
                     SingleWall wall = new SingleWall();
+                    wall.width = distance;
                     // If the start of line i is nearer the start of line i+1, the lines run the
                     // same way and starts are paired. If it is nearer the end, start pairs with
                     // end. When both distances are equal, neither branch sets positions, yet the

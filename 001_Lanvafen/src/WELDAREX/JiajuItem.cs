@@ -1,4 +1,3 @@
-using Area;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

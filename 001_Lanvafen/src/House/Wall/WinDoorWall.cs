@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using WELDAREX.Extand;
-using XMPreferences;
+using WELDAREX;
 
 namespace House.Wall
 {

@@ -6,7 +6,6 @@ namespace Lanvafen.MelvoVio
     using System;
     using Lanvafen.HouseBox;
     using Lanvafen.HouseBox.Models;
-    using CYLARIO.NORTABEX.MDM;
     using UnityEngine.SceneManagement;
 
     public class ModelDisplayController : UIController

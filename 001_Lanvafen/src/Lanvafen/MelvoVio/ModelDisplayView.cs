@@ -5,7 +5,6 @@ namespace Lanvafen.MelvoVio
     using UnityEngine.Events;
     using System;
     using System.Collections.Generic;
-    using CYLARIO.NORTABEX.MDM;
 
     /// <summary>
     /// Model preview: moves the target onto the Goods layer while shown and opens the model for

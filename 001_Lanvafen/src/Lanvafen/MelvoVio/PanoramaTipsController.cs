@@ -5,9 +5,6 @@ namespace Lanvafen.MelvoVio
     using UnityEngine.UI;
     using UnityEngine.Events;
     using UnityEngine.SceneManagement;
-    using zxing;
-    using zxing.common;
-    using Qrcode.Encoder;
 
     /// <summary>
     /// Share dialog: shows a QR code for a panorama or a picture and sends it to an account with an

@@ -1,5 +1,4 @@
 using UnityEngine;
-using WELDAREX.Collision;
 
 namespace WELDAREX.Extand
 {

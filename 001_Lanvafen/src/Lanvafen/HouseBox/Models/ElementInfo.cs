@@ -1,3 +1,4 @@
+using Lanvafen.MelvoVio.Models;
 namespace Lanvafen.HouseBox.Models
 {
     /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using Lanvafen.MelvoVio.Models;
 
 namespace Lanvafen.HouseBox.Models
 {

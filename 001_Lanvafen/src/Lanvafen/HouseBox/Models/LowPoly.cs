@@ -33,6 +33,19 @@ namespace Lanvafen.HouseBox.Models
         #endregion
 
         #region Methods
+        /// <summary>
+        /// The values of Type: the shape codes of PolygonType under the names the builder uses.
+        /// </summary>
+        public static class LowPolyType
+        {
+            public const int NONE = (int)PolygonType.Custom, CUBE = (int)PolygonType.Cube, STAIR = (int)PolygonType.Stair,
+                PRISM = (int)PolygonType.Prism, CYLINDER = (int)PolygonType.Cylinder, PIPE = (int)PolygonType.Pipe,
+                CONE = (int)PolygonType.Cone, ARCH = (int)PolygonType.Arch, ICOSPHERE = (int)PolygonType.Icosphere,
+                TORUS = (int)PolygonType.Torus, BASE = (int)PolygonType.LoftBase8000, RECT = (int)PolygonType.LoftingRect,
+                TEMPLET1 = (int)PolygonType.LoftingTemplet1, TEMPLET2 = (int)PolygonType.LoftingTemplet2,
+                TEMPLET3 = (int)PolygonType.LoftingTemplet3, TEMPLET4 = (int)PolygonType.LoftingTemplet4,
+                TEMPLET5 = (int)PolygonType.LoftingTemplet5, CUSTON = (int)PolygonType.LoftingTempletCuston;
+        }
         #endregion
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Lanvafen.MelvoVio.Models;
 
 namespace Lanvafen.HouseBox.Models
 {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Lanvafen.HouseBox.Models;
 
 namespace Lanvafen.MelvoVio.Models
 {

@@ -1,6 +1,7 @@
 using Lanvafen.MelvoVio;
 using System.Collections.Generic;
 using UnityEngine;
+using Lanvafen.HouseBox.Models;
 
 namespace Lanvafen.MelvoVio.Models
 {

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace Lanvafen.MelvoVio.Models
 {
     /// <summary>
@@ -89,6 +91,23 @@ namespace Lanvafen.MelvoVio.Models
         {
             set { endvertex = value; }
             get { return endvertex; }
+        }
+
+        /// <summary>
+        /// Middle of the wall on the ground plane (2D X/Y become x/z), from the resolved end
+        /// vertices, so StartVertex and EndVertex must be set.
+        /// </summary>
+        public Vector3 GetPos()
+        {
+            return (StartVertex.Data.ToV3() + EndVertex.Data.ToV3()) * 0.5f;
+        }
+
+        /// <summary>
+        /// Distance between the resolved end vertices.
+        /// </summary>
+        public float GetLength()
+        {
+            return Vector3.Distance(StartVertex.Data.ToV3(), EndVertex.Data.ToV3());
         }
     }
 }

@@ -1,0 +1,134 @@
+// Stand-in for DOTween (DG.Tweening.DOTween): creates tweens and sequences; TweenManager advances them from the player loop.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace DG.Tweening
+{
+    public enum LogBehaviour { Default, Verbose, ErrorsOnly }
+
+    public static class DOTween
+    {
+        public static Ease defaultEaseType = Ease.OutQuad;
+        public static bool defaultAutoKill = true;
+
+        /// <summary>Hooks the tween engine to the player loop (it also hooks itself on the first tween).</summary>
+        public static void Init(bool? recycleAllByDefault = null, bool? useSafeMode = null, LogBehaviour? logBehaviour = null)
+        {
+            TweenManager.Hook();
+        }
+
+        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
+        {
+            return new TweenerCore<float>(getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t);
+        }
+
+        public static Tweener To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration)
+        {
+            return new TweenerCore<int>(getter, setter, endValue, duration, (a, b, t) => (int)Math.Round(a + (b - a) * (double)t));
+        }
+
+        public static Tweener To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration)
+        {
+            return new TweenerCore<Vector2>(getter, setter, endValue, duration, Lerp.V2);
+        }
+
+        public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
+        {
+            return new TweenerCore<Vector3>(getter, setter, endValue, duration, Lerp.V3);
+        }
+
+        public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration)
+        {
+            return new TweenerCore<Color>(getter, setter, endValue, duration, Lerp.Col);
+        }
+
+        /// <summary>A tween of a plain value from startValue to endValue, handed to the setter each frame.</summary>
+        public static Tweener To(DOSetter<float> setter, float startValue, float endValue, float duration)
+        {
+            return new TweenerCore<float>(null, setter, endValue, duration, (a, b, t) => a + (b - a) * t).WithStart(startValue);
+        }
+
+        public static Sequence Sequence()
+        {
+            return new Sequence();
+        }
+
+        /// <summary>Kills every tween whose target or id is the given object; returns how many.</summary>
+        public static int Kill(object targetOrId, bool complete = false)
+        {
+            return TweenManager.KillWhere(t => Equals(t.target, targetOrId) || Equals(t.id, targetOrId), complete);
+        }
+
+        public static int KillAll(bool complete = false)
+        {
+            return TweenManager.KillWhere(t => true, complete);
+        }
+
+        public static bool IsTweening(object targetOrId)
+        {
+            return TweenManager.Any(t => (Equals(t.target, targetOrId) || Equals(t.id, targetOrId)) && t.IsPlaying());
+        }
+    }
+
+    /// <summary>Holds the running top-level tweens and steps them once a frame, before Update.</summary>
+    internal static class TweenManager
+    {
+        static readonly List<Tween> active = new List<Tween>();
+        static bool hooked;
+
+        internal static void Hook()
+        {
+            if (hooked) return;
+            hooked = true;
+            PlayerLoopHost.BeforeUpdate += Update;
+        }
+
+        internal static void Add(Tween t)
+        {
+            Hook();
+            active.Add(t);
+        }
+
+        internal static void Remove(Tween t)
+        {
+            active.Remove(t);
+        }
+
+        internal static int KillWhere(Predicate<Tween> match, bool complete)
+        {
+            int n = 0;
+            foreach (Tween t in active.ToArray())
+            {
+                if (!t.killed && match(t)) { t.Kill(complete); n++; }
+            }
+            active.RemoveAll(t => t.killed);
+            return n;
+        }
+
+        internal static bool Any(Predicate<Tween> match)
+        {
+            return active.Exists(match);
+        }
+
+        /// <summary>One frame: every tween made before this frame moves by Time.deltaTime.</summary>
+        internal static void Update()
+        {
+            float dt = Time.deltaTime;
+            // Tweens made by callbacks during this step wait for the next frame.
+            foreach (Tween t in active.ToArray())
+            {
+                if (t.parent == null) t.Step(dt);
+            }
+            active.RemoveAll(t => t.killed || t.parent != null);
+        }
+    }
+
+    internal static class Lerp
+    {
+        internal static Vector2 V2(Vector2 a, Vector2 b, float t) { return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t); }
+        internal static Vector3 V3(Vector3 a, Vector3 b, float t) { return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t); }
+        internal static Color Col(Color a, Color b, float t) { return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t); }
+        internal static float F(float a, float b, float t) { return a + (b - a) * t; }
+    }
+}

@@ -1,0 +1,131 @@
+// Stand-in for the product's web API server: what a new, empty server holds — one configuration and the category list.
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace LanvafenServer
+{
+    public static class Seed
+    {
+        /// <summary>
+        /// The client configuration (Config of both model namespaces). Nothing is sold here, so the
+        /// purchase, recharge and sign-in links are empty; LatestVersion is empty, so no update is offered.
+        /// </summary>
+        public static JObject Config(Store store)
+        {
+            return new JObject
+            {
+                ["Flag"] = store.ConfigFlag,
+                ["CategoryFlag"] = store.CategoryFlag,
+                ["CityFlag"] = "city-1",
+                ["BasicMaterialFlag"] = "material-1",
+                ["LatestVersion"] = string.Empty,
+                ["PicturePath"] = store.BaseUrl,
+                ["BundlePath"] = store.BaseUrl + "bundles/",
+                ["AssetPath"] = store.BaseUrl,
+                ["AuthLink"] = string.Empty,
+                ["UserLink"] = string.Empty,
+                ["EnterpriseLink"] = string.Empty,
+                ["DesignerPlanDetail"] = string.Empty,
+                ["PurchaseLink"] = string.Empty,
+                ["RechargeLink"] = string.Empty,
+                ["Roles"] = Options(0, ("User", "普通用户"), ("Designer", "设计师"), ("Enterprise", "企业")),
+                ["AccountTypes"] = Options(0, ("Personal", "个人"), ("Designer", "设计师"), ("Enterprise", "企业")),
+            };
+        }
+
+        static int id;
+
+        static JArray Options(int first, params (string alias, string name)[] items)
+        {
+            var list = new JArray();
+            int i = first;
+            foreach (var item in items)
+            {
+                list.Add(new JObject { ["Id"] = i++, ["Name"] = item.name, ["Alias"] = item.alias });
+            }
+            return list;
+        }
+
+        static JObject Attribute(string alias, string name, params (string alias, string name)[] options)
+        {
+            var list = new JArray();
+            foreach (var o in options)
+            {
+                list.Add(new JObject { ["Id"] = ++id, ["Name"] = o.name, ["Alias"] = o.alias });
+            }
+            return new JObject { ["Id"] = ++id, ["Name"] = name, ["Alias"] = alias, ["Options"] = list };
+        }
+
+        /// <summary>
+        /// The category list (HouseBox CategoryConfig): the attributes the client looks up by alias
+        /// (TopSort, MajorSort, SpaceSort, DecorStyle, AssetStyle, AssetColor, ColorsSeries, RoomType,
+        /// CombinationCategory, AttachLayer, ClassifyResType) and a basic set of categories. Brands are
+        /// the ones users have created.
+        /// </summary>
+        public static JObject Categories(Store store)
+        {
+            id = 0;
+            var attributes = new List<JObject>
+            {
+                Attribute("TopSort", "素材库", ("Goods", "商品库"), ("Material", "材质库"), ("Paving", "铺贴库"), ("Shape", "造型库"), ("General", "通用库"), ("PlanAsset", "方案素材")),
+                Attribute("MajorSort", "大类", ("H_DM", "地面"), ("H_QM", "墙面"), ("H_DD", "吊顶"), ("H_MC", "门窗"), ("H_SD", "水电"),
+                    ("S_JJ", "家具"), ("S_DJ", "灯具"), ("S_SP", "饰品"), ("S_DQ", "电器")),
+                Attribute("SpaceSort", "空间", ("KT", "客厅"), ("WS", "卧室"), ("CF", "厨房"), ("WSJ", "卫生间"), ("CT", "餐厅"), ("SF", "书房"), ("YT", "阳台")),
+                Attribute("DecorStyle", "装修风格", ("XD", "现代"), ("ZS", "中式"), ("OS", "欧式"), ("BO", "北欧"), ("MS", "美式"), ("RS", "日式")),
+                Attribute("AssetStyle", "风格", ("XD", "现代"), ("ZS", "中式"), ("OS", "欧式"), ("BO", "北欧"), ("MS", "美式"), ("RS", "日式")),
+                Attribute("AssetColor", "颜色", ("White", "白色"), ("Black", "黑色"), ("Gray", "灰色"), ("Wood", "木色")),
+                Attribute("ColorsSeries", "色系", ("Warm", "暖色"), ("Cold", "冷色"), ("Neutral", "中性色")),
+                Attribute("RoomType", "房间类型", ("KT", "客厅"), ("WS", "卧室"), ("CF", "厨房"), ("WSJ", "卫生间"), ("CT", "餐厅"), ("SF", "书房"), ("YT", "阳台")),
+                Attribute("CombinationCategory", "素材类型", ("Model", "模型"), ("Texture", "贴图"), ("Paving", "铺贴"), ("Group", "组合"), ("Combine", "拼接"),
+                    ("Polygon", "多面体"), ("Material", "材质"), ("RawAsset", "原始素材")),
+                Attribute("AttachLayer", "附着层", ("DM", "地面"), ("QM", "墙面"), ("MD", "门洞"), ("CK", "窗口"), ("DD", "顶面"), ("TJ", "踢脚"), ("DJ", "吊顶"),
+                    ("CL", "层类"), ("YT", "阳台"), ("CT", "厨灶"), ("PJ", "平顶"), ("PT", "派件"), ("Other", "其他")),
+                Attribute("ClassifyResType", "资源类型", ("Texture", "贴图"), ("Model", "模型")),
+            };
+            JObject Attr(string alias) => attributes.First(a => (string)a["Alias"] == alias);
+            int Opt(string attr, string alias) => (int)Attr(attr)["Options"].First(o => (string)o["Alias"] == alias)["Id"];
+            int AttrId(string alias) => (int)Attr(alias)["Id"];
+
+            var categories = new JArray();
+            int categoryId = 1000;
+            void Category(string alias, string name, string major, string library, string res, string layer, params string[] spaces)
+            {
+                var options = new JArray(Opt("MajorSort", major), Opt("TopSort", library), Opt("ClassifyResType", res), Opt("AttachLayer", layer));
+                foreach (var s in spaces) options.Add(Opt("SpaceSort", s));
+                categories.Add(new JObject
+                {
+                    ["Id"] = ++categoryId, ["Name"] = name, ["Alias"] = alias,
+                    ["AttributeOptions"] = options,
+                    ["BrandIds"] = new JArray(store.Brands.Select(b => (int)b["Id"])),
+                    ["FilterIds"] = new JArray(AttrId("SpaceSort")),
+                    ["StyleFilterIds"] = new JArray(AttrId("AssetColor")),
+                });
+            }
+            Category("CZ", "瓷砖", "H_DM", "Paving", "Texture", "DM", "KT", "CF", "WSJ", "CT", "YT");
+            Category("DB", "地板", "H_DM", "Paving", "Texture", "DM", "KT", "WS", "SF");
+            Category("QZ", "墙纸", "H_QM", "Material", "Texture", "QM", "KT", "WS", "SF");
+            Category("TL", "涂料", "H_QM", "Material", "Texture", "QM", "KT", "WS", "CT", "SF");
+            Category("DD", "吊顶", "H_DD", "Shape", "Model", "DJ", "KT", "CT", "CF", "WSJ");
+            Category("MEN", "门", "H_MC", "Goods", "Model", "MD", "KT", "WS", "CF", "WSJ");
+            Category("CHUANG", "窗", "H_MC", "Goods", "Model", "CK", "KT", "WS", "SF");
+            Category("KG", "开关插座", "H_SD", "Goods", "Model", "QM", "KT", "WS", "CF", "WSJ");
+            Category("SF", "沙发", "S_JJ", "Goods", "Model", "DM", "KT");
+            Category("C", "床", "S_JJ", "Goods", "Model", "DM", "WS");
+            Category("ZY", "桌椅", "S_JJ", "Goods", "Model", "DM", "CT", "SF");
+            Category("GZ", "柜子", "S_JJ", "Goods", "Model", "DM", "KT", "WS", "CF");
+            Category("DJ", "灯具", "S_DJ", "Goods", "Model", "DD", "KT", "WS", "CT", "SF");
+            Category("PIC", "装饰画", "S_SP", "Goods", "Model", "QM", "KT", "WS", "SF");
+            Category("DQ", "电器", "S_DQ", "Goods", "Model", "DM", "KT", "CF");
+
+            return new JObject
+            {
+                ["Attributes"] = new JArray(attributes),
+                ["Categorys"] = categories,
+                ["Brands"] = new JArray(store.Brands.Select(b => new JObject { ["Id"] = b["Id"], ["Name"] = b["Name"], ["Logo"] = b["Logo"], ["Sorts"] = b["Sorts"] })),
+                ["DefaultDecors"] = new JArray(),
+                ["OutdoorScenes"] = new JArray(),
+            };
+        }
+    }
+}

@@ -1,0 +1,421 @@
+// Stand-in for the product's web API server: the in-memory store (empty at start but for one configuration and the category list).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using Newtonsoft.Json.Linq;
+
+namespace LanvafenServer
+{
+    public class Account
+    {
+        public string OpenId;
+        public string Name;
+        public string Phone;
+        public string Email;
+        public string Avatar = string.Empty;
+        public int City;
+        public int Scores;
+        public bool Verified;
+        public string Salt;
+        public string PasswordHash;
+        public string WorkspaceId;
+        public List<Workspace> Workspaces = new List<Workspace>();
+        /// <summary>Designer home page fields (profile, working years, styles ...), as last saved.</summary>
+        public JObject DesignerHome = new JObject();
+        public JObject EnterpriseCert;
+
+        /// <summary>What GetUserAccount answers: the account without its password.</summary>
+        public object ToDto()
+        {
+            return new
+            {
+                Name, Phone, Email, Avatar, City, Scores, WorkspaceId,
+                Workspaces = Workspaces.Select(w => w.ToDto()).ToList()
+            };
+        }
+    }
+
+    /// <summary>
+    /// A member space. The server sells nothing, so every workspace is the unpaid free one: no valid
+    /// period, no locked features listed, and the free storage quota.
+    /// </summary>
+    public class Workspace
+    {
+        public string Id;
+        public string Name;
+        public int Type;
+        public string CompanyId = string.Empty;
+        public DateTime Created;
+        public float TotalStorage = 1f;
+
+        public object ToDto(Store store = null)
+        {
+            return new
+            {
+                Id, Name, Type, CompanyId,
+                Package = "免费版",
+                ValidPeriod = 0,
+                ExpireTime = Created.ToString("yyyy-MM-dd HH:mm:ss"),
+                Storage = new { Total = TotalStorage, Available = TotalStorage, PlanUsage = 0f, AssetUsage = 0f, ImageUsage = 0f, Unit = "G" },
+                Features = new object[0]
+            };
+        }
+    }
+
+    public class StoredFile
+    {
+        public string Name;
+        public byte[] Data;
+        public string Type;
+    }
+
+    public class Plan
+    {
+        public string Id;
+        /// <summary>Number under which the plan is listed as a design work once public.</summary>
+        public int WorkId;
+        public string Owner;
+        /// <summary>HousePlanInfo fields.</summary>
+        public JObject Info;
+        /// <summary>The HousePlan as the client saved it (its Flag says which version it is).</summary>
+        public JToken Data;
+        public List<JObject> Pictures = new List<JObject>();
+        public int Browsers;
+    }
+
+    public class Asset
+    {
+        public string Guid;
+        public int Number;
+        public string Owner;
+        public JObject Fields = new JObject();
+        public List<AssetStyle> Styles = new List<AssetStyle>();
+        public DateTime Modified;
+    }
+
+    public class AssetStyle
+    {
+        public string Guid;
+        public string AssetGuid;
+        public string Flag;
+        public JObject Fields = new JObject();
+        public string Config;
+        public List<string> Files = new List<string>();
+        public List<string> Members = new List<string>();
+        public DateTime Modified;
+    }
+
+    public class Store
+    {
+        public readonly string BaseUrl;
+        readonly TextWriter log;
+        readonly Random random = new Random();
+
+        public readonly Dictionary<string, Account> Accounts = new Dictionary<string, Account>();
+        /// <summary>Phone or e-mail -> open id.</summary>
+        public readonly Dictionary<string, string> Logins = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        readonly Dictionary<string, string> tokens = new Dictionary<string, string>();
+        readonly Dictionary<string, string> deviceTokens = new Dictionary<string, string>();
+        readonly Dictionary<string, Tuple<string, DateTime>> authCodes = new Dictionary<string, Tuple<string, DateTime>>(StringComparer.OrdinalIgnoreCase);
+        public readonly Dictionary<string, StoredFile> Files = new Dictionary<string, StoredFile>(StringComparer.OrdinalIgnoreCase);
+        public readonly List<Plan> Plans = new List<Plan>();
+        public readonly List<JObject> Estates = new List<JObject>();
+        public readonly List<JObject> Layouts = new List<JObject>();
+        public readonly List<Asset> Assets = new List<Asset>();
+        public readonly Dictionary<string, HashSet<string>> Favorites = new Dictionary<string, HashSet<string>>();
+        public readonly List<JObject> Tags = new List<JObject>();
+        public readonly List<JObject> Brands = new List<JObject>();
+        public readonly List<JObject> GoodsDetails = new List<JObject>();
+        public readonly List<JObject> Comments = new List<JObject>();
+        public readonly List<JObject> Shares = new List<JObject>();
+        public readonly Dictionary<string, JObject> Companies = new Dictionary<string, JObject>();
+
+        int nextId = 1;
+        int configVersion = 1;
+        int categoryVersion = 1;
+
+        public Store(string baseUrl, TextWriter log)
+        {
+            BaseUrl = baseUrl;
+            this.log = log;
+        }
+
+        public int NextId() { return nextId++; }
+        public static string NewGuid() { return Guid.NewGuid().ToString("N"); }
+        public static string Now() { return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"); }
+
+        #region configuration
+
+        public string ConfigFlag { get { return "config-" + configVersion; } }
+        public string CategoryFlag { get { return "category-" + categoryVersion; } }
+
+        /// <summary>The category list changed (e.g. a brand was added): both flags move on.</summary>
+        public void CategoryChanged()
+        {
+            categoryVersion++;
+            configVersion++;
+        }
+
+        #endregion
+
+        #region accounts, tokens and codes
+
+        public Account FindLogin(string login)
+        {
+            string id;
+            if (login != null && Logins.TryGetValue(login.Trim(), out id)) return Accounts[id];
+            return null;
+        }
+
+        public Account Create(string name, string login, string password)
+        {
+            var a = new Account { OpenId = NewGuid(), Name = name };
+            if (login.Contains("@")) a.Email = login; else a.Phone = login;
+            SetPassword(a, password);
+            var personal = new Workspace { Id = NewGuid(), Name = "个人空间", Type = 0, Created = DateTime.Now };
+            a.Workspaces.Add(personal);
+            a.WorkspaceId = personal.Id;
+            Accounts[a.OpenId] = a;
+            Logins[login.Trim()] = a.OpenId;
+            return a;
+        }
+
+        public void SetPassword(Account a, string password)
+        {
+            a.Salt = NewGuid();
+            a.PasswordHash = Hash(a.Salt + password);
+        }
+
+        public bool CheckPassword(Account a, string password)
+        {
+            return a.PasswordHash == Hash(a.Salt + password);
+        }
+
+        static string Hash(string text)
+        {
+            using (var sha = SHA256.Create())
+            {
+                return Convert.ToBase64String(sha.ComputeHash(Encoding.UTF8.GetBytes(text)));
+            }
+        }
+
+        /// <summary>A new token for the account, bound to the device that signed in (the sign names the device).</summary>
+        public string SignIn(Account a, string deviceId)
+        {
+            string old;
+            if (deviceTokens.TryGetValue(deviceId, out old)) tokens.Remove(old);
+            string token = NewGuid() + NewGuid();
+            tokens[token] = a.OpenId;
+            deviceTokens[deviceId] = token;
+            return token;
+        }
+
+        public void SignOut(string deviceId)
+        {
+            string token;
+            if (deviceTokens.TryGetValue(deviceId, out token))
+            {
+                tokens.Remove(token);
+                deviceTokens.Remove(deviceId);
+            }
+        }
+
+        public string TokenOfDevice(string deviceId)
+        {
+            string token;
+            return deviceId != null && deviceTokens.TryGetValue(deviceId, out token) ? token : null;
+        }
+
+        public Account AccountOfToken(string token)
+        {
+            string id;
+            return tokens.TryGetValue(token, out id) ? Accounts[id] : null;
+        }
+
+        /// <summary>Makes a six-digit code for the phone or e-mail, valid ten minutes; "sent" by printing it.</summary>
+        public string IssueCode(string account)
+        {
+            string code = random.Next(0, 1000000).ToString("D6");
+            authCodes[account.Trim()] = Tuple.Create(code, DateTime.Now.AddMinutes(10));
+            log.WriteLine("authcode " + account.Trim() + " " + code);
+            log.Flush();
+            return code;
+        }
+
+        /// <summary>A code is used up by the first request that presents it.</summary>
+        public bool UseCode(string account, string code)
+        {
+            Tuple<string, DateTime> entry;
+            if (string.IsNullOrEmpty(account) || string.IsNullOrEmpty(code) || !authCodes.TryGetValue(account.Trim(), out entry)) return false;
+            if (entry.Item2 < DateTime.Now || entry.Item1 != code.Trim()) return false;
+            authCodes.Remove(account.Trim());
+            return true;
+        }
+
+        #endregion
+
+        #region files
+
+        /// <summary>Keeps an uploaded file; the link is relative to the configured PicturePath.</summary>
+        public string SaveFile(byte[] data, string extension, string folder = "img")
+        {
+            string name;
+            using (var md5 = MD5.Create())
+            {
+                name = BitConverter.ToString(md5.ComputeHash(data)).Replace("-", "").ToLowerInvariant();
+            }
+            extension = (extension ?? string.Empty).Trim().TrimStart('.').ToLowerInvariant();
+            if (extension.Length > 0) name += "." + extension;
+            Files[name] = new StoredFile { Name = name, Data = data, Type = MimeOf(extension) };
+            return "files/" + folder + "/" + name;
+        }
+
+        /// <summary>GET paths: files/&lt;folder&gt;/&lt;name&gt;, bundles/&lt;name&gt;[.lanvafen], pano/&lt;id&gt;.</summary>
+        public byte[] ReadPublicFile(string path, out string type)
+        {
+            type = "application/octet-stream";
+            string[] parts = path.Split('/');
+            StoredFile f;
+            if (parts.Length >= 2 && (parts[0] == "files" || parts[0] == "bundles"))
+            {
+                string name = parts[parts.Length - 1];
+                if (!Files.TryGetValue(name, out f) && name.EndsWith(".lanvafen"))
+                {
+                    Files.TryGetValue(name.Substring(0, name.Length - ".lanvafen".Length), out f);
+                }
+                if (f == null) return null;
+                type = f.Type;
+                return f.Data;
+            }
+            if (parts.Length == 2 && parts[0] == "pano")
+            {
+                foreach (var plan in Plans)
+                {
+                    foreach (var pic in plan.Pictures)
+                    {
+                        if ((string)pic["PanoLink"] == parts[1])
+                        {
+                            type = "text/html; charset=utf-8";
+                            var sb = new StringBuilder("<html><body><h1>" + System.Net.WebUtility.HtmlEncode((string)pic["Name"]) + "</h1>");
+                            foreach (var img in pic["PanoImgs"] ?? new JArray())
+                            {
+                                sb.Append("<img src=\"" + BaseUrl + (string)img + "\" width=\"256\">");
+                            }
+                            sb.Append("</body></html>");
+                            return Encoding.UTF8.GetBytes(sb.ToString());
+                        }
+                    }
+                }
+            }
+            return null;
+        }
+
+        static string MimeOf(string extension)
+        {
+            switch (extension)
+            {
+                case "jpg":
+                case "jpeg": return "image/jpeg";
+                case "png": return "image/png";
+                case "json":
+                case "txt": return "text/plain; charset=utf-8";
+                default: return "application/octet-stream";
+            }
+        }
+
+        #endregion
+
+        #region plans
+
+        public Plan FindPlan(string id)
+        {
+            return Plans.Find(p => p.Id == id);
+        }
+
+        /// <summary>A plan the user owns; others' plans are refused.</summary>
+        public Plan OwnPlan(string id, Account me)
+        {
+            var plan = FindPlan(id);
+            if (plan == null || plan.Owner != me.OpenId) throw new ApiError("方案不存在");
+            return plan;
+        }
+
+        /// <summary>A plan the user may read: their own, or a public one (access level 3).</summary>
+        public Plan ReadablePlan(string id, Account me)
+        {
+            var plan = FindPlan(id);
+            if (plan == null || (plan.Owner != (me == null ? null : me.OpenId) && !IsPublic(plan))) throw new ApiError("方案不存在");
+            return plan;
+        }
+
+        public static bool IsPublic(Plan p)
+        {
+            return (int?)p.Info["AccessLevel"] == 3 && !((bool?)p.Info["Removed"] ?? false);
+        }
+
+        /// <summary>
+        /// Estates and their house layouts are learnt from the plans users save: a plan that names an
+        /// estate (and a layout) registers them in its city, and gets their ids back.
+        /// </summary>
+        public void LearnEstate(Plan plan)
+        {
+            JObject info = plan.Info;
+            string estateName = ((string)info["EstateName"] ?? string.Empty).Trim();
+            int estateId = (int?)info["EstateId"] ?? 0;
+            JObject estate = Estates.Find(e => (int)e["Id"] == estateId && estateId > 0)
+                ?? (estateName.Length == 0 ? null : Estates.Find(e => (string)e["Name"] == estateName && (int)e["CityId"] == ((int?)info["CityId"] ?? 0)));
+            if (estate == null && estateName.Length > 0)
+            {
+                estate = new JObject { ["Id"] = NextId(), ["Name"] = estateName, ["CityId"] = (int?)info["CityId"] ?? 0, ["Picture"] = (string)info["Thumb"] ?? string.Empty };
+                Estates.Add(estate);
+            }
+            if (estate == null) return;
+            if (string.IsNullOrEmpty((string)estate["Picture"])) estate["Picture"] = (string)info["Thumb"] ?? string.Empty;
+            info["EstateId"] = estate["Id"];
+            info["EstateName"] = estate["Name"];
+
+            string layoutName = ((string)info["HouseLayoutName"] ?? string.Empty).Trim();
+            int layoutId = (int?)info["HouseLayoutId"] ?? 0;
+            JObject layout = Layouts.Find(l => (int)l["Id"] == layoutId && layoutId > 0 && (int)l["EstateId"] == (int)estate["Id"])
+                ?? (layoutName.Length == 0 ? null : Layouts.Find(l => (string)l["Name"] == layoutName && (int)l["EstateId"] == (int)estate["Id"]));
+            if (layout == null && layoutName.Length > 0)
+            {
+                layout = new JObject
+                {
+                    ["Id"] = NextId(), ["EstateId"] = estate["Id"], ["Name"] = layoutName,
+                    ["Area"] = (float?)info["InnerArea"] ?? 0f, ["Layout"] = (string)info["HouseLayout"] ?? string.Empty,
+                    ["Thumb"] = (string)info["Thumb"] ?? string.Empty, ["PlanId"] = plan.Id
+                };
+                Layouts.Add(layout);
+            }
+            if (layout != null)
+            {
+                if ((string)layout["PlanId"] == plan.Id)
+                {
+                    // The plan that made the layout known keeps describing it.
+                    layout["Area"] = (float?)info["InnerArea"] ?? 0f;
+                    layout["Layout"] = (string)info["HouseLayout"] ?? string.Empty;
+                    layout["Thumb"] = (string)info["Thumb"] ?? string.Empty;
+                }
+                info["HouseLayoutId"] = layout["Id"];
+                info["HouseLayoutName"] = layout["Name"];
+            }
+        }
+
+        #endregion
+
+        public Asset FindAssetByStyle(string styleGuid, out AssetStyle style)
+        {
+            foreach (var a in Assets)
+            {
+                style = a.Styles.Find(s => s.Guid == styleGuid);
+                if (style != null) return a;
+            }
+            style = null;
+            return null;
+        }
+    }
+}

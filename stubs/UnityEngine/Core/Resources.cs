@@ -1,0 +1,220 @@
+// Stand-in for the Unity engine (UnityEngine.Resources): loads text, JSON-described ScriptableObjects and images from a resources folder; anything else answers null.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        private static readonly string[] TextExtensions = { ".txt", ".json", ".bytes", ".xml", ".csv", ".lang", ".html", ".htm", ".yaml", ".fnt" };
+        private static readonly string[] ImageExtensions = { ".png", ".jpg", ".jpeg" };
+        private static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
+        private static string s_root;
+
+        /// <summary>The folder read as "Resources" (default: 001_Lanvafen/Resources of the repository above the program).</summary>
+        internal static string Root
+        {
+            get => s_root ??= FindDefaultRoot();
+            set
+            {
+                s_root = value;
+                ClearCache();
+            }
+        }
+
+        private static string FindDefaultRoot()
+        {
+            foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+            {
+                for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+                {
+                    string candidate = Path.Combine(d.FullName, "001_Lanvafen", "Resources");
+                    if (Directory.Exists(candidate)) return candidate;
+                }
+            }
+            return Path.Combine(Directory.GetCurrentDirectory(), "001_Lanvafen", "Resources");
+        }
+
+        internal static void ClearCache() => s_cache.Clear();
+
+        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+
+        public static Object Load(string path) => Load(path, typeof(Object));
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            if (path == null) return null;
+            string norm = path.Replace('\\', '/').Trim().Trim('/');
+            string key = norm.ToLowerInvariant() + "|" + systemTypeInstance.FullName;
+            if (s_cache.TryGetValue(key, out Object cached) && Object.IsAlive(cached)) return cached;
+            Object asset = LoadUncached(norm, systemTypeInstance);
+            if (asset != null) s_cache[key] = asset;
+            else PlayerLoopHost.MissingResources.Add(norm + " (" + systemTypeInstance.Name + ")");
+            return asset;
+        }
+
+        private static Object LoadUncached(string path, Type type)
+        {
+            if (typeof(ScriptableObject).IsAssignableFrom(type) && type != typeof(ScriptableObject) && !type.IsAbstract)
+            {
+                string file = ResolveFile(path, new[] { ".json" });
+                return file == null ? null : LoadScriptableObject(file, type);
+            }
+            if (type == typeof(TextAsset))
+            {
+                string file = ResolveFile(path, TextExtensions);
+                return file == null ? null : LoadText(file);
+            }
+            if (type == typeof(Texture2D) || type == typeof(Texture))
+            {
+                string file = ResolveFile(path, ImageExtensions);
+                return file == null ? null : LoadTexture(file);
+            }
+            if (type == typeof(Sprite))
+            {
+                string file = ResolveFile(path, ImageExtensions);
+                return file == null ? null : LoadSprite(file);
+            }
+            if (type == typeof(Object))
+            {
+                string text = ResolveFile(path, TextExtensions);
+                if (text != null) return LoadText(text);
+                string image = ResolveFile(path, ImageExtensions);
+                if (image != null) return LoadTexture(image);
+            }
+            // Prefabs, materials, meshes... are not in the stand-in's resources: null, as Unity answers for a missing asset.
+            return null;
+        }
+
+        private static TextAsset LoadText(string file)
+            => new TextAsset(File.ReadAllBytes(file), Path.GetFileNameWithoutExtension(file));
+
+        private static Texture2D LoadTexture(string file)
+        {
+            var tex = new Texture2D(2, 2);
+            if (!tex.LoadImage(File.ReadAllBytes(file))) return null;
+            tex.name = Path.GetFileNameWithoutExtension(file);
+            return tex;
+        }
+
+        private static Sprite LoadSprite(string file)
+        {
+            Texture2D tex = LoadTexture(file);
+            if (tex == null) return null;
+            Sprite sprite = Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+            sprite.name = tex.name;
+            return sprite;
+        }
+
+        /// <summary>A ScriptableObject whose serialized fields come from a JSON file (Unity field rules; Object fields from resource paths).</summary>
+        private static ScriptableObject LoadScriptableObject(string file, Type type)
+        {
+            var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            JsonConvert.PopulateObject(File.ReadAllText(file), so, UnityJson.Settings(false));
+            so.name = Path.GetFileNameWithoutExtension(file);
+            so.Register();
+            so.SendLoadedMessages();
+            return so;
+        }
+
+        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).OfType<T>().ToArray();
+
+        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
+
+        /// <summary>Every asset of the type in the folder and its subfolders (or the single file at path).</summary>
+        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        {
+            string norm = (path ?? string.Empty).Replace('\\', '/').Trim().Trim('/');
+            string dir = ResolveDirectory(norm);
+            var result = new List<Object>();
+            if (dir != null)
+            {
+                foreach (string file in Directory.EnumerateFiles(dir, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))
+                {
+                    string rel = Path.GetRelativePath(Root, file).Replace('\\', '/');
+                    string noExt = rel.Substring(0, rel.Length - Path.GetExtension(rel).Length);
+                    Object asset = Load(noExt, systemTypeInstance);
+                    if (asset != null && !result.Contains(asset)) result.Add(asset);
+                }
+            }
+            else
+            {
+                Object single = Load(norm, systemTypeInstance);
+                if (single != null) result.Add(single);
+            }
+            return result.ToArray();
+        }
+
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
+
+        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
+
+        /// <summary>Loads at once; the request is already done when returned.</summary>
+        public static ResourceRequest LoadAsync(string path, Type type)
+        {
+            var request = new ResourceRequest();
+            request.m_Asset = Load(path, type);
+            request.Complete();
+            return request;
+        }
+
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            var op = new AsyncOperation();
+            op.Complete();
+            return op;
+        }
+
+        public static void UnloadAsset(Object assetToUnload)
+        {
+            foreach (string key in s_cache.Where(kv => ReferenceEquals(kv.Value, assetToUnload)).Select(kv => kv.Key).ToList())
+                s_cache.Remove(key);
+        }
+
+        public static T GetBuiltinResource<T>(string path) where T : Object => Load<T>(path);
+
+        // ---------------------------------------------------------------- case-insensitive lookup (Unity's resource paths ignore case)
+
+        private static string ResolveDirectory(string relative)
+        {
+            string current = Root;
+            if (!Directory.Exists(current)) return null;
+            if (relative.Length == 0) return current;
+            foreach (string part in relative.Split('/'))
+            {
+                if (part.Length == 0) continue;
+                string exact = Path.Combine(current, part);
+                if (Directory.Exists(exact)) { current = exact; continue; }
+                string match = Directory.EnumerateDirectories(current)
+                    .FirstOrDefault(d => string.Equals(Path.GetFileName(d), part, StringComparison.OrdinalIgnoreCase));
+                if (match == null) return null;
+                current = match;
+            }
+            return current;
+        }
+
+        private static string ResolveFile(string relative, string[] extensions)
+        {
+            int slash = relative.LastIndexOf('/');
+            string dir = ResolveDirectory(slash < 0 ? string.Empty : relative.Substring(0, slash));
+            if (dir == null) return null;
+            string name = slash < 0 ? relative : relative.Substring(slash + 1);
+            foreach (string ext in extensions)
+            {
+                string exact = Path.Combine(dir, name + ext);
+                if (File.Exists(exact)) return exact;
+            }
+            foreach (string ext in extensions)
+            {
+                string match = Directory.EnumerateFiles(dir).FirstOrDefault(f =>
+                    string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase)
+                    && string.Equals(Path.GetExtension(f), ext, StringComparison.OrdinalIgnoreCase));
+                if (match != null) return match;
+            }
+            return null;
+        }
+    }
+}

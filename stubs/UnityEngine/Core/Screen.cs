@@ -1,0 +1,177 @@
+// Stand-in for the Unity engine (UnityEngine.Screen, Resolution, Cursor, SystemInfo, DeviceType): a desktop screen the host can size.
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace UnityEngine
+{
+    public struct Resolution
+    {
+        public int width { get; set; }
+        public int height { get; set; }
+        public int refreshRate { get; set; }
+
+        public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz";
+    }
+
+    public enum FullScreenMode
+    {
+        ExclusiveFullScreen = 0,
+        FullScreenWindow = 1,
+        MaximizedWindow = 2,
+        Windowed = 3
+    }
+
+    public enum ScreenOrientation
+    {
+        Portrait = 1,
+        PortraitUpsideDown = 2,
+        LandscapeLeft = 3,
+        LandscapeRight = 4,
+        AutoRotation = 5
+    }
+
+    public static class Screen
+    {
+        private static int s_width = 1920, s_height = 1080;
+
+        /// <summary>Size of the game view in pixels (stand-in: the host may set it; default 1920x1080).</summary>
+        public static int width
+        {
+            get => s_width;
+            set => s_width = Math.Max(1, value);
+        }
+
+        public static int height
+        {
+            get => s_height;
+            set => s_height = Math.Max(1, value);
+        }
+
+        public static float dpi { get; set; } = 96f;
+
+        public static bool fullScreen { get; set; } = true;
+
+        public static FullScreenMode fullScreenMode
+        {
+            get => fullScreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed;
+            set => fullScreen = value != FullScreenMode.Windowed;
+        }
+
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+
+        /// <summary>The display's resolution (stand-in: host-settable; default 1920x1080 at 60 Hz).</summary>
+        public static Resolution currentResolution { get; set; } = new Resolution { width = 1920, height = 1080, refreshRate = 60 };
+
+        public static Resolution[] resolutions => new[] { currentResolution };
+
+        public static int sleepTimeout { get; set; }
+
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+            fullScreen = fullscreen;
+        }
+
+        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) => SetResolution(width, height, fullscreen);
+
+        public static void SetResolution(int width, int height, FullScreenMode mode) => SetResolution(width, height, mode != FullScreenMode.Windowed);
+    }
+
+    public enum CursorMode
+    {
+        Auto = 0,
+        ForceSoftware = 1
+    }
+
+    public enum CursorLockMode
+    {
+        None = 0,
+        Locked = 1,
+        Confined = 2
+    }
+
+    public static class Cursor
+    {
+        public static bool visible { get; set; } = true;
+        public static CursorLockMode lockState { get; set; }
+
+        /// <summary>The cursor image last set (kept, not shown).</summary>
+        public static Texture2D texture { get; private set; }
+        public static Vector2 hotspot { get; private set; }
+
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
+        {
+            Cursor.texture = texture;
+            Cursor.hotspot = hotspot;
+        }
+    }
+
+    public enum DeviceType
+    {
+        Unknown = 0,
+        Handheld = 1,
+        Console = 2,
+        Desktop = 3
+    }
+
+    public static class SystemInfo
+    {
+        private static string s_deviceId;
+
+        /// <summary>Stable per machine and user: a hash of the machine and user names (host-settable).</summary>
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                if (s_deviceId != null) return s_deviceId;
+                byte[] hash = SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "|" + Environment.UserName));
+                var sb = new StringBuilder();
+                foreach (byte b in hash) sb.Append(b.ToString("x2"));
+                return s_deviceId = sb.ToString();
+            }
+            set => s_deviceId = value;
+        }
+
+        public static string deviceName => Environment.MachineName;
+
+        public static string deviceModel { get; set; } = "Stand-in PC";
+
+        public static DeviceType deviceType => DeviceType.Desktop;
+
+        public static string operatingSystem => RuntimeInformation.OSDescription + (Environment.Is64BitOperatingSystem ? " 64bit" : "");
+
+        public static string processorType
+        {
+            get
+            {
+                string id = Environment.GetEnvironmentVariable("PROCESSOR_IDENTIFIER");
+                if (!string.IsNullOrEmpty(id)) return id;
+                try
+                {
+                    if (File.Exists("/proc/cpuinfo"))
+                        foreach (string line in File.ReadLines("/proc/cpuinfo"))
+                            if (line.StartsWith("model name"))
+                                return line.Substring(line.IndexOf(':') + 1).Trim();
+                }
+                catch (IOException) { }
+                return RuntimeInformation.ProcessArchitecture.ToString();
+            }
+        }
+
+        public static int processorCount => Environment.ProcessorCount;
+
+        public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
+
+        public static string graphicsDeviceName => "Stand-in graphics device (nothing renders)";
+
+        public static string graphicsDeviceVendor => "Stand-in";
+
+        public static int graphicsMemorySize => 1024;
+
+        public static bool supportsImageEffects => true;
+    }
+}

@@ -1,0 +1,180 @@
+// Stand-in for the Unity engine (UnityEngine.AssetBundle, AssetBundleCreateRequest, AssetBundleRequest): no bundle format is read, so every load answers null (as Unity does for data it can't read).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class AssetBundle : Object
+    {
+        private readonly Dictionary<string, Object> m_Assets = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+        private static readonly List<AssetBundle> s_Loaded = new List<AssetBundle>();
+
+        private AssetBundle() { }
+
+        public bool isStreamedSceneAssetBundle => false;
+
+        public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles()
+        {
+            s_Loaded.RemoveAll(b => !IsAlive(b));
+            return s_Loaded.ToArray();
+        }
+
+        public static void UnloadAllAssetBundles(bool unloadAllObjects)
+        {
+            foreach (var b in GetAllLoadedAssetBundles()) b.Unload(unloadAllObjects);
+        }
+
+        // ---- loading: the bundle format is Unity's own; none can be read here.
+
+        private static AssetBundle Unreadable(string what)
+        {
+            Debug.LogError("Unable to read header from archive file: " + what);
+            return null;
+        }
+
+        private static AssetBundleCreateRequest Request(AssetBundle bundle)
+        {
+            var r = new AssetBundleCreateRequest(bundle);
+            r.Complete();
+            return r;
+        }
+
+        public static AssetBundle LoadFromFile(string path) => LoadFromFile(path, 0u, 0ul);
+        public static AssetBundle LoadFromFile(string path, uint crc) => LoadFromFile(path, crc, 0ul);
+
+        public static AssetBundle LoadFromFile(string path, uint crc, ulong offset)
+        {
+            if (!File.Exists(path))
+            {
+                Debug.LogError("Unable to open archive file: " + path);
+                return null;
+            }
+            return Unreadable(path);
+        }
+
+        public static AssetBundleCreateRequest LoadFromFileAsync(string path) => Request(LoadFromFile(path));
+        public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc) => Request(LoadFromFile(path, crc));
+        public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc, ulong offset) => Request(LoadFromFile(path, crc, offset));
+
+        public static AssetBundle LoadFromMemory(byte[] binary) => LoadFromMemory(binary, 0u);
+
+        public static AssetBundle LoadFromMemory(byte[] binary, uint crc)
+        {
+            if (binary == null) throw new ArgumentNullException(nameof(binary));
+            return Unreadable("memory");
+        }
+
+        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) => Request(LoadFromMemory(binary));
+        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary, uint crc) => Request(LoadFromMemory(binary, crc));
+
+        public static AssetBundle LoadFromStream(Stream stream) => LoadFromStream(stream, 0u, 0u);
+        public static AssetBundle LoadFromStream(Stream stream, uint crc) => LoadFromStream(stream, crc, 0u);
+
+        public static AssetBundle LoadFromStream(Stream stream, uint crc, uint managedReadBufferSize)
+        {
+            if (stream == null) throw new ArgumentNullException(nameof(stream));
+            if (!stream.CanRead) throw new ArgumentException("Stream must be readable", nameof(stream));
+            return Unreadable("stream");
+        }
+
+        public static AssetBundleCreateRequest LoadFromStreamAsync(Stream stream) => Request(LoadFromStream(stream));
+        public static AssetBundleCreateRequest LoadFromStreamAsync(Stream stream, uint crc) => Request(LoadFromStream(stream, crc));
+        public static AssetBundleCreateRequest LoadFromStreamAsync(Stream stream, uint crc, uint managedReadBufferSize) => Request(LoadFromStream(stream, crc, managedReadBufferSize));
+
+        // ---- contents of a bundle
+
+        public bool Contains(string name) => m_Assets.ContainsKey(name);
+
+        public string[] GetAllAssetNames() => m_Assets.Keys.ToArray();
+
+        public string[] GetAllScenePaths() => new string[0];
+
+        public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
+
+        public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
+
+        public Object LoadAsset(string name, Type type)
+        {
+            if (name == null) throw new NullReferenceException("The input asset name cannot be null.");
+            if (m_Assets.TryGetValue(name, out var o) && IsAlive(o) && type.IsInstanceOfType(o)) return o;
+            foreach (var kv in m_Assets)
+                if (IsAlive(kv.Value) && type.IsInstanceOfType(kv.Value) && Path.GetFileNameWithoutExtension(kv.Key).Equals(name, StringComparison.OrdinalIgnoreCase))
+                    return kv.Value;
+            return null;
+        }
+
+        public AssetBundleRequest LoadAssetAsync(string name) => LoadAssetAsync(name, typeof(Object));
+
+        public AssetBundleRequest LoadAssetAsync<T>(string name) => LoadAssetAsync(name, typeof(T));
+
+        public AssetBundleRequest LoadAssetAsync(string name, Type type)
+        {
+            var o = LoadAsset(name, type);
+            return AssetBundleRequest.Done(o == null ? new Object[0] : new[] { o });
+        }
+
+        public Object[] LoadAllAssets() => LoadAllAssets(typeof(Object));
+
+        public T[] LoadAllAssets<T>() where T : Object => LoadAllAssets(typeof(T)).Cast<T>().ToArray();
+
+        public Object[] LoadAllAssets(Type type) => m_Assets.Values.Where(o => IsAlive(o) && type.IsInstanceOfType(o)).ToArray();
+
+        public AssetBundleRequest LoadAllAssetsAsync() => AssetBundleRequest.Done(LoadAllAssets());
+
+        public AssetBundleRequest LoadAllAssetsAsync<T>() => AssetBundleRequest.Done(LoadAllAssets(typeof(T)));
+
+        public AssetBundleRequest LoadAllAssetsAsync(Type type) => AssetBundleRequest.Done(LoadAllAssets(type));
+
+        /// <summary>Releases the bundle; with true, the assets loaded from it are destroyed too.</summary>
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            if (unloadAllLoadedObjects)
+                foreach (var o in m_Assets.Values)
+                    if (IsAlive(o)) DestroyImmediate(o);
+            m_Assets.Clear();
+            s_Loaded.Remove(this);
+            DestroyImmediate(this);
+        }
+
+        public AsyncOperation UnloadAsync(bool unloadAllLoadedObjects)
+        {
+            Unload(unloadAllLoadedObjects);
+            var op = new AssetBundleRequest(new Object[0]);
+            op.Complete();
+            return op;
+        }
+    }
+
+    public class AssetBundleCreateRequest : AsyncOperation
+    {
+        private readonly AssetBundle m_Bundle;
+
+        internal AssetBundleCreateRequest(AssetBundle bundle) { m_Bundle = bundle; }
+
+        public AssetBundle assetBundle => m_Bundle;
+    }
+
+    public class AssetBundleRequest : ResourceRequest
+    {
+        private readonly Object[] m_All;
+
+        internal AssetBundleRequest(Object[] all)
+        {
+            m_All = all ?? new Object[0];
+            m_Asset = m_All.Length > 0 ? m_All[0] : null;
+        }
+
+        internal static AssetBundleRequest Done(Object[] all)
+        {
+            var r = new AssetBundleRequest(all);
+            r.Complete();
+            return r;
+        }
+
+        public new Object asset => m_Asset;
+
+        public Object[] allAssets => (Object[])m_All.Clone();
+    }
+}
