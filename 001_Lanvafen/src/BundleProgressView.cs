@@ -40,7 +40,7 @@ public class BundleProgressView : MonoBehaviour
     /// <summary>
     /// RectTransform 类型入口，专用于编辑视图中的进度显示
     /// </summary>
-    public static void Show(RectTransform position, string guid, float scale = 1f)
+    public static void Show(RectTransform position, string guid, float placeHolderScale = 1f)
     {
         float progress = AssetHelper.Progress(guid);
         if (progress == 1 || progress == 3) // 已加载
@@ -50,7 +50,7 @@ public class BundleProgressView : MonoBehaviour
         go.name = original.name;
         go.transform.SetParent(position, false);
         // Multiplies the prefab's own scale, so 1 keeps it unchanged.
-        go.transform.localScale *= scale;
+        go.transform.localScale *= placeHolderScale;
         var progressView = go.GetComponent<BundleProgressView>();
         progressView.Guid = guid;
     }

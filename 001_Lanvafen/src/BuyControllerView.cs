@@ -89,7 +89,7 @@ public class BuyControllerView : ViewPresenter
         };
         AssetHelper.SyncAssetDetail(asset, detail =>
         {
-            GoodsItem goodsItem = detail as GoodsItem;
+            GoodsItem goodsItem = (GoodsItem)detail;
             EventDispatcher.TriggerEvent(MyEventType.ReplaceGoodItem, goodsItem);
         });
     }

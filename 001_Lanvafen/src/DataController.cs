@@ -39,6 +39,8 @@ public class DataController : Singleton<DataController>
     private Vertex angleNeighbourX;
     private Vertex angleNeighbourY;
     private Vector2 edgeNormal;
+    private MoveStep lastMove;
+    private int historyAfterMove;
 
     protected override void Init()
     {
@@ -97,13 +99,17 @@ public class DataController : Singleton<DataController>
         foreach (string part in new[]
         {
             GlobalValue.vertexsParent, GlobalValue.wallsParent, GlobalValue.wallsSurfacesParent, GlobalValue.roomsParent,
-            GlobalValue.doorwaysParent, GlobalValue.structuralPartParent, GlobalValue.pavingAreasParent,
+            GlobalValue.doorwaysParent, GlobalValue.doorwayBoxsParent, GlobalValue.structuralPartParent, GlobalValue.pavingAreasParent,
             GlobalValue.pavingAreasParent + "/" + GlobalValue.areasParent, GlobalValue.pavingAreasParent + "/" + GlobalValue.areaEdgesParent,
             GlobalValue.pavingAreasParent + "/" + GlobalValue.areaVertexsParent, GlobalValue.proBuilderParent,
             GlobalValue.builderAreasParent, GlobalValue.builderUICanvas
         })
         {
             Ensure(root, part);
+        }
+        if (!Singleton<OperationHandler>.Instance.HandleDic.ContainsKey(planId))
+        {
+            Singleton<OperationHandler>.Instance.HandleDic.Add(planId, new Dictionary<string, List<OperationHandler.Param>>());
         }
         AddTable(Singleton<VertexManager>.Instance.vertexs, planId);
         AddTable(Singleton<WallManager>.Instance.walls, planId);
@@ -112,10 +118,6 @@ public class DataController : Singleton<DataController>
         AddTable(Singleton<DoorwayManager>.Instance.doorways, planId);
         AddTable(Singleton<StructuralPartManager>.Instance.parts, planId);
         AddTable(Singleton<PavingAreaManager>.Instance.areas, planId);
-        if (!Singleton<OperationHandler>.Instance.HandleDic.ContainsKey(planId))
-        {
-            Singleton<OperationHandler>.Instance.HandleDic.Add(planId, new Dictionary<string, List<OperationHandler.Param>>());
-        }
     }
 
     /// <summary>
@@ -223,13 +225,32 @@ public class DataController : Singleton<DataController>
     }
 
     /// <summary>
-    /// Wall faces take the height and width of their walls again and are rebuilt.
+    /// Wall face objects follow the rooms' faces (new ones made, gone ones removed), take the
+    /// height and width of their walls again and are rebuilt.
     /// </summary>
     public void UpdateWallSurfacesData()
     {
         if (HousePlanHelper.PlanInfo == null) return;
+        var wallManager = Singleton<WallManager>.Instance;
         Dictionary<string, WallSurfacesController> faces;
-        if (!Singleton<WallManager>.Instance.wallSurfaces.TryGetValue(HousePlanHelper.PlanInfo.Id, out faces)) return;
+        if (!wallManager.wallSurfaces.TryGetValue(HousePlanHelper.PlanInfo.Id, out faces)) return;
+        List<Wall> current = HousePlanHelper.AllWallSurfaces();
+        var ids = new HashSet<string>();
+        foreach (var face in current)
+        {
+            ids.Add(face.Id);
+            if (!faces.ContainsKey(face.Id) && WallSurfacesParent != null)
+            {
+                wallManager.InstantiateWallSurfaces(face);
+            }
+        }
+        foreach (var id in new List<string>(faces.Keys))
+        {
+            if (!ids.Contains(id))
+            {
+                wallManager.DeleteWallSurface(id);
+            }
+        }
         foreach (var wall in HousePlanHelper.Plan.Walls)
         {
             WallSurfacesController face;
@@ -576,6 +597,12 @@ public class DataController : Singleton<DataController>
 
     public void MoveInfoClear()
     {
+        // Steps recorded after the drag (the drawing worked out again) take the drag with them.
+        if (lastMove != null && HousePlanHelper.UndoRedo.HistoryCount() > historyAfterMove)
+        {
+            lastMove.keyframe = false;
+        }
+        lastMove = null;
         moving.Clear();
         moveStart.Clear();
         angleVertex = angleNeighbourX = angleNeighbourY = null;
@@ -665,6 +692,7 @@ public class DataController : Singleton<DataController>
                 controller.VertexUpdate();
             }
         }
+        EdgeMoveChangeDoorway();
         HousePlanHelper.Plan.Changed = true;
     }
 
@@ -680,7 +708,44 @@ public class DataController : Singleton<DataController>
             to[v.Id] = v.Data;
         }
         if (from.Count == 0) return;
-        var step = new Step<Dictionary<string, Vector2>>(from, to, positions =>
+        lastMove = new MoveStep(from, to);
+        HousePlanHelper.UndoRedo.AddStep(lastMove);
+        historyAfterMove = HousePlanHelper.UndoRedo.HistoryCount();
+    }
+
+    /// <summary>
+    /// Undo step of a drag: the moved vertices go back to where they were (or again to where
+    /// they were put). It undoes on its own, unless the drawing was worked out again after it;
+    /// then it is undone together with that.
+    /// </summary>
+    private class MoveStep : IStep
+    {
+        private readonly Dictionary<string, Vector2> from;
+        private readonly Dictionary<string, Vector2> to;
+        public bool keyframe = true;
+
+        public MoveStep(Dictionary<string, Vector2> from, Dictionary<string, Vector2> to)
+        {
+            this.from = from;
+            this.to = to;
+        }
+
+        public bool Keyframe()
+        {
+            return keyframe;
+        }
+
+        public void Rollback()
+        {
+            Apply(from);
+        }
+
+        public void Forward()
+        {
+            Apply(to);
+        }
+
+        private static void Apply(Dictionary<string, Vector2> positions)
         {
             foreach (var p in positions)
             {
@@ -688,8 +753,7 @@ public class DataController : Singleton<DataController>
                 if (vertex != null) SetVertex(vertex, p.Value);
             }
             Singleton<DataController>.Instance.UpdateData();
-        }, false);
-        HousePlanHelper.UndoRedo.AddStep(step);
+        }
     }
 
     private static bool SegmentsCross(Vector2 a, Vector2 b, Vector2 c, Vector2 d)

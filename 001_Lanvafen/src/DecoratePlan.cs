@@ -6,7 +6,6 @@ using Lanvafen.MelvoVio.Models;
 using System.Collections;
 using DG.Tweening;
 using WELDAREX;
-using Floor = DecorateFloortile.Floor;
 /// <summary>
 /// Holds one room's decoration items for one plan; items are added through commands and removed
 /// through the DeleteAItem/RemoveAItem/RemoveFromPlan chain, which also clears stored data.

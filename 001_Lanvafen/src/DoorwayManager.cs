@@ -116,6 +116,12 @@ public class DoorwayManager : Singleton<DoorwayManager>
             controller.Destroy();
             table.Remove(doorway.Id);
         }
+        Transform root = HousePlanHelper.PlanRoot;
+        Transform box = root != null ? root.Find(GlobalValue.doorwayBoxsParent + "/" + doorway.Id) : null;
+        if (box != null)
+        {
+            Object.Destroy(box.gameObject);
+        }
         if (DeleteDepend.addOperation)
         {
             Singleton<OperationHandler>.Instance.AddHandleDic(doorway.Id, new OperationHandler.Param(doorway, OperationHandler.HouseStruct.Doorway, OperationHandler.Operation.Delete));
@@ -145,10 +151,14 @@ public class DoorwayManager : Singleton<DoorwayManager>
     }
 
     /// <summary>
-    /// Opens the doorway in the built 3D house (or queues it for when the house is built).
+    /// Makes the doorway's reveal in 3D (the plan's DoorwayBoxs/&lt;id&gt;/box with its "Buttom"
+    /// sill and "Top" head faces across the wall) and opens the doorway in the built 3D house (or
+    /// queues it for when the house is built).
     /// </summary>
     public void Instantiate3DDoorway(Doorway doorway)
     {
+        BuildBox(doorway);
+        CutFaces(doorway);
         var plans = ISingleton<PlansManager>.Instance;
         HomePlan home = plans != null ? plans.curplan : null;
         if (home != null && home.planid == HousePlanHelper.PlanInfo.Id && home.housetype.walls.Count > 0)
@@ -159,6 +169,131 @@ public class DoorwayManager : Singleton<DoorwayManager>
         {
             Singleton<OperationHandler>.Instance.AddHandleDic(doorway.Id, new OperationHandler.Param(doorway, OperationHandler.HouseStruct.Doorway, OperationHandler.Operation.Modify));
         }
+    }
+
+    /// <summary>
+    /// Cuts the opening into both faces of its wall face (the room side and the other side) and
+    /// rebuilds them; the face's widget list gets the doorway, so it follows the wall's width.
+    /// </summary>
+    private void CutFaces(Doorway doorway)
+    {
+        Wall wall = HousePlanHelper.Plan.Walls.Find(w => w.Id == doorway.WallId);
+        if (wall == null || string.IsNullOrEmpty(wall.WallFaceId)) return;
+        Dictionary<string, WallSurfacesController> faces;
+        WallSurfacesController face;
+        if (!Singleton<WallManager>.Instance.wallSurfaces.TryGetValue(HousePlanHelper.PlanInfo.Id, out faces)
+            || !faces.TryGetValue(wall.WallFaceId, out face))
+        {
+            return;
+        }
+        DoorwayController controller;
+        Table().TryGetValue(doorway.Id, out controller);
+        if (controller != null)
+        {
+            if (controller.HoleBk != null) face.polygon_bk.Remove(controller.HoleBk);
+            if (controller.HoleFr != null) face.polygon_fr.Remove(controller.HoleFr);
+            if (!face.doorways.Contains(controller)) face.doorways.Add(controller);
+        }
+        Polygon bk = Hole(doorway, face.wallVertArray[1], face.wallVertArray[2]);
+        Polygon fr = Hole(doorway, face.wallVertArray[5], face.wallVertArray[4]);
+        face.polygon_bk.Add(bk);
+        face.polygon_fr.Add(fr);
+        if (controller != null)
+        {
+            controller.HoleBk = bk;
+            controller.HoleFr = fr;
+        }
+        face.CreateWallFace();
+    }
+
+    /// <summary>
+    /// The opening as a rectangle on the face running from a to b (top corners of the face):
+    /// centred on the doorway's place, from its sill up by its height.
+    /// </summary>
+    public static Polygon Hole(Doorway doorway, Vector3 a, Vector3 b)
+    {
+        Vector2 start = new Vector2(a.x, a.z);
+        Vector2 end = new Vector2(b.x, b.z);
+        Vector2 dir = (end - start).normalized;
+        Vector2 pos = doorway.Position;
+        Vector2 center = start + dir * Vector2.Dot(pos - start, dir);
+        float half = (doorway.Size != null ? doorway.Size.X : 0.9f) * 0.5f;
+        float bottom = doorway.Distance;
+        float top = bottom + (doorway.Size != null ? doorway.Size.Y : 2.1f);
+        Vector2 l = center - dir * half;
+        Vector2 r = center + dir * half;
+        return new Polygon(new[]
+        {
+            new Vector3(l.x, top, l.y), new Vector3(r.x, top, r.y), new Vector3(r.x, bottom, r.y), new Vector3(l.x, bottom, l.y)
+        });
+    }
+
+    /// <summary>
+    /// The reveal of the opening: a box node with a sill face at the doorway's bottom and a head
+    /// face at its top, each spanning the wall's thickness.
+    /// </summary>
+    private static void BuildBox(Doorway doorway)
+    {
+        Transform root = HousePlanHelper.PlanRoot;
+        if (root == null) return;
+        Transform boxes = root.Find(GlobalValue.doorwayBoxsParent);
+        if (boxes == null)
+        {
+            boxes = new GameObject(GlobalValue.doorwayBoxsParent).transform;
+            boxes.SetParent(root, false);
+        }
+        Transform holder = boxes.Find(doorway.Id);
+        if (holder == null)
+        {
+            holder = new GameObject(doorway.Id).transform;
+            holder.SetParent(boxes, false);
+        }
+        Transform box = holder.Find("box");
+        if (box == null)
+        {
+            box = new GameObject("box").transform;
+            box.SetParent(holder, false);
+        }
+        Wall wall = HousePlanHelper.Plan.Walls.Find(w => w.Id == doorway.WallId);
+        Vector2 dir = Vector2.right;
+        float thickness = doorway.Size != null && doorway.Size.Z > 0f ? doorway.Size.Z : DrawHelper.Width;
+        if (wall != null)
+        {
+            Vector2 a = HousePlanHelper.Plan.GetVertexData(wall.StartId);
+            Vector2 b = HousePlanHelper.Plan.GetVertexData(wall.EndId);
+            if (Vector2.Distance(a, b) > 0.0001f) dir = (b - a).normalized;
+            thickness = wall.Width;
+        }
+        float width = doorway.Size != null ? doorway.Size.X : 0.9f;
+        float height = doorway.Size != null ? doorway.Size.Y : 2.1f;
+        Vector2 pos = doorway.Position;
+        box.position = new Vector3(pos.x, 0f, pos.y);
+        box.rotation = Quaternion.LookRotation(new Vector3(-dir.y, 0f, dir.x), Vector3.up);
+        FaceQuad(box, "Buttom", width, thickness, doorway.Distance, true);
+        FaceQuad(box, "Top", width, thickness, doorway.Distance + height, false);
+    }
+
+    private static void FaceQuad(Transform box, string name, float width, float depth, float y, bool up)
+    {
+        Transform face = box.Find(name);
+        if (face == null)
+        {
+            face = new GameObject(name, typeof(MeshFilter), typeof(MeshRenderer)).transform;
+            face.SetParent(box, false);
+            face.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
+        }
+        face.gameObject.layer = GlobalValue.layerToDM;
+        float w = width * 0.5f, d = depth * 0.5f;
+        var mesh = new Mesh { name = name };
+        mesh.vertices = new[] { new Vector3(-w, y, -d), new Vector3(-w, y, d), new Vector3(w, y, d), new Vector3(w, y, -d) };
+        mesh.uv = new[] { new Vector2(0, 0), new Vector2(0, 1), new Vector2(1, 1), new Vector2(1, 0) };
+        mesh.triangles = up ? new[] { 0, 1, 2, 0, 2, 3 } : new[] { 0, 2, 1, 0, 3, 2 };
+        mesh.RecalculateNormals();
+        mesh.RecalculateBounds();
+        face.GetComponent<MeshFilter>().mesh = mesh;
+        var collider = face.GetComponent<MeshCollider>();
+        if (collider == null) collider = face.gameObject.AddComponent<MeshCollider>();
+        collider.sharedMesh = mesh;
     }
 
     /// <summary>
@@ -216,6 +351,11 @@ public class DoorwayController : ISelect
     public Doorway Model;
     public GameObject Obj;
     public bool selected;
+    /// <summary>
+    /// The opening as cut into the room side and the other side of its wall face.
+    /// </summary>
+    public Polygon HoleBk;
+    public Polygon HoleFr;
 
     private readonly Mesh mesh;
     private readonly MeshRenderer renderer;

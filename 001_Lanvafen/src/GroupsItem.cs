@@ -159,6 +159,37 @@ public class GroupsItem : FurnitureItem
         Common.CurPlan.commandmanager.OnPush(cmd);
         DataManager.TriggerLightEvent(decitem.itemid, 5);
     }
+    /// <summary>
+    /// What OnAlignment moves the children by. dir keeps the axes a child keeps its own value on
+    /// (zero: fewer than two children, nothing to align); the result is the shared x or z for the
+    /// align modes, and the even step between neighbours for the distribute modes.
+    /// </summary>
+    private Vector3 AlignPram(AlignType type, Transform group, ref Vector3 dir)
+    {
+        if (group.childCount < 2)
+        {
+            dir = Vector3.zero;
+            return Vector3.zero;
+        }
+        float minX = float.MaxValue, maxX = float.MinValue, minZ = float.MaxValue, maxZ = float.MinValue;
+        for (int i = 0; i < group.childCount; i++)
+        {
+            Vector3 p = group.GetChild(i).position;
+            minX = Mathf.Min(minX, p.x); maxX = Mathf.Max(maxX, p.x);
+            minZ = Mathf.Min(minZ, p.z); maxZ = Mathf.Max(maxZ, p.z);
+        }
+        switch (type)
+        {
+            case AlignType.AlignLeft: dir = new Vector3(0, 1, 1); return new Vector3(minX, 0, 0);
+            case AlignType.AlignCenter: dir = new Vector3(0, 1, 1); return new Vector3((minX + maxX) / 2f, 0, 0);
+            case AlignType.AlignRight: dir = new Vector3(0, 1, 1); return new Vector3(maxX, 0, 0);
+            case AlignType.AlignTop: dir = new Vector3(1, 1, 0); return new Vector3(0, 0, maxZ);
+            case AlignType.AlignMiddle: dir = new Vector3(1, 1, 0); return new Vector3(0, 0, (minZ + maxZ) / 2f);
+            case AlignType.AlignBottom: dir = new Vector3(1, 1, 0); return new Vector3(0, 0, minZ);
+            case AlignType.DistributeHorizontally: dir = Vector3.right; return new Vector3((maxX - minX) / (group.childCount - 1), 0, 0);
+            default: dir = Vector3.forward; return new Vector3(0, 0, (maxZ - minZ) / (group.childCount - 1));
+        }
+    }
     private Command BatchDecorate1(DecorateItem item, Room room)
     {
         MacroCommand cmd = new MacroCommand();

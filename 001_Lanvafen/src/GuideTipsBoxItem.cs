@@ -9,9 +9,7 @@ using UnityEngine.Networking;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 using System.Net.NetworkInformation;
-using KeyCode = LanvafenKeyCode.KeyCode;
 using Debug = UnityEngine.Debug;
-using messageToClientKinds = messageToClient.kinds;
 using Random = UnityEngine.Random;
 
 /// <summary>

@@ -89,14 +89,24 @@ public class HouseType
         storeyheight = HousePlanHelper.FloorHeight;
         Height = storeyheight;
         int count = DataManager.GetWallCount();
+        List<Wall> faces = HousePlanHelper.AllWallSurfaces();
         var nodes = new List<Map_Node>();
         for (int i = 0; i < count; i++)
         {
             WallParameter parameter = DataManager.GetRemoteWallData(i);
+            // The ends are taken from the face's own vertices, so sides meeting at a corner share
+            // exactly one node.
+            Vector2 a = HousePlanHelper.Plan.GetVertexData(faces[i].StartId);
+            Vector2 b = HousePlanHelper.Plan.GetVertexData(faces[i].EndId);
+            if (Vector2.Distance(a, b) > 0.0001f)
+            {
+                parameter.angle = MyMathf.GetDegree(a, b, Vector2.right);
+            }
             var side = new Map_Side(parameter);
             side.sideid = i;
-            side.Attach(SharedNode(nodes, side.vertex1), 1);
-            side.Attach(SharedNode(nodes, side.vertex2), 2);
+            side.Attach(SharedNode(nodes, new Vector3(a.x, a.y, 0f)), 1);
+            side.Attach(SharedNode(nodes, new Vector3(b.x, b.y, 0f)), 2);
+            side.sideangle = parameter.angle;
             mapsides.Add(side);
         }
         foreach (var side in mapsides)

@@ -79,7 +79,7 @@ public class ItemCreator : IItemCreator
         if (goods.ResType > 3)
             item.fittingslist = DecorateManager.FittingProc(goods);
         item.itemframobj = attchob;
-        data.CreateItem(goods.Id.ToString(), goodslayer, goods.ResType, goods.Bundle, string.Empty, attchob.name, wf, roomname, (Vector3)goods.Size, Vector3.one, item.relativepos, Vector3.zero, GetDir(replace), goods.StyleId, goods.ModelConfig, goods.SortId, item.fittingslist, ";" + DataManager.GetTimestamp());
+        data.CreateItem(goods.Id.ToString(), goodslayer, goods.ResType, goods.Bundle, string.Empty, attchob.name, wf, roomname, (Vector3)goods.Size, Vector3.one, item.relativepos, Vector3.zero, GetDir(replace), goods.StyleId, goods.ModelConfig, goods.SortId, item.fittingslist, ";" + DataManager.GetTimestamp(), 0);
         item.InitData(data);
         item.InitItemData(attchob, goodslayer, replace);
         if(!(item is TextureItem))

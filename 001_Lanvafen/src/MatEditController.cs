@@ -136,7 +136,7 @@ public class MatEditController : UIController
 
     void SetMatConfig(string str)
     {
-        MaterialConfig materialConfig = ModelEditHelper.GetMaterialInfo(Resources.Load<Material>("PrefabEffect/"+ str), Singleton<ModelEditModel>.Instance.selected);
+        Lanvafen.HouseBox.Models.MaterialConfig materialConfig = ModelEditHelper.GetMaterialInfo(Resources.Load<Material>("PrefabEffect/"+ str), Singleton<ModelEditModel>.Instance.selected);
         ModelEditHelper.SetMaterialInfo(Singleton<ModelEditModel>.Instance.selected,materialConfig,Singleton<ModelEditModel>.Instance.listTex, Singleton<ModelEditModel>.Instance.listNorTex);
         (Singleton<UIManager>.Instance.GetController(UIType.MatEditView) as MatEditController).ShowMatInfo(Singleton<ModelEditModel>.Instance.selected);
     }

@@ -61,7 +61,7 @@ public class MatItem : MonoBehaviour, IDragHandler, IEndDragHandler, IPointerDow
     {
         AssetHelper.SyncAssetDetail(item, (detail) =>
         {
-            GoodsItem good = detail as GoodsItem;
+            GoodsItem good = (GoodsItem)detail;
             // Leaving the panel hands large non-MD, non-CK items to the scene outside VR. The icon
             // is destroyed because the scene takes over.
             if (good.ResType > 10 && good.Layer != "MD" && good.Layer != "CK" && CameraControl.Instance.CurrentView != CameraView.VRView)
@@ -146,7 +146,7 @@ public class MatItem : MonoBehaviour, IDragHandler, IEndDragHandler, IPointerDow
         }
         AssetHelper.SyncAssetDetail(item, (detail) =>
         {
-            GoodsItem good = detail as GoodsItem;
+            GoodsItem good = (GoodsItem)detail;
            
             // Details that are not GoodsItem are ignored.
             if (good != null)

@@ -2,7 +2,6 @@ using System;
 using Lanvafen.MelvoVio;
 using Lanvafen.MelvoVio.Models;
 using UnityEngine;
-using UIView = Lanvafen.MelvoVio.UIView;
 
 public class ModifyController : UIController
 {

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Unit = Lanvafen.MelvoVio.Models.Unit;
 
 public class NewEstatesModel : Singleton<NewEstatesModel>
 {

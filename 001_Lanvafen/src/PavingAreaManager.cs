@@ -903,6 +903,8 @@ public class PavingAreaManager : Singleton<PavingAreaManager>
         { 
             areaObj.SetActive(false);
         }
+        // The controller scales the material as it builds the mesh, before the bricks load.
+        areaObj.GetComponent<MeshRenderer>().material = new Material(areaMat);
 
         areas[HousePlanHelper.PlanInfo.Id].Add(pavingArea.Id, new PavingAreaController(pavingArea, areaObj));
 

@@ -1,3 +1,4 @@
+using static ConfigHelper;
 using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine;

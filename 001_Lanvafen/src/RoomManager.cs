@@ -341,7 +341,7 @@ public class RoomController : ISelect
         Vector2 center = Center();
         Vector2 offset = Model.MidVert != null ? (Vector2)Model.MidVert : Vector2.zero;
         label.transform.position = new Vector3(center.x + offset.x, 6.1f, center.y + offset.y);
-        label.text = Model.Name + "\n" + (Area * ConfigHelper.Unit.Factor * ConfigHelper.Unit.Factor).ToString("0.##") + ConfigHelper.Unit.Unit + "²";
+        label.text = Model.Name + "\n" + Area.ToString("0.00") + "㎡";
         Model.Size = Size();
     }
 

@@ -57,7 +57,7 @@ public class SortInfoView : ViewPresenter
         // the list item does not carry.
         AssetHelper.SyncAssetDetail(assetItem, model =>
         {
-            GoodsItem goods = model as GoodsItem;
+            GoodsItem goods = (GoodsItem)model;
 
             if (goods.Parts != null)
             {
@@ -84,7 +84,7 @@ public class SortInfoView : ViewPresenter
     {
         AssetHelper.SyncAssetDetail(assetItem, model =>
         {
-            GoodsItem goods = model as GoodsItem;
+            GoodsItem goods = (GoodsItem)model;
             // Same rule as the click path, so beginning a drag on such goods places them at once
             // rather than waiting for the drop.
             if (goods.ResType > 10 && goods.Layer != "MD" &&
@@ -223,7 +223,7 @@ public class SortInfoView : ViewPresenter
     {
         AssetHelper.SyncAssetDetail(assetItem, model =>
         {
-            GoodsItem goodsItem = model as GoodsItem;
+            GoodsItem goodsItem = (GoodsItem)model;
             if (goodsItem != null)
             {
                 Ray ray;

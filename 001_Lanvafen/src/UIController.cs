@@ -144,8 +144,8 @@ public class UIController
     }
 
     /// <summary>
-    /// Loads the prefab for this screen and instantiates it under its layer. SetView runs on the new
-    /// view, and its texts are put into the current language.
+    /// Loads the prefab for this screen and instantiates it under its layer; its texts are put into
+    /// the current language and SetView runs on the new view.
     /// </summary>
     public void CreateView()
     {
@@ -160,9 +160,10 @@ public class UIController
         }
         view = Object.Instantiate(prefab, GetLayerParent(), false);
         view.name = prefab.name;
+        // Translated before SetView, so texts the screen sets itself are not overwritten.
+        LanguageHelper.ChangeLauguage(view.transform, null);
         SetDepth(uiDepth);
         SetView();
-        LanguageHelper.ChangeLauguage(view.transform, null);
     }
 
     /// <summary>

@@ -473,10 +473,23 @@ public class WallController : ISelect
             outFace.layer = GlobalValue.layerToQM;
             outFace.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
         }
+        // Doors and windows of the wall are cut out of the face.
+        var polys = new List<Polygon> { new Polygon((Vector3[])outWallArray.Clone()) };
+        foreach (var doorway in HousePlanHelper.Plan.Doorways)
+        {
+            if (doorway.WallId == Model.Id)
+            {
+                polys.Add(DoorwayManager.Hole(doorway, outWallArray[0], outWallArray[1]));
+            }
+        }
+        Vector2 mid = (StartData + EndData) * 0.5f;
+        List<int> triangles = ISingleton<Delaunay>.Instance.CreateDelaunary(polys, new Vector3(mid.x, Model.Height * 0.5f, mid.y));
+        var vertices = new List<Vector3>();
+        foreach (var poly in polys) vertices.AddRange(poly.vertex3);
         var m = new Mesh { name = "outwall" };
-        m.vertices = outWallArray;
-        m.uv = new[] { new Vector2(0, 1), new Vector2(1, 1), new Vector2(1, 0), new Vector2(0, 0) };
-        m.triangles = new int[] { 0, 1, 2, 0, 2, 3, 0, 2, 1, 0, 3, 2 };
+        m.vertices = vertices.ToArray();
+        m.uv = m.vertices.PolygonUV(new Vector3(mid.x, Model.Height * 0.5f, mid.y));
+        m.triangles = triangles.ToArray();
         m.RecalculateNormals();
         m.RecalculateBounds();
         outFace.GetComponent<MeshFilter>().mesh = m;

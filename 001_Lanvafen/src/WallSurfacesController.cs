@@ -564,6 +564,8 @@ public class WallSurfacesController : ISelect
         Obj = view;
         Obj.layer = GlobalValue.layerTo2D;
         wallFaceMat = Resources.Load<Material>("Line/Materials/wall");
+        // Without the material asset the faces start from a plain Standard material.
+        if (wallFaceMat == null) wallFaceMat = new Material(Shader.Find("Standard"));
         // mesh must exist before VertexUpdate, because CheckWallVertArray writes its vertices.
         this.mesh = Obj.GetComponent<MeshFilter>().mesh = new Mesh();
         mesh.name = "wall";

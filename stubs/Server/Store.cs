@@ -60,7 +60,8 @@ namespace LanvafenServer
                 ValidPeriod = 0,
                 ExpireTime = Created.ToString("yyyy-MM-dd HH:mm:ss"),
                 Storage = new { Total = TotalStorage, Available = TotalStorage, PlanUsage = 0f, AssetUsage = 0f, ImageUsage = 0f, Unit = "G" },
-                Features = new object[0]
+                Features = new object[0],
+                Resources = new[] { new { Name = "云空间", Alias = "storage", AvailableAmount = TotalStorage, TotalAmount = TotalStorage, Unit = "G" } }
             };
         }
     }

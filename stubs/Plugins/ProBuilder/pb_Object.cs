@@ -130,6 +130,21 @@ namespace ProBuilder2.Common
     public static class pb_Math
     {
         /// <summary>
+        /// Mean of the points the selector picks from the list (the origin for an empty list).
+        /// </summary>
+        public static Vector3 Average<T>(this IList<T> list, Func<T, Vector3> selector)
+        {
+            if (list == null || list.Count == 0) return Vector3.zero;
+            double x = 0, y = 0, z = 0;
+            for (int i = 0; i < list.Count; i++)
+            {
+                Vector3 v = selector(list[i]);
+                x += v.x; y += v.y; z += v.z;
+            }
+            return new Vector3((float)(x / list.Count), (float)(y / list.Count), (float)(z / list.Count));
+        }
+
+        /// <summary>
         /// Unit normal of a planar set of points. A triangle list (points repeated, as a face's
         /// indices give) sums its triangles; an outline in order uses Newell's method. The normal
         /// follows Unity's winding: for a triangle a, b, c it points along (b - a) x (c - a).

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Resources): loads text, JSON-described ScriptableObjects and images from a resources folder; anything else answers null.
+// Stand-in for the Unity engine (UnityEngine.Resources): loads text, JSON-described ScriptableObjects and materials, and images from a resources folder; anything else answers null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -63,6 +63,11 @@ namespace UnityEngine
                 string file = ResolveFile(path, new[] { ".json" });
                 return file == null ? null : LoadScriptableObject(file, type);
             }
+            if (type == typeof(Material))
+            {
+                string file = ResolveFile(path, new[] { ".json" });
+                return file == null ? null : LoadMaterial(file);
+            }
             if (type == typeof(TextAsset))
             {
                 string file = ResolveFile(path, TextExtensions);
@@ -85,8 +90,36 @@ namespace UnityEngine
                 string image = ResolveFile(path, ImageExtensions);
                 if (image != null) return LoadTexture(image);
             }
-            // Prefabs, materials, meshes... are not in the stand-in's resources: null, as Unity answers for a missing asset.
+            // Prefabs, meshes... are not in the stand-in's resources: null, as Unity answers for a missing asset.
             return null;
+        }
+
+        /// <summary>
+        /// A material described in JSON: {"shader": name, "floats": {prop: value}, "colors": {prop: [r, g, b, a]},
+        /// "textures": {prop: resource path}}; only "shader" is required.
+        /// </summary>
+        private static Material LoadMaterial(string file)
+        {
+            var json = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(file));
+            var mat = new Material(Shader.Find((string)json["shader"] ?? "Standard"));
+            mat.name = Path.GetFileNameWithoutExtension(file);
+            if (json["floats"] is Newtonsoft.Json.Linq.JObject floats)
+            {
+                foreach (var p in floats.Properties()) mat.SetFloat(p.Name, (float)p.Value);
+            }
+            if (json["colors"] is Newtonsoft.Json.Linq.JObject colors)
+            {
+                foreach (var p in colors.Properties())
+                {
+                    float[] c = p.Value.ToObject<float[]>();
+                    mat.SetColor(p.Name, new Color(c[0], c[1], c[2], c.Length > 3 ? c[3] : 1f));
+                }
+            }
+            if (json["textures"] is Newtonsoft.Json.Linq.JObject textures)
+            {
+                foreach (var p in textures.Properties()) mat.SetTexture(p.Name, Load<Texture>((string)p.Value));
+            }
+            return mat;
         }
 
         private static TextAsset LoadText(string file)

@@ -484,7 +484,9 @@ namespace House.Wall
             }
             else
             {
-                doorwinbox = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(Global.DoorWayPath));
+                GameObject boxPrefab = Resources.Load<GameObject>(Global.DoorWayPath);
+                // Without the prefab asset a unit cube serves as the opening's box.
+                doorwinbox = boxPrefab != null ? UnityEngine.Object.Instantiate(boxPrefab) : GameObject.CreatePrimitive(PrimitiveType.Cube);
                 localcenter = doorwinbox.transform.InverseTransformPoint(doorwinbox.GetComponent<Collider>().bounds.center);
             }
 

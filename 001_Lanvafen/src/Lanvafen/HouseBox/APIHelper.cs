@@ -148,6 +148,14 @@ namespace Lanvafen.HouseBox
         }
 
         /// <summary>
+        /// 资产列表，按属性选项筛选（options为选项id）
+        /// </summary>
+        public static void GetAssetItems(int category, int page, int pageSize, string options, int libraryType, Action<AssetItems, HTTPStatus> onComplete)
+        {
+            GetAssetItems(category, page, pageSize, null, options, null, null, 0, null, libraryType, 0, 0, onComplete);
+        }
+
+        /// <summary>
         /// 精细化资产列表
         /// </summary>
         public static void GetAssetItemsByGUID(Action<AssetItems, HTTPStatus> callback)

@@ -302,7 +302,7 @@ namespace Lanvafen.HouseBox
             if (colltrue)
             {
                 colltrue = false;
-                APIHelper.FavoriteAsset(furnitureEditView.detail.AssetStyleId,(Empty empty, HTTPStatus status) => {
+                APIHelper.FavoriteAsset(furnitureEditView.detail.AssetStyleId,(empty, status) => {
 
                 });
                 // Only the branch that calls FavoriteAsset switches to the orange icon and

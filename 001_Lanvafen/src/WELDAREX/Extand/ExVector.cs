@@ -76,7 +76,7 @@ namespace WELDAREX.Extand
         /// <summary>
         /// Rounds away float noise (to thousandths), so 0.99999994 compares equal to 1.
         /// </summary>
-        public static float NumCorrection(float value)
+        public static float NumCorrection(this float value)
         {
             return Mathf.Round(value * 1000f) / 1000f;
         }

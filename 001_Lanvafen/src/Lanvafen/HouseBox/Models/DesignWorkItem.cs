@@ -5,7 +5,7 @@ namespace Lanvafen.HouseBox.Models
     /// </summary>
     public class DesignWorkItem
     {
-        public int Id { get; set; }
+        public string Id { get; set; }
         public string Name { get; set; }
         public string Thumb { get; set; }
     }

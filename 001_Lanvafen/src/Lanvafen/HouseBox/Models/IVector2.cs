@@ -34,6 +34,14 @@ namespace Lanvafen.HouseBox.Models
             return new IVector2(v.x, v.y);
         }
 
+        /// <summary>
+        /// A 2D point as a 3D one on z = 0 (a track point kept among mesh vertices).
+        /// </summary>
+        public static implicit operator IVector3(IVector2 v)
+        {
+            return v == null ? null : new IVector3(v.x, v.y, 0f);
+        }
+
         public static IVector2 operator +(IVector2 a, Vector2 b)
         {
             return new IVector2(a.x + b.x, a.y + b.y);

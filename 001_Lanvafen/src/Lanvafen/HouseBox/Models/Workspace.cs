@@ -18,6 +18,19 @@ namespace Lanvafen.HouseBox.Models
         public string ExpireTime { get; set; }
         public StorageSpace Storage { get; set; }
         public List<FeaturePermission> Features { get; set; }
+        public List<WorkspaceResource> Resources { get; set; }
+    }
+
+    /// <summary>
+    /// One quota of a workspace's package (e.g. cloud space): AvailableAmount of TotalAmount, in Unit.
+    /// </summary>
+    public class WorkspaceResource
+    {
+        public string Name { get; set; }
+        public string Alias { get; set; }
+        public float AvailableAmount { get; set; }
+        public float TotalAmount { get; set; }
+        public string Unit { get; set; }
     }
 
     /// <summary>

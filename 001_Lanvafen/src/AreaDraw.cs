@@ -1,0 +1,144 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Drawing tool for paving areas on a floor, wall or ceiling (the paving counterpart of LineDraw):
+/// started on a surface with BeginPaving, it draws lines, rectangles or circles on the surface's
+/// first paving and hands them to PavingGenerator.
+/// </summary>
+public class AreaDraw : MonoBehaviour
+{
+    private static DrawAreaState state;
+
+    /// <summary>
+    /// Outline of the first (base) paving of the surface being paved.
+    /// </summary>
+    public static Vector2[] firstAreaV = new Vector2[0];
+    /// <summary>
+    /// Door and window openings inside the base paving of a wall.
+    /// </summary>
+    public static List<Vector2[]> doorAreaV = new List<Vector2[]>();
+    /// <summary>
+    /// True while the surface got its base paving in this session (it had none before).
+    /// </summary>
+    public static bool firstPaving;
+    /// <summary>
+    /// True while a paving shape is being dragged.
+    /// </summary>
+    public static bool draging;
+
+    public static DrawAreaState State
+    {
+        get { return state; }
+        set
+        {
+            state = value;
+            startPoint = endPoint = GlobalValue.initVec2;
+        }
+    }
+
+    /// <summary>
+    /// The paving object under the pointer when a drag began.
+    /// </summary>
+    public GameObject showInfoObj;
+
+    private static Vector2 startPoint = GlobalValue.initVec2;
+    private static Vector2 endPoint = GlobalValue.initVec2;
+    private GameObject attach;
+    private Camera drawCamera;
+
+    /// <summary>
+    /// Starts paving the surface given as args[0] (a floor, wall face or ceiling object).
+    /// </summary>
+    public void BeginPaving(object[] args)
+    {
+        attach = args != null && args.Length > 0 ? args[0] as GameObject : null;
+        State = DrawAreaState.none;
+        if (attach != null)
+        {
+            Singleton<PavingGenerator>.Instance.GenerateFirstArea(attach);
+        }
+    }
+
+    /// <summary>
+    /// Stops the drawing in progress; what was drawn so far is kept.
+    /// </summary>
+    public void Close()
+    {
+        if (State == DrawAreaState.drawline && startPoint != GlobalValue.initVec2)
+        {
+            Singleton<PavingGenerator>.Instance.CreateGraph();
+            Singleton<PavingGenerator>.Instance.DrawDone();
+        }
+        State = DrawAreaState.none;
+        showInfoObj = null;
+        draging = false;
+    }
+
+    /// <summary>
+    /// Leaves paving: the drawing stops and the surface's outlines are forgotten.
+    /// </summary>
+    public void EndPaving()
+    {
+        Close();
+        attach = null;
+        firstAreaV = new Vector2[0];
+        doorAreaV = new List<Vector2[]>();
+        firstPaving = false;
+    }
+
+    private void Update()
+    {
+        if (State == DrawAreaState.none || State == DrawAreaState.dragTile)
+        {
+            return;
+        }
+        if (drawCamera == null)
+        {
+            drawCamera = CameraControl.Instance.GetCamera(CameraView.LayoutView);
+        }
+        if (drawCamera == null || !Input.GetMouseButtonDown(0))
+        {
+            if (Input.GetMouseButtonUp(1))
+            {
+                Close();
+            }
+            return;
+        }
+        Vector3 world = drawCamera.ScreenToWorldPoint(Input.mousePosition);
+        Vector2 point = new Vector2(world.x, world.z);
+        if (startPoint == GlobalValue.initVec2)
+        {
+            startPoint = point;
+            return;
+        }
+        endPoint = point;
+        var generator = Singleton<PavingGenerator>.Instance;
+        switch (State)
+        {
+            case DrawAreaState.drawline:
+                if (generator.LineManage(new MyVector2<Vector2>(startPoint, endPoint)))
+                {
+                    generator.AddSide(new MyVector2<Vector2>(startPoint, endPoint));
+                }
+                startPoint = endPoint;
+                break;
+            case DrawAreaState.drawrect:
+                Vector2 a = startPoint;
+                Vector2 c = endPoint;
+                Vector2 b = new Vector2(c.x, a.y);
+                Vector2 d = new Vector2(a.x, c.y);
+                generator.AddSide(new MyVector2<Vector2>(a, b));
+                generator.AddSide(new MyVector2<Vector2>(b, c));
+                generator.AddSide(new MyVector2<Vector2>(c, d));
+                generator.AddSide(new MyVector2<Vector2>(d, a));
+                generator.GenerateRectArea();
+                State = DrawAreaState.none;
+                break;
+            case DrawAreaState.drawcircle:
+                generator.GenerateCircleArea(startPoint, endPoint);
+                State = DrawAreaState.none;
+                break;
+        }
+    }
+}

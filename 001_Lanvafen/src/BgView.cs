@@ -1,0 +1,6 @@
+/// <summary>
+/// View of BgController.
+/// </summary>
+public class BgView : ViewPresenter
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Certification application page (认证申请界面).
+/// </summary>
+public class BrandApplyController : UIController
+{
+    public BrandApplyController() : base(UIType.BrandApplyView, UILayer.Forward, UIDepth.LastDepth) { }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// View of BrandApplyController.
+/// </summary>
+public class BrandApplyView : ViewPresenter
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// View of BrandController.
+/// </summary>
+public class BrandManagerView : ViewPresenter
+{
+}

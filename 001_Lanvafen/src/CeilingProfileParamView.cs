@@ -1,0 +1,6 @@
+/// <summary>
+/// View of CeilingProfileParamController.
+/// </summary>
+public class CeilingProfileParamView : ViewPresenter
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// View of CreateBrandController.
+/// </summary>
+public class CreateBrandView : ViewPresenter
+{
+}

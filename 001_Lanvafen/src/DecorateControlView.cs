@@ -1,0 +1,6 @@
+/// <summary>
+/// View of DecorateControlController.
+/// </summary>
+public class DecorateControlView : ViewPresenter
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// View of DecorateGoodsController.
+/// </summary>
+public class DecorateGoodsView : ViewPresenter
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// View of FeedbackController.
+/// </summary>
+public class FeedbackView : ViewPresenter
+{
+}

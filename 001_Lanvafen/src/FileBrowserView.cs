@@ -1,0 +1,6 @@
+/// <summary>
+/// View of FileBrowserController.
+/// </summary>
+public class FileBrowserView : ViewPresenter
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// View of FilterIIController.
+/// </summary>
+public class FilterIIView : ViewPresenter
+{
+}

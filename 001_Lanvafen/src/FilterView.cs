@@ -1,0 +1,6 @@
+/// <summary>
+/// View of FilterController.
+/// </summary>
+public class FilterView : ViewPresenter
+{
+}

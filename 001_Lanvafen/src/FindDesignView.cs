@@ -1,0 +1,7 @@
+/// <summary>
+/// View of FindDesignController: the search box carrying the keyword it was opened with.
+/// </summary>
+public class FindDesignView : ViewPresenter
+{
+    public InputFieldView search;
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// View of NewDecorateSortController.
+/// </summary>
+public class NewDecorateSortView : ViewPresenter
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// View of NewRecycleBinController.
+/// </summary>
+public class NewRecycleBinView : ViewPresenter
+{
+}

@@ -1,0 +1,91 @@
+using UnityEngine;
+
+/// <summary>
+/// Free modelling on a floor or wall surface (the ModelToolView mode; ceilings use PolyLofting).
+/// While enabled it answers StartBuilderPro: the surface becomes the attach object (on the goods
+/// layer, so picking hits it), a builder model is made on it, and map, a thin plane over the
+/// surface, takes the clicks that place new shapes. Disabling saves the shapes and gives the
+/// surface its layer back. ModelEditor reads map, attach and attachLayer when it is enabled.
+/// </summary>
+public class PolyBuildering : MonoBehaviour
+{
+    /// <summary>The surface the shapes are built on.</summary>
+    public GameObject attach;
+    /// <summary>Layer the surface had before building.</summary>
+    public int attachLayer;
+    /// <summary>Picking plane over the surface.</summary>
+    public GameObject map;
+
+    private void OnEnable()
+    {
+        EventDispatcher.AddListener<GameObject, string>(MyEventType.StartBuilderPro, StartBuilder);
+    }
+
+    private void OnDisable()
+    {
+        EventDispatcher.RemoveListener<GameObject, string>(MyEventType.StartBuilderPro, StartBuilder);
+        EndBuilder();
+    }
+
+    private void StartBuilder(GameObject obj, string id)
+    {
+        // Ceilings are built by PolyLofting.
+        if (obj == null || obj.layer == GlobalValue.layerToDD)
+        {
+            return;
+        }
+        attach = obj;
+        attachLayer = obj.layer;
+        obj.layer = GlobalValue.layerToGoods;
+
+        Bounds bounds = CombineMeshes.GetBounds(obj);
+        MeshFilter filter = obj.GetComponent<MeshFilter>();
+        Vector3 normal = Vector3.up;
+        if (filter != null && filter.mesh != null && filter.mesh.normals != null && filter.mesh.normals.Length > 0)
+        {
+            normal = obj.transform.TransformDirection(filter.mesh.normals[0]).normalized;
+        }
+        BuiderModelManager.Instance.CreatModel(id, bounds.center);
+
+        if (map == null)
+        {
+            map = GameObject.CreatePrimitive(PrimitiveType.Quad);
+            map.name = "BuilderMap";
+            var renderer = map.GetComponent<MeshRenderer>();
+            if (renderer != null)
+            {
+                renderer.enabled = false;
+            }
+        }
+        map.SetActive(true);
+        map.layer = GlobalValue.layerToGoods;
+        // The quad faces -z; it is turned to face along the surface's normal and sized to cover it
+        // with room to spare.
+        map.transform.position = bounds.center + normal * 0.001f;
+        map.transform.rotation = Quaternion.LookRotation(-normal, Mathf.Abs(Vector3.Dot(normal, Vector3.up)) > 0.99f ? Vector3.forward : Vector3.up);
+        float side = Mathf.Max(bounds.size.x, Mathf.Max(bounds.size.y, bounds.size.z)) * 2f + 1f;
+        map.transform.localScale = new Vector3(side, side, 1);
+    }
+
+    private void EndBuilder()
+    {
+        if (attach == null)
+        {
+            return;
+        }
+        if (BuiderModelManager.Instance.currentModel != null && BuiderModelManager.Instance.currentModel.model)
+        {
+            BuiderModelManager.Instance.currentModel.Save();
+            foreach (var child in BuiderModelManager.Instance.currentModel.model.GetComponentsInChildren<Transform>())
+            {
+                child.gameObject.layer = attachLayer;
+            }
+            CombineMeshes.CombineMesh(BuiderModelManager.Instance.currentModel.model);
+        }
+        attach.layer = attachLayer;
+        if (map != null)
+        {
+            map.SetActive(false);
+        }
+    }
+}

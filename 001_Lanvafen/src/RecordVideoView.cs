@@ -1,0 +1,6 @@
+/// <summary>
+/// View of RecordVideoController.
+/// </summary>
+public class RecordVideoView : ViewPresenter
+{
+}

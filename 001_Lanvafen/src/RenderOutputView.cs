@@ -1,0 +1,6 @@
+/// <summary>
+/// View of RenderOutputController.
+/// </summary>
+public class RenderOutputView : ViewPresenter
+{
+}

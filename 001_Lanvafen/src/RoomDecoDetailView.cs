@@ -1,0 +1,6 @@
+/// <summary>
+/// View of RoomDecoDetailController.
+/// </summary>
+public class RoomDecoDetailView : ViewPresenter
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// View of ThreeDHouseTypeController.
+/// </summary>
+public class ThreeDHouseTypeImage : ViewPresenter
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// View of ThumbSortingController.
+/// </summary>
+public class ThumbSortingView : ViewPresenter
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// View of VRDecorateController.
+/// </summary>
+public class VRDecorateView : ViewPresenter
+{
+}

@@ -1,0 +1,347 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Lanvafen.HouseBox.Models;
+using ProBuilder2.Common;
+using UnityEngine;
+using Xunit;
+
+namespace Lanvafen.Tests.ModelTools
+{
+    /// <summary>
+    /// The model tools: shapes built with the ProBuilder stand-in, lofted mouldings, editing a
+    /// shape, a style's colours saved to the server stand-in, and a user's own model uploaded.
+    /// </summary>
+    [Collection("Program")]
+    public class ModelToolsTests
+    {
+        private readonly ProgramFixture program;
+
+        public ModelToolsTests(ProgramFixture program)
+        {
+            this.program = program;
+        }
+
+        private static Vector3 MeshSize(pb_Object pb)
+        {
+            return pb.GetComponent<MeshFilter>().sharedMesh.bounds.size;
+        }
+
+        private static void Near(Vector3 expected, Vector3 actual, float tolerance, string what)
+        {
+            Assert.True(Mathf.Abs(expected.x - actual.x) <= tolerance && Mathf.Abs(expected.y - actual.y) <= tolerance
+                && Mathf.Abs(expected.z - actual.z) <= tolerance, what + ": expected " + expected + ", got " + actual);
+        }
+
+        /// <summary>
+        /// What the model editor does when a shape is dropped from the catalogue
+        /// (BuiderModelManager.CreatePro): the shape at default sizes, registered on the model.
+        /// </summary>
+        private static pb_Object Drop(CodeGeoEnum id)
+        {
+            LowPoly poly = null;
+            string guid = GUIDUtility.GUID;
+            pb_Object pb;
+            switch (id)
+            {
+                case CodeGeoEnum.ProCube: pb = GeometryCreater.CreatCube(guid, Vector3.zero, (int)id, ref poly); break;
+                case CodeGeoEnum.ProStair: pb = GeometryCreater.CreatStair(guid, Vector3.zero, (int)id, ref poly); break;
+                case CodeGeoEnum.ProPrism: pb = GeometryCreater.CreatPrism(guid, Vector3.zero, (int)id, ref poly); break;
+                case CodeGeoEnum.ProCylinder: pb = GeometryCreater.CreatCylinder(guid, Vector3.zero, (int)id, ref poly); break;
+                case CodeGeoEnum.ProPipe: pb = GeometryCreater.CreatPipe(guid, Vector3.zero, (int)id, ref poly); break;
+                case CodeGeoEnum.ProCone: pb = GeometryCreater.CreatCone(guid, Vector3.zero, (int)id, ref poly); break;
+                case CodeGeoEnum.ProArch: pb = GeometryCreater.CreatArch(guid, Vector3.zero, (int)id, ref poly); break;
+                case CodeGeoEnum.ProIcosphere: pb = GeometryCreater.CreatIcosphere(guid, Vector3.zero, (int)id, ref poly); break;
+                default: pb = GeometryCreater.CreatTorus(guid, Vector3.zero, (int)id, ref poly); break;
+            }
+            BuiderModelManager.Instance.AddPoly(poly, pb);
+            return pb;
+        }
+
+        [Fact]
+        public void EachPrimitiveTakesTheSizesGiven()
+        {
+            var manager = BuiderModelManager.Instance;
+            manager.CreatModel("model-tools-primitives", Vector3.zero);
+            var built = new Dictionary<CodeGeoEnum, LowPolyController>();
+            foreach (CodeGeoEnum id in Enum.GetValues(typeof(CodeGeoEnum)))
+            {
+                pb_Object pb = Drop(id);
+                built[id] = manager.currentModel.polys[pb.name];
+            }
+
+            var cube = (ProCube)built[CodeGeoEnum.ProCube].poly;
+            cube.Length = 2; cube.Width = 3; cube.Height = 1.5f;
+            built[CodeGeoEnum.ProCube].CreatCube(cube);
+            Near(new Vector3(2, 1.5f, 3), MeshSize(built[CodeGeoEnum.ProCube].model), 1e-3f, "cube");
+
+            var stair = (ProStair)built[CodeGeoEnum.ProStair].poly;
+            stair.Width = 1.2f; stair.Height = 2.4f; stair.Radius = 3f; stair.Steps = 12; stair.Angle = 0;
+            built[CodeGeoEnum.ProStair].CreatStair(stair);
+            Near(new Vector3(1.2f, 2.4f, 3f), MeshSize(built[CodeGeoEnum.ProStair].model), 1e-3f, "stair");
+
+            var prism = (ProPrism)built[CodeGeoEnum.ProPrism].poly;
+            prism.Length = 2; prism.Width = 0.5f; prism.Height = 1;
+            built[CodeGeoEnum.ProPrism].CreatPrism(prism);
+            Near(new Vector3(2, 0.5f, 1), MeshSize(built[CodeGeoEnum.ProPrism].model), 1e-3f, "prism");
+
+            var cylinder = (ProCylinder)built[CodeGeoEnum.ProCylinder].poly;
+            cylinder.Radius = 0.4f; cylinder.Height = 2; cylinder.Subdiv = 16;
+            built[CodeGeoEnum.ProCylinder].CreatCylinder(cylinder);
+            Near(new Vector3(0.8f, 2, 0.8f), MeshSize(built[CodeGeoEnum.ProCylinder].model), 1e-3f, "cylinder");
+
+            var pipe = (ProPipe)built[CodeGeoEnum.ProPipe].poly;
+            pipe.Radius = 0.6f; pipe.Height = 1.5f; pipe.Thickness = 0.1f; pipe.Subdiv = 16;
+            built[CodeGeoEnum.ProPipe].CreatPipe(pipe);
+            Near(new Vector3(1.2f, 1.5f, 1.2f), MeshSize(built[CodeGeoEnum.ProPipe].model), 1e-3f, "pipe");
+
+            var cone = (ProCone)built[CodeGeoEnum.ProCone].poly;
+            cone.Radius = 0.5f; cone.Height = 1.8f; cone.Subdiv = 16;
+            built[CodeGeoEnum.ProCone].CreatCone(cone);
+            Near(new Vector3(1, 1.8f, 1), MeshSize(built[CodeGeoEnum.ProCone].model), 1e-3f, "cone");
+
+            var arch = (ProArch)built[CodeGeoEnum.ProArch].poly;
+            arch.Angle = 180; arch.Radius = 1.5f; arch.Width = 0.3f; arch.Thickness = 0.25f; arch.Subdiv = 12;
+            built[CodeGeoEnum.ProArch].CreatArch(arch);
+            Near(new Vector3(3, 1.5f, 0.25f), MeshSize(built[CodeGeoEnum.ProArch].model), 1e-3f, "arch");
+
+            var torus = (ProTorus)built[CodeGeoEnum.ProTorus].poly;
+            torus.InRows = 16; torus.InColumns = 12; torus.Radius = 1; torus.Thickness = 0.2f;
+            torus.InHorizontalCircumference = 360; torus.InVerticalCircumference = 360; torus.InSmooth = true;
+            built[CodeGeoEnum.ProTorus].CreatTorus(torus);
+            Near(new Vector3(2.4f, 0.4f, 2.4f), MeshSize(built[CodeGeoEnum.ProTorus].model), 1e-3f, "torus");
+
+            // A subdivided icosahedron only comes near its sphere.
+            var sphere = (ProIcosphere)built[CodeGeoEnum.ProIcosphere].poly;
+            sphere.Radius = 0.75f; sphere.Subdiv = 3;
+            built[CodeGeoEnum.ProIcosphere].CreatIcosphere(sphere);
+            Near(new Vector3(1.5f, 1.5f, 1.5f), MeshSize(built[CodeGeoEnum.ProIcosphere].model), 0.1f, "icosphere");
+        }
+
+        [Fact]
+        public void LoftedProfileFollowsTheTrack()
+        {
+            var manager = BuiderModelManager.Instance;
+            manager.CreatModel("model-tools-loft", Vector3.zero);
+            var track = new List<Lanvafen.HouseBox.Models.IVector2> { new Vector2(0, 0), new Vector2(4, 0), new Vector2(4, 3), new Vector2(0, 3) };
+
+            // A template saved as a plain record comes back with its sizes for the sweep.
+            var saved = new LowPoly
+            {
+                Id = GUIDUtility.GUID, Type = (int)PolygonType.LoftingTemplet1, Details = new List<float> { 0.3f, 0.1f, 0.2f, 0.05f },
+                PolyMesh = new PolyMesh { Vertices = track.Select(v => (Lanvafen.HouseBox.Models.IVector3)new Vector3(v.X, v.Y, 0)).ToList() },
+            };
+            LoftingTemplet1 templet = LoftingTemplet1.FromLowPoly(saved);
+            Assert.Equal(0.3f, templet.OnceLength);
+            Assert.Equal(0.05f, templet.SecondHeight);
+            Assert.Equal(4, templet.Track.Count);
+
+            foreach (LowPoly loft in new LowPoly[] { MakeRect(track), templet })
+            {
+                manager.AddLofting(loft);
+                var meshes = manager.currentModel.polys[loft.Id].model.GetComponentsInChildren<MeshFilter>().Select(f => f.sharedMesh).Where(m => m != null && m.vertexCount > 0).ToList();
+                Assert.NotEmpty(meshes);
+                Bounds b = meshes[0].bounds;
+                foreach (Mesh m in meshes) b.Encapsulate(m.bounds);
+                // The sweep runs round the 4 x 3 track, widened by the profile, hanging below the
+                // floor height by at most the profile's height.
+                Assert.InRange(b.size.x, 4f, 4.7f);
+                Assert.InRange(b.size.z, 3f, 3.7f);
+                Assert.True(b.max.y <= HousePlanHelper.FloorHeight + 1e-3f && b.size.y <= 0.31f, "height " + b.size.y);
+            }
+
+            // A track of one point gives no surface.
+            var single = MakeRect(new List<Lanvafen.HouseBox.Models.IVector2> { new Vector2(1, 1) });
+            manager.AddLofting(single);
+            float area = 0;
+            foreach (var f in manager.currentModel.polys[single.Id].model.GetComponentsInChildren<MeshFilter>())
+            {
+                if (f.sharedMesh == null) continue;
+                Vector3[] v = f.sharedMesh.vertices;
+                int[] t = f.sharedMesh.triangles;
+                for (int i = 0; i + 2 < t.Length; i += 3) area += Vector3.Cross(v[t[i + 1]] - v[t[i]], v[t[i + 2]] - v[t[i]]).magnitude / 2;
+            }
+            Assert.Equal(0f, area, 4);
+        }
+
+        private static LowPoly MakeRect(List<Lanvafen.HouseBox.Models.IVector2> track)
+        {
+            LowPoly poly = null;
+            GeometryCreater.LoftingPoly((int)PolyGeoEnum.LoftingRect, track, ref poly);
+            poly.Id = GUIDUtility.GUID;
+            ((LoftingRect)poly).OnceLength = 0.2f;
+            ((LoftingRect)poly).OnceHeight = 0.1f;
+            return poly;
+        }
+
+        [Fact]
+        public void SelectedShapeMovesTurnsAndScales()
+        {
+            var manager = BuiderModelManager.Instance;
+            manager.CreatModel("model-tools-edit", Vector3.zero);
+            pb_Object pb = Drop(CodeGeoEnum.ProCube);
+            var box = DrawBoundBoxOfSelectedModel.Instance;
+            box.Init(0.05f);
+
+            manager.AxisMoveObj(pb, new Vector3(1, 0, 2));
+            Vector3 center = box.ReBuildBoundBox(new List<GameObject> { pb.gameObject });
+            Near(new Vector3(1, 0.5f, 2), center, 1e-3f, "moved centre");
+
+            manager.AxisRotateObj(pb, pb.transform.position, new Vector3(0, 90, 0));
+            Assert.Equal(90f, pb.transform.eulerAngles.y, 2);
+
+            manager.AxisScaleObj(pb, new Vector3(2, 1, 1));
+            Near(new Vector3(1, 1, 2), CombineMeshes.GetBounds(pb.gameObject).size, 1e-3f, "scaled size (turned)");
+            // The bound box's corners follow the edited shape.
+            center = box.ReBuildBoundBox(new List<GameObject> { pb.gameObject });
+            Vector3[] corners = box.GetBoundBox.GetComponent<MeshFilter>().mesh.vertices;
+            Assert.Equal(8, corners.Length);
+            Near(new Vector3(1, 1, 2), corners[7] - corners[0], 1e-3f, "box diagonal");
+            box.DestroyBoundBox();
+        }
+
+        private void SignIn()
+        {
+            if (!string.IsNullOrEmpty(Lanvafen.HouseBox.APIHelper.AccessToken)) return;
+            string phone = "139" + (DateTime.Now.Ticks % 100000000).ToString("D8");
+            bool applied = false;
+            Lanvafen.MelvoVio.APIHelper.ApplyAuthCode(phone, 1, (r, s) => applied = s == HTTPStatus.OK);
+            Assert.True(ProgramFixture.Frames(() => applied));
+            Lanvafen.MelvoVio.Models.AuthInfo auth = null;
+            Lanvafen.MelvoVio.APIHelper.Register("modeller", phone, "secret1", program.LastCode(phone), (r, s) => auth = r);
+            Assert.True(ProgramFixture.Frames(() => auth != null));
+            Lanvafen.MelvoVio.APIHelper.AccessToken = auth.Token;
+            Lanvafen.HouseBox.APIHelper.AccessToken = auth.Token;
+        }
+
+        private static GameObject ColouredCube(string materialName)
+        {
+            GameObject go = GameObject.CreatePrimitive(PrimitiveType.Cube);
+            go.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = materialName, color = Color.white };
+            var root = new GameObject("UploadedModel");
+            go.transform.SetParent(root.transform, false);
+            return root;
+        }
+
+        [Fact]
+        public void StyleColourChangesUndoAndSave()
+        {
+            SignIn();
+            RecordId asset = null;
+            Lanvafen.HouseBox.APIHelper.AddAsset(string.Empty, 1, string.Empty, 0, string.Empty, "(100, 100, 100)", "(0, 0, 0)", string.Empty, 0, 0, string.Empty, 0, (r, s) => asset = r);
+            Assert.True(ProgramFixture.Frames(() => asset != null));
+
+            var upload = UploadModelManager.Instance;
+            upload.CleanObj();
+            upload.model = ColouredCube("Wood");
+            upload.personalAssetDetail.Id = asset.Guid;
+            var edit = ModelEditModel.Instance;
+            edit.InitInfo();
+            ModelRedoHelper.ClearInfo();
+            edit.personalGoodsDetail = upload.personalAssetDetail;
+            edit.materialDto = new MaterialDto { Styles = new Dictionary<string, MaterialList>() };
+            edit.AddStyle();
+            edit.AddMoldMatList();
+            upload.GetInitialMat(asset.Guid, upload.model.transform);
+            edit.AddMaterialList(edit.moldMatList[edit.idStyle], upload.model.transform);
+            edit.SetCurSelectMat("Wood");
+
+            ModelEditHelper.SetMatBase(edit.selected, Color.red);
+            edit.GetMaterial(edit.idStyle, false);
+            ModelRedoHelper.AddStep();
+            MaterialList style = edit.materialDto.Styles[edit.idStyle];
+            Assert.Equal(1f, style.Materials.Single(m => m.Name == "Wood").BaseColor.R, 3);
+
+            // Undo as the style view does it (the first undo also leaves the step just recorded),
+            // on the style's own history; ModelRedoHelper.StepRollBack adds the plan view's
+            // clean-up, which needs the plan's walls and vertices in the scene.
+            UndoRedo history = ModelRedoHelper.redoDict[edit.idStyle];
+            history.StepRollback(1);
+            history.StepRollback(1);
+            Assert.Equal(Color.white, edit.selected.color);
+            ModelRedoHelper.StepForward();
+            ModelRedoHelper.StepForward();
+            Assert.Equal(Color.red, edit.selected.color);
+
+            style.Name = "Red wood";
+            edit.GetMaterial(edit.idStyle, false);
+            bool saved = false;
+            edit.AddStyle(style, new Queue<MaterialDtoModel>(), () => saved = true);
+            Assert.True(ProgramFixture.Frames(() => saved));
+            Assert.False(string.IsNullOrEmpty(style.Id));
+
+            PersonalAssetDetail detail = null;
+            Lanvafen.HouseBox.APIHelper.GetPersonalAssetDetail(asset.Guid, (r, s) => detail = r);
+            Assert.True(ProgramFixture.Frames(() => detail != null));
+            Assert.Contains(detail.Styles, s => s.Id == style.Id && !string.IsNullOrEmpty(s.Config));
+        }
+
+        [Fact]
+        public void OwnModelUploadsAndIsListed()
+        {
+            SignIn();
+            string folder = Path.Combine(program.WorkingFolder, "upload");
+            Directory.CreateDirectory(folder);
+            string obj = Path.Combine(folder, "chair.obj");
+            File.WriteAllText(obj, "mtllib chair.mtl\no seat\nv 0 0 0\nv 0.5 0 0\nv 0.5 0 0.4\nv 0 0 0.4\nv 0 0.45 0\nusemtl Fabric\nf 1 2 3 4\nf 1 2 5\n");
+            File.WriteAllText(Path.Combine(folder, "chair.mtl"), "newmtl Fabric\nKd 0.2 0.4 0.6\n");
+
+            // The tip bars the refusal is shown on carry their label, as the scene's prefab does.
+            GameObject tips = GameObject.Find("UIRoot/InfoTipsView");
+            if (tips != null)
+            {
+                foreach (Transform bar in tips.transform)
+                {
+                    if (!bar.name.StartsWith("TipBar") || bar.GetComponentInChildren<UnityEngine.UI.Text>(true) != null) continue;
+                    var label = new GameObject("Text", typeof(RectTransform));
+                    label.transform.SetParent(bar, false);
+                    label.AddComponent<UnityEngine.UI.Text>();
+                }
+            }
+            // A format the tool doesn't take is refused.
+            string max = Path.Combine(folder, "chair.max");
+            File.WriteAllText(max, "not a model");
+            Assert.Null(LoadModel.GetModel(max));
+
+            var upload = UploadModelManager.Instance;
+            upload.CleanObj();
+            GameObject model = LoadModel.GetModel(obj);
+            Assert.NotNull(model);
+            Assert.Equal(obj, upload.ModelPath);
+            upload.model = model;
+            upload.RegulateCenter(model);
+            Near(new Vector3(0.5f, 0.45f, 0.4f), model.GetComponent<BoxCollider>().size, 1e-3f, "model box");
+            Assert.Equal("Fabric", model.GetComponentInChildren<MeshRenderer>().sharedMaterial.name);
+
+            AssetFile file = null;
+            Lanvafen.HouseBox.APIHelper.UploadAssetFile(WebConfigHelper.Config.AssetPath, File.ReadAllBytes(obj), 0, "chair.obj", string.Empty, null, (r, s) => file = r);
+            Assert.True(ProgramFixture.Frames(() => file != null));
+            RecordId asset = null;
+            Lanvafen.HouseBox.APIHelper.AddAsset(string.Empty, 1, string.Empty, 0, upload.AddAttributes, "(50, 40, 45)", "(0, 0, 0)", file.Guid, 0, 0, string.Empty, 0, (r, s) => asset = r);
+            Assert.True(ProgramFixture.Frames(() => asset != null));
+            upload.personalAssetDetail.Id = asset.Guid;
+
+            var thumbTexture = new Texture2D(8, 8);
+            string thumb = null;
+            Lanvafen.MelvoVio.APIHelper.UploadFile(thumbTexture.EncodeToJPG(90), "jpg", (r, s) => thumb = r == null ? null : r.Link);
+            Assert.True(ProgramFixture.Frames(() => thumb != null));
+
+            var edit = ModelEditModel.Instance;
+            edit.InitInfo();
+            edit.personalGoodsDetail = upload.personalAssetDetail;
+            edit.AddStyle();
+            MaterialList style = edit.materialDto.Styles[edit.idStyle];
+            style.Name = "Chair";
+            style.Thumb = thumb;
+            bool saved = false;
+            edit.AddStyle(style, new Queue<MaterialDtoModel>(), () => saved = true);
+            Assert.True(ProgramFixture.Frames(() => saved));
+
+            PersonalAssets mine = null;
+            Lanvafen.HouseBox.APIHelper.GetPersonalAssets(0, 1, 20, string.Empty, 0, -1, 0, (r, s) => mine = r);
+            Assert.True(ProgramFixture.Frames(() => mine != null));
+            Assert.Contains(mine.Items, a => a.Id == asset.Guid);
+        }
+    }
+}

@@ -1,0 +1,294 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Lanvafen.MelvoVio.Models;
+using UnityEngine;
+using UnityEngine.UI;
+using Lanvafen.Tests;
+using Xunit;
+
+namespace Tests.Screens
+{
+    /// <summary>
+    /// Helpers for the screen tests. The program and the server stand-in are started once by
+    /// ProgramFixture; screens get views built here, since prefabs are not written.
+    /// </summary>
+    internal static class ScreenHost
+    {
+        /// <summary>
+        /// Gives the registered controller of type a view built here (prefabs are not written) and
+        /// lets the controller bind it, as UIController.CreateView does after loading the prefab.
+        /// </summary>
+        public static T Attach<T>(UIType type, Action<T> fill) where T : ViewPresenter
+        {
+            var go = new GameObject(type.ToString());
+            go.AddComponent<RectTransform>();
+            go.transform.SetParent(Singleton<UIManager>.Instance.uiForward, false);
+            T view = go.AddComponent<T>();
+            fill(view);
+            UIController controller = Singleton<UIManager>.Instance.GetController(type);
+            typeof(UIController).GetField("view", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controller, view);
+            typeof(UIController).GetMethod("SetView", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(controller, null);
+            return view;
+        }
+
+        public static T Widget<T>(string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.AddComponent<RectTransform>();
+            return go.AddComponent<T>();
+        }
+
+        public static InputFieldView Input(string name)
+        {
+            var view = Widget<InputFieldView>(name);
+            view.inputField = view.gameObject.AddComponent<InputField>();
+            return view;
+        }
+
+        public static ButtonView ButtonView(string name)
+        {
+            var view = Widget<ButtonView>(name);
+            view.button = view.gameObject.AddComponent<Button>();
+            view.text = new GameObject("Text").AddComponent<Text>();
+            return view;
+        }
+
+        /// <summary>
+        /// Runs frames until condition holds or 10 s of real time passed (replies come over HTTP).
+        /// </summary>
+        public static bool Wait(Func<bool> condition)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (clock.Elapsed.TotalSeconds > 10) return false;
+                PlayerLoopHost.RunFrame();
+                System.Threading.Thread.Sleep(5);
+            }
+            return true;
+        }
+    }
+
+    [Collection("Program")]
+    public class ScreensTests
+    {
+        private readonly ProgramFixture program;
+
+        public ScreensTests(ProgramFixture program)
+        {
+            this.program = program;
+            // The scene's tip bar template shows refusals in a label; give it one if the scene
+            // built it bare.
+            GameObject tipBar = GameObject.Find("/UIRoot/InfoTipsView/TipBar");
+            if (tipBar != null && tipBar.GetComponentInChildren<Text>(true) == null)
+            {
+                var label = new GameObject("Text", typeof(RectTransform));
+                label.AddComponent<Text>();
+                label.transform.SetParent(tipBar.transform, false);
+            }
+        }
+
+        private static RegisterView RegisterViewFor(UIType type)
+        {
+            return ScreenHost.Attach<RegisterView>(type, v =>
+            {
+                v.back = ScreenHost.Widget<ImageView>("Back");
+                v.serviceContract = ScreenHost.Widget<TextView>("ServiceContract");
+                v.phoneInput = ScreenHost.Input("Phone");
+                v.checkCodeInput = ScreenHost.Input("Code");
+                v.passwordInput = ScreenHost.Input("Password");
+                v.sendCode = ScreenHost.ButtonView("SendCode");
+                v.register = ScreenHost.ButtonView("Register");
+            });
+        }
+
+        /// <summary>
+        /// Account: the register screen reached through UIManager refuses an empty field before any
+        /// request, registers a new phone with the code the server sent, and refuses that phone
+        /// the second time.
+        /// </summary>
+        [Fact]
+        public void RegisterRefusesEmptyFieldsRegistersAndRefusesATakenPhone()
+        {
+            var errors = new List<string>();
+            // Refusals come as errors; a server's refusal of a request that shows the waiting
+            // sign ends the waiting with the message.
+            Action<int, string> onError = (code, msg) => errors.Add(msg);
+            Action<bool, string> onEndWaiting = (failed, msg) => { if (failed) errors.Add(msg); };
+            HTTPEvents.OnErrorEvent += onError;
+            HTTPEvents.OnEndWaitingEvent += onEndWaiting;
+            try
+            {
+                string phone = "139" + new System.Random().Next(10000000, 99999999);
+                RegisterView view = RegisterViewFor(UIType.HomeRegisterView);
+                Singleton<UIManager>.Instance.ShowUI(UIType.HomeRegisterView, null, UIDepth.None);
+                Assert.Equal(UIType.HomeRegisterView, Singleton<UIManager>.Instance.currentUI);
+
+                // Nothing typed: refused here, the server never hears of it.
+                view.register.button.onClick.Invoke();
+                Assert.Equal(new[] { InfoStr.Empty_PhoneNum_Or_Psw }, errors);
+
+                view.phoneInput.TextContent = phone;
+                view.sendCode.button.onClick.Invoke();
+                Assert.True(ScreenHost.Wait(() => program.LastCode(phone) != null));
+                Assert.False(view.sendCode.Interactable);
+
+                view.passwordInput.TextContent = "secret12";
+                view.register.button.onClick.Invoke();
+                Assert.Equal(InfoStr.Empty_Code, errors.Last());
+
+                view.checkCodeInput.TextContent = program.LastCode(phone);
+                errors.Clear();
+                string token = Lanvafen.MelvoVio.APIHelper.AccessToken;
+                view.register.button.onClick.Invoke();
+                Assert.True(ScreenHost.Wait(() => Lanvafen.MelvoVio.APIHelper.AccessToken != token));
+                Assert.Empty(errors);
+
+                // The same phone again, on the other register screen.
+                RegisterView again = RegisterViewFor(UIType.NormalRegisterView);
+                again.phoneInput.TextContent = phone;
+                again.passwordInput.TextContent = "secret12";
+                again.checkCodeInput.TextContent = "000000";
+                again.register.button.onClick.Invoke();
+                Assert.True(ScreenHost.Wait(() => errors.Count > 0));
+                Assert.Contains("已注册", errors[0]);
+            }
+            finally
+            {
+                HTTPEvents.OnErrorEvent -= onError;
+                HTTPEvents.OnEndWaitingEvent -= onEndWaiting;
+            }
+        }
+
+        /// <summary>
+        /// Browsing: the design search opened from a search box shows the keyword it was given.
+        /// </summary>
+        [Fact]
+        public void FindDesignShowsTheKeywordItWasOpenedWith()
+        {
+            FindDesignView view = ScreenHost.Attach<FindDesignView>(UIType.FindDesignView, v => v.search = ScreenHost.Input("Search"));
+            Singleton<UIManager>.Instance.ShowUI(UIType.FindDesignView, null, "三室两厅");
+            Assert.Equal("三室两厅", view.search.TextContent);
+        }
+
+        /// <summary>
+        /// Goods: the decorate menu is built from the category config, one group per first level
+        /// with its second levels as entries named by id.
+        /// </summary>
+        [Fact]
+        public void DecorateMenuHasOneGroupPerFirstLevel()
+        {
+            var categorys = new List<FirstLevel>
+            {
+                new FirstLevel { Id = 1, Name = "家具", SecondLevels = new List<SecondLevel> { new SecondLevel { Id = 11, Name = "沙发" }, new SecondLevel { Id = 12, Name = "床" } } },
+                new FirstLevel { Id = 2, Name = "灯具" },
+            };
+            List<MenuGroup> menu = DecorateSortController.BuildMenu(categorys);
+            Assert.Equal(new[] { "家具", "灯具" }, menu.Select(g => g.firstLevel));
+            Assert.Equal(new[] { "沙发", "床" }, menu[0].secondLevel);
+            Assert.Equal(new[] { "11", "12" }, menu[0].secondLevelId);
+            Assert.Empty(menu[1].secondLevel);
+        }
+
+        /// <summary>
+        /// Editing: the crop tool cuts the part of the picture under its frame, scales it to the
+        /// size asked for and hands it to OnCompleted.
+        /// </summary>
+        [Fact]
+        public void CropToolHandsTheFramedPartAtTheAskedSize()
+        {
+            var source = new Texture2D(4, 4);
+            var pixels = new Color[16];
+            for (int i = 0; i < 16; i++) pixels[i] = (i % 4) < 2 ? Color.red : Color.blue;
+            source.SetPixels(pixels);
+            source.Apply();
+
+            CropToolView view = ScreenHost.Attach<CropToolView>(UIType.CropToolView, v =>
+            {
+                v.picture = ScreenHost.Widget<RawImage>("Picture");
+                v.picture.rectTransform.sizeDelta = new Vector2(400, 400);
+                v.frame = new GameObject("Frame").AddComponent<RectTransform>();
+                v.frame.SetParent(v.picture.transform, false);
+                v.confirm = ScreenHost.Widget<Button>("Confirm");
+                v.cancel = ScreenHost.Widget<Button>("Cancel");
+            });
+            Singleton<UIManager>.Instance.ShowUI(UIType.CropToolView, null, source, false, new Vector2(2, 2));
+            var controller = (CropToolController)Singleton<UIManager>.Instance.GetController(UIType.CropToolView);
+            Texture2D result = null;
+            controller.OnCompleted = t => result = t;
+
+            // The left half of the picture.
+            view.frame.sizeDelta = new Vector2(200, 400);
+            view.frame.anchoredPosition = new Vector2(-100, 0);
+            view.confirm.onClick.Invoke();
+
+            Assert.NotNull(result);
+            Assert.Equal((2, 2), (result.width, result.height));
+            Assert.All(result.GetPixels(), c => Assert.Equal(Color.red, c));
+        }
+
+        /// <summary>
+        /// Output: the plan editing page saves a changed description with the plan on the server.
+        /// </summary>
+        [Fact]
+        public void EditPlanSavesTheDescriptionWithThePlan()
+        {
+            if (string.IsNullOrEmpty(Lanvafen.MelvoVio.APIHelper.AccessToken))
+            {
+                string phone = "138" + new System.Random().Next(10000000, 99999999);
+                bool sent = false;
+                Lanvafen.MelvoVio.APIHelper.ApplyAuthCode(phone, 1, (e, s) => sent = true);
+                Assert.True(ScreenHost.Wait(() => sent));
+                bool registered = false;
+                UserHelper.Register(string.Empty, phone, "secret12", program.LastCode(phone), s => registered = s == HTTPStatus.OK);
+                Assert.True(ScreenHost.Wait(() => registered));
+            }
+            HousePlanInfo saved = null;
+            Lanvafen.MelvoVio.APIHelper.SaveHousePlan(new HousePlanInfo { Name = "样板间" }, new HousePlan(), null, (info, s) => saved = info);
+            Assert.True(ScreenHost.Wait(() => saved != null));
+
+            var view = new GameObject("EditPlanView").AddComponent<EditPlanView>();
+            view.housePlanInfo = saved;
+            view.housePlanInfo.Description = "南北通透";
+            view.SaveEditPlan();
+
+            // The save is a fetch then a store; the list is read until it shows the new text.
+            Assert.True(ScreenHost.Wait(() =>
+            {
+                List<HousePlanInfo> plans = null;
+                Lanvafen.MelvoVio.APIHelper.GetHousePlans(0, (list, s) => plans = list ?? new List<HousePlanInfo>());
+                ScreenHost.Wait(() => plans != null);
+                return plans != null && plans.Any(p => p.Id == saved.Id && p.Description == "南北通透");
+            }));
+        }
+
+        /// <summary>
+        /// Settings: the language editor's lists are emptied without losing their templates.
+        /// </summary>
+        [Fact]
+        public void LanguageEntryClearsEntriesButKeepsTemplates()
+        {
+            var view = new GameObject("LanguageEntryView").AddComponent<LanguageEntryView>();
+            view.viewNameContent = new GameObject("Names").transform;
+            view.viewInfoContent = new GameObject("Texts").transform;
+            view.viewNameItem = new GameObject("NameItem").transform;
+            view.textItem = new GameObject("TextItem").transform;
+            view.viewNameItem.SetParent(view.viewNameContent, false);
+            view.textItem.SetParent(view.viewInfoContent, false);
+            for (int i = 0; i < 3; i++)
+            {
+                new GameObject("name" + i).transform.SetParent(view.viewNameContent, false);
+                new GameObject("text" + i).transform.SetParent(view.viewInfoContent, false);
+            }
+
+            view.ClearItem();
+            Assert.Equal(new[] { view.textItem }, view.viewInfoContent.Cast<Transform>());
+            Assert.Equal(4, view.viewNameContent.childCount);
+            view.ClearViewName();
+            Assert.Equal(new[] { view.viewNameItem }, view.viewNameContent.Cast<Transform>());
+        }
+    }
+}

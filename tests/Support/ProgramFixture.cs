@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+namespace Lanvafen.Tests
+{
+    /// <summary>
+    /// Starts the web server stand-in and the program once for every test of the "Program" collection:
+    /// the scene's objects as the Player builds them, then frames until the start-up sync is done.
+    /// </summary>
+    public sealed class ProgramFixture : IDisposable
+    {
+        public LanvafenServer.ApiServer Server { get; }
+        public StringWriter ServerLog { get; } = new StringWriter();
+        public string WorkingFolder { get; } = Path.Combine(Path.GetTempPath(), "lanvafen-tests-" + Guid.NewGuid().ToString("N"));
+
+        public ProgramFixture()
+        {
+            Server = new LanvafenServer.ApiServer(FreePort(), TextWriter.Synchronized(ServerLog));
+            Server.Start();
+            PlayerLoopHost.Initialize(WorkingFolder, Path.Combine(RepoRoot(), "001_Lanvafen", "Resources"));
+            new LanvafenPlayer.Scene(typeof(Driver).Assembly).Build(Server.BaseUrl, "test-storage-key");
+            PlayerLoopHost.RunUntil(() => WebConfigHelper.SyncDone, 600);
+        }
+
+        /// <summary>
+        /// Runs frames until the condition holds (or the frame budget is spent) and answers it.
+        /// </summary>
+        public static bool Frames(Func<bool> condition, int maxFrames = 600) => PlayerLoopHost.RunUntil(condition, maxFrames);
+
+        /// <summary>
+        /// The last verification code the server stand-in printed for an account.
+        /// </summary>
+        public string LastCode(string account)
+        {
+            string code = null;
+            foreach (var line in ServerLog.ToString().Split('\n'))
+            {
+                var parts = line.Trim().Split(' ');
+                if (parts.Length == 3 && parts[0] == "authcode" && parts[1] == account) code = parts[2];
+            }
+            return code;
+        }
+
+        public static string RepoRoot()
+        {
+            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+            {
+                if (File.Exists(Path.Combine(dir.FullName, "Lanvafen.sln"))) return dir.FullName;
+            }
+            throw new DirectoryNotFoundException("Lanvafen.sln");
+        }
+
+        private static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        public void Dispose()
+        {
+            Server.Stop();
+            try { Directory.Delete(WorkingFolder, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+        }
+    }
+
+    [CollectionDefinition("Program")]
+    public class ProgramCollection : ICollectionFixture<ProgramFixture> { }
+}
