@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 /// <summary>
 /// Picture crop tool (图片裁剪工具). It is shown with the picture, whether the frame keeps the
@@ -25,6 +26,7 @@ public class CropToolController : UIController
         {
             (view as CropToolView).confirm.onClick.AddListener(Confirm);
             (view as CropToolView).cancel.onClick.AddListener(Cancel);
+            UIDragListener.Get((view as CropToolView).frame.gameObject).DragHandler = DragFrame;
             base.SetView();
         }
     }
@@ -65,6 +67,20 @@ public class CropToolController : UIController
         }
         cropView.frame.sizeDelta = frame;
         cropView.frame.anchoredPosition = Vector2.zero;
+    }
+
+    /// <summary>
+    /// Moves the frame with the pointer, kept inside the picture.
+    /// </summary>
+    private void DragFrame(PointerEventData data)
+    {
+        CropToolView cropView = view as CropToolView;
+        Rect area = cropView.picture.rectTransform.rect;
+        Vector2 half = cropView.frame.rect.size * 0.5f;
+        Vector2 position = cropView.frame.anchoredPosition + data.delta;
+        position.x = Mathf.Clamp(position.x, area.xMin + half.x, Mathf.Max(area.xMin + half.x, area.xMax - half.x));
+        position.y = Mathf.Clamp(position.y, area.yMin + half.y, Mathf.Max(area.yMin + half.y, area.yMax - half.y));
+        cropView.frame.anchoredPosition = position;
     }
 
     /// <summary>

@@ -763,7 +763,13 @@ public static class HousePlanHelper
         {
             if (string.IsNullOrEmpty(asset.AssetStyleId)) continue;
             DecorAsset current = asset;
-            AssetHelper.LoadPolygonAsset(plan.Id, current.AssetStyleId, (status, progress) => { }, config =>
+            AssetHelper.LoadPolygonAsset(plan.Id, current.AssetStyleId, (status, progress) =>
+            {
+                if (status == AssetStatus.Failed)
+                {
+                    Debug.LogWarning("Polygon asset " + current.AssetStyleId + " of " + current.Id + " could not be loaded.");
+                }
+            }, config =>
             {
                 AssetAttribute attribute = AssetHelper.GetAssetAttribute(current.AssetStyleId);
                 int layer = attribute != null && attribute.Layer == AttachLayer.DD ? GlobalValue.layerToDD : GlobalValue.layerToDM;

@@ -310,11 +310,11 @@ public class UIManager : Singleton<UIManager>
             currentUI = type; //这构不能被每次点击都改变，需要记录父级界面
 
             uiControllerDic[type].ShowView(callback, args);
-            if (!uiViews.ContainsKey(type))
+            if (!uiViews.ContainsKey(type) && uiControllerDic[type].View != null)
             {
-                // View is read only after ShowView has run, so the view object must exist once
-                // ShowView returns. The first GameObject recorded for a type is kept until
-                // DestroyUI removes it.
+                // View is read only after ShowView has run; a screen whose prefab could not be
+                // loaded has none (GetUI logged it). The first GameObject recorded for a type is
+                // kept until DestroyUI removes it.
                 uiViews.Add(type, uiControllerDic[type].View.gameObject);
             }
         }

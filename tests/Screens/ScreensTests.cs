@@ -105,6 +105,12 @@ namespace Tests.Screens
             });
         }
 
+        /// <summary>Register requests the server stand-in has logged so far.</summary>
+        private int RegisterCalls()
+        {
+            return program.ServerLog.ToString().Split('\n').Count(line => line.Contains("Api/Register "));
+        }
+
         /// <summary>
         /// Account: the register screen reached through UIManager refuses an empty field before any
         /// request, registers a new phone with the code the server sent, and refuses that phone
@@ -128,8 +134,11 @@ namespace Tests.Screens
                 Assert.Equal(UIType.HomeRegisterView, Singleton<UIManager>.Instance.currentUI);
 
                 // Nothing typed: refused here, the server never hears of it.
+                int registerCalls = RegisterCalls();
                 view.register.button.onClick.Invoke();
+                PlayerLoopHost.RunFrames(3);
                 Assert.Equal(new[] { InfoStr.Empty_PhoneNum_Or_Psw }, errors);
+                Assert.Equal(registerCalls, RegisterCalls());
 
                 view.phoneInput.TextContent = phone;
                 view.sendCode.button.onClick.Invoke();
@@ -146,6 +155,7 @@ namespace Tests.Screens
                 view.register.button.onClick.Invoke();
                 Assert.True(ScreenHost.Wait(() => Lanvafen.MelvoVio.APIHelper.AccessToken != token));
                 Assert.Empty(errors);
+                Assert.Equal(registerCalls + 1, RegisterCalls());
 
                 // The same phone again, on the other register screen.
                 RegisterView again = RegisterViewFor(UIType.NormalRegisterView);
@@ -215,18 +225,20 @@ namespace Tests.Screens
                 v.confirm = ScreenHost.Widget<Button>("Confirm");
                 v.cancel = ScreenHost.Widget<Button>("Cancel");
             });
-            Singleton<UIManager>.Instance.ShowUI(UIType.CropToolView, null, source, false, new Vector2(2, 2));
+            // Kept proportions 1:2 give a 200 x 400 frame in the middle of the 400 x 400 picture;
+            // dragged far left, it stops at the picture's left half.
+            Singleton<UIManager>.Instance.ShowUI(UIType.CropToolView, null, source, true, new Vector2(2, 4));
             var controller = (CropToolController)Singleton<UIManager>.Instance.GetController(UIType.CropToolView);
             Texture2D result = null;
             controller.OnCompleted = t => result = t;
+            Assert.Equal(new Vector2(200, 400), view.frame.sizeDelta);
 
-            // The left half of the picture.
-            view.frame.sizeDelta = new Vector2(200, 400);
-            view.frame.anchoredPosition = new Vector2(-100, 0);
+            UIDragListener.Get(view.frame.gameObject).OnDrag(new UnityEngine.EventSystems.PointerEventData(null) { delta = new Vector2(-500, 30) });
+            Assert.Equal(new Vector2(-100, 0), view.frame.anchoredPosition);
             view.confirm.onClick.Invoke();
 
             Assert.NotNull(result);
-            Assert.Equal((2, 2), (result.width, result.height));
+            Assert.Equal((2, 4), (result.width, result.height));
             Assert.All(result.GetPixels(), c => Assert.Equal(Color.red, c));
         }
 

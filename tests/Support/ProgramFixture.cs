@@ -23,13 +23,23 @@ namespace Lanvafen.Tests
             Server.Start();
             PlayerLoopHost.Initialize(WorkingFolder, Path.Combine(RepoRoot(), "001_Lanvafen", "Resources"));
             new LanvafenPlayer.Scene(typeof(Driver).Assembly).Build(Server.BaseUrl, "test-storage-key");
-            PlayerLoopHost.RunUntil(() => WebConfigHelper.SyncDone, 600);
+            Frames(() => WebConfigHelper.SyncDone && WebConfigHelper.Category != null);
         }
 
         /// <summary>
-        /// Runs frames until the condition holds (or the frame budget is spent) and answers it.
+        /// Runs frames until the condition holds (or the frame budget is spent) and answers it; a
+        /// short pause between frames lets replies from the server arrive as they would in a player.
         /// </summary>
-        public static bool Frames(Func<bool> condition, int maxFrames = 600) => PlayerLoopHost.RunUntil(condition, maxFrames);
+        public static bool Frames(Func<bool> condition, int maxFrames = 600)
+        {
+            for (int i = 0; i < maxFrames; i++)
+            {
+                if (condition()) return true;
+                PlayerLoopHost.RunFrame();
+                System.Threading.Thread.Sleep(5);
+            }
+            return condition();
+        }
 
         /// <summary>
         /// The last verification code the server stand-in printed for an account.
