@@ -173,7 +173,15 @@ public class Driver : MonoBehaviour
         MessageInfoStr.Verification,
         MessageInfoStr.Sign_Out,
         String.Empty,
-        unityAction,
+        () => {
+          // The plan opens only for the password it was exported with (the dialog still holds
+          // the typed text while its confirm callbacks run).
+          if (MessageBoxView.Instance.input.TextContent == planFile.Password) {
+            unityAction();
+          } else {
+            HTTPEvents.ErrorHandle((int)HTTPError.Other, InfoStr.Pwd_Diff);
+          }
+        },
         () => {
           Application.Quit();
         });

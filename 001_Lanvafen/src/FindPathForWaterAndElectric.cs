@@ -450,10 +450,9 @@ public static class FindPathForWaterAndElectric
         int fromIndex = walls.IndexOf(fromWall);
         int toIndex = walls.IndexOf(toWall);
 
-        if (distanceToWall > 0f)
-        {
-            path.Add(Helper.Vec2ToVec3(GetNormalPoint(fromPos, fromWall, distanceToWall), height));
-        }
+        // The point on (or, for hot pipes, in front of) the face first, also for cold pipes: a
+        // fitting stands off the face by its depth, and the pipe must not cut across to the corner.
+        path.Add(Helper.Vec2ToVec3(GetNormalPoint(fromPos, fromWall, distanceToWall), height));
         if (fromIndex >= 0 && toIndex >= 0)
         {
             int index = fromIndex;
@@ -472,10 +471,7 @@ public static class FindPathForWaterAndElectric
                 index = next;
             }
         }
-        if (distanceToWall > 0f)
-        {
-            path.Add(Helper.Vec2ToVec3(GetNormalPoint(toPos, toWall, distanceToWall), height));
-        }
+        path.Add(Helper.Vec2ToVec3(GetNormalPoint(toPos, toWall, distanceToWall), height));
         path.Add(Helper.Vec2ToVec3(Helper.Vec3ToVec2(toPos), height));
         return path;
     }

@@ -66,9 +66,12 @@ public class HouseType
         {
             var sun = new GameObject("Sun");
             sun.transform.SetParent(lights, false);
-            var light = sun.AddComponent<Light>();
+            // The light sits in a child: LightN turns the sun by turning the children of "Sun".
+            var beam = new GameObject("Directional Light");
+            beam.transform.SetParent(sun.transform, false);
+            var light = beam.AddComponent<Light>();
             light.type = LightType.Directional;
-            sun.transform.rotation = Quaternion.Euler(45f, -90f, 0f);
+            beam.transform.localRotation = Quaternion.Euler(45f, -90f, 0f);
         }
         if (!lights.Find("FilllightSFX"))
         {

@@ -406,6 +406,13 @@ public static class HydropowerHelper
             foreach (HydropowerRoom room in rooms)
             {
                 HydropowerWall face = room.Walls.Find(w => w.PlanWallId == doorway.WallId);
+                // Each room keeps its own plan wall on a shared wall line (DataGenerator makes one per
+                // room), so in the other rooms the face is the one whose wall holds the door centre.
+                if (face == null)
+                {
+                    Vector3 doorCentre = Helper.Vec2ToVec3(doorway.Position, 0f);
+                    face = room.Walls.Find(w => w.DistanceTo(doorCentre) <= w.Size.z * 0.5f + 0.01f);
+                }
                 if (face != null)
                 {
                     faces.Add(face);

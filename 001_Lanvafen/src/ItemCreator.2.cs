@@ -183,6 +183,8 @@ public class DefaultCreator : IItemCreator
 
     void DefauleDecorate(Goods good)
     {
+        // GetDefaultGoods leaves a null entry where no default good has the name.
+        if (good == null) return;
         // A mapped layer of 0 means the goods have no default placement, so nothing is created.
         int itemlayer = DecorateManager.LayerMaping(good.Id);
         if (itemlayer == 0) return;

@@ -55,13 +55,15 @@ namespace Lanvafen.Tests
             return code;
         }
 
-        public static string RepoRoot()
+        /// <summary>
+        /// The checkout this test was built from (found from this source file, so it holds for any
+        /// output folder).
+        /// </summary>
+        public static string RepoRoot() => RootOf();
+
+        private static string RootOf([System.Runtime.CompilerServices.CallerFilePath] string thisFile = "")
         {
-            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-            {
-                if (File.Exists(Path.Combine(dir.FullName, "Lanvafen.sln"))) return dir.FullName;
-            }
-            throw new DirectoryNotFoundException("Lanvafen.sln");
+            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(thisFile), "..", ".."));
         }
 
         private static int FreePort()

@@ -1,50 +1,316 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Lanvafen.MelvoVio.Models;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Lanvafen.Tests.WaterElectric
 {
+    /// <summary>
+    /// The water-and-electricity tool on a plan drawn as the editor does it: two rooms of 3 m by
+    /// 4 m side by side (DataGenerator), a door hole in the wall between them (DoorwayManager), and
+    /// fittings added as plan goods. The routing then runs as WaterAndElectricityController runs it
+    /// for the "standard" layout. The pipe and wire prefabs (WaterAndElectricityConnection/Pipe_*)
+    /// are not in the repository, so each test hands the tool plain objects shaped as WireItem
+    /// expects them (a renderer under "WL/WL 1/WL 2" or "LS") in their place after Init.
+    /// </summary>
     [Collection("Program")]
     public class WaterElectricTests
     {
-        private readonly ITestOutputHelper output;
+        private const float Eps = 1e-3f;
+        private string west, east, doorId;
 
-        public WaterElectricTests(ProgramFixture program, ITestOutputHelper output)
+        public WaterElectricTests(ProgramFixture program)
         {
-            this.output = output;
             ProgramFixture.Frames(() => ConfigHelper.Category?.DefaultGoods != null, 3000);
-        }
-
-        private static void NewPlan()
-        {
             HousePlanHelper.Create();
             DataController.Instance.CheckInit(HousePlanHelper.PlanInfo.Id);
-            var g = Singleton<DataGenerator>.Instance;
-            var pts = new[] { new Vector2(0, 0), new Vector2(3, 0), new Vector2(6, 0), new Vector2(6, 4), new Vector2(3, 4), new Vector2(0, 4) };
-            for (int i = 0; i < pts.Length; i++) g.AddWall(new MyVector2<Vector2>(pts[i], pts[(i + 1) % pts.Length]));
-            g.AddWall(new MyVector2<Vector2>(new Vector2(3, 0), new Vector2(3, 4)));
-            g.Generate();
-            DoorwayManager.Instance.CreateDoorway("door1", DoorwayType.门洞, new Vector2(3, 2));
+            DataGenerator draw = Singleton<DataGenerator>.Instance;
+            Vector2[] ring = { new Vector2(0, 0), new Vector2(3, 0), new Vector2(6, 0), new Vector2(6, 4), new Vector2(3, 4), new Vector2(0, 4) };
+            for (int i = 0; i < ring.Length; i++) draw.AddWall(new MyVector2<Vector2>(ring[i], ring[(i + 1) % ring.Length]));
+            draw.AddWall(new MyVector2<Vector2>(new Vector2(3, 0), new Vector2(3, 4)));
+            draw.Generate();
+            doorId = "door-" + Guid.NewGuid().ToString("N");
+            DoorwayManager.Instance.CreateDoorway(doorId, DoorwayType.门洞, new Vector2(3, 2));
+            HousePlan plan = HousePlanHelper.Plan;
+            west = plan.Rooms.Find(r => r.VertexIds.All(v => ((Vector2)plan.GetVertexData(v)).x < 3.01f)).Id;
+            east = plan.Rooms.Find(r => r.Id != west).Id;
+        }
+
+        private static Goods Add(HydropowerAssetType type, string room, float x, float y, float z)
+        {
+            var goods = new Goods
+            {
+                Id = type + "-" + Guid.NewGuid().ToString("N"), RoomId = room, ModelConfig = type.ToString(),
+                Position = new IVector3(x, y, z), Size = new IVector3(0.2f, 0.2f, 0.2f)
+            };
+            HousePlanHelper.AddDecorateItem(goods);
+            return goods;
+        }
+
+        /// <summary>
+        /// A unit piece standing in for a pipe prefab: the renderer (with a 1 m cube mesh) at the
+        /// path where WireItem looks for it.
+        /// </summary>
+        private static GameObject Piece(string name, params string[] path)
+        {
+            var root = new GameObject(name);
+            Transform t = root.transform;
+            foreach (string part in path)
+            {
+                var child = new GameObject(part);
+                child.transform.SetParent(t, false);
+                t = child.transform;
+            }
+            var mesh = new Mesh();
+            mesh.vertices = new[] { new Vector3(-0.5f, -0.5f, -0.5f), new Vector3(0.5f, 0.5f, 0.5f), new Vector3(0.5f, -0.5f, 0.5f) };
+            mesh.triangles = new[] { 0, 1, 2 };
+            t.gameObject.AddComponent<MeshFilter>().sharedMesh = mesh;
+            t.gameObject.AddComponent<MeshRenderer>();
+            return root;
+        }
+
+        private static GameObject straight, bend, tee;
+
+        private static ModelWaterAndElectrics InitTool()
+        {
+            ModelWaterAndElectrics tool = ISingleton<ModelWaterAndElectrics>.Instance;
+            tool.Init();
+            if (!straight) straight = Piece("Pipe_Straight", "WL", "WL 1", "WL 2");
+            if (!bend) bend = Piece("Pipe_Bend", "LS");
+            if (!tee) tee = Piece("Pipe_TShaped");
+            var flags = BindingFlags.NonPublic | BindingFlags.Instance;
+            typeof(ModelWaterAndElectrics).GetField("Pipe_StraightObj", flags).SetValue(tool, straight);
+            typeof(ModelWaterAndElectrics).GetField("Pipe_BendObj", flags).SetValue(tool, bend);
+            typeof(ModelWaterAndElectrics).GetField("Pipe_TShapedObj", flags).SetValue(tool, tee);
+            return tool;
+        }
+
+        /// <summary>
+        /// Init, the checks, and the "standard" layout of wires and pipes, as the controller runs them.
+        /// </summary>
+        private static ModelWaterAndElectrics Standard(bool pipes = false)
+        {
+            ModelWaterAndElectrics tool = InitTool();
+            Assert.Equal(string.Empty, tool.IsRegularForWaterAndElectric(false));
+            tool.LoadWiresForStandradFixed(0f, 0.3f, 0.5f, 0.05f, HousePlanHelper.Plan.FloorHeight, false, true);
+            if (pipes) tool.ConnectWaterModelsByPipe(0f, false, 0.1f);
+            return tool;
+        }
+
+        private static HydropowerAsset Asset(Goods goods) =>
+            HydropowerHelper.Rooms.SelectMany(r => r.AllAssets).Single(a => a.Id == goods.Id);
+
+        private static Vector3 Top(Goods goods) => FindPathForWaterAndElectric.GetMidPosUpOrDown(Asset(goods).Target.transform, true);
+
+        private static Vector3 Bottom(Goods goods) => FindPathForWaterAndElectric.GetMidPosUpOrDown(Asset(goods).Target.transform, false);
+
+        private static List<WireItem> Wires(string goodsId) =>
+            GameObject.Find("PipesAndWires").GetComponentsInChildren<WireItem>(true).Where(w => w && w.modleId == goodsId).ToList();
+
+        private static bool Near(Vector3 a, Vector3 b) => Vector3.Distance(a, b) < Eps;
+
+        /// <summary>
+        /// The straight pieces of a fitting's wire or pipe followed end to end from (next to)
+        /// start; they must make one unbroken line.
+        /// </summary>
+        private static List<Vector3> Line(string goodsId, Vector3 start)
+        {
+            List<WireItem> pieces = Wires(goodsId).Where(w => w.isStraight && !Near(w.StartVertex, w.EndVertex)).ToList();
+            // Wires leaving a box are spread over its top, so the line begins at the piece end
+            // nearest the given point.
+            Vector3 first = pieces.SelectMany(w => new[] { w.StartVertex, w.EndVertex }).OrderBy(p => Vector3.Distance(p, start)).First();
+            Assert.True(Vector3.Distance(first, start) < 0.15f, first + " " + start);
+            var points = new List<Vector3> { first };
+            for (WireItem next; (next = pieces.Find(w => Near(w.StartVertex, points.Last()) || Near(w.EndVertex, points.Last()))) != null;)
+            {
+                pieces.Remove(next);
+                points.Add(Near(next.StartVertex, points.Last()) ? next.EndVertex : next.StartVertex);
+            }
+            Assert.True(pieces.Count == 0, string.Join(" ", points) + " | left " + string.Join(" ", pieces.Select(w => w.StartVertex + "-" + w.EndVertex)));
+            return points;
+        }
+
+        /// <summary>
+        /// Distance on the floor plan from the point to the nearest wall face of its room.
+        /// </summary>
+        private static float OffWall(Vector3 p, string roomId) =>
+            HydropowerHelper.idRoomDict[roomId].Walls.Min(w => w.DistanceTo(p));
+
+        /// <summary>
+        /// Every piece of the line runs along one axis (the walls run along x and z).
+        /// </summary>
+        private static void AssertSquare(List<Vector3> line)
+        {
+            for (int i = 1; i < line.Count; i++)
+            {
+                Vector3 d = line[i] - line[i - 1];
+                Assert.True(new[] { d.x, d.y, d.z }.Count(c => Mathf.Abs(c) > Eps) == 1, line[i - 1] + " -> " + line[i]);
+            }
         }
 
         [Fact]
-        public void Probe()
+        public void SocketInTheBoxRoomIsWiredAlongTheWalls()
         {
-            NewPlan();
-            var plan = HousePlanHelper.Plan;
-            output.WriteLine($"walls {plan.Walls.Count} rooms {plan.Rooms.Count} doors {plan.Doorways.Count}");
-            foreach (var w in plan.Walls) output.WriteLine("wall " + w.Id + " " + (Vector2)plan.GetVertexData(w.StartId) + " " + (Vector2)plan.GetVertexData(w.EndId));
-            foreach (var r in plan.Rooms) output.WriteLine("proom " + r.Id + " " + string.Join(" ", r.VertexIds.Select(v => (Vector2)plan.GetVertexData(v))) + " walls " + string.Join(",", (r.Walls ?? new List<Wall>()).Select(w => w.Id)));
-            foreach (var d in plan.Doorways) output.WriteLine("door " + d.WallId + " " + (Vector2)d.Position + " type " + d.Type + " dist " + d.Distance);
-            foreach (var r in HydropowerHelper.Rooms)
+            Goods box = Add(HydropowerAssetType.StrongElectricBox, west, 1f, 1.6f, 0.2f);
+            Goods socket = Add(HydropowerAssetType.SmallPowerSocket, west, 0.2f, 0.3f, 3f);
+            Standard();
+
+            List<Vector3> line = Line(socket.Id, Top(box));
+            // Up from the box to the ceiling, along the walls, down into the top of the socket.
+            Assert.True(Near(Top(socket), line.Last()), string.Join(" ", line));
+            float ceiling = HousePlanHelper.Plan.FloorHeight;
+            List<Vector3> bends = line.Skip(2).Take(line.Count - 4).ToList();
+            Assert.Equal(3, bends.Count);
+            Assert.All(bends, p => Assert.Equal(ceiling, p.y, 3));
+            // The small-power circuit keeps 5 cm nearer the wall than the strong wires (0.5 m).
+            Assert.All(bends, p => Assert.Equal(0.45f, OffWall(p, west), 3));
+            AssertSquare(line);
+        }
+
+        [Fact]
+        public void SocketInTheNextRoomIsWiredThroughTheDoorHole()
+        {
+            Goods box = Add(HydropowerAssetType.StrongElectricBox, west, 1f, 1.6f, 0.2f);
+            Goods socket = Add(HydropowerAssetType.SmallPowerSocket, east, 5.8f, 0.3f, 2f);
+            Standard();
+
+            // The door is a hole in the face of each room, leading to the other room.
+            HydropowerDoorHole[] holes = HydropowerHelper.Rooms.SelectMany(r => r.Walls).SelectMany(w => w.DoorHoles).Where(d => d.Id == doorId).ToArray();
+            Assert.Equal(2, holes.Length);
+            HydropowerDoorHole fromWest = holes.Single(d => d.AttachedWall.RoomId == west);
+            HydropowerDoorHole fromEast = holes.Single(d => d.AttachedWall.RoomId == east);
+            Assert.Equal((east, west), (fromWest.NextRoomId, fromEast.NextRoomId));
+
+            List<Vector3> line = Line(socket.Id, Top(box));
+            Assert.True(Near(Top(socket), line.Last()), string.Join(" ", line));
+            // Down to the opening in the west face, through the wall, up out of the east face.
+            Func<Vector3, HydropowerDoorHole, bool> inHole = (p, hole) => p.y <= hole.Height + Eps
+                && Vector2.Distance(Helper.Vec3ToVec2(p), Helper.Vec3ToVec2(hole.Position)) < hole.Width / 2;
+            int through = line.FindIndex(p => inHole(p, fromWest));
+            Assert.True(through > 0 && inHole(line[through + 1], fromEast), string.Join(" ", line));
+            Assert.Equal((line[through].y, line[through].z), (line[through + 1].y, line[through + 1].z));
+            Assert.All(line.Take(through + 1), p => Assert.True(p.x <= fromWest.Position.x + Eps));
+            Assert.All(line.Skip(through + 1), p => Assert.True(p.x >= fromEast.Position.x - Eps));
+        }
+
+        [Fact]
+        public void LampsAreWiredToTheirSwitchOverTheCeiling()
+        {
+            Goods box = Add(HydropowerAssetType.StrongElectricBox, west, 1f, 1.6f, 0.2f);
+            Goods sw = Add(HydropowerAssetType.SwitchPanel, west, 2.8f, 1.3f, 3f);
+            Goods lamp1 = Add(HydropowerAssetType.Lamp, west, 1.5f, 2.7f, 2f);
+            Goods lamp2 = Add(HydropowerAssetType.Lamp, east, 4.5f, 2.7f, 2f);
+            HydropowerHelper.HydropowerConfig.LampIdSwithsId = new List<LampSwiths>
             {
-                output.WriteLine("room " + r.Id + " " + r.Name);
-                foreach (var w in r.Walls) output.WriteLine("  " + w + " fwd " + w.Forward + " holes " + string.Join(",", w.DoorHoles));
+                new LampSwiths { LampId = lamp1.Id, SwithsId = new List<string> { sw.Id } },
+                new LampSwiths { LampId = lamp2.Id, SwithsId = new List<string> { sw.Id } },
+            };
+            Standard();
+            ISingleton<LampConnection>.Instance.LoadLampAndSwithConnection();
+
+            float ceiling = HousePlanHelper.Plan.FloorHeight;
+            Vector3 fromSwitch = ISingleton<ModelWaterAndElectrics>.Instance.GetSwithPos(Asset(sw));
+            Assert.True(Vector2.Distance(Helper.Vec3ToVec2(fromSwitch), Helper.Vec3ToVec2(Top(sw))) < 0.05f);
+            foreach (Goods lamp in new[] { lamp1, lamp2 })
+            {
+                List<Vector3> line = Line(lamp.Id, fromSwitch);
+                Assert.Equal(3, line.Count);
+                Assert.True(Near(Helper.Vec2ToVec3(Helper.Vec3ToVec2(fromSwitch), ceiling), line[1]));
+                Assert.True(Near(new Vector3(lamp.Position.X, ceiling, lamp.Position.Z), line[2]));
             }
+            ISingleton<LampConnection>.Instance.ClearSwithsAndLines();
+        }
+
+        [Fact]
+        public void ColdAndHotWaterArePipedToTheBasin()
+        {
+            Add(HydropowerAssetType.StrongElectricBox, west, 1f, 1.6f, 0.2f);
+            Add(HydropowerAssetType.SmallPowerSocket, west, 0.2f, 0.3f, 3f);
+            Goods intake = Add(HydropowerAssetType.WaterIntake, east, 3.5f, 0.3f, 0.2f);
+            Add(HydropowerAssetType.Heater, east, 5.0f, 1.5f, 3.8f);
+            Goods heaterOut = Add(HydropowerAssetType.HotWaterPort, east, 5.3f, 1.0f, 3.8f);
+            Goods cold = Add(HydropowerAssetType.ColdWaterPort, east, 5.8f, 0.5f, 2.5f);
+            Goods hot = Add(HydropowerAssetType.HotWaterPort, east, 5.8f, 0.5f, 2.8f);
+            Standard(pipes: true);
+
+            // Cold: from the intake down to the floor, on the wall faces, up into the cold port.
+            List<Vector3> coldLine = Line(cold.Id, Bottom(intake));
+            Assert.True(Near(Bottom(cold), coldLine.Last()), string.Join(" ", coldLine));
+            Assert.All(coldLine.Skip(1).Take(coldLine.Count - 2), p => Assert.Equal(0f, p.y, 3));
+            Assert.All(coldLine.Skip(2).Take(coldLine.Count - 4), p => Assert.Equal(0f, OffWall(p, east), 3));
+            AssertSquare(coldLine);
+
+            // Hot: from the heater's outlet at 10 cm, 5 cm off the wall faces, into the hot port.
+            List<Vector3> hotLine = Line(hot.Id, Bottom(heaterOut));
+            Assert.True(Near(Bottom(hot), hotLine.Last()), string.Join(" ", hotLine));
+            Assert.All(hotLine.Skip(1).Take(hotLine.Count - 2), p => Assert.Equal(0.1f, p.y, 3));
+            Assert.All(hotLine.Skip(2).Take(hotLine.Count - 4), p => Assert.Equal(FindPathForWaterAndElectric.HotPipeDistanceToWall, OffWall(p, east), 3));
+            AssertSquare(hotLine);
+            Assert.Empty(Wires(heaterOut.Id));
+        }
+
+        [Fact]
+        public void DraggedWireTakesItsSocketsAlongAndADeletedSocketLosesItsWire()
+        {
+            Goods box = Add(HydropowerAssetType.StrongElectricBox, west, 1f, 1.6f, 0.2f);
+            Goods first = Add(HydropowerAssetType.SmallPowerSocket, west, 0.2f, 0.3f, 1.5f);
+            Goods second = Add(HydropowerAssetType.SmallPowerSocket, west, 0.2f, 0.3f, 3f);
+            ModelWaterAndElectrics tool = Standard();
+            PlayerLoopHost.RunFrame(); // pieces of earlier layouts go at the end of the frame
+            float ceiling = HousePlanHelper.Plan.FloorHeight;
+            // The first socket's wire runs along the west wall up to z = 1.5, where the second
+            // socket's wire goes on in line with it.
+            WireItem dragged = Wires(first.Id).Single(w => w.isStraight && w.StartVertex.y == ceiling && w.EndVertex.y == ceiling
+                && Mathf.Abs(w.EndVertex.z - 1.5f) < Eps && Mathf.Abs(w.StartVertex.x - w.EndVertex.x) < Eps);
+            WireItem bound = Wires(second.Id).Single(w => w.isStraight && Near(w.StartVertex, dragged.EndVertex));
+            float x0 = dragged.StartVertex.x, z0 = dragged.StartVertex.z;
+            // A camera looking straight down at the plan is the main camera while the wire is dragged.
+            var others = new List<Camera>();
+            for (Camera c; (c = Camera.main) != null; others.Add(c)) c.enabled = false;
+            var camera = new GameObject("Main Camera").AddComponent<Camera>();
+            try
+            {
+                camera.tag = "MainCamera";
+                camera.orthographic = true;
+                camera.transform.position = new Vector3(1.5f, 4.5f, 2f);
+                camera.transform.eulerAngles = new Vector3(90f, 0f, 0f);
+                InputHost.MousePosition = camera.WorldToScreenPoint(dragged.transform.position);
+                tool.IsSelectedWire();
+                Assert.Same(dragged, tool.item);
+                // Two steps of the drag into the room: 0.2 m, then 0.4 m.
+                foreach (float x in new[] { x0 + 0.2f, x0 + 0.4f })
+                {
+                    InputHost.MousePosition = camera.WorldToScreenPoint(new Vector3(x, dragged.transform.position.y, dragged.transform.position.z));
+                    tool.MoveWire();
+                }
+                tool.StopWire();
+            }
+            finally
+            {
+                UnityEngine.Object.Destroy(camera.gameObject);
+                others.ForEach(c => c.enabled = true);
+            }
+
+            Assert.True(Near(new Vector3(x0 + 0.4f, ceiling, z0), dragged.StartVertex) && Near(new Vector3(x0 + 0.4f, ceiling, 1.5f), dragged.EndVertex));
+            // The second socket's wire starts where the dragged one now ends and keeps its length.
+            Assert.True(Near(dragged.EndVertex, bound.StartVertex), bound.StartVertex + " " + bound.EndVertex);
+            Assert.True(Near(new Vector3(x0 + 0.4f, ceiling, 3f), bound.EndVertex));
+            List<Vector3> line = Line(second.Id, bound.StartVertex);
+            Assert.True(Near(Top(second), line.Last()), string.Join(" ", line));
+            // The edit is kept with the plan for both sockets.
+            Assert.True(HydropowerHelper.HydropowerConfig.IsChangedWire);
+            Assert.Contains(HydropowerHelper.HydropowerConfig.ModelVectors, v => v.ModelId == first.Id);
+            Assert.Contains(HydropowerHelper.HydropowerConfig.ModelVectors, v => v.ModelId == second.Id);
+
+            // The second socket is deleted: after a new Init its wire is gone, the first keeps one.
+            HousePlanHelper.DeleteDecorateItem(second.Id);
+            Standard();
+            PlayerLoopHost.RunFrame();
+            Assert.Empty(Wires(second.Id));
+            Assert.True(Near(Top(first), Line(first.Id, Top(box)).Last()));
         }
     }
 }

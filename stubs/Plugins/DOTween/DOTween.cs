@@ -118,7 +118,17 @@ namespace DG.Tweening
             // Tweens made by callbacks during this step wait for the next frame.
             foreach (Tween t in active.ToArray())
             {
-                if (t.parent == null) t.Step(dt);
+                if (t.parent == null)
+                {
+                    // Safe mode: a tween that throws (e.g. its target is missing) is killed
+                    // with a warning, and the other tweens go on.
+                    try { t.Step(dt); }
+                    catch (Exception e)
+                    {
+                        t.killed = true;
+                        Debug.LogWarning("DOTween: a tween failed and was killed: " + e.Message);
+                    }
+                }
             }
             active.RemoveAll(t => t.killed || t.parent != null);
         }

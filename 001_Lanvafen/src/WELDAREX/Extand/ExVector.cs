@@ -256,7 +256,8 @@ namespace WELDAREX.Extand
         }
 
         /// <summary>
-        /// go or its nearest parent on the layer; null when none is.
+        /// go or its nearest parent on the layer; go itself when none is (an item that is in no group
+        /// is picked and grouped as itself).
         /// </summary>
         public static GameObject GetParentWithLayer(this GameObject go, int layer)
         {
@@ -264,7 +265,7 @@ namespace WELDAREX.Extand
             {
                 if (t.gameObject.layer == layer) return t.gameObject;
             }
-            return null;
+            return go;
         }
 
         /// <summary>

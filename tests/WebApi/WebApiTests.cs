@@ -1,0 +1,322 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Lanvafen.MelvoVio.Models;
+using Lanvafen.Tests;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.WebApi
+{
+    /// <summary>
+    /// The web API client against the server stand-in, from the program started by ProgramFixture.
+    /// Each test signs in its own fresh account, so the order of the tests does not matter.
+    /// </summary>
+    [Collection("Program")]
+    public class WebApiTests
+    {
+        private readonly ProgramFixture program;
+
+        public WebApiTests(ProgramFixture program)
+        {
+            this.program = program;
+            // Refusals are shown on a copy of the scene's tip bar, which fades through its
+            // CanvasGroup as the prefab's does; give it one if the scene built it bare.
+            Transform tipBar = GameObject.Find("/UIRoot/InfoTipsView").transform.Find("TipBar");
+            if (tipBar.GetComponent<CanvasGroup>() == null) tipBar.gameObject.AddComponent<CanvasGroup>();
+        }
+
+        /// <summary>Server log lines of one endpoint so far.</summary>
+        private int Calls(string endpoint)
+        {
+            return program.ServerLog.ToString().Split('\n').Count(line => line.Contains(" Api/" + endpoint + " "));
+        }
+
+        /// <summary>Registers a fresh account and signs in with it, as the register screen does.</summary>
+        private string SignInNew()
+        {
+            string phone = "137" + new System.Random().Next(10000000, 99999999);
+            bool sent = false;
+            Lanvafen.MelvoVio.APIHelper.ApplyAuthCode(phone, 1, (e, s) => sent = s == HTTPStatus.OK);
+            Assert.True(ProgramFixture.Frames(() => sent));
+            HTTPStatus? registered = null;
+            UserHelper.Register(string.Empty, phone, "secret12", program.LastCode(phone), s => registered = s);
+            Assert.True(ProgramFixture.Frames(() => registered != null));
+            Assert.Equal(HTTPStatus.OK, registered);
+            return phone;
+        }
+
+        /// <summary>
+        /// Takes Driver's handler of unauthorised replies off until disposed: it closes the plans
+        /// through the personal screen, which has no view here (no prefab), and would throw.
+        /// </summary>
+        private sealed class DriverUnAuthDetached : IDisposable
+        {
+            private readonly Action<int, string> handler;
+
+            public DriverUnAuthDetached()
+            {
+                Driver driver = GameObject.Find("Driver").GetComponent<Driver>();
+                handler = (Action<int, string>)Delegate.CreateDelegate(typeof(Action<int, string>), driver, "HTTPEvents_OnUnAuthEvent");
+                HTTPEvents.OnUnAuthEvent -= handler;
+            }
+
+            public void Dispose()
+            {
+                HTTPEvents.OnUnAuthEvent += handler;
+            }
+        }
+
+        private static T Widget<T>(string name, Transform parent = null) where T : Component
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            if (parent != null) go.transform.SetParent(parent, false);
+            return go.AddComponent<T>();
+        }
+
+        private static InputFieldView Input(string name, Transform parent)
+        {
+            var view = Widget<InputFieldView>(name, parent);
+            view.inputField = view.gameObject.AddComponent<InputField>();
+            return view;
+        }
+
+        /// <summary>
+        /// The home login screen, built here (prefabs are not written) and bound by its controller as
+        /// UIController.CreateView does. The password group is the shown one.
+        /// </summary>
+        private static HomeLoginView LoginScreen()
+        {
+            var root = new GameObject("HomeLoginView", typeof(RectTransform));
+            // Inactive: the view's own Awake wants the prefab's whole tree; the login rests on the
+            // controller's handlers.
+            root.SetActive(false);
+            HomeLoginView view = root.AddComponent<HomeLoginView>();
+            Transform account = new GameObject("AccountLoginGroup", typeof(RectTransform)).transform;
+            account.SetParent(root.transform, false);
+            Transform check = new GameObject("CheckLoginGroup", typeof(RectTransform)).transform;
+            check.SetParent(root.transform, false);
+            check.gameObject.SetActive(false);
+            view.back = Widget<ImageView>("Back", root.transform);
+            view.register = Widget<TextView>("Register", root.transform);
+            view.forgetPassword = Widget<TextView>("Forget", root.transform);
+            view.login = Widget<ButtonView>("Login", root.transform);
+            view.login.button = view.login.gameObject.AddComponent<Button>();
+            view.sendCode = Widget<ButtonView>("SendCode", check);
+            view.sendCode.button = view.sendCode.gameObject.AddComponent<Button>();
+            view.sendCode.text = Widget<Text>("Text", view.sendCode.transform);
+            view.accountInput = Input("Account", account);
+            view.passwordInput = Input("Password", account);
+            view.phoneInput = Input("Phone", check);
+            view.codeInput = Input("Code", check);
+
+            UIController controller = Singleton<UIManager>.Instance.GetController(UIType.HomeLoginView);
+            typeof(UIController).GetField("view", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controller, view);
+            typeof(UIController).GetMethod("SetView", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(controller, null);
+            return view;
+        }
+
+        /// <summary>
+        /// Account: the login screen refuses empty fields before any request, a wrong password is
+        /// refused by the server and leaves the user signed out, the right one signs in and the user's
+        /// info comes from the server; logging out then drops the token on the server too.
+        /// </summary>
+        [Fact]
+        public void LoginRefusesEmptyAndWrongPasswordThenSignsInAndLogsOut()
+        {
+            string phone = SignInNew();
+            UserHelper.Logout();
+            var errors = new List<string>();
+            Action<int, string> onError = (code, msg) => errors.Add(msg);
+            Action<bool, string> onEndWaiting = (failed, msg) => { if (failed) errors.Add(msg); };
+            HTTPEvents.OnErrorEvent += onError;
+            HTTPEvents.OnEndWaitingEvent += onEndWaiting;
+            try
+            {
+                HomeLoginView view = LoginScreen();
+                int logins = Calls("Login");
+                view.accountInput.TextContent = phone;
+                view.login.button.onClick.Invoke();
+                PlayerLoopHost.RunFrames(3);
+                Assert.Equal(new[] { InfoStr.Empty_PhoneNum_Or_Psw }, errors);
+                Assert.Equal(logins, Calls("Login"));
+
+                errors.Clear();
+                view.passwordInput.TextContent = "wrong-password";
+                view.login.button.onClick.Invoke();
+                Assert.True(ProgramFixture.Frames(() => errors.Count > 0));
+                Assert.Equal("密码错误", errors[0]);
+                Assert.Equal(AccessLevel.None, UserHelper.AuthLevel);
+                Assert.True(string.IsNullOrEmpty(Lanvafen.HouseBox.APIHelper.AccessToken));
+
+                errors.Clear();
+                view.passwordInput.TextContent = "secret12";
+                view.login.button.onClick.Invoke();
+                // Signed in, then the account is read from the server before the screen goes.
+                Assert.True(ProgramFixture.Frames(() => UserHelper.User != null && UserHelper.User.Phone == phone));
+                Assert.Empty(errors);
+                Assert.Equal(AccessLevel.General, UserHelper.AuthLevel);
+                Assert.Equal(Lanvafen.MelvoVio.APIHelper.AccessToken, Lanvafen.HouseBox.APIHelper.AccessToken);
+                Assert.Equal(phone, StorageHelper.Read<Lanvafen.HouseBox.Models.Account>("account").Phone);
+                Assert.True(ProgramFixture.Frames(() => view == null));
+
+                // Logging out as the personal menu does: the old token no longer signs anything.
+                string token = Lanvafen.MelvoVio.APIHelper.AccessToken;
+                int logouts = Calls("Logout");
+                Lanvafen.MelvoVio.APIHelper.Logout();
+                UserHelper.Logout();
+                Assert.Null(StorageHelper.Read<AuthInfo>("auth", true));
+                Assert.True(ProgramFixture.Frames(() => Calls("Logout") == logouts + 1));
+                Lanvafen.MelvoVio.APIHelper.AccessToken = token;
+                HTTPStatus? status = null;
+                using (new DriverUnAuthDetached())
+                {
+                    Lanvafen.MelvoVio.APIHelper.GetTags(0, (tags, s) => status = s);
+                    Assert.True(ProgramFixture.Frames(() => status != null));
+                }
+                Assert.Equal(HTTPStatus.Error, status);
+            }
+            finally
+            {
+                HTTPEvents.OnErrorEvent -= onError;
+                HTTPEvents.OnEndWaitingEvent -= onEndWaiting;
+                UserHelper.Logout();
+            }
+        }
+
+        /// <summary>
+        /// Signing: a signed request is accepted; a sign made with a tampered token, or none on an
+        /// endpoint that needs a user, is refused as unauthorised and raises HTTPEvents.OnUnAuthEvent.
+        /// </summary>
+        [Fact]
+        public void TamperedOrAbsentSignIsRefusedAsUnauthorised()
+        {
+            SignInNew();
+            var unauth = new List<int>();
+            Action<int, string> onUnAuth = (code, msg) => unauth.Add(code);
+            var detached = new DriverUnAuthDetached();
+            HTTPEvents.OnUnAuthEvent += onUnAuth;
+            try
+            {
+                HTTPStatus? status = null;
+                Lanvafen.MelvoVio.APIHelper.GetTags(0, (tags, s) => status = s);
+                Assert.True(ProgramFixture.Frames(() => status != null));
+                Assert.Equal(HTTPStatus.OK, status);
+
+                Lanvafen.MelvoVio.APIHelper.AccessToken += "x";
+                status = null;
+                Lanvafen.MelvoVio.APIHelper.GetTags(0, (tags, s) => status = s);
+                Assert.True(ProgramFixture.Frames(() => status != null));
+                Assert.Equal(HTTPStatus.Error, status);
+                Assert.Equal(new[] { (int)HTTPError.Unauthorized }, unauth);
+
+                UserHelper.Logout();
+                List<HousePlanInfo> plans = null;
+                status = null;
+                Lanvafen.MelvoVio.APIHelper.GetHousePlans(0, (list, s) => { plans = list; status = s; });
+                Assert.True(ProgramFixture.Frames(() => status != null));
+                Assert.Equal(HTTPStatus.Error, status);
+                Assert.Null(plans);
+                Assert.Equal(new[] { (int)HTTPError.Unauthorized, (int)HTTPError.Unauthorized }, unauth);
+            }
+            finally
+            {
+                HTTPEvents.OnUnAuthEvent -= onUnAuth;
+                detached.Dispose();
+                UserHelper.Logout();
+            }
+        }
+
+        /// <summary>
+        /// Configuration: a second sync with the flags unchanged asks for the configuration only and
+        /// keeps what the first one stored.
+        /// </summary>
+        [Fact]
+        public void SecondSyncWithUnchangedFlagsDownloadsNothingAgain()
+        {
+            Assert.True(ProgramFixture.Frames(() => WebConfigHelper.SyncDone && WebConfigHelper.HotCities != null && WebConfigHelper.DecorStyles != null));
+            string flag = WebConfigHelper.Config.Flag;
+            var category = WebConfigHelper.Category;
+            int configs = Calls("GetConfig"), categories = Calls("GetCategoryConfig"), cities = Calls("GetHotCities");
+
+            WebConfigHelper.Sync();
+            Assert.True(ProgramFixture.Frames(() => Calls("GetConfig") == configs + 1));
+            PlayerLoopHost.RunFrames(10);
+            Assert.Equal(categories, Calls("GetCategoryConfig"));
+            Assert.Equal(cities, Calls("GetHotCities"));
+            Assert.Equal(flag, WebConfigHelper.Config.Flag);
+            Assert.Same(category, WebConfigHelper.Category);
+            // The category list the first sync stored is indexed for the goods search.
+            Assert.Equal(new[] { "沙发" }, WebConfigHelper.GetCategoriesByKeyword("沙").Select(c => c.Name));
+        }
+
+        /// <summary>
+        /// Browsing: a public plan saved with its estate and layout makes the estate searchable, the
+        /// layout listed under it, and the plan a design work of that estate and one of the user's plans.
+        /// </summary>
+        [Fact]
+        public void SavedPublicPlanIsFoundByEstateLayoutsDesignWorksAndPlans()
+        {
+            SignInNew();
+            string estateName = "滨江花园" + new System.Random().Next(1000, 9999);
+            HousePlanInfo saved = null;
+            var info = new HousePlanInfo { Name = "三室样板", CityId = 110100, EstateName = estateName, HouseLayoutName = "A户型", AccessLevel = 3 };
+            Lanvafen.MelvoVio.APIHelper.SaveHousePlan(info, new HousePlan(), null, (r, s) => saved = r);
+            Assert.True(ProgramFixture.Frames(() => saved != null));
+
+            Estates estates = null;
+            Lanvafen.MelvoVio.APIHelper.GetEstates(110100, estateName.Substring(2), 1, 10, (r, s) => estates = r);
+            Assert.True(ProgramFixture.Frames(() => estates != null));
+            Estate estate = Assert.Single(estates.Items);
+            Assert.Equal(estateName, estate.Name);
+            Assert.Equal(saved.EstateId, estate.Id);
+
+            List<HouseLayout> layouts = null;
+            Lanvafen.MelvoVio.APIHelper.GetHouseLayouts(estate.Id, (r, s) => layouts = r);
+            Assert.True(ProgramFixture.Frames(() => layouts != null));
+            Assert.Equal(new[] { "A户型" }, layouts.Select(l => l.Name));
+
+            DesignWorks works = null;
+            Lanvafen.MelvoVio.APIHelper.GetDesignWorks(estate.Id, 0, onComplete: (r, s) => works = r);
+            Assert.True(ProgramFixture.Frames(() => works != null));
+            Assert.Equal(1, works.Count);
+
+            List<HousePlanInfo> plans = null;
+            Lanvafen.MelvoVio.APIHelper.GetHousePlans(0, (r, s) => plans = r);
+            Assert.True(ProgramFixture.Frames(() => plans != null));
+            Assert.Equal(new[] { saved.Id }, plans.Select(p => p.Id));
+        }
+
+        /// <summary>
+        /// Tags: a tag added through the tag manager is listed by the server, and gone once deleted.
+        /// </summary>
+        [Fact]
+        public void TagAddedIsListedAndGoneWhenDeleted()
+        {
+            SignInNew();
+            var tags = Singleton<TagManager>.Instance;
+            tags.ClearData();
+            TagItem added = null;
+            tags.AddTag(1, "北欧风", t => added = t);
+            Assert.True(ProgramFixture.Frames(() => added != null));
+            Assert.Equal("北欧风", tags.LookUpTag(1, added.Id));
+
+            List<TagItem> listed = null;
+            Lanvafen.MelvoVio.APIHelper.GetTags(1, (r, s) => listed = r);
+            Assert.True(ProgramFixture.Frames(() => listed != null));
+            Assert.Equal(new[] { added.Id }, listed.Select(t => t.Id));
+
+            HTTPStatus? deleted = null;
+            tags.DeleteTag(added.Id, s => deleted = s);
+            Assert.True(ProgramFixture.Frames(() => deleted != null));
+            Assert.Equal(HTTPStatus.OK, deleted);
+            Assert.Equal(string.Empty, tags.LookUpTag(1, added.Id));
+            listed = null;
+            Lanvafen.MelvoVio.APIHelper.GetTags(1, (r, s) => listed = r);
+            Assert.True(ProgramFixture.Frames(() => listed != null));
+            Assert.Empty(listed);
+        }
+    }
+}
