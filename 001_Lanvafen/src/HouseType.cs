@@ -88,11 +88,13 @@ public class HouseType
     /// </summary>
     public void HouseTypeConstruct(string planid)
     {
-        ClearHouse();
+        List<Wall> faces = HousePlanHelper.AllWallSurfaces();
+        // Walls built again keep their objects (SimpleWall.InstantiateWall and DoorWay take them
+        // up again), so the finishes and doors attached to them stay valid.
+        ClearHouse(faces.ConvertAll(f => f.Id));
         storeyheight = HousePlanHelper.FloorHeight;
         Height = storeyheight;
         int count = DataManager.GetWallCount();
-        List<Wall> faces = HousePlanHelper.AllWallSurfaces();
         var nodes = new List<Map_Node>();
         for (int i = 0; i < count; i++)
         {
@@ -256,11 +258,16 @@ public class HouseType
     /// <summary>
     /// Removes the 3D walls and the outdoor floor; the house object stays.
     /// </summary>
-    public void ClearHouse()
+    public void ClearHouse() => ClearHouse(new List<string>());
+
+    /// <summary>
+    /// As ClearHouse, but the walls whose ids are in rebuilt keep their objects.
+    /// </summary>
+    private void ClearHouse(List<string> rebuilt)
     {
         foreach (var wall in walls)
         {
-            wall.Destroy();
+            if (!rebuilt.Contains(wall.wpm.id)) wall.Destroy();
         }
         walls.Clear();
         mapsides.Clear();

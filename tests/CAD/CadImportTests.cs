@@ -5,6 +5,8 @@ using System.Runtime.CompilerServices;
 using CAD;
 using DXFConvert;
 using Loader;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests.CAD
@@ -62,20 +64,53 @@ namespace Tests.CAD
         }
 
         [Fact]
-        public void PreviewSplitsEntitiesByLayer()
+        public void DrawCadBuildsOneCentredLayerPanelPerLayer()
         {
-            // Manager.DrawCAD builds one LayerUI per named layer and fills it from LayerData; the
-            // panels themselves are prefabs (CAD/Panel, CAD/Image), so this checks the layer split.
-            Manager.Instance.Destroy();
-            Manager.Instance.LoadDXF(Data("plan.dxf"));
-            DXFStructure dxf = Read("plan.dxf");
-            var counts = Manager.Instance.GetLayersName.Select(name =>
+            // The plainest prefabs the *UI.Draw methods read: a panel, a bar image, a text.
+            var prefabs = new[] { ("CAD/Panel", typeof(RectTransform)), ("CAD/Image", typeof(Image)), ("CAD/Text", typeof(Text)) }
+                .Select(p => (p.Item1, new GameObject(p.Item1, typeof(RectTransform), p.Item2))).ToArray();
+            foreach (var (path, prefab) in prefabs) Resources.HostAsset(path, prefab);
+            var canvas = new GameObject("CADCanvas", typeof(RectTransform));
+            try
             {
-                var layer = new LayerData();
-                layer.Load(name, dxf);
-                return (name, layer.LINEList.Count, layer.ARCList.Count, layer.CIRCLEList.Count);
-            });
-            Assert.Equal(new[] { ("WALL", 4, 0, 0), ("FURN", 1, 1, 1) }, counts);
+                Manager.Instance.Destroy();
+                Manager.Instance.LoadDXF(Data("plan.dxf"));
+                Manager.Instance.DrawCAD(canvas.transform);
+
+                var layers = Manager.Instance.UILayers;
+                Assert.Equal(new[] { "WALL", "FURN" }, layers.Select(l => l.obj.name));
+                Assert.All(layers, l => Assert.Same(canvas.transform, l.obj.transform.parent));
+                Assert.Equal(new[] { (4, 0, 0, 0, 0), (1, 1, 1, 1, 1) }, layers.Select(l =>
+                    (l.LineUIList.Count, l.ArcUIList.Count, l.CircleUIList.Count, l.LWPolyLineUIList.Count, l.TextUIList.Count)));
+
+                // Lines keep the file's coordinates; the bar sits at the midpoint, as long as the line.
+                LineUI wall = layers[0].LineUIList[0];
+                Assert.Equal((new Vector3(0, 0, 0), new Vector3(4000, 0, 0)), (wall.startPoint, wall.endPoint));
+                var bar = wall.obj.GetComponent<RectTransform>();
+                Assert.Same(layers[0].obj.transform, bar.parent);
+                Assert.Equal((new Vector2(2000, 0), new Vector2(10, 4000)), (bar.anchoredPosition, bar.sizeDelta));
+                Assert.Equal(Color.white, wall.obj.GetComponent<Image>().color);
+                Assert.Equal(new Vector3(1500, 800, 0), layers[1].LineUIList[0].endPoint);
+
+                // Arc (1000,1000) r 250, 0..90 degrees: 9 segments; circle (2000,1500) r 300: 36 segments.
+                ArcUI arc = layers[1].ArcUIList[0];
+                Assert.Equal(9, arc.obj.transform.childCount);
+                Assert.True(Vector3.Distance(new Vector3(1250, 1000, 0), arc.points[0]) < 0.01f);
+                Assert.True(Vector3.Distance(new Vector3(1000, 1250, 0), arc.points[9]) < 0.01f);
+                CircleUI circle = layers[1].CircleUIList[0];
+                Assert.Equal((36, new Vector3(2000, 1500, 0), 300f), (circle.obj.transform.childCount, circle.center, circle.radius));
+                Assert.All(circle.points, p => Assert.True(System.Math.Abs(Vector2.Distance(p, new Vector2(2000, 1500)) - 300) < 0.01f));
+                Assert.Equal(Color.green, circle.obj.GetComponentsInChildren<Image>()[0].color);
+
+                // Line endpoints span x 0..4000, y 0..3000: every layer moves by -(2000, 1500).
+                Assert.All(layers, l => Assert.Equal(new Vector2(-2000, -1500), l.obj.GetComponent<RectTransform>().anchoredPosition));
+            }
+            finally
+            {
+                Manager.Instance.Destroy();
+                UnityEngine.Object.DestroyImmediate(canvas);
+                foreach (var (path, prefab) in prefabs) { Resources.HostAsset(path, null); UnityEngine.Object.DestroyImmediate(prefab); }
+            }
         }
 
         [Fact]

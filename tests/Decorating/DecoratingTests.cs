@@ -520,6 +520,33 @@ namespace Lanvafen.Tests.Decorating
             Assert.Equal((0.4f, 0.7f), (model.Metallic, model.Smoothness));
         }
 
+        [Fact]
+        public void FinishOnAWallFace()
+        {
+            SignIn();
+            SwitchTo(CameraView.BirdView);
+            string paint = LibraryFinish("paint");
+            // The layout view empties the wall faces; going (back) to decorating rebuilds them
+            // (MiniController.GoDecorate).
+            ((MiniController)Singleton<UIManager>.Instance.GetController(UIType.MiniView)).ChangeToDecorate();
+
+            // The east wall's inner face (a face under PlanRoot's WallsSurfaces), seen from the room.
+            TextureItem wall = Finish(paint, 12, new Ray(new Vector3(2, 1.2f, 1.5f), Vector3.right));
+            Assert.Equal("WallpaperItem", wall.GetType().Name);
+            // The item stands for the wall (under the house's Walls); the room's face of it that
+            // was hit, under WallsSurfaces, draws the finish.
+            Assert.Equal(("Walls", "BK"), (wall.itemgameobj.transform.parent.name, wall.itemwf));
+            GameObject face = LivingRoom.WallFaces.Single(f => f.wallid == wall.itemframe).faceobj;
+            Assert.Equal((12, "bk"), (face.layer, face.name));
+            Assert.True(DecorateManager.IsWallFace(face));
+            Assert.Same(wall.itemmat, face.GetComponent<Renderer>().sharedMaterial);
+            Assert.Equal(4f, face.GetComponent<Renderer>().bounds.center.x, 0.2f);
+
+            // The plan's saved model records the finish on that wall face.
+            Goods saved = HousePlanHelper.Plan.DecorateList.Single(g => g.Id == wall.itemid);
+            Assert.Equal((paint, 12, wall.itemframe, wall.itemwf), (saved.StyleId, saved.Layer, saved.AttachId, saved.Param.Split(';')[0]));
+        }
+
         private (int, int) Stored(string link)
         {
             var file = program.Server.Store.Files[link.Substring(link.LastIndexOf('/') + 1)];

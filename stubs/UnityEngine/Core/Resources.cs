@@ -56,8 +56,25 @@ namespace UnityEngine
             return asset;
         }
 
+        private static readonly Dictionary<string, Object> s_hosted = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>
+        /// Stand-in only: a host or test supplies an asset the build would hold (e.g. a prefab it
+        /// built), answered for that path when the asked type fits it.
+        /// </summary>
+        public static void HostAsset(string path, Object asset)
+        {
+            s_hosted[path.Replace('\\', '/').Trim().Trim('/')] = asset;
+            ClearCache();
+        }
+
         private static Object LoadUncached(string path, Type type)
         {
+            if (s_hosted.TryGetValue(path, out Object hosted) && Object.IsAlive(hosted))
+            {
+                if (type.IsInstanceOfType(hosted)) return hosted;
+                if (hosted is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
+            }
             if (typeof(ScriptableObject).IsAssignableFrom(type) && type != typeof(ScriptableObject) && !type.IsAbstract)
             {
                 string file = ResolveFile(path, new[] { ".json" });
