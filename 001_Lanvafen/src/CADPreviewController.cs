@@ -272,6 +272,19 @@ public class CADPreviewController : UIController
         List<SingleWall> singleWalls = Manager.Instance.GetWallDataInLayer(wallLayerName);
         // Walls are drawn under CADPanel, the same parent that ActiveUILayer searches.
         Manager.Instance.DrawWall(singleWalls, (View as CADPreview).transform.Find("CADPanel"));
+        // Then added to the open plan as drawn walls are, each at its own width (the file is in
+        // millimetres, the plan in metres).
+        if (HousePlanHelper.Plan != null)
+        {
+            float drawWidth = DrawHelper.Width;
+            foreach (var wall in singleWalls)
+            {
+                DrawHelper.Width = wall.width / 1000f;
+                Singleton<DataGenerator>.Instance.AddWall(new MyVector2<Vector2>(wall.startPos / 1000f, wall.endPos / 1000f));
+            }
+            DrawHelper.Width = drawWidth;
+            Singleton<DataGenerator>.Instance.Generate();
+        }
     }
 
     /// <summary>

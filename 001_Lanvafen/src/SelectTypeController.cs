@@ -30,6 +30,7 @@ public class SelectTypeController : UIController
         this.selectTypeView.copy.onClick.AddListener(CopyClick);
         this.selectTypeView.close.onClick.AddListener(CloseClick);
         this.selectTypeView.videoBtn.onClick.AddListener(VideoBtnClick);
+        this.selectTypeView.CAD.onClick.AddListener(CADClick);
         UIClickListener.Get(selectTypeView.draw.gameObject).MouseEnterHandler = DrawBtnMouseEnter;
         UIClickListener.Get(selectTypeView.draw.gameObject).MouseExitHandler = DrawBtnMouseExit;
         UIClickListener.Get(selectTypeView.search.gameObject).MouseEnterHandler = SearchBtnMouseEnter;
@@ -157,6 +158,19 @@ public class SelectTypeController : UIController
         }
         selectTypeView.CloseSelectView();
         UnityEngine.Debug.Log("画户型");
+    }
+
+    /// <summary>
+    /// Starts a plan as DrawClick does and opens the CAD preview, whose wall layer fills it.
+    /// </summary>
+    private void CADClick()
+    {
+        if (MainModel.Instance.CheckCapacity())
+        {
+            GlobalFunc.OpenPlan(null, null, false);
+            UIManager.Instance.ShowUI(UIType.CADPreview);
+        }
+        selectTypeView.CloseSelectView();
     }
 
     private void GetHousePlanInfo()

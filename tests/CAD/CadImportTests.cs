@@ -14,7 +14,7 @@ namespace Tests.CAD
     public class CadImportTests
     {
         /// <summary>A file under tests/CAD/data, beside this source file.</summary>
-        private static string Data(string name, [CallerFilePath] string here = "")
+        internal static string Data(string name, [CallerFilePath] string here = "")
         {
             return Path.Combine(Path.GetDirectoryName(here), "data", name);
         }
@@ -111,21 +111,6 @@ namespace Tests.CAD
                 UnityEngine.Object.DestroyImmediate(canvas);
                 foreach (var (path, prefab) in prefabs) { Resources.HostAsset(path, null); UnityEngine.Object.DestroyImmediate(prefab); }
             }
-        }
-
-        [Fact]
-        public void WallLayerBecomesWallsCentredBetweenParallelLines()
-        {
-            Manager.Instance.Destroy();
-            Manager.Instance.LoadDXF(Data("plan.dxf"));
-
-            var walls = Manager.Instance.GetWallDataInLayer("WALL");
-
-            // Vertical pair x = 0 / 240 and horizontal pair y = 0 / 240, both 240 apart.
-            Assert.Equal(2, walls.Count);
-            Assert.All(walls, w => Assert.Equal(240f, w.width));
-            Assert.Equal((120f, 0f, 120f, 3000f), (walls[0].startPos.x, walls[0].startPos.y, walls[0].endPos.x, walls[0].endPos.y));
-            Assert.Equal((0f, 120f, 4000f, 120f), (walls[1].startPos.x, walls[1].startPos.y, walls[1].endPos.x, walls[1].endPos.y));
         }
     }
 }

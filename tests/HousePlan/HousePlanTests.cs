@@ -38,7 +38,7 @@ namespace Lanvafen.Tests.HousePlans
         /// MainModel.SelectPlan sends; its camera fitting needs the navigation view, which the
         /// scene has not).
         /// </summary>
-        private static void NewPlan()
+        internal static void NewPlan()
         {
             HousePlanHelper.Create();
             Singleton<DataController>.Instance.CheckInit(Id);
