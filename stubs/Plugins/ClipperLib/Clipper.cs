@@ -17,38 +17,23 @@ namespace ClipperLib
 
         public IntPoint(long x, long y) { X = x; Y = y; }
         public IntPoint(double x, double y) { X = (long)x; Y = (long)y; }
-        public IntPoint(IntPoint pt) { X = pt.X; Y = pt.Y; }
 
         public static bool operator ==(IntPoint a, IntPoint b) { return a.X == b.X && a.Y == b.Y; }
         public static bool operator !=(IntPoint a, IntPoint b) { return !(a == b); }
         public bool Equals(IntPoint other) { return this == other; }
         public override bool Equals(object obj) { return obj is IntPoint p && this == p; }
         public override int GetHashCode() { return System.HashCode.Combine(X, Y); }
-        public override string ToString() { return "(" + X + "," + Y + ")"; }
     }
 
-    /// <summary>An edge of an input polygon, from Bot to Top.</summary>
+    /// <summary>An edge of an input polygon (the project's IntersectNode and LocalMinima refer to it; Clipper2 keeps its own).</summary>
     public class TEdge
     {
-        public IntPoint Bot;
-        public IntPoint Curr;
-        public IntPoint Top;
-        public PolyType PolyTyp;
-        public TEdge Next;
-        public TEdge Prev;
     }
 
-    /// <summary>A polygon of a tree result (the project's PolyTree derives from it): its contour and its children.</summary>
+    /// <summary>A polygon of a tree result (the project's PolyTree derives from it): its children.</summary>
     public class PolyNode
     {
-        protected internal PolyNode m_Parent;
-        protected internal List<IntPoint> m_polygon = new List<IntPoint>();
         protected internal List<PolyNode> m_Childs = new List<PolyNode>();
-
-        public int ChildCount { get { return m_Childs.Count; } }
-        public List<IntPoint> Contour { get { return m_polygon; } }
-        public List<PolyNode> Childs { get { return m_Childs; } }
-        public PolyNode Parent { get { return m_Parent; } }
     }
 
     /// <summary>
@@ -58,35 +43,18 @@ namespace ClipperLib
     public class Clipper
     {
         readonly Paths64 subjects = new Paths64();
-        readonly Paths64 openSubjects = new Paths64();
         readonly Paths64 clips = new Paths64();
 
-        public bool ReverseSolution { get; set; }
-        public bool StrictlySimple { get; set; }
-        public bool PreserveCollinear { get; set; }
-
-        public Clipper(int InitOptions = 0)
-        {
-            ReverseSolution = (InitOptions & 1) != 0;
-            StrictlySimple = (InitOptions & 2) != 0;
-            PreserveCollinear = (InitOptions & 4) != 0;
-        }
-
-        public void Clear()
-        {
-            subjects.Clear();
-            openSubjects.Clear();
-            clips.Clear();
-        }
-
-        /// <summary>Adds one path; false when it has too few points to bound anything.</summary>
+        /// <summary>
+        /// Adds one closed path; false when it has too few points to bound anything. Open paths
+        /// are not taken (Execute returns closed polygons only, and the program adds closed ones).
+        /// </summary>
         public bool AddPath(List<IntPoint> pg, PolyType polyType, bool Closed)
         {
-            if (pg == null || pg.Count < (Closed ? 3 : 2)) return false;
+            if (pg == null || !Closed || pg.Count < 3) return false;
             Path64 path = new Path64(pg.Count);
             foreach (IntPoint p in pg) path.Add(new Point64(p.X, p.Y));
-            if (!Closed) openSubjects.Add(path);
-            else if (polyType == PolyType.ptSubject) subjects.Add(path);
+            if (polyType == PolyType.ptSubject) subjects.Add(path);
             else clips.Add(path);
             return true;
         }
@@ -106,25 +74,15 @@ namespace ClipperLib
                             PolyFillType subjFillType = PolyFillType.pftEvenOdd, PolyFillType clipFillType = PolyFillType.pftEvenOdd)
         {
             solution.Clear();
-            Clipper64 c = MakeClipper();
+            Clipper64 c = new Clipper64();
+            if (subjects.Count > 0) c.AddSubject(subjects);
+            if (clips.Count > 0) c.AddClip(clips);
             Paths64 closed = new Paths64();
-            Paths64 open = new Paths64();
             // Clipper2 takes one fill rule for subjects and clips alike; the subject's is used.
-            bool ok = c.Execute(ToClipper2(clipType), ToClipper2(subjFillType), closed, open);
+            bool ok = c.Execute(ToClipper2(clipType), ToClipper2(subjFillType), closed);
             if (!ok) return false;
             foreach (Path64 p in closed) solution.Add(FromClipper2(p));
             return true;
-        }
-
-        Clipper64 MakeClipper()
-        {
-            Clipper64 c = new Clipper64();
-            c.PreserveCollinear = PreserveCollinear;
-            c.ReverseSolution = ReverseSolution;
-            if (subjects.Count > 0) c.AddSubject(subjects);
-            if (openSubjects.Count > 0) c.AddOpenSubject(openSubjects);
-            if (clips.Count > 0) c.AddClip(clips);
-            return c;
         }
 
         static List<IntPoint> FromClipper2(Path64 p)

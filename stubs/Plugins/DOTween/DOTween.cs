@@ -5,15 +5,10 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    public enum LogBehaviour { Default, Verbose, ErrorsOnly }
-
     public static class DOTween
     {
-        public static Ease defaultEaseType = Ease.OutQuad;
-        public static bool defaultAutoKill = true;
-
         /// <summary>Hooks the tween engine to the player loop (it also hooks itself on the first tween).</summary>
-        public static void Init(bool? recycleAllByDefault = null, bool? useSafeMode = null, LogBehaviour? logBehaviour = null)
+        public static void Init()
         {
             TweenManager.Hook();
         }
@@ -21,11 +16,6 @@ namespace DG.Tweening
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
         {
             return new TweenerCore<float>(getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t);
-        }
-
-        public static Tweener To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration)
-        {
-            return new TweenerCore<int>(getter, setter, endValue, duration, (a, b, t) => (int)Math.Round(a + (b - a) * (double)t));
         }
 
         public static Tweener To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration)
@@ -53,22 +43,6 @@ namespace DG.Tweening
         {
             return new Sequence();
         }
-
-        /// <summary>Kills every tween whose target or id is the given object; returns how many.</summary>
-        public static int Kill(object targetOrId, bool complete = false)
-        {
-            return TweenManager.KillWhere(t => Equals(t.target, targetOrId) || Equals(t.id, targetOrId), complete);
-        }
-
-        public static int KillAll(bool complete = false)
-        {
-            return TweenManager.KillWhere(t => true, complete);
-        }
-
-        public static bool IsTweening(object targetOrId)
-        {
-            return TweenManager.Any(t => (Equals(t.target, targetOrId) || Equals(t.id, targetOrId)) && t.IsPlaying());
-        }
     }
 
     /// <summary>Holds the running top-level tweens and steps them once a frame, before Update.</summary>
@@ -93,22 +67,6 @@ namespace DG.Tweening
         internal static void Remove(Tween t)
         {
             active.Remove(t);
-        }
-
-        internal static int KillWhere(Predicate<Tween> match, bool complete)
-        {
-            int n = 0;
-            foreach (Tween t in active.ToArray())
-            {
-                if (!t.killed && match(t)) { t.Kill(complete); n++; }
-            }
-            active.RemoveAll(t => t.killed);
-            return n;
-        }
-
-        internal static bool Any(Predicate<Tween> match)
-        {
-            return active.Exists(match);
         }
 
         /// <summary>One frame: every tween made before this frame moves by Time.deltaTime.</summary>
@@ -139,6 +97,5 @@ namespace DG.Tweening
         internal static Vector2 V2(Vector2 a, Vector2 b, float t) { return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t); }
         internal static Vector3 V3(Vector3 a, Vector3 b, float t) { return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t); }
         internal static Color Col(Color a, Color b, float t) { return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t); }
-        internal static float F(float a, float b, float t) { return a + (b - a) * t; }
     }
 }

@@ -4,8 +4,6 @@ using UnityEngine.UI;
 
 namespace DG.Tweening
 {
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
-
     public static class ShortcutExtensions
     {
         static float Snap(float v, bool snapping) { return snapping ? (float)System.Math.Round(v) : v; }
@@ -18,11 +16,6 @@ namespace DG.Tweening
             return Target(DOTween.To(() => target.position, v => target.position = Snap(v, snapping), endValue, duration), target);
         }
 
-        public static Tweener DOMoveX(this Transform target, float endValue, float duration, bool snapping = false)
-        {
-            return Target(DOTween.To(() => target.position.x, v => { Vector3 p = target.position; p.x = Snap(v, snapping); target.position = p; }, endValue, duration), target);
-        }
-
         public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
         {
             return Target(DOTween.To(() => target.position.y, v => { Vector3 p = target.position; p.y = Snap(v, snapping); target.position = p; }, endValue, duration), target);
@@ -33,24 +26,9 @@ namespace DG.Tweening
             return Target(DOTween.To(() => target.position.z, v => { Vector3 p = target.position; p.z = Snap(v, snapping); target.position = p; }, endValue, duration), target);
         }
 
-        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
-        {
-            return Target(DOTween.To(() => target.localPosition, v => target.localPosition = Snap(v, snapping), endValue, duration), target);
-        }
-
-        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
-        {
-            return Target(DOTween.To(() => target.localPosition.x, v => { Vector3 p = target.localPosition; p.x = Snap(v, snapping); target.localPosition = p; }, endValue, duration), target);
-        }
-
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
         {
             return Target(DOTween.To(() => target.localPosition.y, v => { Vector3 p = target.localPosition; p.y = Snap(v, snapping); target.localPosition = p; }, endValue, duration), target);
-        }
-
-        public static Tweener DOLocalMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
-        {
-            return Target(DOTween.To(() => target.localPosition.z, v => { Vector3 p = target.localPosition; p.z = Snap(v, snapping); target.localPosition = p; }, endValue, duration), target);
         }
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
@@ -63,27 +41,15 @@ namespace DG.Tweening
             return target.DOScale(new Vector3(endValue, endValue, endValue), duration);
         }
 
-        /// <summary>Turns to the given local euler angles, each axis the short way round (RotateMode.Fast).</summary>
-        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        /// <summary>Turns to the given local euler angles, each axis the short way round.</summary>
+        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration)
         {
-            return Target(EulerTween(() => target.localEulerAngles, v => target.localEulerAngles = v, endValue, duration, mode), target);
-        }
-
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
-        {
-            return Target(EulerTween(() => target.eulerAngles, v => target.eulerAngles = v, endValue, duration, mode), target);
+            return Target(EulerTween(() => target.localEulerAngles, v => target.localEulerAngles = v, endValue, duration), target);
         }
 
         public static Tweener DOLocalRotateQuaternion(this Transform target, Quaternion endValue, float duration)
         {
             Tweener t = new TweenerCore<Quaternion>(() => target.localRotation, v => target.localRotation = v, endValue, duration,
-                (a, b, f) => Quaternion.Lerp(a, b, f));
-            return Target(t, target);
-        }
-
-        public static Tweener DORotateQuaternion(this Transform target, Quaternion endValue, float duration)
-        {
-            Tweener t = new TweenerCore<Quaternion>(() => target.rotation, v => target.rotation = v, endValue, duration,
                 (a, b, f) => Quaternion.Lerp(a, b, f));
             return Target(t, target);
         }
@@ -97,15 +63,12 @@ namespace DG.Tweening
             return d;
         }
 
-        static Tweener EulerTween(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration, RotateMode mode)
+        static Tweener EulerTween(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
         {
-            // Fast: the end angle is moved by whole turns to lie within 180 degrees of the start.
+            // The end angle is moved by whole turns to lie within 180 degrees of the start.
             return new TweenerCore<Vector3>(getter, setter, endValue, duration, (a, b, f) =>
             {
-                if (mode == RotateMode.Fast)
-                {
-                    b = new Vector3(a.x + DeltaAngle(a.x, b.x), a.y + DeltaAngle(a.y, b.y), a.z + DeltaAngle(a.z, b.z));
-                }
+                b = new Vector3(a.x + DeltaAngle(a.x, b.x), a.y + DeltaAngle(a.y, b.y), a.z + DeltaAngle(a.z, b.z));
                 return Lerp.V3(a, b, f);
             });
         }

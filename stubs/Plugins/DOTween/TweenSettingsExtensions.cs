@@ -23,57 +23,9 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
-        {
-            if (t != null) { t.loops = loops == 0 ? 1 : loops; t.loopType = loopType; }
-            return t;
-        }
-
-        public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween
-        {
-            if (t != null) t.autoKill = autoKillOnCompletion;
-            return t;
-        }
-
-        public static T SetId<T>(this T t, object id) where T : Tween
-        {
-            if (t != null) t.id = id;
-            return t;
-        }
-
-        public static T SetTarget<T>(this T t, object target) where T : Tween
-        {
-            if (t != null) t.target = target;
-            return t;
-        }
-
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
         {
             if (t != null) t.onComplete = action;
-            return t;
-        }
-
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t != null) t.onUpdate = action;
-            return t;
-        }
-
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t != null) t.onStart = action;
-            return t;
-        }
-
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t != null) t.onKill = action;
-            return t;
-        }
-
-        public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t != null) t.onStepComplete = action;
             return t;
         }
 
@@ -81,12 +33,6 @@ namespace DG.Tweening
         public static T Play<T>(this T t) where T : Tween
         {
             t?.Resume();
-            return t;
-        }
-
-        public static T Pause<T>(this T t) where T : Tween
-        {
-            t?.Hold();
             return t;
         }
     }

@@ -13,25 +13,10 @@ public class HighlightableObject : MonoBehaviour
     /// <summary>How many times the renderers' materials were collected again (ReinitMaterials).</summary>
     public int materialsVersion { get; private set; }
 
-    public void ConstantOn()
-    {
-        constantly = true;
-    }
-
     public void ConstantOn(Color color)
     {
         constantColor = color;
         constantly = true;
-    }
-
-    public void ConstantOff()
-    {
-        constantly = false;
-    }
-
-    public void ConstantSwitch()
-    {
-        constantly = !constantly;
     }
 
     public void FlashingOn()
@@ -44,12 +29,6 @@ public class HighlightableObject : MonoBehaviour
         flashingColorMin = color1;
         flashingColorMax = color2;
         flashing = true;
-    }
-
-    public void FlashingOn(Color color1, Color color2, float freq)
-    {
-        flashingFreq = freq;
-        FlashingOn(color1, color2);
     }
 
     public void FlashingOff()

@@ -11,11 +11,6 @@ namespace NPinyin
             return text ?? string.Empty;
         }
 
-        public static string GetPinyin(string text)
-        {
-            return GetPinyin(text, " ");
-        }
-
         /// <summary>The syllables joined by separator; characters that are not Han stay together unseparated.</summary>
         public static string GetPinyin(string text, string separator)
         {

@@ -39,8 +39,6 @@ namespace ProBuilder2.Common
             SmoothFace(outward, 0, outline);
         }
 
-        internal int FaceCount { get { return outlines.Count; } }
-
         internal static void Positions(ShapeBuilder b, out List<Vector3> positions)
         {
             positions = b.corners;

@@ -218,7 +218,6 @@ public class pb_Object : MonoBehaviour
     public Vector3[] vertices { get { return _vertices; } }
     public int vertexCount { get { return _vertices.Length; } }
     public pb_Face[] faces { get { return _faces; } }
-    public int faceCount { get { return _faces.Length; } }
     public int[][] sharedIndices { get { return _sharedIndices; } }
 
     /// <summary>The mesh in the MeshFilter, made when there is none.</summary>
@@ -260,12 +259,6 @@ public class pb_Object : MonoBehaviour
     {
         _vertices = (Vector3[])v.Clone();
         if (_sharedIndices.Sum(g => g.Length) != _vertices.Length) _sharedIndices = pb_Object_Utility.GroupByPosition(_vertices);
-    }
-
-    public void SetFaces(pb_Face[] f)
-    {
-        _faces = f.ToArray();
-        _selectedFaces = _selectedFaces.Where(x => _faces.Contains(x)).ToArray();
     }
 
     public void SetSharedIndices(int[][] groups)

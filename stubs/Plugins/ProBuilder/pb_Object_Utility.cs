@@ -100,15 +100,13 @@ public static class pb_Object_Utility
 
 namespace ProBuilder2.Common
 {
-    /// <summary>An edge by its vertex indices (local) and by its vertex groups (common).</summary>
+    /// <summary>An edge by its vertex indices.</summary>
     public class pb_EdgeLookup
     {
         public pb_Edge local;
-        public pb_Edge common;
 
-        public pb_EdgeLookup(pb_Edge common, pb_Edge local)
+        public pb_EdgeLookup(pb_Edge local)
         {
-            this.common = common;
             this.local = local;
         }
     }
@@ -118,8 +116,6 @@ namespace ProBuilder2.Common
     {
         public pb_EdgeLookup edge;
         public pb_Face face;
-        /// <summary>The same edge on the neighbouring face, if any.</summary>
-        public pb_WingedEdge opposite;
 
         /// <summary>
         /// Every outline edge of every face. With oneWingPerFace, only the first edge of each
@@ -128,21 +124,11 @@ namespace ProBuilder2.Common
         public static List<pb_WingedEdge> GetWingedEdges(pb_Object pb, bool oneWingPerFace = false)
         {
             List<pb_WingedEdge> wings = new List<pb_WingedEdge>();
-            int[] group = pb_Object_Utility.GroupLookup(pb.sharedIndices, pb.vertexCount);
-            Dictionary<pb_Edge, pb_WingedEdge> byCommon = new Dictionary<pb_Edge, pb_WingedEdge>();
             foreach (pb_Face f in pb.faces)
             {
                 foreach (pb_Edge e in f.edges)
                 {
-                    pb_Edge common = new pb_Edge(group[e.x], group[e.y]);
-                    pb_WingedEdge w = new pb_WingedEdge { edge = new pb_EdgeLookup(common, new pb_Edge(e.x, e.y)), face = f };
-                    if (byCommon.TryGetValue(common, out pb_WingedEdge other) && other.opposite == null)
-                    {
-                        other.opposite = w;
-                        w.opposite = other;
-                    }
-                    else byCommon[common] = w;
-                    wings.Add(w);
+                    wings.Add(new pb_WingedEdge { edge = new pb_EdgeLookup(new pb_Edge(e.x, e.y)), face = f });
                     if (oneWingPerFace) break;
                 }
             }

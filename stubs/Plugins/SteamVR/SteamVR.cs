@@ -1,11 +1,8 @@
-// Stand-in for the SteamVR plugin 1.x (SteamVR_TrackedController, SteamVR_TrackedObject, SteamVR_Controller, SteamVR_LaserPointer, ClickedEventArgs): no headset here, so the controllers report nothing until the host raises their events.
+// Stand-in for the SteamVR plugin 1.x (SteamVR_TrackedController, SteamVR_TrackedObject, SteamVR_Controller, SteamVR_LaserPointer, ClickedEventArgs): no headset here, so the controllers report nothing.
 using UnityEngine;
 
 public struct ClickedEventArgs
 {
-    public uint controllerIndex;
-    public uint flags;
-    public float padX;
     public float padY;
 }
 
@@ -25,40 +22,17 @@ public class SteamVR_TrackedObject : MonoBehaviour
     public EIndex index = EIndex.None;
 }
 
-/// <summary>Button events of one controller. The On... methods raise them and keep the button state.</summary>
+/// <summary>Button events of one controller; with no controller present none is raised.</summary>
 public class SteamVR_TrackedController : MonoBehaviour
 {
-    public uint controllerIndex;
     public bool triggerPressed;
-    public bool steamPressed;
-    public bool menuPressed;
-    public bool padPressed;
-    public bool padTouched;
-    public bool gripped;
 
     public event ClickedEventHandler MenuButtonClicked;
-    public event ClickedEventHandler MenuButtonUnclicked;
     public event ClickedEventHandler TriggerClicked;
     public event ClickedEventHandler TriggerUnclicked;
-    public event ClickedEventHandler SteamClicked;
     public event ClickedEventHandler PadClicked;
-    public event ClickedEventHandler PadUnclicked;
     public event ClickedEventHandler PadTouched;
-    public event ClickedEventHandler PadUntouched;
     public event ClickedEventHandler Gripped;
-    public event ClickedEventHandler Ungripped;
-
-    public virtual void OnTriggerClicked(ClickedEventArgs e) { triggerPressed = true; TriggerClicked?.Invoke(this, e); }
-    public virtual void OnTriggerUnclicked(ClickedEventArgs e) { triggerPressed = false; TriggerUnclicked?.Invoke(this, e); }
-    public virtual void OnMenuClicked(ClickedEventArgs e) { menuPressed = true; MenuButtonClicked?.Invoke(this, e); }
-    public virtual void OnMenuUnclicked(ClickedEventArgs e) { menuPressed = false; MenuButtonUnclicked?.Invoke(this, e); }
-    public virtual void OnSteamClicked(ClickedEventArgs e) { steamPressed = true; SteamClicked?.Invoke(this, e); }
-    public virtual void OnPadClicked(ClickedEventArgs e) { padPressed = true; PadClicked?.Invoke(this, e); }
-    public virtual void OnPadUnclicked(ClickedEventArgs e) { padPressed = false; PadUnclicked?.Invoke(this, e); }
-    public virtual void OnPadTouched(ClickedEventArgs e) { padTouched = true; PadTouched?.Invoke(this, e); }
-    public virtual void OnPadUntouched(ClickedEventArgs e) { padTouched = false; PadUntouched?.Invoke(this, e); }
-    public virtual void OnGripped(ClickedEventArgs e) { gripped = true; Gripped?.Invoke(this, e); }
-    public virtual void OnUngripped(ClickedEventArgs e) { gripped = false; Ungripped?.Invoke(this, e); }
 }
 
 /// <summary>Polled controller input by device index. No device is connected, so nothing is down.</summary>
@@ -66,19 +40,13 @@ public class SteamVR_Controller
 {
     public class ButtonMask
     {
-        public const ulong System = 1ul << 0;
-        public const ulong ApplicationMenu = 1ul << 1;
-        public const ulong Grip = 1ul << 2;
-        public const ulong Axis0 = 1ul << 32;
-        public const ulong Axis1 = 1ul << 33;
-        public const ulong Touchpad = Axis0;
-        public const ulong Trigger = Axis1;
+        public const ulong Touchpad = 1ul << 32;
+        public const ulong Trigger = 1ul << 33;
     }
 
     public class Device
     {
         public uint index { get; private set; }
-        public bool connected { get; set; }
         /// <summary>Buttons touched this frame and the frame before (the host may set them).</summary>
         public ulong touchState;
         public ulong prevTouchState;
@@ -87,12 +55,9 @@ public class SteamVR_Controller
 
         public Device(uint i) { index = i; }
 
-        public bool GetTouch(ulong buttonMask) { return (touchState & buttonMask) != 0; }
         public bool GetTouchDown(ulong buttonMask) { return (touchState & buttonMask) != 0 && (prevTouchState & buttonMask) == 0; }
         public bool GetTouchUp(ulong buttonMask) { return (touchState & buttonMask) == 0 && (prevTouchState & buttonMask) != 0; }
-        public bool GetPress(ulong buttonMask) { return (pressState & buttonMask) != 0; }
         public bool GetPressDown(ulong buttonMask) { return (pressState & buttonMask) != 0 && (prevPressState & buttonMask) == 0; }
-        public bool GetPressUp(ulong buttonMask) { return (pressState & buttonMask) == 0 && (prevPressState & buttonMask) != 0; }
     }
 
     const int MaxDevices = 16;
@@ -109,9 +74,5 @@ public class SteamVR_Controller
 /// <summary>The laser of a controller; pointer is its beam object.</summary>
 public class SteamVR_LaserPointer : MonoBehaviour
 {
-    public bool active = true;
-    public Color color;
-    public float thickness = 0.002f;
-    public GameObject holder;
     public GameObject pointer;
 }

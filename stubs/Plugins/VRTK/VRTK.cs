@@ -17,20 +17,11 @@ namespace VRTK
             if (marker == null) marker = obj.AddComponent<VRTK_PlayerObject>();
             marker.objectType = objType;
         }
-
-        public static bool IsPlayerObject(GameObject obj, ObjectTypes ofType = ObjectTypes.Null)
-        {
-            VRTK_PlayerObject marker = obj == null ? null : obj.GetComponent<VRTK_PlayerObject>();
-            return marker != null && (ofType == ObjectTypes.Null || marker.objectType == ofType);
-        }
     }
 
     /// <summary>Moves the play area to a chosen destination.</summary>
     public class VRTK_BasicTeleport : MonoBehaviour
     {
-        public float blinkTransitionSpeed = 0.6f;
-        public bool headsetPositionCompensation = true;
-
         /// <summary>
         /// A destination is valid when there is a target and it is not part of the player.
         /// </summary>

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Application): paths under the host's working folder, product info, quit and log events.
+// Stand-in for the Unity engine (UnityEngine.Application): paths under the host's working folder, version and platform, quit and log events.
 using System;
 using System.Globalization;
 using System.IO;
@@ -72,9 +72,6 @@ namespace UnityEngine
 
         /// <summary>Host-settable (stand-in only).</summary>
         public static string version { get; set; } = "1.0.0";
-        public static string productName { get; set; } = "Lanvafen";
-        public static string companyName { get; set; } = "Lanvafen";
-        public static string identifier { get; set; } = "com.lanvafen.housebox";
         public static string unityVersion => "2019.4.40f1";
 
         public static RuntimePlatform platform
@@ -88,11 +85,7 @@ namespace UnityEngine
         }
 
         public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
-        public static bool isFocused => true;
         public static bool runInBackground { get; set; }
-        public static int targetFrameRate { get; set; } = -1;
 
         private static SystemLanguage? s_language;
 
@@ -128,21 +121,14 @@ namespace UnityEngine
             set => s_reachability = value;
         }
 
-        /// <summary>Recorded in PlayerLoopHost.OpenedUrls; nothing is opened.</summary>
-        public static void OpenURL(string url)
-        {
-            PlayerLoopHost.OpenedUrls.Add(url);
-        }
+        /// <summary>Nothing is opened.</summary>
+        public static void OpenURL(string url) { }
 
-        /// <summary>Asks the wantsToQuit handlers; if none refuses, raises quitting and sets PlayerLoopHost.QuitRequested.</summary>
+        /// <summary>Asks the wantsToQuit handlers; if none refuses, sends OnApplicationQuit.</summary>
         public static void Quit() => PlayerLoopHost.Quit();
 
-        public static void Quit(int exitCode) => PlayerLoopHost.Quit();
-
         public static event Func<bool> wantsToQuit;
-        public static event Action quitting;
         public static event LogCallback logMessageReceived;
-        public static event LogCallback logMessageReceivedThreaded;
 
         internal static bool RaiseWantsToQuit()
         {
@@ -158,18 +144,10 @@ namespace UnityEngine
             return true;
         }
 
-        internal static void RaiseQuitting()
-        {
-            try { quitting?.Invoke(); }
-            catch (Exception e) { PlayerLoopHost.ReportException(e, null); }
-        }
-
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
-            try { logMessageReceivedThreaded?.Invoke(condition, stackTrace, type); }
-            catch { /* a failing log listener must not break logging */ }
             try { logMessageReceived?.Invoke(condition, stackTrace, type); }
-            catch { /* as above */ }
+            catch { /* a failing log listener must not break logging */ }
         }
     }
 }

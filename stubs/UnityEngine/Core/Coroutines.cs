@@ -23,7 +23,7 @@ namespace UnityEngine
         public abstract bool keepWaiting { get; }
         public object Current => null;
         public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
+        public void Reset() { }
     }
 
     public sealed class WaitUntil : CustomYieldInstruction
@@ -31,33 +31,6 @@ namespace UnityEngine
         private readonly Func<bool> m_Predicate;
         public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
         public override bool keepWaiting => !m_Predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => m_Predicate();
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private float m_WaitUntilTime = -1f;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_WaitUntilTime < 0f) m_WaitUntilTime = Time.realtimeSinceStartup + waitTime;
-                bool wait = Time.realtimeSinceStartup < m_WaitUntilTime;
-                if (!wait) m_WaitUntilTime = -1f;
-                return wait;
-            }
-        }
-
-        public override void Reset() { m_WaitUntilTime = -1f; }
     }
 
     /// <summary>A running coroutine: a stack of enumerators (nested IEnumerators run inside it) and what it waits for.</summary>
@@ -87,10 +60,6 @@ namespace UnityEngine
         public bool isDone => m_IsDone;
 
         public float progress => m_IsDone ? 1f : m_Progress;
-
-        public int priority { get; set; }
-
-        public bool allowSceneActivation { get; set; } = true;
 
         public event Action<AsyncOperation> completed
         {
@@ -153,12 +122,6 @@ namespace UnityEngine
             c.m_Done = true;
             c.m_Stack.Clear();
             c.m_Owner?.m_Coroutines.Remove(c);
-        }
-
-        internal static void Clear()
-        {
-            foreach (Coroutine c in s_running) Stop(c);
-            s_running.Clear();
         }
 
         /// <summary>Runs the coroutine until it yields something to wait for, or ends.</summary>
@@ -250,15 +213,14 @@ namespace UnityEngine
             public MonoBehaviour Owner;
             public string Method;
             public float Time;
-            public float Repeat;
             public bool Cancelled;
         }
 
         private static readonly List<Entry> s_entries = new List<Entry>();
 
-        internal static void Add(MonoBehaviour owner, string method, float delay, float repeat)
+        internal static void Add(MonoBehaviour owner, string method, float delay)
         {
-            s_entries.Add(new Entry { Owner = owner, Method = method, Time = UnityEngine.Time.time + Math.Max(0f, delay), Repeat = repeat });
+            s_entries.Add(new Entry { Owner = owner, Method = method, Time = UnityEngine.Time.time + Math.Max(0f, delay) });
         }
 
         internal static void Cancel(MonoBehaviour owner, string method)
@@ -271,11 +233,9 @@ namespace UnityEngine
         internal static bool IsInvoking(MonoBehaviour owner, string method)
         {
             foreach (Entry e in s_entries)
-                if (!e.Cancelled && ReferenceEquals(e.Owner, owner) && (method == null || e.Method == method)) return true;
+                if (!e.Cancelled && ReferenceEquals(e.Owner, owner) && e.Method == method) return true;
             return false;
         }
-
-        internal static void Clear() => s_entries.Clear();
 
         internal static void Run()
         {
@@ -285,8 +245,7 @@ namespace UnityEngine
                 if (e.Cancelled) continue;
                 if (!Object.IsAlive(e.Owner)) { e.Cancelled = true; continue; }
                 if (now < e.Time) continue;
-                if (e.Repeat > 0f) e.Time += e.Repeat;
-                else e.Cancelled = true;
+                e.Cancelled = true;
                 MethodInfo mi = Behaviours.FindMethod(e.Owner.GetType(), e.Method, 0);
                 if (mi == null)
                 {

@@ -117,14 +117,8 @@ namespace UnityEngine
                 return m_Transform.ReplaceWithRectTransform();
             }
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (rt != null && rt != componentType && GetComponent(rt) == null)
-                        AddComponent(rt);
-            if (componentType.IsDefined(typeof(DisallowMultipleComponent), true) && GetComponent(componentType) != null)
-            {
-                Debug.LogWarning("Can't add component '" + componentType.Name + "' to " + name + " because such a component is already added to the game object!");
-                return null;
-            }
+                if (req.m_Type0 != componentType && GetComponent(req.m_Type0) == null)
+                    AddComponent(req.m_Type0);
             Component c = CreateComponentInstance(componentType);
             AttachComponent(c);
             Behaviours.Refresh(c);
@@ -168,35 +162,7 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_Components)
-                if (IsAlive(c) && TypeNameMatches(c.GetType(), type)) return c;
-            return null;
-        }
-
-        private static bool TypeNameMatches(Type t, string name)
-        {
-            for (; t != null; t = t.BaseType)
-                if (t.Name == name || t.FullName == name) return true;
-            return false;
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>() => m_Components.Where(IsAlive).OfType<T>().ToArray();
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(m_Components.Where(IsAlive).OfType<T>());
-        }
-
-        public Component[] GetComponents(Type type) => m_Components.Where(c => IsAlive(c) && type.IsInstanceOfType(c)).ToArray();
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 
@@ -210,18 +176,6 @@ namespace UnityEngine
             return default;
         }
 
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            foreach (GameObject go in m_Transform.SelfAndDescendants(includeInactive))
-            {
-                Component c = go.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
-
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -229,24 +183,6 @@ namespace UnityEngine
             var list = new List<T>();
             foreach (GameObject go in m_Transform.SelfAndDescendants(includeInactive))
                 list.AddRange(go.GetComponents<T>());
-            return list.ToArray();
-        }
-
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponentsInChildren<T>(includeInactive));
-        }
-
-        public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            var list = new List<Component>();
-            foreach (GameObject go in m_Transform.SelfAndDescendants(includeInactive))
-                list.AddRange(go.GetComponents(type));
             return list.ToArray();
         }
 
@@ -263,35 +199,7 @@ namespace UnityEngine
             return default;
         }
 
-        public Component GetComponentInParent(Type type)
-        {
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                if (!t.m_GameObject.activeInHierarchy) continue;
-                Component c = t.m_GameObject.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
-
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            var list = new List<T>();
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                if (!includeInactive && !t.m_GameObject.activeInHierarchy) continue;
-                list.AddRange(t.m_GameObject.GetComponents<T>());
-            }
-            return list.ToArray();
-        }
-
         // ---------------------------------------------------------------- messages
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
@@ -301,21 +209,6 @@ namespace UnityEngine
                     received |= Behaviours.SendMessage(mb, methodName, value);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            bool received = false;
-            foreach (GameObject go in m_Transform.SelfAndDescendants(false).ToList())
-                foreach (Component c in go.ComponentsSnapshot())
-                    if (c is MonoBehaviour mb && IsAlive(mb))
-                        received |= Behaviours.SendMessage(mb, methodName, parameter);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
         }
 
         // ---------------------------------------------------------------- find
@@ -346,18 +239,6 @@ namespace UnityEngine
                 if (go.name == name && go.activeInHierarchy) return go;
             return null;
         }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in AllInHierarchyOrder())
-                if (go.m_Tag == tag && go.activeInHierarchy) return go;
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-            => AllInHierarchyOrder().Where(go => go.m_Tag == tag && go.activeInHierarchy).ToArray();
 
         /// <summary>Every live GameObject, roots in order, each followed by its descendants (pre-order).</summary>
         internal static IEnumerable<GameObject> AllInHierarchyOrder()
@@ -403,13 +284,6 @@ namespace UnityEngine
                 go.m_Destroyed = true;
                 go.OnObjectDestroyed();
             }
-        }
-
-        /// <summary>Destroys every live object (the host's reset between runs).</summary>
-        internal static void DestroyAll()
-        {
-            foreach (Transform root in Transform.RootsSnapshot())
-                if (IsAlive(root.m_GameObject)) root.m_GameObject.DestroyGameObject();
         }
     }
 

@@ -14,24 +14,12 @@ namespace UnityEngine
         Canceled = 4
     }
 
-    public enum TouchType
-    {
-        Direct = 0,
-        Indirect = 1,
-        Stylus = 2
-    }
-
     public struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
-        public TouchType type { get; set; }
-        public float pressure { get; set; }
     }
 
     public static class Input
@@ -41,25 +29,15 @@ namespace UnityEngine
 
         internal static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> s_releaseNextFrame = new HashSet<KeyCode>();
-        internal static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>(StringComparer.Ordinal);
-        internal static readonly List<Touch> s_touches = new List<Touch>();
-        internal static string s_pendingInputString = string.Empty;
-        private static string s_inputString = string.Empty;
 
         internal static Vector3 s_mousePosition;
-        internal static Vector2 s_mouseScrollDelta;
 
         public static Vector3 mousePosition => s_mousePosition;
-        public static Vector2 mouseScrollDelta => s_mouseScrollDelta;
-        public static bool mousePresent => true;
-        public static bool touchSupported => false;
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool simulateMouseWithTouches { get; set; } = true;
-        public static IMECompositionMode imeCompositionMode { get; set; }
-        public static string compositionString => string.Empty;
-        public static Vector2 compositionCursorPos { get; set; }
 
-        public static string inputString => s_inputString;
+        // No wheel, typed text or touch screen: the host only holds keys and moves the mouse.
+        public static Vector2 mouseScrollDelta => Vector2.zero;
+
+        public static string inputString => string.Empty;
 
         public static bool anyKey => s_thisFrame.Count > 0;
         public static bool anyKeyDown => s_thisFrame.Any(k => !s_lastFrame.Contains(k));
@@ -68,24 +46,14 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => s_thisFrame.Contains(key) && !s_lastFrame.Contains(key);
         public static bool GetKeyUp(KeyCode key) => !s_thisFrame.Contains(key) && s_lastFrame.Contains(key);
 
-        public static bool GetKey(string name) => GetKey(KeyFromName(name));
         public static bool GetKeyDown(string name) => GetKeyDown(KeyFromName(name));
-        public static bool GetKeyUp(string name) => GetKeyUp(KeyFromName(name));
 
         public static bool GetMouseButton(int button) => GetKey(MouseKey(button));
         public static bool GetMouseButtonDown(int button) => GetKeyDown(MouseKey(button));
         public static bool GetMouseButtonUp(int button) => GetKeyUp(MouseKey(button));
 
-        public static bool GetButton(string buttonName) => GetAxisRaw(buttonName) != 0f;
-        public static bool GetButtonDown(string buttonName) => false;
-        public static bool GetButtonUp(string buttonName) => false;
-
-        /// <summary>The value the host set for the axis ("Mouse X", "Mouse ScrollWheel", "Horizontal"...), else 0.</summary>
-        public static float GetAxis(string axisName)
-        {
-            if (axisName == "Mouse ScrollWheel" && !s_axes.ContainsKey(axisName)) return s_mouseScrollDelta.y;
-            return s_axes.TryGetValue(axisName, out float v) ? v : 0f;
-        }
+        /// <summary>Only "Mouse ScrollWheel" is read: the wheel does not turn.</summary>
+        public static float GetAxis(string axisName) => mouseScrollDelta.y;
 
         public static float GetAxisRaw(string axisName)
         {
@@ -93,22 +61,11 @@ namespace UnityEngine
             return v > 0f ? 1f : v < 0f ? -1f : 0f;
         }
 
-        public static int touchCount => s_touches.Count;
+        public static int touchCount => 0;
 
-        public static Touch[] touches => s_touches.ToArray();
+        public static Touch[] touches => Array.Empty<Touch>();
 
-        public static Touch GetTouch(int index)
-        {
-            if (index < 0 || index >= s_touches.Count) throw new ArgumentException("Index out of bounds.");
-            return s_touches[index];
-        }
-
-        public static void ResetInputAxes()
-        {
-            s_axes.Clear();
-            s_held.Clear();
-            s_thisFrame.Clear();
-        }
+        public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
 
         private static KeyCode MouseKey(int button)
         {
@@ -149,8 +106,6 @@ namespace UnityEngine
             s_thisFrame = swap;
             s_thisFrame.Clear();
             s_thisFrame.UnionWith(s_held);
-            s_inputString = s_pendingInputString;
-            s_pendingInputString = string.Empty;
         }
 
         /// <summary>Frame end: keys pressed "for one frame" are let go for the next frame.</summary>
@@ -158,19 +113,6 @@ namespace UnityEngine
         {
             foreach (KeyCode k in s_releaseNextFrame) s_held.Remove(k);
             s_releaseNextFrame.Clear();
-        }
-
-        internal static void ResetState()
-        {
-            s_held.Clear();
-            s_releaseNextFrame.Clear();
-            s_thisFrame.Clear();
-            s_lastFrame.Clear();
-            s_axes.Clear();
-            s_touches.Clear();
-            s_mousePosition = Vector3.zero;
-            s_mouseScrollDelta = Vector2.zero;
-            s_inputString = s_pendingInputString = string.Empty;
         }
     }
 
@@ -191,39 +133,11 @@ namespace UnityEngine
             Input.s_releaseNextFrame.Add(key);
         }
 
-        public static void SetMouseButton(int button, bool held) => SetKey(KeyCode.Mouse0 + button, held);
-
         public static Vector3 MousePosition
         {
             get => Input.s_mousePosition;
             set => Input.s_mousePosition = value;
         }
-
-        public static Vector2 MouseScrollDelta
-        {
-            get => Input.s_mouseScrollDelta;
-            set => Input.s_mouseScrollDelta = value;
-        }
-
-        public static void SetAxis(string axisName, float value) => Input.s_axes[axisName] = value;
-
-        /// <summary>Characters typed during the next frame (Input.inputString).</summary>
-        public static void Type(string text) => Input.s_pendingInputString += text ?? string.Empty;
-
-        public static void SetTouches(params Touch[] touches)
-        {
-            Input.s_touches.Clear();
-            if (touches != null) Input.s_touches.AddRange(touches);
-        }
-
-        public static void ReleaseAll() => Input.ResetState();
-    }
-
-    public enum IMECompositionMode
-    {
-        Auto = 0,
-        On = 1,
-        Off = 2
     }
 
     /// <summary>Key codes with Unity's numbering.</summary>

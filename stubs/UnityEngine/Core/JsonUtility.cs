@@ -1,7 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine.JsonUtility, PlayerPrefs and Unity's field serialization rules): JSON through Newtonsoft.Json.
+// Stand-in for the Unity engine (UnityEngine.JsonUtility and Unity's field serialization rules): JSON through Newtonsoft.Json.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -58,15 +57,10 @@ namespace UnityEngine
     /// <summary>Newtonsoft settings that see exactly the fields Unity serializes (no properties).</summary>
     internal static class UnityJson
     {
-        private static readonly JsonSerializerSettings s_compact = Create(Formatting.None);
-        private static readonly JsonSerializerSettings s_pretty = Create(Formatting.Indented);
-
-        internal static JsonSerializerSettings Settings(bool pretty) => pretty ? s_pretty : s_compact;
-
-        private static JsonSerializerSettings Create(Formatting formatting) => new JsonSerializerSettings
+        internal static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
         {
             ContractResolver = new FieldResolver(),
-            Formatting = formatting,
+            Formatting = Formatting.None,
             ObjectCreationHandling = ObjectCreationHandling.Replace,
             ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
             Converters = { new ObjectReferenceConverter() },
@@ -114,107 +108,10 @@ namespace UnityEngine
 
     public static class JsonUtility
     {
-        public static string ToJson(object obj) => ToJson(obj, false);
-
-        public static string ToJson(object obj, bool prettyPrint)
+        public static string ToJson(object obj)
         {
             if (obj == null) return string.Empty;
-            return JsonConvert.SerializeObject(obj, UnityJson.Settings(prettyPrint));
-        }
-
-        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-
-        public static object FromJson(string json, Type type)
-        {
-            if (string.IsNullOrEmpty(json)) return null;
-            if (typeof(Object).IsAssignableFrom(type))
-                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-            return JsonConvert.DeserializeObject(json, type, UnityJson.Settings(false));
-        }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json)) return;
-            if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
-            JsonConvert.PopulateObject(json, objectToOverwrite, UnityJson.Settings(false));
-        }
-    }
-
-    public class PlayerPrefsException : Exception
-    {
-        public PlayerPrefsException(string error) : base(error) { }
-    }
-
-    /// <summary>Key/value settings kept in persistentDataPath/PlayerPrefs.json.</summary>
-    public static class PlayerPrefs
-    {
-        private static Dictionary<string, JToken> s_values;
-
-        private static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
-
-        internal static void Reload() => s_values = null;
-
-        private static Dictionary<string, JToken> Values
-        {
-            get
-            {
-                if (s_values != null) return s_values;
-                s_values = new Dictionary<string, JToken>();
-                try
-                {
-                    if (File.Exists(FilePath))
-                        foreach (var kv in JObject.Parse(File.ReadAllText(FilePath)))
-                            s_values[kv.Key] = kv.Value;
-                }
-                catch (Exception e)
-                {
-                    Debug.LogWarning("PlayerPrefs: could not read " + FilePath + ": " + e.Message);
-                }
-                return s_values;
-            }
-        }
-
-        private static void Set(string key, JToken value)
-        {
-            Values[key] = value;
-            Save();
-        }
-
-        public static void SetInt(string key, int value) => Set(key, new JValue(value));
-        public static void SetFloat(string key, float value) => Set(key, new JValue(value));
-        public static void SetString(string key, string value) => Set(key, new JValue(value ?? string.Empty));
-
-        public static int GetInt(string key) => GetInt(key, 0);
-        public static int GetInt(string key, int defaultValue)
-            => Values.TryGetValue(key, out JToken t) && t.Type == JTokenType.Integer ? (int)t : defaultValue;
-
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-        public static float GetFloat(string key, float defaultValue)
-            => Values.TryGetValue(key, out JToken t) && (t.Type == JTokenType.Float || t.Type == JTokenType.Integer) ? (float)t : defaultValue;
-
-        public static string GetString(string key) => GetString(key, string.Empty);
-        public static string GetString(string key, string defaultValue)
-            => Values.TryGetValue(key, out JToken t) && t.Type == JTokenType.String ? (string)t : defaultValue;
-
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-
-        public static void DeleteKey(string key)
-        {
-            if (Values.Remove(key)) Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
-
-        public static void Save()
-        {
-            var obj = new JObject();
-            foreach (var kv in Values) obj[kv.Key] = kv.Value;
-            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
-            File.WriteAllText(FilePath, obj.ToString(Formatting.Indented));
+            return JsonConvert.SerializeObject(obj, UnityJson.Settings);
         }
     }
 }

@@ -38,18 +38,6 @@ namespace UnityEngine
             return -1;
         }
 
-        public static int GetMask(params string[] layerNames)
-        {
-            if (layerNames == null) throw new ArgumentNullException(nameof(layerNames));
-            int mask = 0;
-            foreach (string n in layerNames)
-            {
-                int layer = NameToLayer(n);
-                if (layer != -1) mask |= 1 << layer;
-            }
-            return mask;
-        }
-
         /// <summary>Stand-in only: names a user layer (8..31, or any free slot) as the project's tag manager would.</summary>
         public static void SetLayerName(int layer, string layerName)
         {

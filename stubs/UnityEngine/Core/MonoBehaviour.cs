@@ -17,10 +17,6 @@ namespace UnityEngine
         internal bool m_Registered;
         internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
 
-        public bool useGUILayout { get; set; } = true;
-
-        public static void print(object message) => Debug.Log(message);
-
         // ---------------------------------------------------------------- coroutines
 
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -72,20 +68,9 @@ namespace UnityEngine
 
         // ---------------------------------------------------------------- Invoke
 
-        public void Invoke(string methodName, float time) => Invokes.Add(this, methodName, time, -1f);
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            if (repeatRate <= 0.00001f && repeatRate != 0f)
-                throw new UnityException("Invoke repeat rate has to be larger than 0.00001F)");
-            Invokes.Add(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke() => Invokes.Cancel(this, null);
+        public void Invoke(string methodName, float time) => Invokes.Add(this, methodName, time);
 
         public void CancelInvoke(string methodName) => Invokes.Cancel(this, methodName);
-
-        public bool IsInvoking() => Invokes.IsInvoking(this, null);
 
         public bool IsInvoking(string methodName) => Invokes.IsInvoking(this, methodName);
     }
@@ -123,12 +108,6 @@ namespace UnityEngine
                 s_dirty = false;
             }
             return s_list.ToArray();
-        }
-
-        internal static void Clear()
-        {
-            s_list.Clear();
-            s_dirty = false;
         }
 
         /// <summary>Sends Awake (once, when the object is first active) and OnEnable/OnDisable as the state asks.</summary>

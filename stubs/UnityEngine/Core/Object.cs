@@ -101,12 +101,6 @@ namespace UnityEngine
             return ObjectCloner.Instantiate(original, null, true, position, rotation);
         }
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            CheckOriginal(original);
-            return ObjectCloner.Instantiate(original, parent, true, position, rotation);
-        }
-
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent, false);
@@ -116,9 +110,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
             => (T)Instantiate((Object)original, position, rotation);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-            => (T)Instantiate((Object)original, position, rotation, parent);
 
         private static void CheckOriginal(Object original)
         {
@@ -190,13 +181,6 @@ namespace UnityEngine
         {
             var list = new List<T>();
             foreach (Object o in EnumerateSceneObjects(typeof(T), false)) list.Add((T)o);
-            return list.ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            var list = new List<Object>();
-            foreach (Object o in EnumerateSceneObjects(type, false)) list.Add(o);
             return list.ToArray();
         }
 

@@ -17,23 +17,18 @@ namespace UnityEngine
         public static float unscaledTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; } = 1f / 30f;
         public static float smoothDeltaTime => deltaTime;
-        public static float timeSinceLevelLoad => time;
         public static float fixedTime { get; internal set; }
-        public static float fixedUnscaledTime => fixedTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
         public static float realtimeSinceStartup => (float)s_clock.Elapsed.TotalSeconds;
-        public static double realtimeSinceStartupAsDouble => s_clock.Elapsed.TotalSeconds;
-        public static double timeAsDouble => time;
-        public static bool inFixedTimeStep { get; internal set; }
     }
 
     /// <summary>
     /// Stand-in only: the host's handle on the engine. Initialize sets the folders, RunFrame runs one frame:
     /// queued actions, BeforeUpdate, Start of new scripts, FixedUpdate, Update, coroutines, Invoke timers,
-    /// AfterUpdate, LateUpdate, WaitForEndOfFrame coroutines, AfterLateUpdate, then the end-of-frame destroys.
+    /// LateUpdate, WaitForEndOfFrame coroutines, then the end-of-frame destroys.
     /// Time advances by <see cref="FrameStep"/> each frame.
     /// </summary>
     public static class PlayerLoopHost
@@ -55,28 +50,14 @@ namespace UnityEngine
         /// <summary>Raised at the start of every frame, before Start/Update (web requests, tweens... advance here).</summary>
         public static event Action BeforeUpdate;
 
-        /// <summary>Raised after Update and the coroutines, before LateUpdate.</summary>
-        public static event Action AfterUpdate;
-
-        /// <summary>Raised after LateUpdate and the end-of-frame coroutines, before the destroys.</summary>
-        public static event Action AfterLateUpdate;
-
         /// <summary>Every exception that a script threw into the loop (also logged with Debug.LogException).</summary>
         public static List<Exception> Exceptions { get; } = new List<Exception>();
-
-        /// <summary>URLs that Application.OpenURL was asked to open (nothing is opened).</summary>
-        public static List<string> OpenedUrls { get; } = new List<string>();
 
         /// <summary>Resources.Load paths that found nothing.</summary>
         public static HashSet<string> MissingResources { get; } = new HashSet<string>();
 
-        /// <summary>Set when Application.Quit went through (no wantsToQuit handler refused).</summary>
-        public static bool QuitRequested { get; internal set; }
-
         /// <summary>Where Debug output goes (default: the console). Null silences it.</summary>
         public static TextWriter LogWriter { get; set; } = Console.Out;
-
-        public static string WorkingFolder { get; private set; }
 
         /// <summary>
         /// Sets the folders: dataPath = working/Data, streamingAssetsPath = working/Data/StreamingAssets,
@@ -84,14 +65,12 @@ namespace UnityEngine
         /// </summary>
         public static void Initialize(string workingFolder, string resourcesRoot)
         {
-            WorkingFolder = Path.GetFullPath(workingFolder);
-            Application.SetFolders(WorkingFolder);
+            Application.SetFolders(Path.GetFullPath(workingFolder));
             if (!string.IsNullOrEmpty(resourcesRoot)) Resources.Root = Path.GetFullPath(resourcesRoot);
             Directory.CreateDirectory(Application.persistentDataPath);
             Directory.CreateDirectory(Application.temporaryCachePath);
             s_mainThreadId = Thread.CurrentThread.ManagedThreadId;
             SynchronizationContext.SetSynchronizationContext(new LoopSynchronizationContext());
-            PlayerPrefs.Reload();
         }
 
         /// <summary>True while on the thread that runs the loop.</summary>
@@ -130,17 +109,6 @@ namespace UnityEngine
             for (int i = 0; i < n; i++) RunFrame();
         }
 
-        /// <summary>Runs frames until the condition holds (checked before each frame); false if maxFrames ran out.</summary>
-        public static bool RunUntil(Func<bool> condition, int maxFrames)
-        {
-            for (int i = 0; i < maxFrames; i++)
-            {
-                if (condition()) return true;
-                RunFrame();
-            }
-            return condition();
-        }
-
         public static void RunFrame()
         {
             if (s_inFrame) throw new InvalidOperationException("RunFrame called from inside a frame.");
@@ -160,12 +128,10 @@ namespace UnityEngine
                     if (Ready(mb)) Send(mb, "Update");
                 Coroutines.Run(Coroutines.Phase.Update);
                 Invokes.Run();
-                Raise(AfterUpdate);
 
                 foreach (MonoBehaviour mb in Behaviours.Snapshot())
                     if (Ready(mb)) Send(mb, "LateUpdate");
                 Coroutines.Run(Coroutines.Phase.EndOfFrame);
-                Raise(AfterLateUpdate);
 
                 ProcessDestroys();
                 Input.EndFrame();
@@ -212,10 +178,8 @@ namespace UnityEngine
             while (Time.fixedTime + Time.fixedDeltaTime <= Time.time + 1e-5f && guard++ < 50)
             {
                 Time.fixedTime += Time.fixedDeltaTime;
-                Time.inFixedTimeStep = true;
                 foreach (MonoBehaviour mb in Behaviours.Snapshot())
                     if (Ready(mb)) Send(mb, "FixedUpdate");
-                Time.inFixedTimeStep = false;
                 Coroutines.Run(Coroutines.Phase.FixedUpdate);
             }
         }
@@ -269,36 +233,12 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Application.Quit: asks wantsToQuit, then sends quitting and OnApplicationQuit.</summary>
+        /// <summary>Application.Quit: asks wantsToQuit, then sends OnApplicationQuit.</summary>
         internal static void Quit()
         {
             if (!Application.RaiseWantsToQuit()) return;
-            QuitRequested = true;
-            Application.RaiseQuitting();
             foreach (MonoBehaviour mb in Behaviours.Snapshot())
                 if (!mb.m_Destroyed) Send(mb, "OnApplicationQuit");
-        }
-
-        /// <summary>Destroys every object and clears timers, coroutines and time (between runs of a test host).</summary>
-        public static void Reset()
-        {
-            GameObject.DestroyAll();
-            Coroutines.Clear();
-            Invokes.Clear();
-            Behaviours.Clear();
-            Behaviours.DeferAwake = false;
-            s_destroyQueue.Clear();
-            while (s_posted.TryDequeue(out _)) { }
-            Time.frameCount = 0;
-            Time.time = 0f;
-            Time.unscaledTime = 0f;
-            Time.fixedTime = 0f;
-            Time.timeScale = 1f;
-            QuitRequested = false;
-            Exceptions.Clear();
-            OpenedUrls.Clear();
-            Resources.ClearCache();
-            Input.ResetState();
         }
 
         private sealed class LoopSynchronizationContext : SynchronizationContext

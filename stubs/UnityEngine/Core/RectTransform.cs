@@ -5,20 +5,6 @@ namespace UnityEngine
 {
     public sealed class RectTransform : Transform
     {
-        public enum Edge
-        {
-            Left = 0,
-            Right = 1,
-            Top = 2,
-            Bottom = 3
-        }
-
-        public enum Axis
-        {
-            Horizontal = 0,
-            Vertical = 1
-        }
-
         private Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
         private Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
         private Vector2 m_AnchoredPosition = Vector2.zero;
@@ -141,40 +127,6 @@ namespace UnityEngine
             m_LocalZ = value.z;
         }
 
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Rect pr = ParentRect;
-            if (axis == Axis.Horizontal)
-                m_SizeDelta = new Vector2(size - pr.width * (m_AnchorMax.x - m_AnchorMin.x), m_SizeDelta.y);
-            else
-                m_SizeDelta = new Vector2(m_SizeDelta.x, size - pr.height * (m_AnchorMax.y - m_AnchorMin.y));
-            hasChanged = true;
-        }
-
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            bool vertical = edge == Edge.Top || edge == Edge.Bottom;
-            bool fromEnd = edge == Edge.Top || edge == Edge.Right;
-            float anchor = fromEnd ? 1f : 0f;
-            if (vertical)
-            {
-                m_AnchorMin = new Vector2(m_AnchorMin.x, anchor);
-                m_AnchorMax = new Vector2(m_AnchorMax.x, anchor);
-                m_SizeDelta = new Vector2(m_SizeDelta.x, size);
-                float pos = fromEnd ? -inset - size * (1f - m_Pivot.y) : inset + size * m_Pivot.y;
-                m_AnchoredPosition = new Vector2(m_AnchoredPosition.x, pos);
-            }
-            else
-            {
-                m_AnchorMin = new Vector2(anchor, m_AnchorMin.y);
-                m_AnchorMax = new Vector2(anchor, m_AnchorMax.y);
-                m_SizeDelta = new Vector2(size, m_SizeDelta.y);
-                float pos = fromEnd ? -inset - size * (1f - m_Pivot.x) : inset + size * m_Pivot.x;
-                m_AnchoredPosition = new Vector2(pos, m_AnchoredPosition.y);
-            }
-            hasChanged = true;
-        }
-
         /// <summary>Corners in local space: bottom-left, top-left, top-right, bottom-right.</summary>
         public void GetLocalCorners(Vector3[] fourCornersArray)
         {
@@ -200,8 +152,6 @@ namespace UnityEngine
             GetLocalCorners(fourCornersArray);
             for (int i = 0; i < 4; i++) fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
         }
-
-        public void ForceUpdateRectTransforms() { }
 
         /// <summary>Copies the layout values (used by Instantiate).</summary>
         internal void CopyRectFrom(RectTransform other)

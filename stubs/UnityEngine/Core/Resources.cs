@@ -163,7 +163,7 @@ namespace UnityEngine
         private static ScriptableObject LoadScriptableObject(string file, Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
-            JsonConvert.PopulateObject(File.ReadAllText(file), so, UnityJson.Settings(false));
+            JsonConvert.PopulateObject(File.ReadAllText(file), so, UnityJson.Settings);
             so.name = Path.GetFileNameWithoutExtension(file);
             so.Register();
             so.SendLoadedMessages();
@@ -171,8 +171,6 @@ namespace UnityEngine
         }
 
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).OfType<T>().ToArray();
-
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
 
         /// <summary>Every asset of the type in the folder and its subfolders (or the single file at path).</summary>
         public static Object[] LoadAll(string path, Type systemTypeInstance)
@@ -198,33 +196,12 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-
-        /// <summary>Loads at once; the request is already done when returned.</summary>
-        public static ResourceRequest LoadAsync(string path, Type type)
-        {
-            var request = new ResourceRequest();
-            request.m_Asset = Load(path, type);
-            request.Complete();
-            return request;
-        }
-
         public static AsyncOperation UnloadUnusedAssets()
         {
             var op = new AsyncOperation();
             op.Complete();
             return op;
         }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
-            foreach (string key in s_cache.Where(kv => ReferenceEquals(kv.Value, assetToUnload)).Select(kv => kv.Key).ToList())
-                s_cache.Remove(key);
-        }
-
-        public static T GetBuiltinResource<T>(string path) where T : Object => Load<T>(path);
 
         // ---------------------------------------------------------------- case-insensitive lookup (Unity's resource paths ignore case)
 

@@ -16,23 +16,6 @@ namespace UnityEngine
         public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz";
     }
 
-    public enum FullScreenMode
-    {
-        ExclusiveFullScreen = 0,
-        FullScreenWindow = 1,
-        MaximizedWindow = 2,
-        Windowed = 3
-    }
-
-    public enum ScreenOrientation
-    {
-        Portrait = 1,
-        PortraitUpsideDown = 2,
-        LandscapeLeft = 3,
-        LandscapeRight = 4,
-        AutoRotation = 5
-    }
-
     public static class Screen
     {
         private static int s_width = 1920, s_height = 1080;
@@ -50,24 +33,10 @@ namespace UnityEngine
             set => s_height = Math.Max(1, value);
         }
 
-        public static float dpi { get; set; } = 96f;
-
         public static bool fullScreen { get; set; } = true;
-
-        public static FullScreenMode fullScreenMode
-        {
-            get => fullScreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed;
-            set => fullScreen = value != FullScreenMode.Windowed;
-        }
-
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 
         /// <summary>The display's resolution (stand-in: host-settable; default 1920x1080 at 60 Hz).</summary>
         public static Resolution currentResolution { get; set; } = new Resolution { width = 1920, height = 1080, refreshRate = 60 };
-
-        public static Resolution[] resolutions => new[] { currentResolution };
-
-        public static int sleepTimeout { get; set; }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
@@ -75,10 +44,6 @@ namespace UnityEngine
             Screen.height = height;
             fullScreen = fullscreen;
         }
-
-        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) => SetResolution(width, height, fullscreen);
-
-        public static void SetResolution(int width, int height, FullScreenMode mode) => SetResolution(width, height, mode != FullScreenMode.Windowed);
     }
 
     public enum CursorMode
@@ -87,27 +52,12 @@ namespace UnityEngine
         ForceSoftware = 1
     }
 
-    public enum CursorLockMode
-    {
-        None = 0,
-        Locked = 1,
-        Confined = 2
-    }
-
     public static class Cursor
     {
         public static bool visible { get; set; } = true;
-        public static CursorLockMode lockState { get; set; }
 
-        /// <summary>The cursor image last set (kept, not shown).</summary>
-        public static Texture2D texture { get; private set; }
-        public static Vector2 hotspot { get; private set; }
-
-        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
-        {
-            Cursor.texture = texture;
-            Cursor.hotspot = hotspot;
-        }
+        /// <summary>Nothing is shown.</summary>
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
     }
 
     public enum DeviceType
@@ -136,8 +86,6 @@ namespace UnityEngine
             set => s_deviceId = value;
         }
 
-        public static string deviceName => Environment.MachineName;
-
         public static string deviceModel { get; set; } = "Stand-in PC";
 
         public static DeviceType deviceType => DeviceType.Desktop;
@@ -162,16 +110,6 @@ namespace UnityEngine
             }
         }
 
-        public static int processorCount => Environment.ProcessorCount;
-
-        public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
-
         public static string graphicsDeviceName => "Stand-in graphics device (nothing renders)";
-
-        public static string graphicsDeviceVendor => "Stand-in";
-
-        public static int graphicsMemorySize => 1024;
-
-        public static bool supportsImageEffects => true;
     }
 }

@@ -28,28 +28,6 @@ namespace UnityEngine
             return so;
         }
 
-        public static ScriptableObject CreateInstance(string className)
-        {
-            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type t;
-                try { t = a.GetType(className, false); }
-                catch { continue; }
-                if (t != null) return CreateInstance(t);
-                foreach (Type candidate in SafeTypes(a))
-                    if (candidate.Name == className && typeof(ScriptableObject).IsAssignableFrom(candidate))
-                        return CreateInstance(candidate);
-            }
-            Debug.LogError("Instance of " + className + " couldn't be created because there is no script with that name.");
-            return null;
-        }
-
-        private static IEnumerable<Type> SafeTypes(Assembly a)
-        {
-            try { return a.GetTypes(); }
-            catch (ReflectionTypeLoadException e) { return Array.FindAll(e.Types, t => t != null); }
-        }
-
         internal void Register()
         {
             lock (s_live)
@@ -124,10 +102,6 @@ namespace UnityEngine
                 return m_Text;
             }
         }
-
-        public byte[] bytes => (byte[])m_Bytes.Clone();
-
-        public long dataSize => m_Bytes.Length;
 
         public override string ToString() => text;
     }

@@ -28,8 +28,6 @@ namespace UnityEngine
 
         internal static Transform[] RootsSnapshot() => s_roots.ToArray();
 
-        internal static void ClearRoots() => s_roots.Clear();
-
         public bool hasChanged { get; set; } = true;
 
         // ---------------------------------------------------------------- local values
@@ -112,12 +110,6 @@ namespace UnityEngine
             set => rotation = Quaternion.LookRotation(value);
         }
 
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-        {
-            this.position = position;
-            this.rotation = rotation;
-        }
-
         // ---------------------------------------------------------------- conversions
 
         public Vector3 TransformPoint(Vector3 position)
@@ -126,23 +118,15 @@ namespace UnityEngine
             return m_Parent == null ? p : m_Parent.TransformPoint(p);
         }
 
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
-
         public Vector3 InverseTransformPoint(Vector3 position)
         {
             Vector3 p = m_Parent == null ? position : m_Parent.InverseTransformPoint(position);
             return Div(Quaternion.Inverse(m_LocalRotation) * (p - localPosition), m_LocalScale);
         }
 
-        public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
-
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
-        public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
-
         public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
-
-        public Vector3 InverseTransformDirection(float x, float y, float z) => InverseTransformDirection(new Vector3(x, y, z));
 
         public Vector3 TransformVector(Vector3 vector)
         {
@@ -150,15 +134,11 @@ namespace UnityEngine
             return m_Parent == null ? v : m_Parent.TransformVector(v);
         }
 
-        public Vector3 TransformVector(float x, float y, float z) => TransformVector(new Vector3(x, y, z));
-
         public Vector3 InverseTransformVector(Vector3 vector)
         {
             Vector3 v = m_Parent == null ? vector : m_Parent.InverseTransformVector(vector);
             return Div(Quaternion.Inverse(m_LocalRotation) * v, m_LocalScale);
         }
-
-        public Vector3 InverseTransformVector(float x, float y, float z) => InverseTransformVector(new Vector3(x, y, z));
 
         public Matrix4x4 localToWorldMatrix
         {
@@ -199,15 +179,12 @@ namespace UnityEngine
 
         public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
 
-        public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
-
-        public void Translate(Vector3 translation, Transform relativeTo)
+        public void Translate(float x, float y, float z, Transform relativeTo)
         {
+            Vector3 translation = new Vector3(x, y, z);
             if (relativeTo != null) position += relativeTo.TransformDirection(translation);
             else position += translation;
         }
-
-        public void Translate(float x, float y, float z, Transform relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
 
         public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
 
@@ -218,11 +195,7 @@ namespace UnityEngine
             else rotation = q * rotation;
         }
 
-        public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-
         public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) => Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-
-        public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
 
         public void Rotate(Vector3 axis, float angle, Space relativeTo)
         {
@@ -238,20 +211,16 @@ namespace UnityEngine
             rotation = q * rotation;
         }
 
-        public void LookAt(Transform target) => LookAt(target, Vector3.up);
-
-        public void LookAt(Transform target, Vector3 worldUp)
+        public void LookAt(Transform target)
         {
-            if (target != null) LookAt(target.position, worldUp);
+            if (target != null) LookAt(target.position);
         }
 
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        public void LookAt(Vector3 worldPosition)
         {
             Vector3 dir = worldPosition - position;
             if (dir.sqrMagnitude < 1e-12f) return;
-            rotation = Quaternion.LookRotation(dir, worldUp);
+            rotation = Quaternion.LookRotation(dir, Vector3.up);
         }
 
         // ---------------------------------------------------------------- hierarchy

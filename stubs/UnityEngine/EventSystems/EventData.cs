@@ -22,19 +22,11 @@ namespace UnityEngine.EventSystems
         }
 
         public BaseInputModule currentInputModule => m_EventSystem != null ? m_EventSystem.currentInputModule : null;
-
-        public GameObject selectedObject
-        {
-            get { return m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null; }
-            set { if (m_EventSystem != null) m_EventSystem.SetSelectedGameObject(value, this); }
-        }
     }
 
     public class PointerEventData : BaseEventData
     {
         public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-
-        public enum FramePressState { Pressed, Released, PressedAndReleased, NotChanged }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
@@ -53,10 +45,7 @@ namespace UnityEngine.EventSystems
 
         public GameObject pointerEnter { get; set; }
         public GameObject lastPress { get; private set; }
-        public GameObject rawPointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
         public List<GameObject> hovered = new List<GameObject>();
         public bool eligibleForClick { get; set; }
         public int pointerId { get; set; }
@@ -88,9 +77,6 @@ namespace UnityEngine.EventSystems
         /// <summary>Camera of the raycast made when the pointer was pressed.</summary>
         public Camera pressEventCamera { get; set; }
 
-        public bool IsPointerMoving() => delta.sqrMagnitude > 0f;
-        public bool IsScrolling() => scrollDelta.sqrMagnitude > 0f;
-
         public override string ToString()
         {
             return "Position: " + position + "\nDelta: " + delta + "\npointerEnter: " + (pointerEnter != null ? pointerEnter.name : "null")
@@ -111,7 +97,6 @@ namespace UnityEngine.EventSystems
         public float distance;
         public float index;
         public int depth;
-        public int sortingLayer;
         public int sortingOrder;
         public Vector3 worldPosition;
         public Vector3 worldNormal;

@@ -29,16 +29,9 @@ namespace UnityEngine.EventSystems
         private GameObject m_CurrentSelected;
         private bool m_SelectionGuard;
 
-        public bool sendNavigationEvents = true;
-        public int pixelDragThreshold = 10;
-
         /// <summary>Stand-in only: what IsPointerOverGameObject answers (the host sets it; false by default).</summary>
         public bool pointerOverGameObject;
 
-        /// <summary>Stand-in only: when set, RaycastAll asks this instead of hit-testing the UI graphics.</summary>
-        public Action<PointerEventData, List<RaycastResult>> raycastOverride;
-
-        public GameObject firstSelectedGameObject { get; set; }
         public GameObject currentSelectedGameObject => m_CurrentSelected;
         public bool alreadySelecting => m_SelectionGuard;
         public bool isFocused => true;
@@ -102,11 +95,6 @@ namespace UnityEngine.EventSystems
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
-            if (raycastOverride != null)
-            {
-                raycastOverride(eventData, raycastResults);
-                return;
-            }
             Graphic.RaycastGraphics(eventData.position, raycastResults);
         }
 
@@ -131,21 +119,11 @@ namespace UnityEngine.EventSystems
 
     public abstract class PointerInputModule : BaseInputModule
     {
-        public const int kMouseLeftId = -1;
-        public const int kMouseRightId = -2;
-        public const int kMouseMiddleId = -3;
-        public const int kFakeTouchesId = -4;
     }
 
     public class StandaloneInputModule : PointerInputModule
     {
-        public string horizontalAxis = "Horizontal";
-        public string verticalAxis = "Vertical";
-        public string submitButton = "Submit";
         public string cancelButton = "Cancel";
-        public float inputActionsPerSecond = 10f;
-        public float repeatDelay = 0.5f;
-        public bool forceModuleActive;
     }
 
     public enum EventTriggerType

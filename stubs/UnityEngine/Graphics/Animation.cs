@@ -26,11 +26,9 @@ namespace UnityEngine
         public AnimationClip() { name = string.Empty; }
 
         public float length { get; set; }
-        public float frameRate { get; set; } = 60f;
         public bool legacy { get; set; } = true;
         public WrapMode wrapMode { get; set; } = WrapMode.Default;
         public bool empty => length <= 0f;
-        public Bounds localBounds { get; set; }
     }
 
     /// <summary>One clip's playback on an Animation.</summary>
@@ -51,11 +49,6 @@ namespace UnityEngine
         public WrapMode wrapMode { get; set; } = WrapMode.Default;
         public int layer { get; set; }
         public float length => clip != null ? clip.length : 0f;
-        public float normalizedTime
-        {
-            get => length > 0f ? time / length : 0f;
-            set => time = value * length;
-        }
 
         internal float startTime;
 
@@ -74,9 +67,7 @@ namespace UnityEngine
             set => m_Clip = value;
         }
 
-        public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; } = WrapMode.Default;
-        public bool animatePhysics { get; set; }
 
         public AnimationState this[string name] => Find(name);
 
@@ -135,10 +126,6 @@ namespace UnityEngine
             return true;
         }
 
-        public void CrossFade(string animation) => Play(animation);
-        public void CrossFade(string animation, float fadeLength) => Play(animation);
-        public AnimationState PlayQueued(string animation) { Play(animation); return Find(animation); }
-
         public void Stop()
         {
             foreach (var s in m_States) { s.enabled = false; s.time = 0f; }
@@ -148,19 +135,6 @@ namespace UnityEngine
         {
             var s = Find(name);
             if (s != null) { s.enabled = false; s.time = 0f; }
-        }
-
-        public void Rewind()
-        {
-            foreach (var s in m_States) { s.time = 0f; s.startTime = Time.time; }
-        }
-
-        public void Sample() { }
-
-        public bool IsPlaying(string name)
-        {
-            var s = Find(name);
-            return s != null && Running(s);
         }
 
         /// <summary>A started clip plays for its length (looping clips until stopped).</summary>
@@ -198,7 +172,6 @@ namespace UnityEngine
         public int samples { get; private set; }
         public int channels { get; private set; } = 1;
         public int frequency { get; private set; } = 44100;
-        public bool loadInBackground => false;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
             => new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
@@ -213,9 +186,6 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
-        public float spatialBlend { get; set; }
         public float time { get; set; }
         public int priority { get; set; } = 128;
 
@@ -231,11 +201,7 @@ namespace UnityEngine
 
         public void Play() => m_StartTime = Time.time;
         public void Play(ulong delay) => Play();
-        public void PlayDelayed(float delay) => m_StartTime = Time.time + delay;
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
         public void Stop() => m_StartTime = -1f;
         public void Pause() => m_StartTime = -1f;
-        public void UnPause() => m_StartTime = Time.time;
     }
 }

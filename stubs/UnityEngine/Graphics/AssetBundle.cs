@@ -13,19 +13,6 @@ namespace UnityEngine
 
         private AssetBundle() { }
 
-        public bool isStreamedSceneAssetBundle => false;
-
-        public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles()
-        {
-            s_Loaded.RemoveAll(b => !IsAlive(b));
-            return s_Loaded.ToArray();
-        }
-
-        public static void UnloadAllAssetBundles(bool unloadAllObjects)
-        {
-            foreach (var b in GetAllLoadedAssetBundles()) b.Unload(unloadAllObjects);
-        }
-
         // ---- loading: the bundle format is Unity's own; none can be read here.
 
         private static AssetBundle Unreadable(string what)
@@ -53,10 +40,6 @@ namespace UnityEngine
             }
             return Unreadable(path);
         }
-
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path) => Request(LoadFromFile(path));
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc) => Request(LoadFromFile(path, crc));
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc, ulong offset) => Request(LoadFromFile(path, crc, offset));
 
         public static AssetBundle LoadFromMemory(byte[] binary) => LoadFromMemory(binary, 0u);
 
@@ -86,10 +69,6 @@ namespace UnityEngine
         // ---- contents of a bundle
 
         public bool Contains(string name) => m_Assets.ContainsKey(name);
-
-        public string[] GetAllAssetNames() => m_Assets.Keys.ToArray();
-
-        public string[] GetAllScenePaths() => new string[0];
 
         public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
 
@@ -136,14 +115,6 @@ namespace UnityEngine
             m_Assets.Clear();
             s_Loaded.Remove(this);
             DestroyImmediate(this);
-        }
-
-        public AsyncOperation UnloadAsync(bool unloadAllLoadedObjects)
-        {
-            Unload(unloadAllLoadedObjects);
-            var op = new AssetBundleRequest(new Object[0]);
-            op.Complete();
-            return op;
         }
     }
 

@@ -79,28 +79,6 @@ namespace UnityEngine
         /// <summary>The camera rendering right now (only set inside Render).</summary>
         public static Camera current { get; private set; }
 
-        public static Camera[] allCameras
-        {
-            get
-            {
-                var list = new List<Camera>();
-                foreach (var c in Live())
-                    if (IsRendering(c)) list.Add(c);
-                list.Sort((a, b) => a.depth.CompareTo(b.depth));
-                return list.ToArray();
-            }
-        }
-
-        public static int allCamerasCount => allCameras.Length;
-
-        public static int GetAllCameras(Camera[] cameras)
-        {
-            var all = allCameras;
-            int n = Math.Min(cameras.Length, all.Length);
-            Array.Copy(all, cameras, n);
-            return n;
-        }
-
         // ------------------------------------------------------------ settings
 
         public float fieldOfView
@@ -121,18 +99,6 @@ namespace UnityEngine
             set => m_OrthographicSize = value;
         }
 
-        public float nearClipPlane
-        {
-            get => m_Near;
-            set => m_Near = value;
-        }
-
-        public float farClipPlane
-        {
-            get => m_Far;
-            set => m_Far = value;
-        }
-
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
         public int eventMask { get; set; } = -1;
@@ -140,7 +106,6 @@ namespace UnityEngine
         public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
         public RenderTexture targetTexture { get; set; }
         public RenderingPath renderingPath { get; set; } = RenderingPath.UsePlayerSettings;
-        public RenderingPath actualRenderingPath => renderingPath == RenderingPath.UsePlayerSettings ? RenderingPath.Forward : renderingPath;
         public DepthTextureMode depthTextureMode { get; set; }
         public bool allowHDR { get; set; } = true;
         public bool allowMSAA { get; set; } = true;
@@ -149,9 +114,6 @@ namespace UnityEngine
         public bool layerCullSpherical { get; set; }
         public OpaqueSortMode opaqueSortMode { get; set; }
         public int targetDisplay { get; set; }
-        public bool stereoEnabled => false;
-        public float stereoSeparation { get; set; } = 0.022f;
-        public float stereoConvergence { get; set; } = 10f;
 
         /// <summary>The viewport rectangle in normalized screen coordinates (0..1).</summary>
         public Rect rect
@@ -182,11 +144,6 @@ namespace UnityEngine
                 rect = new Rect(w > 0 ? value.x / w : 0f, h > 0 ? value.y / h : 0f, w > 0 ? value.width / w : 0f, h > 0 ? value.height / h : 0f);
             }
         }
-
-        public int pixelWidth => (int)Math.Round(pixelRect.width);
-        public int pixelHeight => (int)Math.Round(pixelRect.height);
-        public int scaledPixelWidth => pixelWidth;
-        public int scaledPixelHeight => pixelHeight;
 
         /// <summary>Width over height of the viewport, unless set explicitly (ResetAspect goes back).</summary>
         public float aspect
@@ -220,14 +177,6 @@ namespace UnityEngine
             set => m_CustomProjection = value;
         }
 
-        public void ResetProjectionMatrix() => m_CustomProjection = null;
-
-        public Matrix4x4 nonJitteredProjectionMatrix
-        {
-            get => projectionMatrix;
-            set => projectionMatrix = value;
-        }
-
         /// <summary>World to camera space (camera space looks down -z, as in OpenGL).</summary>
         public Matrix4x4 worldToCameraMatrix
         {
@@ -241,11 +190,7 @@ namespace UnityEngine
             set => m_CustomWorldToCamera = value;
         }
 
-        public void ResetWorldToCameraMatrix() => m_CustomWorldToCamera = null;
-
         public Matrix4x4 cameraToWorldMatrix => worldToCameraMatrix.inverse;
-
-        public Matrix4x4 previousViewProjectionMatrix => projectionMatrix * worldToCameraMatrix;
 
         public Vector3 velocity => Vector3.zero;
 
@@ -314,25 +259,6 @@ namespace UnityEngine
             farView = inv.MultiplyPoint(new Vector3(nx, ny, 1f));
         }
 
-        public void CalculateFrustumCorners(Rect viewport, float z, MonoOrStereoscopicEye eye, Vector3[] outCorners)
-        {
-            if (outCorners == null || outCorners.Length < 4) throw new ArgumentException("outCorners needs 4 elements");
-            Matrix4x4 w2c = worldToCameraMatrix;
-            Vector3 P(float x, float y) => w2c.MultiplyPoint(ViewportToWorldPoint(new Vector3(x, y, z)));
-            outCorners[0] = P(viewport.x, viewport.y);
-            outCorners[1] = P(viewport.x, viewport.y + viewport.height);
-            outCorners[2] = P(viewport.x + viewport.width, viewport.y + viewport.height);
-            outCorners[3] = P(viewport.x + viewport.width, viewport.y);
-            for (int i = 0; i < 4; i++) outCorners[i] = new Vector3(outCorners[i].x, outCorners[i].y, -outCorners[i].z);
-        }
-
-        public enum MonoOrStereoscopicEye
-        {
-            Left = 0,
-            Right = 1,
-            Mono = 2,
-        }
-
         // ------------------------------------------------------------ rendering (nothing is drawn)
 
         /// <summary>Renders nothing; Camera.current is this camera for the duration.</summary>
@@ -342,16 +268,6 @@ namespace UnityEngine
             current = this;
             current = previous;
         }
-
-        public void RenderWithShader(Shader shader, string replacementTag) => Render();
-
-        public void SetReplacementShader(Shader shader, string replacementTag) { }
-
-        public void ResetReplacementShader() { }
-
-        public bool RenderToCubemap(Cubemap cubemap) => cubemap != null;
-
-        public bool RenderToCubemap(RenderTexture cubemap) => cubemap != null;
 
         /// <summary>Copies every setting of the other camera (not its transform).</summary>
         public void CopyFrom(Camera other)

@@ -6,19 +6,12 @@ namespace UnityEngine
     /// <summary>Low-level drawing: the calls keep the matrix stack balanced and draw nothing.</summary>
     public static class GL
     {
-        public const int TRIANGLES = 4;
-        public const int TRIANGLE_STRIP = 5;
-        public const int QUADS = 7;
         public const int LINES = 1;
-        public const int LINE_STRIP = 2;
 
         private static readonly Stack<Matrix4x4> s_Stack = new Stack<Matrix4x4>();
         private static int s_Mode = -1;
 
         public static Matrix4x4 modelview { get; set; } = Matrix4x4.identity;
-        public static bool wireframe { get; set; }
-        public static bool invertCulling { get; set; }
-        public static bool sRGBWrite { get; set; }
 
         public static void PushMatrix() => s_Stack.Push(modelview);
 
@@ -28,12 +21,6 @@ namespace UnityEngine
             else Debug.LogError("GL.PopMatrix: matrix stack empty");
         }
 
-        public static void LoadIdentity() => modelview = Matrix4x4.identity;
-        public static void LoadOrtho() { }
-        public static void LoadPixelMatrix() { }
-        public static void LoadPixelMatrix(float left, float right, float bottom, float top) { }
-        public static void LoadProjectionMatrix(Matrix4x4 mat) { }
-        public static void MultMatrix(Matrix4x4 m) => modelview = modelview * m;
         public static void Viewport(Rect pixelRect) { }
 
         public static void Begin(int mode)
@@ -45,16 +32,9 @@ namespace UnityEngine
         public static void End() => s_Mode = -1;
 
         public static void Vertex(Vector3 v) { }
-        public static void Vertex3(float x, float y, float z) { }
         public static void Color(Color c) { }
-        public static void TexCoord(Vector3 v) { }
-        public static void TexCoord2(float x, float y) { }
-        public static void TexCoord3(float x, float y, float z) { }
-        public static void MultiTexCoord(int unit, Vector3 v) { }
         public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth = 1f) { }
-        public static void ClearWithSkybox(bool clearDepth, Camera camera) { }
         public static void Flush() { }
-        public static void IssuePluginEvent(System.IntPtr callback, int eventID) { }
     }
 
     /// <summary>Drawing helpers; nothing draws. Blit copies Texture2D pixels when both ends are Texture2D.</summary>
@@ -67,21 +47,8 @@ namespace UnityEngine
         public static void Blit(Texture source, Material mat, int pass) { }
         public static void Blit(Texture source, RenderTexture dest, Vector2 scale, Vector2 offset) { }
 
-        public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer) { }
-        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { }
-        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera) { }
-        public static void DrawMeshNow(Mesh mesh, Vector3 position, Quaternion rotation) { }
-        public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix) { }
         public static void DrawTexture(Rect screenRect, Texture texture) { }
         public static void DrawTexture(Rect screenRect, Texture texture, Material mat) { }
-        public static void SetRenderTarget(RenderTexture rt) => RenderTexture.active = rt;
-        public static RenderTexture activeRenderTarget => RenderTexture.active;
-
-        public static void CopyTexture(Texture src, Texture dst)
-        {
-            if (src is Texture2D s && dst is Texture2D d && s.width == d.width && s.height == d.height)
-                d.SetPixels32(s.GetPixels32());
-        }
     }
 
     /// <summary>Immediate-mode GUI (OnGUI): draws nothing; buttons and toggles are never clicked.</summary>
@@ -89,12 +56,10 @@ namespace UnityEngine
     {
         public static Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
         public static Color backgroundColor { get; set; } = new Color(1f, 1f, 1f, 1f);
-        public static Color contentColor { get; set; } = new Color(1f, 1f, 1f, 1f);
         public static bool enabled { get; set; } = true;
         public static bool changed { get; set; }
         public static int depth { get; set; }
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
-        public static GUISkin skin { get; set; } = new GUISkin();
 
         public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
@@ -113,18 +78,7 @@ namespace UnityEngine
         public static bool Button(Rect position, Texture image) => false;
         public static bool Button(Rect position, GUIContent content) => false;
         public static bool Button(Rect position, string text, GUIStyle style) => false;
-        public static bool RepeatButton(Rect position, string text) => false;
         public static bool Toggle(Rect position, bool value, string text) => value;
-        public static string TextField(Rect position, string text) => text;
-        public static string TextField(Rect position, string text, int maxLength) => text;
-        public static string TextArea(Rect position, string text) => text;
-        public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) => value;
-        public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue) => value;
-        public static void BeginGroup(Rect position) { }
-        public static void EndGroup() { }
-        public static void FocusControl(string name) { }
-        public static void SetNextControlName(string name) { }
-        public static string GetNameOfFocusedControl() => string.Empty;
     }
 
     public enum ScaleMode
@@ -142,22 +96,9 @@ namespace UnityEngine
         public static bool Button(string text, params GUILayoutOption[] options) => false;
         public static bool Button(Texture image, params GUILayoutOption[] options) => false;
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) => value;
-        public static string TextField(string text, params GUILayoutOption[] options) => text;
-        public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) => value;
-        public static void BeginHorizontal(params GUILayoutOption[] options) { }
-        public static void EndHorizontal() { }
-        public static void BeginVertical(params GUILayoutOption[] options) { }
-        public static void EndVertical() { }
-        public static void BeginArea(Rect screenRect) { }
-        public static void EndArea() { }
-        public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) => scrollPosition;
-        public static void EndScrollView() { }
         public static void Space(float pixels) { }
-        public static void FlexibleSpace() { }
         public static GUILayoutOption Width(float width) => new GUILayoutOption();
         public static GUILayoutOption Height(float height) => new GUILayoutOption();
-        public static GUILayoutOption ExpandWidth(bool expand) => new GUILayoutOption();
-        public static GUILayoutOption ExpandHeight(bool expand) => new GUILayoutOption();
     }
 
     public sealed class GUILayoutOption
@@ -212,26 +153,8 @@ namespace UnityEngine
         public GUIStyleState normal { get; set; } = new GUIStyleState();
         public GUIStyleState hover { get; set; } = new GUIStyleState();
         public GUIStyleState active { get; set; } = new GUIStyleState();
-        public GUIStyleState focused { get; set; } = new GUIStyleState();
 
         public static GUIStyle none => new GUIStyle();
-
-        /// <summary>A rough size: 0.6 em per character, one line.</summary>
-        public Vector2 CalcSize(GUIContent content)
-        {
-            int size = fontSize > 0 ? fontSize : 13;
-            int len = content?.text?.Length ?? 0;
-            return new Vector2(fixedWidth > 0 ? fixedWidth : len * size * 0.6f, fixedHeight > 0 ? fixedHeight : size * 1.2f);
-        }
-    }
-
-    public class GUISkin : Object
-    {
-        public Font font { get; set; }
-        public GUIStyle label { get; set; } = new GUIStyle { name = "label" };
-        public GUIStyle button { get; set; } = new GUIStyle { name = "button" };
-        public GUIStyle box { get; set; } = new GUIStyle { name = "box" };
-        public GUIStyle textField { get; set; } = new GUIStyle { name = "textfield" };
     }
 
     /// <summary>Scene-view helpers (editor only): draw nothing.</summary>
@@ -242,11 +165,5 @@ namespace UnityEngine
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawRay(Vector3 from, Vector3 direction) { }
         public static void DrawRay(Ray r) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawIcon(Vector3 center, string name) { }
-        public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation) { }
     }
 }

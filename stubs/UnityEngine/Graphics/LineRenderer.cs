@@ -10,14 +10,6 @@ namespace UnityEngine
         TransformZ = 1,
     }
 
-    public enum LineTextureMode
-    {
-        Stretch = 0,
-        Tile = 1,
-        DistributePerSegment = 2,
-        RepeatPerSegment = 3,
-    }
-
     public class LineRenderer : Renderer
     {
         private Vector3[] m_Positions = new Vector3[0];
@@ -39,25 +31,13 @@ namespace UnityEngine
         public float widthMultiplier { get; set; } = 1f;
         public Color startColor { get; set; } = new Color(1f, 1f, 1f, 1f);
         public Color endColor { get; set; } = new Color(1f, 1f, 1f, 1f);
-        public int numCapVertices { get; set; }
-        public int numCornerVertices { get; set; }
         public LineAlignment alignment { get; set; } = LineAlignment.View;
-        public LineTextureMode textureMode { get; set; } = LineTextureMode.Stretch;
-        public bool generateLightingData { get; set; }
 
         public void SetWidth(float start, float end)
         {
             startWidth = start;
             endWidth = end;
         }
-
-        public void SetColors(Color start, Color end)
-        {
-            startColor = start;
-            endColor = end;
-        }
-
-        public void SetVertexCount(int count) => positionCount = count;
 
         public void SetPosition(int index, Vector3 position)
         {
@@ -85,14 +65,6 @@ namespace UnityEngine
             if (positions == null) return;
             int n = Math.Min(positions.Length, m_Positions.Length);
             Array.Copy(positions, m_Positions, n);
-        }
-
-        public int GetPositions(Vector3[] positions)
-        {
-            if (positions == null) return 0;
-            int n = Math.Min(positions.Length, m_Positions.Length);
-            Array.Copy(m_Positions, positions, n);
-            return n;
         }
 
         internal override Bounds ComputeLocalBounds() => BoundsUtil.FromPoints(m_Positions);
@@ -135,10 +107,6 @@ namespace UnityEngine
     {
         public string text { get; set; } = string.Empty;
         public int fontSize { get; set; }
-        public float characterSize { get; set; } = 1f;
-        public float lineSpacing { get; set; } = 1f;
-        public float offsetZ { get; set; }
-        public float tabSize { get; set; } = 4f;
         public bool richText { get; set; } = true;
         public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
         public Font font { get; set; }
@@ -157,18 +125,11 @@ namespace UnityEngine
         public string[] fontNames { get; set; } = new string[0];
         public bool dynamic => true;
         public int fontSize { get; set; }
-        public int lineHeight => fontSize > 0 ? (int)Math.Ceiling(fontSize * 1.15) : 0;
 
         public static Font CreateDynamicFontFromOSFont(string fontname, int size) => new Font(fontname) { fontNames = new[] { fontname }, fontSize = size };
 
         public static Font CreateDynamicFontFromOSFont(string[] fontnames, int size) =>
             new Font(fontnames != null && fontnames.Length > 0 ? fontnames[0] : string.Empty) { fontNames = fontnames ?? new string[0], fontSize = size };
-
-        public static string[] GetOSInstalledFontNames() => new string[0];
-
-        public bool HasCharacter(char c) => true;
-
-        public void RequestCharactersInTexture(string characters, int size = 0) { }
     }
 
     public enum SpriteMeshType
@@ -184,13 +145,10 @@ namespace UnityEngine
 
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect => rect;
-        public Vector2 textureRectOffset => new Vector2(0f, 0f);
         /// <summary>The pivot in pixels from the rectangle's bottom-left corner.</summary>
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
         public Vector4 border { get; private set; }
-        public bool packed => false;
 
         /// <summary>The box in units, the pivot at the origin.</summary>
         public Bounds bounds

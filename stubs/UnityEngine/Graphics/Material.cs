@@ -85,15 +85,8 @@ namespace UnityEngine
             set => m_RenderQueue = value;
         }
 
-        public string[] shaderKeywords
-        {
-            get => m_Keywords.ToArray();
-            set => m_Keywords = new HashSet<string>(value ?? new string[0]);
-        }
-
         public MaterialGlobalIlluminationFlags globalIlluminationFlags { get; set; } = MaterialGlobalIlluminationFlags.EmissiveIsBlack;
         public bool enableInstancing { get; set; }
-        public bool doubleSidedGI { get; set; }
         public int passCount => 1;
 
         // ---- colors
@@ -142,8 +135,6 @@ namespace UnityEngine
         public void SetInt(int nameID, int value) => SetFloat(nameID, value);
         public int GetInt(string name) => (int)GetFloat(name);
         public int GetInt(int nameID) => (int)GetFloat(nameID);
-        public void SetInteger(string name, int value) => SetFloat(name, value);
-        public int GetInteger(string name) => (int)GetFloat(name);
 
         // ---- textures
         public void SetTexture(string name, Texture value) => SetTexture(Shader.PropertyToID(name), value);
@@ -165,13 +156,6 @@ namespace UnityEngine
         public void SetTextureOffset(int nameID, Vector2 value) => m_TexOffsets[nameID] = value;
         public Vector2 GetTextureOffset(string name) => GetTextureOffset(Shader.PropertyToID(name));
         public Vector2 GetTextureOffset(int nameID) => m_TexOffsets.TryGetValue(nameID, out var v) ? v : new Vector2(0f, 0f);
-
-        public string[] GetTexturePropertyNames()
-        {
-            var ids = new HashSet<int>(m_Textures.Keys);
-            if (m_Shader != null) ids.UnionWith(m_Shader.TextureProperties);
-            return ids.Select(Shader.IDToName).Where(n => n != null).ToArray();
-        }
 
         /// <summary>True if the shader declares the property or a value has been set on this material.</summary>
         public bool HasProperty(string name) => HasProperty(Shader.PropertyToID(name));

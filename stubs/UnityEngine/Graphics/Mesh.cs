@@ -175,8 +175,6 @@ namespace UnityEngine
             return (int[])m_SubMeshes[submesh].Clone();
         }
 
-        public int[] GetIndices(int submesh) => GetTriangles(submesh);
-
         public void SetTriangles(int[] triangles, int submesh) => SetTriangles(triangles, submesh, true);
 
         public void SetTriangles(int[] triangles, int submesh, bool calculateBounds)
@@ -209,11 +207,6 @@ namespace UnityEngine
 
         public void SetVertices(List<Vector3> inVertices) => vertices = inVertices?.ToArray();
         public void SetVertices(Vector3[] inVertices) => vertices = inVertices;
-        public void SetNormals(List<Vector3> inNormals) => normals = inNormals?.ToArray();
-        public void SetNormals(Vector3[] inNormals) => normals = inNormals;
-        public void SetTangents(List<Vector4> inTangents) => tangents = inTangents?.ToArray();
-        public void SetColors(List<Color> inColors) => colors = inColors?.ToArray();
-        public void SetColors(Color[] inColors) => colors = inColors;
         public void SetUVs(int channel, List<Vector2> uvs) => SetUVs(channel, uvs?.ToArray());
 
         public void SetUVs(int channel, Vector2[] uvs)
@@ -223,8 +216,6 @@ namespace UnityEngine
         }
 
         public void GetVertices(List<Vector3> vertices) { vertices.Clear(); vertices.AddRange(m_Vertices); }
-        public void GetNormals(List<Vector3> normals) { normals.Clear(); normals.AddRange(m_Normals); }
-        public void GetUVs(int channel, List<Vector2> uvs) { uvs.Clear(); uvs.AddRange(m_UVs[channel]); }
         public void GetTriangles(List<int> triangles, int submesh) { triangles.Clear(); triangles.AddRange(GetTriangles(submesh)); }
 
         /// <summary>Empties the mesh: vertices, channels and triangles; one empty submesh stays.</summary>
@@ -314,14 +305,10 @@ namespace UnityEngine
             m_Tangents = t;
         }
 
-        public void MarkDynamic() { }
-
         public void UploadMeshData(bool markNoLongerReadable)
         {
             if (markNoLongerReadable) isReadable = false;
         }
-
-        public void Optimize() { }
 
         /// <summary>Joins the given meshes (their vertices moved by each instance's matrix) into this one.</summary>
         public void CombineMeshes(CombineInstance[] combine) => CombineMeshes(combine, true, true);

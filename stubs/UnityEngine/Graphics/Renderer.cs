@@ -18,22 +18,13 @@ namespace UnityEngine
             set => m_Enabled = value;
         }
 
-        /// <summary>Visible means drawn by some camera; without drawing, an enabled renderer on an active object counts.</summary>
-        public bool isVisible => m_Enabled && gameObject != null && gameObject.activeInHierarchy;
-
         public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
-        public bool receiveShadows { get; set; } = true;
         public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public int rendererPriority { get; set; }
         public int lightmapIndex { get; set; } = -1;
         public Vector4 lightmapScaleOffset { get; set; } = new Vector4(1f, 1f, 0f, 0f);
         public int realtimeLightmapIndex { get; set; } = -1;
         public Vector4 realtimeLightmapScaleOffset { get; set; } = new Vector4(1f, 1f, 0f, 0f);
         public Transform probeAnchor { get; set; }
-        public bool allowOcclusionWhenDynamic { get; set; } = true;
-        public uint renderingLayerMask { get; set; } = 1;
 
         public Matrix4x4 localToWorldMatrix => transform.localToWorldMatrix;
         public Matrix4x4 worldToLocalMatrix => transform.worldToLocalMatrix;
@@ -127,12 +118,6 @@ namespace UnityEngine
             Array.Resize(ref m_Materials, n);
         }
 
-        public void GetSharedMaterials(System.Collections.Generic.List<Material> m)
-        {
-            m.Clear();
-            m.AddRange(m_Materials);
-        }
-
         public void GetMaterials(System.Collections.Generic.List<Material> m)
         {
             m.Clear();
@@ -142,9 +127,6 @@ namespace UnityEngine
         /// <summary>The world-space box around what this renderer draws.</summary>
         public Bounds bounds => ComputeWorldBounds();
 
-        /// <summary>The box in the object's own space; a point at the origin when nothing is drawn.</summary>
-        public Bounds localBounds => ComputeLocalBounds();
-
         internal virtual Bounds ComputeLocalBounds() => new Bounds(Vector3.zero, Vector3.zero);
 
         internal virtual Bounds ComputeWorldBounds() => BoundsUtil.ToWorld(transform, ComputeLocalBounds());
@@ -152,8 +134,6 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer
     {
-        public Mesh additionalVertexStreams { get; set; }
-
         internal override Bounds ComputeLocalBounds()
         {
             var mf = GetComponent<MeshFilter>();
@@ -176,16 +156,8 @@ namespace UnityEngine
 
         public Mesh sharedMesh { get; set; }
         public Transform[] bones { get; set; } = new Transform[0];
-        public Transform rootBone { get; set; }
         public bool updateWhenOffscreen { get; set; }
         public SkinQuality quality { get; set; } = SkinQuality.Auto;
-        public bool skinnedMotionVectors { get; set; } = true;
-
-        public new Bounds localBounds
-        {
-            get => ComputeLocalBounds();
-            set => m_LocalBounds = value;
-        }
 
         internal override Bounds ComputeLocalBounds()
         {
@@ -203,9 +175,6 @@ namespace UnityEngine
             mesh.CopyDataFrom(sharedMesh);
         }
 
-        private readonly System.Collections.Generic.Dictionary<int, float> m_BlendWeights = new System.Collections.Generic.Dictionary<int, float>();
-        public float GetBlendShapeWeight(int index) => m_BlendWeights.TryGetValue(index, out var w) ? w : 0f;
-        public void SetBlendShapeWeight(int index, float value) => m_BlendWeights[index] = value;
     }
 
     public enum SpriteDrawMode
@@ -221,8 +190,6 @@ namespace UnityEngine
 
         public Sprite sprite { get; set; }
         public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
         public SpriteDrawMode drawMode { get; set; } = SpriteDrawMode.Simple;
 
         public Vector2 size

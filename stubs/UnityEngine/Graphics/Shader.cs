@@ -8,10 +8,6 @@ namespace UnityEngine
         private static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
         private static readonly Dictionary<string, int> s_Ids = new Dictionary<string, int>();
         private static readonly List<string> s_Names = new List<string>();
-        private static readonly Dictionary<int, float> s_GlobalFloats = new Dictionary<int, float>();
-        private static readonly Dictionary<int, Color> s_GlobalColors = new Dictionary<int, Color>();
-        private static readonly Dictionary<int, Vector4> s_GlobalVectors = new Dictionary<int, Vector4>();
-        private static readonly Dictionary<int, Texture> s_GlobalTextures = new Dictionary<int, Texture>();
         private static readonly HashSet<string> s_GlobalKeywords = new HashSet<string>();
 
         internal readonly Dictionary<int, float> DefaultFloats = new Dictionary<int, float>();
@@ -50,34 +46,10 @@ namespace UnityEngine
             return id;
         }
 
-        internal static string IDToName(int id) => id >= 1 && id <= s_Names.Count ? s_Names[id - 1] : null;
-
-        public bool isSupported => true;
         public int renderQueue { get; private set; } = 2000;
-        public int maximumLOD { get; set; } = -1;
-        public static int globalMaximumLOD { get; set; } = int.MaxValue;
-
-        public int GetPropertyCount() => DefaultFloats.Count + DefaultColors.Count + TextureProperties.Count;
-
-        public int FindPropertyIndex(string propertyName)
-        {
-            int id = PropertyToID(propertyName);
-            return HasDeclared(id) ? id : -1;
-        }
 
         internal bool HasDeclared(int id) => DefaultFloats.ContainsKey(id) || DefaultColors.ContainsKey(id) || TextureProperties.Contains(id);
 
-        public static void SetGlobalFloat(string name, float value) => s_GlobalFloats[PropertyToID(name)] = value;
-        public static void SetGlobalFloat(int nameID, float value) => s_GlobalFloats[nameID] = value;
-        public static float GetGlobalFloat(string name) => s_GlobalFloats.TryGetValue(PropertyToID(name), out var v) ? v : 0f;
-        public static void SetGlobalInt(string name, int value) => SetGlobalFloat(name, value);
-        public static int GetGlobalInt(string name) => (int)GetGlobalFloat(name);
-        public static void SetGlobalColor(string name, Color value) => s_GlobalColors[PropertyToID(name)] = value;
-        public static Color GetGlobalColor(string name) => s_GlobalColors.TryGetValue(PropertyToID(name), out var v) ? v : new Color(0, 0, 0, 0);
-        public static void SetGlobalVector(string name, Vector4 value) => s_GlobalVectors[PropertyToID(name)] = value;
-        public static Vector4 GetGlobalVector(string name) => s_GlobalVectors.TryGetValue(PropertyToID(name), out var v) ? v : new Vector4(0, 0, 0, 0);
-        public static void SetGlobalTexture(string name, Texture value) => s_GlobalTextures[PropertyToID(name)] = value;
-        public static Texture GetGlobalTexture(string name) => s_GlobalTextures.TryGetValue(PropertyToID(name), out var v) ? v : null;
         public static void EnableKeyword(string keyword) => s_GlobalKeywords.Add(keyword);
         public static void DisableKeyword(string keyword) => s_GlobalKeywords.Remove(keyword);
         public static bool IsKeywordEnabled(string keyword) => s_GlobalKeywords.Contains(keyword);

@@ -59,16 +59,11 @@ namespace UnityEngine
         public virtual int width { get => m_Width; set => m_Width = value; }
         public virtual int height { get => m_Height; set => m_Height = value; }
         public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
-        public TextureWrapMode wrapModeU { get => wrapMode; set => wrapMode = value; }
-        public TextureWrapMode wrapModeV { get => wrapMode; set => wrapMode = value; }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public int anisoLevel { get; set; } = 1;
         public float mipMapBias { get; set; }
         public virtual int mipmapCount => 1;
-        public Vector2 texelSize => new Vector2(m_Width > 0 ? 1f / m_Width : 0f, m_Height > 0 ? 1f / m_Height : 0f);
         public virtual bool isReadable => true;
-
-        public IntPtr GetNativeTexturePtr() => IntPtr.Zero;
 
         internal static int MipCount(int w, int h)
         {
@@ -110,17 +105,12 @@ namespace UnityEngine
         public TextureFormat format => m_Format;
         public override int mipmapCount => m_MipChain ? MipCount(m_Width, m_Height) : 1;
         public override bool isReadable => m_Readable;
-        public bool alphaIsTransparency { get; set; }
 
         internal bool HasAlpha => m_Format != TextureFormat.RGB24 && m_Format != TextureFormat.RGB565 && m_Format != TextureFormat.DXT1
                                   && m_Format != TextureFormat.R8 && m_Format != TextureFormat.R16 && m_Format != TextureFormat.RFloat && m_Format != TextureFormat.RHalf;
 
-        private static Texture2D s_White, s_Black, s_Gray, s_Red, s_Normal;
+        private static Texture2D s_White;
         public static Texture2D whiteTexture => s_White ?? (s_White = Solid("UnityWhite", new Color32(255, 255, 255, 255)));
-        public static Texture2D blackTexture => s_Black ?? (s_Black = Solid("UnityBlack", new Color32(0, 0, 0, 0)));
-        public static Texture2D grayTexture => s_Gray ?? (s_Gray = Solid("UnityGrey", new Color32(128, 128, 128, 128)));
-        public static Texture2D redTexture => s_Red ?? (s_Red = Solid("UnityRed", new Color32(255, 0, 0, 255)));
-        public static Texture2D normalTexture => s_Normal ?? (s_Normal = Solid("UnityNormalMap", new Color32(128, 128, 255, 255)));
 
         private static Texture2D Solid(string name, Color32 c)
         {
@@ -248,16 +238,6 @@ namespace UnityEngine
         }
 
         public void SetPixels32(Color32[] colors, int miplevel) => SetPixels32(colors);
-
-        public byte[] GetRawTextureData()
-        {
-            var data = new byte[m_Pixels.Length * 4];
-            for (int i = 0; i < m_Pixels.Length; i++)
-            {
-                data[i * 4] = m_Pixels[i].r; data[i * 4 + 1] = m_Pixels[i].g; data[i * 4 + 2] = m_Pixels[i].b; data[i * 4 + 3] = m_Pixels[i].a;
-            }
-            return data;
-        }
 
         /// <summary>Uploads to the GPU in Unity; here the pixels are already where they are read from.</summary>
         public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false)
@@ -435,35 +415,10 @@ namespace UnityEngine
         public int depth { get; set; }
         public RenderTextureFormat format { get; set; }
         public int antiAliasing { get; set; } = 1;
-        public bool useMipMap { get; set; }
-        public bool autoGenerateMips { get; set; } = true;
-        public bool enableRandomWrite { get; set; }
 
         public bool Create() { m_Created = true; return true; }
         public void Release() { m_Created = false; }
-        public bool IsCreated() => m_Created;
-        public void DiscardContents() { }
 
-        private static readonly System.Collections.Generic.List<RenderTexture> s_Pool = new System.Collections.Generic.List<RenderTexture>();
-
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default)
-        {
-            for (int i = 0; i < s_Pool.Count; i++)
-            {
-                var rt = s_Pool[i];
-                if (rt.width == width && rt.height == height && rt.depth == depthBuffer && rt.format == format)
-                {
-                    s_Pool.RemoveAt(i);
-                    return rt;
-                }
-            }
-            return new RenderTexture(width, height, depthBuffer, format);
-        }
-
-        public static void ReleaseTemporary(RenderTexture temp)
-        {
-            if (temp != null && !s_Pool.Contains(temp)) s_Pool.Add(temp);
-        }
     }
 
     public enum CubemapFace

@@ -43,14 +43,6 @@ namespace UnityEngine
             Encapsulate(bounds.center + bounds.extents);
         }
 
-        public void Expand(float amount)
-        {
-            amount *= 0.5f;
-            m_Extents += new Vector3(amount, amount, amount);
-        }
-
-        public void Expand(Vector3 amount) => m_Extents += amount * 0.5f;
-
         public bool Intersects(Bounds bounds)
         {
             Vector3 aMin = min, aMax = max, bMin = bounds.min, bMax = bounds.max;
@@ -67,8 +59,6 @@ namespace UnityEngine
 
         /// <summary>The point of the box nearest to 'point' (the point itself when inside).</summary>
         public Vector3 ClosestPoint(Vector3 point) => Vector3.Min(Vector3.Max(point, min), max);
-
-        public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
 
         /// <summary>Slab test. distance is where the ray enters the box (negative when the origin is inside).</summary>
         public bool IntersectRay(Ray ray, out float distance)
@@ -108,6 +98,8 @@ namespace UnityEngine
             return true;
         }
 
+        public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
+
         public static bool operator ==(Bounds lhs, Bounds rhs) => lhs.center == rhs.center && lhs.extents == rhs.extents;
         public static bool operator !=(Bounds lhs, Bounds rhs) => !(lhs == rhs);
 
@@ -116,7 +108,6 @@ namespace UnityEngine
         public override int GetHashCode() => center.GetHashCode() ^ (extents.GetHashCode() << 2);
 
         public override string ToString() => ToString(null, null);
-        public string ToString(string format) => ToString(format, null);
 
         public string ToString(string format, IFormatProvider formatProvider)
         {

@@ -54,11 +54,6 @@ namespace UnityEngine
             }
         }
 
-        [JsonIgnore] public float grayscale => 0.299f * r + 0.587f * g + 0.114f * b;
-        [JsonIgnore] public float maxColorComponent => Mathf.Max(Mathf.Max(r, g), b);
-        [JsonIgnore] public Color linear => new Color(Mathf.GammaToLinearSpace(r), Mathf.GammaToLinearSpace(g), Mathf.GammaToLinearSpace(b), a);
-        [JsonIgnore] public Color gamma => new Color(Mathf.LinearToGammaSpace(r), Mathf.LinearToGammaSpace(g), Mathf.LinearToGammaSpace(b), a);
-
         public static Color Lerp(Color a, Color b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
 
         public static Color LerpUnclamped(Color a, Color b, float t)
@@ -136,7 +131,6 @@ namespace UnityEngine
         public override int GetHashCode() => ((Vector4)this).GetHashCode();
 
         public override string ToString() => ToString(null, null);
-        public string ToString(string format) => ToString(format, null);
 
         public string ToString(string format, IFormatProvider formatProvider)
         {

@@ -60,17 +60,6 @@ namespace UnityEngine
             => new Matrix4x4(new Vector4(1f, 0f, 0f, 0f), new Vector4(0f, 1f, 0f, 0f), new Vector4(0f, 0f, 1f, 0f), new Vector4(0f, 0f, 0f, 1f));
 
         public Vector4 GetColumn(int index) => new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
-        public Vector4 GetRow(int index) => new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
-
-        public void SetColumn(int index, Vector4 column)
-        {
-            this[0, index] = column.x; this[1, index] = column.y; this[2, index] = column.z; this[3, index] = column.w;
-        }
-
-        public void SetRow(int index, Vector4 row)
-        {
-            this[index, 0] = row.x; this[index, 1] = row.y; this[index, 2] = row.z; this[index, 3] = row.w;
-        }
 
         public static Matrix4x4 operator *(Matrix4x4 lhs, Matrix4x4 rhs)
         {
@@ -119,13 +108,6 @@ namespace UnityEngine
                 m10 * vector.x + m11 * vector.y + m12 * vector.z,
                 m20 * vector.x + m21 * vector.y + m22 * vector.z);
 
-        public static Matrix4x4 Translate(Vector3 vector)
-        {
-            Matrix4x4 m = identity;
-            m.m03 = vector.x; m.m13 = vector.y; m.m23 = vector.z;
-            return m;
-        }
-
         public static Matrix4x4 Scale(Vector3 vector)
         {
             Matrix4x4 m = new Matrix4x4();
@@ -133,6 +115,7 @@ namespace UnityEngine
             return m;
         }
 
+        /// <summary>Translation * rotation * scale.</summary>
         public static Matrix4x4 Rotate(Quaternion q)
         {
             float x2 = q.x * 2f, y2 = q.y * 2f, z2 = q.z * 2f;
@@ -147,7 +130,6 @@ namespace UnityEngine
             return m;
         }
 
-        /// <summary>Translation * rotation * scale.</summary>
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {
             Matrix4x4 m = Rotate(q);
@@ -157,8 +139,6 @@ namespace UnityEngine
             m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z;
             return m;
         }
-
-        public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
 
         /// <summary>OpenGL-style orthographic projection (as Unity builds it).</summary>
         public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
@@ -186,23 +166,6 @@ namespace UnityEngine
             return m;
         }
 
-        public static Matrix4x4 Frustum(float left, float right, float bottom, float top, float zNear, float zFar)
-        {
-            Matrix4x4 m = new Matrix4x4();
-            m.m00 = 2f * zNear / (right - left);
-            m.m11 = 2f * zNear / (top - bottom);
-            m.m02 = (right + left) / (right - left);
-            m.m12 = (top + bottom) / (top - bottom);
-            m.m22 = -(zFar + zNear) / (zFar - zNear);
-            m.m23 = -2f * zFar * zNear / (zFar - zNear);
-            m.m32 = -1f;
-            return m;
-        }
-
-        /// <summary>Matrix placing an object at 'from', its +z looking at 'to'.</summary>
-        public static Matrix4x4 LookAt(Vector3 from, Vector3 to, Vector3 up)
-            => TRS(from, Quaternion.LookRotation(to - from, up), Vector3.one);
-
         [JsonIgnore]
         public float determinant
         {
@@ -215,8 +178,6 @@ namespace UnityEngine
                 return s0 * c5 - s1 * c4 + s2 * c3 + s3 * c2 - s4 * c1 + s5 * c0;
             }
         }
-
-        public static float Determinant(Matrix4x4 m) => m.determinant;
 
         [JsonIgnore]
         public Matrix4x4 inverse
@@ -251,45 +212,6 @@ namespace UnityEngine
             }
         }
 
-        public static Matrix4x4 Inverse(Matrix4x4 m) => m.inverse;
-
-        [JsonIgnore]
-        public Matrix4x4 transpose
-        {
-            get
-            {
-                Matrix4x4 r = new Matrix4x4();
-                for (int row = 0; row < 4; row++)
-                    for (int col = 0; col < 4; col++)
-                        r[row, col] = this[col, row];
-                return r;
-            }
-        }
-
-        public static Matrix4x4 Transpose(Matrix4x4 m) => m.transpose;
-
-        [JsonIgnore]
-        public bool isIdentity => this == identity;
-
-        [JsonIgnore]
-        public Vector3 lossyScale
-            => new Vector3(new Vector3(m00, m10, m20).magnitude, new Vector3(m01, m11, m21).magnitude, new Vector3(m02, m12, m22).magnitude);
-
-        [JsonIgnore]
-        public Quaternion rotation
-        {
-            get
-            {
-                Vector3 r = new Vector3(m00, m10, m20).normalized;
-                Vector3 u = new Vector3(m01, m11, m21).normalized;
-                Vector3 f = new Vector3(m02, m12, m22).normalized;
-                if (determinant < 0f) r = -r;
-                return Quaternion.FromBasis(r, u, f);
-            }
-        }
-
-        public bool ValidTRS() => !float.IsNaN(determinant) && determinant != 0f && m30 == 0f && m31 == 0f && m32 == 0f && m33 == 1f;
-
         public override bool Equals(object other) => other is Matrix4x4 m && Equals(m);
 
         public bool Equals(Matrix4x4 other)
@@ -302,7 +224,6 @@ namespace UnityEngine
             => GetColumn(0).GetHashCode() ^ (GetColumn(1).GetHashCode() << 2) ^ (GetColumn(2).GetHashCode() >> 2) ^ (GetColumn(3).GetHashCode() >> 1);
 
         public override string ToString() => ToString(null, null);
-        public string ToString(string format) => ToString(format, null);
 
         public string ToString(string format, IFormatProvider formatProvider)
         {

@@ -34,44 +34,7 @@ namespace UnityEngine
 
         [JsonIgnore] public Plane flipped => new Plane(-m_Normal, -m_Distance);
 
-        public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint)
-        {
-            m_Normal = Vector3.Normalize(inNormal);
-            m_Distance = -Vector3.Dot(m_Normal, inPoint);
-        }
-
-        public void Set3Points(Vector3 a, Vector3 b, Vector3 c)
-        {
-            m_Normal = Vector3.Normalize(Vector3.Cross(b - a, c - a));
-            m_Distance = -Vector3.Dot(m_Normal, a);
-        }
-
-        public void Flip()
-        {
-            m_Normal = -m_Normal;
-            m_Distance = -m_Distance;
-        }
-
-        public void Translate(Vector3 translation) => m_Distance += Vector3.Dot(m_Normal, translation);
-
-        public static Plane Translate(Plane plane, Vector3 translation)
-            => new Plane(plane.m_Normal, plane.m_Distance + Vector3.Dot(plane.m_Normal, translation));
-
-        public Vector3 ClosestPointOnPlane(Vector3 point)
-        {
-            float d = Vector3.Dot(m_Normal, point) + m_Distance;
-            return point - m_Normal * d;
-        }
-
         public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(m_Normal, point) + m_Distance;
-
-        public bool GetSide(Vector3 point) => Vector3.Dot(m_Normal, point) + m_Distance > 0f;
-
-        public bool SameSide(Vector3 inPt0, Vector3 inPt1)
-        {
-            float d0 = GetDistanceToPoint(inPt0), d1 = GetDistanceToPoint(inPt1);
-            return (d0 > 0f && d1 > 0f) || (d0 <= 0f && d1 <= 0f);
-        }
 
         /// <summary>enter = distance along the ray to the plane; false when parallel or the plane is behind
         /// (then enter is negative, or 0 when parallel).</summary>
@@ -89,7 +52,6 @@ namespace UnityEngine
         }
 
         public override string ToString() => ToString(null, null);
-        public string ToString(string format) => ToString(format, null);
 
         public string ToString(string format, IFormatProvider formatProvider)
         {

@@ -25,14 +25,6 @@ namespace UnityEngine
         [JsonIgnore] public int horizontal => left + right;
         [JsonIgnore] public int vertical => top + bottom;
 
-        /// <summary>The rect grown by the offsets.</summary>
-        public Rect Add(Rect rect)
-            => new Rect(rect.x - left, rect.y - top, rect.width + left + right, rect.height + top + bottom);
-
-        /// <summary>The rect shrunk by the offsets.</summary>
-        public Rect Remove(Rect rect)
-            => new Rect(rect.x + left, rect.y + top, rect.width - left - right, rect.height - top - bottom);
-
         public override string ToString() => "RectOffset (l:" + left + " r:" + right + " t:" + top + " b:" + bottom + ")";
     }
 }

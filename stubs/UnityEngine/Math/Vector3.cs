@@ -52,14 +52,11 @@ namespace UnityEngine
         public static Vector3 right => new Vector3(1f, 0f, 0f);
         public static Vector3 forward => new Vector3(0f, 0f, 1f);
         public static Vector3 back => new Vector3(0f, 0f, -1f);
-        public static Vector3 positiveInfinity => new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);
-        public static Vector3 negativeInfinity => new Vector3(float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity);
 
         [JsonIgnore] public Vector3 normalized => Normalize(this);
         [JsonIgnore] public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
         [JsonIgnore] public float sqrMagnitude => x * x + y * y + z * z;
 
-        public static float Magnitude(Vector3 vector) => vector.magnitude;
         public static float SqrMagnitude(Vector3 vector) => vector.sqrMagnitude;
 
         public static Vector3 Normalize(Vector3 value)
@@ -99,16 +96,6 @@ namespace UnityEngine
             return onNormal * (Dot(vector, onNormal) / sqrMag);
         }
 
-        public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
-        {
-            float sqrMag = Dot(planeNormal, planeNormal);
-            if (sqrMag < Mathf.Epsilon) return vector;
-            return vector - planeNormal * (Dot(vector, planeNormal) / sqrMag);
-        }
-
-        public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal)
-            => -2f * Dot(inNormal, inDirection) * inNormal + inDirection;
-
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         public void Scale(Vector3 scale) { x *= scale.x; y *= scale.y; z *= scale.z; }
 
@@ -136,76 +123,6 @@ namespace UnityEngine
 
         public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t)
             => new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-
-        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-        {
-            Vector3 d = target - current;
-            float sqdist = d.sqrMagnitude;
-            if (sqdist == 0f || (maxDistanceDelta >= 0f && sqdist <= maxDistanceDelta * maxDistanceDelta)) return target;
-            float dist = (float)Math.Sqrt(sqdist);
-            return current + d / dist * maxDistanceDelta;
-        }
-
-        /// <summary>Spherical interpolation: direction turns along the arc, length is interpolated linearly.</summary>
-        public static Vector3 Slerp(Vector3 a, Vector3 b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-
-        public static Vector3 SlerpUnclamped(Vector3 a, Vector3 b, float t)
-        {
-            float ma = a.magnitude, mb = b.magnitude;
-            if (ma < kEpsilon || mb < kEpsilon) return LerpUnclamped(a, b, t);
-            float len = ma + (mb - ma) * t;
-            Vector3 dir = RotateDirection(a / ma, b / mb, Angle(a, b) * Mathf.Deg2Rad * t);
-            return dir * len;
-        }
-
-        public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadiansDelta, float maxMagnitudeDelta)
-        {
-            float mc = current.magnitude, mt = target.magnitude;
-            if (mc < kEpsilon || mt < kEpsilon) return MoveTowards(current, target, maxMagnitudeDelta);
-            float angle = Angle(current, target) * Mathf.Deg2Rad;
-            float len = Mathf.MoveTowards(mc, mt, maxMagnitudeDelta);
-            Vector3 dir = RotateDirection(current / mc, target / mt, Mathf.Min(angle, maxRadiansDelta));
-            return dir * len;
-        }
-
-        // Turns unit vector a towards unit vector b by the given angle (radians) in their common plane.
-        static Vector3 RotateDirection(Vector3 a, Vector3 b, float radians)
-        {
-            Vector3 axis = Cross(a, b);
-            if (axis.sqrMagnitude < kEpsilonNormalSqrt)
-            {
-                if (Dot(a, b) > 0f) return a;
-                axis = Cross(a, Math.Abs(a.x) < 0.9f ? right : up);
-            }
-            return Quaternion.AngleAxis(radians * Mathf.Rad2Deg, axis) * a;
-        }
-
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
-            => SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
-
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed)
-            => SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-        {
-            smoothTime = Mathf.Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime;
-            float xx = omega * deltaTime;
-            float exp = 1f / (1f + xx + 0.48f * xx * xx + 0.235f * xx * xx * xx);
-            Vector3 change = current - target;
-            Vector3 originalTo = target;
-            change = ClampMagnitude(change, maxSpeed * smoothTime);
-            target = current - change;
-            Vector3 temp = (currentVelocity + omega * change) * deltaTime;
-            currentVelocity = (currentVelocity - omega * temp) * exp;
-            Vector3 output = target + (change + temp) * exp;
-            if (Dot(originalTo - current, output - originalTo) > 0f)
-            {
-                output = originalTo;
-                currentVelocity = (output - originalTo) / deltaTime;
-            }
-            return output;
-        }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);

@@ -10,32 +10,16 @@ namespace UnityEngine.Rendering.PostProcessing
     {
         /// <summary>Whether the effect is in use.</summary>
         public bool active = true;
-
-        public virtual bool IsEnabledAndSupported() => active;
     }
 
     [Serializable]
-    public sealed class AmbientOcclusion : PostProcessEffectSettings
-    {
-        public float intensity;
-        public float radius = 0.25f;
-    }
+    public sealed class AmbientOcclusion : PostProcessEffectSettings { }
 
     [Serializable]
-    public sealed class ScreenSpaceReflections : PostProcessEffectSettings
-    {
-        public float maximumMarchDistance = 100f;
-        public float distanceFade = 0.5f;
-    }
+    public sealed class ScreenSpaceReflections : PostProcessEffectSettings { }
 
     [Serializable]
-    public sealed class Bloom : PostProcessEffectSettings
-    {
-        public float intensity;
-        public float threshold = 1f;
-        public float softKnee = 0.5f;
-        public Color color = Color.white;
-    }
+    public sealed class Bloom : PostProcessEffectSettings { }
 
     public sealed class PostProcessProfile : ScriptableObject
     {
@@ -55,21 +39,6 @@ namespace UnityEngine.Rendering.PostProcessing
             settings.Add(effect);
             return effect;
         }
-
-        public PostProcessEffectSettings AddSettings(PostProcessEffectSettings effect)
-        {
-            if (HasSettings(effect.GetType()))
-                throw new InvalidOperationException("Effect already exists in the stack");
-            settings.Add(effect);
-            return effect;
-        }
-
-        public void RemoveSettings<T>() where T : PostProcessEffectSettings
-        {
-            settings.RemoveAll(s => s is T);
-        }
-
-        public bool HasSettings<T>() where T : PostProcessEffectSettings => HasSettings(typeof(T));
 
         public bool HasSettings(Type type)
         {
@@ -95,31 +64,17 @@ namespace UnityEngine.Rendering.PostProcessing
 
     public sealed class PostProcessVolume : MonoBehaviour
     {
-        public PostProcessProfile sharedProfile;
-        public bool isGlobal;
-        public float blendDistance;
-        public float weight = 1f;
-        public float priority;
-
         private PostProcessProfile m_InternalProfile;
 
-        /// <summary>This volume's own profile: a copy of sharedProfile's settings made when first asked (an empty one when there is none).</summary>
+        /// <summary>The profile the host set (an empty one when there is none).</summary>
         public PostProcessProfile profile
         {
             get
             {
-                if (m_InternalProfile == null)
-                {
-                    m_InternalProfile = ScriptableObject.CreateInstance<PostProcessProfile>();
-                    if (sharedProfile != null)
-                        foreach (var s in sharedProfile.settings)
-                            if (s != null) m_InternalProfile.settings.Add(Instantiate(s));
-                }
+                if (m_InternalProfile == null) m_InternalProfile = ScriptableObject.CreateInstance<PostProcessProfile>();
                 return m_InternalProfile;
             }
             set { m_InternalProfile = value; }
         }
-
-        public bool HasInstantiatedProfile() => m_InternalProfile != null;
     }
 }

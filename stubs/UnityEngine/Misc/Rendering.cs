@@ -58,21 +58,6 @@ namespace UnityEngine.Rendering
             if (coefficient < 0 || coefficient > 8) throw new IndexOutOfRangeException("Invalid coefficient index " + coefficient);
         }
 
-        public void Clear()
-        {
-            m_Coefficients = null;
-        }
-
-        /// <summary>Adds a constant ambient colour (the DC term).</summary>
-        public void AddAmbientLight(Color color)
-        {
-            float[] c = (float[])Coefficients.Clone();
-            c[0] += color.r;
-            c[9] += color.g;
-            c[18] += color.b;
-            m_Coefficients = c;
-        }
-
         public bool Equals(SphericalHarmonicsL2 other)
         {
             for (int rgb = 0; rgb < 3; rgb++)
@@ -90,8 +75,5 @@ namespace UnityEngine.Rendering
                 foreach (float f in m_Coefficients) h = h * 31 + f.GetHashCode();
             return h;
         }
-
-        public static bool operator ==(SphericalHarmonicsL2 a, SphericalHarmonicsL2 b) => a.Equals(b);
-        public static bool operator !=(SphericalHarmonicsL2 a, SphericalHarmonicsL2 b) => !a.Equals(b);
     }
 }

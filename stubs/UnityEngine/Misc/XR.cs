@@ -8,12 +8,5 @@ namespace UnityEngine.XR
 
         /// <summary>Name of the loaded XR device; empty, as no device is loaded (the host may set it).</summary>
         public static string loadedDeviceName { get; set; } = string.Empty;
-
-        public static bool isDeviceActive => enabled && !string.IsNullOrEmpty(loadedDeviceName);
-
-        public static void LoadDeviceByName(string deviceName)
-        {
-            loadedDeviceName = deviceName ?? string.Empty;
-        }
     }
 }

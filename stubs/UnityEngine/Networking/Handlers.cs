@@ -9,21 +9,16 @@ namespace UnityEngine.Networking
     {
         private byte[] m_Data;
         private string m_ContentType;
-        private bool m_IsDone;
 
         /// <summary>The body of the answer (null before it has arrived).</summary>
-        public byte[] data => GetData();
+        public byte[] data => m_Data;
 
         /// <summary>The body decoded as text: the charset the server named, else UTF-8 (a byte-order mark is skipped).</summary>
         public string text => GetText();
 
-        public bool isDone => m_IsDone;
-
-        protected virtual byte[] GetData() => m_Data;
-
-        protected virtual string GetText()
+        private string GetText()
         {
-            byte[] d = GetData();
+            byte[] d = m_Data;
             if (d == null) return null;
             Encoding enc = Encoding.UTF8;
             string ct = m_ContentType;
@@ -40,15 +35,11 @@ namespace UnityEngine.Networking
         }
 
         /// <summary>Called on the loop's thread when the whole answer is in.</summary>
-        internal virtual void Receive(byte[] body, string contentType)
+        internal void Receive(byte[] body, string contentType)
         {
             m_Data = body ?? new byte[0];
             m_ContentType = contentType;
-            m_IsDone = true;
-            CompleteContent();
         }
-
-        protected virtual void CompleteContent() { }
 
         public virtual void Dispose() { }
     }
@@ -56,68 +47,12 @@ namespace UnityEngine.Networking
     public sealed class DownloadHandlerBuffer : DownloadHandler
     {
         public DownloadHandlerBuffer() { }
-
-        public static string GetContent(UnityWebRequest www) => www.downloadHandler != null ? www.downloadHandler.text : null;
-    }
-
-    /// <summary>Decodes the answer into a Texture2D (PNG/JPG) the first time the texture is asked for.</summary>
-    public sealed class DownloadHandlerTexture : DownloadHandler
-    {
-        private readonly bool m_Readable;
-        private Texture2D m_Texture;
-
-        public DownloadHandlerTexture() : this(true) { }
-
-        public DownloadHandlerTexture(bool readable)
-        {
-            m_Readable = readable;
-        }
-
-        public Texture2D texture
-        {
-            get
-            {
-                if (m_Texture == null && data != null)
-                {
-                    var tex = new Texture2D(2, 2);
-                    if (tex.LoadImage(data)) m_Texture = tex;
-                }
-                return m_Texture;
-            }
-        }
-
-        public static Texture2D GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerTexture)?.texture;
-    }
-
-    /// <summary>Writes the answer to a file.</summary>
-    public sealed class DownloadHandlerFile : DownloadHandler
-    {
-        private readonly string m_Path;
-
-        public DownloadHandlerFile(string path)
-        {
-            m_Path = path;
-        }
-
-        public bool removeFileOnAbort { get; set; }
-
-        protected override void CompleteContent()
-        {
-            string dir = Path.GetDirectoryName(Path.GetFullPath(m_Path));
-            if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
-            File.WriteAllBytes(m_Path, base.GetData());
-        }
-
-        protected override byte[] GetData() => null;
-        protected override string GetText() => null;
     }
 
     public class UploadHandler : IDisposable
     {
         protected byte[] m_Data;
         private string m_ContentType;
-
-        public byte[] data => GetData();
 
         /// <summary>Content-Type sent with the body (application/octet-stream when not set).</summary>
         public string contentType
@@ -126,12 +61,8 @@ namespace UnityEngine.Networking
             set { m_ContentType = value; }
         }
 
-        public float progress { get; internal set; }
-
-        protected virtual byte[] GetData() => m_Data;
-
         /// <summary>The bytes to send, read when the request goes out (on the request's worker thread).</summary>
-        internal virtual byte[] ReadBody() => GetData() ?? new byte[0];
+        internal virtual byte[] ReadBody() => m_Data ?? new byte[0];
 
         public virtual void Dispose() { }
     }
@@ -153,8 +84,6 @@ namespace UnityEngine.Networking
         {
             m_FilePath = filePath;
         }
-
-        protected override byte[] GetData() => null;
 
         internal override byte[] ReadBody() => File.ReadAllBytes(m_FilePath);
     }

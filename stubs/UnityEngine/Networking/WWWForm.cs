@@ -33,32 +33,12 @@ namespace UnityEngine
 
         public void AddField(string fieldName, string value)
         {
-            AddField(fieldName, value, Encoding.UTF8);
-        }
-
-        public void AddField(string fieldName, string value, Encoding e)
-        {
             m_Fields.Add(new Field
             {
                 Name = fieldName,
-                Data = (e ?? Encoding.UTF8).GetBytes(value ?? string.Empty),
-                MimeType = "text/plain; charset=\"" + (e ?? Encoding.UTF8).WebName + "\""
+                Data = Encoding.UTF8.GetBytes(value ?? string.Empty),
+                MimeType = "text/plain; charset=\"" + Encoding.UTF8.WebName + "\""
             });
-        }
-
-        public void AddField(string fieldName, int i)
-        {
-            AddField(fieldName, i.ToString());
-        }
-
-        public void AddBinaryData(string fieldName, byte[] contents)
-        {
-            AddBinaryData(fieldName, contents, null, null);
-        }
-
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName)
-        {
-            AddBinaryData(fieldName, contents, fileName, null);
         }
 
         /// <summary>A file part: the file name defaults to the field name + ".dat", the type to application/octet-stream.</summary>

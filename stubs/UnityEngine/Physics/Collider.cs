@@ -6,9 +6,6 @@ namespace UnityEngine
 {
     public class PhysicMaterial : Object
     {
-        public float dynamicFriction { get; set; } = 0.6f;
-        public float staticFriction { get; set; } = 0.6f;
-        public float bounciness { get; set; }
     }
 
     public class Collider : Component
@@ -39,7 +36,6 @@ namespace UnityEngine
         }
 
         public bool isTrigger { get; set; }
-        public float contactOffset { get; set; } = 0.01f;
         public PhysicMaterial sharedMaterial { get; set; }
         public PhysicMaterial material { get => sharedMaterial; set => sharedMaterial = value; }
 
@@ -78,8 +74,6 @@ namespace UnityEngine
         public Vector3 ClosestPoint(Vector3 position) => ClosestPointCore(position);
 
         internal virtual Vector3 ClosestPointCore(Vector3 position) => bounds.ClosestPoint(position);
-
-        public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
 
         /// <summary>Largest absolute scale axis of the object (sphere and capsule radii grow with it).</summary>
         internal float MaxAbsScale()
@@ -232,15 +226,6 @@ namespace UnityEngine
         }
     }
 
-    public enum MeshColliderCookingOptions
-    {
-        None = 0,
-        CookForFasterSimulation = 2,
-        EnableMeshCleaning = 4,
-        WeldColocatedVertices = 8,
-        UseFastMidphase = 16,
-    }
-
     public class MeshCollider : Collider
     {
         private Mesh m_Mesh;
@@ -270,7 +255,6 @@ namespace UnityEngine
         }
 
         public bool convex { get; set; }
-        public MeshColliderCookingOptions cookingOptions { get; set; }
 
         internal override Bounds ComputeBounds()
         {

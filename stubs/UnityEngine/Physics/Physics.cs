@@ -34,7 +34,6 @@ namespace UnityEngine
         public Vector3 point { get => m_Point; set => m_Point = value; }
         public Vector3 normal { get => m_Normal; set => m_Normal = value; }
         public float distance { get => m_Distance; set => m_Distance = value; }
-        public Vector3 barycentricCoordinate { get => m_Barycentric; set => m_Barycentric = value; }
 
         /// <summary>The hit triangle of a mesh collider (index into triangles / 3); -1 for other shapes.</summary>
         public int triangleIndex => m_TriangleIndex;
@@ -52,11 +51,6 @@ namespace UnityEngine
                 return rb != null ? rb.transform : m_Collider.transform;
             }
         }
-
-        /// <summary>The UV at the hit point, from the hit triangle of a mesh collider (zero otherwise).</summary>
-        public Vector2 textureCoord => InterpolateUV(0);
-        public Vector2 textureCoord2 => InterpolateUV(1);
-        public Vector2 lightmapCoord => InterpolateUV(1);
 
         private Vector2 InterpolateUV(int channel)
         {
@@ -81,27 +75,7 @@ namespace UnityEngine
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
         public static bool queriesHitTriggers { get; set; } = true;
         public static bool queriesHitBackfaces { get; set; }
-        public static bool autoSimulation { get; set; } = true;
-        public static bool autoSyncTransforms { get; set; }
-        public static float defaultContactOffset { get; set; } = 0.01f;
-        public static float bounceThreshold { get; set; } = 2f;
-        public static int defaultSolverIterations { get; set; } = 6;
 
-        private static readonly HashSet<long> s_IgnoredLayerPairs = new HashSet<long>();
-
-        public static void Simulate(float step) { }
-        public static void SyncTransforms() { }
-
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-        {
-            long key = Math.Min(layer1, layer2) * 64L + Math.Max(layer1, layer2);
-            if (ignore) s_IgnoredLayerPairs.Add(key);
-            else s_IgnoredLayerPairs.Remove(key);
-        }
-
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => s_IgnoredLayerPairs.Contains(Math.Min(layer1, layer2) * 64L + Math.Max(layer1, layer2));
-
-        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true) { }
 
         // ------------------------------------------------------------ raycasts
 
@@ -210,17 +184,6 @@ namespace UnityEngine
             }
             return result.ToArray();
         }
-
-        public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            var all = OverlapSphere(position, radius, layerMask, queryTriggerInteraction);
-            int n = Math.Min(all.Length, results.Length);
-            Array.Copy(all, results, n);
-            return n;
-        }
-
-        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => OverlapSphere(position, radius, layerMask, queryTriggerInteraction).Length > 0;
 
         /// <summary>Colliders whose world bounds meet the (rotated) box.</summary>
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents) => OverlapBox(center, halfExtents, Quaternion.identity, AllLayers, QueryTriggerInteraction.UseGlobal);

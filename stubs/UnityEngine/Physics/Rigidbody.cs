@@ -34,32 +34,16 @@ namespace UnityEngine
         Extrapolate = 2,
     }
 
-    public enum CollisionDetectionMode
-    {
-        Discrete = 0,
-        Continuous = 1,
-        ContinuousDynamic = 2,
-        ContinuousSpeculative = 3,
-    }
-
     /// <summary>A physics body: its settings and velocities are kept; nothing integrates them.</summary>
     public class Rigidbody : Component
     {
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
-        public bool freezeRotation { get; set; }
-        public bool detectCollisions { get; set; } = true;
         public RigidbodyConstraints constraints { get; set; }
         public RigidbodyInterpolation interpolation { get; set; }
-        public CollisionDetectionMode collisionDetectionMode { get; set; }
         public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
-        public Vector3 centerOfMass { get; set; }
-        public float maxAngularVelocity { get; set; } = 7f;
-        public float sleepThreshold { get; set; } = 0.005f;
 
         public Vector3 position
         {
@@ -72,11 +56,6 @@ namespace UnityEngine
             get => transform.rotation;
             set => transform.rotation = value;
         }
-
-        public Vector3 worldCenterOfMass => transform.TransformPoint(centerOfMass);
-
-        public void MovePosition(Vector3 position) => transform.position = position;
-        public void MoveRotation(Quaternion rot) => transform.rotation = rot;
 
         /// <summary>Changes the kept velocity as the force mode says (no simulation runs it).</summary>
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
@@ -94,12 +73,8 @@ namespace UnityEngine
 
         public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
 
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { }
-
         private bool m_Sleeping;
-        public bool IsSleeping() => m_Sleeping;
         public void Sleep() => m_Sleeping = true;
-        public void WakeUp() => m_Sleeping = false;
     }
 
     [Flags]
@@ -147,12 +122,9 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
-        public float slopeLimit { get; set; } = 45f;
         public float stepOffset { get; set; } = 0.3f;
         public float skinWidth { get; set; } = 0.08f;
         public float minMoveDistance { get; set; } = 0.001f;
-        public bool detectCollisions { get; set; } = true;
-        public bool enableOverlapRecovery { get; set; } = true;
 
         public bool isGrounded { get; private set; }
         public CollisionFlags collisionFlags { get; private set; }
@@ -272,15 +244,6 @@ namespace UnityEngine
             foreach (var h in hits)
                 gameObject.SendMessage("OnControllerColliderHit", h, SendMessageOptions.DontRequireReceiver);
             return flags;
-        }
-
-        /// <summary>Moves at the given speed (per second) for this frame, with gravity; y of speed is ignored.</summary>
-        public bool SimpleMove(Vector3 speed)
-        {
-            float dt = Time.deltaTime;
-            Vector3 fall = isGrounded ? Vector3.zero : Physics.gravity * dt;
-            Move(new Vector3(speed.x, 0f, speed.z) * dt + fall);
-            return isGrounded;
         }
     }
 }

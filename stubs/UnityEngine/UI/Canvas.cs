@@ -21,23 +21,8 @@ namespace UnityEngine
         public Camera worldCamera;
         public int sortingOrder;
         public bool overrideSorting;
-        public bool pixelPerfect;
-        public float planeDistance = 100f;
         public float scaleFactor = 1f;
-        public float referencePixelsPerUnit = 100f;
         public int targetDisplay;
-        public string sortingLayerName = "Default";
-        public int sortingLayerID;
-
-        /// <summary>True when no Canvas sits above this one in the hierarchy.</summary>
-        public bool isRootCanvas
-        {
-            get
-            {
-                var p = transform.parent;
-                return p == null || p.GetComponentInParent<Canvas>() == null;
-            }
-        }
 
         /// <summary>The topmost Canvas above (or this one).</summary>
         public Canvas rootCanvas
@@ -64,11 +49,6 @@ namespace UnityEngine
                 var root = rootCanvas;
                 return root.renderMode == RenderMode.ScreenSpaceOverlay ? null : root.worldCamera;
             }
-        }
-
-        public static void ForceUpdateCanvases()
-        {
-            UI.Graphic.RebuildDirty();
         }
     }
 

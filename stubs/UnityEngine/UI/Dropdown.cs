@@ -48,7 +48,6 @@ namespace UnityEngine.UI
 
         public RectTransform template { get { return m_Template; } set { m_Template = value; } }
         public Text captionText { get { return m_CaptionText; } set { m_CaptionText = value; RefreshShownValue(); } }
-        public Image captionImage { get { return m_CaptionImage; } set { m_CaptionImage = value; RefreshShownValue(); } }
         public Text itemText { get { return m_ItemText; } set { m_ItemText = value; } }
         public Image itemImage { get { return m_ItemImage; } set { m_ItemImage = value; } }
 
@@ -123,9 +122,6 @@ namespace UnityEngine.UI
             m_Value = 0;
             RefreshShownValue();
         }
-
-        /// <summary>Stand-in only: true while the (unbuilt) option list is open.</summary>
-        public bool isShown => m_Shown;
 
         public void Show()
         {

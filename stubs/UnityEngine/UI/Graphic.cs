@@ -60,15 +60,7 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual Material materialForRendering => material;
-
         public virtual Texture mainTexture => s_WhiteTexture;
-
-        /// <summary>Stand-in only: the mesh OnPopulateMesh built at the last rebuild (null before the first).</summary>
-        public VertexHelper populatedMesh => m_LastMesh;
-
-        /// <summary>Stand-in only: true while a vertex rebuild is pending.</summary>
-        public bool verticesDirty => m_VertsDirty;
 
         protected override void OnEnable()
         {
@@ -134,13 +126,6 @@ namespace UnityEngine.UI
             var vh = new VertexHelper();
             OnPopulateMesh(vh);
             m_LastMesh = vh;
-        }
-
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
-        {
-            Color c = targetColor;
-            if (!useAlpha) c.a = color.a;
-            color = c;
         }
 
         public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
@@ -270,15 +255,5 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic
     {
-        [SerializeField] private bool m_Maskable = true;
-
-        public bool maskable
-        {
-            get { return m_Maskable; }
-            set { m_Maskable = value; }
-        }
-
-        public virtual void RecalculateMasking() { }
-        public virtual void RecalculateClipping() { }
     }
 }

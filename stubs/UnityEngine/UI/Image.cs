@@ -10,11 +10,6 @@ namespace UnityEngine.UI
         private Sprite m_OverrideSprite;
         [SerializeField] private Type m_Type = Type.Simple;
         [SerializeField] private float m_FillAmount = 1f;
-        [SerializeField] private FillMethod m_FillMethod = FillMethod.Radial360;
-        [SerializeField] private int m_FillOrigin;
-        [SerializeField] private bool m_FillClockwise = true;
-        [SerializeField] private bool m_FillCenter = true;
-        [SerializeField] private bool m_PreserveAspect;
 
         public Sprite sprite
         {
@@ -55,36 +50,6 @@ namespace UnityEngine.UI
                 m_FillAmount = v;
                 SetVerticesDirty();
             }
-        }
-
-        public FillMethod fillMethod
-        {
-            get { return m_FillMethod; }
-            set { if (m_FillMethod != value) { m_FillMethod = value; SetVerticesDirty(); } }
-        }
-
-        public int fillOrigin
-        {
-            get { return m_FillOrigin; }
-            set { if (m_FillOrigin != value) { m_FillOrigin = value; SetVerticesDirty(); } }
-        }
-
-        public bool fillClockwise
-        {
-            get { return m_FillClockwise; }
-            set { if (m_FillClockwise != value) { m_FillClockwise = value; SetVerticesDirty(); } }
-        }
-
-        public bool fillCenter
-        {
-            get { return m_FillCenter; }
-            set { if (m_FillCenter != value) { m_FillCenter = value; SetVerticesDirty(); } }
-        }
-
-        public bool preserveAspect
-        {
-            get { return m_PreserveAspect; }
-            set { if (m_PreserveAspect != value) { m_PreserveAspect = value; SetVerticesDirty(); } }
         }
 
         public override Texture mainTexture

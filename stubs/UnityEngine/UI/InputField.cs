@@ -29,7 +29,6 @@ namespace UnityEngine.UI
         [SerializeField] private ContentType m_ContentType = ContentType.Standard;
         [SerializeField] private LineType m_LineType = LineType.SingleLine;
         [SerializeField] private int m_CharacterLimit;
-        [SerializeField] private bool m_ReadOnly;
         [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
         [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [SerializeField] protected string m_Text = string.Empty;
@@ -69,8 +68,6 @@ namespace UnityEngine.UI
             set { m_LineType = value; }
         }
 
-        public bool multiLine => m_LineType != LineType.SingleLine;
-
         /// <summary>Maximum number of characters (0 = no limit); setting it cuts the text.</summary>
         public int characterLimit
         {
@@ -80,12 +77,6 @@ namespace UnityEngine.UI
                 m_CharacterLimit = Math.Max(0, value);
                 SetText(m_Text, true);
             }
-        }
-
-        public bool readOnly
-        {
-            get { return m_ReadOnly; }
-            set { m_ReadOnly = value; }
         }
 
         public SubmitEvent onEndEdit
@@ -101,17 +92,11 @@ namespace UnityEngine.UI
         }
 
         public bool isFocused => m_Focused;
-        public bool wasCanceled => m_WasCanceled;
 
         public string text
         {
             get { return m_Text; }
             set { SetText(value, true); }
-        }
-
-        public void SetTextWithoutNotify(string value)
-        {
-            SetText(value, false);
         }
 
         private void SetText(string value, bool sendCallback)

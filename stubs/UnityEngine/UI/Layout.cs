@@ -35,15 +35,9 @@ namespace UnityEngine.UI
         [SerializeField] protected bool m_ChildControlHeight = true;
 
         public float spacing { get { return m_Spacing; } set { m_Spacing = value; SetDirty(); } }
-        public bool childForceExpandWidth { get { return m_ChildForceExpandWidth; } set { m_ChildForceExpandWidth = value; SetDirty(); } }
-        public bool childForceExpandHeight { get { return m_ChildForceExpandHeight; } set { m_ChildForceExpandHeight = value; SetDirty(); } }
-        public bool childControlWidth { get { return m_ChildControlWidth; } set { m_ChildControlWidth = value; SetDirty(); } }
-        public bool childControlHeight { get { return m_ChildControlHeight; } set { m_ChildControlHeight = value; SetDirty(); } }
     }
 
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 
     public class GridLayoutGroup : LayoutGroup
     {
@@ -58,8 +52,6 @@ namespace UnityEngine.UI
         [SerializeField] protected Constraint m_Constraint = Constraint.Flexible;
         [SerializeField] protected int m_ConstraintCount = 2;
 
-        public Corner startCorner { get { return m_StartCorner; } set { m_StartCorner = value; SetDirty(); } }
-        public Axis startAxis { get { return m_StartAxis; } set { m_StartAxis = value; SetDirty(); } }
         public Vector2 cellSize { get { return m_CellSize; } set { m_CellSize = value; SetDirty(); } }
         public Vector2 spacing { get { return m_Spacing; } set { m_Spacing = value; SetDirty(); } }
         public Constraint constraint { get { return m_Constraint; } set { m_Constraint = value; SetDirty(); } }
@@ -76,22 +68,12 @@ namespace UnityEngine.UI
     public class LayoutElement : UIBehaviour
     {
         [SerializeField] private bool m_IgnoreLayout;
-        [SerializeField] private float m_MinWidth = -1f;
-        [SerializeField] private float m_MinHeight = -1f;
         [SerializeField] private float m_PreferredWidth = -1f;
         [SerializeField] private float m_PreferredHeight = -1f;
-        [SerializeField] private float m_FlexibleWidth = -1f;
-        [SerializeField] private float m_FlexibleHeight = -1f;
-        [SerializeField] private int m_LayoutPriority = 1;
 
         public virtual bool ignoreLayout { get { return m_IgnoreLayout; } set { m_IgnoreLayout = value; } }
-        public virtual float minWidth { get { return m_MinWidth; } set { m_MinWidth = value; } }
-        public virtual float minHeight { get { return m_MinHeight; } set { m_MinHeight = value; } }
         public virtual float preferredWidth { get { return m_PreferredWidth; } set { m_PreferredWidth = value; } }
         public virtual float preferredHeight { get { return m_PreferredHeight; } set { m_PreferredHeight = value; } }
-        public virtual float flexibleWidth { get { return m_FlexibleWidth; } set { m_FlexibleWidth = value; } }
-        public virtual float flexibleHeight { get { return m_FlexibleHeight; } set { m_FlexibleHeight = value; } }
-        public virtual int layoutPriority { get { return m_LayoutPriority; } set { m_LayoutPriority = value; } }
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -101,8 +83,5 @@ namespace UnityEngine.UI
 
         [SerializeField] protected FitMode m_HorizontalFit = FitMode.Unconstrained;
         [SerializeField] protected FitMode m_VerticalFit = FitMode.Unconstrained;
-
-        public FitMode horizontalFit { get { return m_HorizontalFit; } set { m_HorizontalFit = value; } }
-        public FitMode verticalFit { get { return m_VerticalFit; } set { m_VerticalFit = value; } }
     }
 }

@@ -63,10 +63,5 @@ namespace UnityEngine
         {
             return rectTransform.rect;
         }
-
-        public static Vector2 PixelAdjustPoint(Vector2 point, Transform elementTransform, Canvas canvas)
-        {
-            return point;
-        }
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine.UI
     public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler, IDragHandler, IScrollHandler
     {
         public enum MovementType { Unrestricted = 0, Elastic = 1, Clamped = 2 }
-        public enum ScrollbarVisibility { Permanent = 0, AutoHide = 1, AutoHideAndExpandViewport = 2 }
 
         [Serializable]
         public class ScrollRectEvent : UnityEvent<Vector2> { }
@@ -20,9 +19,7 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_Horizontal = true;
         [SerializeField] private bool m_Vertical = true;
         [SerializeField] private MovementType m_MovementType = MovementType.Elastic;
-        [SerializeField] private float m_Elasticity = 0.1f;
         [SerializeField] private bool m_Inertia = true;
-        [SerializeField] private float m_DecelerationRate = 0.135f;
         [SerializeField] private float m_ScrollSensitivity = 1f;
         [SerializeField] private Scrollbar m_HorizontalScrollbar;
         [SerializeField] private Scrollbar m_VerticalScrollbar;
@@ -37,13 +34,8 @@ namespace UnityEngine.UI
         public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
         public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
         public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
-        public MovementType movementType { get { return m_MovementType; } set { m_MovementType = value; } }
-        public float elasticity { get { return m_Elasticity; } set { m_Elasticity = value; } }
         public bool inertia { get { return m_Inertia; } set { m_Inertia = value; } }
-        public float decelerationRate { get { return m_DecelerationRate; } set { m_DecelerationRate = value; } }
         public float scrollSensitivity { get { return m_ScrollSensitivity; } set { m_ScrollSensitivity = value; } }
-        public Scrollbar horizontalScrollbar { get { return m_HorizontalScrollbar; } set { m_HorizontalScrollbar = value; } }
-        public Scrollbar verticalScrollbar { get { return m_VerticalScrollbar; } set { m_VerticalScrollbar = value; } }
         public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
         /// <summary>Speed of the content in pixels per second during the last drag step (zero when not dragging).</summary>
@@ -162,11 +154,6 @@ namespace UnityEngine.UI
             return 0f;
         }
 
-        public virtual void StopMovement()
-        {
-            m_Velocity = Vector2.zero;
-        }
-
         public virtual void OnInitializePotentialDrag(PointerEventData eventData)
         {
             if (eventData.button != PointerEventData.InputButton.Left) return;
@@ -207,7 +194,5 @@ namespace UnityEngine.UI
             if (m_Horizontal && !m_Vertical && Mathf.Abs(delta.y) > Mathf.Abs(delta.x)) delta.x = delta.y;
             MoveContent(m_Content.anchoredPosition + delta * m_ScrollSensitivity);
         }
-
-        public virtual bool IsActiveAndDragging() => IsActive() && m_Dragging;
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine.UI
         [Serializable]
         public class SliderEvent : UnityEvent<float> { }
 
-        [SerializeField] private RectTransform m_FillRect;
         [SerializeField] private RectTransform m_HandleRect;
         [SerializeField] private Direction m_Direction = Direction.LeftToRight;
         [SerializeField] private float m_MinValue;
@@ -23,7 +22,6 @@ namespace UnityEngine.UI
         [SerializeField] protected float m_Value;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public RectTransform fillRect { get { return m_FillRect; } set { m_FillRect = value; } }
         public RectTransform handleRect { get { return m_HandleRect; } set { m_HandleRect = value; } }
         public Direction direction { get { return m_Direction; } set { m_Direction = value; } }
 

@@ -45,18 +45,6 @@ namespace UnityEngine.UI
             set { if (m_FontSize != value) { m_FontSize = value; SetVerticesDirty(); SetLayoutDirty(); } }
         }
 
-        public float lineSpacing
-        {
-            get { return m_LineSpacing; }
-            set { if (m_LineSpacing != value) { m_LineSpacing = value; SetVerticesDirty(); SetLayoutDirty(); } }
-        }
-
-        public bool supportRichText
-        {
-            get { return m_RichText; }
-            set { if (m_RichText != value) { m_RichText = value; SetVerticesDirty(); SetLayoutDirty(); } }
-        }
-
         public override Texture mainTexture => s_WhiteTexture;
 
         private string[] VisibleLines()
@@ -100,8 +88,5 @@ namespace UnityEngine.UI
                 return lines * m_FontSize * 1.15f * m_LineSpacing;
             }
         }
-
-        public virtual float minWidth => 0f;
-        public virtual float minHeight => 0f;
     }
 }

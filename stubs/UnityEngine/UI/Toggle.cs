@@ -10,12 +10,8 @@ namespace UnityEngine.UI
 {
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
     {
-        public enum ToggleTransition { None = 0, Fade = 1 }
-
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
-
-        public ToggleTransition toggleTransition = ToggleTransition.Fade;
 
         /// <summary>Shown while the toggle is on (its alpha follows isOn).</summary>
         public Graphic graphic;
@@ -167,11 +163,6 @@ namespace UnityEngine.UI
         internal bool AnyOtherToggleOn(Toggle toggle)
         {
             return m_Toggles.Any(t => t != toggle && t.isOn);
-        }
-
-        public IEnumerable<Toggle> ActiveToggles()
-        {
-            return m_Toggles.Where(t => t.isOn);
         }
 
         public void SetAllTogglesOff(bool sendCallback = true)

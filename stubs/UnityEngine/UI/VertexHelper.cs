@@ -12,7 +12,6 @@ namespace UnityEngine.UI
         public VertexHelper() { }
 
         public int currentVertCount => m_Verts.Count;
-        public int currentIndexCount => m_Indices.Count;
 
         /// <summary>Stand-in only: the vertices and triangle indices collected so far.</summary>
         public IReadOnlyList<UIVertex> vertices => m_Verts;
@@ -22,16 +21,6 @@ namespace UnityEngine.UI
         {
             m_Verts.Clear();
             m_Indices.Clear();
-        }
-
-        public void PopulateUIVertex(ref UIVertex vertex, int i)
-        {
-            vertex = m_Verts[i];
-        }
-
-        public void SetUIVertex(UIVertex vertex, int i)
-        {
-            m_Verts[i] = vertex;
         }
 
         public void AddVert(Vector3 position, Color32 color, Vector2 uv0)
@@ -63,25 +52,6 @@ namespace UnityEngine.UI
                 AddVert(verts[i]);
             AddTriangle(start, start + 1, start + 2);
             AddTriangle(start + 2, start + 3, start);
-        }
-
-        /// <summary>Adds a triangle list: every three vertices form one triangle.</summary>
-        public void AddUIVertexTriangleStream(List<UIVertex> verts)
-        {
-            if (verts == null) return;
-            int start = currentVertCount;
-            m_Verts.AddRange(verts);
-            for (int i = 0; i + 2 < verts.Count; i += 3)
-                AddTriangle(start + i, start + i + 1, start + i + 2);
-        }
-
-        /// <summary>Expands the indexed triangles into a flat triangle list.</summary>
-        public void GetUIVertexStream(List<UIVertex> stream)
-        {
-            if (stream == null) return;
-            stream.Clear();
-            foreach (int i in m_Indices)
-                stream.Add(m_Verts[i]);
         }
 
         public void Dispose()
