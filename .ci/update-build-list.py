@@ -15,11 +15,6 @@ def read():
     with open(PROJ, encoding="utf-8") as f:
         return f.read()
 
-def listed(text):
-    block = text[text.index(BEGIN):]
-    block = block[:block.index("</ItemGroup>")]
-    return re.findall(r'<Compile Remove="([^"]+)"', block)
-
 def write(text, removed):
     start = text.index(BEGIN) + len(BEGIN)
     end = text.index("</ItemGroup>", start)

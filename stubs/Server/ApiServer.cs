@@ -51,10 +51,8 @@ namespace LanvafenServer
     /// <summary>What a handler sees of a request.</summary>
     public class ApiRequest
     {
-        public string Endpoint;
         public string DeviceId;
         public Dictionary<string, FormValue> Form = new Dictionary<string, FormValue>(StringComparer.OrdinalIgnoreCase);
-        public byte[] Body;
         /// <summary>The signed-in account, when the request carried a valid sign.</summary>
         public Account Account;
 
@@ -190,7 +188,7 @@ namespace LanvafenServer
                 {
                     throw new ApiError(Codes.NotFound, "接口不存在: " + path);
                 }
-                var req = new ApiRequest { Endpoint = path, DeviceId = headers["deviceid"] ?? string.Empty, Body = body };
+                var req = new ApiRequest { DeviceId = headers["deviceid"] ?? string.Empty };
                 FormReader.Read(contentType, body, req.Form);
                 lock (store)
                 {

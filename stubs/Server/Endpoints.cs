@@ -27,6 +27,12 @@ namespace LanvafenServer
             return (text ?? string.Empty).Split(new[] { '_', ',' }, StringSplitOptions.RemoveEmptyEntries).Select(s => s.Trim()).ToArray();
         }
 
+        /// <summary>The ids of Ids as numbers; one that is not a number counts as 0.</summary>
+        static IEnumerable<int> IntIds(string text)
+        {
+            return Ids(text).Select(x => { int i; return int.TryParse(x, out i) ? i : 0; });
+        }
+
         /// <summary>"(1.0, 2.0, 3.0)" (Vector3.ToString) as {X, Y, Z}; anything else as zeros.</summary>
         static JObject Vector(string text)
         {
@@ -66,8 +72,7 @@ namespace LanvafenServer
             // An unchanged flag means the client's copy is current: nothing is sent again.
             server.Map("GetConfig", r => r.Str("flag") == store.ConfigFlag ? null : Seed.Config(store), true);
             server.Map("GetCategoryConfig", r => Seed.Categories(store), true);
-            // The client ships its own country list; a new server knows no hot cities.
-            server.Map("GetCountries", r => new JArray(), true);
+            // A new server knows no hot cities.
             server.Map("GetHotCities", r => new JArray(), true);
             server.Map("CheckForUpdates", r => { throw new ApiError("已是最新版本"); }, true);
             server.Map("GetContentConfig", r => { throw new ApiError("内容不存在"); }, true);
@@ -648,9 +653,7 @@ namespace LanvafenServer
                 return new JObject { ["Count"] = count, ["Items"] = new JArray(page) };
             });
             server.Map("GetCompanyDetail", r => Company(store, r.Str("guid")));
-            server.Map("GetCompanyHome", r => Company(store, r.Str("guid")));
             server.Map("ModifyCompanyDetail", r => { Company(store, r.Str("guid")); return Done(); });
-            server.Map("ModifyCompanyHome", r => { throw new ApiError("当前空间不是企业空间"); });
 
             // A new server has no point tasks; the ledger holds only the balance.
             server.Map("GetScoreTasks", r => { var me = r.Me; return new JArray(); });
@@ -718,6 +721,22 @@ namespace LanvafenServer
             return new JObject { ["Count"] = count, ["Items"] = new JArray(page.Select(t => AssetItem(t.Item1, t.Item2))) };
         }
 
+        /// <summary>
+        /// The user's own assets, filtered by the request's category, librarytype and tag (0: any) and
+        /// by keyword in a style name.
+        /// </summary>
+        static IEnumerable<Asset> OwnAssets(Store store, ApiRequest r)
+        {
+            var me = r.Me;
+            int category = r.Int("category"), library = r.Int("librarytype"), tag = r.Int("tag");
+            string keyword = r.Str("keyword").Trim();
+            return store.Assets.Where(a => a.Owner == me.OpenId
+                && (category <= 0 || (int?)a.Fields["category"] == category)
+                && (library <= 0 || (int?)a.Fields["library"] == library)
+                && (tag <= 0 || Ids((string)a.Fields["tags"]).Contains(tag.ToString(CultureInfo.InvariantCulture)))
+                && (keyword.Length == 0 || a.Styles.Any(s => ((string)s.Fields["name"] ?? string.Empty).Contains(keyword))));
+        }
+
         static Asset OwnAsset(Store store, ApiRequest r, string guid)
         {
             var a = store.Assets.Find(x => x.Guid == guid && x.Owner == r.Me.OpenId);
@@ -734,7 +753,7 @@ namespace LanvafenServer
 
         static JObject StyleDetail(Store store, Asset a, AssetStyle s)
         {
-            Func<string, JArray> ints = text => new JArray(Ids(text).Select(x => { int i; return int.TryParse(x, out i) ? i : 0; }));
+            Func<string, JArray> ints = text => new JArray(IntIds(text));
             return new JObject
             {
                 ["Id"] = s.Guid, ["Name"] = s.Fields["name"], ["AssetId"] = a.Guid,
@@ -764,7 +783,6 @@ namespace LanvafenServer
         static void Assets(ApiServer server, Store store)
         {
             server.Map("GetAssetItems", r => { var me = r.Me; return AssetItems(store.Assets.Where(a => Visible(a, me)), r); });
-            server.Map("GetAssetItemsByGUID", r => { var me = r.Me; return AssetItems(store.Assets.Where(a => Visible(a, me)), r); });
 
             server.Map("GetAssetStyles", r =>
             {
@@ -793,22 +811,6 @@ namespace LanvafenServer
                 return list;
             });
 
-            Func<ApiRequest, object> config = r =>
-            {
-                var me = r.Me;
-                AssetStyle s;
-                var a = store.FindAssetByStyle(r.Str("guid"), out s);
-                if (a == null || !Visible(a, me) || string.IsNullOrEmpty(s.Config)) throw new ApiError("配置不存在");
-                return StoredConfig(s.Config);
-            };
-            server.Map("GetAssetConfig", config);
-            server.Map("GetStyleConfig", config);
-            server.Map("GetMaterialConfig", config);
-            foreach (var name in new[] { "GetGroupConfig", "GetPavingConfig", "GetPolygonConfig" })
-            {
-                server.Map(name, r => { var me = r.Me; throw new ApiError("配置不存在"); });
-            }
-
             // Files are known by the MD5 of their content, which is also their guid and bundle path.
             server.Map("GetAssetFile", r =>
             {
@@ -825,13 +827,6 @@ namespace LanvafenServer
                 string link = store.SaveFile(file, null, "asset");
                 return new JObject { ["Guid"] = link.Substring(link.LastIndexOf('/') + 1) };
             });
-            // A PUT of the raw file; the client sends it without sign headers.
-            server.Map("UploadLargeAssetFile", r =>
-            {
-                if (r.Body == null || r.Body.Length == 0) throw new ApiError("文件为空");
-                string link = store.SaveFile(r.Body, null, "asset");
-                return new JObject { ["Guid"] = link.Substring(link.LastIndexOf('/') + 1) };
-            }, true);
 
             server.Map("AddAsset", r =>
             {
@@ -910,15 +905,8 @@ namespace LanvafenServer
 
             server.Map("GetPersonalAssets", r =>
             {
-                var me = r.Me;
-                int category = r.Int("category"), tag = r.Int("tag"), range = r.Int("accessrange", -1), library = r.Int("librarytype");
-                string keyword = r.Str("keyword").Trim();
-                var found = store.Assets.Where(a => a.Owner == me.OpenId
-                    && (category <= 0 || (int?)a.Fields["category"] == category)
-                    && (library <= 0 || (int?)a.Fields["library"] == library)
-                    && (range < 0 || (int?)a.Fields["accesslevel"] == range)
-                    && (tag <= 0 || Ids((string)a.Fields["tags"]).Contains(tag.ToString(CultureInfo.InvariantCulture)))
-                    && (keyword.Length == 0 || a.Styles.Any(s => ((string)s.Fields["name"] ?? string.Empty).Contains(keyword))));
+                int range = r.Int("accessrange", -1);
+                var found = OwnAssets(store, r).Where(a => range < 0 || (int?)a.Fields["accesslevel"] == range);
                 int count;
                 var page = Page(found, r.Int("curpage", 1), r.Int("pagesize"), out count);
                 return new JObject
@@ -928,7 +916,7 @@ namespace LanvafenServer
                     {
                         ["Id"] = a.Guid, ["Name"] = a.Styles.Count > 0 ? a.Styles[0].Fields["name"] : JValue.CreateString(string.Empty),
                         ["Status"] = 3, ["Tips"] = string.Empty,
-                        ["TagIds"] = new JArray(Ids((string)a.Fields["tags"]).Select(x => { int i; return int.TryParse(x, out i) ? i : 0; })),
+                        ["TagIds"] = new JArray(IntIds((string)a.Fields["tags"])),
                         ["Styles"] = new JArray(a.Styles.Select(s => new JObject { ["Id"] = s.Guid, ["Name"] = s.Fields["name"], ["Thumb"] = s.Fields["thumb"], ["GoodsId"] = s.Fields["goodsguid"] }))
                     }))
                 };
@@ -942,7 +930,7 @@ namespace LanvafenServer
                     ["Id"] = a.Guid, ["AttachLayerId"] = a.Fields["attachlayer"], ["Category"] = a.Fields["category"], ["Size"] = a.Fields["size"],
                     ["Angle"] = a.Fields["angle"], ["Tags"] = a.Fields["tags"], ["AccessLevel"] = a.Fields["accesslevel"], ["AuthType"] = a.Fields["accesslevel"],
                     ["AllowCopying"] = a.Fields["allowcopy"],
-                    ["Attributes"] = new JArray(Ids((string)a.Fields["attributes"]).Select(x => { int i; return int.TryParse(x, out i) ? i : 0; })),
+                    ["Attributes"] = new JArray(IntIds((string)a.Fields["attributes"])),
                     ["File"] = BundleInfo(store, (string)a.Fields["fileguid"]),
                     ["Styles"] = new JArray(a.Styles.Select(s => new JObject
                     {
@@ -1003,14 +991,7 @@ namespace LanvafenServer
             // The user's own goods: their uploaded assets, numbered.
             server.Map("GetGoodsItems", r =>
             {
-                var me = r.Me;
-                int category = r.Int("category"), library = r.Int("librarytype"), tag = r.Int("tag");
-                string keyword = r.Str("keyword").Trim();
-                var found = store.Assets.Where(a => a.Owner == me.OpenId
-                    && (category <= 0 || (int?)a.Fields["category"] == category)
-                    && (library <= 0 || (int?)a.Fields["library"] == library)
-                    && (tag <= 0 || Ids((string)a.Fields["tags"]).Contains(tag.ToString(CultureInfo.InvariantCulture)))
-                    && (keyword.Length == 0 || a.Styles.Any(s => ((string)s.Fields["name"] ?? string.Empty).Contains(keyword))));
+                var found = OwnAssets(store, r);
                 int count;
                 var page = Page(found, r.Int("page", 1), r.Int("pagesize"), out count);
                 return new JObject
@@ -1097,31 +1078,6 @@ namespace LanvafenServer
                 if (style.Length > 0) Bind(store, me, d, style);
                 return new JObject { ["Guid"] = d["Guid"] };
             });
-            server.Map("DeleteGoodsDetails", r =>
-            {
-                var d = OwnGoods(store, r, r.Str("guid"));
-                store.GoodsDetails.Remove(d);
-                return Done();
-            });
-            server.Map("BindingGoods", r => { Bind(store, r.Me, OwnGoods(store, r, r.Str("goodsguid")), r.Str("assetstyleguid")); return Done(); });
-            server.Map("UnbindingGoods", r =>
-            {
-                var me = r.Me;
-                AssetStyle s;
-                var a = store.FindAssetByStyle(r.Str("assetstyleguid"), out s);
-                if (a == null || a.Owner != me.OpenId) throw new ApiError("素材不存在");
-                s.Fields["goodsguid"] = string.Empty;
-                foreach (var d in store.GoodsDetails.Where(g => (string)g["AssetStyleGuid"] == s.Guid)) d["AssetStyleGuid"] = string.Empty;
-                return Done();
-            });
-        }
-
-        static JObject OwnGoods(Store store, ApiRequest r, string guid)
-        {
-            var me = r.Me;
-            var d = store.GoodsDetails.Find(g => (string)g["Guid"] == guid && (string)g["Owner"] == me.OpenId);
-            if (d == null) throw new ApiError("商品信息不存在");
-            return d;
         }
 
         static void Bind(Store store, Account me, JObject goods, string styleGuid)

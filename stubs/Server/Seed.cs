@@ -34,8 +34,6 @@ namespace LanvafenServer
             };
         }
 
-        static int id;
-
         static JArray Options(int first, params (string alias, string name)[] items)
         {
             var list = new JArray();
@@ -47,16 +45,6 @@ namespace LanvafenServer
             return list;
         }
 
-        static JObject Attribute(string alias, string name, params (string alias, string name)[] options)
-        {
-            var list = new JArray();
-            foreach (var o in options)
-            {
-                list.Add(new JObject { ["Id"] = ++id, ["Name"] = o.name, ["Alias"] = o.alias });
-            }
-            return new JObject { ["Id"] = ++id, ["Name"] = name, ["Alias"] = alias, ["Options"] = list };
-        }
-
         /// <summary>
         /// The category list (HouseBox CategoryConfig): the attributes the client looks up by alias
         /// (TopSort, MajorSort, SpaceSort, DecorStyle, AssetStyle, AssetColor, ColorsSeries, RoomType,
@@ -65,7 +53,17 @@ namespace LanvafenServer
         /// </summary>
         public static JObject Categories(Store store)
         {
-            id = 0;
+            // Attributes and their options share one numbering, from 1 on each call.
+            int id = 0;
+            JObject Attribute(string alias, string name, params (string alias, string name)[] options)
+            {
+                var list = new JArray();
+                foreach (var o in options)
+                {
+                    list.Add(new JObject { ["Id"] = ++id, ["Name"] = o.name, ["Alias"] = o.alias });
+                }
+                return new JObject { ["Id"] = ++id, ["Name"] = name, ["Alias"] = alias, ["Options"] = list };
+            }
             var attributes = new List<JObject>
             {
                 Attribute("TopSort", "素材库", ("Goods", "商品库"), ("Material", "材质库"), ("Paving", "铺贴库"), ("Shape", "造型库"), ("General", "通用库"), ("PlanAsset", "方案素材")),

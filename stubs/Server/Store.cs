@@ -51,7 +51,7 @@ namespace LanvafenServer
         public DateTime Created;
         public float TotalStorage = 1f;
 
-        public object ToDto(Store store = null)
+        public object ToDto()
         {
             return new
             {
@@ -384,12 +384,8 @@ namespace LanvafenServer
                 ?? (layoutName.Length == 0 ? null : Layouts.Find(l => (string)l["Name"] == layoutName && (int)l["EstateId"] == (int)estate["Id"]));
             if (layout == null && layoutName.Length > 0)
             {
-                layout = new JObject
-                {
-                    ["Id"] = NextId(), ["EstateId"] = estate["Id"], ["Name"] = layoutName,
-                    ["Area"] = (float?)info["InnerArea"] ?? 0f, ["Layout"] = (string)info["HouseLayout"] ?? string.Empty,
-                    ["Thumb"] = (string)info["Thumb"] ?? string.Empty, ["PlanId"] = plan.Id
-                };
+                // Area, Layout and Thumb are filled just below, from the plan that made it known.
+                layout = new JObject { ["Id"] = NextId(), ["EstateId"] = estate["Id"], ["Name"] = layoutName, ["PlanId"] = plan.Id };
                 Layouts.Add(layout);
             }
             if (layout != null)
