@@ -228,7 +228,6 @@ public class Command : ICommand, IUndoRedoCommand
     public virtual bool IsContinuedBy(Command next)
     {
         return next != null && next.GetType() == GetType() && behaviour == next.behaviour
-            && behaviour != ObjBehaviour.Copy && behaviour != ObjBehaviour.Remove
             && !string.IsNullOrEmpty(itemid) && itemid == next.itemid
             && undoparam != null && Equals(undoparam, next.undoparam);
     }

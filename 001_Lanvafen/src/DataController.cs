@@ -107,17 +107,14 @@ public class DataController : Singleton<DataController>
         {
             Ensure(root, part);
         }
-        if (!Singleton<OperationHandler>.Instance.HandleDic.ContainsKey(planId))
-        {
-            Singleton<OperationHandler>.Instance.HandleDic.Add(planId, new Dictionary<string, List<OperationHandler.Param>>());
-        }
-        AddTable(Singleton<VertexManager>.Instance.vertexs, planId);
-        AddTable(Singleton<WallManager>.Instance.walls, planId);
-        AddTable(Singleton<WallManager>.Instance.wallSurfaces, planId);
-        AddTable(Singleton<RoomManager>.Instance.rooms, planId);
-        AddTable(Singleton<DoorwayManager>.Instance.doorways, planId);
-        AddTable(Singleton<StructuralPartManager>.Instance.parts, planId);
-        AddTable(Singleton<PavingAreaManager>.Instance.areas, planId);
+        HousePlanHelper.PlanTable(Singleton<OperationHandler>.Instance.HandleDic, planId);
+        HousePlanHelper.PlanTable(Singleton<VertexManager>.Instance.vertexs, planId);
+        HousePlanHelper.PlanTable(Singleton<WallManager>.Instance.walls, planId);
+        HousePlanHelper.PlanTable(Singleton<WallManager>.Instance.wallSurfaces, planId);
+        HousePlanHelper.PlanTable(Singleton<RoomManager>.Instance.rooms, planId);
+        HousePlanHelper.PlanTable(Singleton<DoorwayManager>.Instance.doorways, planId);
+        HousePlanHelper.PlanTable(Singleton<StructuralPartManager>.Instance.parts, planId);
+        HousePlanHelper.PlanTable(Singleton<PavingAreaManager>.Instance.areas, planId);
     }
 
     /// <summary>
@@ -501,14 +498,12 @@ public class DataController : Singleton<DataController>
     /// </summary>
     public void EdgeMoveChangeDoorway()
     {
-        var ids = new HashSet<string>();
-        foreach (var v in moving) ids.Add(v.Id);
         Dictionary<string, DoorwayController> doorways;
         if (!Singleton<DoorwayManager>.Instance.doorways.TryGetValue(HousePlanHelper.PlanInfo.Id, out doorways)) return;
         foreach (var doorway in HousePlanHelper.Plan.Doorways)
         {
             var wall = HousePlanHelper.Plan.Walls.Find(w => w.Id == doorway.WallId);
-            if (wall == null || !(ids.Contains(wall.StartId) || ids.Contains(wall.EndId))) continue;
+            if (wall == null || !MovesWall(wall)) continue;
             DoorwayController controller;
             if (doorways.TryGetValue(doorway.Id, out controller))
             {
@@ -531,18 +526,16 @@ public class DataController : Singleton<DataController>
                 return true;
             }
         }
-        var ids = new HashSet<string>();
-        foreach (var v in moving) ids.Add(v.Id);
         for (int i = 0; i < walls.Count; i++)
         {
-            if (!(ids.Contains(walls[i].StartId) || ids.Contains(walls[i].EndId))) continue;
+            if (!MovesWall(walls[i])) continue;
             for (int j = 0; j < walls.Count; j++)
             {
                 if (i == j) continue;
                 var a = walls[i];
                 var b = walls[j];
                 if (a.StartId == b.StartId || a.StartId == b.EndId || a.EndId == b.StartId || a.EndId == b.EndId) continue;
-                if (SegmentsCross(HousePlanHelper.Plan.GetVertexData(a.StartId), HousePlanHelper.Plan.GetVertexData(a.EndId),
+                if (MyMathf.LineSegmentIsCross(HousePlanHelper.Plan.GetVertexData(a.StartId), HousePlanHelper.Plan.GetVertexData(a.EndId),
                     HousePlanHelper.Plan.GetVertexData(b.StartId), HousePlanHelper.Plan.GetVertexData(b.EndId)))
                 {
                     return true;
@@ -583,11 +576,9 @@ public class DataController : Singleton<DataController>
     public List<MyVector2<Vector2>> AfterMove()
     {
         var result = new List<MyVector2<Vector2>>();
-        var ids = new HashSet<string>();
-        foreach (var v in moving) ids.Add(v.Id);
         foreach (var wall in HousePlanHelper.Plan.Walls)
         {
-            if (ids.Contains(wall.StartId) || ids.Contains(wall.EndId))
+            if (MovesWall(wall))
             {
                 result.Add(new MyVector2<Vector2>(HousePlanHelper.Plan.GetVertexData(wall.StartId), HousePlanHelper.Plan.GetVertexData(wall.EndId)));
             }
@@ -621,7 +612,10 @@ public class DataController : Singleton<DataController>
         return root == null ? null : root.Find(path);
     }
 
-    private static Transform Ensure(Transform root, string path)
+    /// <summary>
+    /// The node at path ("a/b/c") under root, made (with the nodes on the way) when missing.
+    /// </summary>
+    public static Transform Ensure(Transform root, string path)
     {
         Transform current = root;
         foreach (string name in path.Split('/'))
@@ -637,14 +631,6 @@ public class DataController : Singleton<DataController>
         return current;
     }
 
-    private static void AddTable<T>(Dictionary<string, Dictionary<string, T>> tables, string planId)
-    {
-        if (tables != null && !tables.ContainsKey(planId))
-        {
-            tables.Add(planId, new Dictionary<string, T>());
-        }
-    }
-
     private static ISelect Find<T>(Dictionary<string, Dictionary<string, T>> tables, string planId, string name) where T : ISelect
     {
         Dictionary<string, T> table;
@@ -654,6 +640,14 @@ public class DataController : Singleton<DataController>
             return value;
         }
         return null;
+    }
+
+    /// <summary>
+    /// True when one end of the wall is among the vertices being moved.
+    /// </summary>
+    private bool MovesWall(Wall wall)
+    {
+        return moveStart.ContainsKey(wall.StartId) || moveStart.ContainsKey(wall.EndId);
     }
 
     private void Remember(List<Vertex> vertexs)
@@ -681,11 +675,9 @@ public class DataController : Singleton<DataController>
 
     private void RefreshMoved()
     {
-        var ids = new HashSet<string>();
-        foreach (var v in moving) ids.Add(v.Id);
         foreach (var wall in HousePlanHelper.Plan.Walls)
         {
-            if (!(ids.Contains(wall.StartId) || ids.Contains(wall.EndId))) continue;
+            if (!MovesWall(wall)) continue;
             WallController controller;
             if (Singleton<WallManager>.Instance.walls[HousePlanHelper.PlanInfo.Id].TryGetValue(wall.Id, out controller))
             {
@@ -754,20 +746,6 @@ public class DataController : Singleton<DataController>
             }
             Singleton<DataController>.Instance.UpdateData();
         }
-    }
-
-    private static bool SegmentsCross(Vector2 a, Vector2 b, Vector2 c, Vector2 d)
-    {
-        float d1 = Cross(c, d, a);
-        float d2 = Cross(c, d, b);
-        float d3 = Cross(a, b, c);
-        float d4 = Cross(a, b, d);
-        return ((d1 > 1e-6f && d2 < -1e-6f) || (d1 < -1e-6f && d2 > 1e-6f)) && ((d3 > 1e-6f && d4 < -1e-6f) || (d3 < -1e-6f && d4 > 1e-6f));
-    }
-
-    private static float Cross(Vector2 o, Vector2 a, Vector2 b)
-    {
-        return (a.x - o.x) * (b.y - o.y) - (a.y - o.y) * (b.x - o.x);
     }
 
     #endregion

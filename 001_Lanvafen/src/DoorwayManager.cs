@@ -89,7 +89,7 @@ public class DoorwayManager : Singleton<DoorwayManager>
     /// </summary>
     public void InstantiateDoorway(Doorway doorway)
     {
-        var table = Table();
+        var table = HousePlanHelper.PlanTable(doorways);
         if (table.ContainsKey(doorway.Id))
         {
             table[doorway.Id].UpdateView();
@@ -106,10 +106,9 @@ public class DoorwayManager : Singleton<DoorwayManager>
     public void DeleteDoorway(Doorway doorway)
     {
         if (doorway == null) return;
-        HousePlanHelper.Plan.Doorways.Remove(doorway);
         HousePlanHelper.Plan.Doorways.RemoveAll(d => d.Id == doorway.Id);
         HousePlanHelper.Plan.Changed = true;
-        var table = Table();
+        var table = HousePlanHelper.PlanTable(doorways);
         DoorwayController controller;
         if (table.TryGetValue(doorway.Id, out controller))
         {
@@ -140,7 +139,7 @@ public class DoorwayManager : Singleton<DoorwayManager>
         Wall wall = NearestWall(doorway.Position);
         if (wall == null) return;
         DoorwayController controller;
-        if (Table().TryGetValue(doorway.Id, out controller))
+        if (HousePlanHelper.PlanTable(doorways).TryGetValue(doorway.Id, out controller))
         {
             controller.ChangeWallId(wall.Id, true);
         }
@@ -187,7 +186,7 @@ public class DoorwayManager : Singleton<DoorwayManager>
             return;
         }
         DoorwayController controller;
-        Table().TryGetValue(doorway.Id, out controller);
+        HousePlanHelper.PlanTable(doorways).TryGetValue(doorway.Id, out controller);
         if (controller != null)
         {
             if (controller.HoleBk != null) face.polygon_bk.Remove(controller.HoleBk);
@@ -236,24 +235,7 @@ public class DoorwayManager : Singleton<DoorwayManager>
     {
         Transform root = HousePlanHelper.PlanRoot;
         if (root == null) return;
-        Transform boxes = root.Find(GlobalValue.doorwayBoxsParent);
-        if (boxes == null)
-        {
-            boxes = new GameObject(GlobalValue.doorwayBoxsParent).transform;
-            boxes.SetParent(root, false);
-        }
-        Transform holder = boxes.Find(doorway.Id);
-        if (holder == null)
-        {
-            holder = new GameObject(doorway.Id).transform;
-            holder.SetParent(boxes, false);
-        }
-        Transform box = holder.Find("box");
-        if (box == null)
-        {
-            box = new GameObject("box").transform;
-            box.SetParent(holder, false);
-        }
+        Transform box = DataController.Ensure(root, GlobalValue.doorwayBoxsParent + "/" + doorway.Id + "/box");
         Wall wall = HousePlanHelper.Plan.Walls.Find(w => w.Id == doorway.WallId);
         Vector2 dir = Vector2.right;
         float thickness = doorway.Size != null && doorway.Size.Z > 0f ? doorway.Size.Z : DrawHelper.Width;
@@ -318,7 +300,7 @@ public class DoorwayManager : Singleton<DoorwayManager>
         {
             Vector2 a = HousePlanHelper.Plan.GetVertexData(wall.StartId);
             Vector2 b = HousePlanHelper.Plan.GetVertexData(wall.EndId);
-            float d = Vector2.Distance(point, DoorwayController.ClosestOnSegment(a, b, point));
+            float d = MyMathf.PointToLineSegment(a, b, point);
             if (d < bestDistance)
             {
                 bestDistance = d;
@@ -326,18 +308,6 @@ public class DoorwayManager : Singleton<DoorwayManager>
             }
         }
         return best;
-    }
-
-    private Dictionary<string, DoorwayController> Table()
-    {
-        string planId = HousePlanHelper.PlanInfo.Id;
-        Dictionary<string, DoorwayController> table;
-        if (!doorways.TryGetValue(planId, out table))
-        {
-            table = new Dictionary<string, DoorwayController>();
-            doorways.Add(planId, table);
-        }
-        return table;
     }
 }
 
@@ -635,15 +605,6 @@ public class DoorwayController : ISelect
         float margin = Mathf.Min(width * 0.5f, length * 0.5f);
         t = Mathf.Clamp(t, margin, length - margin);
         return a + dir * t;
-    }
-
-    public static Vector2 ClosestOnSegment(Vector2 a, Vector2 b, Vector2 p)
-    {
-        Vector2 ab = b - a;
-        float len2 = ab.sqrMagnitude;
-        if (len2 < 1e-10f) return a;
-        float t = Mathf.Clamp01(Vector2.Dot(p - a, ab) / len2);
-        return a + ab * t;
     }
 
     private static void Place(Doorway doorway, Vector2 position, string wallId)

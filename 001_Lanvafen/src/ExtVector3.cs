@@ -120,20 +120,11 @@ public static class ExtVector3
         {
             return uv;
         }
-        Vector3 normal = Vector3.zero;
-        for (int i = 0; i < vertices.Length; i++)
-        {
-            Vector3 a = vertices[i];
-            Vector3 b = vertices[(i + 1) % vertices.Length];
-            normal.x += (a.y - b.y) * (a.z + b.z);
-            normal.y += (a.z - b.z) * (a.x + b.x);
-            normal.z += (a.x - b.x) * (a.y + b.y);
-        }
-        if (normal.sqrMagnitude < 1e-12f)
+        Vector3 normal = new Polygon(vertices).Normal;
+        if (normal == Vector3.zero)
         {
             normal = Vector3.up;
         }
-        normal.Normalize();
         Vector3 up = Mathf.Abs(normal.y) > 0.9f ? Vector3.forward : Vector3.up;
         Vector3 u = Vector3.Cross(up, normal).normalized;
         Vector3 v = Vector3.Cross(normal, u).normalized;

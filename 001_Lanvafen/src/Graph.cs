@@ -105,47 +105,14 @@ public class Graph
 public class GraphNode<T>
 {
     public T data;
-    public List<GraphNode<T>> neighbours = new List<GraphNode<T>>();
-
-    public GraphNode(T data)
-    {
-        this.data = data;
-    }
 }
 
 /// <summary>
-/// Generic undirected graph whose nodes carry values of T.
+/// Generic graph whose nodes carry values of T (RoomsManager walks its items).
 /// </summary>
 public class Graph<T>
 {
     public List<GraphNode<T>> items = new List<GraphNode<T>>();
-
-    public GraphNode<T> Add(T data)
-    {
-        var node = Find(data);
-        if (node == null)
-        {
-            node = new GraphNode<T>(data);
-            items.Add(node);
-        }
-        return node;
-    }
-
-    public void Connect(T a, T b)
-    {
-        var na = Add(a);
-        var nb = Add(b);
-        if (!na.neighbours.Contains(nb))
-        {
-            na.neighbours.Add(nb);
-            nb.neighbours.Add(na);
-        }
-    }
-
-    public GraphNode<T> Find(T data)
-    {
-        return items.Find(n => EqualityComparer<T>.Default.Equals(n.data, data));
-    }
 }
 
 /// <summary>

@@ -70,6 +70,28 @@ public static class HousePlanHelper
     }
 
     /// <summary>
+    /// The current plan's part of a table kept by plan id (the managers' controllers).
+    /// </summary>
+    public static Dictionary<string, T> PlanTable<T>(Dictionary<string, Dictionary<string, T>> tables)
+    {
+        return PlanTable(tables, planInfo.Id);
+    }
+
+    /// <summary>
+    /// Plan planId's part of a table kept by plan id; an empty one is added the first time.
+    /// </summary>
+    public static Dictionary<string, T> PlanTable<T>(Dictionary<string, Dictionary<string, T>> tables, string planId)
+    {
+        Dictionary<string, T> table;
+        if (!tables.TryGetValue(planId, out table))
+        {
+            table = new Dictionary<string, T>();
+            tables.Add(planId, table);
+        }
+        return table;
+    }
+
+    /// <summary>
     /// Data version of the plan as a number (1.3 for "1.3.x"); 1 for plans saved without one.
     /// </summary>
     public static float Version { get { return plan == null ? ShortVersion(DataVersion) : ShortVersion(plan.Version); } }
@@ -133,15 +155,7 @@ public static class HousePlanHelper
             }
             EnvironmentSetting setting = value;
             setting.SkyboxId = value.SkyboxId;
-            int index = plan.EnvironmentSettings.FindIndex(m => Mathf.RoundToInt(m.Time) == value.Time);
-            if (index >= 0)
-            {
-                plan.EnvironmentSettings[index] = setting;
-            }
-            else
-            {
-                plan.EnvironmentSettings.Add(setting);
-            }
+            Put(plan.EnvironmentSettings, setting, m => Mathf.RoundToInt(m.Time) == value.Time);
         }
     }
 
@@ -392,15 +406,7 @@ public static class HousePlanHelper
 
     public static void AddRoom(PlanRoom room)
     {
-        int index = plan.Rooms.FindIndex(r => r.Id == room.Id);
-        if (index >= 0)
-        {
-            plan.Rooms[index] = room;
-        }
-        else
-        {
-            plan.Rooms.Add(room);
-        }
+        Put(plan.Rooms, room, r => r.Id == room.Id);
         plan.Changed = true;
     }
 
@@ -527,7 +533,7 @@ public static class HousePlanHelper
         foreach (var room in plan.Rooms)
         {
             if (room.Name == RoomManager.OutdoorName) continue;
-            area += Mathf.Abs(GraphHelper.SignedArea(Singleton<RoomManager>.Instance.GetRoomInner(room).ToArray()));
+            area += MyMathf.Ploygon_Area(Singleton<RoomManager>.Instance.GetRoomInner(room).ToArray());
         }
         return area;
     }
@@ -636,15 +642,7 @@ public static class HousePlanHelper
     /// </summary>
     public static void AddDecorateItem(Goods item)
     {
-        int index = plan.DecorateList.FindIndex(m => m.Id == item.Id);
-        if (index >= 0)
-        {
-            plan.DecorateList[index] = item;
-        }
-        else
-        {
-            plan.DecorateList.Add(item);
-        }
+        Put(plan.DecorateList, item, m => m.Id == item.Id);
         plan.Changed = true;
     }
 
@@ -677,15 +675,7 @@ public static class HousePlanHelper
         {
             plan.GroupsList = new List<DecorateItemsGroup>();
         }
-        int index = plan.GroupsList.FindIndex(g => g.Id == item.Id);
-        if (index >= 0)
-        {
-            plan.GroupsList[index] = item;
-        }
-        else
-        {
-            plan.GroupsList.Add(item);
-        }
+        Put(plan.GroupsList, item, g => g.Id == item.Id);
         plan.Changed = true;
     }
 
@@ -826,15 +816,7 @@ public static class HousePlanHelper
     /// </summary>
     public static void WriteLighting(Lighting light)
     {
-        int index = plan.Lights.FindIndex(l => l.Id == light.Id && l.Node == light.Node);
-        if (index >= 0)
-        {
-            plan.Lights[index] = light;
-        }
-        else
-        {
-            plan.Lights.Add(light);
-        }
+        Put(plan.Lights, light, l => l.Id == light.Id && l.Node == light.Node);
         plan.Changed = true;
     }
 
@@ -867,15 +849,7 @@ public static class HousePlanHelper
 
     public static void AddPavingArea(PavingArea area)
     {
-        int index = plan.PavingAreas.FindIndex(a => a.Id == area.Id);
-        if (index >= 0)
-        {
-            plan.PavingAreas[index] = area;
-        }
-        else
-        {
-            plan.PavingAreas.Add(area);
-        }
+        Put(plan.PavingAreas, area, a => a.Id == area.Id);
         plan.Changed = true;
     }
 
@@ -995,6 +969,22 @@ public static class HousePlanHelper
         if (housePlan.EnvironmentSettings == null) housePlan.EnvironmentSettings = new List<EnvironmentSetting>();
         if (housePlan.SunLight == null) housePlan.SunLight = new SunLight { Time = 9, Position = new IVector2(1f, 0f), Intensity = 1f };
         if (housePlan.FloorHeight <= 0f) housePlan.FloorHeight = WALL.WallHeight;
+    }
+
+    /// <summary>
+    /// Puts item in place of the first entry that same matches, or adds it at the end.
+    /// </summary>
+    private static void Put<T>(List<T> list, T item, Predicate<T> same)
+    {
+        int index = list.FindIndex(same);
+        if (index >= 0)
+        {
+            list[index] = item;
+        }
+        else
+        {
+            list.Add(item);
+        }
     }
 
     private static void LinkWall(HousePlan housePlan, Wall wall)

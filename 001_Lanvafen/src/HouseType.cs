@@ -59,7 +59,7 @@ public class HouseType
         HouseObj.transform.position = new Vector3(0, 0, HiddenOffset);
         foreach (string part in new[] { "Walls", "Floor", "Ceiling", "Rooms", "Faces", "Lights", "Probes" })
         {
-            Child(HouseObj.transform, part);
+            DataController.Ensure(HouseObj.transform, part);
         }
         Transform lights = HouseObj.transform.Find("Lights");
         if (!lights.Find("Sun"))
@@ -334,16 +334,5 @@ public class HouseType
             }
         }
         return (min + max) * 0.5f;
-    }
-
-    private static Transform Child(Transform parent, string name)
-    {
-        Transform t = parent.Find(name);
-        if (!t)
-        {
-            t = new GameObject(name).transform;
-            t.SetParent(parent, false);
-        }
-        return t;
     }
 }

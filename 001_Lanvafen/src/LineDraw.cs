@@ -76,13 +76,7 @@ public partial class LineDraw : MonoBehaviour
 		pointPrefab = Resources.Load<GameObject>("Line/Prefabs/quad");
 		if (pointPrefab == null)
 		{
-			// Without the prefab asset a plain quad (hidden, without a working collider) serves as
-			// the marker template.
-			pointPrefab = GameObject.CreatePrimitive(PrimitiveType.Quad);
-			pointPrefab.name = "quad";
-			pointPrefab.transform.position = new Vector3(0f, -1000f, 0f);
-			pointPrefab.GetComponent<Renderer>().enabled = false;
-			pointPrefab.GetComponent<Collider>().enabled = false;
+			pointPrefab = VertexManager.FallbackPointPrefab();
 		}
 		helplineMat = Resources.Load<Material>("Line/Materials/helpline");
 		alignX = Resources.Load<Texture>("Line/Textures/alignX");

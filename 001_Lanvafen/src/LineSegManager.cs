@@ -31,7 +31,7 @@ public class LineSegManager : Singleton<LineSegManager>
             return;
         }
         string planId = HousePlanHelper.PlanInfo.Id;
-        Dictionary<string, LineSegController> table = Table(planId);
+        Dictionary<string, LineSegController> table = HousePlanHelper.PlanTable(lineSegs, planId);
         string areaId = areaObj.name;
         PavingArea area = HousePlanHelper.Plan.PavingAreas.Find(a => a.Id == areaId)
             ?? HousePlanHelper.Plan.PavingAreas.Find(a => a.Lines == lines);
@@ -112,16 +112,5 @@ public class LineSegManager : Singleton<LineSegManager>
                 item.OnUnSelect();
             }
         }
-    }
-
-    private Dictionary<string, LineSegController> Table(string planId)
-    {
-        Dictionary<string, LineSegController> table;
-        if (!lineSegs.TryGetValue(planId, out table))
-        {
-            table = new Dictionary<string, LineSegController>();
-            lineSegs.Add(planId, table);
-        }
-        return table;
     }
 }

@@ -34,7 +34,7 @@ public class PavingVertexManager : Singleton<PavingVertexManager>
             return;
         }
         string planId = HousePlanHelper.PlanInfo.Id;
-        Dictionary<string, PavingVertexController> table = Table(planId);
+        Dictionary<string, PavingVertexController> table = HousePlanHelper.PlanTable(pavingVertexs, planId);
         string areaId = areaObj.name;
         PavingAreaController areaController = null;
         Dictionary<string, PavingAreaController> areas;
@@ -147,17 +147,6 @@ public class PavingVertexManager : Singleton<PavingVertexManager>
                 item.UnSelect();
             }
         }
-    }
-
-    private Dictionary<string, PavingVertexController> Table(string planId)
-    {
-        Dictionary<string, PavingVertexController> table;
-        if (!pavingVertexs.TryGetValue(planId, out table))
-        {
-            table = new Dictionary<string, PavingVertexController>();
-            pavingVertexs.Add(planId, table);
-        }
-        return table;
     }
 }
 

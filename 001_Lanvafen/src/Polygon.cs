@@ -32,8 +32,6 @@ public class Polygon
         }
     }
 
-    public int Count { get { return vertex3.Length; } }
-
     /// <summary>
     /// Normal of the ring's plane (Newell's method), pointing to the side from which the ring runs
     /// counter-clockwise; zero for a degenerate ring.
@@ -52,22 +50,6 @@ public class Polygon
                 n.z += (a.x - b.x) * (a.y + b.y);
             }
             return n.magnitude > 1e-12f ? n.normalized : Vector3.zero;
-        }
-    }
-
-    /// <summary>
-    /// Area of the ring in its own plane.
-    /// </summary>
-    public float Area
-    {
-        get
-        {
-            Vector3 n = Vector3.zero;
-            for (int i = 0; i < vertex3.Length; i++)
-            {
-                n += Vector3.Cross(vertex3[i], vertex3[(i + 1) % vertex3.Length]);
-            }
-            return n.magnitude * 0.5f;
         }
     }
 }

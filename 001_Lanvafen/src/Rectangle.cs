@@ -19,9 +19,7 @@ public class Rectangle
     }
 
     public float xMin { get { return center.x - width * 0.5f; } }
-    public float xMax { get { return center.x + width * 0.5f; } }
     public float yMin { get { return center.y - height * 0.5f; } }
-    public float yMax { get { return center.y + height * 0.5f; } }
 
     /// <summary>
     /// True when the two rectangles overlap or touch.
@@ -34,14 +32,6 @@ public class Rectangle
         }
         return Mathf.Abs(center.x - other.center.x) <= (width + other.width) * 0.5f
             && Mathf.Abs(center.y - other.center.y) <= (height + other.height) * 0.5f;
-    }
-
-    /// <summary>
-    /// True when the point lies inside the rectangle or on its border.
-    /// </summary>
-    public bool Contains(Vector2 point)
-    {
-        return point.x >= xMin && point.x <= xMax && point.y >= yMin && point.y <= yMax;
     }
 
     /// <summary>
@@ -71,10 +61,5 @@ public class Rectangle
             }
         }
         return cells;
-    }
-
-    public override string ToString()
-    {
-        return "Rectangle(" + center + ", " + width + " x " + height + ")";
     }
 }

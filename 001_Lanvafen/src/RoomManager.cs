@@ -99,7 +99,7 @@ public class RoomManager : Singleton<RoomManager>
     public void InstantiateRoom(PlanRoom room)
     {
         if (room.Name == OutdoorName) return;
-        var table = Table();
+        var table = HousePlanHelper.PlanTable(rooms);
         if (table.ContainsKey(room.Id))
         {
             table[room.Id].UpdateView();
@@ -118,7 +118,7 @@ public class RoomManager : Singleton<RoomManager>
         if (room == null) return;
         HousePlanHelper.Plan.Rooms.Remove(room);
         HousePlanHelper.Plan.Changed = true;
-        var table = Table();
+        var table = HousePlanHelper.PlanTable(rooms);
         RoomController controller;
         if (table.TryGetValue(room.Id, out controller))
         {
@@ -175,11 +175,7 @@ public class RoomManager : Singleton<RoomManager>
         var result = new List<Vector2>();
         if (room == null || room.VertexIds == null || room.VertexIds.Count < 3) return result;
         int n = room.VertexIds.Count;
-        var points = new Vector2[n];
-        for (int i = 0; i < n; i++)
-        {
-            points[i] = HousePlanHelper.Plan.GetVertexData(room.VertexIds[i]);
-        }
+        Vector2[] points = Singleton<DataGenerator>.Instance.RoomPoints(room).ToArray();
         bool ccw = GraphHelper.SignedArea(points) > 0f;
         var starts = new Vector2[n];
         var ends = new Vector2[n];
@@ -207,7 +203,7 @@ public class RoomManager : Singleton<RoomManager>
     /// </summary>
     public void RenderEnable(bool enable)
     {
-        foreach (var room in Table().Values)
+        foreach (var room in HousePlanHelper.PlanTable(rooms).Values)
         {
             room.SetRender(enable);
         }
@@ -247,18 +243,6 @@ public class RoomManager : Singleton<RoomManager>
         var planWall = HousePlanHelper.Plan.GetWall(a, b);
         return planWall != null ? planWall.Width : DrawHelper.Width;
     }
-
-    private Dictionary<string, RoomController> Table()
-    {
-        string planId = HousePlanHelper.PlanInfo.Id;
-        Dictionary<string, RoomController> table;
-        if (!rooms.TryGetValue(planId, out table))
-        {
-            table = new Dictionary<string, RoomController>();
-            rooms.Add(planId, table);
-        }
-        return table;
-    }
 }
 
 /// <summary>
@@ -283,7 +267,7 @@ public class RoomController : ISelect
     /// </summary>
     public float Area
     {
-        get { return Mathf.Abs(GraphHelper.SignedArea(Singleton<RoomManager>.Instance.GetRoomInner(Model).ToArray())); }
+        get { return MyMathf.Ploygon_Area(Singleton<RoomManager>.Instance.GetRoomInner(Model).ToArray()); }
     }
 
     public RoomController(PlanRoom room, GameObject view)
@@ -311,9 +295,9 @@ public class RoomController : ISelect
     /// </summary>
     public void UpdateView()
     {
-        List<Vector2> inner = Singleton<RoomManager>.Instance.GetRoomInner(Model);
-        var vertices = new Vector3[inner.Count];
-        for (int i = 0; i < inner.Count; i++)
+        Vector2[] inner = Singleton<RoomManager>.Instance.GetRoomInner(Model).ToArray();
+        var vertices = new Vector3[inner.Length];
+        for (int i = 0; i < inner.Length; i++)
         {
             vertices[i] = new Vector3(inner[i].x, 6f, inner[i].y);
         }
@@ -321,15 +305,8 @@ public class RoomController : ISelect
         if (vertices.Length >= 3)
         {
             mesh.vertices = vertices;
-            var triangles = new List<int>();
-            bool ccw = GraphHelper.SignedArea(inner.ToArray()) > 0f;
-            for (int i = 1; i < vertices.Length - 1; i++)
-            {
-                // Fan over the outline; faces up whichever way the outline runs.
-                if (ccw) { triangles.Add(0); triangles.Add(i + 1); triangles.Add(i); }
-                else { triangles.Add(0); triangles.Add(i); triangles.Add(i + 1); }
-            }
-            mesh.triangles = triangles.ToArray();
+            // Faces up whichever way the outline runs; an L-shaped room is filled right too.
+            mesh.triangles = WELDAREX.Extand.MeshTriangles.Instance.AntiTrianglesList(inner);
             mesh.uv = MyMesh.PloygonUV(vertices);
             mesh.RecalculateNormals();
             mesh.RecalculateBounds();
@@ -338,11 +315,11 @@ public class RoomController : ISelect
         if (collider == null) collider = Obj.AddComponent<MeshCollider>();
         collider.sharedMesh = mesh;
 
-        Vector2 center = Center();
+        Vector2 center = Center(inner);
         Vector2 offset = Model.MidVert != null ? (Vector2)Model.MidVert : Vector2.zero;
         label.transform.position = new Vector3(center.x + offset.x, 6.1f, center.y + offset.y);
-        label.text = Model.Name + "\n" + Area.ToString("0.00") + "㎡";
-        Model.Size = Size();
+        label.text = Model.Name + "\n" + MyMathf.Ploygon_Area(inner).ToString("0.00") + "㎡";
+        Model.Size = Size(inner);
     }
 
     /// <summary>
@@ -350,8 +327,7 @@ public class RoomController : ISelect
     /// </summary>
     public bool PointInRoom(Vector2 point)
     {
-        var outline = new List<Vector2>();
-        foreach (var id in Model.VertexIds) outline.Add(HousePlanHelper.Plan.GetVertexData(id));
+        List<Vector2> outline = Singleton<DataGenerator>.Instance.RoomPoints(Model);
         return outline.Count >= 3 && MyMathf.PointInPolygon(point, outline.ToArray());
     }
 
@@ -513,21 +489,19 @@ public class RoomController : ISelect
         Singleton<OperationHandler>.Instance.AddHandleDic(Model.Id, new OperationHandler.Param(Model, OperationHandler.HouseStruct.Room, OperationHandler.Operation.Modify));
     }
 
-    private Vector2 Center()
+    private static Vector2 Center(Vector2[] inner)
     {
-        var inner = Singleton<RoomManager>.Instance.GetRoomInner(Model);
-        if (inner.Count == 0) return Vector2.zero;
+        if (inner.Length == 0) return Vector2.zero;
         Vector2 sum = Vector2.zero;
         foreach (var p in inner) sum += p;
-        return sum / inner.Count;
+        return sum / inner.Length;
     }
 
-    private Vector2 Size()
+    private static Vector2 Size(Vector2[] inner)
     {
-        var inner = Singleton<RoomManager>.Instance.GetRoomInner(Model);
-        if (inner.Count == 0) return Vector2.zero;
+        if (inner.Length == 0) return Vector2.zero;
         Vector2 min, max;
-        MyMathf.ExtremePoint(inner.ToArray(), out min, out max);
+        MyMathf.ExtremePoint(inner, out min, out max);
         return max - min;
     }
 }

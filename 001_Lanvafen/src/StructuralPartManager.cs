@@ -43,7 +43,7 @@ public class StructuralPartManager : Singleton<StructuralPartManager>
     /// </summary>
     public void InstantiateStructuralPart(StructuralPart part)
     {
-        var table = Table();
+        var table = HousePlanHelper.PlanTable(parts);
         if (table.ContainsKey(part.Id))
         {
             table[part.Id].UpdateView();
@@ -80,7 +80,7 @@ public class StructuralPartManager : Singleton<StructuralPartManager>
     /// </summary>
     public void DrawUpdate()
     {
-        foreach (var controller in Table().Values)
+        foreach (var controller in HousePlanHelper.PlanTable(parts).Values)
         {
             controller.AttachCheck();
         }
@@ -91,7 +91,7 @@ public class StructuralPartManager : Singleton<StructuralPartManager>
     /// </summary>
     public void GoDecorate()
     {
-        foreach (var controller in Table().Values)
+        foreach (var controller in HousePlanHelper.PlanTable(parts).Values)
         {
             controller.Build3D();
         }
@@ -102,7 +102,7 @@ public class StructuralPartManager : Singleton<StructuralPartManager>
     /// </summary>
     public void GoDraw()
     {
-        foreach (var controller in Table().Values)
+        foreach (var controller in HousePlanHelper.PlanTable(parts).Values)
         {
             controller.UpdateView();
         }
@@ -128,7 +128,7 @@ public class StructuralPartManager : Singleton<StructuralPartManager>
     /// </summary>
     public void RoomMove(Vector2 offset)
     {
-        var table = Table();
+        var table = HousePlanHelper.PlanTable(parts);
         foreach (var start in moveStart)
         {
             StructuralPartController controller;
@@ -161,7 +161,7 @@ public class StructuralPartManager : Singleton<StructuralPartManager>
             HousePlanHelper.Plan.StructuralParts.Add(part);
         }
         InstantiateStructuralPart(part);
-        Table()[part.Id].AttachCheck();
+        HousePlanHelper.PlanTable(parts)[part.Id].AttachCheck();
         HousePlanHelper.Plan.Changed = true;
         Singleton<OperationHandler>.Instance.AddHandleDic(part.Id, new OperationHandler.Param(part, OperationHandler.HouseStruct.Structural, OperationHandler.Operation.Create));
     }
@@ -169,7 +169,7 @@ public class StructuralPartManager : Singleton<StructuralPartManager>
     private void Remove(StructuralPart part)
     {
         HousePlanHelper.Plan.StructuralParts.RemoveAll(s => s.Id == part.Id);
-        var table = Table();
+        var table = HousePlanHelper.PlanTable(parts);
         StructuralPartController controller;
         if (table.TryGetValue(part.Id, out controller))
         {
@@ -178,18 +178,6 @@ public class StructuralPartManager : Singleton<StructuralPartManager>
         }
         HousePlanHelper.Plan.Changed = true;
         Singleton<OperationHandler>.Instance.AddHandleDic(part.Id, new OperationHandler.Param(part, OperationHandler.HouseStruct.Structural, OperationHandler.Operation.Delete));
-    }
-
-    private Dictionary<string, StructuralPartController> Table()
-    {
-        string planId = HousePlanHelper.PlanInfo.Id;
-        Dictionary<string, StructuralPartController> table;
-        if (!parts.TryGetValue(planId, out table))
-        {
-            table = new Dictionary<string, StructuralPartController>();
-            parts.Add(planId, table);
-        }
-        return table;
     }
 }
 

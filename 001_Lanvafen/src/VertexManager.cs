@@ -15,15 +15,29 @@ public class VertexManager : Singleton<VertexManager>
         pointPrefab = Resources.Load<GameObject>("Line/Prefabs/quad");
         if (pointPrefab == null)
         {
-            // Without the prefab asset a plain quad (hidden, without a working collider) serves as
-            // the marker template.
-            pointPrefab = GameObject.CreatePrimitive(PrimitiveType.Quad);
-            pointPrefab.name = "quad";
-            pointPrefab.transform.position = new Vector3(0f, -1000f, 0f);
-            pointPrefab.GetComponent<Renderer>().enabled = false;
-            pointPrefab.GetComponent<Collider>().enabled = false;
+            pointPrefab = FallbackPointPrefab();
         }
         vertexs = new Dictionary<string, Dictionary<string, VertexController>>();
+    }
+
+    private static GameObject fallbackPoint;
+
+    /// <summary>
+    /// Marker template used when the "Line/Prefabs/quad" asset is absent: one plain quad (hidden,
+    /// without a working collider), made on first use and shared by the vertex markers and the
+    /// drawing tool.
+    /// </summary>
+    public static GameObject FallbackPointPrefab()
+    {
+        if (fallbackPoint == null)
+        {
+            fallbackPoint = GameObject.CreatePrimitive(PrimitiveType.Quad);
+            fallbackPoint.name = "quad";
+            fallbackPoint.transform.position = new Vector3(0f, -1000f, 0f);
+            fallbackPoint.GetComponent<Renderer>().enabled = false;
+            fallbackPoint.GetComponent<Collider>().enabled = false;
+        }
+        return fallbackPoint;
     }
 
     /// <summary>

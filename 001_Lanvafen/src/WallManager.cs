@@ -62,7 +62,7 @@ public class WallManager : Singleton<WallManager>
     /// </summary>
     public void InstantiateWall(Wall wall)
     {
-        var table = Table(walls);
+        var table = HousePlanHelper.PlanTable(walls);
         if (table.ContainsKey(wall.Id))
         {
             table[wall.Id].VertexUpdate();
@@ -80,7 +80,7 @@ public class WallManager : Singleton<WallManager>
     /// </summary>
     public void InstantiateWallSurfaces(Wall face)
     {
-        var table = Table(wallSurfaces);
+        var table = HousePlanHelper.PlanTable(wallSurfaces);
         if (table.ContainsKey(face.Id))
         {
             table[face.Id].VertexUpdate();
@@ -112,10 +112,9 @@ public class WallManager : Singleton<WallManager>
     public void DeleteWallOnly(Wall wall)
     {
         if (wall == null) return;
-        HousePlanHelper.Plan.Walls.Remove(wall);
         HousePlanHelper.Plan.Walls.RemoveAll(w => w.Id == wall.Id);
         HousePlanHelper.Plan.Changed = true;
-        var table = Table(walls);
+        var table = HousePlanHelper.PlanTable(walls);
         WallController controller;
         if (table.TryGetValue(wall.Id, out controller))
         {
@@ -133,7 +132,7 @@ public class WallManager : Singleton<WallManager>
     /// </summary>
     public void DeleteWallSurface(string faceId)
     {
-        var table = Table(wallSurfaces);
+        var table = HousePlanHelper.PlanTable(wallSurfaces);
         WallSurfacesController controller;
         if (table.TryGetValue(faceId, out controller))
         {
@@ -152,7 +151,7 @@ public class WallManager : Singleton<WallManager>
         face.EndId = end.Id;
         face.EndVertex = end;
         WallSurfacesController controller;
-        if (Table(wallSurfaces).TryGetValue(face.Id, out controller))
+        if (HousePlanHelper.PlanTable(wallSurfaces).TryGetValue(face.Id, out controller))
         {
             controller.VertexUpdate();
         }
@@ -181,22 +180,10 @@ public class WallManager : Singleton<WallManager>
     /// </summary>
     public void CloseAB()
     {
-        foreach (var controller in Table(walls).Values)
+        foreach (var controller in HousePlanHelper.PlanTable(walls).Values)
         {
             controller.OnUnSelect();
         }
-    }
-
-    private static Dictionary<string, T> Table<T>(Dictionary<string, Dictionary<string, T>> tables)
-    {
-        string planId = HousePlanHelper.PlanInfo.Id;
-        Dictionary<string, T> table;
-        if (!tables.TryGetValue(planId, out table))
-        {
-            table = new Dictionary<string, T>();
-            tables.Add(planId, table);
-        }
-        return table;
     }
 }
 
@@ -427,9 +414,7 @@ public class WallController : ISelect
         foreach (var room in HousePlanHelper.Plan.Rooms)
         {
             if (room.VertexIds == null || room.VertexIds.Count < 3) continue;
-            var points = new List<Vector2>();
-            foreach (var id in room.VertexIds) points.Add(HousePlanHelper.Plan.GetVertexData(id));
-            if (MyMathf.PointInPolygon(probe, points.ToArray()))
+            if (MyMathf.PointInPolygon(probe, Singleton<DataGenerator>.Instance.RoomPoints(room).ToArray()))
             {
                 leftInRoom = true;
                 break;
