@@ -311,12 +311,7 @@ public class BezerCurveController
             {
                 continue;
             }
-            Vector2 a = curve[i];
-            Vector2 b = curve[i + 1];
-            RectTransform rt = segments[i].rectTransform;
-            rt.anchoredPosition = (a + b) / 2;
-            rt.sizeDelta = new Vector2(Vector2.Distance(a, b), 3);
-            rt.localEulerAngles = new Vector3(0, 0, Vector2.SignedAngle(Vector2.right, b - a));
+            Draw2DUI.PlaceBar(segments[i].rectTransform, curve[i], curve[i + 1]);
         }
         if (hasEdge)
         {

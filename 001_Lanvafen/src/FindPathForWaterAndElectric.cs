@@ -356,25 +356,6 @@ public static class FindPathForWaterAndElectric
     }
 
     /// <summary>
-    /// The wall of the room nearest to point.
-    /// </summary>
-    private static HydropowerWall NearestWall(List<HydropowerWall> walls, Vector3 point)
-    {
-        HydropowerWall nearest = null;
-        float best = float.MaxValue;
-        foreach (HydropowerWall wall in walls)
-        {
-            float distance = wall.DistanceTo(point);
-            if (distance < best)
-            {
-                best = distance;
-                nearest = wall;
-            }
-        }
-        return nearest;
-    }
-
-    /// <summary>
     /// The wall of the fitting: its mounting wall, or for a ceiling fitting the wall of its room
     /// nearest to it.
     /// </summary>
@@ -386,7 +367,7 @@ public static class FindPathForWaterAndElectric
             return null;
         }
         HydropowerWall wall = room.Walls.Find(w => w.Id == model.AttachedWallId);
-        return wall ?? NearestWall(room.Walls, model.Target.transform.position);
+        return wall ?? HydropowerHelper.NearestWall(room.Walls, model.Target.transform.position);
     }
 
     #endregion
@@ -520,18 +501,8 @@ public static class FindPathForWaterAndElectric
                 bool way = firstRoom && !isShorter ? left : ShorterIsLeft(walls, currentWall, current, door.AttachedWall, doorPos);
                 path.AddRange(PointToPointForElectric(current, currentWall, doorPos, door.AttachedWall, distanceToWall, height, roomId, way));
                 path.AddRange(ThroughDoorHole(door, path[path.Count - 1], height, isUpForModel));
-                HydropowerRoom next = HydropowerHelper.idRoomDict[door.NextRoomId];
-                HydropowerDoorHole entry = null;
-                foreach (HydropowerWall wall in next.Walls)
-                {
-                    entry = wall.DoorHoles.Find(d => d.Id == door.Id);
-                    if (entry != null)
-                    {
-                        break;
-                    }
-                }
                 current = path[path.Count - 1];
-                currentWall = entry != null ? entry.AttachedWall : NearestWall(next.Walls, current);
+                currentWall = EntryWall(door, current);
                 roomId = door.NextRoomId;
                 firstRoom = false;
             }
@@ -539,7 +510,7 @@ public static class FindPathForWaterAndElectric
             {
                 // No way between the rooms: the wire ends in this room at the wall point nearest
                 // the fitting.
-                HydropowerWall nearest = NearestWall(HydropowerHelper.idRoomDict[roomId].Walls, toPos);
+                HydropowerWall nearest = HydropowerHelper.NearestWall(HydropowerHelper.idRoomDict[roomId].Walls, toPos);
                 path.AddRange(PointToPointForElectric(current, currentWall, toPos, nearest, distanceToWall, height, roomId, left));
                 path.Add(GetMidPosUpOrDown(toModel.Target.transform, isUpForModel));
                 return path;
@@ -594,17 +565,8 @@ public static class FindPathForWaterAndElectric
                 bool way = firstRoom ? left : ShorterIsLeft(walls, currentWall, current, door.AttachedWall, doorPos);
                 path.AddRange(PointToPointForWater(current, currentWall, doorPos, door.AttachedWall, height, roomId, way, toModel.Type));
                 path.AddRange(ThroughDoorHole(door, path[path.Count - 1], height, isUpForModel));
-                HydropowerDoorHole entry = null;
-                foreach (HydropowerWall wall in HydropowerHelper.idRoomDict[door.NextRoomId].Walls)
-                {
-                    entry = wall.DoorHoles.Find(d => d.Id == door.Id);
-                    if (entry != null)
-                    {
-                        break;
-                    }
-                }
                 current = path[path.Count - 1];
-                currentWall = entry != null ? entry.AttachedWall : NearestWall(HydropowerHelper.idRoomDict[door.NextRoomId].Walls, current);
+                currentWall = EntryWall(door, current);
                 roomId = door.NextRoomId;
                 firstRoom = false;
             }
@@ -619,6 +581,17 @@ public static class FindPathForWaterAndElectric
         path.AddRange(PointToPointForWater(current, currentWall, toPos, toWall, height, roomId, left, toModel.Type));
         path.Add(GetMidPosUpOrDown(toModel.Target.transform, isUpForModel));
         return path;
+    }
+
+    /// <summary>
+    /// The face of the next room that door leads onto (where the same door hole is seen from that
+    /// room); without one, that room's wall nearest to point.
+    /// </summary>
+    private static HydropowerWall EntryWall(HydropowerDoorHole door, Vector3 point)
+    {
+        List<HydropowerWall> walls = HydropowerHelper.idRoomDict[door.NextRoomId].Walls;
+        HydropowerWall entry = walls.Find(wall => wall.DoorHoles.Exists(d => d.Id == door.Id));
+        return entry ?? HydropowerHelper.NearestWall(walls, point);
     }
 
     /// <summary>

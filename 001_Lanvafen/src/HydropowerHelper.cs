@@ -150,15 +150,9 @@ public static class HydropowerHelper
     /// </summary>
     public static HydropowerRoom FindRoomAt(Vector3 point)
     {
-        Vector2 p = Helper.Vec3ToVec2(point);
         foreach (HydropowerRoom room in Rooms)
         {
-            List<Vector2> outline = new List<Vector2>();
-            foreach (HydropowerWall wall in room.Walls)
-            {
-                outline.Add(Helper.Vec3ToVec2(wall.Start));
-            }
-            if (PointInOutline(p, outline))
+            if (Common.IsInsidePolygon(point, room.Walls.ConvertAll(wall => wall.Start).ToArray()))
             {
                 return room;
             }
@@ -343,7 +337,7 @@ public static class HydropowerHelper
         }
         // The room is inside on the left of each edge for a counter-clockwise outline, on the right
         // for a clockwise one.
-        bool counterClockwise = SignedArea(points) > 0f;
+        bool counterClockwise = GraphHelper.SignedArea(points) > 0f;
 
         Wall[] planWalls = new Wall[n];
         Vector2[] normals = new Vector2[n];
@@ -480,7 +474,7 @@ public static class HydropowerHelper
                 }
                 else
                 {
-                    HydropowerWall wall = NearestWall(room, target.transform.position);
+                    HydropowerWall wall = NearestWall(room.Walls, target.transform.position);
                     asset.AttachedWallId = wall.Id;
                     List<HydropowerAsset> onWall;
                     if (!room.WallAssets.TryGetValue(wall.Id, out onWall))
@@ -555,11 +549,14 @@ public static class HydropowerHelper
         return standIn;
     }
 
-    private static HydropowerWall NearestWall(HydropowerRoom room, Vector3 point)
+    /// <summary>
+    /// The wall nearest to point on the floor plane; null for no walls.
+    /// </summary>
+    public static HydropowerWall NearestWall(List<HydropowerWall> walls, Vector3 point)
     {
-        HydropowerWall nearest = room.Walls[0];
+        HydropowerWall nearest = null;
         float best = float.MaxValue;
-        foreach (HydropowerWall wall in room.Walls)
+        foreach (HydropowerWall wall in walls)
         {
             float distance = wall.DistanceTo(point);
             if (distance < best)
@@ -571,45 +568,13 @@ public static class HydropowerHelper
         return nearest;
     }
 
-    private static float SignedArea(Vector2[] points)
-    {
-        float area = 0f;
-        for (int i = 0; i < points.Length; i++)
-        {
-            Vector2 a = points[i];
-            Vector2 b = points[(i + 1) % points.Length];
-            area += a.x * b.y - b.x * a.y;
-        }
-        return area * 0.5f;
-    }
-
     /// <summary>
     /// Crossing of two lines given by a point and a direction; fallback when they are parallel.
     /// </summary>
     private static Vector2 Intersect(Vector2 p1, Vector2 d1, Vector2 p2, Vector2 d2, Vector2 fallback)
     {
-        float cross = d1.x * d2.y - d1.y * d2.x;
-        if (Mathf.Abs(cross) < 1e-6f)
-        {
-            return fallback;
-        }
-        Vector2 diff = p2 - p1;
-        float t = (diff.x * d2.y - diff.y * d2.x) / cross;
-        return p1 + d1 * t;
-    }
-
-    private static bool PointInOutline(Vector2 p, List<Vector2> outline)
-    {
-        bool inside = false;
-        for (int i = 0, j = outline.Count - 1; i < outline.Count; j = i++)
-        {
-            Vector2 a = outline[i];
-            Vector2 b = outline[j];
-            if ((a.y > p.y) != (b.y > p.y) && p.x < (b.x - a.x) * (p.y - a.y) / (b.y - a.y) + a.x)
-            {
-                inside = !inside;
-            }
-        }
-        return inside;
+        Vector2 crossing = fallback;
+        new Line2D(p1, p1 + d1).Intersection(new Line2D(p2, p2 + d2), ref crossing);
+        return crossing;
     }
 }

@@ -4,7 +4,8 @@ using UnityEngine;
 /// Button-level pointer input (mouse, or the first finger as button 0) for picking and
 /// decorating: where the pointer is, and per button whether it is held still (Station), held
 /// and moving this frame (Move), held and dragged past a click's wobble since its press (Hold),
-/// released (ClickUp), plus double clicks and the named input axes.
+/// released (ClickUp), plus double clicks and the named input axes. The per-frame move and the
+/// travel since the press come from MJInput.
 /// </summary>
 public class InputPag
 {
@@ -27,13 +28,6 @@ public class InputPag
         }
     }
 
-    private const int Buttons = 3;
-    private int frame = -1;
-    private Vector3 lastPosition;
-    private bool hasLastPosition;
-    private Vector3 delta;
-    private readonly float[] travelled = new float[Buttons];
-
     /// <summary>
     /// The pointer's screen position.
     /// </summary>
@@ -47,8 +41,7 @@ public class InputPag
     /// </summary>
     public bool InputStation(int button)
     {
-        Refresh();
-        return Held(button) && delta == Vector3.zero;
+        return Held(button) && MJInput.DeltaPosition == Vector2.zero;
     }
 
     /// <summary>
@@ -56,8 +49,7 @@ public class InputPag
     /// </summary>
     public bool InputMove(int button)
     {
-        Refresh();
-        return Held(button) && delta != Vector3.zero;
+        return Held(button) && MJInput.DeltaPosition != Vector2.zero;
     }
 
     /// <summary>
@@ -65,8 +57,7 @@ public class InputPag
     /// </summary>
     public bool InputHold(int button)
     {
-        Refresh();
-        return Held(button) && button >= 0 && button < Buttons && travelled[button] > DragThreshold;
+        return Held(button) && Travelled(button) > DragThreshold;
     }
 
     /// <summary>
@@ -96,12 +87,12 @@ public class InputPag
     }
 
     /// <summary>
-    /// How far the pointer has travelled since the button went down (0 when it isn't down).
+    /// How far the pointer has travelled since the last press (MJInput tracks one press at a time,
+    /// whichever button made it); on the release frame it still describes that press.
     /// </summary>
     public float Travelled(int button)
     {
-        Refresh();
-        return button >= 0 && button < Buttons ? travelled[button] : 0f;
+        return MJInput.DragOffset;
     }
 
     private static bool Held(int button)
@@ -111,41 +102,5 @@ public class InputPag
             return true;
         }
         return Input.GetMouseButton(button);
-    }
-
-    private static bool Down(int button)
-    {
-        if (button == 0 && Input.touchCount > 0)
-        {
-            return Input.GetTouch(0).phase == TouchPhase.Began;
-        }
-        return Input.GetMouseButtonDown(button);
-    }
-
-    /// <summary>
-    /// Works this frame's move and each button's travel out once.
-    /// </summary>
-    private void Refresh()
-    {
-        if (frame == Time.frameCount)
-        {
-            return;
-        }
-        frame = Time.frameCount;
-        Vector3 position = InputPosition();
-        delta = hasLastPosition ? position - lastPosition : Vector3.zero;
-        lastPosition = position;
-        hasLastPosition = true;
-        for (int button = 0; button < Buttons; button++)
-        {
-            if (Down(button))
-            {
-                travelled[button] = 0f;
-            }
-            else if (Held(button))
-            {
-                travelled[button] += delta.magnitude;
-            }
-        }
     }
 }

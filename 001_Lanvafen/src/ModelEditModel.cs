@@ -323,10 +323,7 @@ public class ModelEditModel : Singleton<ModelEditModel>
             }
         }
         oldID = idStyle;
-        if (Model != null)
-        {
-            CollectMaterials(Model.transform);
-        }
+        // AddMaterialList also fills materialList with the model's materials.
         foreach (var item in materialDto.Styles)
         {
             if (!moldMatList.ContainsKey(item.Key))
@@ -413,20 +410,6 @@ public class ModelEditModel : Singleton<ModelEditModel>
                     slots[mat.name].meshName.Add(renderer.name, renderer);
                 }
                 if (!materialList.ContainsKey(mat.name))
-                {
-                    materialList.Add(mat.name, mat);
-                }
-            }
-        }
-    }
-
-    private void CollectMaterials(Transform model)
-    {
-        foreach (var renderer in model.GetComponentsInChildren<MeshRenderer>(true))
-        {
-            foreach (var mat in renderer.sharedMaterials)
-            {
-                if (mat != null && !materialList.ContainsKey(mat.name))
                 {
                     materialList.Add(mat.name, mat);
                 }

@@ -41,9 +41,10 @@ public class PolyBuildering : MonoBehaviour
         Bounds bounds = CombineMeshes.GetBounds(obj);
         MeshFilter filter = obj.GetComponent<MeshFilter>();
         Vector3 normal = Vector3.up;
-        if (filter != null && filter.mesh != null && filter.mesh.normals != null && filter.mesh.normals.Length > 0)
+        Vector3[] normals = filter != null && filter.sharedMesh != null ? filter.sharedMesh.normals : null;
+        if (normals != null && normals.Length > 0)
         {
-            normal = obj.transform.TransformDirection(filter.mesh.normals[0]).normalized;
+            normal = obj.transform.TransformDirection(normals[0]).normalized;
         }
         BuiderModelManager.Instance.CreatModel(id, bounds.center);
 

@@ -41,7 +41,6 @@ public class TextItem : MonoBehaviour
         this.viewName = viewName;
         this.source = source;
         this.viewItem = viewItem;
-        copy = Singleton<LanguageEntryModel>.Instance.GetCopyData(viewName, source);
         if (sourceText)
         {
             sourceText.text = source.Value;

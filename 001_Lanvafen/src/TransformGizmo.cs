@@ -1,4 +1,4 @@
-// Stand-in for the runtime transform-gizmo asset (TransformGizmo): holds the mode, axis and target set on it; nothing is drawn or picked. Kept in the project because its Axis/TransformType/TransformSpace enums live in RoomsManager.cs.
+// Stand-in for the runtime transform-gizmo asset (TransformGizmo): holds the mode, axis and target set on it; nothing is drawn or picked. Kept in the project because its Axis/TransformType enums live in RoomsManager.cs.
 using UnityEngine;
 
 /// <summary>
@@ -7,7 +7,6 @@ using UnityEngine;
 /// </summary>
 public class TransformGizmo : MonoBehaviour
 {
-    public TransformSpace space = TransformSpace.Global;
     public TransformType type = TransformType.Move;
     public Axis selectedAxis = Axis.None;
     /// <summary>The object the handles act on.</summary>

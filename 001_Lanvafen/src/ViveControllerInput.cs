@@ -70,7 +70,7 @@ public class ViveControllerInput : BaseInputModule
 
     public override void Process()
     {
-        UpdateCursors();
+        // The cursors already follow the controllers in Update, once a frame.
     }
 
     /// <summary>

@@ -126,21 +126,24 @@ namespace Lanvafen.Tests.ModelTools
             manager.CreatModel("model-tools-loft", Vector3.zero);
             var track = new List<Lanvafen.HouseBox.Models.IVector2> { new Vector2(0, 0), new Vector2(4, 0), new Vector2(4, 3), new Vector2(0, 3) };
 
-            // A template saved as a plain record comes back with its sizes for the sweep.
+            // A template saved as a plain record comes back, as a saved style opens (LoadModel), with its sizes for the sweep.
             var saved = new LowPoly
             {
                 Id = GUIDUtility.GUID, Type = (int)PolygonType.LoftingTemplet1, Details = new List<float> { 0.3f, 0.1f, 0.2f, 0.05f },
+                Position = Vector3.zero, Rotation = Vector3.zero, Scale = Vector3.one,
                 PolyMesh = new PolyMesh { Vertices = track.Select(v => (Lanvafen.HouseBox.Models.IVector3)new Vector3(v.X, v.Y, 0)).ToList() },
             };
-            LoftingTemplet1 templet = LoftingTemplet1.FromLowPoly(saved);
+            manager.currentModel.LoadModel(new List<LowPoly> { saved }, null, GlobalValue.layerToGoods);
+            var templet = Assert.IsType<LoftingTemplet1>(manager.currentModel.polys[saved.Id].poly);
             Assert.Equal(0.3f, templet.OnceLength);
             Assert.Equal(0.05f, templet.SecondHeight);
             Assert.Equal(4, templet.Track.Count);
+            LowPoly rect = MakeRect(track);
+            manager.AddLofting(rect);
 
-            foreach (LowPoly loft in new LowPoly[] { MakeRect(track), templet })
+            foreach (string id in new[] { rect.Id, saved.Id })
             {
-                manager.AddLofting(loft);
-                var meshes = manager.currentModel.polys[loft.Id].model.GetComponentsInChildren<MeshFilter>().Select(f => f.sharedMesh).Where(m => m != null && m.vertexCount > 0).ToList();
+                var meshes = manager.currentModel.polys[id].model.GetComponentsInChildren<MeshFilter>().Select(f => f.sharedMesh).Where(m => m != null && m.vertexCount > 0).ToList();
                 Assert.NotEmpty(meshes);
                 Bounds b = meshes[0].bounds;
                 foreach (Mesh m in meshes) b.Encapsulate(m.bounds);
@@ -201,20 +204,6 @@ namespace Lanvafen.Tests.ModelTools
             box.DestroyBoundBox();
         }
 
-        private void SignIn()
-        {
-            if (!string.IsNullOrEmpty(Lanvafen.HouseBox.APIHelper.AccessToken)) return;
-            string phone = "139" + (DateTime.Now.Ticks % 100000000).ToString("D8");
-            bool applied = false;
-            Lanvafen.MelvoVio.APIHelper.ApplyAuthCode(phone, 1, (r, s) => applied = s == HTTPStatus.OK);
-            Assert.True(ProgramFixture.Frames(() => applied));
-            Lanvafen.MelvoVio.Models.AuthInfo auth = null;
-            Lanvafen.MelvoVio.APIHelper.Register("modeller", phone, "secret1", program.LastCode(phone), (r, s) => auth = r);
-            Assert.True(ProgramFixture.Frames(() => auth != null));
-            Lanvafen.MelvoVio.APIHelper.AccessToken = auth.Token;
-            Lanvafen.HouseBox.APIHelper.AccessToken = auth.Token;
-        }
-
         private static GameObject ColouredCube(string materialName)
         {
             GameObject go = GameObject.CreatePrimitive(PrimitiveType.Cube);
@@ -227,7 +216,7 @@ namespace Lanvafen.Tests.ModelTools
         [Fact]
         public void StyleColourChangesUndoAndSave()
         {
-            SignIn();
+            program.SignedIn();
             RecordId asset = null;
             Lanvafen.HouseBox.APIHelper.AddAsset(string.Empty, 1, string.Empty, 0, string.Empty, "(100, 100, 100)", "(0, 0, 0)", string.Empty, 0, 0, string.Empty, 0, (r, s) => asset = r);
             Assert.True(ProgramFixture.Frames(() => asset != null));
@@ -280,7 +269,7 @@ namespace Lanvafen.Tests.ModelTools
         [Fact]
         public void OwnModelUploadsAndIsListed()
         {
-            SignIn();
+            program.SignedIn();
             string folder = Path.Combine(program.WorkingFolder, "upload");
             Directory.CreateDirectory(folder);
             string obj = Path.Combine(folder, "chair.obj");

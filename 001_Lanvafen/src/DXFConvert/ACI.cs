@@ -34,7 +34,7 @@ namespace DXFConvert
                 float hue = ((i / 10) - 1) * 15f / 360f;
                 float value = shades[(i % 10) / 2];
                 float saturation = (i % 2 == 0) ? 1f : 0.5f;
-                table[i] = FromHsv(hue, saturation, value);
+                table[i] = Color.HSVToRGB(hue, saturation, value);
             }
             for (int i = 250; i < 256; i++)
             {
@@ -42,23 +42,6 @@ namespace DXFConvert
                 table[i] = new Color(grey, grey, grey);
             }
             return table;
-        }
-
-        private static Color FromHsv(float h, float s, float v)
-        {
-            float sector = h * 6f;
-            int k = (int)sector % 6;
-            float f = sector - (int)sector;
-            float p = v * (1 - s), q = v * (1 - f * s), t = v * (1 - (1 - f) * s);
-            switch (k)
-            {
-                case 0: return new Color(v, t, p);
-                case 1: return new Color(q, v, p);
-                case 2: return new Color(p, v, t);
-                case 3: return new Color(p, q, v);
-                case 4: return new Color(t, p, v);
-                default: return new Color(v, p, q);
-            }
         }
     }
 }

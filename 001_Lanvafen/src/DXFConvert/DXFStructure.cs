@@ -7,12 +7,8 @@ namespace DXFConvert
     {
         private readonly Loader.ILoader dxfData;
 
-        public SECTION HEADER { get; private set; }
-        public CLASSES CLASSES { get; private set; }
         public TABLES TABLES { get; private set; }
-        public BLOCKS BLOCKS { get; private set; }
         public ENTITIES ENTITIES { get; private set; }
-        public SECTION OBJECTS { get; private set; }
 
         public DXFStructure(Loader.ILoader dxfData)
         {
@@ -40,12 +36,12 @@ namespace DXFConvert
                 SECTION section;
                 switch (name.Value)
                 {
-                    case "CLASSES": section = CLASSES = new CLASSES(dxfData, prop); break;
+                    case "CLASSES": section = new CLASSES(dxfData, prop); break;
                     case "TABLES": section = TABLES = new TABLES(dxfData, prop); break;
-                    case "BLOCKS": section = BLOCKS = new BLOCKS(dxfData, prop); break;
+                    case "BLOCKS": section = new BLOCKS(dxfData, prop); break;
                     case "ENTITIES": section = ENTITIES = new ENTITIES(dxfData, prop); break;
-                    case "HEADER": section = HEADER = new SECTION(dxfData, prop); break;
-                    default: section = OBJECTS = new SECTION(dxfData, prop); break;
+                    // HEADER, OBJECTS and others are read past; nothing reads them.
+                    default: section = new SECTION(dxfData, prop); break;
                 }
                 section.SaveProperty(name);
                 section.ReadProperties();

@@ -138,11 +138,7 @@ namespace DXFConvert
         {
             if (prop.Code == 10)
             {
-                P2D.Add(new Point2D());
-            }
-            if (prop.Code == 10 && P2D.Count > 0)
-            {
-                P2D[P2D.Count - 1].X = ToDouble(prop.Value);
+                P2D.Add(new Point2D { X = ToDouble(prop.Value) });
             }
             else if (prop.Code == 20 && P2D.Count > 0)
             {

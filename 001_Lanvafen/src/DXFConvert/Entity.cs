@@ -104,8 +104,6 @@ namespace DXFConvert
         public string C1 { get { return GetValue(1); } }
         /// <summary>名称</summary>
         public string C2 { get { return GetValue(2); } }
-        /// <summary>句柄</summary>
-        public string C5 { get { return GetValue(5); } }
         /// <summary>图层名</summary>
         public string C8 { get { return GetValue(8); } }
         /// <summary>起点/中心/插入点</summary>

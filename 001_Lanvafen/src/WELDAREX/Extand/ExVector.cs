@@ -318,7 +318,7 @@ namespace WELDAREX.Extand
             if (n < 3) return result.ToArray();
             var index = new List<int>();
             for (int i = 0; i < n; i++) index.Add(i);
-            bool ccw = Area(points) > 0f;
+            bool ccw = GraphHelper.SignedArea(points) > 0f;
             int guard = 0;
             while (index.Count > 3 && guard++ < n * n)
             {
@@ -391,18 +391,6 @@ namespace WELDAREX.Extand
             bool neg = d1 < 0 || d2 < 0 || d3 < 0;
             bool pos = d1 > 0 || d2 > 0 || d3 > 0;
             return !(neg && pos);
-        }
-
-        private static float Area(Vector2[] p)
-        {
-            float sum = 0f;
-            for (int i = 0; i < p.Length; i++)
-            {
-                Vector2 a = p[i];
-                Vector2 b = p[(i + 1) % p.Length];
-                sum += a.x * b.y - b.x * a.y;
-            }
-            return sum * 0.5f;
         }
     }
 }

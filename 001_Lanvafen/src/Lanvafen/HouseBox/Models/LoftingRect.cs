@@ -15,14 +15,5 @@ namespace Lanvafen.HouseBox.Models
 
         [UIRange(0.01f, 10f)]
         public float OnceLength { get => onceLength; set => onceLength = value; }
-
-        public static new LoftingRect FromLowPoly(LowPoly poly)
-        {
-            if (poly == null) return null;
-            if (poly is LoftingRect same) return same;
-            var result = new LoftingRect();
-            result.CopyFrom(poly, v => result.OnceLength = v, v => result.OnceHeight = v);
-            return result;
-        }
     }
 }

@@ -19,15 +19,5 @@ namespace Lanvafen.HouseBox.Models
         public float SecondLength { get => secondLength; set => secondLength = value; }
         [UIRange(0.01f, 10f)]
         public float SecondHeight { get => secondHeight; set => secondHeight = value; }
-
-        public static new LoftingTemplet1 FromLowPoly(LowPoly poly)
-        {
-            if (poly == null) return null;
-            if (poly is LoftingTemplet1 same) return same;
-            var result = new LoftingTemplet1();
-            result.CopyFrom(poly, v => result.OnceLength = v, v => result.SecondLength = v,
-                v => result.OnceHeight = v, v => result.SecondHeight = v);
-            return result;
-        }
     }
 }

@@ -11,15 +11,5 @@ namespace Lanvafen.HouseBox.Models
         {
             Type = LowPolyType.TEMPLET2;
         }
-
-        public static new LoftingTemplet2 FromLowPoly(LowPoly poly)
-        {
-            if (poly == null) return null;
-            if (poly is LoftingTemplet2 same) return same;
-            var result = new LoftingTemplet2();
-            result.CopyFrom(poly, v => result.OnceLength = v, v => result.SecondLength = v,
-                v => result.OnceHeight = v, v => result.SecondHeight = v);
-            return result;
-        }
     }
 }

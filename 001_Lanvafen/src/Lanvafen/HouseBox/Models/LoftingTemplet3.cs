@@ -18,15 +18,5 @@ namespace Lanvafen.HouseBox.Models
         public float ThirdLength { get => thirdLength; set => thirdLength = value; }
         [UIRange(0.01f, 10f)]
         public float ThirdHeight { get => thirdHeight; set => thirdHeight = value; }
-
-        public static new LoftingTemplet3 FromLowPoly(LowPoly poly)
-        {
-            if (poly == null) return null;
-            if (poly is LoftingTemplet3 same) return same;
-            var result = new LoftingTemplet3();
-            result.CopyFrom(poly, v => result.OnceLength = v, v => result.SecondLength = v, v => result.ThirdLength = v,
-                v => result.OnceHeight = v, v => result.SecondHeight = v, v => result.ThirdHeight = v);
-            return result;
-        }
     }
 }

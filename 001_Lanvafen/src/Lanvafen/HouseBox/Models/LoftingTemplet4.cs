@@ -10,15 +10,5 @@ namespace Lanvafen.HouseBox.Models
         {
             Type = LowPolyType.TEMPLET4;
         }
-
-        public static new LoftingTemplet4 FromLowPoly(LowPoly poly)
-        {
-            if (poly == null) return null;
-            if (poly is LoftingTemplet4 same) return same;
-            var result = new LoftingTemplet4();
-            result.CopyFrom(poly, v => result.OnceLength = v, v => result.SecondLength = v, v => result.ThirdLength = v,
-                v => result.OnceHeight = v, v => result.SecondHeight = v, v => result.ThirdHeight = v);
-            return result;
-        }
     }
 }

@@ -29,15 +29,5 @@ namespace Lanvafen.HouseBox.Models
             }
             return points;
         }
-
-        public static new LoftingTempletCuston FromLowPoly(LowPoly poly)
-        {
-            if (poly == null) return null;
-            if (poly is LoftingTempletCuston same) return same;
-            var result = new LoftingTempletCuston();
-            result.CopyFrom(poly);
-            result.Type = LowPolyType.CUSTON;
-            return result;
-        }
     }
 }

@@ -18,29 +18,5 @@ namespace Lanvafen.MelvoVio.Models
         public string Id { get => id; set => id = value; }
         public string Name { get => name; set => name = value; }
         public List<TreeDataModel> Children { get => children; set => children = value; }
-
-        /// <summary>
-        /// This node or the first node below it with the id; null when there is none.
-        /// </summary>
-        public TreeDataModel Find(string nodeId)
-        {
-            if (id == nodeId)
-            {
-                return this;
-            }
-            if (children == null)
-            {
-                return null;
-            }
-            foreach (var child in children)
-            {
-                var found = child.Find(nodeId);
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return null;
-        }
     }
 }
