@@ -15,11 +15,6 @@ namespace Tests.CAD
     [Collection("Program")]
     public class CadWallsTests
     {
-        public CadWallsTests(ProgramFixture program)
-        {
-            ProgramFixture.Frames(() => ConfigHelper.Category?.DefaultGoods != null, 3000);
-        }
-
         [Fact]
         public void WallLayerBecomesPlanWallsCentredBetweenParallelLines()
         {
@@ -69,24 +64,17 @@ namespace Tests.CAD
         private static GameObject Prefab()
         {
             var go = new GameObject("CADPreview", typeof(RectTransform));
-            Child<RectTransform>(go.transform, "CADPanel");
-            var tools = Child<RectTransform>(go.transform, "ToolPanel");
+            Views.Child<RectTransform>(go.transform, "CADPanel");
+            var tools = Views.Child<RectTransform>(go.transform, "ToolPanel");
             foreach (var name in new[] { "OpenDXFButton", "ConvertEncodingButton", "ImportLayerDataButton", "CloseButton", "GetWallDataButton" })
             {
-                Child<Button>(tools, name);
+                Views.Child<Button>(tools, name);
             }
-            Child<ScrollRect>(Child<Button>(tools, "LayerButton").transform, "ScrollView");
-            var dropdown = Child<Dropdown>(tools, "Dropdown");
-            dropdown.captionText = Child<Text>(dropdown.transform, "Label");
+            Views.Child<ScrollRect>(Views.Child<Button>(tools, "LayerButton").transform, "ScrollView");
+            var dropdown = Views.Child<Dropdown>(tools, "Dropdown");
+            dropdown.captionText = Views.Child<Text>(dropdown.transform, "Label");
             go.AddComponent<CADPreview>();
             return go;
-        }
-
-        private static T Child<T>(Transform parent, string name) where T : Component
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent, false);
-            return go.GetComponent<T>() ?? go.AddComponent<T>();
         }
     }
 }

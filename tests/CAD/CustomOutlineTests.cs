@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Lanvafen.HouseBox.Models;
 using Lanvafen.Tests;
 using UnityEngine;
@@ -75,34 +74,25 @@ namespace Tests.CAD
         {
             var go = new GameObject("CustonDrawLineView", typeof(RectTransform));
             go.transform.SetParent(ui.uiBack, false);
-            var canvas = Child<RectTransform>(go.transform, "Canvas");
+            var canvas = Views.Child<RectTransform>(go.transform, "Canvas");
             canvas.sizeDelta = new Vector2(2000, 2000);
-            Child<RectTransform>(canvas, "CeilingRawImage");
-            Child<RectTransform>(canvas, "AdsorLine");
-            var panel = Child<RectTransform>(canvas, "EditEdgePanel");
-            Child<Button>(panel, "InsertPointButton");
-            Child<Button>(panel, "TurnCurveButton");
-            var tools = Child<RectTransform>(go.transform, "ToolPanel");
+            Views.Child<RectTransform>(canvas, "CeilingRawImage");
+            Views.Child<RectTransform>(canvas, "AdsorLine");
+            var panel = Views.Child<RectTransform>(canvas, "EditEdgePanel");
+            Views.Child<Button>(panel, "InsertPointButton");
+            Views.Child<Button>(panel, "TurnCurveButton");
+            var tools = Views.Child<RectTransform>(go.transform, "ToolPanel");
             foreach (var name in new[] { "AddControllerToggle", "AdsorbToggle", "OrthogonalityToggle" })
             {
-                Child<Toggle>(tools, name);
+                Views.Child<Toggle>(tools, name);
             }
-            Child<Button>(tools, "SaveButton");
-            Child<Button>(tools, "CloseButton");
+            Views.Child<Button>(tools, "SaveButton");
+            Views.Child<Button>(tools, "CloseButton");
             var view = go.AddComponent<CustonDrawLineView>();
 
-            UIController controller = ui.GetController(UIType.CustonDrawLineView);
-            typeof(UIController).GetField("view", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controller, view);
-            typeof(UIController).GetMethod("SetView", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(controller, null);
+            Views.Bind(UIType.CustonDrawLineView, view);
             ui.UIViews[UIType.CustonDrawLineView] = go;
             return view;
-        }
-
-        private static T Child<T>(Transform parent, string name) where T : Component
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent, false);
-            return go.GetComponent<T>() ?? go.AddComponent<T>();
         }
     }
 }

@@ -29,13 +29,11 @@ namespace Lanvafen.Tests.Decorating
         private static CameraControl Cameras => CameraControl.Instance;
 
         /// <summary>
-        /// What the scene holds besides the Player's objects: plan-like views orthographic, every
-        /// view's camera tagged main camera, the sun-position view and the decorating menu's close
-        /// button (prefabs are not written).
+        /// What the scene holds besides the Player's objects: the sun-position view and the
+        /// decorating menu's close button (prefabs are not written).
         /// </summary>
         private static void Scene()
         {
-            var cc = Cameras;
             var controller = Singleton<UIManager>.Instance.GetController(UIType.SetSunView);
             if (controller.View == null)
             {
@@ -49,15 +47,6 @@ namespace Lanvafen.Tests.Decorating
                     var view = sun.AddComponent<SetSunView>();
                     typeof(UIController).GetField("view", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controller, view);
                 }
-            }
-            foreach (var v in new[] { CameraView.LayoutView, CameraView.TopView, CameraView.BottomView })
-            {
-                cc.GetCamera(v).orthographic = true;
-            }
-            // Every view's camera is the main camera while its view is on.
-            foreach (CameraView v in Enum.GetValues(typeof(CameraView)))
-            {
-                if (cc.transform.Find(v.ToString())) cc.GetCamera(v).tag = "MainCamera";
             }
             // The decorating menu's close button, hidden in the close-up view.
             var decorate = Singleton<UIManager>.Instance.GetController(UIType.DecorateView);
@@ -77,7 +66,6 @@ namespace Lanvafen.Tests.Decorating
         /// </summary>
         private static void House()
         {
-            ProgramFixture.Frames(() => ConfigHelper.Category?.DefaultGoods != null, 3000);
             Scene();
             if (housePlanId != null && HousePlanHelper.PlanInfo?.Id == housePlanId && Common.CurPlan?.planid == housePlanId)
             {
@@ -416,7 +404,7 @@ namespace Lanvafen.Tests.Decorating
         [Fact]
         public void ScreenshotAndPanoramaAreUploaded()
         {
-            SignIn();
+            program.SignedIn();
             bool? saved = null;
             HousePlanHelper.Submit(ok => saved = ok);
             Assert.True(ProgramFixture.Frames(() => saved.HasValue) && saved.Value);
@@ -501,7 +489,7 @@ namespace Lanvafen.Tests.Decorating
         [Fact]
         public void FinishOnTheFloorAndItsMaterial()
         {
-            SignIn();
+            program.SignedIn();
             SwitchTo(CameraView.BirdView);
             string tile = LibraryFinish("tile");
 
@@ -523,7 +511,7 @@ namespace Lanvafen.Tests.Decorating
         [Fact]
         public void FinishOnAWallFace()
         {
-            SignIn();
+            program.SignedIn();
             SwitchTo(CameraView.BirdView);
             string paint = LibraryFinish("paint");
             // The layout view empties the wall faces; going (back) to decorating rebuilds them
@@ -554,17 +542,6 @@ namespace Lanvafen.Tests.Decorating
             Assert.True(texture.LoadImage(file.Data));
             Assert.All(texture.GetPixels32(), c => Assert.True(c.r < 8 && c.g < 8 && c.b < 8));
             return (texture.width, texture.height);
-        }
-
-        private void SignIn()
-        {
-            if (!string.IsNullOrEmpty(Lanvafen.MelvoVio.APIHelper.AccessToken)) return;
-            string phone = "137" + new System.Random().Next(10000000, 99999999);
-            bool sent = false, registered = false;
-            Lanvafen.MelvoVio.APIHelper.ApplyAuthCode(phone, 1, (e, s) => sent = true);
-            Assert.True(ProgramFixture.Frames(() => sent));
-            UserHelper.Register(string.Empty, phone, "secret12", program.LastCode(phone), s => registered = s == HTTPStatus.OK);
-            Assert.True(ProgramFixture.Frames(() => registered));
         }
     }
 }

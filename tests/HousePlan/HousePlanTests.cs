@@ -23,7 +23,6 @@ namespace Lanvafen.Tests.HousePlans
         public HousePlanTests(ProgramFixture program)
         {
             this.program = program;
-            ProgramFixture.Frames(() => ConfigHelper.Category?.DefaultGoods != null, 3000);
         }
 
         private static Lanvafen.MelvoVio.Models.HousePlan Plan => HousePlanHelper.Plan;
@@ -245,13 +244,6 @@ namespace Lanvafen.Tests.HousePlans
             }
         }
 
-        private static T Widget<T>(string name, Transform parent) where T : Component
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent, false);
-            return go.GetComponent<T>() ?? go.AddComponent<T>();
-        }
-
         /// <summary>
         /// The shared dialog as its prefab would hold it: title, text, input, three buttons in
         /// their slots under "Action", close button and mask.
@@ -261,26 +253,25 @@ namespace Lanvafen.Tests.HousePlans
             if (MessageBoxView.Instance) return MessageBoxView.Instance;
             using (PlayerLoopHost.LoadingScene())
             {
-                var box = Widget<MessageBoxView>("MessageBox", Singleton<UIManager>.Instance.uiRoot);
-                Transform action = Widget<HorizontalLayoutGroup>("Action", box.transform).transform;
-                box.title = Widget<TextView>("Title", box.transform);
-                box.context = Widget<TextView>("Context", box.transform);
+                var box = Views.Child<MessageBoxView>(Singleton<UIManager>.Instance.uiRoot, "MessageBox");
+                Transform action = Views.Child<HorizontalLayoutGroup>(box.transform, "Action").transform;
+                box.title = Views.Child<TextView>(box.transform, "Title");
+                box.context = Views.Child<TextView>(box.transform, "Context");
                 box.title.text = box.title.gameObject.AddComponent<Text>();
                 box.context.text = box.context.gameObject.AddComponent<Text>();
-                box.input = Widget<InputFieldView>("Input", box.transform);
-                box.input.inputField = box.input.gameObject.AddComponent<InputField>();
+                box.input = Views.Input(box.transform, "Input");
                 ButtonView Slot(string name)
                 {
-                    var b = Widget<ButtonView>(name, Widget<RectTransform>(name + "Slot", action));
+                    var b = Views.Child<ButtonView>(Views.Child<RectTransform>(action, name + "Slot"), name);
                     b.button = b.gameObject.AddComponent<Button>();
-                    b.text = Widget<Text>("Text", b.transform);
+                    b.text = Views.Child<Text>(b.transform, "Text");
                     return b;
                 }
                 box.trueAct = Slot("True");
                 box.falseAct = Slot("False");
                 box.cancelAct = Slot("Cancel");
-                box.close = Widget<Button>("Close", box.transform);
-                box.mask = Widget<RectTransform>("Mask", box.transform);
+                box.close = Views.Child<Button>(box.transform, "Close");
+                box.mask = Views.Child<RectTransform>(box.transform, "Mask");
             }
             return MessageBoxView.Instance;
         }
@@ -288,15 +279,7 @@ namespace Lanvafen.Tests.HousePlans
         [Fact]
         public void ASavedOrExportedPlanOpensAgainWithTheSameWallsAndRooms()
         {
-            if (string.IsNullOrEmpty(Lanvafen.MelvoVio.APIHelper.AccessToken))
-            {
-                string phone = "137" + new System.Random().Next(10000000, 99999999);
-                bool sent = false, registered = false;
-                Lanvafen.MelvoVio.APIHelper.ApplyAuthCode(phone, 1, (e, s) => sent = true);
-                Assert.True(ProgramFixture.Frames(() => sent));
-                UserHelper.Register(string.Empty, phone, "secret12", program.LastCode(phone), s => registered = s == HTTPStatus.OK);
-                Assert.True(ProgramFixture.Frames(() => registered));
-            }
+            program.SignedIn();
             NewPlan();
             DrawRoom();
             Singleton<DoorwayManager>.Instance.CreateDoorway("saved-door", DoorwayType.单开门, new Vector2(3f, 0.1f));

@@ -22,8 +22,6 @@ namespace Lanvafen.Tests.Paving
         public PavingTests(ProgramFixture program)
         {
             this.program = program;
-            // The paving manager reads the default goods of the category config once it exists.
-            ProgramFixture.Frames(() => ConfigHelper.Category?.DefaultGoods != null, 3000);
             if (HousePlanHelper.PlanInfo == null)
             {
                 HousePlanHelper.Create();
@@ -198,15 +196,7 @@ namespace Lanvafen.Tests.Paving
         [Fact]
         public void PavingIsSavedWithThePlanAndComesBackWhenReopened()
         {
-            if (string.IsNullOrEmpty(Lanvafen.MelvoVio.APIHelper.AccessToken))
-            {
-                string phone = "139" + new System.Random().Next(10000000, 99999999);
-                bool sent = false, registered = false;
-                Lanvafen.MelvoVio.APIHelper.ApplyAuthCode(phone, 1, (e, s) => sent = true);
-                Assert.True(ProgramFixture.Frames(() => sent));
-                UserHelper.Register(string.Empty, phone, "secret12", program.LastCode(phone), s => registered = s == HTTPStatus.OK);
-                Assert.True(ProgramFixture.Frames(() => registered));
-            }
+            program.SignedIn();
             PavingArea area = Assert.Single(Draw(Ring(0, 0, 5, 0, 5, 2, 0, 2)));
             string attachId = area.AttachId;
             PavingAreaController c = Controller(area);

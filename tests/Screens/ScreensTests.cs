@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using Lanvafen.MelvoVio.Models;
 using UnityEngine;
 using UnityEngine.UI;
@@ -23,52 +21,18 @@ namespace Tests.Screens
         /// </summary>
         public static T Attach<T>(UIType type, Action<T> fill) where T : ViewPresenter
         {
-            var go = new GameObject(type.ToString());
-            go.AddComponent<RectTransform>();
-            go.transform.SetParent(Singleton<UIManager>.Instance.uiForward, false);
-            T view = go.AddComponent<T>();
+            T view = Views.Child<T>(Singleton<UIManager>.Instance.uiForward, type.ToString());
             fill(view);
-            UIController controller = Singleton<UIManager>.Instance.GetController(type);
-            typeof(UIController).GetField("view", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controller, view);
-            typeof(UIController).GetMethod("SetView", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(controller, null);
-            return view;
-        }
-
-        public static T Widget<T>(string name) where T : Component
-        {
-            var go = new GameObject(name);
-            go.AddComponent<RectTransform>();
-            return go.AddComponent<T>();
-        }
-
-        public static InputFieldView Input(string name)
-        {
-            var view = Widget<InputFieldView>(name);
-            view.inputField = view.gameObject.AddComponent<InputField>();
+            Views.Bind(type, view);
             return view;
         }
 
         public static ButtonView ButtonView(string name)
         {
-            var view = Widget<ButtonView>(name);
+            var view = Views.Child<ButtonView>(null, name);
             view.button = view.gameObject.AddComponent<Button>();
             view.text = new GameObject("Text").AddComponent<Text>();
             return view;
-        }
-
-        /// <summary>
-        /// Runs frames until condition holds or 10 s of real time passed (replies come over HTTP).
-        /// </summary>
-        public static bool Wait(Func<bool> condition)
-        {
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (!condition())
-            {
-                if (clock.Elapsed.TotalSeconds > 10) return false;
-                PlayerLoopHost.RunFrame();
-                System.Threading.Thread.Sleep(5);
-            }
-            return true;
         }
     }
 
@@ -95,20 +59,14 @@ namespace Tests.Screens
         {
             return ScreenHost.Attach<RegisterView>(type, v =>
             {
-                v.back = ScreenHost.Widget<ImageView>("Back");
-                v.serviceContract = ScreenHost.Widget<TextView>("ServiceContract");
-                v.phoneInput = ScreenHost.Input("Phone");
-                v.checkCodeInput = ScreenHost.Input("Code");
-                v.passwordInput = ScreenHost.Input("Password");
+                v.back = Views.Child<ImageView>(null, "Back");
+                v.serviceContract = Views.Child<TextView>(null, "ServiceContract");
+                v.phoneInput = Views.Input(null, "Phone");
+                v.checkCodeInput = Views.Input(null, "Code");
+                v.passwordInput = Views.Input(null, "Password");
                 v.sendCode = ScreenHost.ButtonView("SendCode");
                 v.register = ScreenHost.ButtonView("Register");
             });
-        }
-
-        /// <summary>Register requests the server stand-in has logged so far.</summary>
-        private int RegisterCalls()
-        {
-            return program.ServerLog.ToString().Split('\n').Count(line => line.Contains("Api/Register "));
         }
 
         /// <summary>
@@ -134,15 +92,15 @@ namespace Tests.Screens
                 Assert.Equal(UIType.HomeRegisterView, Singleton<UIManager>.Instance.currentUI);
 
                 // Nothing typed: refused here, the server never hears of it.
-                int registerCalls = RegisterCalls();
+                int registerCalls = program.Calls("Register");
                 view.register.button.onClick.Invoke();
                 PlayerLoopHost.RunFrames(3);
                 Assert.Equal(new[] { InfoStr.Empty_PhoneNum_Or_Psw }, errors);
-                Assert.Equal(registerCalls, RegisterCalls());
+                Assert.Equal(registerCalls, program.Calls("Register"));
 
                 view.phoneInput.TextContent = phone;
                 view.sendCode.button.onClick.Invoke();
-                Assert.True(ScreenHost.Wait(() => program.LastCode(phone) != null));
+                Assert.True(ProgramFixture.Frames(() => program.LastCode(phone) != null));
                 Assert.False(view.sendCode.Interactable);
 
                 view.passwordInput.TextContent = "secret12";
@@ -153,9 +111,9 @@ namespace Tests.Screens
                 errors.Clear();
                 string token = Lanvafen.MelvoVio.APIHelper.AccessToken;
                 view.register.button.onClick.Invoke();
-                Assert.True(ScreenHost.Wait(() => Lanvafen.MelvoVio.APIHelper.AccessToken != token));
+                Assert.True(ProgramFixture.Frames(() => Lanvafen.MelvoVio.APIHelper.AccessToken != token));
                 Assert.Empty(errors);
-                Assert.Equal(registerCalls + 1, RegisterCalls());
+                Assert.Equal(registerCalls + 1, program.Calls("Register"));
 
                 // The same phone again, on the other register screen.
                 RegisterView again = RegisterViewFor(UIType.NormalRegisterView);
@@ -163,7 +121,7 @@ namespace Tests.Screens
                 again.passwordInput.TextContent = "secret12";
                 again.checkCodeInput.TextContent = "000000";
                 again.register.button.onClick.Invoke();
-                Assert.True(ScreenHost.Wait(() => errors.Count > 0));
+                Assert.True(ProgramFixture.Frames(() => errors.Count > 0));
                 Assert.Contains("已注册", errors[0]);
             }
             finally
@@ -179,7 +137,7 @@ namespace Tests.Screens
         [Fact]
         public void FindDesignShowsTheKeywordItWasOpenedWith()
         {
-            FindDesignView view = ScreenHost.Attach<FindDesignView>(UIType.FindDesignView, v => v.search = ScreenHost.Input("Search"));
+            FindDesignView view = ScreenHost.Attach<FindDesignView>(UIType.FindDesignView, v => v.search = Views.Input(null, "Search"));
             Singleton<UIManager>.Instance.ShowUI(UIType.FindDesignView, null, "三室两厅");
             Assert.Equal("三室两厅", view.search.TextContent);
         }
@@ -218,12 +176,12 @@ namespace Tests.Screens
 
             CropToolView view = ScreenHost.Attach<CropToolView>(UIType.CropToolView, v =>
             {
-                v.picture = ScreenHost.Widget<RawImage>("Picture");
+                v.picture = Views.Child<RawImage>(null, "Picture");
                 v.picture.rectTransform.sizeDelta = new Vector2(400, 400);
                 v.frame = new GameObject("Frame").AddComponent<RectTransform>();
                 v.frame.SetParent(v.picture.transform, false);
-                v.confirm = ScreenHost.Widget<Button>("Confirm");
-                v.cancel = ScreenHost.Widget<Button>("Cancel");
+                v.confirm = Views.Child<Button>(null, "Confirm");
+                v.cancel = Views.Child<Button>(null, "Cancel");
             });
             // Kept proportions 1:2 give a 200 x 400 frame in the middle of the 400 x 400 picture;
             // dragged far left, it stops at the picture's left half.
@@ -248,19 +206,10 @@ namespace Tests.Screens
         [Fact]
         public void EditPlanSavesTheDescriptionWithThePlan()
         {
-            if (string.IsNullOrEmpty(Lanvafen.MelvoVio.APIHelper.AccessToken))
-            {
-                string phone = "138" + new System.Random().Next(10000000, 99999999);
-                bool sent = false;
-                Lanvafen.MelvoVio.APIHelper.ApplyAuthCode(phone, 1, (e, s) => sent = true);
-                Assert.True(ScreenHost.Wait(() => sent));
-                bool registered = false;
-                UserHelper.Register(string.Empty, phone, "secret12", program.LastCode(phone), s => registered = s == HTTPStatus.OK);
-                Assert.True(ScreenHost.Wait(() => registered));
-            }
+            program.SignedIn();
             HousePlanInfo saved = null;
             Lanvafen.MelvoVio.APIHelper.SaveHousePlan(new HousePlanInfo { Name = "样板间" }, new HousePlan(), null, (info, s) => saved = info);
-            Assert.True(ScreenHost.Wait(() => saved != null));
+            Assert.True(ProgramFixture.Frames(() => saved != null));
 
             var view = new GameObject("EditPlanView").AddComponent<EditPlanView>();
             view.housePlanInfo = saved;
@@ -268,11 +217,11 @@ namespace Tests.Screens
             view.SaveEditPlan();
 
             // The save is a fetch then a store; the list is read until it shows the new text.
-            Assert.True(ScreenHost.Wait(() =>
+            Assert.True(ProgramFixture.Frames(() =>
             {
                 List<HousePlanInfo> plans = null;
                 Lanvafen.MelvoVio.APIHelper.GetHousePlans(0, (list, s) => plans = list ?? new List<HousePlanInfo>());
-                ScreenHost.Wait(() => plans != null);
+                ProgramFixture.Frames(() => plans != null);
                 return plans != null && plans.Any(p => p.Id == saved.Id && p.Description == "南北通透");
             }));
         }

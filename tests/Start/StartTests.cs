@@ -22,16 +22,6 @@ namespace Tests.Start
             this.program = program;
         }
 
-        private int Calls(string endpoint)
-        {
-            return program.ServerLog.ToString().Split('\n').Count(line => line.Contains(" Api/" + endpoint + " "));
-        }
-
-        private static T ReadLike<T>(T sample, string name) where T : new()
-        {
-            return StorageHelper.Read<T>(name);
-        }
-
         /// <summary>
         /// Driver.Awake registered every screen, synced the configuration and stored it encrypted
         /// with the scene's key; Driver.Start, nobody being signed in, asked for the background and
@@ -53,14 +43,14 @@ namespace Tests.Start
             string stored = File.ReadAllText(file);
             Assert.DoesNotContain(flag, stored);
             Assert.Contains(flag, XXTEA.NetDecrypt(stored, "test-storage-key"));
-            Assert.Equal(flag, ReadLike(WebConfigHelper.Config, "webconfig").Flag);
+            Assert.Equal(flag, StorageHelper.Read<Lanvafen.HouseBox.Models.Config>("webconfig").Flag);
             Assert.NotNull(StorageHelper.Read<System.Collections.Generic.List<Lanvafen.HouseBox.Models.City>>("hotcities", true));
 
             string key = StorageHelper.Key;
             try
             {
                 StorageHelper.Key = "another-key";
-                Assert.True(string.IsNullOrEmpty(ReadLike(WebConfigHelper.Config, "webconfig").Flag));
+                Assert.True(string.IsNullOrEmpty(StorageHelper.Read<Lanvafen.HouseBox.Models.Config>("webconfig").Flag));
                 Assert.False(File.Exists(file));
             }
             finally
@@ -103,13 +93,13 @@ namespace Tests.Start
         public void SecondStartReadsBackWhatTheFirstStored()
         {
             string data = Path.Combine(program.WorkingFolder, "player-" + Guid.NewGuid().ToString("N"));
-            int configs = Calls("GetConfig"), categories = Calls("GetCategoryConfig"), cities = Calls("GetHotCities");
+            int configs = program.Calls("GetConfig"), categories = program.Calls("GetCategoryConfig"), cities = program.Calls("GetHotCities");
 
             string first = StartPlayer(data, "scene-key");
             Assert.DoesNotContain("exception:", first);
             Assert.Contains("resource not present: NewUI/Prefabs/BgView", first);
             Assert.Contains("resource not present: NewUI/Prefabs/HomeLoginView", first);
-            Assert.Equal((configs + 1, categories + 1, cities + 1), (Calls("GetConfig"), Calls("GetCategoryConfig"), Calls("GetHotCities")));
+            Assert.Equal((configs + 1, categories + 1, cities + 1), (program.Calls("GetConfig"), program.Calls("GetCategoryConfig"), program.Calls("GetHotCities")));
             string stored = File.ReadAllText(Path.Combine(data, "persistent", Md5Hash.GetMd5Hash("categoryconfig")));
             Assert.DoesNotContain("TopSort", stored);
             Assert.Contains("TopSort", XXTEA.NetDecrypt(stored, "scene-key"));
@@ -117,7 +107,7 @@ namespace Tests.Start
             string second = StartPlayer(data, "scene-key");
             Assert.DoesNotContain("exception:", second);
             Assert.Contains("resource not present: NewUI/Prefabs/HomeLoginView", second);
-            Assert.Equal((configs + 2, categories + 1, cities + 1), (Calls("GetConfig"), Calls("GetCategoryConfig"), Calls("GetHotCities")));
+            Assert.Equal((configs + 2, categories + 1, cities + 1), (program.Calls("GetConfig"), program.Calls("GetCategoryConfig"), program.Calls("GetHotCities")));
         }
     }
 }

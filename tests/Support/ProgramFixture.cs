@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -9,7 +10,8 @@ namespace Lanvafen.Tests
 {
     /// <summary>
     /// Starts the web server stand-in and the program once for every test of the "Program" collection:
-    /// the scene's objects as the Player builds them, then frames until the start-up sync is done.
+    /// the scene's objects as the Player builds them, then frames until the start-up sync is done
+    /// and the category config's default goods are in.
     /// </summary>
     public sealed class ProgramFixture : IDisposable
     {
@@ -23,7 +25,7 @@ namespace Lanvafen.Tests
             Server.Start();
             PlayerLoopHost.Initialize(WorkingFolder, Path.Combine(RepoRoot(), "001_Lanvafen", "Resources"));
             new LanvafenPlayer.Scene(typeof(Driver).Assembly).Build(Server.BaseUrl, "test-storage-key");
-            Frames(() => WebConfigHelper.SyncDone && WebConfigHelper.Category != null);
+            Frames(() => WebConfigHelper.SyncDone && WebConfigHelper.Category != null && ConfigHelper.Category?.DefaultGoods != null, 3000);
         }
 
         /// <summary>
@@ -53,6 +55,37 @@ namespace Lanvafen.Tests
                 if (parts.Length == 3 && parts[0] == "authcode" && parts[1] == account) code = parts[2];
             }
             return code;
+        }
+
+        /// <summary>
+        /// Requests the server stand-in has logged so far for one endpoint (e.g. "Register").
+        /// </summary>
+        public int Calls(string endpoint)
+        {
+            return ServerLog.ToString().Split('\n').Count(line => line.Contains(" Api/" + endpoint + " "));
+        }
+
+        /// <summary>
+        /// Registers a fresh account with the code the server sent, as the register screen does,
+        /// which signs it in; answers its phone number.
+        /// </summary>
+        public string SignInNew()
+        {
+            string phone = "137" + new System.Random().Next(10000000, 99999999);
+            bool sent = false;
+            Lanvafen.MelvoVio.APIHelper.ApplyAuthCode(phone, 1, (e, s) => sent = s == HTTPStatus.OK);
+            Assert.True(Frames(() => sent));
+            HTTPStatus? registered = null;
+            UserHelper.Register(string.Empty, phone, "secret12", LastCode(phone), s => registered = s);
+            Assert.True(Frames(() => registered != null));
+            Assert.Equal(HTTPStatus.OK, registered);
+            return phone;
+        }
+
+        /// <summary>Signs a fresh account in unless someone is signed in already.</summary>
+        public void SignedIn()
+        {
+            if (string.IsNullOrEmpty(Lanvafen.MelvoVio.APIHelper.AccessToken)) SignInNew();
         }
 
         /// <summary>

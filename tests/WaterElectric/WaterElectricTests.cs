@@ -24,7 +24,6 @@ namespace Lanvafen.Tests.WaterElectric
 
         public WaterElectricTests(ProgramFixture program)
         {
-            ProgramFixture.Frames(() => ConfigHelper.Category?.DefaultGoods != null, 3000);
             HousePlanHelper.Create();
             DataController.Instance.CheckInit(HousePlanHelper.PlanInfo.Id);
             DataGenerator draw = Singleton<DataGenerator>.Instance;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Lanvafen.MelvoVio.Models;
 using Lanvafen.Tests;
 using UnityEngine;
@@ -28,26 +27,6 @@ namespace Tests.WebApi
             if (tipBar.GetComponent<CanvasGroup>() == null) tipBar.gameObject.AddComponent<CanvasGroup>();
         }
 
-        /// <summary>Server log lines of one endpoint so far.</summary>
-        private int Calls(string endpoint)
-        {
-            return program.ServerLog.ToString().Split('\n').Count(line => line.Contains(" Api/" + endpoint + " "));
-        }
-
-        /// <summary>Registers a fresh account and signs in with it, as the register screen does.</summary>
-        private string SignInNew()
-        {
-            string phone = "137" + new System.Random().Next(10000000, 99999999);
-            bool sent = false;
-            Lanvafen.MelvoVio.APIHelper.ApplyAuthCode(phone, 1, (e, s) => sent = s == HTTPStatus.OK);
-            Assert.True(ProgramFixture.Frames(() => sent));
-            HTTPStatus? registered = null;
-            UserHelper.Register(string.Empty, phone, "secret12", program.LastCode(phone), s => registered = s);
-            Assert.True(ProgramFixture.Frames(() => registered != null));
-            Assert.Equal(HTTPStatus.OK, registered);
-            return phone;
-        }
-
         /// <summary>
         /// Takes Driver's handler of unauthorised replies off until disposed: it closes the plans
         /// through the personal screen, which has no view here (no prefab), and would throw.
@@ -69,20 +48,6 @@ namespace Tests.WebApi
             }
         }
 
-        private static T Widget<T>(string name, Transform parent = null) where T : Component
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            if (parent != null) go.transform.SetParent(parent, false);
-            return go.AddComponent<T>();
-        }
-
-        private static InputFieldView Input(string name, Transform parent)
-        {
-            var view = Widget<InputFieldView>(name, parent);
-            view.inputField = view.gameObject.AddComponent<InputField>();
-            return view;
-        }
-
         /// <summary>
         /// The home login screen, built here (prefabs are not written) and bound by its controller as
         /// UIController.CreateView does. The password group is the shown one.
@@ -94,27 +59,23 @@ namespace Tests.WebApi
             // controller's handlers.
             root.SetActive(false);
             HomeLoginView view = root.AddComponent<HomeLoginView>();
-            Transform account = new GameObject("AccountLoginGroup", typeof(RectTransform)).transform;
-            account.SetParent(root.transform, false);
-            Transform check = new GameObject("CheckLoginGroup", typeof(RectTransform)).transform;
-            check.SetParent(root.transform, false);
+            Transform account = Views.Child<RectTransform>(root.transform, "AccountLoginGroup");
+            Transform check = Views.Child<RectTransform>(root.transform, "CheckLoginGroup");
             check.gameObject.SetActive(false);
-            view.back = Widget<ImageView>("Back", root.transform);
-            view.register = Widget<TextView>("Register", root.transform);
-            view.forgetPassword = Widget<TextView>("Forget", root.transform);
-            view.login = Widget<ButtonView>("Login", root.transform);
+            view.back = Views.Child<ImageView>(root.transform, "Back");
+            view.register = Views.Child<TextView>(root.transform, "Register");
+            view.forgetPassword = Views.Child<TextView>(root.transform, "Forget");
+            view.login = Views.Child<ButtonView>(root.transform, "Login");
             view.login.button = view.login.gameObject.AddComponent<Button>();
-            view.sendCode = Widget<ButtonView>("SendCode", check);
+            view.sendCode = Views.Child<ButtonView>(check, "SendCode");
             view.sendCode.button = view.sendCode.gameObject.AddComponent<Button>();
-            view.sendCode.text = Widget<Text>("Text", view.sendCode.transform);
-            view.accountInput = Input("Account", account);
-            view.passwordInput = Input("Password", account);
-            view.phoneInput = Input("Phone", check);
-            view.codeInput = Input("Code", check);
+            view.sendCode.text = Views.Child<Text>(view.sendCode.transform, "Text");
+            view.accountInput = Views.Input(account, "Account");
+            view.passwordInput = Views.Input(account, "Password");
+            view.phoneInput = Views.Input(check, "Phone");
+            view.codeInput = Views.Input(check, "Code");
 
-            UIController controller = Singleton<UIManager>.Instance.GetController(UIType.HomeLoginView);
-            typeof(UIController).GetField("view", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controller, view);
-            typeof(UIController).GetMethod("SetView", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(controller, null);
+            Views.Bind(UIType.HomeLoginView, view);
             return view;
         }
 
@@ -126,7 +87,7 @@ namespace Tests.WebApi
         [Fact]
         public void LoginRefusesEmptyAndWrongPasswordThenSignsInAndLogsOut()
         {
-            string phone = SignInNew();
+            string phone = program.SignInNew();
             UserHelper.Logout();
             var errors = new List<string>();
             Action<int, string> onError = (code, msg) => errors.Add(msg);
@@ -136,12 +97,12 @@ namespace Tests.WebApi
             try
             {
                 HomeLoginView view = LoginScreen();
-                int logins = Calls("Login");
+                int logins = program.Calls("Login");
                 view.accountInput.TextContent = phone;
                 view.login.button.onClick.Invoke();
                 PlayerLoopHost.RunFrames(3);
                 Assert.Equal(new[] { InfoStr.Empty_PhoneNum_Or_Psw }, errors);
-                Assert.Equal(logins, Calls("Login"));
+                Assert.Equal(logins, program.Calls("Login"));
 
                 errors.Clear();
                 view.passwordInput.TextContent = "wrong-password";
@@ -164,11 +125,11 @@ namespace Tests.WebApi
 
                 // Logging out as the personal menu does: the old token no longer signs anything.
                 string token = Lanvafen.MelvoVio.APIHelper.AccessToken;
-                int logouts = Calls("Logout");
+                int logouts = program.Calls("Logout");
                 Lanvafen.MelvoVio.APIHelper.Logout();
                 UserHelper.Logout();
                 Assert.Null(StorageHelper.Read<AuthInfo>("auth", true));
-                Assert.True(ProgramFixture.Frames(() => Calls("Logout") == logouts + 1));
+                Assert.True(ProgramFixture.Frames(() => program.Calls("Logout") == logouts + 1));
                 Lanvafen.MelvoVio.APIHelper.AccessToken = token;
                 HTTPStatus? status = null;
                 using (new DriverUnAuthDetached())
@@ -193,7 +154,7 @@ namespace Tests.WebApi
         [Fact]
         public void TamperedOrAbsentSignIsRefusedAsUnauthorised()
         {
-            SignInNew();
+            program.SignInNew();
             var unauth = new List<int>();
             Action<int, string> onUnAuth = (code, msg) => unauth.Add(code);
             var detached = new DriverUnAuthDetached();
@@ -239,13 +200,13 @@ namespace Tests.WebApi
             Assert.True(ProgramFixture.Frames(() => WebConfigHelper.SyncDone && WebConfigHelper.HotCities != null && WebConfigHelper.DecorStyles != null));
             string flag = WebConfigHelper.Config.Flag;
             var category = WebConfigHelper.Category;
-            int configs = Calls("GetConfig"), categories = Calls("GetCategoryConfig"), cities = Calls("GetHotCities");
+            int configs = program.Calls("GetConfig"), categories = program.Calls("GetCategoryConfig"), cities = program.Calls("GetHotCities");
 
             WebConfigHelper.Sync();
-            Assert.True(ProgramFixture.Frames(() => Calls("GetConfig") == configs + 1));
+            Assert.True(ProgramFixture.Frames(() => program.Calls("GetConfig") == configs + 1));
             PlayerLoopHost.RunFrames(10);
-            Assert.Equal(categories, Calls("GetCategoryConfig"));
-            Assert.Equal(cities, Calls("GetHotCities"));
+            Assert.Equal(categories, program.Calls("GetCategoryConfig"));
+            Assert.Equal(cities, program.Calls("GetHotCities"));
             Assert.Equal(flag, WebConfigHelper.Config.Flag);
             Assert.Same(category, WebConfigHelper.Category);
             // The category list the first sync stored is indexed for the goods search.
@@ -259,7 +220,7 @@ namespace Tests.WebApi
         [Fact]
         public void SavedPublicPlanIsFoundByEstateLayoutsDesignWorksAndPlans()
         {
-            SignInNew();
+            program.SignInNew();
             string estateName = "滨江花园" + new System.Random().Next(1000, 9999);
             HousePlanInfo saved = null;
             var info = new HousePlanInfo { Name = "三室样板", CityId = 110100, EstateName = estateName, HouseLayoutName = "A户型", AccessLevel = 3 };
@@ -295,7 +256,7 @@ namespace Tests.WebApi
         [Fact]
         public void TagAddedIsListedAndGoneWhenDeleted()
         {
-            SignInNew();
+            program.SignInNew();
             var tags = Singleton<TagManager>.Instance;
             tags.ClearData();
             TagItem added = null;
