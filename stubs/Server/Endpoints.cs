@@ -653,7 +653,15 @@ namespace LanvafenServer
                 return new JObject { ["Count"] = count, ["Items"] = new JArray(page) };
             });
             server.Map("GetCompanyDetail", r => Company(store, r.Str("guid")));
-            server.Map("ModifyCompanyDetail", r => { Company(store, r.Str("guid")); return Done(); });
+            server.Map("ModifyCompanyDetail", r =>
+            {
+                var c = Company(store, r.Str("guid"));
+                c["Name"] = r.Str("name");
+                c["CityId"] = r.Int("cityid");
+                foreach (var key in new[] { "Logo", "SplashLogo", "SplashBg", "HomeLogo" }) c[key] = r.Str(key.ToLowerInvariant());
+                c["Banners"] = new JArray(new[] { r.Str("banner1"), r.Str("banner2"), r.Str("banner3") }.Where(b => b.Length > 0));
+                return Done();
+            });
 
             // A new server has no point tasks; the ledger holds only the balance.
             server.Map("GetScoreTasks", r => { var me = r.Me; return new JArray(); });
