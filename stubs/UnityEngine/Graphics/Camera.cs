@@ -59,7 +59,7 @@ namespace UnityEngine
         private static IEnumerable<Camera> Live()
         {
             s_Cameras.RemoveAll(c => !IsAlive(c));
-            return s_Cameras.ToArray();
+            return s_Cameras;
         }
 
         private static bool IsRendering(Camera c) => c.enabled && c.gameObject != null && c.gameObject.activeInHierarchy;
@@ -192,7 +192,6 @@ namespace UnityEngine
 
         public Matrix4x4 cameraToWorldMatrix => worldToCameraMatrix.inverse;
 
-        public Vector3 velocity => Vector3.zero;
 
         // ------------------------------------------------------------ conversions
 

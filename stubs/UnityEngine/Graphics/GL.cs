@@ -37,7 +37,7 @@ namespace UnityEngine
         public static void Flush() { }
     }
 
-    /// <summary>Drawing helpers; nothing draws. Blit copies Texture2D pixels when both ends are Texture2D.</summary>
+    /// <summary>Drawing helpers; nothing draws.</summary>
     public static class Graphics
     {
         public static void Blit(Texture source, RenderTexture dest) { }

@@ -233,21 +233,7 @@ namespace UnityEngine
         }
 
         /// <summary>The axis-aligned box around all vertices (in the mesh's own space).</summary>
-        public void RecalculateBounds()
-        {
-            if (m_Vertices.Length == 0)
-            {
-                m_Bounds = new Bounds(Vector3.zero, Vector3.zero);
-                return;
-            }
-            Vector3 min = m_Vertices[0], max = m_Vertices[0];
-            foreach (var v in m_Vertices)
-            {
-                min = Vector3.Min(min, v);
-                max = Vector3.Max(max, v);
-            }
-            m_Bounds = new Bounds((min + max) * 0.5f, max - min);
-        }
+        public void RecalculateBounds() => m_Bounds = BoundsUtil.FromPoints(m_Vertices);
 
         /// <summary>Per-vertex normals: the area-weighted sum of the face normals of the triangles using each vertex.</summary>
         public void RecalculateNormals()

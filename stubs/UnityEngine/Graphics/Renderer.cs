@@ -44,12 +44,7 @@ namespace UnityEngine
         public Material[] sharedMaterials
         {
             get => (Material[])m_Materials.Clone();
-            set
-            {
-                m_Materials = value == null ? new Material[0] : (Material[])value.Clone();
-                m_Owned = new bool[m_Materials.Length];
-                m_OwnerId = GetInstanceID();
-            }
+            set => ReplaceAll(value, false);
         }
 
         /// <summary>
@@ -80,13 +75,15 @@ namespace UnityEngine
                 for (int i = 0; i < m_Materials.Length; i++) OwnSlot(i);
                 return (Material[])m_Materials.Clone();
             }
-            set
-            {
-                m_Materials = value == null ? new Material[0] : (Material[])value.Clone();
-                m_Owned = new bool[m_Materials.Length];
-                for (int i = 0; i < m_Owned.Length; i++) m_Owned[i] = true;
-                m_OwnerId = GetInstanceID();
-            }
+            set => ReplaceAll(value, true);
+        }
+
+        private void ReplaceAll(Material[] value, bool owned)
+        {
+            m_Materials = value == null ? new Material[0] : (Material[])value.Clone();
+            m_Owned = new bool[m_Materials.Length];
+            if (owned) Array.Fill(m_Owned, true);
+            m_OwnerId = GetInstanceID();
         }
 
         private void SyncOwner()

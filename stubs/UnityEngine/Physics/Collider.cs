@@ -51,16 +51,15 @@ namespace UnityEngine
         {
             hitInfo = default;
             if (ray.direction == Vector3.zero) return false;
-            if (!IntersectRay(ray, maxDistance, out float dist, out Vector3 normal, out int tri, out Vector3 bary)) return false;
+            if (!IntersectRay(ray, maxDistance, out float dist, out Vector3 normal, out int tri)) return false;
             if (dist < 0f || dist > maxDistance) return false;
-            hitInfo = new RaycastHit(this, ray.origin + ray.direction * dist, normal, dist, tri, bary);
+            hitInfo = new RaycastHit(this, ray.origin + ray.direction * dist, normal, dist, tri);
             return true;
         }
 
-        internal virtual bool IntersectRay(Ray ray, float maxDistance, out float distance, out Vector3 normal, out int triangleIndex, out Vector3 barycentric)
+        internal virtual bool IntersectRay(Ray ray, float maxDistance, out float distance, out Vector3 normal, out int triangleIndex)
         {
             triangleIndex = -1;
-            barycentric = Vector3.zero;
             return IntersectWorldBounds(ray, out distance, out normal);
         }
 
@@ -131,10 +130,9 @@ namespace UnityEngine
         internal override Bounds ComputeBounds() => BoundsUtil.ToWorld(transform, new Bounds(QCenter, QSize));
 
         /// <summary>Ray against the box in the object's own space (so rotation and scale count).</summary>
-        internal override bool IntersectRay(Ray ray, float maxDistance, out float distance, out Vector3 normal, out int triangleIndex, out Vector3 barycentric)
+        internal override bool IntersectRay(Ray ray, float maxDistance, out float distance, out Vector3 normal, out int triangleIndex)
         {
             triangleIndex = -1;
-            barycentric = Vector3.zero;
             Transform t = transform;
             Vector3 lo = t.InverseTransformPoint(ray.origin);
             Vector3 ld = t.InverseTransformVector(ray.direction);
@@ -179,10 +177,9 @@ namespace UnityEngine
             return new Bounds(WorldCenter, new Vector3(r, r, r) * 2f);
         }
 
-        internal override bool IntersectRay(Ray ray, float maxDistance, out float distance, out Vector3 normal, out int triangleIndex, out Vector3 barycentric)
+        internal override bool IntersectRay(Ray ray, float maxDistance, out float distance, out Vector3 normal, out int triangleIndex)
         {
             triangleIndex = -1;
-            barycentric = Vector3.zero;
             Vector3 c = WorldCenter;
             if (!PhysicsMath.RaySphere(ray.origin, ray.direction, c, WorldRadius, out distance))
             {
@@ -211,10 +208,9 @@ namespace UnityEngine
 
         internal override Bounds ComputeBounds() => PhysicsMath.CapsuleBounds(this, center, radius, height, direction);
 
-        internal override bool IntersectRay(Ray ray, float maxDistance, out float distance, out Vector3 normal, out int triangleIndex, out Vector3 barycentric)
+        internal override bool IntersectRay(Ray ray, float maxDistance, out float distance, out Vector3 normal, out int triangleIndex)
         {
             triangleIndex = -1;
-            barycentric = Vector3.zero;
             PhysicsMath.CapsuleWorld(this, center, radius, height, direction, out Vector3 a, out Vector3 b, out float r);
             return PhysicsMath.RayCapsule(ray.origin, ray.direction, a, b, r, out distance, out normal);
         }
@@ -267,10 +263,9 @@ namespace UnityEngine
         /// Ray against the mesh's triangles (front faces only, as PhysX does for mesh colliders);
         /// a convex collider is tested as the box around its mesh.
         /// </summary>
-        internal override bool IntersectRay(Ray ray, float maxDistance, out float distance, out Vector3 normal, out int triangleIndex, out Vector3 barycentric)
+        internal override bool IntersectRay(Ray ray, float maxDistance, out float distance, out Vector3 normal, out int triangleIndex)
         {
             triangleIndex = -1;
-            barycentric = Vector3.zero;
             distance = 0f;
             normal = Vector3.zero;
             Mesh m = sharedMesh;
@@ -300,7 +295,6 @@ namespace UnityEngine
                     {
                         best = tt;
                         triangleIndex = triBase + i / 3;
-                        barycentric = mirrored ? new Vector3(1f - u - w, w, u) : new Vector3(1f - u - w, u, w);
                         normal = Vector3.Cross(b - a, c - a);
                     }
                 }

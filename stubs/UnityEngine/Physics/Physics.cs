@@ -18,16 +18,14 @@ namespace UnityEngine
         private Vector3 m_Normal;
         private float m_Distance;
         private int m_TriangleIndex;
-        private Vector3 m_Barycentric;
 
-        internal RaycastHit(Collider collider, Vector3 point, Vector3 normal, float distance, int triangleIndex, Vector3 barycentric)
+        internal RaycastHit(Collider collider, Vector3 point, Vector3 normal, float distance, int triangleIndex)
         {
             m_Collider = collider;
             m_Point = point;
             m_Normal = normal;
             m_Distance = distance;
             m_TriangleIndex = triangleIndex;
-            m_Barycentric = barycentric;
         }
 
         public Collider collider => m_Collider;
@@ -50,19 +48,6 @@ namespace UnityEngine
                 Rigidbody rb = m_Collider.attachedRigidbody;
                 return rb != null ? rb.transform : m_Collider.transform;
             }
-        }
-
-        private Vector2 InterpolateUV(int channel)
-        {
-            if (!(m_Collider is MeshCollider mc) || m_TriangleIndex < 0) return Vector2.zero;
-            Mesh m = mc.sharedMesh;
-            if (m == null) return Vector2.zero;
-            Vector2[] uv = channel == 0 ? m.uv : m.uv2;
-            int[] tris = m.triangles;
-            int i = m_TriangleIndex * 3;
-            if (uv.Length == 0 || i + 2 >= tris.Length) return Vector2.zero;
-            Vector3 b = m_Barycentric;
-            return uv[tris[i]] * b.x + uv[tris[i + 1]] * b.y + uv[tris[i + 2]] * b.z;
         }
     }
 
@@ -88,12 +73,9 @@ namespace UnityEngine
             if (len < 1e-12f || float.IsNaN(len)) return hits;
             Vector3 dir = direction / len;
             var ray = new Ray(origin, dir);
-            bool triggers = query == QueryTriggerInteraction.Collide || (query == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
-            foreach (Collider c in Collider.Active())
+            foreach (Collider c in Candidates(layerMask, query))
             {
                 if (exclude != null && ReferenceEquals(c, exclude)) continue;
-                if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
-                if (c.isTrigger && !triggers) continue;
                 Bounds b = c.bounds;
                 if (!PhysicsMath.RayBox(origin, dir, b.min, b.max, out float tb, out _, true) || tb > maxDistance) continue;
                 if (c.Raycast(ray, out RaycastHit hit, maxDistance)) hits.Add(hit);
@@ -173,12 +155,9 @@ namespace UnityEngine
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
         {
             var result = new List<Collider>();
-            bool triggers = queryTriggerInteraction == QueryTriggerInteraction.Collide || (queryTriggerInteraction == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
             float r2 = radius * radius;
-            foreach (Collider c in Collider.Active())
+            foreach (Collider c in Candidates(layerMask, queryTriggerInteraction))
             {
-                if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
-                if (c.isTrigger && !triggers) continue;
                 if (c.bounds.SqrDistance(position) > r2) continue;
                 if ((c.ClosestPoint(position) - position).sqrMagnitude <= r2) result.Add(c);
             }
@@ -202,15 +181,22 @@ namespace UnityEngine
                 max = Vector3.Max(max, p);
             }
             var box = new Bounds((min + max) * 0.5f, max - min);
-            bool triggers = queryTriggerInteraction == QueryTriggerInteraction.Collide || (queryTriggerInteraction == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
             var result = new List<Collider>();
+            foreach (Collider c in Candidates(layerMask, queryTriggerInteraction))
+                if (c.bounds.Intersects(box)) result.Add(c);
+            return result.ToArray();
+        }
+
+        /// <summary>The active colliders a query looks at: on a layer in layerMask, and triggers only when the query takes them.</summary>
+        private static IEnumerable<Collider> Candidates(int layerMask, QueryTriggerInteraction query)
+        {
+            bool triggers = query == QueryTriggerInteraction.Collide || (query == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
             foreach (Collider c in Collider.Active())
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 if (c.isTrigger && !triggers) continue;
-                if (c.bounds.Intersects(box)) result.Add(c);
+                yield return c;
             }
-            return result.ToArray();
         }
     }
 

@@ -132,10 +132,9 @@ namespace UnityEngine
 
         internal override Bounds ComputeBounds() => PhysicsMath.CapsuleBounds(this, center, radius, height, 1);
 
-        internal override bool IntersectRay(Ray ray, float maxDistance, out float distance, out Vector3 normal, out int triangleIndex, out Vector3 barycentric)
+        internal override bool IntersectRay(Ray ray, float maxDistance, out float distance, out Vector3 normal, out int triangleIndex)
         {
             triangleIndex = -1;
-            barycentric = Vector3.zero;
             PhysicsMath.CapsuleWorld(this, center, radius, height, 1, out Vector3 a, out Vector3 b, out float r);
             return PhysicsMath.RayCapsule(ray.origin, ray.direction, a, b, r, out distance, out normal);
         }

@@ -22,8 +22,6 @@ namespace UnityEngine.UI
         [SerializeField] protected Material m_Material;
 
         private bool m_VertsDirty;
-        private bool m_MaterialDirty;
-        private VertexHelper m_LastMesh;
 
         public virtual Color color
         {
@@ -92,7 +90,6 @@ namespace UnityEngine.UI
 
         public virtual void SetMaterialDirty()
         {
-            m_MaterialDirty = true;
             Enqueue(this);
         }
 
@@ -120,12 +117,10 @@ namespace UnityEngine.UI
         /// <summary>Runs OnPopulateMesh now if the vertices are dirty.</summary>
         public virtual void Rebuild()
         {
-            m_MaterialDirty = false;
             if (!m_VertsDirty) return;
             m_VertsDirty = false;
             var vh = new VertexHelper();
             OnPopulateMesh(vh);
-            m_LastMesh = vh;
         }
 
         public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)

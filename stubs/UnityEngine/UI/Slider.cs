@@ -89,21 +89,32 @@ namespace UnityEngine.UI
         /// <summary>Moves the value to where the pointer is along the slider's rectangle.</summary>
         public virtual void OnDrag(PointerEventData eventData)
         {
-            if (!IsActive() || !IsInteractable() || eventData.button != PointerEventData.InputButton.Left) return;
-            var rt = transform as RectTransform ?? GetComponent<RectTransform>();
-            if (rt == null) return;
-            Vector2 local;
-            if (!RectTransformUtility.ScreenPointToLocalPointInRectangle(rt, eventData.position, eventData.pressEventCamera, out local)) return;
-            Rect r = rt.rect;
             float t;
-            switch (m_Direction)
+            if (DragPosition(this, eventData, m_Direction, out t)) normalizedValue = t;
+        }
+
+        /// <summary>
+        /// Where a left-button drag lies along the control's rectangle, 0..1 in the given direction (Scrollbar.Direction numbers
+        /// its values as Slider.Direction does); false when the control is inactive or not interactable, or the pointer misses
+        /// the rectangle's plane.
+        /// </summary>
+        internal static bool DragPosition(Selectable control, PointerEventData eventData, Direction direction, out float t)
+        {
+            t = 0f;
+            if (!control.IsActive() || !control.IsInteractable() || eventData.button != PointerEventData.InputButton.Left) return false;
+            var rt = control.transform as RectTransform ?? control.GetComponent<RectTransform>();
+            if (rt == null) return false;
+            Vector2 local;
+            if (!RectTransformUtility.ScreenPointToLocalPointInRectangle(rt, eventData.position, eventData.pressEventCamera, out local)) return false;
+            Rect r = rt.rect;
+            switch (direction)
             {
                 case Direction.RightToLeft: t = 1f - UIMath.InverseLerp(r.xMin, r.xMax, local.x); break;
                 case Direction.BottomToTop: t = UIMath.InverseLerp(r.yMin, r.yMax, local.y); break;
                 case Direction.TopToBottom: t = 1f - UIMath.InverseLerp(r.yMin, r.yMax, local.y); break;
                 default: t = UIMath.InverseLerp(r.xMin, r.xMax, local.x); break;
             }
-            normalizedValue = t;
+            return true;
         }
 
         public virtual void OnInitializePotentialDrag(PointerEventData eventData)
@@ -181,21 +192,8 @@ namespace UnityEngine.UI
 
         public virtual void OnDrag(PointerEventData eventData)
         {
-            if (!IsActive() || !IsInteractable() || eventData.button != PointerEventData.InputButton.Left) return;
-            var rt = transform as RectTransform ?? GetComponent<RectTransform>();
-            if (rt == null) return;
-            Vector2 local;
-            if (!RectTransformUtility.ScreenPointToLocalPointInRectangle(rt, eventData.position, eventData.pressEventCamera, out local)) return;
-            Rect r = rt.rect;
             float t;
-            switch (m_Direction)
-            {
-                case Direction.RightToLeft: t = 1f - UIMath.InverseLerp(r.xMin, r.xMax, local.x); break;
-                case Direction.BottomToTop: t = UIMath.InverseLerp(r.yMin, r.yMax, local.y); break;
-                case Direction.TopToBottom: t = 1f - UIMath.InverseLerp(r.yMin, r.yMax, local.y); break;
-                default: t = UIMath.InverseLerp(r.xMin, r.xMax, local.x); break;
-            }
-            value = t;
+            if (Slider.DragPosition(this, eventData, (Slider.Direction)m_Direction, out t)) value = t;
         }
     }
 }

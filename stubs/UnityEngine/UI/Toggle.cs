@@ -131,21 +131,7 @@ namespace UnityEngine.UI
         /// <summary>Turns every other toggle of the group off.</summary>
         public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
         {
-            foreach (var t in m_Toggles.ToArray())
-            {
-                if (t == toggle || !t.isOn) continue;
-                bool saved = m_AllowSwitchOff;
-                m_AllowSwitchOff = true;
-                try
-                {
-                    if (sendCallback) t.isOn = false;
-                    else t.SetIsOnWithoutNotify(false);
-                }
-                finally
-                {
-                    m_AllowSwitchOff = saved;
-                }
-            }
+            SwitchOff(m_Toggles.ToArray().Where(t => t != toggle && t.isOn), sendCallback);
         }
 
         /// <summary>With switching off not allowed, turns the first toggle on when none is.</summary>
@@ -167,11 +153,17 @@ namespace UnityEngine.UI
 
         public void SetAllTogglesOff(bool sendCallback = true)
         {
+            SwitchOff(m_Toggles.ToArray(), sendCallback);
+        }
+
+        /// <summary>Turns the toggles off, switching off allowed meanwhile (so the group's last one may go too).</summary>
+        private void SwitchOff(IEnumerable<Toggle> toggles, bool sendCallback)
+        {
             bool saved = m_AllowSwitchOff;
             m_AllowSwitchOff = true;
             try
             {
-                foreach (var t in m_Toggles.ToArray())
+                foreach (var t in toggles)
                 {
                     if (sendCallback) t.isOn = false;
                     else t.SetIsOnWithoutNotify(false);
