@@ -32,6 +32,13 @@ namespace UnityEngine
 
         internal static Vector3 s_mousePosition;
 
+        // Where the mouse was at the start of this frame and of the last one (for the "Mouse X"/"Mouse Y" axes).
+        private static Vector3 s_frameMousePosition, s_lastFrameMousePosition;
+        private static bool s_mouseSampled;
+
+        // The Input Manager's default sensitivity of the mouse axes: axis units per pixel moved.
+        private const float MouseAxisSensitivity = 0.1f;
+
         public static Vector3 mousePosition => s_mousePosition;
 
         // No wheel, typed text or touch screen: the host only holds keys and moves the mouse.
@@ -52,8 +59,16 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => GetKeyDown(MouseKey(button));
         public static bool GetMouseButtonUp(int button) => GetKeyUp(MouseKey(button));
 
-        /// <summary>Only "Mouse ScrollWheel" is read: the wheel does not turn.</summary>
-        public static float GetAxis(string axisName) => mouseScrollDelta.y;
+        /// <summary>"Mouse X"/"Mouse Y": how far the host moved the mouse since the last frame; "Mouse ScrollWheel": the wheel does not turn.</summary>
+        public static float GetAxis(string axisName)
+        {
+            switch (axisName)
+            {
+                case "Mouse X": return (s_frameMousePosition.x - s_lastFrameMousePosition.x) * MouseAxisSensitivity;
+                case "Mouse Y": return (s_frameMousePosition.y - s_lastFrameMousePosition.y) * MouseAxisSensitivity;
+                default: return mouseScrollDelta.y;
+            }
+        }
 
         public static float GetAxisRaw(string axisName)
         {
@@ -106,6 +121,9 @@ namespace UnityEngine
             s_thisFrame = swap;
             s_thisFrame.Clear();
             s_thisFrame.UnionWith(s_held);
+            s_lastFrameMousePosition = s_mouseSampled ? s_frameMousePosition : s_mousePosition;
+            s_frameMousePosition = s_mousePosition;
+            s_mouseSampled = true;
         }
 
         /// <summary>Frame end: keys pressed "for one frame" are let go for the next frame.</summary>

@@ -176,8 +176,6 @@ namespace UnityEngine
             Call(mb, "Start");
         }
 
-        internal static bool HasMessage(MonoBehaviour mb, string name) => FindMethod(mb.GetType(), name, 0) != null;
-
         /// <summary>Sends a parameterless message; a Start that returns IEnumerator runs as a coroutine.</summary>
         internal static void Call(MonoBehaviour mb, string name)
         {
@@ -214,7 +212,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The most derived method with that name and parameter count, of any visibility, below MonoBehaviour.</summary>
+        /// <summary>The most derived method with that name and parameter count, of any visibility, below MonoBehaviour (also used for ScriptableObject messages).</summary>
         internal static MethodInfo FindMethod(Type type, string name, int parameterCount)
         {
             var key = (type, name, parameterCount);

@@ -76,12 +76,7 @@ namespace UnityEngine
             {
                 t.rotation = worldRot;
                 t.position = worldPos;
-                if (parent != null)
-                {
-                    Vector3 ps = parent.lossyScale;
-                    t.localScale = new Vector3(ps.x == 0f ? 0f : worldScale.x / ps.x, ps.y == 0f ? 0f : worldScale.y / ps.y, ps.z == 0f ? 0f : worldScale.z / ps.z);
-                }
-                else t.localScale = worldScale;
+                t.localScale = parent == null ? worldScale : Transform.Div(worldScale, parent.lossyScale);
             }
             // Otherwise the local values copied from the original stay, relative to the new parent.
 

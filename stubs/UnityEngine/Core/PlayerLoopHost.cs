@@ -186,10 +186,7 @@ namespace UnityEngine
 
         private static bool Ready(MonoBehaviour mb) => mb.m_Started && mb.m_EnabledState && !mb.m_Destroyed;
 
-        private static void Send(MonoBehaviour mb, string message)
-        {
-            if (Behaviours.HasMessage(mb, message)) Behaviours.Call(mb, message);
-        }
+        private static void Send(MonoBehaviour mb, string message) => Behaviours.Call(mb, message);
 
         private static void Raise(Action hook)
         {

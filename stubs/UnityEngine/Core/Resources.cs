@@ -12,6 +12,7 @@ namespace UnityEngine
         private static readonly string[] TextExtensions = { ".txt", ".json", ".bytes", ".xml", ".csv", ".lang", ".html", ".htm", ".yaml", ".fnt" };
         private static readonly string[] ImageExtensions = { ".png", ".jpg", ".jpeg" };
         private static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
+        private static readonly HashSet<string> s_missing = new HashSet<string>();   // keys that found nothing: not looked up on disk again
         private static string s_root;
 
         /// <summary>The folder read as "Resources" (default: 001_Lanvafen/Resources of the repository above the program).</summary>
@@ -38,7 +39,11 @@ namespace UnityEngine
             return Path.Combine(Directory.GetCurrentDirectory(), "001_Lanvafen", "Resources");
         }
 
-        internal static void ClearCache() => s_cache.Clear();
+        internal static void ClearCache()
+        {
+            s_cache.Clear();
+            s_missing.Clear();
+        }
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
@@ -50,9 +55,14 @@ namespace UnityEngine
             string norm = path.Replace('\\', '/').Trim().Trim('/');
             string key = norm.ToLowerInvariant() + "|" + systemTypeInstance.FullName;
             if (s_cache.TryGetValue(key, out Object cached) && Object.IsAlive(cached)) return cached;
+            if (s_missing.Contains(key)) return null;
             Object asset = LoadUncached(norm, systemTypeInstance);
             if (asset != null) s_cache[key] = asset;
-            else PlayerLoopHost.MissingResources.Add(norm + " (" + systemTypeInstance.Name + ")");
+            else
+            {
+                s_missing.Add(key);
+                PlayerLoopHost.MissingResources.Add(norm + " (" + systemTypeInstance.Name + ")");
+            }
             return asset;
         }
 

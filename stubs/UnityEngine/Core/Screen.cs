@@ -79,9 +79,7 @@ namespace UnityEngine
             {
                 if (s_deviceId != null) return s_deviceId;
                 byte[] hash = SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "|" + Environment.UserName));
-                var sb = new StringBuilder();
-                foreach (byte b in hash) sb.Append(b.ToString("x2"));
-                return s_deviceId = sb.ToString();
+                return s_deviceId = Convert.ToHexStringLower(hash);
             }
             set => s_deviceId = value;
         }

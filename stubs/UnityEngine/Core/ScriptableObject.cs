@@ -60,13 +60,8 @@ namespace UnityEngine
 
         private void SendMessageIfDefined(string name)
         {
-            for (Type t = GetType(); t != null && t != typeof(ScriptableObject); t = t.BaseType)
-            {
-                MethodInfo mi = t.GetMethod(name, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-                if (mi == null) continue;
-                Behaviours.InvokeMethod(this, mi, null);
-                return;
-            }
+            MethodInfo mi = Behaviours.FindMethod(GetType(), name, 0);
+            if (mi != null) Behaviours.InvokeMethod(this, mi, null);
         }
     }
 

@@ -87,7 +87,7 @@ namespace UnityEngine
             {
                 Vector3 s = m_LocalScale;
                 for (Transform p = m_Parent; p != null; p = p.m_Parent)
-                    s = Mul(s, p.m_LocalScale);
+                    s = Vector3.Scale(s, p.m_LocalScale);
                 return s;
             }
         }
@@ -114,7 +114,7 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 position)
         {
-            Vector3 p = m_LocalRotation * Mul(m_LocalScale, position) + localPosition;
+            Vector3 p = m_LocalRotation * Vector3.Scale(m_LocalScale, position) + localPosition;
             return m_Parent == null ? p : m_Parent.TransformPoint(p);
         }
 
@@ -130,7 +130,7 @@ namespace UnityEngine
 
         public Vector3 TransformVector(Vector3 vector)
         {
-            Vector3 v = m_LocalRotation * Mul(m_LocalScale, vector);
+            Vector3 v = m_LocalRotation * Vector3.Scale(m_LocalScale, vector);
             return m_Parent == null ? v : m_Parent.TransformVector(v);
         }
 
@@ -162,9 +162,8 @@ namespace UnityEngine
             }
         }
 
-        private static Vector3 Mul(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-
-        private static Vector3 Div(Vector3 a, Vector3 b)
+        /// <summary>a / b per component; a zero component of b gives 0.</summary>
+        internal static Vector3 Div(Vector3 a, Vector3 b)
             => new Vector3(b.x == 0f ? 0f : a.x / b.x, b.y == 0f ? 0f : a.y / b.y, b.z == 0f ? 0f : a.z / b.z);
 
         // ---------------------------------------------------------------- movement

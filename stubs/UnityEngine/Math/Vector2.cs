@@ -109,11 +109,7 @@ namespace UnityEngine
             return vector;
         }
 
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-        }
+        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
 
         public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t)
             => new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);

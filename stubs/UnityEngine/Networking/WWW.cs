@@ -2,7 +2,6 @@
 // file:// reads); a coroutine can yield it and resumes once the answer is in.
 using System;
 using System.Net;
-using System.Text;
 using UnityEngine.Networking;
 
 namespace UnityEngine
@@ -78,12 +77,7 @@ namespace UnityEngine
             m_Request = null;
         }
 
-        public static string EscapeURL(string s)
-        {
-            if (s == null) return null;
-            if (s == string.Empty) return string.Empty;
-            byte[] escaped = WebUtility.UrlEncodeToBytes(Encoding.UTF8.GetBytes(s), 0, Encoding.UTF8.GetByteCount(s));
-            return Encoding.ASCII.GetString(escaped);
-        }
+        /// <summary>Form escaping of the UTF-8 bytes (spaces as '+'); null stays null.</summary>
+        public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
     }
 }

@@ -77,16 +77,9 @@ namespace UnityEngine
                         foreach (var f in m_Fields)
                         {
                             Write(ms, "--" + m_Boundary + "\r\n");
-                            if (f.FileName == null)
-                            {
-                                Write(ms, "Content-Type: " + f.MimeType + "\r\n");
-                                Write(ms, "Content-Disposition: form-data; name=\"" + f.Name + "\"\r\n\r\n");
-                            }
-                            else
-                            {
-                                Write(ms, "Content-Type: " + f.MimeType + "\r\n");
-                                Write(ms, "Content-Disposition: form-data; name=\"" + f.Name + "\"; filename=\"" + f.FileName + "\"\r\n\r\n");
-                            }
+                            Write(ms, "Content-Type: " + f.MimeType + "\r\n");
+                            string fileName = f.FileName == null ? "" : "; filename=\"" + f.FileName + "\"";
+                            Write(ms, "Content-Disposition: form-data; name=\"" + f.Name + "\"" + fileName + "\r\n\r\n");
                             ms.Write(f.Data, 0, f.Data.Length);
                             Write(ms, "\r\n");
                         }
