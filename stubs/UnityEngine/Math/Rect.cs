@@ -66,13 +66,6 @@ namespace UnityEngine
         public bool Contains(Vector3 point)
             => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
 
-        static Rect OrderMinMax(Rect rect)
-        {
-            if (rect.xMin > rect.xMax) { float t = rect.xMin; rect.xMin = rect.xMax; rect.xMax = t; }
-            if (rect.yMin > rect.yMax) { float t = rect.yMin; rect.yMin = rect.yMax; rect.yMax = t; }
-            return rect;
-        }
-
         public static bool operator ==(Rect lhs, Rect rhs)
             => lhs.x == rhs.x && lhs.y == rhs.y && lhs.width == rhs.width && lhs.height == rhs.height;
 

@@ -72,9 +72,6 @@ namespace UnityEngine
         }
 
         public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
-
-        private bool m_Sleeping;
-        public void Sleep() => m_Sleeping = true;
     }
 
     [Flags]
