@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Resources): loads text, JSON-described ScriptableObjects and materials, and images from a resources folder; anything else answers null.
+// Stand-in for the Unity engine (UnityEngine.Resources): loads text, JSON-described ScriptableObjects, materials and prefabs (PrefabLoader), and images from a resources folder; anything else answers null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -110,15 +110,33 @@ namespace UnityEngine
                 string file = ResolveFile(path, ImageExtensions);
                 return file == null ? null : LoadSprite(file);
             }
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                string file = ResolveFile(path, new[] { ".json" });
+                GameObject prefab = file == null ? null : LoadPrefab(file);
+                return type == typeof(GameObject) ? prefab : prefab?.GetComponent(type);
+            }
             if (type == typeof(Object))
             {
                 string text = ResolveFile(path, TextExtensions);
+                if (text != null && text.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
+                {
+                    var json = Newtonsoft.Json.Linq.JToken.Parse(File.ReadAllText(text)) as Newtonsoft.Json.Linq.JObject;
+                    if (json != null && PrefabLoader.IsPrefab(json)) return PrefabLoader.Load(text);
+                    if (json?["shader"] != null) return LoadMaterial(text);
+                }
                 if (text != null) return LoadText(text);
                 string image = ResolveFile(path, ImageExtensions);
                 if (image != null) return LoadTexture(image);
             }
-            // Prefabs, meshes... are not in the stand-in's resources: null, as Unity answers for a missing asset.
+            // Meshes... are not in the stand-in's resources: null, as Unity answers for a missing asset.
             return null;
+        }
+
+        private static GameObject LoadPrefab(string file)
+        {
+            var json = Newtonsoft.Json.Linq.JToken.Parse(File.ReadAllText(file)) as Newtonsoft.Json.Linq.JObject;
+            return json != null && PrefabLoader.IsPrefab(json) ? PrefabLoader.Load(file) : null;
         }
 
         /// <summary>
