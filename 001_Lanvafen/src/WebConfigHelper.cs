@@ -357,6 +357,8 @@ public class WebConfigHelper
         RoomTypes = Category.Attributes.Find(m => m.Alias == "RoomType").Options;
         // DefaultGoods is emptied now but filled only in the async callback below. Until that
         // callback succeeds, and for good if it fails, the list stays empty.
+        ConfigHelper.Category.Styles = Category.Styles;
+        ConfigHelper.Category.RoomTypes = Category.RoomTypes;
         ConfigHelper.Category.DefaultGoods = new List<Lanvafen.MelvoVio.Models.GoodsItem>();
         List<AssetSubItem> assetItems = new List<AssetSubItem>();
         foreach (DefaultDecor item in DefaultDecors)

@@ -123,6 +123,10 @@ namespace LanvafenServer
                 ["Brands"] = new JArray(store.Brands.Select(b => new JObject { ["Id"] = b["Id"], ["Name"] = b["Name"], ["Logo"] = b["Logo"], ["Sorts"] = b["Sorts"] })),
                 ["DefaultDecors"] = new JArray(),
                 ["OutdoorScenes"] = new JArray(),
+                // The fields the older model (MelvoVio CategoryConfig) reads, from the same attributes.
+                ["Styles"] = new JArray(Attr("DecorStyle")["Options"].Select(o => new JObject { ["Id"] = o["Id"], ["Name"] = o["Name"] })),
+                ["RoomTypes"] = Attr("RoomType")["Options"].DeepClone(),
+                ["DefaultGoods"] = new JArray(),
             };
         }
     }

@@ -26,6 +26,9 @@ namespace Lanvafen.HouseBox.Models
         public List<Brand> Brands { get { return this.brands; } set { this.brands = value; } }
         public List<DefaultDecor> DefaultDecors { get { return this.defaultdecors; } set { this.defaultdecors = value; } }
         public List<OutdoorScene> OutdoorScenes { get { return this.outdoorscenes; } set { this.outdoorscenes = value; } }
+        /// <summary>The styles and room types the older model (ConfigHelper.Category) reads; InitCategory hands them on.</summary>
+        public List<Lanvafen.MelvoVio.Models.Style> Styles { get; set; }
+        public List<Lanvafen.MelvoVio.Models.RoomType> RoomTypes { get; set; }
         #endregion
 
         #region Methods
