@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Text;
 using Newtonsoft.Json.Linq;
@@ -72,10 +73,17 @@ namespace LanvafenServer
             // An unchanged flag means the client's copy is current: nothing is sent again.
             server.Map("GetConfig", r => r.Str("flag") == store.ConfigFlag ? null : Seed.Config(store), true);
             server.Map("GetCategoryConfig", r => Seed.Categories(store), true);
-            // A new server knows no hot cities.
-            server.Map("GetHotCities", r => new JArray(), true);
+            // The cities of the estates and plans held, most held first.
+            server.Map("GetHotCities", r => new JArray(store.Estates.Select(e => (int)e["CityId"]).Concat(store.Plans.Select(p => (int?)p.Info["CityId"] ?? 0))
+                .Where(c => c > 0).GroupBy(c => c).OrderByDescending(g => g.Count()).Select(g => new JObject { ["Id"] = g.Key, ["Name"] = string.Empty })), true);
             server.Map("CheckForUpdates", r => { throw new ApiError("已是最新版本"); }, true);
-            server.Map("GetContentConfig", r => { throw new ApiError("内容不存在"); }, true);
+            server.Map("GetContentConfig", r =>
+            {
+                string path = Path.Combine(store.DataFolder, "contents", r.Int("id") + ".txt");
+                if (!File.Exists(path)) throw new ApiError("内容不存在");
+                string[] lines = File.ReadAllLines(path);
+                return new JObject { ["Id"] = r.Int("id"), ["Title"] = lines[0], ["Content"] = string.Join("\n", lines.Skip(1)) };
+            }, true);
         }
 
         #endregion
@@ -373,22 +381,28 @@ namespace LanvafenServer
 
             server.Map("DownloadWorkingDrawing", r =>
             {
-                store.OwnPlan(r.Str("id"), r.Me);
-                throw new ApiError("该方案暂无施工图");
+                var plan = store.OwnPlan(r.Str("id"), r.Me);
+                string path = Path.Combine(store.DataFolder, "drawings", plan.Id + ".dwg");
+                if (!File.Exists(path)) throw new ApiError("该方案暂无施工图");
+                return new JObject { ["FileName"] = ((string)plan.Info["Name"] ?? plan.Id) + ".dwg", ["Data"] = Convert.ToBase64String(File.ReadAllBytes(path)) };
             });
 
             server.Map("GetDesignWorks", r =>
             {
                 int estate = r.Int("estateid"), style = r.Int("styleid"), layout = r.Int("layoutid");
                 float min = r.Float("minarea"), max = r.Float("maxarea");
-                string keyword = r.Str("keyword").Trim();
+                string keyword = r.Str("keyword").Trim(), rooms = r.Str("rooms").Trim();
+                // House types are listed from one bedroom (id 0, which also stands for all) on.
+                int houseType = r.Int("housetypeid");
                 var found = store.Plans.Where(p => Store.IsPublic(p)
                     && (estate <= 0 || (int?)p.Info["EstateId"] == estate)
                     && (style <= 0 || (int?)p.Info["StyleId"] == style)
                     && (layout <= 0 || (int?)p.Info["HouseLayoutId"] == layout)
                     && (min <= 0 || ((float?)p.Info["InnerArea"] ?? 0) >= min)
                     && (max <= 0 || ((float?)p.Info["InnerArea"] ?? 0) <= max)
-                    && (keyword.Length == 0 || ((string)p.Info["Name"] ?? string.Empty).Contains(keyword)))
+                    && (keyword.Length == 0 || ((string)p.Info["Name"] ?? string.Empty).Contains(keyword))
+                    && (houseType <= 0 || RoomNames(p).Count(n => n.Contains("卧")) == houseType + 1)
+                    && (rooms.Length == 0 || RoomNames(p).Contains(rooms)))
                     .Reverse();
                 int count;
                 var page = Page(found, r.Int("page", 1), r.Int("pagesize"), out count);
@@ -408,6 +422,12 @@ namespace LanvafenServer
             {
                 ["PlanId"] = p.Id, ["Name"] = p.Info["Name"], ["Layout"] = p.Info["HouseLayout"], ["Style"] = p.Info["StyleId"], ["Pictures"] = new JArray(p.Pictures)
             })));
+        }
+
+        /// <summary>The names of the rooms of a plan's saved data.</summary>
+        static IEnumerable<string> RoomNames(Plan p)
+        {
+            return (p.Data?["Rooms"] as JArray ?? new JArray()).Select(room => (string)room["Name"] ?? string.Empty);
         }
 
         static JObject DesignWork(Store store, Plan p)
@@ -968,7 +988,7 @@ namespace LanvafenServer
                 var me = r.Me;
                 store.Comments.Add(new JObject
                 {
-                    ["Guid"] = r.Str("guid"), ["Content"] = Required(r, "content", "评论内容不能为空"), ["Rating"] = r.Int("rating"),
+                    ["Guid"] = r.Str("guid"), ["Content"] = r.Str("content"), ["Rating"] = r.Int("rating"),
                     ["User"] = r.Int("anonymous") == 1 ? string.Empty : me.OpenId, ["Time"] = Store.Now()
                 });
                 return Done();

@@ -134,6 +134,10 @@ namespace LanvafenServer
         public readonly List<JObject> Shares = new List<JObject>();
         public readonly Dictionary<string, JObject> Companies = new Dictionary<string, JObject>();
 
+        /// <summary>What the back office puts beside the server: contents/&lt;id&gt;.txt (title line, then the text)
+        /// and drawings/&lt;plan id&gt;.dwg (construction drawings).</summary>
+        public string DataFolder = Path.Combine(AppContext.BaseDirectory, "data");
+
         int nextId = 1;
         int configVersion = 1;
         int categoryVersion = 1;
