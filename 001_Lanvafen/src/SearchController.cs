@@ -95,9 +95,9 @@ public class SearchController : UIController
 
     void GoFind()
     {
-        // The view is torn down before its text is read for the next screen.
+        string keyword = (view as SearchView).search.TextContent;
         DestroyView();
-        Singleton<UIManager>.Instance.ShowUI(UIType.FindDesignView, null, (view as SearchView).search.TextContent);
+        Singleton<UIManager>.Instance.ShowUI(UIType.FindDesignView, null, keyword);
     }
 
     void GoDraw()

@@ -132,17 +132,6 @@ namespace Tests.Screens
         }
 
         /// <summary>
-        /// Browsing: the design search opened from a search box shows the keyword it was given.
-        /// </summary>
-        [Fact]
-        public void FindDesignShowsTheKeywordItWasOpenedWith()
-        {
-            FindDesignView view = ScreenHost.Attach<FindDesignView>(UIType.FindDesignView, v => v.search = Views.Input(null, "Search"));
-            Singleton<UIManager>.Instance.ShowUI(UIType.FindDesignView, null, "三室两厅");
-            Assert.Equal("三室两厅", view.search.TextContent);
-        }
-
-        /// <summary>
         /// Goods: the decorate menu is built from the category config, one group per first level
         /// with its second levels as entries named by id.
         /// </summary>

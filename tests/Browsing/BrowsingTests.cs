@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Lanvafen.MelvoVio.Models;
+using Lanvafen.Tests;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.Browsing
+{
+    /// <summary>
+    /// Browsing screens opened from their prefabs as the program opens them, driven through their
+    /// own buttons against the server stand-in.
+    /// </summary>
+    [Collection("Program")]
+    public class BrowsingTests
+    {
+        private readonly ProgramFixture program;
+
+        public BrowsingTests(ProgramFixture program)
+        {
+            this.program = program;
+        }
+
+        private static UIManager UI => Singleton<UIManager>.Instance;
+
+        private static T Open<T>(UIType type, params object[] args) where T : ViewPresenter
+        {
+            UI.ShowUI(type, null, args);
+            return Assert.IsType<T>(UI.GetController(type).View);
+        }
+
+        /// <summary>
+        /// Saves a public plan as the plan editor does; its estate and layout are made with it.
+        /// </summary>
+        private static HousePlanInfo SavePublicPlan(string name, string estate, int styleId, float area, params string[] rooms)
+        {
+            HousePlanInfo saved = null;
+            var info = new HousePlanInfo { Name = name, CityId = 110100, EstateName = estate, HouseLayoutName = "A户型", AccessLevel = 3, StyleId = styleId, InnerArea = area };
+            var plan = new HousePlan { Rooms = rooms.Select(r => new Lanvafen.MelvoVio.Models.Room { Name = r }).ToList() };
+            Lanvafen.MelvoVio.APIHelper.SaveHousePlan(info, plan, null, (r, s) => saved = r);
+            Assert.True(ProgramFixture.Frames(() => saved != null));
+            return saved;
+        }
+
+        private static void Click(Transform t)
+        {
+            UIClickListener.Get(t.gameObject).OnClick();
+        }
+
+        private static int StyleId(string name)
+        {
+            return WebConfigHelper.DecorStyles.Find(s => s.Name == name).Id;
+        }
+
+        /// <summary>
+        /// Estate search: the search screen, with a city picked from its list and part of the name
+        /// typed, suggests the estate; the full name opens it with its layouts and design works.
+        /// </summary>
+        [Fact]
+        public void EstateSearchByCityAndNameListsTheEstateItsLayoutsAndWorks()
+        {
+            program.SignInNew();
+            string estate = "滨江花园" + new System.Random().Next(1000, 9999);
+            SavePublicPlan("江景三居", estate, StyleId("现代"), 90);
+
+            var search = Open<SearchView>(UIType.SearchView);
+            Transform list = search.city.transform.Find("List");
+            Click(list.Find("Chars/CharsGrid/B"));
+            Click(list.Find("Citys/CitysGrid").Cast<Transform>().First(t => t.Find("Label").GetComponent<Text>().text == "北京"));
+            Assert.Equal("北京", search.city.TextContent);
+
+            search.search.inputField.text = estate.Substring(2);
+            Transform labels = search.search.transform.Find("Labels");
+            Assert.True(ProgramFixture.Frames(() => labels.gameObject.activeSelf && labels.GetComponentsInChildren<Text>().Any(t => t.text == estate)));
+            search.search.inputField.text = estate;
+            search.search.inputField.EndEdit();
+
+            var estates = Assert.IsType<EstatesView>(UI.GetController(UIType.EstatesView).View);
+            Assert.Equal(estate, estates.estateName.text);
+            Transform layouts = estates.transform.Find("Content/Grid/Layout/ScrollView/Grid");
+            Assert.True(ProgramFixture.Frames(() => layouts.childCount == 1));
+            Assert.Equal("A户型", layouts.GetChild(0).GetComponent<LayoutItem>().label.text);
+            Assert.True(ProgramFixture.Frames(() => estates.GetComponentsInChildren<HouseItemView>().Any(c => c.nameText.text == "江景三居")));
+            UI.DestroyUI(UIType.EstatesView);
+            UI.DestroyUI(UIType.SearchView);
+        }
+
+        /// <summary>
+        /// Find-design: the design search lists the public works matching the typed keyword, then
+        /// narrows them by the style and area picked from its boxes; the older search page opened
+        /// from the search screen lists the works with the keyword it was given.
+        /// </summary>
+        [Fact]
+        public void FindDesignByKeywordStyleAndAreaListsTheMatchingWorks()
+        {
+            program.SignInNew();
+            string word = "湖景" + new System.Random().Next(1000, 9999);
+            SavePublicPlan(word + "现代", "湖景苑", StyleId("现代"), 90);
+            SavePublicPlan(word + "中式", "湖景苑", StyleId("中式"), 120);
+            SavePublicPlan("别的方案", "湖景苑", StyleId("现代"), 90);
+
+            var find = Open<NewFindDesignView>(UIType.NewFindDesignView);
+            Func<string[]> shown = () => find.supScrollView.content.GetComponentsInChildren<NewWorksView>().Select(w => w.workName.text).OrderBy(n => n).ToArray();
+            find.searchInputField.text = word;
+            find.searchBtn.onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => shown().SequenceEqual(new[] { word + "中式", word + "现代" })));
+            Pick(find.styleDropBox, "中式");
+            Assert.True(ProgramFixture.Frames(() => shown().SequenceEqual(new[] { word + "中式" })));
+            Pick(find.areaDropBox, "80-100㎡");
+            Assert.True(ProgramFixture.Frames(() => shown().Length == 0));
+            Pick(find.styleDropBox, "全部");
+            Assert.True(ProgramFixture.Frames(() => shown().SequenceEqual(new[] { word + "现代" })));
+            UI.DestroyUI(UIType.NewFindDesignView);
+
+            var searchView = Open<SearchView>(UIType.SearchView);
+            searchView.search.inputField.text = word + "中";
+            searchView.find.button.onClick.Invoke();
+            var old = Assert.IsType<FindDesignView>(UI.GetController(UIType.FindDesignView).View);
+            Assert.Equal(word + "中", old.search.TextContent);
+            Assert.True(ProgramFixture.Frames(() => old.supScrollView.content.GetComponentsInChildren<NewWorksView>().Select(w => w.workName.text).SequenceEqual(new[] { word + "中式" })));
+            UI.DestroyUI(UIType.FindDesignView);
+            UI.DestroyUI(UIType.SearchView);
+        }
+
+        private static void Pick(DropBox box, string name)
+        {
+            Click(box.transform.Find("List").Cast<Transform>().First(t => t.gameObject.activeSelf && t.GetComponentInChildren<Text>().text == name));
+        }
+
+        /// <summary>
+        /// Terms: the register screen's service contract link shows the terms the server holds.
+        /// </summary>
+        [Fact]
+        public void TermsShowTheContentTheServerHolds()
+        {
+            var view = Open<ServerContentView>(UIType.ServerContentView);
+            Assert.True(ProgramFixture.Frames(() => view.title.TextContent == "服务条款"));
+            Assert.Contains("服务条款", view.textContent.TextContent);
+            view.upBtn.button.onClick.Invoke();
+            UI.DestroyUI(UIType.ServerContentView);
+        }
+    }
+}
