@@ -22,6 +22,7 @@ namespace Tests.Browsing
         public BrowsingTests(ProgramFixture program)
         {
             this.program = program;
+            Application.logMessageReceived += (m, st, t) => { if (t != LogType.Log) System.IO.File.AppendAllText("/tmp/pg21/log.txt", t + " " + m + "\n" + st + "\n"); };
         }
 
         private static UIManager UI => Singleton<UIManager>.Instance;
@@ -75,13 +76,13 @@ namespace Tests.Browsing
             search.search.inputField.text = estate.Substring(2);
             Transform labels = search.search.transform.Find("Labels");
             Assert.True(ProgramFixture.Frames(() => labels.gameObject.activeSelf && labels.GetComponentsInChildren<Text>().Any(t => t.text == estate)));
-            search.search.inputField.text = estate;
-            search.search.inputField.EndEdit();
+            Click(labels.GetComponentsInChildren<Text>().First(t => t.text == estate).transform.parent);
 
             var estates = Assert.IsType<EstatesView>(UI.GetController(UIType.EstatesView).View);
             Assert.Equal(estate, estates.estateName.text);
             Transform layouts = estates.transform.Find("Content/Grid/Layout/ScrollView/Grid");
-            Assert.True(ProgramFixture.Frames(() => layouts.childCount == 1));
+            ProgramFixture.Frames(() => layouts.childCount == 1);
+            Assert.Equal(1, layouts.childCount);
             Assert.Equal("A户型", layouts.GetChild(0).GetComponent<LayoutItem>().label.text);
             Assert.True(ProgramFixture.Frames(() => estates.GetComponentsInChildren<HouseItemView>().Any(c => c.nameText.text == "江景三居")));
             UI.DestroyUI(UIType.EstatesView);
@@ -104,15 +105,19 @@ namespace Tests.Browsing
 
             var find = Open<NewFindDesignView>(UIType.NewFindDesignView);
             Func<string[]> shown = () => find.supScrollView.content.GetComponentsInChildren<NewWorksView>().Select(w => w.workName.text).OrderBy(n => n).ToArray();
+            Assert.True(ProgramFixture.Frames(() => shown().Contains("别的方案")));
             find.searchInputField.text = word;
             find.searchBtn.onClick.Invoke();
-            Assert.True(ProgramFixture.Frames(() => shown().SequenceEqual(new[] { word + "中式", word + "现代" })));
+            ProgramFixture.Frames(() => shown().SequenceEqual(new[] { word + "中式", word + "现代" }));
+            Assert.Equal(new[] { word + "中式", word + "现代" }, shown());
             Pick(find.styleDropBox, "中式");
-            Assert.True(ProgramFixture.Frames(() => shown().SequenceEqual(new[] { word + "中式" })));
+            ProgramFixture.Frames(() => shown().SequenceEqual(new[] { word + "中式" }));
+            Assert.Equal(new[] { word + "中式" }, shown());
             Pick(find.areaDropBox, "80-100㎡");
             Assert.True(ProgramFixture.Frames(() => shown().Length == 0));
             Pick(find.styleDropBox, "全部");
-            Assert.True(ProgramFixture.Frames(() => shown().SequenceEqual(new[] { word + "现代" })));
+            ProgramFixture.Frames(() => shown().SequenceEqual(new[] { word + "现代" }));
+            Assert.Equal(new[] { word + "现代" }, shown());
             UI.DestroyUI(UIType.NewFindDesignView);
 
             var searchView = Open<SearchView>(UIType.SearchView);
@@ -127,6 +132,7 @@ namespace Tests.Browsing
 
         private static void Pick(DropBox box, string name)
         {
+            box.transform.Find("MainToggle").GetComponent<Toggle>().isOn = true;
             Click(box.transform.Find("List").Cast<Transform>().First(t => t.gameObject.activeSelf && t.GetComponentInChildren<Text>().text == name));
         }
 
