@@ -136,6 +136,116 @@ namespace Tests.Browsing
             Click(box.transform.Find("List").Cast<Transform>().First(t => t.gameObject.activeSelf && t.GetComponentInChildren<Text>().text == name));
         }
 
+        private static HousePlanInfo SavePlan(string name)
+        {
+            HousePlanInfo saved = null;
+            Lanvafen.MelvoVio.APIHelper.SaveHousePlan(new HousePlanInfo { Name = name }, new HousePlan(), null, (r, s) => saved = r);
+            Assert.True(ProgramFixture.Frames(() => saved != null));
+            return saved;
+        }
+
+        /// <summary>
+        /// My designs of a user just signed in; the list is read afresh, as after a sign-out.
+        /// </summary>
+        private static NewMyDesignView MyDesigns(int count)
+        {
+            Singleton<PersonalModel>.Instance.isFirstRequestDesignList = true;
+            var my = Open<NewMyDesignView>(UIType.NewMyDesignView);
+            Assert.True(ProgramFixture.Frames(() => Rows(my).Length == count));
+            // The rows bind their buttons in Start, on the next frame.
+            PlayerLoopHost.RunFrame();
+            return my;
+        }
+
+        private static Transform[] Rows(NewMyDesignView my)
+        {
+            return my.supScrollView.content.GetComponentsInChildren<NewSingleDesignView>().Select(v => v.transform).ToArray();
+        }
+
+        private static Transform Row(NewMyDesignView my, string name)
+        {
+            return Rows(my).First(r => r.GetComponent<NewSingleDesignView>().info.Name == name);
+        }
+
+        private static List<HousePlanInfo> Plans(int type)
+        {
+            List<HousePlanInfo> plans = null;
+            Lanvafen.MelvoVio.APIHelper.GetHousePlans(type, (r, s) => plans = r);
+            Assert.True(ProgramFixture.Frames(() => plans != null));
+            return plans;
+        }
+
+        /// <summary>
+        /// Recycle bin: plans deleted from my designs are listed in the bin opened from its button;
+        /// one is restored to my plans, the other deleted for good.
+        /// </summary>
+        [Fact]
+        public void RecycleBinRestoresOnePlanAndDeletesTheOtherForGood()
+        {
+            program.SignInNew();
+            SavePlan("回收甲");
+            SavePlan("回收乙");
+            var my = MyDesigns(2);
+            Click(Row(my, "回收甲").Find("CopyAndDelete/Delete"));
+            Assert.True(ProgramFixture.Frames(() => Rows(my).Length == 1));
+            Click(Row(my, "回收乙").Find("CopyAndDelete/Delete"));
+            Assert.True(ProgramFixture.Frames(() => Rows(my).Length == 0));
+
+            Click(my.recycleBin.transform);
+            var bin = Assert.IsType<NewRecycleBinView>(UI.GetController(UIType.NewRecycleBinView).View);
+            Func<Transform[]> items = () => bin.supScrollView.content.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
+            Func<string, Transform> item = name => items().First(t => t.Find("Name").GetComponent<Text>().text == name);
+            Assert.True(ProgramFixture.Frames(() => items().Length == 2));
+            Click(item("回收甲").Find("Recover"));
+            Assert.True(ProgramFixture.Frames(() => items().Length == 1));
+            Click(item("回收乙").Find("Delete"));
+            Assert.True(ProgramFixture.Frames(() => items().Length == 0));
+
+            Assert.Equal(new[] { "回收甲" }, Plans(0).Select(p => p.Name));
+            Assert.Empty(Plans(1));
+            Assert.True(ProgramFixture.Frames(() => Singleton<PersonalModel>.Instance.designList.Any(p => p.Name == "回收甲")));
+            UI.DestroyUI(UIType.NewRecycleBinView);
+            UI.DestroyUI(UIType.NewMyDesignView);
+        }
+
+        /// <summary>
+        /// Construction drawing: the drawing button of a plan in my designs saves the drawing the
+        /// server holds for it as a .dwg file; a plan without one saves nothing.
+        /// </summary>
+        [Fact]
+        public void DrawingHeldForAPlanIsSavedAsDwg()
+        {
+            program.SignInNew();
+            HousePlanInfo held = SavePlan("有图方案");
+            SavePlan("无图方案");
+            string drawings = Path.Combine(program.Server.Store.DataFolder, "drawings");
+            Directory.CreateDirectory(drawings);
+            byte[] drawing = System.Text.Encoding.ASCII.GetBytes("AC1027 drawing");
+            File.WriteAllBytes(Path.Combine(drawings, held.Id + ".dwg"), drawing);
+            string folder = Path.Combine(program.WorkingFolder, "export-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                var my = MyDesigns(2);
+                FileBrowser.NextPath = folder;
+                int refused = program.Calls("DownloadWorkingDrawing") + 1;
+                Click(Row(my, "无图方案").Find("Drawing"));
+                Assert.True(ProgramFixture.Frames(() => program.Calls("DownloadWorkingDrawing") == refused));
+                FileBrowser.NextPath = folder;
+                Click(Row(my, "有图方案").Find("Drawing"));
+                string saved = Path.Combine(folder, "有图方案.dwg");
+                Assert.True(ProgramFixture.Frames(() => File.Exists(saved)));
+                Assert.Equal(drawing, File.ReadAllBytes(saved));
+                Assert.Single(Directory.GetFiles(folder));
+            }
+            finally
+            {
+                FileBrowser.NextPath = null;
+                File.Delete(Path.Combine(drawings, held.Id + ".dwg"));
+                UI.DestroyUI(UIType.NewMyDesignView);
+            }
+        }
+
         /// <summary>
         /// Terms: the register screen's service contract link shows the terms the server holds.
         /// </summary>
