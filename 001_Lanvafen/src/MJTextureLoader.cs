@@ -23,6 +23,8 @@ public class MJTextureLoader
 
     private readonly Dictionary<string, Texture2D> textures = new Dictionary<string, Texture2D>();
     private readonly Dictionary<string, Request> requests = new Dictionary<string, Request>();
+    /// <summary>The bytes each unreadable texture was loaded from, for a readable copy asked later.</summary>
+    private readonly Dictionary<string, byte[]> sources = new Dictionary<string, byte[]>();
     private readonly List<Request> queue = new List<Request>();
     private int running;
 
@@ -86,6 +88,7 @@ public class MJTextureLoader
             }
         }
         textures.Clear();
+        sources.Clear();
         foreach (Request request in requests.Values)
         {
             request.Cancelled = true;
@@ -111,6 +114,7 @@ public class MJTextureLoader
                 UnityEngine.Object.Destroy(texture);
             }
             textures.Remove(path);
+            sources.Remove(path);
         }
         Request request;
         if (requests.TryGetValue(path, out request))
@@ -135,6 +139,17 @@ public class MJTextureLoader
         Texture2D texture;
         if (textures.TryGetValue(path, out texture))
         {
+            byte[] source;
+            if (texture && !texture.isReadable && (isReadable || defaultReadable) && sources.TryGetValue(path, out source))
+            {
+                // A readable one is decoded again from the same bytes and cached instead; the
+                // unreadable one stays with whatever shows it.
+                Texture2D readable = new Texture2D(2, 2);
+                ImageConversion.LoadImage(readable, source, false);
+                readable.name = path;
+                textures[path] = texture = readable;
+                sources.Remove(path);
+            }
             if (texture)
             {
                 if (callback != null)
@@ -231,6 +246,10 @@ public class MJTextureLoader
             {
                 texture.name = request.Path;
                 textures[request.Path] = texture;
+                if (!request.IsReadable)
+                {
+                    sources[request.Path] = bytes;
+                }
             }
             else
             {

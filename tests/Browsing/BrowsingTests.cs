@@ -247,6 +247,42 @@ namespace Tests.Browsing
         }
 
         /// <summary>
+        /// Galleries: a picture of a public plan, opened from the gallery list, is downloaded by
+        /// its download button to the file picked, as the picture shown.
+        /// </summary>
+        [Fact]
+        public void GalleryPictureIsDownloadedToAFile()
+        {
+            program.SignInNew();
+            HousePlanInfo plan = SavePublicPlan("画廊方案", "画廊苑", StyleId("北欧"), 60);
+            var picture = new Texture2D(8, 4);
+            picture.SetPixels(Enumerable.Repeat(Color.red, 32).ToArray());
+            string name = "客厅效果" + new System.Random().Next(1000, 9999);
+            EffectPicture uploaded = null;
+            Lanvafen.MelvoVio.APIHelper.UploadEffectPicture(string.Empty, name, picture.EncodeToPNG(), "南向客厅", plan.Id, "0,0,0", "0,0,0", 0, -1, "8*4", (r, s) => uploaded = r);
+            Assert.True(ProgramFixture.Frames(() => uploaded != null));
+
+            var gallery = Open<PictureGallerysView>(UIType.PictureGallerysView);
+            PictureGallerysItem item = null;
+            Assert.True(ProgramFixture.Frames(() => (item = gallery.supScrollView.content.GetComponentsInChildren<PictureGallerysItem>().FirstOrDefault(i => i.effectPicture?.Name == name)) != null
+                && item.GetComponentInChildren<RawImage>().texture?.width == 8));
+            Click(item.transform);
+            var shown = Assert.IsType<PictureGallerysItemView>(UI.GetController(UIType.PictureGallerysItemView).View);
+            Assert.True(ProgramFixture.Frames(() => shown.picture.RawImageTexture?.width == 8));
+            Assert.Equal("南向客厅", shown.descript.TextContent);
+
+            string file = Path.Combine(program.WorkingFolder, name + ".jpg");
+            FileBrowser.NextPath = file;
+            shown.download.button.onClick.Invoke();
+            var written = new Texture2D(2, 2);
+            Assert.True(written.LoadImage(File.ReadAllBytes(file)));
+            Assert.Equal((8, 4), (written.width, written.height));
+            Assert.True(written.GetPixel(3, 2).r > 0.9f);
+            shown.close.button.onClick.Invoke();
+            UI.DestroyUI(UIType.PictureGallerysView);
+        }
+
+        /// <summary>
         /// Terms: the register screen's service contract link shows the terms the server holds.
         /// </summary>
         [Fact]
