@@ -1,0 +1,298 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Lanvafen.MelvoVio.Models;
+using Lanvafen.Tests;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.Browsing
+{
+    /// <summary>
+    /// Browsing screens opened from their prefabs as the program opens them, driven through their
+    /// own buttons against the server stand-in.
+    /// </summary>
+    [Collection("Program")]
+    public class BrowsingTests
+    {
+        private readonly ProgramFixture program;
+
+        public BrowsingTests(ProgramFixture program)
+        {
+            this.program = program;
+            Application.logMessageReceived += (m, st, t) => { if (t != LogType.Log) System.IO.File.AppendAllText("/tmp/pg21/log.txt", t + " " + m + "\n" + st + "\n"); };
+        }
+
+        private static UIManager UI => Singleton<UIManager>.Instance;
+
+        private static T Open<T>(UIType type, params object[] args) where T : ViewPresenter
+        {
+            UI.ShowUI(type, null, args);
+            return Assert.IsType<T>(UI.GetController(type).View);
+        }
+
+        /// <summary>
+        /// Saves a public plan as the plan editor does; its estate and layout are made with it.
+        /// </summary>
+        private static HousePlanInfo SavePublicPlan(string name, string estate, int styleId, float area, params string[] rooms)
+        {
+            HousePlanInfo saved = null;
+            var info = new HousePlanInfo { Name = name, CityId = 110100, EstateName = estate, HouseLayoutName = "A户型", AccessLevel = 3, StyleId = styleId, InnerArea = area };
+            var plan = new HousePlan { Rooms = rooms.Select(r => new Lanvafen.MelvoVio.Models.Room { Name = r }).ToList() };
+            Lanvafen.MelvoVio.APIHelper.SaveHousePlan(info, plan, null, (r, s) => saved = r);
+            Assert.True(ProgramFixture.Frames(() => saved != null));
+            return saved;
+        }
+
+        private static void Click(Transform t)
+        {
+            UIClickListener.Get(t.gameObject).OnClick();
+        }
+
+        private static int StyleId(string name)
+        {
+            return WebConfigHelper.DecorStyles.Find(s => s.Name == name).Id;
+        }
+
+        /// <summary>
+        /// Estate search: the search screen, with a city picked from its list and part of the name
+        /// typed, suggests the estate; the full name opens it with its layouts and design works.
+        /// </summary>
+        [Fact]
+        public void EstateSearchByCityAndNameListsTheEstateItsLayoutsAndWorks()
+        {
+            program.SignInNew();
+            string estate = "滨江花园" + new System.Random().Next(1000, 9999);
+            SavePublicPlan("江景三居", estate, StyleId("现代"), 90);
+
+            var search = Open<SearchView>(UIType.SearchView);
+            Transform list = search.city.transform.Find("List");
+            Click(list.Find("Chars/CharsGrid/B"));
+            Click(list.Find("Citys/CitysGrid").Cast<Transform>().First(t => t.Find("Label").GetComponent<Text>().text == "北京"));
+            Assert.Equal("北京", search.city.TextContent);
+
+            search.search.inputField.text = estate.Substring(2);
+            Transform labels = search.search.transform.Find("Labels");
+            Assert.True(ProgramFixture.Frames(() => labels.gameObject.activeSelf && labels.GetComponentsInChildren<Text>().Any(t => t.text == estate)));
+            Click(labels.GetComponentsInChildren<Text>().First(t => t.text == estate).transform.parent);
+
+            var estates = Assert.IsType<EstatesView>(UI.GetController(UIType.EstatesView).View);
+            Assert.Equal(estate, estates.estateName.text);
+            Transform layouts = estates.transform.Find("Content/Grid/Layout/ScrollView/Grid");
+            ProgramFixture.Frames(() => layouts.childCount == 1);
+            Assert.Equal(1, layouts.childCount);
+            Assert.Equal("A户型", layouts.GetChild(0).GetComponent<LayoutItem>().label.text);
+            Assert.True(ProgramFixture.Frames(() => estates.GetComponentsInChildren<HouseItemView>().Any(c => c.nameText.text == "江景三居")));
+            UI.DestroyUI(UIType.EstatesView);
+            UI.DestroyUI(UIType.SearchView);
+        }
+
+        /// <summary>
+        /// Find-design: the design search lists the public works matching the typed keyword, then
+        /// narrows them by the style and area picked from its boxes; the older search page opened
+        /// from the search screen lists the works with the keyword it was given.
+        /// </summary>
+        [Fact]
+        public void FindDesignByKeywordStyleAndAreaListsTheMatchingWorks()
+        {
+            program.SignInNew();
+            string word = "湖景" + new System.Random().Next(1000, 9999);
+            SavePublicPlan(word + "现代", "湖景苑", StyleId("现代"), 90);
+            SavePublicPlan(word + "中式", "湖景苑", StyleId("中式"), 120);
+            SavePublicPlan("别的方案", "湖景苑", StyleId("现代"), 90);
+
+            var find = Open<NewFindDesignView>(UIType.NewFindDesignView);
+            Func<string[]> shown = () => find.supScrollView.content.GetComponentsInChildren<NewWorksView>().Select(w => w.workName.text).OrderBy(n => n).ToArray();
+            Assert.True(ProgramFixture.Frames(() => shown().Contains("别的方案")));
+            find.searchInputField.text = word;
+            find.searchBtn.onClick.Invoke();
+            ProgramFixture.Frames(() => shown().SequenceEqual(new[] { word + "中式", word + "现代" }));
+            Assert.Equal(new[] { word + "中式", word + "现代" }, shown());
+            Pick(find.styleDropBox, "中式");
+            ProgramFixture.Frames(() => shown().SequenceEqual(new[] { word + "中式" }));
+            Assert.Equal(new[] { word + "中式" }, shown());
+            Pick(find.areaDropBox, "80-100㎡");
+            Assert.True(ProgramFixture.Frames(() => shown().Length == 0));
+            Pick(find.styleDropBox, "全部");
+            ProgramFixture.Frames(() => shown().SequenceEqual(new[] { word + "现代" }));
+            Assert.Equal(new[] { word + "现代" }, shown());
+            UI.DestroyUI(UIType.NewFindDesignView);
+
+            var searchView = Open<SearchView>(UIType.SearchView);
+            searchView.search.inputField.text = word + "中";
+            searchView.find.button.onClick.Invoke();
+            var old = Assert.IsType<FindDesignView>(UI.GetController(UIType.FindDesignView).View);
+            Assert.Equal(word + "中", old.search.TextContent);
+            Assert.True(ProgramFixture.Frames(() => old.supScrollView.content.GetComponentsInChildren<NewWorksView>().Select(w => w.workName.text).SequenceEqual(new[] { word + "中式" })));
+            UI.DestroyUI(UIType.FindDesignView);
+            UI.DestroyUI(UIType.SearchView);
+        }
+
+        private static void Pick(DropBox box, string name)
+        {
+            box.transform.Find("MainToggle").GetComponent<Toggle>().isOn = true;
+            Click(box.transform.Find("List").Cast<Transform>().First(t => t.gameObject.activeSelf && t.GetComponentInChildren<Text>().text == name));
+        }
+
+        private static HousePlanInfo SavePlan(string name)
+        {
+            HousePlanInfo saved = null;
+            Lanvafen.MelvoVio.APIHelper.SaveHousePlan(new HousePlanInfo { Name = name }, new HousePlan(), null, (r, s) => saved = r);
+            Assert.True(ProgramFixture.Frames(() => saved != null));
+            return saved;
+        }
+
+        /// <summary>
+        /// My designs of a user just signed in; the list is read afresh, as after a sign-out.
+        /// </summary>
+        private static NewMyDesignView MyDesigns(int count)
+        {
+            Singleton<PersonalModel>.Instance.isFirstRequestDesignList = true;
+            var my = Open<NewMyDesignView>(UIType.NewMyDesignView);
+            Assert.True(ProgramFixture.Frames(() => Rows(my).Length == count));
+            // The rows bind their buttons in Start, on the next frame.
+            PlayerLoopHost.RunFrame();
+            return my;
+        }
+
+        private static Transform[] Rows(NewMyDesignView my)
+        {
+            return my.supScrollView.content.GetComponentsInChildren<NewSingleDesignView>().Select(v => v.transform).ToArray();
+        }
+
+        private static Transform Row(NewMyDesignView my, string name)
+        {
+            return Rows(my).First(r => r.GetComponent<NewSingleDesignView>().info.Name == name);
+        }
+
+        private static List<HousePlanInfo> Plans(int type)
+        {
+            List<HousePlanInfo> plans = null;
+            Lanvafen.MelvoVio.APIHelper.GetHousePlans(type, (r, s) => plans = r);
+            Assert.True(ProgramFixture.Frames(() => plans != null));
+            return plans;
+        }
+
+        /// <summary>
+        /// Recycle bin: plans deleted from my designs are listed in the bin opened from its button;
+        /// one is restored to my plans, the other deleted for good.
+        /// </summary>
+        [Fact]
+        public void RecycleBinRestoresOnePlanAndDeletesTheOtherForGood()
+        {
+            program.SignInNew();
+            SavePlan("回收甲");
+            SavePlan("回收乙");
+            var my = MyDesigns(2);
+            Click(Row(my, "回收甲").Find("CopyAndDelete/Delete"));
+            Assert.True(ProgramFixture.Frames(() => Rows(my).Length == 1));
+            Click(Row(my, "回收乙").Find("CopyAndDelete/Delete"));
+            Assert.True(ProgramFixture.Frames(() => Rows(my).Length == 0));
+
+            Click(my.recycleBin.transform);
+            var bin = Assert.IsType<NewRecycleBinView>(UI.GetController(UIType.NewRecycleBinView).View);
+            Func<Transform[]> items = () => bin.supScrollView.content.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
+            Func<string, Transform> item = name => items().First(t => t.Find("Name").GetComponent<Text>().text == name);
+            Assert.True(ProgramFixture.Frames(() => items().Length == 2));
+            Click(item("回收甲").Find("Recover"));
+            Assert.True(ProgramFixture.Frames(() => items().Length == 1));
+            Click(item("回收乙").Find("Delete"));
+            Assert.True(ProgramFixture.Frames(() => items().Length == 0));
+
+            Assert.Equal(new[] { "回收甲" }, Plans(0).Select(p => p.Name));
+            Assert.Empty(Plans(1));
+            Assert.True(ProgramFixture.Frames(() => Singleton<PersonalModel>.Instance.designList.Any(p => p.Name == "回收甲")));
+            UI.DestroyUI(UIType.NewRecycleBinView);
+            UI.DestroyUI(UIType.NewMyDesignView);
+        }
+
+        /// <summary>
+        /// Construction drawing: the drawing button of a plan in my designs saves the drawing the
+        /// server holds for it as a .dwg file; a plan without one saves nothing.
+        /// </summary>
+        [Fact]
+        public void DrawingHeldForAPlanIsSavedAsDwg()
+        {
+            program.SignInNew();
+            HousePlanInfo held = SavePlan("有图方案");
+            SavePlan("无图方案");
+            string drawings = Path.Combine(program.Server.Store.DataFolder, "drawings");
+            Directory.CreateDirectory(drawings);
+            byte[] drawing = System.Text.Encoding.ASCII.GetBytes("AC1027 drawing");
+            File.WriteAllBytes(Path.Combine(drawings, held.Id + ".dwg"), drawing);
+            string folder = Path.Combine(program.WorkingFolder, "export-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                var my = MyDesigns(2);
+                FileBrowser.NextPath = folder;
+                int refused = program.Calls("DownloadWorkingDrawing") + 1;
+                Click(Row(my, "无图方案").Find("Drawing"));
+                Assert.True(ProgramFixture.Frames(() => program.Calls("DownloadWorkingDrawing") == refused));
+                FileBrowser.NextPath = folder;
+                Click(Row(my, "有图方案").Find("Drawing"));
+                string saved = Path.Combine(folder, "有图方案.dwg");
+                Assert.True(ProgramFixture.Frames(() => File.Exists(saved)));
+                Assert.Equal(drawing, File.ReadAllBytes(saved));
+                Assert.Single(Directory.GetFiles(folder));
+            }
+            finally
+            {
+                FileBrowser.NextPath = null;
+                File.Delete(Path.Combine(drawings, held.Id + ".dwg"));
+                UI.DestroyUI(UIType.NewMyDesignView);
+            }
+        }
+
+        /// <summary>
+        /// Galleries: a picture of a public plan, opened from the gallery list, is downloaded by
+        /// its download button to the file picked, as the picture shown.
+        /// </summary>
+        [Fact]
+        public void GalleryPictureIsDownloadedToAFile()
+        {
+            program.SignInNew();
+            HousePlanInfo plan = SavePublicPlan("画廊方案", "画廊苑", StyleId("北欧"), 60);
+            var picture = new Texture2D(8, 4);
+            picture.SetPixels(Enumerable.Repeat(Color.red, 32).ToArray());
+            string name = "客厅效果" + new System.Random().Next(1000, 9999);
+            EffectPicture uploaded = null;
+            Lanvafen.MelvoVio.APIHelper.UploadEffectPicture(string.Empty, name, picture.EncodeToPNG(), "南向客厅", plan.Id, "0,0,0", "0,0,0", 0, -1, "8*4", (r, s) => uploaded = r);
+            Assert.True(ProgramFixture.Frames(() => uploaded != null));
+
+            var gallery = Open<PictureGallerysView>(UIType.PictureGallerysView);
+            PictureGallerysItem item = null;
+            Assert.True(ProgramFixture.Frames(() => (item = gallery.supScrollView.content.GetComponentsInChildren<PictureGallerysItem>().FirstOrDefault(i => i.effectPicture?.Name == name)) != null
+                && item.GetComponentInChildren<RawImage>().texture?.width == 8));
+            Click(item.transform);
+            var shown = Assert.IsType<PictureGallerysItemView>(UI.GetController(UIType.PictureGallerysItemView).View);
+            Assert.True(ProgramFixture.Frames(() => shown.picture.RawImageTexture?.width == 8));
+            Assert.Equal("南向客厅", shown.descript.TextContent);
+
+            string file = Path.Combine(program.WorkingFolder, name + ".jpg");
+            FileBrowser.NextPath = file;
+            shown.download.button.onClick.Invoke();
+            var written = new Texture2D(2, 2);
+            Assert.True(written.LoadImage(File.ReadAllBytes(file)));
+            Assert.Equal((8, 4), (written.width, written.height));
+            Assert.True(written.GetPixel(3, 2).r > 0.9f);
+            shown.close.button.onClick.Invoke();
+            UI.DestroyUI(UIType.PictureGallerysView);
+        }
+
+        /// <summary>
+        /// Terms: the register screen's service contract link shows the terms the server holds.
+        /// </summary>
+        [Fact]
+        public void TermsShowTheContentTheServerHolds()
+        {
+            var view = Open<ServerContentView>(UIType.ServerContentView);
+            Assert.True(ProgramFixture.Frames(() => view.title.TextContent == "服务条款"));
+            Assert.Contains("服务条款", view.textContent.TextContent);
+            view.upBtn.button.onClick.Invoke();
+            UI.DestroyUI(UIType.ServerContentView);
+        }
+    }
+}
