@@ -29,11 +29,13 @@ namespace UnityEngine
         /// <summary>True for a JSON file that describes a prefab rather than a material or data.</summary>
         internal static bool IsPrefab(JObject json) => json["components"] != null || json["children"] != null || json["primitive"] != null;
 
-        internal static GameObject Load(string file)
+        internal static GameObject Load(string file) => Load(JObject.Parse(File.ReadAllText(file)), Path.GetFileNameWithoutExtension(file));
+
+        /// <summary>A template from a prefab description (the name when it has none).</summary>
+        internal static GameObject Load(JObject json, string name)
         {
-            var json = JObject.Parse(File.ReadAllText(file));
             var members = new List<(Component, JObject, GameObject)>();
-            GameObject root = Build(json, Path.GetFileNameWithoutExtension(file), true, members);
+            GameObject root = Build(json, name, true, members);
             foreach (var (component, spec, _) in members)
             {
                 foreach (JProperty p in spec.Properties())

@@ -1,4 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine.AssetBundle, AssetBundleCreateRequest, AssetBundleRequest): no bundle format is read, so every load answers null (as Unity does for data it can't read).
+// Stand-in for the Unity engine (UnityEngine.AssetBundle, AssetBundleCreateRequest, AssetBundleRequest): a bundle is art in Unity's
+// own format, which is not read; any data loads as a bundle whose assets are blank placeholders, a unit cube (mesh, renderer,
+// collider) with its own material under the asked name (the bundle's name when all are asked for).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,14 +13,30 @@ namespace UnityEngine
         private readonly Dictionary<string, Object> m_Assets = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
         private static readonly List<AssetBundle> s_Loaded = new List<AssetBundle>();
 
-        private AssetBundle() { }
+        private AssetBundle(string name) { this.name = name; }
 
-        // ---- loading: the bundle format is Unity's own; none can be read here.
+        // ---- loading: the bundle format is Unity's own; its bytes stand for placeholder art.
 
-        private static AssetBundle Unreadable(string what)
+        private static AssetBundle Open(string name, long length, string what)
         {
-            Debug.LogError("Unable to read header from archive file: " + what);
-            return null;
+            if (length == 0)
+            {
+                Debug.LogError("Unable to read header from archive file: " + what);
+                return null;
+            }
+            var bundle = new AssetBundle(name);
+            s_Loaded.Add(bundle);
+            return bundle;
+        }
+
+        /// <summary>The placeholder cube and its material, as the bundle's assets under the name.</summary>
+        private void AddPlaceholder(string assetName)
+        {
+            GameObject cube = PrefabLoader.Load(new Newtonsoft.Json.Linq.JObject { ["rect"] = false, ["primitive"] = "Cube" }, assetName);
+            var material = new Material(Shader.Find("Standard")) { name = assetName };
+            cube.GetComponent<MeshRenderer>().sharedMaterial = material;
+            m_Assets[assetName] = cube;
+            m_Assets[assetName + ".mat"] = material;
         }
 
         private static AssetBundleCreateRequest Request(AssetBundle bundle)
@@ -38,7 +56,7 @@ namespace UnityEngine
                 Debug.LogError("Unable to open archive file: " + path);
                 return null;
             }
-            return Unreadable(path);
+            return Open(Path.GetFileNameWithoutExtension(path), new FileInfo(path).Length, path);
         }
 
         public static AssetBundle LoadFromMemory(byte[] binary) => LoadFromMemory(binary, 0u);
@@ -46,7 +64,7 @@ namespace UnityEngine
         public static AssetBundle LoadFromMemory(byte[] binary, uint crc)
         {
             if (binary == null) throw new ArgumentNullException(nameof(binary));
-            return Unreadable("memory");
+            return Open("AssetBundle", binary.Length, "memory");
         }
 
         public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) => Request(LoadFromMemory(binary));
@@ -59,7 +77,7 @@ namespace UnityEngine
         {
             if (stream == null) throw new ArgumentNullException(nameof(stream));
             if (!stream.CanRead) throw new ArgumentException("Stream must be readable", nameof(stream));
-            return Unreadable("stream");
+            return Open(stream is FileStream file ? Path.GetFileNameWithoutExtension(file.Name) : "AssetBundle", stream.Length, "stream");
         }
 
         public static AssetBundleCreateRequest LoadFromStreamAsync(Stream stream) => Request(LoadFromStream(stream));
@@ -77,6 +95,7 @@ namespace UnityEngine
         public Object LoadAsset(string name, Type type)
         {
             if (name == null) throw new NullReferenceException("The input asset name cannot be null.");
+            if (!m_Assets.ContainsKey(name) && (type.IsAssignableFrom(typeof(GameObject)) || type.IsAssignableFrom(typeof(Material)))) AddPlaceholder(name);
             if (m_Assets.TryGetValue(name, out var o) && IsAlive(o) && type.IsInstanceOfType(o)) return o;
             foreach (var kv in m_Assets)
                 if (IsAlive(kv.Value) && type.IsInstanceOfType(kv.Value) && Path.GetFileNameWithoutExtension(kv.Key).Equals(name, StringComparison.OrdinalIgnoreCase))
@@ -98,7 +117,11 @@ namespace UnityEngine
 
         public T[] LoadAllAssets<T>() where T : Object => LoadAllAssets(typeof(T)).Cast<T>().ToArray();
 
-        public Object[] LoadAllAssets(Type type) => m_Assets.Values.Where(o => IsAlive(o) && type.IsInstanceOfType(o)).ToArray();
+        public Object[] LoadAllAssets(Type type)
+        {
+            if (m_Assets.Count == 0) AddPlaceholder(name);
+            return m_Assets.Values.Where(o => IsAlive(o) && type.IsInstanceOfType(o)).ToArray();
+        }
 
         public AssetBundleRequest LoadAllAssetsAsync() => AssetBundleRequest.Done(LoadAllAssets());
 

@@ -19,13 +19,14 @@ namespace UnityEngine
             s_All.Add(this);
         }
 
-        /// <summary>Colliders that take part in queries: alive, enabled, on an active object.</summary>
+        /// <summary>Colliders that take part in queries: alive, enabled, on an active object in the scene (not an asset).</summary>
         internal static List<Collider> Active()
         {
             s_All.RemoveAll(c => !IsAlive(c));
             var list = new List<Collider>(s_All.Count);
+            var scene = new HashSet<Transform>(Transform.RootsSnapshot());
             foreach (var c in s_All)
-                if (c.m_Enabled && c.gameObject != null && c.gameObject.activeInHierarchy) list.Add(c);
+                if (c.m_Enabled && c.gameObject != null && c.gameObject.activeInHierarchy && scene.Contains(c.transform.root)) list.Add(c);
             return list;
         }
 

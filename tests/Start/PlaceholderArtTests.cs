@@ -1,0 +1,66 @@
+using System.IO;
+using System.Linq;
+using System.Text;
+using Lanvafen.HouseBox.Models;
+using Lanvafen.Tests;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Start
+{
+    /// <summary>
+    /// Art the build does not hold: bundles from the server load as blank placeholder models.
+    /// </summary>
+    [Collection("Program")]
+    public class PlaceholderArtTests
+    {
+        private readonly ProgramFixture program;
+
+        public PlaceholderArtTests(ProgramFixture program)
+        {
+            this.program = program;
+        }
+
+        /// <summary>
+        /// A good whose model file was uploaded with the program's own calls is fetched from the
+        /// server as a bundle and reaches the scene as a unit cube with renderer and collider.
+        /// </summary>
+        [Fact]
+        public void GoodsBundleReachesTheSceneAsAPlaceholder()
+        {
+            program.SignedIn();
+            AssetFile file = null;
+            Lanvafen.HouseBox.APIHelper.UploadAssetFile(WebConfigHelper.Config.AssetPath, Encoding.UTF8.GetBytes("stool model"), 0, "stool.fbx", string.Empty, null, (r, s) => file = r);
+            Assert.True(ProgramFixture.Frames(() => file != null));
+            RecordId asset = null, style = null;
+            int Option(string attribute, string alias) => WebConfigHelper.Category.Attributes.First(a => a.Alias == attribute).Options.First(o => o.Alias == alias).Id;
+            Lanvafen.HouseBox.APIHelper.AddAsset(string.Empty, 1, string.Empty, 0, string.Empty, "(40, 45, 40)", "(0, 0, 0)", file.Guid, 0, Option("AttachLayer", "DM"), string.Empty, 0, (r, s) => asset = r);
+            Assert.True(ProgramFixture.Frames(() => asset != null));
+            Lanvafen.HouseBox.APIHelper.AddAssetStyle(string.Empty, string.Empty, string.Empty, string.Empty, "stool", string.Empty, string.Empty, null, asset.Guid, Option("CombinationCategory", "Model"), 0, string.Empty, string.Empty, string.Empty, (r, s) => style = r);
+            Assert.True(ProgramFixture.Frames(() => style != null));
+
+            // As the library does on listing the good: its details synced, then its model loaded.
+            bool synced = false;
+            AssetHelper.SyncAssetDetail(new AssetItem { Id = style.Guid, Flag = string.Empty }, d => synced = true);
+            Assert.True(ProgramFixture.Frames(() => synced));
+            Object loaded = null;
+            AssetHelper.Load("placeholder-art", style.Guid, (status, progress) => { }, o => loaded = o);
+            Assert.True(ProgramFixture.Frames(() => loaded != null));
+            try
+            {
+                // The bundle's bytes as the server served them, kept in the program's bundle cache.
+                Assert.Equal("stool model", File.ReadAllText(MJPath.TemporaryCacheFilePath + Md5Hash.GetMd5Hash(file.Guid)));
+                var model = (GameObject)loaded;
+                Assert.Same(model, GameObject.Find("/" + model.name));
+                Renderer body = model.GetComponentInChildren<MeshRenderer>();
+                Assert.NotNull(body.sharedMaterial);
+                Assert.Equal(Vector3.one, body.GetComponent<BoxCollider>().size);
+            }
+            finally
+            {
+                AssetHelper.UnLoad("placeholder-art", style.Guid);
+                Object.Destroy(loaded);
+            }
+        }
+    }
+}
