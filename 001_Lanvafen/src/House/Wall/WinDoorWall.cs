@@ -484,9 +484,7 @@ namespace House.Wall
             }
             else
             {
-                GameObject boxPrefab = Resources.Load<GameObject>(Global.DoorWayPath);
-                // Without the prefab asset a unit cube serves as the opening's box.
-                doorwinbox = boxPrefab != null ? UnityEngine.Object.Instantiate(boxPrefab) : GameObject.CreatePrimitive(PrimitiveType.Cube);
+                doorwinbox = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(Global.DoorWayPath));
                 localcenter = doorwinbox.transform.InverseTransformPoint(doorwinbox.GetComponent<Collider>().bounds.center);
             }
 
