@@ -22,6 +22,20 @@ namespace Tests.Start
         }
 
         /// <summary>
+        /// The art the start and every picture-showing screen load (the drawing tool's marks, the
+        /// loading and missing-picture placeholders) is there, as blank images.
+        /// </summary>
+        [Fact]
+        public void StartArtIsPresent()
+        {
+            Assert.NotNull(Singleton<RawImageManager>.Instance);
+            Texture noPicture = Singleton<UIManager>.Instance.GetSprite("no_tex").texture;
+            Assert.Equal((2, 2), (noPicture.width, noPicture.height));
+            Assert.NotSame(noPicture, Singleton<UIManager>.Instance.GetSprite("loading_tex").texture);
+            Assert.DoesNotContain(PlayerLoopHost.MissingResources, r => r.StartsWith("NewUI/Sprites/") || r.StartsWith("Line/"));
+        }
+
+        /// <summary>
         /// A good whose model file was uploaded with the program's own calls is fetched from the
         /// server as a bundle and reaches the scene as a unit cube with renderer and collider.
         /// </summary>
