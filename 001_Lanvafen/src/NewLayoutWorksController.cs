@@ -49,7 +49,7 @@ public class NewLayoutWorksController : UIController {
     {
         // The page argument here is CurCount, the number of items loaded, while FillScrollerItem
         // passes page 1.
-        APIHelper.GetDesignWorks(estatesID, Singleton<NewLayoutWorksModel>.Instance.selectId, 0,0,0,string.Empty,string.Empty,newLayoutWorksView.supScrollView.CurCount, 16, houseLayout.Id, (list, status) =>
+        APIHelper.GetDesignWorks(estatesID, Singleton<NewLayoutWorksModel>.Instance.selectId, 0,0,0,string.Empty,Singleton<NewLayoutWorksModel>.Instance.searchName,newLayoutWorksView.supScrollView.CurCount, 16, houseLayout.Id, (list, status) =>
         {
             if (status == 0 && list.Count != 0)
             {
@@ -70,7 +70,7 @@ public class NewLayoutWorksController : UIController {
 
     private void SearchClick() {
         string name = newLayoutWorksView.searchInputField.text;
-        // The name is kept in the model, but the request below still sends an empty keyword.
+        // The name is kept in the model; every request of the list sends it as the keyword.
         Singleton<NewLayoutWorksModel>.Instance.searchName = name;
         FillScrollerItem();
     }
@@ -81,7 +81,7 @@ public class NewLayoutWorksController : UIController {
     }
 
     private void FillScrollerItem() {
-        APIHelper.GetDesignWorks(estatesID, Singleton<NewLayoutWorksModel>.Instance.selectId, 0, 0, 0, string.Empty, string.Empty, 1, 16,  houseLayout.Id,(list, status) => {
+        APIHelper.GetDesignWorks(estatesID, Singleton<NewLayoutWorksModel>.Instance.selectId, 0, 0, 0, string.Empty, Singleton<NewLayoutWorksModel>.Instance.searchName, 1, 16,  houseLayout.Id,(list, status) => {
             if (status == 0)
             {
                 // A new dictionary replaces the old one only on success, so a failed request

@@ -36,12 +36,11 @@ namespace Tests.Browsing
         /// <summary>
         /// Saves a public plan as the plan editor does; its estate and layout are made with it.
         /// </summary>
-        private static HousePlanInfo SavePublicPlan(string name, string estate, int styleId, float area, params string[] rooms)
+        private static HousePlanInfo SavePublicPlan(string name, string estate, int styleId, float area, int city = 110100)
         {
             HousePlanInfo saved = null;
-            var info = new HousePlanInfo { Name = name, CityId = 110100, EstateName = estate, HouseLayoutName = "A户型", AccessLevel = 3, StyleId = styleId, InnerArea = area };
-            var plan = new HousePlan { Rooms = rooms.Select(r => new Lanvafen.MelvoVio.Models.Room { Name = r }).ToList() };
-            Lanvafen.MelvoVio.APIHelper.SaveHousePlan(info, plan, null, (r, s) => saved = r);
+            var info = new HousePlanInfo { Name = name, CityId = city, EstateName = estate, HouseLayoutName = "A户型", AccessLevel = 3, StyleId = styleId, InnerArea = area };
+            Lanvafen.MelvoVio.APIHelper.SaveHousePlan(info, new HousePlan(), null, (r, s) => saved = r);
             Assert.True(ProgramFixture.Frames(() => saved != null));
             return saved;
         }
@@ -87,6 +86,46 @@ namespace Tests.Browsing
             Assert.True(ProgramFixture.Frames(() => estates.GetComponentsInChildren<HouseItemView>().Any(c => c.nameText.text == "江景三居")));
             UI.DestroyUI(UIType.EstatesView);
             UI.DestroyUI(UIType.SearchView);
+        }
+
+        /// <summary>
+        /// Estate search on the newer screen: a city picked and part of the name typed list the
+        /// estate; picking it lists its layouts, and a layout's works are searched by keyword.
+        /// </summary>
+        [Fact]
+        public void NewEstateSearchListsLayoutsWhoseWorksAreSearchedByKeyword()
+        {
+            program.SignInNew();
+            string estate = "云栖小镇" + new System.Random().Next(1000, 9999);
+            SavePublicPlan("云景三居", estate, StyleId("现代"), 90, 310100);
+            SavePublicPlan("山景两居", estate, StyleId("现代"), 70, 310100);
+
+            var estates = Open<NewEstatesView>(UIType.NewEstatesView);
+            Func<string[]> hot = () => estates.floorItem.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.GetComponent<Text>().text).ToArray();
+            Transform list = estates.selectAreaBtn.transform.Find("List");
+            Click(list.Find("Chars/CharsGrid/S"));
+            Click(list.Find("Citys/CitysGrid").Cast<Transform>().First(t => t.Find("Label").GetComponent<Text>().text == "上海"));
+            // The city's estates are listed as hot ones, in place of the city last picked.
+            Assert.True(ProgramFixture.Frames(() => hot().SequenceEqual(new[] { estate })));
+            estates.inputField.text = estate.Substring(2);
+            EstateItemInfo found = null;
+            Assert.True(ProgramFixture.Frames(() => (found = estates.estateItems.FirstOrDefault(i => i.gameObject.activeSelf && i.transform.Find("Name").GetComponent<Text>().text == estate)) != null));
+            Click(found.transform);
+            LayoutItemView layout = null;
+            Assert.True(ProgramFixture.Frames(() => (layout = estates.supScrollView.content.GetComponentsInChildren<LayoutItemView>().FirstOrDefault()) != null));
+            Assert.Equal("A户型", layout.layoutName.text);
+
+            layout.info.button.onClick.Invoke();
+            var works = Assert.IsType<NewLayoutWorksView>(UI.GetController(UIType.NewLayoutWorksView).View);
+            Func<string[]> shown = () => works.supScrollView.content.GetComponentsInChildren<NewWorksView>().Select(w => w.workName.text).OrderBy(n => n).ToArray();
+            ProgramFixture.Frames(() => shown().Length == 2);
+            Assert.Equal(new[] { "云景三居", "山景两居" }, shown());
+            works.searchInputField.text = "山景";
+            works.searchBtn.onClick.Invoke();
+            ProgramFixture.Frames(() => shown().Length == 1);
+            Assert.Equal(new[] { "山景两居" }, shown());
+            UI.DestroyUI(UIType.NewLayoutWorksView);
+            UI.DestroyUI(UIType.NewEstatesView);
         }
 
         /// <summary>
