@@ -244,38 +244,6 @@ namespace Lanvafen.Tests.HousePlans
             }
         }
 
-        /// <summary>
-        /// The shared dialog as its prefab would hold it: title, text, input, three buttons in
-        /// their slots under "Action", close button and mask.
-        /// </summary>
-        private static MessageBoxView MessageBox()
-        {
-            if (MessageBoxView.Instance) return MessageBoxView.Instance;
-            using (PlayerLoopHost.LoadingScene())
-            {
-                var box = Views.Child<MessageBoxView>(Singleton<UIManager>.Instance.uiRoot, "MessageBox");
-                Transform action = Views.Child<HorizontalLayoutGroup>(box.transform, "Action").transform;
-                box.title = Views.Child<TextView>(box.transform, "Title");
-                box.context = Views.Child<TextView>(box.transform, "Context");
-                box.title.text = box.title.gameObject.AddComponent<Text>();
-                box.context.text = box.context.gameObject.AddComponent<Text>();
-                box.input = Views.Input(box.transform, "Input");
-                ButtonView Slot(string name)
-                {
-                    var b = Views.Child<ButtonView>(Views.Child<RectTransform>(action, name + "Slot"), name);
-                    b.button = b.gameObject.AddComponent<Button>();
-                    b.text = Views.Child<Text>(b.transform, "Text");
-                    return b;
-                }
-                box.trueAct = Slot("True");
-                box.falseAct = Slot("False");
-                box.cancelAct = Slot("Cancel");
-                box.close = Views.Child<Button>(box.transform, "Close");
-                box.mask = Views.Child<RectTransform>(box.transform, "Mask");
-            }
-            return MessageBoxView.Instance;
-        }
-
         [Fact]
         public void ASavedOrExportedPlanOpensAgainWithTheSameWallsAndRooms()
         {
@@ -318,7 +286,7 @@ namespace Lanvafen.Tests.HousePlans
 
             // Driver's /o asks for the file's password: a wrong one is refused, the right one
             // goes on to open it (which then needs the personal screen, not built here).
-            var box = MessageBox();
+            var box = MessageBoxView.Instance;
             var errors = new List<string>();
             Action<int, string> onError = (c, e) => errors.Add(e);
             HTTPEvents.OnErrorEvent += onError;

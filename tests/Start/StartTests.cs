@@ -24,18 +24,17 @@ namespace Tests.Start
 
         /// <summary>
         /// Driver.Awake registered every screen, synced the configuration and stored it encrypted
-        /// with the scene's key; Driver.Start, nobody being signed in, asked for the background and
-        /// login screens, whose missing prefabs did not stop it. A stored file read with another key
-        /// is dropped.
+        /// with the scene's key; Driver.Start, nobody being signed in, opened the background and
+        /// login screens from their prefabs. A stored file read with another key is dropped.
         /// </summary>
         [Fact]
         public void StartRegistersEveryScreenAndStoresTheSyncUnderTheSceneKey()
         {
-            Assert.True(ProgramFixture.Frames(() => PlayerLoopHost.MissingResources.Any(r => r.StartsWith("NewUI/Prefabs/HomeLoginView "))));
-            Assert.Contains(PlayerLoopHost.MissingResources, r => r.StartsWith("NewUI/Prefabs/BgView "));
+            Assert.DoesNotContain(PlayerLoopHost.MissingResources, r => r.StartsWith("NewUI/Prefabs/BgView ") || r.StartsWith("NewUI/Prefabs/HomeLoginView "));
             var ui = Singleton<UIManager>.Instance;
             Assert.Equal(138, Enum.GetValues(typeof(UIType)).Cast<UIType>().Count(t => ui.GetController(t) != null));
             Assert.NotNull(ui.GetController(UIType.BgView));
+            Assert.NotNull(MessageBoxView.Instance);
 
             string flag = WebConfigHelper.Config.Flag;
             Assert.False(string.IsNullOrEmpty(flag));
@@ -58,6 +57,86 @@ namespace Tests.Start
                 StorageHelper.Key = key;
                 StorageHelper.Save(WebConfigHelper.Config, "webconfig");
             }
+        }
+
+        /// <summary>
+        /// The start's screens and the shared dialogs, opened as the program opens them, answer
+        /// their own buttons: the login screen's tabs switch between the password and the code
+        /// groups, carrying the number over; the message box hands what was typed in it to the
+        /// caller's OK and closes; the prompt box runs the chosen button's callback and closes.
+        /// </summary>
+        [Fact]
+        public void StartScreensAndDialogsOpenAndAnswerTheirButtons()
+        {
+            int exceptions = PlayerLoopHost.Exceptions.Count;
+            var ui = Singleton<UIManager>.Instance;
+            ui.ShowUI(UIType.BgView);
+            ui.ShowUI(UIType.HomeLoginView);
+            Assert.True(ui.GetController(UIType.BgView).View.gameObject.activeInHierarchy);
+            var login = (LoginView)ui.GetController(UIType.HomeLoginView).View;
+            Assert.True(ProgramFixture.Frames(() => login.state == ViewPresenter.UIState.Show));
+            GameObject account = login.transform.Find("AccountLoginGroup").gameObject, code = login.transform.Find("CheckLoginGroup").gameObject;
+            login.accountInput.TextContent = "13700000001";
+            login.checkLogin.OnClick();
+            Assert.Equal((false, true, "13700000001"), (account.activeSelf, code.activeSelf, login.phoneInput.TextContent));
+            login.accountLogin.OnClick();
+            Assert.Equal((true, false), (account.activeSelf, code.activeSelf));
+            login.accountInput.TextContent = string.Empty;
+            login.phoneInput.TextContent = string.Empty;
+
+            string typed = null;
+            MessageBoxView.DisplayWithInput(MessageInfoStr.PlanName, "plan", MessageInfoStr.Sure, MessageInfoStr.Cancel, string.Empty, () => typed = MessageBoxView.Instance.input.TextContent);
+            MessageBoxView box = MessageBoxView.Instance;
+            Assert.True(ProgramFixture.Frames(() => box.GetComponent<CanvasGroup>().alpha == 1f));
+            Assert.False(box.cancelAct.transform.parent.gameObject.activeSelf);
+            box.input.inputField.text = "my plan";
+            box.trueAct.button.onClick.Invoke();
+            Assert.Equal("my plan", typed);
+            Assert.True(ProgramFixture.Frames(() => !box.gameObject.activeSelf));
+
+            bool next = false, ok = false;
+            PromptBoxView prompt = PromptBoxView.Instance;
+            prompt.DisPlayHaveBtn(PromptType.warn, Vector2.zero, "text", "ok", "next", string.Empty, () => ok = true, () => next = true, null);
+            Assert.True(ProgramFixture.Frames(() => prompt.GetComponent<CanvasGroup>().alpha == 1f));
+            prompt.nextAct.button.onClick.Invoke();
+            Assert.Equal((true, false), (next, ok));
+            Assert.True(ProgramFixture.Frames(() => !prompt.gameObject.activeSelf));
+            Assert.Equal(exceptions, PlayerLoopHost.Exceptions.Count);
+        }
+
+        /// <summary>
+        /// Logging out as the personal menu does (its message box, confirmed) drops the token and
+        /// brings back the start's screens; the login screen signs the account in again through its
+        /// own fields and button and goes away with the background.
+        /// </summary>
+        [Fact]
+        public void LogOutThroughTheDialogThenSignInOnTheLoginScreen()
+        {
+            int exceptions = PlayerLoopHost.Exceptions.Count;
+            string phone = program.SignInNew();
+            var ui = Singleton<UIManager>.Instance;
+            // NewPurePersonalController.CanceBtnClick with no plan open.
+            MessageBoxView.DisplayWithContent(MessageInfoStr.Prompt, MessageInfoStr.Cancellation_Of_Number, MessageInfoStr.Sure, MessageInfoStr.Cancel, string.Empty, () =>
+            {
+                Lanvafen.MelvoVio.APIHelper.Logout();
+                UserHelper.Logout();
+                GlobalFunc.LoginOutCallback();
+            }, null, null);
+            MessageBoxView box = MessageBoxView.Instance;
+            Assert.True(ProgramFixture.Frames(() => box.GetComponent<CanvasGroup>().alpha == 1f));
+            box.trueAct.button.onClick.Invoke();
+            Assert.True(string.IsNullOrEmpty(Lanvafen.MelvoVio.APIHelper.AccessToken));
+            var login = (LoginView)ui.GetController(UIType.HomeLoginView).View;
+            Assert.True(ProgramFixture.Frames(() => login.state == ViewPresenter.UIState.Show && !box.gameObject.activeSelf));
+            Assert.True(ui.GetController(UIType.BgView).View.gameObject.activeInHierarchy);
+
+            login.accountInput.inputField.text = phone;
+            login.passwordInput.inputField.text = "secret12";
+            login.login.button.onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => UserHelper.User != null && UserHelper.User.Phone == phone && ui.GetController(UIType.HomeLoginView).View == null));
+            Assert.Null(ui.GetController(UIType.BgView).View);
+            Assert.False(string.IsNullOrEmpty(Lanvafen.MelvoVio.APIHelper.AccessToken));
+            Assert.Equal(exceptions, PlayerLoopHost.Exceptions.Count);
         }
 
         /// <summary>Runs the Player once (its own process) on a data folder and answers what it printed.</summary>
@@ -87,7 +166,8 @@ namespace Tests.Start
         /// <summary>
         /// The start from the scene: the first start downloads the configuration, categories and
         /// hot cities and writes them encrypted under its data folder; a second start on that folder
-        /// reads them back and asks the server for the configuration only. Both reach the login.
+        /// reads them back and asks the server for the configuration only. Both open the login screen
+        /// from its prefab.
         /// </summary>
         [Fact]
         public void SecondStartReadsBackWhatTheFirstStored()
@@ -97,8 +177,7 @@ namespace Tests.Start
 
             string first = StartPlayer(data, "scene-key");
             Assert.DoesNotContain("exception:", first);
-            Assert.Contains("resource not present: NewUI/Prefabs/BgView", first);
-            Assert.Contains("resource not present: NewUI/Prefabs/HomeLoginView", first);
+            Assert.DoesNotContain("resource not present: NewUI/Prefabs/", first);
             Assert.Equal((configs + 1, categories + 1, cities + 1), (program.Calls("GetConfig"), program.Calls("GetCategoryConfig"), program.Calls("GetHotCities")));
             string stored = File.ReadAllText(Path.Combine(data, "persistent", Md5Hash.GetMd5Hash("categoryconfig")));
             Assert.DoesNotContain("TopSort", stored);
@@ -106,7 +185,7 @@ namespace Tests.Start
 
             string second = StartPlayer(data, "scene-key");
             Assert.DoesNotContain("exception:", second);
-            Assert.Contains("resource not present: NewUI/Prefabs/HomeLoginView", second);
+            Assert.DoesNotContain("resource not present: NewUI/Prefabs/", second);
             Assert.Equal((configs + 2, categories + 1, cities + 1), (program.Calls("GetConfig"), program.Calls("GetCategoryConfig"), program.Calls("GetHotCities")));
         }
     }

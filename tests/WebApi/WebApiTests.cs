@@ -49,34 +49,13 @@ namespace Tests.WebApi
         }
 
         /// <summary>
-        /// The home login screen, built here (prefabs are not written) and bound by its controller as
-        /// UIController.CreateView does. The password group is the shown one.
+        /// The home login screen, opened from its prefab as the start opens it; the password group
+        /// is the shown one.
         /// </summary>
         private static HomeLoginView LoginScreen()
         {
-            var root = new GameObject("HomeLoginView", typeof(RectTransform));
-            // Inactive: the view's own Awake wants the prefab's whole tree; the login rests on the
-            // controller's handlers.
-            root.SetActive(false);
-            HomeLoginView view = root.AddComponent<HomeLoginView>();
-            Transform account = Views.Child<RectTransform>(root.transform, "AccountLoginGroup");
-            Transform check = Views.Child<RectTransform>(root.transform, "CheckLoginGroup");
-            check.gameObject.SetActive(false);
-            view.back = Views.Child<ImageView>(root.transform, "Back");
-            view.register = Views.Child<TextView>(root.transform, "Register");
-            view.forgetPassword = Views.Child<TextView>(root.transform, "Forget");
-            view.login = Views.Child<ButtonView>(root.transform, "Login");
-            view.login.button = view.login.gameObject.AddComponent<Button>();
-            view.sendCode = Views.Child<ButtonView>(check, "SendCode");
-            view.sendCode.button = view.sendCode.gameObject.AddComponent<Button>();
-            view.sendCode.text = Views.Child<Text>(view.sendCode.transform, "Text");
-            view.accountInput = Views.Input(account, "Account");
-            view.passwordInput = Views.Input(account, "Password");
-            view.phoneInput = Views.Input(check, "Phone");
-            view.codeInput = Views.Input(check, "Code");
-
-            Views.Bind(UIType.HomeLoginView, view);
-            return view;
+            Singleton<UIManager>.Instance.ShowUI(UIType.HomeLoginView);
+            return (HomeLoginView)Singleton<UIManager>.Instance.GetController(UIType.HomeLoginView).View;
         }
 
         /// <summary>
