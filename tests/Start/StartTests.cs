@@ -139,6 +139,50 @@ namespace Tests.Start
             Assert.Equal(exceptions, PlayerLoopHost.Exceptions.Count);
         }
 
+        /// <summary>
+        /// The plan views look straight down on the plan, the plan's y up the screen: a click
+        /// read as the drawing tools read it (LineDraw: ScreenToWorldPoint, then x and z) is the
+        /// plan point under the pointer. The bottom view looks up from below the floor.
+        /// </summary>
+        [Fact]
+        public void PlanViewsReadAClickAsThePlanPointUnderIt()
+        {
+            var plan = new Vector2(3, 2);
+            foreach (CameraView view in new[] { CameraView.LayoutView, CameraView.TopView })
+            {
+                Camera camera = CameraControl.Instance.GetCamera(view);
+                // The mouse position has no depth.
+                Vector3 click = camera.WorldToScreenPoint(new Vector3(plan.x, 0, plan.y));
+                click.z = 0;
+                Assert.True((Helper.Vec3ToVec2(camera.ScreenToWorldPoint(click)) - plan).magnitude < 1e-4f, view + " reads " + camera.ScreenToWorldPoint(click));
+                Vector3 above = camera.WorldToScreenPoint(new Vector3(plan.x, 0, plan.y + 1));
+                Assert.True(above.y > click.y && Mathf.Abs(above.x - click.x) < 1e-3f, view + ": plan y runs along " + (above - click));
+            }
+            Transform bottom = CameraControl.Instance.GetCamera(CameraView.BottomView).transform;
+            Assert.True(bottom.position.y < 0 && Vector3.Dot(bottom.forward, Vector3.up) > 0.999f);
+        }
+
+        /// <summary>
+        /// Leaving a plan keeps where each view stood, and coming back to it (MainModel.SelectPlan)
+        /// puts them back: the walking view's rig at its place and yaw, its camera at its pitch
+        /// (20° down).
+        /// </summary>
+        [Fact]
+        public void ViewsLeftByAPlanArePutBackWhenItIsSelectedAgain()
+        {
+            CameraControl cc = CameraControl.Instance;
+            var roaming = (RoamingViewBehaviour)cc.GetCameraBehaviour(CameraView.RoamingView);
+            Transform eye = cc.GetCamera(CameraView.RoamingView).transform;
+            roaming.SetStartingPoint(new Vector3(2, 0, 3), new Vector2(-20, 90));
+            var left = cc.CameraParameters;
+            roaming.SetStartingPoint(new Vector3(-5, 0, 1), new Vector2(10, 0));
+            cc.CameraParameters = left;
+            Assert.Equal(new Vector3(2, 0, 3), roaming.transform.position);
+            Assert.Equal(90f, roaming.transform.eulerAngles.y, 3);
+            Assert.Equal(20f, eye.localEulerAngles.x, 3);
+            Assert.NotSame(roaming.transform, eye);
+        }
+
         /// <summary>Runs the Player once (its own process) on a data folder and answers what it printed.</summary>
         private string StartPlayer(string data, string key)
         {
