@@ -140,6 +140,35 @@ namespace Tests.Start
         }
 
         /// <summary>
+        /// The login screen's code tab: the send button asks the server for a code to the typed
+        /// phone and counts down, disabled; the code typed with the phone signs the account in.
+        /// </summary>
+        [Fact]
+        public void SignInWithACodeSentToThePhone()
+        {
+            int exceptions = PlayerLoopHost.Exceptions.Count;
+            string phone = program.SignInNew();
+            // Logging out as the personal screens do.
+            Lanvafen.MelvoVio.APIHelper.Logout();
+            UserHelper.Logout();
+            GlobalFunc.LoginOutCallback();
+            var ui = Singleton<UIManager>.Instance;
+            var login = (LoginView)ui.GetController(UIType.HomeLoginView).View;
+            Assert.True(ProgramFixture.Frames(() => login.state == ViewPresenter.UIState.Show));
+            login.checkLogin.OnClick();
+            login.phoneInput.inputField.text = phone;
+            string before = program.LastCode(phone);
+            login.sendCode.button.onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => !login.sendCode.Interactable));
+            Assert.NotEqual(before, program.LastCode(phone));
+            Assert.EndsWith("s后重新发送", login.sendCode.TextContent);
+            login.codeInput.inputField.text = program.LastCode(phone);
+            login.login.button.onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => UserHelper.User != null && UserHelper.User.Phone == phone && ui.GetController(UIType.HomeLoginView).View == null));
+            Assert.Equal(exceptions, PlayerLoopHost.Exceptions.Count);
+        }
+
+        /// <summary>
         /// The plan views look straight down on the plan, the plan's y up the screen: a click
         /// read as the drawing tools read it (LineDraw: ScreenToWorldPoint, then x and z) is the
         /// plan point under the pointer. The bottom view looks up from below the floor.
