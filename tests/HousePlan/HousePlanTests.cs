@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Lanvafen.MelvoVio.Models;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 using PlanRoom = Lanvafen.MelvoVio.Models.Room;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using Lanvafen.MelvoVio.Models;
 using Lanvafen.Tests;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Tests.WebApi
@@ -21,10 +20,6 @@ namespace Tests.WebApi
         public WebApiTests(ProgramFixture program)
         {
             this.program = program;
-            // Refusals are shown on a copy of the scene's tip bar, which fades through its
-            // CanvasGroup as the prefab's does; give it one if the scene built it bare.
-            Transform tipBar = GameObject.Find("/UIRoot/InfoTipsView").transform.Find("TipBar");
-            if (tipBar.GetComponent<CanvasGroup>() == null) tipBar.gameObject.AddComponent<CanvasGroup>();
         }
 
         /// <summary>
