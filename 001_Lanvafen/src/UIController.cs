@@ -145,7 +145,7 @@ public class UIController
 
     /// <summary>
     /// Loads the prefab for this screen and instantiates it under its layer; its texts are put into
-    /// the current language and SetView runs on the new view.
+    /// the current language, SetView runs on the new view, then its feature locks and guide tips.
     /// </summary>
     public void CreateView()
     {
@@ -164,6 +164,9 @@ public class UIController
         LanguageHelper.ChangeLauguage(view.transform, null);
         SetDepth(uiDepth);
         SetView();
+        // The view is open: paid entries its workspace lacks are locked, and its guide tips anchored.
+        FeaturePermissionHelper.InitFeaturePermission(view.transform);
+        GuideTipsBoxManager.Init(view.transform);
     }
 
     /// <summary>

@@ -74,7 +74,7 @@ namespace LanvafenServer
             server.Map("GetCategoryConfig", r => Seed.Categories(store), true);
             // A new server knows no hot cities.
             server.Map("GetHotCities", r => new JArray(), true);
-            server.Map("CheckForUpdates", r => { throw new ApiError("已是最新版本"); }, true);
+            server.Map("CheckForUpdates", r => store.UpdateFor(r.Str("version")) ?? throw new ApiError("已是最新版本"), true);
             server.Map("GetContentConfig", r => { throw new ApiError("内容不存在"); }, true);
         }
 

@@ -9,7 +9,8 @@ namespace LanvafenServer
     {
         /// <summary>
         /// The client configuration (Config of both model namespaces). Nothing is sold here, so the
-        /// purchase, recharge and sign-in links are empty; LatestVersion is empty, so no update is offered.
+        /// purchase, recharge and sign-in links are empty; LatestVersion is that of the update in the
+        /// server's data folder, empty when it holds none.
         /// </summary>
         public static JObject Config(Store store)
         {
@@ -19,7 +20,7 @@ namespace LanvafenServer
                 ["CategoryFlag"] = store.CategoryFlag,
                 ["CityFlag"] = "city-1",
                 ["BasicMaterialFlag"] = "material-1",
-                ["LatestVersion"] = string.Empty,
+                ["LatestVersion"] = store.UpdateVersion() ?? string.Empty,
                 ["PicturePath"] = store.BaseUrl,
                 ["BundlePath"] = store.BaseUrl + "bundles/",
                 ["AssetPath"] = store.BaseUrl,

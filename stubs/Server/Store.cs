@@ -39,8 +39,9 @@ namespace LanvafenServer
     }
 
     /// <summary>
-    /// A member space. The server sells nothing, so every workspace is the unpaid free one: no valid
-    /// period, no locked features listed, and the free storage quota.
+    /// A member space. The server sells nothing, so a workspace is the unpaid free one (no valid
+    /// period, the paid features VR and electric listed as unavailable, the free storage quota)
+    /// unless the host's own call set it paid.
     /// </summary>
     public class Workspace
     {
@@ -50,17 +51,23 @@ namespace LanvafenServer
         public string CompanyId = string.Empty;
         public DateTime Created;
         public float TotalStorage = 1f;
+        /// <summary>Set only by the host (a test); no endpoint sells anything.</summary>
+        public bool Paid;
 
         public object ToDto()
         {
             return new
             {
                 Id, Name, Type, CompanyId,
-                Package = "免费版",
+                Package = Paid ? "专业版" : "免费版",
                 ValidPeriod = 0,
                 ExpireTime = Created.ToString("yyyy-MM-dd HH:mm:ss"),
                 Storage = new { Total = TotalStorage, Available = TotalStorage, PlanUsage = 0f, AssetUsage = 0f, ImageUsage = 0f, Unit = "G" },
-                Features = new object[0],
+                Features = new[]
+                {
+                    new { Name = "VR漫游", Alias = "vr", Available = Paid, Tips = Paid ? string.Empty : "VR漫游为付费功能，购买后可用" },
+                    new { Name = "水电", Alias = "electric", Available = Paid, Tips = Paid ? string.Empty : "水电为付费功能，购买后可用" },
+                },
                 Resources = new[] { new { Name = "云空间", Alias = "storage", AvailableAmount = TotalStorage, TotalAmount = TotalStorage, Unit = "G" } }
             };
         }
@@ -150,8 +157,40 @@ namespace LanvafenServer
 
         #region configuration
 
-        public string ConfigFlag { get { return "config-" + configVersion; } }
+        /// <summary>An update placed there moves the flag on, so clients fetch the configuration again.</summary>
+        public string ConfigFlag { get { return "config-" + configVersion + (UpdateVersion() is string v ? "-" + v : string.Empty); } }
         public string CategoryFlag { get { return "category-" + categoryVersion; } }
+
+        /// <summary>
+        /// The server's data folder (null: none). An update is offered while its update/ folder holds
+        /// version.txt (the version), notes.txt (release notes) and package.zip (what the updater lays
+        /// over the install folder).
+        /// </summary>
+        public string DataFolder;
+
+        string UpdateFile(string name) { return DataFolder == null ? null : Path.Combine(DataFolder, "update", name); }
+
+        /// <summary>The version of the update in the data folder, or null when it holds none.</summary>
+        public string UpdateVersion()
+        {
+            string version = UpdateFile("version.txt"), package = UpdateFile("package.zip");
+            return version != null && File.Exists(version) && File.Exists(package) ? File.ReadAllText(version).Trim() : null;
+        }
+
+        /// <summary>What CheckForUpdates answers to a client of that version: the newer update, else null.</summary>
+        public JObject UpdateFor(string clientVersion)
+        {
+            string version = UpdateVersion();
+            if (version == null || !(Version.TryParse(version, out var offered) && Version.TryParse(clientVersion, out var current) && offered > current)) return null;
+            string notes = UpdateFile("notes.txt");
+            return new JObject
+            {
+                ["Version"] = version,
+                ["ReleaseNotes"] = File.Exists(notes) ? File.ReadAllText(notes) : string.Empty,
+                ["Address"] = BaseUrl + "update/package.zip",
+                ["Force"] = false,
+            };
+        }
 
         /// <summary>The category list changed (e.g. a brand was added): both flags move on.</summary>
         public void CategoryChanged()
@@ -290,6 +329,11 @@ namespace LanvafenServer
                 if (f == null) return null;
                 type = f.Type;
                 return f.Data;
+            }
+            if (path == "update/package.zip" && UpdateVersion() != null)
+            {
+                type = "application/zip";
+                return File.ReadAllBytes(UpdateFile("package.zip"));
             }
             if (parts.Length == 2 && parts[0] == "pano")
             {

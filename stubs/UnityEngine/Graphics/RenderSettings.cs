@@ -18,10 +18,10 @@ namespace UnityEngine
         All = 2,
     }
 
-    /// <summary>The quality levels (Unity's default list) and the settings of the current one.</summary>
+    /// <summary>The quality levels (Unity's former default names, which the project's settings look up, and its model-library level Display) and the settings of the current one.</summary>
     public static class QualitySettings
     {
-        private static readonly string[] s_Names = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
+        private static readonly string[] s_Names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic", "Display" };
         private static int s_Level = 5;
 
         public static string[] names => (string[])s_Names.Clone();

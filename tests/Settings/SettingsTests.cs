@@ -1,0 +1,310 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+using System.Threading;
+using Lanvafen.Tests;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.Settings
+{
+    /// <summary>
+    /// Settings, languages, updates and the paid-feature locks, through the screens their prefabs
+    /// make.
+    /// </summary>
+    [Collection("Program")]
+    public class SettingsTests
+    {
+        private readonly ProgramFixture program;
+        private static UIManager UI => Singleton<UIManager>.Instance;
+
+        public SettingsTests(ProgramFixture program)
+        {
+            this.program = program;
+        }
+
+        private static T View<T>(UIType type) where T : ViewPresenter => (T)UI.GetController(type).View;
+
+        /// <summary>Picks a language in the language screen (opened as the personal page's button does) and confirms it.</summary>
+        private static MultiLanguageView ChooseLanguage(string code, bool confirm = true)
+        {
+            UI.ShowUI(UIType.MultiLanguageView);
+            var view = View<MultiLanguageView>(UIType.MultiLanguageView);
+            view.content.Find(code).GetComponent<Toggle>().isOn = true;
+            if (confirm) view.sureBtn.onClick.Invoke();
+            return view;
+        }
+
+        /// <summary>
+        /// Language, quality, unit and size lines are kept encrypted in the local configuration, and
+        /// a second start of the program on that folder reads them back and applies them.
+        /// </summary>
+        [Fact]
+        public void SettingsAreStoredEncryptedAndReadBackByASecondStart()
+        {
+            ChooseLanguage("English");
+            Assert.False(UI.LoadedUI(UIType.MultiLanguageView));
+            // As the picture settings' quality toggle and the tool bar's unit and size-line lists set them.
+            EnvironmentHelper.SetQuality(Quality.Medium);
+            ConfigHelper.Unit = ConfigHelper.UnitOptions.Find(u => u.Unit == "cm");
+            ConfigHelper.SizeLineType = SizeLineType.OutsideLine;
+            try
+            {
+                string stored = File.ReadAllText(MJPath.PersistentDataFilePath + "localconfig");
+                Assert.DoesNotContain("English", stored);
+                Assert.DoesNotContain("Quality", stored);
+
+                var second = SecondStart(program.WorkingFolder, program.Server.BaseUrl);
+                Assert.Equal(("English", "Medium", "cm", "OutsideLine", "Beautiful"), second);
+            }
+            finally
+            {
+                ChooseLanguage("Chinese");
+                EnvironmentHelper.SetQuality(Quality.High);
+                ConfigHelper.Unit = ConfigHelper.UnitOptions.First();
+                ConfigHelper.SizeLineType = SizeLineType.CenterLine;
+            }
+        }
+
+        /// <summary>
+        /// A second start of the program in this process: the engine stand-in, the program and the
+        /// Player's scene loaded afresh (their own statics), on its own loop thread, over the same
+        /// working folder and storage key. Answers the language, quality, unit and size lines it
+        /// started with, and the name of the quality level it applied.
+        /// </summary>
+        private static (string, string, string, string, string) SecondStart(string workingFolder, string address)
+        {
+            (string, string, string, string, string) result = default;
+            Exception failure = null;
+            var thread = new Thread(() =>
+            {
+                try
+                {
+                    var context = new FreshStart();
+                    Assembly engine = context.LoadFromAssemblyName(new AssemblyName("UnityEngine"));
+                    Assembly game = context.LoadFromAssemblyName(new AssemblyName("Lanvafen"));
+                    Assembly player = context.LoadFromAssemblyName(new AssemblyName("LanvafenPlayer"));
+                    Type host = engine.GetType("UnityEngine.PlayerLoopHost");
+                    host.GetMethod("Initialize").Invoke(null, new object[] { workingFolder, Path.Combine(ProgramFixture.RepoRoot(), "001_Lanvafen", "Resources") });
+                    object scene = Activator.CreateInstance(player.GetType("LanvafenPlayer.Scene"), game);
+                    scene.GetType().GetMethod("Build").Invoke(scene, new object[] { address, "test-storage-key" });
+                    for (int i = 0; i < 5; i++) host.GetMethod("RunFrame").Invoke(null, null);
+                    const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.FlattenHierarchy;
+                    Type config = game.GetType("ConfigHelper");
+                    object language = game.GetType("LanguageManager").GetProperty("Instance", all).GetValue(null);
+                    object unit = config.GetProperty("Unit", all).GetValue(null);
+                    Type quality = engine.GetType("UnityEngine.QualitySettings");
+                    int antiAliasing = (int)quality.GetProperty("antiAliasing").GetValue(null);
+                    result = (language.GetType().GetProperty("Lauguage").GetValue(language).ToString(),
+                        game.GetType("EnvironmentHelper").GetProperty("Quality", all).GetValue(null).ToString(),
+                        (string)unit.GetType().GetField("Unit")?.GetValue(unit) ?? (string)unit.GetType().GetProperty("Unit").GetValue(unit),
+                        config.GetProperty("SizeLineType", all).GetValue(null).ToString(),
+                        antiAliasing == 4 ? "Beautiful" : antiAliasing == 8 ? "Fantastic" : "level with anti-aliasing " + antiAliasing);
+                }
+                catch (Exception e)
+                {
+                    failure = e;
+                }
+            });
+            thread.Start();
+            Assert.True(thread.Join(TimeSpan.FromSeconds(60)));
+            if (failure != null) throw new Exception("second start failed", failure);
+            return result;
+        }
+
+        /// <summary>Loads the engine stand-in, the program, its plug-in stand-ins and the Player anew; the rest is shared.</summary>
+        private sealed class FreshStart : AssemblyLoadContext
+        {
+            private static readonly string[] Own = { "UnityEngine", "Lanvafen", "Plugins", "LanvafenPlayer" };
+
+            protected override Assembly Load(AssemblyName name)
+            {
+                return Own.Contains(name.Name) ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+            }
+        }
+
+        /// <summary>
+        /// Languages: English chosen in the language screen translates it; its correction link opens
+        /// the translation editor, where a text is edited and previewed, exported, changed again and
+        /// the export imported back.
+        /// </summary>
+        [Fact]
+        public void LanguageIsSwitchedAndATranslationEditedExportedAndImported()
+        {
+            string package = Path.Combine(program.WorkingFolder, "English.lang");
+            var languages = ChooseLanguage("English", confirm: false);
+            try
+            {
+                Text link = languages.lineTxt.GetComponent<Text>();
+                Assert.Equal(("Wrong translation? Correct it here", true), (link.text, link.gameObject.activeSelf));
+
+                UIClickListener.Get(languages.lineTxt.gameObject).OnClick();
+                var editor = View<LanguageEntryView>(UIType.LanguageEntryView);
+                Assert.Equal("MultiLanguageView", editor.viewNameContent.GetChild(0).name);
+                TextItem Row() => editor.viewInfoContent.Cast<Transform>().Select(t => t.GetComponent<TextItem>()).Single(r => r.sourceText.text == "翻译有误？点此纠正");
+                Assert.Equal("Wrong translation? Correct it here", Row().valueInput.text);
+
+                Row().valueInput.SubmitText("Spotted a mistranslation? Fix it here");
+                editor.preBtn.onClick.Invoke();
+                Assert.Equal("Spotted a mistranslation? Fix it here", link.text);
+
+                FileBrowser.NextPath = package;
+                editor.exportBtn.onClick.Invoke();
+                Assert.True(File.Exists(package));
+
+                Row().valueInput.SubmitText("changed after the export");
+                FileBrowser.NextPath = package;
+                editor.importBtn.onClick.Invoke();
+                Assert.Equal("Spotted a mistranslation? Fix it here", Row().valueInput.text);
+                editor.close.onClick.Invoke();
+                Assert.False(UI.LoadedUI(UIType.LanguageEntryView));
+            }
+            finally
+            {
+                ChooseLanguage("Chinese");
+            }
+        }
+
+        /// <summary>
+        /// Updates: with an update in the server's data folder, the start's configuration names the
+        /// newer version and the check offers it; the update screen downloads the package, its
+        /// restart button starts the updater, which lays the package over the install folder and
+        /// starts the Player again, and that start shows the release notes.
+        /// </summary>
+        [Fact]
+        public void AnUpdateIsOfferedDownloadedInstalledAndItsReleaseNotesShownByTheRestart()
+        {
+            string serverData = Path.Combine(program.WorkingFolder, "server-data");
+            string update = Path.Combine(serverData, "update");
+            Directory.CreateDirectory(update);
+            File.WriteAllText(Path.Combine(update, "version.txt"), "1.0.1");
+            File.WriteAllText(Path.Combine(update, "notes.txt"), "修复了已知问题");
+            using (var zip = ZipFile.Open(Path.Combine(update, "package.zip"), ZipArchiveMode.Create))
+            using (var writer = new StreamWriter(zip.CreateEntry("Data/version.txt").Open()))
+            {
+                writer.Write("1.0.1");
+            }
+            // The launcher of the updater as the Player lays it out, restarting the Player on this folder.
+            LanvafenPlayer.Program.LayOutAutoUpdate(new[] { typeof(LanvafenPlayer.Program).Assembly.Location, "/s", program.Server.BaseUrl,
+                "--key", "test-storage-key", "--data", program.WorkingFolder, "--frames", "60" });
+            string updaterLog = Path.Combine(Application.dataPath, "Managed", "AutoUpdate.log");
+            program.Server.Store.DataFolder = serverData;
+            try
+            {
+                // What a start does (Driver.Start): sync the configuration, and check when it names a newer version.
+                WebConfigHelper.Sync();
+                Assert.True(ProgramFixture.Frames(() => WebConfigHelper.Config.LatestVersion == "1.0.1"));
+                Lanvafen.MelvoVio.APIHelper.CheckForUpdates(Application.platform.ToString(), Application.version, 0, SystemInfo.operatingSystem, (result, status) =>
+                {
+                    if (status == HTTPStatus.OK && !string.IsNullOrEmpty(result.Address))
+                    {
+                        UI.ShowUI(UIType.CheckForUpdateView, null, result);
+                    }
+                });
+                Assert.True(ProgramFixture.Frames(() => UI.LoadedUI(UIType.CheckForUpdateView)));
+                var view = View<CheckForUpdateView>(UIType.CheckForUpdateView);
+                Assert.Equal("修复了已知问题", view.content.GetComponent<Text>().text);
+                Assert.True(ProgramFixture.Frames(() => view.restartBtn.gameObject.activeInHierarchy));
+
+                view.restartBtn.onClick.Invoke();
+                Assert.Equal("1.0.1", ConfigHelper.GetConfigValue("UpdateVersion", string.Empty));
+                Assert.True(SpinWait.SpinUntil(() => File.Exists(updaterLog) && File.ReadAllText(updaterLog).Contains("screens open:"), TimeSpan.FromSeconds(60)));
+                string log = File.ReadAllText(updaterLog);
+                Assert.Equal("1.0.1", File.ReadAllText(Path.Combine(Application.dataPath, "version.txt")));
+                Assert.Contains("ReleaseNotesView", log.Split('\n').Single(l => l.StartsWith("screens open:")));
+                Assert.DoesNotContain("exception:", log);
+            }
+            finally
+            {
+                program.Server.Store.DataFolder = null;
+                GlobalFunc.allowQuitting = false;
+                UI.DestroyUI(UIType.CheckForUpdateView);
+            }
+        }
+
+        /// <summary>
+        /// Paid features: on a free workspace the tool bar's VR and electric entries are greyed and
+        /// disabled, and hovering one shows a tip whose button opens the purchase; once the test has
+        /// made the workspace paid, a new tool bar has them enabled and without tips.
+        /// ToolsView's prefab is another part's: this hosts a view of its shape (the two entries at
+        /// their paths, under the name ToolsView) and registers the purchase action as ToolsView does.
+        /// </summary>
+        [Fact]
+        public void PaidFeaturesAreLockedOnAFreeWorkspaceAndOpenOnAPaidOne()
+        {
+            string phone = program.SignInNew();
+            // A new user: the tips are read again for them (as on a switch of user), then the account's workspace.
+            GuideTipsBoxManager.UpdateBySwitchUser();
+            HTTPStatus? fetched = null;
+            UserHelper.GetUserInfo(s => fetched = s);
+            Assert.True(ProgramFixture.Frames(() => fetched != null));
+
+            var shape = Views.Child<ViewPresenter>(null, "ToolsView").gameObject;
+            Transform menus = Views.Child<RectTransform>(Views.Child<RectTransform>(shape.transform, "UpTools"), "Menus");
+            foreach (string entry in new[] { "VR", "Electric" })
+            {
+                var button = Views.Child<Button>(menus, entry);
+                button.gameObject.AddComponent<Image>();
+                Views.Child<Image>(button.transform, "Icon");
+                Views.Child<Text>(button.transform, "Text");
+            }
+            shape.SetActive(false);
+            Resources.HostAsset("NewUI/Prefabs/" + UIType.NewMiniView, shape);
+            UI.RegisterController(UIType.NewMiniView, new UIController(UIType.NewMiniView, UILayer.Back, UIDepth.LastDepth));
+            Transform Open()
+            {
+                UI.ShowUI(UIType.NewMiniView);
+                Transform view = UI.GetController(UIType.NewMiniView).View.transform;
+                foreach (string entry in new[] { "VR", "Electric" })
+                {
+                    GuideTipsBoxManager.RegisterAction(view.Find("UpTools/Menus/" + entry), () => UI.ShowUI(UIType.QrCodeView, null, UserHelper.PurchaseLink));
+                }
+                return view;
+            }
+            try
+            {
+                Transform tools = Open();
+                foreach (string entry in new[] { "VR", "Electric" })
+                {
+                    Button button = tools.Find("UpTools/Menus/" + entry).GetComponent<Button>();
+                    Assert.Equal((false, new Color(100 / 255f, 100 / 255f, 100 / 255f)), (button.interactable, button.GetComponent<Image>().color));
+                    UIClickListener.Get(button.gameObject).OnPointerEnter(null);
+                    GameObject tip = GuideTipsBoxManager.curGuideTipsView[entry.ToLowerInvariant()];
+                    Assert.Contains("付费功能", tip.transform.Find("TipsContent").GetComponent<Text>().text);
+                    Button buy = tip.transform.Find("Action/KnowBtn").GetComponent<Button>();
+                    Assert.Equal("立即购买", buy.GetComponentInChildren<Text>().text);
+                    buy.onClick.Invoke();
+                    Assert.Equal(UIType.QrCodeView, UI.currentUI);
+                    UI.DestroyUI(UIType.QrCodeView);
+                }
+                UI.DestroyUI(UIType.NewMiniView);
+
+                lock (program.Server.Store)
+                {
+                    program.Server.Store.FindLogin(phone).Workspaces.ForEach(w => w.Paid = true);
+                }
+                fetched = null;
+                UserHelper.GetUserInfo(s => fetched = s);
+                Assert.True(ProgramFixture.Frames(() => fetched != null));
+                tools = Open();
+                foreach (string entry in new[] { "VR", "Electric" })
+                {
+                    Button button = tools.Find("UpTools/Menus/" + entry).GetComponent<Button>();
+                    Assert.Equal((true, false), (button.interactable, (bool)button.GetComponent<FeaturePermissionBehaviour>()));
+                    UIClickListener.Get(button.gameObject).OnPointerEnter(null);
+                    Assert.False(GuideTipsBoxManager.curGuideTipsView.ContainsKey(entry.ToLowerInvariant()));
+                }
+            }
+            finally
+            {
+                UI.DestroyUI(UIType.NewMiniView);
+                UnityEngine.Object.Destroy(shape);
+                GuideTipsBoxManager.UpdateBySwitchUser();
+            }
+        }
+    }
+}
