@@ -54,7 +54,7 @@ namespace Tests.Settings
             ConfigHelper.SizeLineType = SizeLineType.OutsideLine;
             try
             {
-                string stored = File.ReadAllText(MJPath.PersistentDataFilePath + "localconfig");
+                string stored = File.ReadAllText(MJPath.PersistentDataFilePath + Md5Hash.GetMd5Hash("localconfig"));
                 Assert.DoesNotContain("English", stored);
                 Assert.DoesNotContain("Quality", stored);
 
