@@ -225,31 +225,5 @@ namespace Tests.Screens
                 return plans != null && plans.Any(p => p.Id == saved.Id && p.Description == "南北通透");
             }));
         }
-
-        /// <summary>
-        /// Settings: the language editor's lists are emptied without losing their templates.
-        /// </summary>
-        [Fact]
-        public void LanguageEntryClearsEntriesButKeepsTemplates()
-        {
-            var view = new GameObject("LanguageEntryView").AddComponent<LanguageEntryView>();
-            view.viewNameContent = new GameObject("Names").transform;
-            view.viewInfoContent = new GameObject("Texts").transform;
-            view.viewNameItem = new GameObject("NameItem").transform;
-            view.textItem = new GameObject("TextItem").transform;
-            view.viewNameItem.SetParent(view.viewNameContent, false);
-            view.textItem.SetParent(view.viewInfoContent, false);
-            for (int i = 0; i < 3; i++)
-            {
-                new GameObject("name" + i).transform.SetParent(view.viewNameContent, false);
-                new GameObject("text" + i).transform.SetParent(view.viewInfoContent, false);
-            }
-
-            view.ClearItem();
-            Assert.Equal(new[] { view.textItem }, view.viewInfoContent.Cast<Transform>());
-            Assert.Equal(4, view.viewNameContent.childCount);
-            view.ClearViewName();
-            Assert.Equal(new[] { view.viewNameItem }, view.viewNameContent.Cast<Transform>());
-        }
     }
 }

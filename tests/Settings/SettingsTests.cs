@@ -160,6 +160,9 @@ namespace Tests.Settings
                 FileBrowser.NextPath = package;
                 editor.importBtn.onClick.Invoke();
                 Assert.Equal("Spotted a mistranslation? Fix it here", Row().valueInput.text);
+                // The lists were emptied and built again, their row templates kept beside them.
+                Assert.Equal((1, 3), (editor.viewNameContent.childCount, editor.viewInfoContent.childCount));
+                Assert.True(editor.viewNameItem && editor.textItem);
                 editor.close.onClick.Invoke();
                 Assert.False(UI.LoadedUI(UIType.LanguageEntryView));
             }
@@ -223,6 +226,9 @@ namespace Tests.Settings
                 program.Server.Store.DataFolder = null;
                 GlobalFunc.allowQuitting = false;
                 UI.DestroyUI(UIType.CheckForUpdateView);
+                // Back to the configuration of a server without the update.
+                WebConfigHelper.Sync();
+                ProgramFixture.Frames(() => WebConfigHelper.Config.Flag == program.Server.Store.ConfigFlag);
             }
         }
 
