@@ -65,8 +65,8 @@ namespace LanvafenServer
                 Storage = new { Total = TotalStorage, Available = TotalStorage, PlanUsage = 0f, AssetUsage = 0f, ImageUsage = 0f, Unit = "G" },
                 Features = new[]
                 {
-                    new { Name = "VR漫游", Alias = "vr", Available = Paid, Tips = Paid ? string.Empty : "VR漫游为付费功能，购买后可用" },
-                    new { Name = "水电", Alias = "electric", Available = Paid, Tips = Paid ? string.Empty : "水电为付费功能，购买后可用" },
+                    new { Name = "VR漫游", Alias = "vr", Available = Paid, Tips = Paid ? string.Empty : "免费版空间不含VR漫游，购买后可用" },
+                    new { Name = "水电", Alias = "electric", Available = Paid, Tips = Paid ? string.Empty : "免费版空间不含水电，购买后可用" },
                 },
                 Resources = new[] { new { Name = "云空间", Alias = "storage", AvailableAmount = TotalStorage, TotalAmount = TotalStorage, Unit = "G" } }
             };

@@ -274,13 +274,14 @@ namespace Tests.Settings
             try
             {
                 Transform tools = Open();
-                foreach (string entry in new[] { "VR", "Electric" })
+                foreach (var (entry, feature) in new[] { ("VR", "VR漫游"), ("Electric", "水电") })
                 {
                     Button button = tools.Find("UpTools/Menus/" + entry).GetComponent<Button>();
                     Assert.Equal((false, new Color(100 / 255f, 100 / 255f, 100 / 255f)), (button.interactable, button.GetComponent<Image>().color));
                     UIClickListener.Get(button.gameObject).OnPointerEnter(null);
                     GameObject tip = GuideTipsBoxManager.curGuideTipsView[entry.ToLowerInvariant()];
-                    Assert.Contains("付费功能", tip.transform.Find("TipsContent").GetComponent<Text>().text);
+                    // The workspace's own tip text.
+                    Assert.Equal("免费版空间不含" + feature + "，购买后可用", tip.transform.Find("TipsContent").GetComponent<Text>().text);
                     Button buy = tip.transform.Find("Action/KnowBtn").GetComponent<Button>();
                     Assert.Equal("立即购买", buy.GetComponentInChildren<Text>().text);
                     buy.onClick.Invoke();
