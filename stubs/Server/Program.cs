@@ -8,20 +8,18 @@ namespace LanvafenServer
     public static class Program
     {
         /// <summary>
-        /// Usage: LanvafenServer [port] [--data FOLDER] [--stdin]  (default 5080, ./server-data). Runs
-        /// until Ctrl+C or until standard input closes when started with --stdin.
+        /// Usage: LanvafenServer [port]  (default 5080). Runs until Ctrl+C or until standard input closes
+        /// when started with --stdin.
         /// </summary>
         public static int Main(string[] args)
         {
             int port = 5080;
             if (args.Length > 0 && !int.TryParse(args[0], out port))
             {
-                Console.Error.WriteLine("usage: LanvafenServer [port] [--data FOLDER] [--stdin]");
+                Console.Error.WriteLine("usage: LanvafenServer [port] [--stdin]");
                 return 2;
             }
             var server = new ApiServer(port, Console.Out);
-            int data = Array.IndexOf(args, "--data");
-            server.Store.DataFolder = System.IO.Path.GetFullPath(data >= 0 && data + 1 < args.Length ? args[data + 1] : "server-data");
             server.Start();
             Console.WriteLine("listening on " + server.BaseUrl);
             Console.Out.Flush();

@@ -141,6 +141,10 @@ namespace LanvafenServer
         public readonly List<JObject> Shares = new List<JObject>();
         public readonly Dictionary<string, JObject> Companies = new Dictionary<string, JObject>();
 
+        /// <summary>What the back office puts beside the server: contents/&lt;id&gt;.txt (title line, then the text)
+        /// and drawings/&lt;plan id&gt;.dwg (construction drawings).</summary>
+        public string DataFolder = Path.Combine(AppContext.BaseDirectory, "data");
+
         int nextId = 1;
         int configVersion = 1;
         int categoryVersion = 1;
@@ -162,19 +166,15 @@ namespace LanvafenServer
         public string CategoryFlag { get { return "category-" + categoryVersion; } }
 
         /// <summary>
-        /// The server's data folder (null: none). An update is offered while its update/ folder holds
-        /// version.txt (the version), notes.txt (release notes) and package.zip (what the updater lays
-        /// over the install folder).
+        /// An update is offered while the data folder's update/ holds version.txt (the version),
+        /// notes.txt (release notes) and package.zip (what the updater lays over the install folder).
         /// </summary>
-        public string DataFolder;
-
-        string UpdateFile(string name) { return DataFolder == null ? null : Path.Combine(DataFolder, "update", name); }
+        string UpdateFile(string name) { return Path.Combine(DataFolder, "update", name); }
 
         /// <summary>The version of the update in the data folder, or null when it holds none.</summary>
         public string UpdateVersion()
         {
-            string version = UpdateFile("version.txt"), package = UpdateFile("package.zip");
-            return version != null && File.Exists(version) && File.Exists(package) ? File.ReadAllText(version).Trim() : null;
+            return File.Exists(UpdateFile("version.txt")) && File.Exists(UpdateFile("package.zip")) ? File.ReadAllText(UpdateFile("version.txt")).Trim() : null;
         }
 
         /// <summary>What CheckForUpdates answers to a client of that version: the newer update, else null.</summary>

@@ -195,6 +195,7 @@ namespace Tests.Settings
             LanvafenPlayer.Program.LayOutAutoUpdate(new[] { typeof(LanvafenPlayer.Program).Assembly.Location, "/s", program.Server.BaseUrl,
                 "--key", "test-storage-key", "--data", program.WorkingFolder, "--frames", "60" });
             string updaterLog = Path.Combine(Application.dataPath, "Managed", "AutoUpdate.log");
+            string dataFolder = program.Server.Store.DataFolder;
             program.Server.Store.DataFolder = serverData;
             try
             {
@@ -223,7 +224,7 @@ namespace Tests.Settings
             }
             finally
             {
-                program.Server.Store.DataFolder = null;
+                program.Server.Store.DataFolder = dataFolder;
                 GlobalFunc.allowQuitting = false;
                 UI.DestroyUI(UIType.CheckForUpdateView);
                 // Back to the configuration of a server without the update.
