@@ -25,14 +25,14 @@ namespace Tests.Start
         /// <summary>
         /// Driver.Awake registered every screen, synced the configuration and stored it encrypted
         /// with the scene's key; Driver.Start, nobody being signed in, asked for the background and
-        /// login screens, whose missing prefabs did not stop it. A stored file read with another key
+        /// login screens (the login prefab, still missing, did not stop it). A stored file read with another key
         /// is dropped.
         /// </summary>
         [Fact]
         public void StartRegistersEveryScreenAndStoresTheSyncUnderTheSceneKey()
         {
             Assert.True(ProgramFixture.Frames(() => PlayerLoopHost.MissingResources.Any(r => r.StartsWith("NewUI/Prefabs/HomeLoginView "))));
-            Assert.Contains(PlayerLoopHost.MissingResources, r => r.StartsWith("NewUI/Prefabs/BgView "));
+            Assert.DoesNotContain(PlayerLoopHost.MissingResources, r => r.StartsWith("NewUI/Prefabs/BgView "));
             var ui = Singleton<UIManager>.Instance;
             Assert.Equal(138, Enum.GetValues(typeof(UIType)).Cast<UIType>().Count(t => ui.GetController(t) != null));
             Assert.NotNull(ui.GetController(UIType.BgView));
@@ -97,7 +97,7 @@ namespace Tests.Start
 
             string first = StartPlayer(data, "scene-key");
             Assert.DoesNotContain("exception:", first);
-            Assert.Contains("resource not present: NewUI/Prefabs/BgView", first);
+            Assert.DoesNotContain("resource not present: NewUI/Prefabs/BgView", first);
             Assert.Contains("resource not present: NewUI/Prefabs/HomeLoginView", first);
             Assert.Equal((configs + 1, categories + 1, cities + 1), (program.Calls("GetConfig"), program.Calls("GetCategoryConfig"), program.Calls("GetHotCities")));
             string stored = File.ReadAllText(Path.Combine(data, "persistent", Md5Hash.GetMd5Hash("categoryconfig")));
