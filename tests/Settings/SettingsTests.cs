@@ -310,6 +310,7 @@ namespace Tests.Settings
             finally
             {
                 UI.DestroyUI(UIType.NewMiniView);
+                UI.RemoveUI(UIType.NewMiniView);
                 UnityEngine.Object.Destroy(shape);
                 GuideTipsBoxManager.UpdateBySwitchUser();
             }
