@@ -76,7 +76,7 @@ namespace LanvafenServer
             // The cities of the estates and plans held, most held first.
             server.Map("GetHotCities", r => new JArray(store.Estates.Select(e => (int)e["CityId"]).Concat(store.Plans.Select(p => (int?)p.Info["CityId"] ?? 0))
                 .Where(c => c > 0).GroupBy(c => c).OrderByDescending(g => g.Count()).Select(g => new JObject { ["Id"] = g.Key, ["Name"] = string.Empty })), true);
-            server.Map("CheckForUpdates", r => { throw new ApiError("已是最新版本"); }, true);
+            server.Map("CheckForUpdates", r => store.UpdateFor(r.Str("version")) ?? throw new ApiError("已是最新版本"), true);
             server.Map("GetContentConfig", r =>
             {
                 string path = Path.Combine(store.DataFolder, "contents", r.Int("id") + ".txt");
