@@ -22,7 +22,6 @@ namespace Tests.Browsing
         public BrowsingTests(ProgramFixture program)
         {
             this.program = program;
-            Application.logMessageReceived += (m, st, t) => { if (t != LogType.Log) System.IO.File.AppendAllText("/tmp/pg21/log.txt", t + " " + m + "\n" + st + "\n"); };
         }
 
         private static UIManager UI => Singleton<UIManager>.Instance;
@@ -319,6 +318,86 @@ namespace Tests.Browsing
             Assert.True(written.GetPixel(3, 2).r > 0.9f);
             shown.close.button.onClick.Invoke();
             UI.DestroyUI(UIType.PictureGallerysView);
+        }
+
+        /// <summary>
+        /// Design info: the work's style is named from the category config's styles.
+        /// </summary>
+        [Fact]
+        public void DesignInfoNamesTheStyleOfTheWork()
+        {
+            program.SignInNew();
+            string name = "北欧两居" + new System.Random().Next(1000, 9999);
+            SavePublicPlan(name, "北欧苑", StyleId("北欧"), 70);
+            DesignWorks works = null;
+            Lanvafen.MelvoVio.APIHelper.GetDesignWorks(0, 0, keyword: name, onComplete: (r, s) => works = r);
+            Assert.True(ProgramFixture.Frames(() => works != null));
+            DesignWork work = Assert.Single(works.Items);
+
+            var info = Open<DesignInfoView>(UIType.DesignInfoView, new DesignWorkInfo { Id = work.Id, Name = work.Name, Gallerys = new List<EffectPicture>() });
+            Assert.True(ProgramFixture.Frames(() => info.style.text.Contains("北欧")));
+            Assert.Equal(name, info.infoName.text);
+            UI.DestroyUI(UIType.DesignInfoView);
+        }
+
+        /// <summary>
+        /// Comments: a rating given by its stars without any text is sent and accepted.
+        /// </summary>
+        [Fact]
+        public void RatingWithoutTextIsAccepted()
+        {
+            program.SignInNew();
+            string guid = Guid.NewGuid().ToString("N");
+            var comment = Open<CommentView>(UIType.CommentView, new Lanvafen.HouseBox.Models.AssetItem { Id = guid, Name = "北欧沙发" }, true);
+            comment.fourStar.isOn = true;
+            comment.submitBtn.onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => UI.GetController(UIType.CommentView).View == null));
+            var stored = program.Server.Store.Comments.Single(c => (string)c["Guid"] == guid);
+            Assert.Equal(4, (int)stored["Rating"]);
+            Assert.Equal(string.Empty, (string)stored["Content"]);
+        }
+
+        /// <summary>
+        /// The other browsing screens open from their prefabs as their callers open them, with no
+        /// error logged.
+        /// </summary>
+        [Fact]
+        public void OtherBrowsingScreensOpenFromTheirPrefabs()
+        {
+            program.SignInNew();
+            var errors = new List<string>();
+            Application.LogCallback log = (m, st, t) => { if (t == LogType.Error || t == LogType.Exception) errors.Add(m); };
+            Application.logMessageReceived += log;
+            try
+            {
+                HousePlanInfo plan = SavePlan("效果图方案");
+                EffectPicture uploaded = null;
+                var picture = new Texture2D(4, 4);
+                Lanvafen.MelvoVio.APIHelper.UploadEffectPicture(string.Empty, "卧室效果", picture.EncodeToPNG(), string.Empty, plan.Id, "0,0,0", "0,0,0", 0, -1, "4*4", (r, s) => uploaded = r);
+                Assert.True(ProgramFixture.Frames(() => uploaded != null));
+
+                var my = MyDesigns(1);
+                Click(my.transform.Find("TopContent/TagManager"));
+                Assert.IsType<NewTagView>(UI.GetController(UIType.NewTagView).View);
+                UI.DestroyUI(UIType.NewTagView);
+                Click(Row(my, "效果图方案").Find("Pic"));
+                Assert.True(ProgramFixture.Frames(() => UI.GetController(UIType.PhotoEditorView).View != null));
+                ProgramFixture.Frames(() => false, 3);
+                UI.DestroyUI(UIType.PhotoEditorView);
+                UI.DestroyUI(UIType.NewMyDesignView);
+
+                Open<MyGoodView>(UIType.MyGoodView);
+                Open<TagManagerView>(UIType.TagManagerView);
+                Open<WebView>(UIType.Web, "http://127.0.0.1/", "帮助");
+                ProgramFixture.Frames(() => false, 3);
+                Assert.Empty(errors);
+            }
+            finally
+            {
+                Application.logMessageReceived -= log;
+                foreach (var type in new[] { UIType.MyGoodView, UIType.TagManagerView, UIType.Web, UIType.NewTagView, UIType.PhotoEditorView, UIType.NewMyDesignView })
+                    UI.DestroyUI(type);
+            }
         }
 
         /// <summary>
