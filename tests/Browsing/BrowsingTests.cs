@@ -35,11 +35,12 @@ namespace Tests.Browsing
         /// <summary>
         /// Saves a public plan as the plan editor does; its estate and layout are made with it.
         /// </summary>
-        private static HousePlanInfo SavePublicPlan(string name, string estate, int styleId, float area, int city = 110100)
+        private static HousePlanInfo SavePublicPlan(string name, string estate, int styleId, float area, int city = 110100, params string[] rooms)
         {
             HousePlanInfo saved = null;
             var info = new HousePlanInfo { Name = name, CityId = city, EstateName = estate, HouseLayoutName = "A户型", AccessLevel = 3, StyleId = styleId, InnerArea = area };
-            Lanvafen.MelvoVio.APIHelper.SaveHousePlan(info, new HousePlan(), null, (r, s) => saved = r);
+            var plan = new HousePlan { Rooms = rooms.Select(r => new Lanvafen.MelvoVio.Models.Room { Name = r }).ToList() };
+            Lanvafen.MelvoVio.APIHelper.SaveHousePlan(info, plan, null, (r, s) => saved = r);
             Assert.True(ProgramFixture.Frames(() => saved != null));
             return saved;
         }
@@ -166,6 +167,31 @@ namespace Tests.Browsing
             Assert.True(ProgramFixture.Frames(() => old.supScrollView.content.GetComponentsInChildren<NewWorksView>().Select(w => w.workName.text).SequenceEqual(new[] { word + "中式" })));
             UI.DestroyUI(UIType.FindDesignView);
             UI.DestroyUI(UIType.SearchView);
+        }
+
+        /// <summary>
+        /// Find-design by house type and room: two bedrooms, then a study among the rooms.
+        /// </summary>
+        [Fact]
+        public void FindDesignByHouseTypeAndRoomListsThePlansHoldingThem()
+        {
+            program.SignInNew();
+            string word = "房型" + new System.Random().Next(1000, 9999);
+            SavePublicPlan(word + "两居书房", "房型苑", StyleId("现代"), 90, 110100, "主卧", "次卧", "书房", "客厅");
+            SavePublicPlan(word + "两居", "房型苑", StyleId("现代"), 80, 110100, "主卧", "次卧", "客厅");
+            SavePublicPlan(word + "三居", "房型苑", StyleId("现代"), 120, 110100, "主卧", "次卧", "次卧", "书房");
+
+            var find = Open<NewFindDesignView>(UIType.NewFindDesignView);
+            Func<string[]> shown = () => find.supScrollView.content.GetComponentsInChildren<NewWorksView>().Select(w => w.workName.text).OrderBy(n => n).ToArray();
+            Assert.True(ProgramFixture.Frames(() => shown().Length > 0));
+            find.searchInputField.text = word;
+            Pick(find.houseTypeDropBox, "二居室");
+            ProgramFixture.Frames(() => shown().Length == 2);
+            Assert.Equal(new[] { word + "两居", word + "两居书房" }, shown());
+            Pick(find.roomDropBox, "书房");
+            ProgramFixture.Frames(() => shown().Length == 1);
+            Assert.Equal(new[] { word + "两居书房" }, shown());
+            UI.DestroyUI(UIType.NewFindDesignView);
         }
 
         private static void Pick(DropBox box, string name)

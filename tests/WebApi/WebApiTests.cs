@@ -214,43 +214,6 @@ namespace Tests.WebApi
         }
 
         /// <summary>
-        /// Browsing: a public plan saved with its estate and layout makes the estate searchable, the
-        /// layout listed under it, and the plan a design work of that estate and one of the user's plans.
-        /// </summary>
-        [Fact]
-        public void SavedPublicPlanIsFoundByEstateLayoutsDesignWorksAndPlans()
-        {
-            program.SignInNew();
-            string estateName = "滨江花园" + new System.Random().Next(1000, 9999);
-            HousePlanInfo saved = null;
-            var info = new HousePlanInfo { Name = "三室样板", CityId = 110100, EstateName = estateName, HouseLayoutName = "A户型", AccessLevel = 3 };
-            Lanvafen.MelvoVio.APIHelper.SaveHousePlan(info, new HousePlan(), null, (r, s) => saved = r);
-            Assert.True(ProgramFixture.Frames(() => saved != null));
-
-            Estates estates = null;
-            Lanvafen.MelvoVio.APIHelper.GetEstates(110100, estateName.Substring(2), 1, 10, (r, s) => estates = r);
-            Assert.True(ProgramFixture.Frames(() => estates != null));
-            Estate estate = Assert.Single(estates.Items);
-            Assert.Equal(estateName, estate.Name);
-            Assert.Equal(saved.EstateId, estate.Id);
-
-            List<HouseLayout> layouts = null;
-            Lanvafen.MelvoVio.APIHelper.GetHouseLayouts(estate.Id, (r, s) => layouts = r);
-            Assert.True(ProgramFixture.Frames(() => layouts != null));
-            Assert.Equal(new[] { "A户型" }, layouts.Select(l => l.Name));
-
-            DesignWorks works = null;
-            Lanvafen.MelvoVio.APIHelper.GetDesignWorks(estate.Id, 0, onComplete: (r, s) => works = r);
-            Assert.True(ProgramFixture.Frames(() => works != null));
-            Assert.Equal(1, works.Count);
-
-            List<HousePlanInfo> plans = null;
-            Lanvafen.MelvoVio.APIHelper.GetHousePlans(0, (r, s) => plans = r);
-            Assert.True(ProgramFixture.Frames(() => plans != null));
-            Assert.Equal(new[] { saved.Id }, plans.Select(p => p.Id));
-        }
-
-        /// <summary>
         /// Tags: a tag added through the tag manager is listed by the server, and gone once deleted.
         /// </summary>
         [Fact]
