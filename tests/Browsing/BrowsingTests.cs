@@ -117,13 +117,10 @@ namespace Tests.Browsing
 
             layout.info.button.onClick.Invoke();
             var works = Assert.IsType<NewLayoutWorksView>(UI.GetController(UIType.NewLayoutWorksView).View);
-            Func<string[]> shown = () => works.supScrollView.content.GetComponentsInChildren<NewWorksView>().Select(w => w.workName.text).OrderBy(n => n).ToArray();
-            ProgramFixture.Frames(() => shown().Length == 2);
-            Assert.Equal(new[] { "云景三居", "山景两居" }, shown());
+            ShowsWorks(works.supScrollView, "云景三居", "山景两居");
             works.searchInputField.text = "山景";
             works.searchBtn.onClick.Invoke();
-            ProgramFixture.Frames(() => shown().Length == 1);
-            Assert.Equal(new[] { "山景两居" }, shown());
+            ShowsWorks(works.supScrollView, "山景两居");
             UI.DestroyUI(UIType.NewLayoutWorksView);
             UI.DestroyUI(UIType.NewEstatesView);
         }
@@ -143,20 +140,17 @@ namespace Tests.Browsing
             SavePublicPlan("别的方案", "湖景苑", StyleId("现代"), 90);
 
             var find = Open<NewFindDesignView>(UIType.NewFindDesignView);
-            Func<string[]> shown = () => find.supScrollView.content.GetComponentsInChildren<NewWorksView>().Select(w => w.workName.text).OrderBy(n => n).ToArray();
-            Assert.True(ProgramFixture.Frames(() => shown().Contains("别的方案")));
+            // The first list (every work) is in before the keyword is typed.
+            Assert.True(ProgramFixture.Frames(() => find.supScrollView.content.GetComponentsInChildren<NewWorksView>().Any(w => w.workName.text == "别的方案")));
             find.searchInputField.text = word;
             find.searchBtn.onClick.Invoke();
-            ProgramFixture.Frames(() => shown().SequenceEqual(new[] { word + "中式", word + "现代" }));
-            Assert.Equal(new[] { word + "中式", word + "现代" }, shown());
+            ShowsWorks(find.supScrollView, word + "中式", word + "现代");
             Pick(find.styleDropBox, "中式");
-            ProgramFixture.Frames(() => shown().SequenceEqual(new[] { word + "中式" }));
-            Assert.Equal(new[] { word + "中式" }, shown());
+            ShowsWorks(find.supScrollView, word + "中式");
             Pick(find.areaDropBox, "80-100㎡");
-            Assert.True(ProgramFixture.Frames(() => shown().Length == 0));
+            ShowsWorks(find.supScrollView);
             Pick(find.styleDropBox, "全部");
-            ProgramFixture.Frames(() => shown().SequenceEqual(new[] { word + "现代" }));
-            Assert.Equal(new[] { word + "现代" }, shown());
+            ShowsWorks(find.supScrollView, word + "现代");
             UI.DestroyUI(UIType.NewFindDesignView);
 
             var searchView = Open<SearchView>(UIType.SearchView);
@@ -164,7 +158,7 @@ namespace Tests.Browsing
             searchView.find.button.onClick.Invoke();
             var old = Assert.IsType<FindDesignView>(UI.GetController(UIType.FindDesignView).View);
             Assert.Equal(word + "中", old.search.TextContent);
-            Assert.True(ProgramFixture.Frames(() => old.supScrollView.content.GetComponentsInChildren<NewWorksView>().Select(w => w.workName.text).SequenceEqual(new[] { word + "中式" })));
+            ShowsWorks(old.supScrollView, word + "中式");
             UI.DestroyUI(UIType.FindDesignView);
             UI.DestroyUI(UIType.SearchView);
         }
@@ -182,16 +176,23 @@ namespace Tests.Browsing
             SavePublicPlan(word + "三居", "房型苑", StyleId("现代"), 120, 110100, "主卧", "次卧", "次卧", "书房");
 
             var find = Open<NewFindDesignView>(UIType.NewFindDesignView);
-            Func<string[]> shown = () => find.supScrollView.content.GetComponentsInChildren<NewWorksView>().Select(w => w.workName.text).OrderBy(n => n).ToArray();
-            Assert.True(ProgramFixture.Frames(() => shown().Length > 0));
+            Assert.True(ProgramFixture.Frames(() => find.supScrollView.content.GetComponentsInChildren<NewWorksView>().Length > 0));
             find.searchInputField.text = word;
             Pick(find.houseTypeDropBox, "二居室");
-            ProgramFixture.Frames(() => shown().Length == 2);
-            Assert.Equal(new[] { word + "两居", word + "两居书房" }, shown());
+            ShowsWorks(find.supScrollView, word + "两居", word + "两居书房");
             Pick(find.roomDropBox, "书房");
-            ProgramFixture.Frames(() => shown().Length == 1);
-            Assert.Equal(new[] { word + "两居书房" }, shown());
+            ShowsWorks(find.supScrollView, word + "两居书房");
             UI.DestroyUI(UIType.NewFindDesignView);
+        }
+
+        /// <summary>
+        /// Waits until the list shows just the works named (in name order) and checks it does.
+        /// </summary>
+        private static void ShowsWorks(SupScrollView list, params string[] names)
+        {
+            Func<string[]> shown = () => list.content.GetComponentsInChildren<NewWorksView>().Select(w => w.workName.text).OrderBy(n => n).ToArray();
+            ProgramFixture.Frames(() => shown().SequenceEqual(names));
+            Assert.Equal(names, shown());
         }
 
         private static void Pick(DropBox box, string name)
