@@ -412,6 +412,10 @@ namespace Tests.Browsing
                 ProgramFixture.Frames(() => false, 3);
                 UI.DestroyUI(UIType.PhotoEditorView);
                 UI.DestroyUI(UIType.NewMyDesignView);
+                Assert.Equal("效果图方案", Open<DesignEditorView>(UIType.DesignEditorView).planName.TextContent);
+                var older = Open<MyDesignView>(UIType.MyDesignView);
+                Assert.Equal("效果图方案", older.grid.GetComponentInChildren<SingleDesignView>().nameText.text);
+                Open<SampleRoomView>(UIType.SampleRoomView);
 
                 Open<MyGoodView>(UIType.MyGoodView);
                 Open<TagManagerView>(UIType.TagManagerView);
@@ -422,7 +426,8 @@ namespace Tests.Browsing
             finally
             {
                 Application.logMessageReceived -= log;
-                foreach (var type in new[] { UIType.MyGoodView, UIType.TagManagerView, UIType.Web, UIType.NewTagView, UIType.PhotoEditorView, UIType.NewMyDesignView })
+                foreach (var type in new[] { UIType.MyGoodView, UIType.TagManagerView, UIType.Web, UIType.NewTagView, UIType.PhotoEditorView, UIType.NewMyDesignView,
+                    UIType.DesignEditorView, UIType.MyDesignView, UIType.SampleRoomView })
                     UI.DestroyUI(type);
             }
         }
