@@ -2,8 +2,9 @@ using Lanvafen.MelvoVio.Models;
 using System.Collections.Generic;
 
 /// <summary>
-/// Designs deleted from "my designs" in this session, newest first, for the recycle bin; isChange
-/// tells the design list that the bin changed since it was last shown.
+/// Designs in the recycle bin: those deleted from "my designs" in this session, newest first, until
+/// the bin reads them all from the server when shown; isChange tells the design list that the bin
+/// changed since it was last shown.
 /// </summary>
 public class NewRecycleBinModel : Singleton<NewRecycleBinModel>
 {
