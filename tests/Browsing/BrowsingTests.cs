@@ -405,7 +405,13 @@ namespace Tests.Browsing
 
                 var my = MyDesigns(1);
                 Click(my.transform.Find("TopContent/TagManager"));
-                Assert.IsType<NewTagView>(UI.GetController(UIType.NewTagView).View);
+                var tags = Assert.IsType<NewTagView>(UI.GetController(UIType.NewTagView).View);
+                Assert.True(ProgramFixture.Frames(() => Singleton<TagManager>.Instance.tagsDict.ContainsKey(1)));
+                Click(tags.addBtn.transform);
+                string tag = "风格" + new System.Random().Next(1000, 9999);
+                tags.addInput.text = tag;
+                tags.addInput.EndEdit();
+                Assert.True(ProgramFixture.Frames(() => tags.content.GetComponentsInChildren<TagItemView>().Any(t => t.textName().text == tag)));
                 UI.DestroyUI(UIType.NewTagView);
                 Click(Row(my, "效果图方案").Find("Pic"));
                 Assert.True(ProgramFixture.Frames(() => UI.GetController(UIType.PhotoEditorView).View != null));
