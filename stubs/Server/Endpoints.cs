@@ -986,6 +986,8 @@ namespace LanvafenServer
             server.Map("CommentAsset", r =>
             {
                 var me = r.Me;
+                // As the client's rule: stars or text, either one.
+                if (r.Int("rating") == 0 && r.Str("content").Length == 0) throw new ApiError("评论内容不能为空");
                 store.Comments.Add(new JObject
                 {
                     ["Guid"] = r.Str("guid"), ["Content"] = r.Str("content"), ["Rating"] = r.Int("rating"),
