@@ -22,7 +22,6 @@ namespace Tests.Browsing
         public BrowsingTests(ProgramFixture program)
         {
             this.program = program;
-            Application.logMessageReceived += (m, st, t) => { if (t != LogType.Log) System.IO.File.AppendAllText("/tmp/pg21/log.txt", t + " " + m + "\n" + st + "\n"); };
         }
 
         private static UIManager UI => Singleton<UIManager>.Instance;
@@ -36,11 +35,12 @@ namespace Tests.Browsing
         /// <summary>
         /// Saves a public plan as the plan editor does; its estate and layout are made with it.
         /// </summary>
-        private static HousePlanInfo SavePublicPlan(string name, string estate, int styleId, float area, int city = 110100)
+        private static HousePlanInfo SavePublicPlan(string name, string estate, int styleId, float area, int city = 110100, params string[] rooms)
         {
             HousePlanInfo saved = null;
             var info = new HousePlanInfo { Name = name, CityId = city, EstateName = estate, HouseLayoutName = "A户型", AccessLevel = 3, StyleId = styleId, InnerArea = area };
-            Lanvafen.MelvoVio.APIHelper.SaveHousePlan(info, new HousePlan(), null, (r, s) => saved = r);
+            var plan = new HousePlan { Rooms = rooms.Select(r => new Lanvafen.MelvoVio.Models.Room { Name = r }).ToList() };
+            Lanvafen.MelvoVio.APIHelper.SaveHousePlan(info, plan, null, (r, s) => saved = r);
             Assert.True(ProgramFixture.Frames(() => saved != null));
             return saved;
         }
@@ -117,13 +117,10 @@ namespace Tests.Browsing
 
             layout.info.button.onClick.Invoke();
             var works = Assert.IsType<NewLayoutWorksView>(UI.GetController(UIType.NewLayoutWorksView).View);
-            Func<string[]> shown = () => works.supScrollView.content.GetComponentsInChildren<NewWorksView>().Select(w => w.workName.text).OrderBy(n => n).ToArray();
-            ProgramFixture.Frames(() => shown().Length == 2);
-            Assert.Equal(new[] { "云景三居", "山景两居" }, shown());
+            ShowsWorks(works.supScrollView, "云景三居", "山景两居");
             works.searchInputField.text = "山景";
             works.searchBtn.onClick.Invoke();
-            ProgramFixture.Frames(() => shown().Length == 1);
-            Assert.Equal(new[] { "山景两居" }, shown());
+            ShowsWorks(works.supScrollView, "山景两居");
             UI.DestroyUI(UIType.NewLayoutWorksView);
             UI.DestroyUI(UIType.NewEstatesView);
         }
@@ -143,20 +140,17 @@ namespace Tests.Browsing
             SavePublicPlan("别的方案", "湖景苑", StyleId("现代"), 90);
 
             var find = Open<NewFindDesignView>(UIType.NewFindDesignView);
-            Func<string[]> shown = () => find.supScrollView.content.GetComponentsInChildren<NewWorksView>().Select(w => w.workName.text).OrderBy(n => n).ToArray();
-            Assert.True(ProgramFixture.Frames(() => shown().Contains("别的方案")));
+            // The first list (every work) is in before the keyword is typed.
+            Assert.True(ProgramFixture.Frames(() => find.supScrollView.content.GetComponentsInChildren<NewWorksView>().Any(w => w.workName.text == "别的方案")));
             find.searchInputField.text = word;
             find.searchBtn.onClick.Invoke();
-            ProgramFixture.Frames(() => shown().SequenceEqual(new[] { word + "中式", word + "现代" }));
-            Assert.Equal(new[] { word + "中式", word + "现代" }, shown());
+            ShowsWorks(find.supScrollView, word + "中式", word + "现代");
             Pick(find.styleDropBox, "中式");
-            ProgramFixture.Frames(() => shown().SequenceEqual(new[] { word + "中式" }));
-            Assert.Equal(new[] { word + "中式" }, shown());
+            ShowsWorks(find.supScrollView, word + "中式");
             Pick(find.areaDropBox, "80-100㎡");
-            Assert.True(ProgramFixture.Frames(() => shown().Length == 0));
+            ShowsWorks(find.supScrollView);
             Pick(find.styleDropBox, "全部");
-            ProgramFixture.Frames(() => shown().SequenceEqual(new[] { word + "现代" }));
-            Assert.Equal(new[] { word + "现代" }, shown());
+            ShowsWorks(find.supScrollView, word + "现代");
             UI.DestroyUI(UIType.NewFindDesignView);
 
             var searchView = Open<SearchView>(UIType.SearchView);
@@ -164,9 +158,41 @@ namespace Tests.Browsing
             searchView.find.button.onClick.Invoke();
             var old = Assert.IsType<FindDesignView>(UI.GetController(UIType.FindDesignView).View);
             Assert.Equal(word + "中", old.search.TextContent);
-            Assert.True(ProgramFixture.Frames(() => old.supScrollView.content.GetComponentsInChildren<NewWorksView>().Select(w => w.workName.text).SequenceEqual(new[] { word + "中式" })));
+            ShowsWorks(old.supScrollView, word + "中式");
             UI.DestroyUI(UIType.FindDesignView);
             UI.DestroyUI(UIType.SearchView);
+        }
+
+        /// <summary>
+        /// Find-design by house type and room: two bedrooms, then a study among the rooms.
+        /// </summary>
+        [Fact]
+        public void FindDesignByHouseTypeAndRoomListsThePlansHoldingThem()
+        {
+            program.SignInNew();
+            string word = "房型" + new System.Random().Next(1000, 9999);
+            SavePublicPlan(word + "两居书房", "房型苑", StyleId("现代"), 90, 110100, "主卧", "次卧", "书房", "客厅");
+            SavePublicPlan(word + "两居", "房型苑", StyleId("现代"), 80, 110100, "主卧", "次卧", "客厅");
+            SavePublicPlan(word + "三居", "房型苑", StyleId("现代"), 120, 110100, "主卧", "次卧", "次卧", "书房");
+
+            var find = Open<NewFindDesignView>(UIType.NewFindDesignView);
+            Assert.True(ProgramFixture.Frames(() => find.supScrollView.content.GetComponentsInChildren<NewWorksView>().Length > 0));
+            find.searchInputField.text = word;
+            Pick(find.houseTypeDropBox, "二居室");
+            ShowsWorks(find.supScrollView, word + "两居", word + "两居书房");
+            Pick(find.roomDropBox, "书房");
+            ShowsWorks(find.supScrollView, word + "两居书房");
+            UI.DestroyUI(UIType.NewFindDesignView);
+        }
+
+        /// <summary>
+        /// Waits until the list shows just the works named (in name order) and checks it does.
+        /// </summary>
+        private static void ShowsWorks(SupScrollView list, params string[] names)
+        {
+            Func<string[]> shown = () => list.content.GetComponentsInChildren<NewWorksView>().Select(w => w.workName.text).OrderBy(n => n).ToArray();
+            ProgramFixture.Frames(() => shown().SequenceEqual(names));
+            Assert.Equal(names, shown());
         }
 
         private static void Pick(DropBox box, string name)
@@ -319,6 +345,97 @@ namespace Tests.Browsing
             Assert.True(written.GetPixel(3, 2).r > 0.9f);
             shown.close.button.onClick.Invoke();
             UI.DestroyUI(UIType.PictureGallerysView);
+        }
+
+        /// <summary>
+        /// Design info: the work's style is named from the category config's styles.
+        /// </summary>
+        [Fact]
+        public void DesignInfoNamesTheStyleOfTheWork()
+        {
+            program.SignInNew();
+            string name = "北欧两居" + new System.Random().Next(1000, 9999);
+            SavePublicPlan(name, "北欧苑", StyleId("北欧"), 70);
+            DesignWorks works = null;
+            Lanvafen.MelvoVio.APIHelper.GetDesignWorks(0, 0, keyword: name, onComplete: (r, s) => works = r);
+            Assert.True(ProgramFixture.Frames(() => works != null));
+            DesignWork work = Assert.Single(works.Items);
+
+            var info = Open<DesignInfoView>(UIType.DesignInfoView, new DesignWorkInfo { Id = work.Id, Name = work.Name, Gallerys = new List<EffectPicture>() });
+            Assert.True(ProgramFixture.Frames(() => info.style.text.Contains("北欧")));
+            Assert.Equal(name, info.infoName.text);
+            UI.DestroyUI(UIType.DesignInfoView);
+        }
+
+        /// <summary>
+        /// Comments: a rating given by its stars without any text is sent and accepted.
+        /// </summary>
+        [Fact]
+        public void RatingWithoutTextIsAccepted()
+        {
+            program.SignInNew();
+            string guid = Guid.NewGuid().ToString("N");
+            var comment = Open<CommentView>(UIType.CommentView, new Lanvafen.HouseBox.Models.AssetItem { Id = guid, Name = "北欧沙发" }, true);
+            comment.fourStar.isOn = true;
+            comment.submitBtn.onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => UI.GetController(UIType.CommentView).View == null));
+            var stored = program.Server.Store.Comments.Single(c => (string)c["Guid"] == guid);
+            Assert.Equal(4, (int)stored["Rating"]);
+            Assert.Equal(string.Empty, (string)stored["Content"]);
+        }
+
+        /// <summary>
+        /// The other browsing screens open from their prefabs as their callers open them, with no
+        /// error logged.
+        /// </summary>
+        [Fact]
+        public void OtherBrowsingScreensOpenFromTheirPrefabs()
+        {
+            program.SignInNew();
+            var errors = new List<string>();
+            Application.LogCallback log = (m, st, t) => { if (t == LogType.Error || t == LogType.Exception) errors.Add(m); };
+            Application.logMessageReceived += log;
+            try
+            {
+                HousePlanInfo plan = SavePlan("效果图方案");
+                EffectPicture uploaded = null;
+                var picture = new Texture2D(4, 4);
+                Lanvafen.MelvoVio.APIHelper.UploadEffectPicture(string.Empty, "卧室效果", picture.EncodeToPNG(), string.Empty, plan.Id, "0,0,0", "0,0,0", 0, -1, "4*4", (r, s) => uploaded = r);
+                Assert.True(ProgramFixture.Frames(() => uploaded != null));
+
+                var my = MyDesigns(1);
+                Click(my.transform.Find("TopContent/TagManager"));
+                var tags = Assert.IsType<NewTagView>(UI.GetController(UIType.NewTagView).View);
+                Assert.True(ProgramFixture.Frames(() => Singleton<TagManager>.Instance.tagsDict.ContainsKey(1)));
+                Click(tags.addBtn.transform);
+                string tag = "风格" + new System.Random().Next(1000, 9999);
+                tags.addInput.text = tag;
+                tags.addInput.EndEdit();
+                Assert.True(ProgramFixture.Frames(() => tags.content.GetComponentsInChildren<TagItemView>().Any(t => t.textName().text == tag)));
+                UI.DestroyUI(UIType.NewTagView);
+                Click(Row(my, "效果图方案").Find("Pic"));
+                Assert.True(ProgramFixture.Frames(() => UI.GetController(UIType.PhotoEditorView).View != null));
+                ProgramFixture.Frames(() => false, 3);
+                UI.DestroyUI(UIType.PhotoEditorView);
+                UI.DestroyUI(UIType.NewMyDesignView);
+                Assert.Equal("效果图方案", Open<DesignEditorView>(UIType.DesignEditorView).planName.TextContent);
+                var older = Open<MyDesignView>(UIType.MyDesignView);
+                Assert.Equal("效果图方案", older.grid.GetComponentInChildren<SingleDesignView>().nameText.text);
+                Open<SampleRoomView>(UIType.SampleRoomView);
+
+                Open<MyGoodView>(UIType.MyGoodView);
+                Open<TagManagerView>(UIType.TagManagerView);
+                Open<WebView>(UIType.Web, "http://127.0.0.1/", "帮助");
+                ProgramFixture.Frames(() => false, 3);
+                Assert.Empty(errors);
+            }
+            finally
+            {
+                Application.logMessageReceived -= log;
+                foreach (var type in new[] { UIType.MyGoodView, UIType.TagManagerView, UIType.Web, UIType.NewTagView, UIType.PhotoEditorView, UIType.NewMyDesignView,
+                    UIType.DesignEditorView, UIType.MyDesignView, UIType.SampleRoomView })
+                    UI.DestroyUI(type);
+            }
         }
 
         /// <summary>
