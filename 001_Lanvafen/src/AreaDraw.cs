@@ -1,10 +1,12 @@
 using System.Collections.Generic;
+using Lanvafen.MelvoVio.Models;
 using UnityEngine;
 
 /// <summary>
 /// Drawing tool for paving areas on a floor, wall or ceiling (the paving counterpart of LineDraw):
 /// started on a surface with BeginPaving, it draws lines, rectangles or circles on the surface's
-/// first paving and hands them to PavingGenerator.
+/// first paving and hands them to PavingGenerator; a tile dropped from the paving panels
+/// (MyEventType.AddPaving) is laid on the area under the pointer.
 /// </summary>
 public class AreaDraw : MonoBehaviour
 {
@@ -85,6 +87,59 @@ public class AreaDraw : MonoBehaviour
         firstAreaV = new Vector2[0];
         doorAreaV = new List<Vector2[]>();
         firstPaving = false;
+    }
+
+    private void OnEnable()
+    {
+        EventDispatcher.AddListener<AssetDetail, IVector3, string>(MyEventType.AddPaving, AddPaving);
+    }
+
+    private void OnDisable()
+    {
+        EventDispatcher.RemoveListener<AssetDetail, IVector3, string>(MyEventType.AddPaving, AddPaving);
+    }
+
+    /// <summary>
+    /// Lays the dropped tile with the chosen paving way on the innermost area of the surface being
+    /// paved under the drop point (the surface's base area when the point is outside all of them),
+    /// once the tile's material is loaded. The tile's size is its style's (length, height, width) in cm.
+    /// </summary>
+    private void AddPaving(AssetDetail tile, IVector3 mousePosition, string pavingName)
+    {
+        string attachId = Singleton<PavingGenerator>.Instance.AttachId;
+        List<PavingArea> areas = HousePlanHelper.Plan.PavingAreas.FindAll(a => a.AttachId == attachId);
+        if (tile.Detail == null || areas.Count == 0)
+        {
+            return;
+        }
+        if (drawCamera == null)
+        {
+            drawCamera = CameraControl.Instance.GetCamera(CameraView.LayoutView);
+        }
+        Vector3 world = drawCamera.ScreenToWorldPoint((Vector3)mousePosition);
+        Vector2 point = new Vector2(world.x, world.z);
+        PavingArea target = areas[0];
+        for (int i = areas.Count - 1; i > 0; i--)
+        {
+            if (MyMathf.PointInPolygon(point, areas[i].Vertexs.ConvertAll(v => (Vector2)v.Data).ToArray()))
+            {
+                target = areas[i];
+                break;
+            }
+        }
+        Vector3 size = (Vector3)Lanvafen.HouseBox.Models.IVector3.Parse(tile.Detail.Size);
+        var brick = new BrickItem { Name = tile.Detail.Name, Size = new IVector3(size.x, size.z, size.y), StyleId = tile.Detail.Id };
+        AssetHelper.Load(HousePlanHelper.Plan.Id, tile.Detail.Id, (status, progress) => { }, assetObject =>
+        {
+            Material mat = assetObject as Material;
+            if (mat == null || mat.mainTexture == null)
+            {
+                return;
+            }
+            Vector2 effect = mat.IsKeywordEnabled("_Metallic") ? new Vector2(mat.GetFloat("_Metallic"), mat.GetFloat("_Glossiness")) : new Vector2(0, mat.GetFloat("_Glossiness"));
+            Singleton<PavingAreaManager>.Instance.areas[HousePlanHelper.PlanInfo.Id][target.Id].Paving(pavingName, new List<Texture> { mat.mainTexture },
+                new List<BrickItem> { brick }, new Vector2(size.x, size.z), new List<Vector2> { effect }, new List<Texture> { mat.GetTexture("_BumpMap") });
+        });
     }
 
     private void Update()

@@ -25,7 +25,7 @@ public class AssetEditorHelper
     /// <summary>
     /// 个人资产的详情
     /// </summary>
-    public static PersonalAssetDetail AssetDetail { get; private set; }
+    public static PersonalAssetDetail AssetDetail { get; internal set; }
 
     /// <summary>
     /// 风格配置：Key = 风格Id

@@ -55,6 +55,9 @@ public class CADPreviewController : UIController
 
         //加载到系统中
         Manager.Instance.LoadDXF(DXFFilePath);
+        // Layers are drawn under CADPanel, where ActiveUILayer finds them, and get a toggle each.
+        Manager.Instance.DrawCAD((view as CADPreview).transform.Find("CADPanel"));
+        LayerShow(Manager.Instance.UILayers);
         //获取DXF图层名称
         string[] names = Manager.Instance.GetLayersName.ToArray();
 

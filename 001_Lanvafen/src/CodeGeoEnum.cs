@@ -1,17 +1,17 @@
 /// <summary>
-/// Ids of the parametric shapes the model tool offers (BuiderModelManager.CreatePro). They are the
-/// shape codes kept in LowPoly.Type (PolygonType), so a created shape saves and restores under the
-/// same number.
+/// Ids of the parametric shapes the model tool offers: its tiles are named 101, 201, ... 901 in the
+/// order of ModelToolModel._3dModelList, OutPanelAction sends that number, and
+/// BuiderModelManager.CreatePro switches on it.
 /// </summary>
 public enum CodeGeoEnum
 {
-    ProCube = (int)PolygonType.Cube,
-    ProStair = (int)PolygonType.Stair,
-    ProPrism = (int)PolygonType.Prism,
-    ProCylinder = (int)PolygonType.Cylinder,
-    ProPipe = (int)PolygonType.Pipe,
-    ProCone = (int)PolygonType.Cone,
-    ProArch = (int)PolygonType.Arch,
-    ProIcosphere = (int)PolygonType.Icosphere,
-    ProTorus = (int)PolygonType.Torus,
+    ProCube = 101,
+    ProStair = 201,
+    ProCone = 301,
+    ProCylinder = 401,
+    ProPipe = 501,
+    ProPrism = 601,
+    ProArch = 701,
+    ProIcosphere = 801,
+    ProTorus = 901,
 }

@@ -6,10 +6,11 @@ using System;
 public static class GUIDUtility
 {
     /// <summary>
-    /// A new GUID on every read, in the usual 8-4-4-4-12 form.
+    /// A new GUID on every read, as 32 hex digits without dashes: link keys such as LampConnection's
+    /// "<lamp id>-<index>" split on '-'.
     /// </summary>
     public static string GUID
     {
-        get { return Guid.NewGuid().ToString(); }
+        get { return Guid.NewGuid().ToString("N"); }
     }
 }

@@ -19,7 +19,7 @@ public static partial class GeometryCreater
     public static pb_Object CreatCube(string guid, Vector3 pos, int id, ref LowPoly poly)
     {
         var pro = new ProCube { Length = 1f, Width = 1f, Height = 1f };
-        poly = Prepare(pro, guid, pos, id);
+        poly = Prepare(pro, guid, pos, PolygonType.Cube);
         pb_Object pb = pb_ShapeGenerator.CubeGenerator(new Vector3(pro.Length, pro.Height, pro.Width));
         ObjPivot.SetObjPivotOnDownCenter(pb.gameObject);
         return Place(pb, pos);
@@ -31,7 +31,7 @@ public static partial class GeometryCreater
     public static pb_Object CreatStair(string guid, Vector3 pos, int id, ref LowPoly poly)
     {
         var pro = new ProStair { Width = 1f, Height = 2.5f, Radius = 2.5f, Steps = 10, Angle = 0f, BuildSides = true };
-        poly = Prepare(pro, guid, pos, id);
+        poly = Prepare(pro, guid, pos, PolygonType.Stair);
         pb_Object pb = pb_ShapeGenerator.StairGenerator(new Vector3(pro.Width, pro.Height, pro.Radius), pro.Steps, pro.BuildSides);
         return Place(pb, pos);
     }
@@ -39,7 +39,7 @@ public static partial class GeometryCreater
     public static pb_Object CreatPrism(string guid, Vector3 pos, int id, ref LowPoly poly)
     {
         var pro = new ProPrism { Length = 1f, Width = 1f, Height = 1f };
-        poly = Prepare(pro, guid, pos, id);
+        poly = Prepare(pro, guid, pos, PolygonType.Prism);
         pb_Object pb = pb_ShapeGenerator.PrismGenerator(new Vector3(pro.Length, pro.Width, pro.Height));
         return Place(pb, pos);
     }
@@ -47,7 +47,7 @@ public static partial class GeometryCreater
     public static pb_Object CreatCylinder(string guid, Vector3 pos, int id, ref LowPoly poly)
     {
         var pro = new ProCylinder { Radius = 0.5f, Height = 1f, Subdiv = 16 };
-        poly = Prepare(pro, guid, pos, id);
+        poly = Prepare(pro, guid, pos, PolygonType.Cylinder);
         pb_Object pb = pb_ShapeGenerator.CylinderGenerator(pro.Subdiv, pro.Radius, pro.Height, 0, -1);
         return Place(pb, pos);
     }
@@ -55,7 +55,7 @@ public static partial class GeometryCreater
     public static pb_Object CreatPipe(string guid, Vector3 pos, int id, ref LowPoly poly)
     {
         var pro = new ProPipe { Radius = 0.5f, Height = 1f, Thickness = 0.1f, Subdiv = 16 };
-        poly = Prepare(pro, guid, pos, id);
+        poly = Prepare(pro, guid, pos, PolygonType.Pipe);
         pb_Object pb = pb_ShapeGenerator.PipeGenerator(pro.Radius, pro.Height, pro.Thickness, pro.Subdiv, 0);
         return Place(pb, pos);
     }
@@ -63,7 +63,7 @@ public static partial class GeometryCreater
     public static pb_Object CreatCone(string guid, Vector3 pos, int id, ref LowPoly poly)
     {
         var pro = new ProCone { Radius = 0.5f, Height = 1f, Subdiv = 16 };
-        poly = Prepare(pro, guid, pos, id);
+        poly = Prepare(pro, guid, pos, PolygonType.Cone);
         pb_Object pb = pb_ShapeGenerator.ConeGenerator(pro.Radius, pro.Height, pro.Subdiv);
         return Place(pb, pos);
     }
@@ -74,7 +74,7 @@ public static partial class GeometryCreater
     public static pb_Object CreatArch(string guid, Vector3 pos, int id, ref LowPoly poly)
     {
         var pro = new ProArch { Angle = 180f, Radius = 1f, Width = 0.2f, Thickness = 0.2f, Subdiv = 12 };
-        poly = Prepare(pro, guid, pos, id);
+        poly = Prepare(pro, guid, pos, PolygonType.Arch);
         pb_Object pb = pb_ShapeGenerator.ArchGenerator(pro.Angle, pro.Radius, pro.Width, pro.Thickness, pro.Subdiv, true, true, true, true, true);
         return Place(pb, pos);
     }
@@ -82,7 +82,7 @@ public static partial class GeometryCreater
     public static pb_Object CreatIcosphere(string guid, Vector3 pos, int id, ref LowPoly poly)
     {
         var pro = new ProIcosphere { Radius = 0.5f, Subdiv = 2 };
-        poly = Prepare(pro, guid, pos, id);
+        poly = Prepare(pro, guid, pos, PolygonType.Icosphere);
         pb_Object pb = pb_ShapeGenerator.IcosahedronGenerator(pro.Radius, pro.Subdiv);
         ObjPivot.SetObjPivotOnDownCenter(pb.gameObject);
         return Place(pb, pos);
@@ -100,7 +100,7 @@ public static partial class GeometryCreater
             InHorizontalCircumference = 360f,
             InVerticalCircumference = 360f
         };
-        poly = Prepare(pro, guid, pos, id);
+        poly = Prepare(pro, guid, pos, PolygonType.Torus);
         pb_Object pb = pb_ShapeGenerator.TorusGenerator(pro.InRows, pro.InColumns, pro.Radius, pro.Thickness, pro.InSmooth, pro.InHorizontalCircumference, pro.InVerticalCircumference);
         ObjPivot.SetObjPivotOnDownCenter(pb.gameObject);
         return Place(pb, pos);
@@ -249,10 +249,10 @@ public static partial class GeometryCreater
 
     #endregion
 
-    private static LowPoly Prepare(LowPoly poly, string guid, Vector3 pos, int id)
+    private static LowPoly Prepare(LowPoly poly, string guid, Vector3 pos, PolygonType type)
     {
         poly.Id = guid;
-        poly.Type = id;
+        poly.Type = (int)type;
         poly.Position = pos;
         poly.Rotation = Vector3.zero;
         poly.Scale = Vector3.one;

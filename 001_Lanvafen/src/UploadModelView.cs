@@ -542,6 +542,8 @@ public class UploadModelView : PersonalNextView
         MaterialControl.EnterModelEditorView(UploadModelManager.Instance.model);
         // An empty Id marks the asset as new.
         UploadModelManager.Instance.personalAssetDetail.Id = string.Empty;
+        // The editor reads the asset being edited from AssetEditorHelper, as after Open or Copy.
+        AssetEditorHelper.AssetDetail = UploadModelManager.Instance.personalAssetDetail;
         UIManager.Instance.ShowUI(UIType.ModelEditView, null, 1);
     }
 

@@ -819,12 +819,13 @@ namespace LanvafenServer
                 return list;
             });
 
-            // Files are known by the MD5 of their content, which is also their guid and bundle path.
+            // Files are known by the MD5 of their content, which is also their guid and bundle path;
+            // an unknown one answers OK with no file, so the client uploads it.
             server.Map("GetAssetFile", r =>
             {
                 var me = r.Me;
                 string signature = r.Str("signature").Trim().ToLowerInvariant();
-                if (!store.Files.ContainsKey(signature)) throw new ApiError("文件不存在");
+                if (!store.Files.ContainsKey(signature)) return null;
                 return new JObject { ["Guid"] = signature };
             });
             server.Map("UploadAssetFile", r =>
