@@ -66,10 +66,6 @@ namespace Tests.CAD
         [Fact]
         public void DrawCadBuildsOneCentredLayerPanelPerLayer()
         {
-            // The plainest prefabs the *UI.Draw methods read: a panel, a bar image, a text.
-            var prefabs = new[] { ("CAD/Panel", typeof(RectTransform)), ("CAD/Image", typeof(Image)), ("CAD/Text", typeof(Text)) }
-                .Select(p => (p.Item1, new GameObject(p.Item1, typeof(RectTransform), p.Item2))).ToArray();
-            foreach (var (path, prefab) in prefabs) Resources.HostAsset(path, prefab);
             var canvas = new GameObject("CADCanvas", typeof(RectTransform));
             try
             {
@@ -109,7 +105,6 @@ namespace Tests.CAD
             {
                 Manager.Instance.Destroy();
                 UnityEngine.Object.DestroyImmediate(canvas);
-                foreach (var (path, prefab) in prefabs) { Resources.HostAsset(path, null); UnityEngine.Object.DestroyImmediate(prefab); }
             }
         }
     }

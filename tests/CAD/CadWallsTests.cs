@@ -9,19 +9,16 @@ using Xunit;
 namespace Tests.CAD
 {
     /// <summary>
-    /// The CAD preview screen as the program shows it (its prefab built here and hosted at the
-    /// path UIManager loads): open a DXF, pick its wall layer, and turn it into the open plan's walls.
+    /// The CAD preview screen as the program shows it (from its prefab, as the type picker's CAD
+    /// button opens it): open a DXF, see its layers drawn and listed, pick its wall layer, and turn
+    /// it into the open plan's walls.
     /// </summary>
     [Collection("Program")]
     public class CadWallsTests
     {
         [Fact]
-        public void WallLayerBecomesPlanWallsCentredBetweenParallelLines()
+        public void DxfLayersArePreviewedAndTheWallLayerBecomesPlanWalls()
         {
-            GameObject prefab = Prefab();
-            var bar = new GameObject("CAD/Image", typeof(RectTransform), typeof(Image));
-            Resources.HostAsset("NewUI/Prefabs/CADPreview", prefab);
-            Resources.HostAsset("CAD/Image", bar);
             UIManager ui = Singleton<UIManager>.Instance;
             try
             {
@@ -33,10 +30,18 @@ namespace Tests.CAD
                 view.openDXFFileButton.onClick.Invoke();
                 Assert.Equal("WALL", view.dropdown.captionText.text);
 
+                // Each layer is drawn under CADPanel and gets a toggle that shows or hides it.
+                Transform panel = view.transform.Find("CADPanel");
+                Assert.Equal(new[] { "WALL", "FURN" }, Enumerable.Range(0, panel.childCount).Select(i => panel.GetChild(i).name));
+                Toggle[] toggles = view.scrollrect.content.GetComponentsInChildren<Toggle>();
+                Assert.Equal(new[] { "WALL", "FURN" }, toggles.Select(t => t.GetComponentInChildren<Text>().text));
+                toggles[1].isOn = false;
+                Assert.False(panel.Find("FURN").gameObject.activeSelf);
+
                 view.getWallDataButton.onClick.Invoke();
 
-                // The preview shows the two walls: vertical pair x = 0 / 240, horizontal pair y = 0 / 240.
-                Assert.Equal(2, view.transform.Find("CADPanel").childCount);
+                // The preview shows the two walls beside the layers: vertical pair x = 0 / 240, horizontal pair y = 0 / 240.
+                Assert.Equal(4, panel.childCount);
                 // In the plan (metres) they are centred at 0.12 and cut where they cross.
                 var plan = HousePlanHelper.Plan;
                 var walls = plan.Walls.Select(w => (plan.GetVertexData(w.StartId), plan.GetVertexData(w.EndId), w.Width)).ToList();
@@ -52,29 +57,8 @@ namespace Tests.CAD
             }
             finally
             {
-                (ui.GetController(UIType.CADPreview) as CADPreviewController).CloseView();
-                Resources.HostAsset("NewUI/Prefabs/CADPreview", null);
-                Resources.HostAsset("CAD/Image", null);
-                Object.DestroyImmediate(prefab);
-                Object.DestroyImmediate(bar);
+                ((CADPreview)ui.GetController(UIType.CADPreview).View).closeViewButton.onClick.Invoke();
             }
-        }
-
-        /// <summary>The children CADPreview.WhenAwake finds, and the panel the walls are drawn on.</summary>
-        private static GameObject Prefab()
-        {
-            var go = new GameObject("CADPreview", typeof(RectTransform));
-            Views.Child<RectTransform>(go.transform, "CADPanel");
-            var tools = Views.Child<RectTransform>(go.transform, "ToolPanel");
-            foreach (var name in new[] { "OpenDXFButton", "ConvertEncodingButton", "ImportLayerDataButton", "CloseButton", "GetWallDataButton" })
-            {
-                Views.Child<Button>(tools, name);
-            }
-            Views.Child<ScrollRect>(Views.Child<Button>(tools, "LayerButton").transform, "ScrollView");
-            var dropdown = Views.Child<Dropdown>(tools, "Dropdown");
-            dropdown.captionText = Views.Child<Text>(dropdown.transform, "Label");
-            go.AddComponent<CADPreview>();
-            return go;
         }
     }
 }

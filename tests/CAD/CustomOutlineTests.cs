@@ -29,8 +29,8 @@ namespace Tests.CAD
         public void TypedLengthGivesTheSegmentThatLength()
         {
             UIManager ui = Singleton<UIManager>.Instance;
-            ui.ShowUI(UIType.CustonDrawLineView); // the prefab is not written: nothing is shown
-            CustonDrawLineView view = AttachView(ui);
+            ui.ShowUI(UIType.CustonDrawLineView);
+            var view = (CustonDrawLineView)ui.GetController(UIType.CustonDrawLineView).View;
             try
             {
                 RectTransform canvas = view.canvas.GetComponent<RectTransform>();
@@ -64,35 +64,6 @@ namespace Tests.CAD
                 view.closeButton.onClick.Invoke();
                 ProgramFixture.Frames(() => !view, 10);
             }
-        }
-
-        /// <summary>
-        /// The view the prefab would hold, at the paths CustonDrawLineView looks up, handed to the registered
-        /// controller as UIController.CreateView and UIManager.ShowUI would.
-        /// </summary>
-        private static CustonDrawLineView AttachView(UIManager ui)
-        {
-            var go = new GameObject("CustonDrawLineView", typeof(RectTransform));
-            go.transform.SetParent(ui.uiBack, false);
-            var canvas = Views.Child<RectTransform>(go.transform, "Canvas");
-            canvas.sizeDelta = new Vector2(2000, 2000);
-            Views.Child<RectTransform>(canvas, "CeilingRawImage");
-            Views.Child<RectTransform>(canvas, "AdsorLine");
-            var panel = Views.Child<RectTransform>(canvas, "EditEdgePanel");
-            Views.Child<Button>(panel, "InsertPointButton");
-            Views.Child<Button>(panel, "TurnCurveButton");
-            var tools = Views.Child<RectTransform>(go.transform, "ToolPanel");
-            foreach (var name in new[] { "AddControllerToggle", "AdsorbToggle", "OrthogonalityToggle" })
-            {
-                Views.Child<Toggle>(tools, name);
-            }
-            Views.Child<Button>(tools, "SaveButton");
-            Views.Child<Button>(tools, "CloseButton");
-            var view = go.AddComponent<CustonDrawLineView>();
-
-            Views.Bind(UIType.CustonDrawLineView, view);
-            ui.UIViews[UIType.CustonDrawLineView] = go;
-            return view;
         }
     }
 }
