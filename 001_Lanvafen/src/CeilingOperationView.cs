@@ -61,6 +61,11 @@ public class CeilingOperationView : ViewPresenter
 
     private void Update()
     {
+        // The template picture follows the pointer until it is dropped, as in the model tool.
+        if (dragPanel != null)
+        {
+            dragPanel.Update();
+        }
         // A right click drops the drawing tool in use, as in the other drawing screens.
         if (Input.GetMouseButtonDown(1) && OnDeSelectLoftingTypeTg != null)
         {

@@ -54,7 +54,11 @@ public class DecorateController : UIController
 
     public void ShowCloseBtn(bool isTrue)
     {
-        decorateView.CloseBtn.gameObject.SetActive(isTrue);
+        // Camera switches call this also before the decorate screen was first shown.
+        if (decorateView != null)
+        {
+            decorateView.CloseBtn.gameObject.SetActive(isTrue);
+        }
     }
 
     /// <summary>

@@ -262,6 +262,8 @@ public static partial class GeometryCreater
     private static pb_Object Place(pb_Object pb, Vector3 pos)
     {
         pb.transform.position = pos;
+        // Picking and dragging read the shape's MeshCollider, as on rebuilt and copied shapes.
+        pb.gameObject.AddComponent<MeshCollider>();
         return pb;
     }
 

@@ -5,7 +5,7 @@ using UnityEngine;
 /// While enabled it answers StartBuilderPro: the surface becomes the attach object (on the goods
 /// layer, so picking hits it), a builder model is made on it, and map, a thin plane over the
 /// surface, takes the clicks that place new shapes. Disabling saves the shapes and gives the
-/// surface its layer back. ModelEditor reads map, attach and attachLayer when it is enabled.
+/// surface its layer back and stops the ModelEditor. ModelEditor reads map, attach and attachLayer when it is enabled.
 /// </summary>
 public class PolyBuildering : MonoBehaviour
 {
@@ -24,6 +24,13 @@ public class PolyBuildering : MonoBehaviour
     private void OnDisable()
     {
         EventDispatcher.RemoveListener<GameObject, string>(MyEventType.StartBuilderPro, StartBuilder);
+        // The editor works on this surface; it stops with it (the model tool's basic tab turns it
+        // on again), so dropped ceiling templates are not also taken for shapes.
+        ModelEditor editor = GetComponent<ModelEditor>();
+        if (editor != null)
+        {
+            editor.enabled = false;
+        }
         EndBuilder();
     }
 

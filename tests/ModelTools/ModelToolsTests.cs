@@ -267,70 +267,46 @@ namespace Lanvafen.Tests.ModelTools
         }
 
         [Fact]
-        public void OwnModelUploadsAndIsListed()
+        public void OwnObjModelIsUploadedFromTheUploadScreenAndListed()
         {
             program.SignedIn();
-            string folder = Path.Combine(program.WorkingFolder, "upload");
+            string folder = Path.Combine(program.WorkingFolder, "upload-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             string obj = Path.Combine(folder, "chair.obj");
-            File.WriteAllText(obj, "mtllib chair.mtl\no seat\nv 0 0 0\nv 0.5 0 0\nv 0.5 0 0.4\nv 0 0 0.4\nv 0 0.45 0\nusemtl Fabric\nf 1 2 3 4\nf 1 2 5\n");
+            File.WriteAllText(obj, "# " + folder + "\nmtllib chair.mtl\no seat\nv 0 0 0\nv 0.5 0 0\nv 0.5 0 0.4\nv 0 0 0.4\nv 0 0.45 0\nusemtl Fabric\nf 1 2 3 4\nf 1 2 5\n");
             File.WriteAllText(Path.Combine(folder, "chair.mtl"), "newmtl Fabric\nKd 0.2 0.4 0.6\n");
+            int uploads = program.Calls("UploadAssetFile"), adds = program.Calls("AddAsset");
 
-            // The tip bars the refusal is shown on carry their label, as the scene's prefab does.
-            GameObject tips = GameObject.Find("UIRoot/InfoTipsView");
-            if (tips != null)
+            // The upload screen as the asset library's upload button opens it; "upload model" picks the file.
+            UIManager ui = Singleton<UIManager>.Instance;
+            ui.ShowUI(UIType.UploadResourceView);
+            var view = (UploadResourceView)ui.GetController(UIType.UploadResourceView).View;
+            try
             {
-                foreach (Transform bar in tips.transform)
-                {
-                    if (!bar.name.StartsWith("TipBar") || bar.GetComponentInChildren<UnityEngine.UI.Text>(true) != null) continue;
-                    var label = new GameObject("Text", typeof(RectTransform));
-                    label.transform.SetParent(bar, false);
-                    label.AddComponent<UnityEngine.UI.Text>();
-                }
+                FileBrowser.NextPath = obj;
+                view._uploadModel.GetComponent<UIClickListener>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+                ResourceItem item = UploadResourceModel.Instance.ResourceItemList.Last();
+                Assert.Equal(obj, item.path);
+                Assert.Contains("chair", view.itemViews.Last().fileNameAndSize.text);
+                // The file is new to the server: it is uploaded (with its .mtl) and added as an asset.
+                Assert.True(ProgramFixture.Frames(() => !string.IsNullOrEmpty(item.guid)));
+                Assert.Equal((uploads + 1, adds + 1), (program.Calls("UploadAssetFile"), program.Calls("AddAsset")));
+                Assert.Equal(3, item.status);
+
+                PersonalAssets mine = null;
+                Lanvafen.HouseBox.APIHelper.GetPersonalAssets(0, 1, 20, string.Empty, 0, -1, 0, (r, s) => mine = r);
+                Assert.True(ProgramFixture.Frames(() => mine != null));
+                Assert.Contains(mine.Items, a => a.Id == item.guid);
             }
-            // A format the tool doesn't take is refused.
+            finally
+            {
+                ui.DestroyUI(UIType.UploadResourceView);
+            }
+
+            // A format the import can't read is refused where the model is loaded for editing.
             string max = Path.Combine(folder, "chair.max");
             File.WriteAllText(max, "not a model");
             Assert.Null(LoadModel.GetModel(max));
-
-            var upload = UploadModelManager.Instance;
-            upload.CleanObj();
-            GameObject model = LoadModel.GetModel(obj);
-            Assert.NotNull(model);
-            Assert.Equal(obj, upload.ModelPath);
-            upload.model = model;
-            upload.RegulateCenter(model);
-            Near(new Vector3(0.5f, 0.45f, 0.4f), model.GetComponent<BoxCollider>().size, 1e-3f, "model box");
-            Assert.Equal("Fabric", model.GetComponentInChildren<MeshRenderer>().sharedMaterial.name);
-
-            AssetFile file = null;
-            Lanvafen.HouseBox.APIHelper.UploadAssetFile(WebConfigHelper.Config.AssetPath, File.ReadAllBytes(obj), 0, "chair.obj", string.Empty, null, (r, s) => file = r);
-            Assert.True(ProgramFixture.Frames(() => file != null));
-            RecordId asset = null;
-            Lanvafen.HouseBox.APIHelper.AddAsset(string.Empty, 1, string.Empty, 0, upload.AddAttributes, "(50, 40, 45)", "(0, 0, 0)", file.Guid, 0, 0, string.Empty, 0, (r, s) => asset = r);
-            Assert.True(ProgramFixture.Frames(() => asset != null));
-            upload.personalAssetDetail.Id = asset.Guid;
-
-            var thumbTexture = new Texture2D(8, 8);
-            string thumb = null;
-            Lanvafen.MelvoVio.APIHelper.UploadFile(thumbTexture.EncodeToJPG(90), "jpg", (r, s) => thumb = r == null ? null : r.Link);
-            Assert.True(ProgramFixture.Frames(() => thumb != null));
-
-            var edit = ModelEditModel.Instance;
-            edit.InitInfo();
-            edit.personalGoodsDetail = upload.personalAssetDetail;
-            edit.AddStyle();
-            MaterialList style = edit.materialDto.Styles[edit.idStyle];
-            style.Name = "Chair";
-            style.Thumb = thumb;
-            bool saved = false;
-            edit.AddStyle(style, new Queue<MaterialDtoModel>(), () => saved = true);
-            Assert.True(ProgramFixture.Frames(() => saved));
-
-            PersonalAssets mine = null;
-            Lanvafen.HouseBox.APIHelper.GetPersonalAssets(0, 1, 20, string.Empty, 0, -1, 0, (r, s) => mine = r);
-            Assert.True(ProgramFixture.Frames(() => mine != null));
-            Assert.Contains(mine.Items, a => a.Id == asset.Guid);
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Lanvafen.MelvoVio.Models;
 using UnityEngine;
 using Xunit;
@@ -12,9 +11,7 @@ namespace Lanvafen.Tests.WaterElectric
     /// The water-and-electricity tool on a plan drawn as the editor does it: two rooms of 3 m by
     /// 4 m side by side (DataGenerator), a door hole in the wall between them (DoorwayManager), and
     /// fittings added as plan goods. The routing then runs as WaterAndElectricityController runs it
-    /// for the "standard" layout. The pipe and wire prefabs (WaterAndElectricityConnection/Pipe_*)
-    /// are not in the repository, so each test hands the tool plain objects shaped as WireItem
-    /// expects them (a renderer under "WL/WL 1/WL 2" or "LS") in their place after Init.
+    /// for the "standard" layout, or through the tool's screen (WaterAndElectricityView) and its buttons.
     /// </summary>
     [Collection("Program")]
     public class WaterElectricTests
@@ -42,7 +39,7 @@ namespace Lanvafen.Tests.WaterElectric
         {
             var goods = new Goods
             {
-                Id = type + "-" + Guid.NewGuid().ToString("N"), RoomId = room, ModelConfig = type.ToString(),
+                Id = GUIDUtility.GUID, RoomId = room, ModelConfig = type.ToString(),
                 Position = new IVector3(x, y, z), Size = new IVector3(0.2f, 0.2f, 0.2f)
             };
             HousePlanHelper.AddDecorateItem(goods);
@@ -50,49 +47,12 @@ namespace Lanvafen.Tests.WaterElectric
         }
 
         /// <summary>
-        /// A unit piece standing in for a pipe prefab: the renderer (with a 1 m cube mesh) at the
-        /// path where WireItem looks for it.
-        /// </summary>
-        private static GameObject Piece(string name, params string[] path)
-        {
-            var root = new GameObject(name);
-            Transform t = root.transform;
-            foreach (string part in path)
-            {
-                var child = new GameObject(part);
-                child.transform.SetParent(t, false);
-                t = child.transform;
-            }
-            var mesh = new Mesh();
-            mesh.vertices = new[] { new Vector3(-0.5f, -0.5f, -0.5f), new Vector3(0.5f, 0.5f, 0.5f), new Vector3(0.5f, -0.5f, 0.5f) };
-            mesh.triangles = new[] { 0, 1, 2 };
-            t.gameObject.AddComponent<MeshFilter>().sharedMesh = mesh;
-            t.gameObject.AddComponent<MeshRenderer>();
-            return root;
-        }
-
-        private static GameObject straight, bend, tee;
-
-        private static ModelWaterAndElectrics InitTool()
-        {
-            ModelWaterAndElectrics tool = ISingleton<ModelWaterAndElectrics>.Instance;
-            tool.Init();
-            if (!straight) straight = Piece("Pipe_Straight", "WL", "WL 1", "WL 2");
-            if (!bend) bend = Piece("Pipe_Bend", "LS");
-            if (!tee) tee = Piece("Pipe_TShaped");
-            var flags = BindingFlags.NonPublic | BindingFlags.Instance;
-            typeof(ModelWaterAndElectrics).GetField("Pipe_StraightObj", flags).SetValue(tool, straight);
-            typeof(ModelWaterAndElectrics).GetField("Pipe_BendObj", flags).SetValue(tool, bend);
-            typeof(ModelWaterAndElectrics).GetField("Pipe_TShapedObj", flags).SetValue(tool, tee);
-            return tool;
-        }
-
-        /// <summary>
         /// Init, the checks, and the "standard" layout of wires and pipes, as the controller runs them.
         /// </summary>
         private static ModelWaterAndElectrics Standard(bool pipes = false)
         {
-            ModelWaterAndElectrics tool = InitTool();
+            ModelWaterAndElectrics tool = ISingleton<ModelWaterAndElectrics>.Instance;
+            tool.Init();
             Assert.Equal(string.Empty, tool.IsRegularForWaterAndElectric(false));
             tool.LoadWiresForStandradFixed(0f, 0.3f, 0.5f, 0.05f, HousePlanHelper.Plan.FloorHeight, false, true);
             if (pipes) tool.ConnectWaterModelsByPipe(0f, false, 0.1f);
@@ -196,7 +156,7 @@ namespace Lanvafen.Tests.WaterElectric
         }
 
         [Fact]
-        public void LampsAreWiredToTheirSwitchOverTheCeiling()
+        public void LampsAreWiredToTheirSwitchOverTheCeilingAndALinkIsRemoved()
         {
             Goods box = Add(HydropowerAssetType.StrongElectricBox, west, 1f, 1.6f, 0.2f);
             Goods sw = Add(HydropowerAssetType.SwitchPanel, west, 2.8f, 1.3f, 3f);
@@ -207,20 +167,51 @@ namespace Lanvafen.Tests.WaterElectric
                 new LampSwiths { LampId = lamp1.Id, SwithsId = new List<string> { sw.Id } },
                 new LampSwiths { LampId = lamp2.Id, SwithsId = new List<string> { sw.Id } },
             };
-            Standard();
-            ISingleton<LampConnection>.Instance.LoadLampAndSwithConnection();
-
-            float ceiling = HousePlanHelper.Plan.FloorHeight;
-            Vector3 fromSwitch = ISingleton<ModelWaterAndElectrics>.Instance.GetSwithPos(Asset(sw));
-            Assert.True(Vector2.Distance(Helper.Vec3ToVec2(fromSwitch), Helper.Vec3ToVec2(Top(sw))) < 0.05f);
-            foreach (Goods lamp in new[] { lamp1, lamp2 })
+            // The plan is shown in the bird view (a new plan starts blank); the tool's screen as the
+            // decorating menu opens it; line alignment, then "standard".
+            CameraControl.Instance.SetCameraView(CameraView.BlankView);
+            CameraControl.Instance.SwitchCameraView(CameraView.BirdView);
+            UIManager ui = Singleton<UIManager>.Instance;
+            ui.ShowUI(UIType.WaterAndElectricityView);
+            var view = (WaterAndElectricityView)ui.GetController(UIType.WaterAndElectricityView).View;
+            try
             {
-                List<Vector3> line = Line(lamp.Id, fromSwitch);
-                Assert.Equal(3, line.Count);
-                Assert.True(Near(Helper.Vec2ToVec3(Helper.Vec3ToVec2(fromSwitch), ceiling), line[1]));
-                Assert.True(Near(new Vector3(lamp.Position.X, ceiling, lamp.Position.Z), line[2]));
+                view.LineAlignmentBtn.onClick.Invoke();
+                Assert.True(view.LineAlignmentPanel.gameObject.activeSelf);
+                view.StandardToggle.isOn = true;
+
+                float ceiling = HousePlanHelper.Plan.FloorHeight;
+                Vector3 fromSwitch = ISingleton<ModelWaterAndElectrics>.Instance.GetSwithPos(Asset(sw));
+                Assert.True(Vector2.Distance(Helper.Vec3ToVec2(fromSwitch), Helper.Vec3ToVec2(Top(sw))) < 0.05f);
+                foreach (Goods lamp in new[] { lamp1, lamp2 })
+                {
+                    List<Vector3> line = Line(lamp.Id, fromSwitch);
+                    Assert.Equal(3, line.Count);
+                    Assert.True(Near(Helper.Vec2ToVec3(Helper.Vec3ToVec2(fromSwitch), ceiling), line[1]));
+                    Assert.True(Near(new Vector3(lamp.Position.X, ceiling, lamp.Position.Z), line[2]));
+                }
+
+                // Lamp linking shows the links; the first lamp's link, once selected, goes with Delete.
+                view.LampConnectionBtn.onClick.Invoke();
+                LampConnection links = ISingleton<LampConnection>.Instance;
+                string key = lamp1.Id + "-0";
+                Assert.NotEmpty(GameObject.Find("LineParent").GetComponentsInChildren<Transform>().Where(t => t.name == key));
+                links.SelectedObjId.Enqueue(key);
+                InputHost.PressOnce(KeyCode.Delete);
+                PlayerLoopHost.RunFrame();
+                PlayerLoopHost.RunFrame();
+                Assert.Empty(links.LampIdSwithIds.Single(l => l.LampId == lamp1.Id).SwithsId);
+                Assert.Equal(new[] { sw.Id }, links.LampIdSwithIds.Single(l => l.LampId == lamp2.Id).SwithsId);
+                Assert.Empty(GameObject.Find("LineParent").GetComponentsInChildren<Transform>().Where(t => t.name == key));
             }
-            ISingleton<LampConnection>.Instance.ClearSwithsAndLines();
+            finally
+            {
+                // Back (which also refreshes the plan screens' tool bars) is left to the plan's own tests.
+                ISingleton<ModelWaterAndElectrics>.Instance.ClearAll();
+                ISingleton<LampConnection>.Instance.ClearSwithsAndLines();
+                ui.DestroyUI(UIType.WaterAndElectricityView);
+                EventDispatcher.TriggerEvent(MyEventType.WaterElectricityTool, false);
+            }
         }
 
         [Fact]

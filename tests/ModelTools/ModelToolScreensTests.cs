@@ -1,0 +1,191 @@
+using System.Collections.Generic;
+using System.Linq;
+using Lanvafen.HouseBox.Models;
+using Lanvafen.Tests.HousePlans;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Lanvafen.Tests.ModelTools
+{
+    /// <summary>
+    /// The model tool and the ceiling editor from their prefabs, opened as the picked floor's or
+    /// ceiling's menu opens them (MaterialControl.EnterModelingView), through their own tiles and buttons.
+    /// </summary>
+    [Collection("Program")]
+    public class ModelToolScreensTests
+    {
+        private readonly ProgramFixture program;
+
+        public ModelToolScreensTests(ProgramFixture program)
+        {
+            this.program = program;
+        }
+
+        /// <summary>A new plan with one 4 x 3 room; answers the room's id.</summary>
+        private static string Room()
+        {
+            HousePlanTests.NewPlan();
+            var ring = new[] { new Vector2(0, 0), new Vector2(4, 0), new Vector2(4, 3), new Vector2(0, 3) };
+            for (int i = 0; i < ring.Length; i++)
+            {
+                Singleton<DataGenerator>.Instance.AddWall(new MyVector2<Vector2>(ring[i], ring[(i + 1) % ring.Length]));
+            }
+            Singleton<DataGenerator>.Instance.Generate();
+            // A new plan starts on a blank view (GlobalFunc.NewPlan) and is shown in the bird view.
+            CameraControl.Instance.SetCameraView(CameraView.BlankView);
+            CameraControl.Instance.SwitchCameraView(CameraView.BirdView);
+            Settled(CameraView.BirdView);
+            // The plan is one of the user's saved designs, so the tools open without asking to save it.
+            PersonalModel.Instance.designList.Add(HousePlanHelper.PlanInfo);
+            return HousePlanHelper.Plan.Rooms.Single().Id;
+        }
+
+        /// <summary>Frames until the camera has eased into the view.</summary>
+        private static void Settled(CameraView view)
+        {
+            Assert.True(ProgramFixture.Frames(() => CameraControl.Instance.CurrentView == view && !CameraControl.Instance.easingCamera.gameObject.activeSelf));
+        }
+
+        /// <summary>Clicks a tile of a shape list, as the pointer does.</summary>
+        private static void Click(GameObject tile)
+        {
+            tile.GetComponent<UIClickListener>().OnPointerClick(new PointerEventData(EventSystem.current));
+        }
+
+        /// <summary>One left click (press, then release) at the pointer.</summary>
+        private static void LeftClick()
+        {
+            // Input set by the host applies from the next frame.
+            InputHost.SetKey(KeyCode.Mouse0, true);
+            PlayerLoopHost.RunFrame();
+            PlayerLoopHost.RunFrame();
+            InputHost.SetKey(KeyCode.Mouse0, false);
+            PlayerLoopHost.RunFrame();
+            PlayerLoopHost.RunFrame();
+        }
+
+        private static Vector3 Screen(Vector3 world) => CameraControl.Instance.GetCamera(CameraView.GoodsView).WorldToScreenPoint(world);
+
+        [Fact]
+        public void CubeAndCylinderFromTheModelToolAreMovedScaledAndSaved()
+        {
+            program.SignedIn();
+            string roomId = Room();
+            // The floor picked in the plan: a surface facing up over the room.
+            GameObject floor = GameObject.CreatePrimitive(PrimitiveType.Plane);
+            floor.name = roomId;
+            floor.transform.position = new Vector3(2, 0, 1.5f);
+            UIManager ui = Singleton<UIManager>.Instance;
+            MaterialControl.EnterModelingView(floor, roomId);
+            Assert.True(ProgramFixture.Frames(() => ui.GetController(UIType.ModelToolView).View != null));
+            var view = (ModelToolView)ui.GetController(UIType.ModelToolView).View;
+            try
+            {
+                Settled(CameraView.GoodsView);
+                var model = BuiderModelManager.Instance.currentModel;
+                Assert.Equal(9, view.d3ModelTgs.Count);
+
+                // The cube tile is picked; over the plan the shape is made and follows the pointer
+                // until the click that drops it.
+                InputHost.MousePosition = Screen(new Vector3(1, 0, 1));
+                Click(view.d3Model.Find("101").gameObject);
+                PlayerLoopHost.RunFrame();
+                LowPolyController cube = Assert.Single(model.polys.Values);
+                Assert.IsType<ProCube>(cube.poly);
+                InputHost.MousePosition = Screen(new Vector3(3, 0, 2));
+                PlayerLoopHost.RunFrame();
+                LeftClick();
+                Assert.Equal(3f, cube.model.transform.position.x, 1);
+                Assert.Equal(2f, cube.model.transform.position.z, 1);
+
+                InputHost.MousePosition = Screen(new Vector3(1, 0, 1));
+                Click(view.d3Model.Find("401").gameObject);
+                PlayerLoopHost.RunFrame();
+                LeftClick();
+                LowPolyController cylinder = Assert.Single(model.polys.Values, p => p != cube);
+                Assert.IsType<ProCylinder>(cylinder.poly);
+
+                // The dropped cylinder is selected: its sizes panel scales it by the typed length (mm).
+                Transform sizes = ViewHelper.View is Component panel ? panel.transform.Find("ScrollView/Viewport/Content/SliderList") : null;
+                Assert.NotNull(sizes);
+                InputField height = sizes.Find("Height").GetComponentInChildren<InputField>();
+                height.SubmitText((2 * ConfigHelper.Unit.Factor).ToString());
+                Assert.Equal(2f, ((ProCylinder)cylinder.poly).Height, 3);
+                Assert.Equal(2f, cylinder.model.GetComponent<MeshFilter>().sharedMesh.bounds.size.y, 3);
+
+                view.save.onClick.Invoke();
+                Lanvafen.MelvoVio.Models.DecorAsset saved = HousePlanHelper.Plan.Decors.Single(d => d.Id == model.model.name);
+                Assert.Equal(roomId, saved.AttachId);
+            }
+            finally
+            {
+                // What Return does for the tool (Return's camera switch also refreshes the plan
+                // screens' bars, which these tests don't open).
+                ui.DestroyUI(UIType.ModelToolView);
+                ui.DestroyUI(UIType.ModelOperationView);
+                GlobalValue._2DParent.GetComponent<PolyBuildering>().enabled = false;
+                CameraControl.Instance.SetCameraView(CameraView.BlankView);
+                Object.Destroy(floor);
+            }
+        }
+
+        [Fact]
+        public void CeilingProfileIsLoftedAlongTheRoomAndItsSizesApplied()
+        {
+            program.SignedIn();
+            string roomId = Room();
+            // The ceiling picked in the plan: the room's outline at ceiling height, on the ceiling layer.
+            var ceiling = new GameObject(roomId, typeof(MeshFilter), typeof(MeshRenderer));
+            ceiling.transform.SetParent(new GameObject("Ceiling").transform, false);
+            float h = HousePlanHelper.FloorHeight;
+            ceiling.GetComponent<MeshFilter>().mesh = new Mesh
+            {
+                vertices = new[] { new Vector3(0, h, 0), new Vector3(4, h, 0), new Vector3(4, h, 3), new Vector3(0, h, 3) },
+                triangles = new[] { 0, 1, 2, 0, 2, 3 },
+            };
+            ceiling.AddComponent<MeshCollider>();
+            ceiling.layer = GlobalValue.layerToDD;
+            UIManager ui = Singleton<UIManager>.Instance;
+            MaterialControl.EnterModelingView(ceiling, roomId);
+            Assert.True(ProgramFixture.Frames(() => ui.GetController(UIType.CeilingOperationView).View != null));
+            var view = (CeilingOperationView)ui.GetController(UIType.CeilingOperationView).View;
+            try
+            {
+                Settled(CameraView.GoodsView);
+                var model = BuiderModelManager.Instance.currentModel;
+                // Template A picked and dropped on the ceiling: a moulding round the room.
+                InputHost.MousePosition = Screen(new Vector3(2, h, 1.5f));
+                Click(view.ceilingTemPanelRectTransform.Find("TemA").gameObject);
+                PlayerLoopHost.RunFrame();
+                LeftClick();
+                LowPolyController loft = Assert.Single(model.polys.Values);
+                var rect = Assert.IsType<LoftingRect>(loft.poly);
+                Assert.Equal(4, rect.Track.Count);
+
+                // Picking the moulding shows its sizes (as PolyLofting does); a typed height is applied.
+                ui.ShowUI(UIType.CeilingProfileParamView, null, loft.poly);
+                ui.Refresh(UIType.CeilingProfileParamView);
+                var param = (CeilingProfileParamView)ui.GetController(UIType.CeilingProfileParamView).View;
+                InputField onceHeight = param.content.Find("OnceHeight").GetComponentInChildren<InputField>();
+                onceHeight.SubmitText((0.2f * ConfigHelper.Unit.Factor).ToString());
+                Assert.Equal(0.2f, rect.OnceHeight, 3);
+                Bounds b = loft.model.GetComponentsInChildren<MeshFilter>().Select(f => f.sharedMesh).First(m => m != null && m.vertexCount > 0).bounds;
+                Assert.Equal(0.2f, b.size.y, 2);
+
+                view.saveBtn.onClick.Invoke();
+                Assert.Contains(HousePlanHelper.Plan.Decors, d => d.AttachId == roomId);
+            }
+            finally
+            {
+                // What Return does for the editor (see above).
+                ui.DestroyUI(UIType.CeilingOperationView);
+                ui.DestroyUI(UIType.CeilingProfileParamView);
+                GlobalValue._2DParent.GetComponent<PolyLofting>().enabled = false;
+                CameraControl.Instance.SetCameraView(CameraView.BlankView);
+                Object.Destroy(ceiling.transform.parent.gameObject);
+            }
+        }
+    }
+}
