@@ -137,7 +137,7 @@ namespace Lanvafen.Tests.ModelTools
             program.SignedIn();
             string roomId = Room();
             // The ceiling picked in the plan: the room's outline at ceiling height, on the ceiling layer.
-            var ceiling = new GameObject(roomId, typeof(MeshFilter), typeof(MeshRenderer));
+            var ceiling = new GameObject("ceiling_" + roomId, typeof(MeshFilter), typeof(MeshRenderer));
             ceiling.transform.SetParent(new GameObject("Ceiling").transform, false);
             float h = HousePlanHelper.FloorHeight;
             ceiling.GetComponent<MeshFilter>().mesh = new Mesh
@@ -148,7 +148,7 @@ namespace Lanvafen.Tests.ModelTools
             ceiling.AddComponent<MeshCollider>();
             ceiling.layer = GlobalValue.layerToDD;
             UIManager ui = Singleton<UIManager>.Instance;
-            MaterialControl.EnterModelingView(ceiling, roomId);
+            MaterialControl.EnterModelingView(ceiling, ceiling.name);
             Assert.True(ProgramFixture.Frames(() => ui.GetController(UIType.CeilingOperationView).View != null));
             var view = (CeilingOperationView)ui.GetController(UIType.CeilingOperationView).View;
             try
@@ -171,11 +171,13 @@ namespace Lanvafen.Tests.ModelTools
                 InputField onceHeight = param.content.Find("OnceHeight").GetComponentInChildren<InputField>();
                 onceHeight.SubmitText((0.2f * ConfigHelper.Unit.Factor).ToString());
                 Assert.Equal(0.2f, rect.OnceHeight, 3);
-                Bounds b = loft.model.GetComponentsInChildren<MeshFilter>().Select(f => f.sharedMesh).First(m => m != null && m.vertexCount > 0).bounds;
+                var meshes = loft.model.GetComponentsInChildren<MeshFilter>().Select(f => f.sharedMesh).Where(m => m != null && m.vertexCount > 0).ToList();
+                Bounds b = meshes[0].bounds;
+                meshes.ForEach(m => b.Encapsulate(m.bounds));
                 Assert.Equal(0.2f, b.size.y, 2);
 
                 view.saveBtn.onClick.Invoke();
-                Assert.Contains(HousePlanHelper.Plan.Decors, d => d.AttachId == roomId);
+                Assert.Contains(HousePlanHelper.Plan.Decors, d => d.AttachId == ceiling.name);
             }
             finally
             {
