@@ -308,5 +308,63 @@ namespace Lanvafen.Tests.ModelTools
             File.WriteAllText(max, "not a model");
             Assert.Null(LoadModel.GetModel(max));
         }
+
+        private static void Press(Transform button)
+        {
+            button.GetComponent<UIClickListener>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+        }
+
+        [Fact]
+        public void ObjImportedOnTheUploadScreenOpensTheEditorOnItsDetailAndMaxIsRefused()
+        {
+            program.SignedIn();
+            string folder = Path.Combine(program.WorkingFolder, "import-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string obj = Path.Combine(folder, "stool.obj");
+            File.WriteAllText(obj, "# " + folder + "\no seat\nv 0 0 0\nv 0.4 0 0\nv 0.4 0 0.4\nv 0 0.45 0\nf 1 2 3\nf 1 2 4\n");
+            string max = Path.Combine(folder, "stool.max");
+            File.WriteAllText(max, "not a model");
+            int uploads = program.Calls("UploadAssetFile");
+
+            // The upload screen: a category, then its kind (not a texture), then "upload".
+            UIManager ui = Singleton<UIManager>.Instance;
+            UploadModelManager.Instance.CleanObj();
+            ui.ShowUI(UIType.UploadModelView);
+            var view = ui.GetController(UIType.UploadModelView).View;
+            try
+            {
+                PlayerLoopHost.RunFrame();
+                Transform categories = view.transform.Find("classification/FirstLevelsBg/Grid");
+                Transform kinds = view.transform.Find("classification/SecondLevelsBg/Grid");
+                Transform kind = null;
+                for (int i = 0; i < categories.childCount && kind == null; i++)
+                {
+                    Press(categories.GetChild(i));
+                    kind = Enumerable.Range(0, kinds.childCount).Select(kinds.GetChild)
+                        .FirstOrDefault(k => k.gameObject.activeSelf && k.GetComponent<ClassifyItem>().type != ResType.Texture);
+                }
+                Assert.True(kind != null, categories.childCount + " categories, " + kinds.childCount + " kinds");
+                Press(kind);
+                Transform upload = view.transform.Find("moveObj/UploadBtn");
+
+                FileBrowser.NextPath = max;
+                Press(upload);
+                ProgramFixture.Frames(() => false, 80);
+                Assert.Null(ui.GetController(UIType.ModelEditView).View);
+
+                FileBrowser.NextPath = obj;
+                Press(upload);
+                Assert.True(ProgramFixture.Frames(() => ui.GetController(UIType.ModelEditView).View != null));
+                // The editor works on the new model's detail, which the upload then fills with its file.
+                Assert.Same(UploadModelManager.Instance.personalAssetDetail, AssetEditorHelper.AssetDetail);
+                Assert.True(ProgramFixture.Frames(() => !string.IsNullOrEmpty(UploadModelManager.Instance.personalAssetDetail.File?.Guid)));
+                Assert.Equal(uploads + 1, program.Calls("UploadAssetFile"));
+            }
+            finally
+            {
+                ui.DestroyUI(UIType.ModelEditView);
+                ui.DestroyUI(UIType.UploadModelView);
+            }
+        }
     }
 }
