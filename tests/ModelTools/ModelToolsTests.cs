@@ -362,8 +362,11 @@ namespace Lanvafen.Tests.ModelTools
             }
             finally
             {
-                ui.DestroyUI(UIType.ModelEditView);
-                ui.DestroyUI(UIType.UploadModelView);
+                // The editor opened on its style and material panels.
+                foreach (UIType screen in new[] { UIType.MatEditView, UIType.MatSettingView, UIType.ModelStyleEditView, UIType.ModelEditView, UIType.UploadModelView })
+                {
+                    ui.DestroyUI(screen);
+                }
             }
         }
     }
