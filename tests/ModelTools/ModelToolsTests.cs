@@ -266,12 +266,19 @@ namespace Lanvafen.Tests.ModelTools
             Assert.Contains(detail.Styles, s => s.Id == style.Id && !string.IsNullOrEmpty(s.Config));
         }
 
+        /// <summary>Signs in and answers a new folder for the user's own files (its name makes each file new to the server).</summary>
+        private string NewFolder()
+        {
+            program.SignedIn();
+            string folder = Path.Combine(program.WorkingFolder, "own-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
         [Fact]
         public void OwnObjModelIsUploadedFromTheUploadScreenAndListed()
         {
-            program.SignedIn();
-            string folder = Path.Combine(program.WorkingFolder, "upload-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
+            string folder = NewFolder();
             string obj = Path.Combine(folder, "chair.obj");
             File.WriteAllText(obj, "# " + folder + "\nmtllib chair.mtl\no seat\nv 0 0 0\nv 0.5 0 0\nv 0.5 0 0.4\nv 0 0 0.4\nv 0 0.45 0\nusemtl Fabric\nf 1 2 3 4\nf 1 2 5\n");
             File.WriteAllText(Path.Combine(folder, "chair.mtl"), "newmtl Fabric\nKd 0.2 0.4 0.6\n");
@@ -317,9 +324,7 @@ namespace Lanvafen.Tests.ModelTools
         [Fact]
         public void ObjImportedOnTheUploadScreenOpensTheEditorOnItsDetailAndMaxIsRefused()
         {
-            program.SignedIn();
-            string folder = Path.Combine(program.WorkingFolder, "import-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
+            string folder = NewFolder();
             string obj = Path.Combine(folder, "stool.obj");
             File.WriteAllText(obj, "# " + folder + "\no seat\nv 0 0 0\nv 0.4 0 0\nv 0.4 0 0.4\nv 0 0.45 0\nf 1 2 3\nf 1 2 4\n");
             string max = Path.Combine(folder, "stool.max");
