@@ -93,7 +93,8 @@ public class UIController
     }
 
     /// <summary>
-    /// Destroys the view object; the next ShowView builds it again and runs SetView again.
+    /// Destroys the view object; the next ShowView builds it again and runs SetView again. When
+    /// this is the current screen, the screen it was shown from becomes current again.
     /// </summary>
     public virtual void DestroyView(Action callback = null)
     {
@@ -102,6 +103,11 @@ public class UIController
             Object.Destroy(view.gameObject);
         }
         view = null;
+        UIManager manager = Singleton<UIManager>.Instance;
+        if (manager.currentUI == uiType)
+        {
+            manager.currentUI = preUI;
+        }
         if (callback != null)
         {
             callback();
