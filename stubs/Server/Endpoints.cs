@@ -162,7 +162,7 @@ namespace LanvafenServer
 
             server.Map("VerifyAccount", r =>
             {
-                if (!store.UseCode(r.Str("phone"), r.Str("authcode"))) throw new ApiError("验证码错误");
+                if (!store.UseCode(r.Str("phone"), r.Str("authcode"), true)) throw new ApiError("验证码错误");
                 r.Me.Verified = true;
                 return Done();
             });
@@ -178,6 +178,19 @@ namespace LanvafenServer
                 me.WorkspaceId = ws.Id;
                 return ws.ToDto();
             });
+        }
+
+        /// <summary>The daily sign-in task as the account sees it today (Status 1: signed today).</summary>
+        static JObject CheckIn(Account me)
+        {
+            bool running = me.LastCheckIn >= DateTime.Today.AddDays(-1) && !(me.LastCheckIn < DateTime.Today && me.CheckInDays >= 7);
+            return new JObject
+            {
+                ["Id"] = 1, ["Alias"] = "DailyCheckIn", ["Name"] = "每日签到", ["Summary"] = "每天签到领取积分",
+                ["Details"] = "连续签到7天为一轮，第n天得 n×5 积分；中断后从第1天重新开始。",
+                ["Score"] = "天数*5", ["Status"] = me.LastCheckIn == DateTime.Today ? 1 : 0,
+                ["CompletedAmount"] = running ? me.CheckInDays : 0,
+            };
         }
 
         /// <summary>
@@ -663,10 +676,27 @@ namespace LanvafenServer
                 return Done();
             });
 
-            // A new server has no point tasks; the ledger holds only the balance.
-            server.Map("GetScoreTasks", r => { var me = r.Me; return new JArray(); });
-            server.Map("GetScoreDetails", r => new JObject { ["Count"] = 0, ["Scores"] = r.Me.Scores, ["Items"] = new JArray() });
-            server.Map("ApplyScoreTask", r => { var me = r.Me; throw new ApiError("任务不存在"); });
+            // One point task, the daily sign-in of a 7-day round: day n of a streak scores n * 5 (the
+            // client evaluates the formula with 天数 = n); once a day, and a day missed starts again.
+            server.Map("GetScoreTasks", r => new JArray(CheckIn(r.Me)));
+            server.Map("GetScoreDetails", r =>
+            {
+                var me = r.Me;
+                int size = Math.Max(1, r.Int("pagesize", 10));
+                return new JObject { ["Count"] = me.ScoreLog.Count, ["Scores"] = me.Scores, ["Items"] = new JArray(me.ScoreLog.Skip((Math.Max(1, r.Int("page", 1)) - 1) * size).Take(size)) };
+            });
+            server.Map("ApplyScoreTask", r =>
+            {
+                var me = r.Me;
+                if (r.Int("id") != 1) throw new ApiError("任务不存在");
+                if (me.LastCheckIn == DateTime.Today) throw new ApiError("今天已经签到");
+                me.CheckInDays = me.LastCheckIn == DateTime.Today.AddDays(-1) && me.CheckInDays < 7 ? me.CheckInDays + 1 : 1;
+                me.LastCheckIn = DateTime.Today;
+                int amount = me.CheckInDays * 5;
+                me.Scores += amount;
+                me.ScoreLog.Insert(0, new JObject { ["Type"] = 1, ["Amount"] = amount, ["Content"] = "每日签到", ["Time"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") });
+                return Done();
+            });
 
             server.Map("GetEnterpriseCert", r => r.Me.EnterpriseCert);
             // The application is kept for review; nothing approves it here.

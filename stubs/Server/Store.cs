@@ -26,6 +26,11 @@ namespace LanvafenServer
         /// <summary>Designer home page fields (profile, working years, styles ...), as last saved.</summary>
         public JObject DesignerHome = new JObject();
         public JObject EnterpriseCert;
+        /// <summary>Daily sign-in: the day of the last one and how many days in a row it ends.</summary>
+        public DateTime LastCheckIn;
+        public int CheckInDays;
+        /// <summary>Score history, newest first.</summary>
+        public List<JObject> ScoreLog = new List<JObject>();
 
         /// <summary>What GetUserAccount answers: the account without its password.</summary>
         public object ToDto()
@@ -246,13 +251,16 @@ namespace LanvafenServer
             return code;
         }
 
-        /// <summary>A code is used up by the first request that presents it.</summary>
-        public bool UseCode(string account, string code)
+        /// <summary>
+        /// A code is used up by the first request that presents it, except a check (keep): the code
+        /// it verified stays good for the change that follows, until it expires.
+        /// </summary>
+        public bool UseCode(string account, string code, bool keep = false)
         {
             Tuple<string, DateTime> entry;
             if (string.IsNullOrEmpty(account) || string.IsNullOrEmpty(code) || !authCodes.TryGetValue(account.Trim(), out entry)) return false;
             if (entry.Item2 < DateTime.Now || entry.Item1 != code.Trim()) return false;
-            authCodes.Remove(account.Trim());
+            if (!keep) authCodes.Remove(account.Trim());
             return true;
         }
 
@@ -290,6 +298,13 @@ namespace LanvafenServer
                 if (f == null) return null;
                 type = f.Type;
                 return f.Data;
+            }
+            // The billing pages (purchase, recharge, and the signed hand-over to them): nothing is
+            // sold here, so each says the order is unpaid and the workspace stays the free one.
+            if (parts.Length == 2 && parts[0] == "pay")
+            {
+                type = "text/html; charset=utf-8";
+                return Encoding.UTF8.GetBytes("<html><body><h1>未支付</h1><p>" + System.Net.WebUtility.HtmlEncode(parts[1]) + ": 订单未支付，工作空间仍为免费版。</p></body></html>");
             }
             if (parts.Length == 2 && parts[0] == "pano")
             {
