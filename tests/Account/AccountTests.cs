@@ -111,5 +111,213 @@ namespace Tests.Account
                 LeaveHome();
             }
         }
+
+        /// <summary>A fresh account signed in with its info read, as the register screen leaves it.</summary>
+        private string SignedInNew()
+        {
+            string phone = SignedInNew();
+            HTTPStatus? read = null;
+            UserHelper.GetUserInfo(s => read = s);
+            Until(() => read != null);
+            return phone;
+        }
+
+        /// <summary>The signed-in account as the server stand-in holds it.</summary>
+        private LanvafenServer.Account ServerAccount(string login)
+        {
+            lock (program.Server.Store) return program.Server.Store.FindLogin(login);
+        }
+
+        /// <summary>What the QR code on a texture says, read back with ZXing.</summary>
+        private static string ReadQr(Texture2D texture)
+        {
+            Color32[] pixels = texture.GetPixels32();
+            int w = texture.width, h = texture.height;
+            var bytes = new byte[w * h * 4];
+            for (int y = 0; y < h; y++)
+            {
+                for (int x = 0; x < w; x++)
+                {
+                    // Texture rows run bottom-up.
+                    Color32 c = pixels[(h - 1 - y) * w + x];
+                    int i = (y * w + x) * 4;
+                    bytes[i] = c.r; bytes[i + 1] = c.g; bytes[i + 2] = c.b; bytes[i + 3] = c.a;
+                }
+            }
+            var source = new ZXing.RGBLuminanceSource(bytes, w, h, ZXing.RGBLuminanceSource.BitmapFormat.RGBA32);
+            return new ZXing.QrCode.QRCodeReader().decode(new ZXing.BinaryBitmap(new ZXing.Common.HybridBinarizer(source))).Text;
+        }
+
+        /// <summary>
+        /// Profile: from the account screen, the nickname, the avatar (a picture file chosen), the
+        /// phone and e-mail (each after verifying the account with a code, then a code to the new
+        /// address) and the password are changed and stored on the server.
+        /// </summary>
+        [Fact]
+        public void ProfileEditsAreStoredOnTheServer()
+        {
+            string phone = SignedInNew();
+            string picture = System.IO.Path.Combine(program.WorkingFolder, "avatar.png");
+            var tex = new Texture2D(4, 4);
+            System.IO.File.WriteAllBytes(picture, tex.EncodeToPNG());
+            try
+            {
+                // As the home screen's account button does.
+                UI.ShowUI(UIType.MyInfoView);
+                var info = Shown<MyInfoView>(UIType.MyInfoView);
+                Assert.Equal(phone, info.phoneNum.text);
+
+                info.nameInputField.SubmitText("小王");
+                Until(() => ServerAccount(phone).Name == "小王");
+
+                FileBrowser.NextPath = picture;
+                info.setAvatar.onClick.Invoke();
+                Until(() => ServerAccount(phone).Avatar.Length > 0);
+
+                // Phone: verify the account, then the new phone with its own code.
+                string newPhone = "136" + new System.Random().Next(10000000, 99999999);
+                info.setPhoneBtn.onClick.Invoke();
+                var verify = Shown<SetVerifyView>(UIType.SetVerifyView);
+                Assert.Equal(phone, verify.verifyInput.TextContent);
+                UIClickListener.Get(verify.newGetCode.gameObject).OnClick();
+                Until(() => program.LastCode(phone) != null);
+                verify.codeInput.TextContent = program.LastCode(phone);
+                verify.submitBtn.button.onClick.Invoke();
+                Until(() => UI.LoadedUI(UIType.SetPhoneView));
+                var setPhone = Shown<SetPhoneView>(UIType.SetPhoneView);
+                setPhone.phoneInput.TextContent = newPhone;
+                UIClickListener.Get(setPhone.newGetCode.gameObject).OnClick();
+                Until(() => program.LastCode(newPhone) != null);
+                setPhone.codeInput.TextContent = program.LastCode(newPhone);
+                setPhone.submitBtn.button.onClick.Invoke();
+                Until(() => ServerAccount(newPhone) != null && !UI.LoadedUI(UIType.SetPhoneView));
+                Assert.Equal(newPhone, info.phoneNum.text);
+
+                // E-mail: the account has none, so it is verified through the phone.
+                string email = "w" + new System.Random().Next(100000, 999999) + "@example.com";
+                info.bindEml.onClick.Invoke();
+                verify = Shown<SetVerifyView>(UIType.SetVerifyView);
+                Assert.Equal(newPhone, verify.verifyInput.TextContent);
+                UIClickListener.Get(verify.newGetCode.gameObject).OnClick();
+                Until(() => program.LastCode(newPhone) != setPhone.codeInput.TextContent);
+                verify.codeInput.TextContent = program.LastCode(newPhone);
+                verify.submitBtn.button.onClick.Invoke();
+                Until(() => UI.LoadedUI(UIType.SetEmailView));
+                var setEmail = Shown<SetEmailView>(UIType.SetEmailView);
+                setEmail.emailInput.TextContent = email;
+                UIClickListener.Get(setEmail.newGetCode.gameObject).OnClick();
+                Until(() => program.LastCode(email) != null);
+                setEmail.codeInput.TextContent = program.LastCode(email);
+                setEmail.submitBtn.button.onClick.Invoke();
+                Until(() => ServerAccount(email) != null);
+
+                // Password: verify, then the new one typed twice.
+                string used = program.LastCode(newPhone);
+                info.setPwd.onClick.Invoke();
+                verify = Shown<SetVerifyView>(UIType.SetVerifyView);
+                UIClickListener.Get(verify.newGetCode.gameObject).OnClick();
+                Until(() => program.LastCode(newPhone) != used);
+                verify.codeInput.TextContent = program.LastCode(newPhone);
+                verify.submitBtn.button.onClick.Invoke();
+                Until(() => UI.LoadedUI(UIType.SetPasswordView));
+                var setPassword = Shown<SetPasswordView>(UIType.SetPasswordView);
+                setPassword.codeInput.TextContent = "newpass99";
+                setPassword.passwordInput.TextContent = "newpass99";
+                setPassword.submitBtn.button.onClick.Invoke();
+                Until(() => !UI.LoadedUI(UIType.SetPasswordView));
+
+                UserHelper.Logout();
+                HTTPStatus? login = null;
+                UserHelper.Login(email, "newpass99", string.Empty, s => login = s);
+                Until(() => login != null);
+                Assert.Equal(HTTPStatus.OK, login);
+                Assert.Equal("小王", UserHelper.User?.Name ?? ServerAccount(email).Name);
+            }
+            finally
+            {
+                UI.DestroyUI(UIType.MyInfoView);
+                UserHelper.Logout();
+            }
+        }
+
+        /// <summary>
+        /// Daily sign-in: the points screen signs in once, adding the day's score to the balance
+        /// and a line to the history; opened again the same day, it can't sign in a second time.
+        /// </summary>
+        [Fact]
+        public void SignInAddsScoreOnceADay()
+        {
+            string phone = SignedInNew();
+            try
+            {
+                // As a successful login shows it.
+                UI.ShowUI(UIType.SignInView);
+                var view = Shown<SignInView>(UIType.SignInView);
+                Until(() => view.totalNumTxt.text == "0");
+                Assert.True(view.signInBtn.interactable);
+                Assert.Equal("+5", view.todayNumTxt.text);
+                view.signInBtn.onClick.Invoke();
+                Until(() => !view.signInBtn.interactable);
+                Assert.Equal(5, ServerAccount(phone).Scores);
+                Assert.Equal("5", view.coinNum.text);
+                Assert.Equal("1", view.totalNumTxt.text);
+                view.closeBtn.onClick.Invoke();
+
+                UI.ShowUI(UIType.SignInView);
+                view = Shown<SignInView>(UIType.SignInView);
+                Until(() => view.totalNumTxt.text == "1");
+                Assert.False(view.signInBtn.interactable);
+                var errors = Errors(() =>
+                {
+                    view.signInBtn.onClick.Invoke();
+                    Until(() => program.ServerLog.ToString().Contains("ApplyScoreTask -> 1"));
+                });
+                Assert.Equal(5, ServerAccount(phone).Scores);
+
+                Lanvafen.HouseBox.Models.ScoreDetails details = null;
+                Lanvafen.HouseBox.APIHelper.GetScoreDetails(1, 10, (d, s) => details = d);
+                Until(() => details != null);
+                Assert.Equal(new[] { 5 }, details.Items.Select(i => i.Amount));
+            }
+            finally
+            {
+                UI.DestroyUI(UIType.SignInView);
+                UserHelper.Logout();
+            }
+        }
+
+        /// <summary>
+        /// Recharge: the bag's recharge button shows a QR code of the recharge link; that link
+        /// answers that nothing is paid, and confirming payment leaves the free workspace.
+        /// </summary>
+        [Fact]
+        public void RechargeQrCodeLinkAnswersUnpaid()
+        {
+            SignedInNew();
+            try
+            {
+                // As the personal menu's bag entry does.
+                UI.ShowUI(UIType.MyBagView);
+                Shown<MyBagView>(UIType.MyBagView).rechargeBtn.onClick.Invoke();
+                var qr = Shown<QrCodeView>(UIType.QrCodeView);
+                string link = ReadQr((Texture2D)qr.qrCode.texture);
+                Assert.StartsWith(program.Server.BaseUrl + "pay/auth?", link);
+                Assert.Contains("target=" + program.Server.BaseUrl + "pay/recharge", link);
+                using (var http = new System.Net.Http.HttpClient())
+                {
+                    Assert.Contains("未支付", http.GetStringAsync(link).Result);
+                }
+                int switches = program.Calls("SwitchWorkspace");
+                qr.paymentBtn.onClick.Invoke();
+                Until(() => program.Calls("SwitchWorkspace") == switches + 1);
+                PlayerLoopHost.RunFrames(5);
+                Assert.Equal("免费版", UserHelper.Workspace.Package);
+            }
+            finally
+            {
+                UI.DestroyUI(UIType.QrCodeView);
+                UserHelper.Logout();
+            }
+        }
     }
 }
