@@ -91,9 +91,10 @@ namespace Tests.Account
                 string code = program.LastCode(phone);
                 var errors = Errors(() =>
                 {
+                    int registers = program.Calls("Register");
                     view.checkCodeInput.TextContent = code == "000000" ? "111111" : "000000";
                     view.register.button.onClick.Invoke();
-                    Assert.True(ProgramFixture.Frames(() => program.ServerLog.ToString().Contains("Api/Register")));
+                    Until(() => program.Calls("Register") == registers + 1);
                     PlayerLoopHost.RunFrames(5);
                 });
                 Assert.Equal(new[] { "验证码错误" }, errors);
@@ -115,11 +116,27 @@ namespace Tests.Account
         /// <summary>A fresh account signed in with its info read, as the register screen leaves it.</summary>
         private string SignedInNew()
         {
-            string phone = SignedInNew();
+            string phone = program.SignInNew();
             HTTPStatus? read = null;
             UserHelper.GetUserInfo(s => read = s);
             Until(() => read != null);
             return phone;
+        }
+
+        /// <summary>
+        /// Picks the picture file as the file dialog's answer to pressing pick, then finishes the
+        /// crop tool it opens (CropToolView's own screen) as its confirm button does.
+        /// </summary>
+        private static void PickPicture(string file, Button pick)
+        {
+            var crop = (CropToolController)UI.GetController(UIType.CropToolView);
+            crop.OnCompleted = null;
+            FileBrowser.NextPath = file;
+            pick.onClick.Invoke();
+            Until(() => crop.OnCompleted != null);
+            Action<Texture2D> completed = crop.OnCompleted;
+            UI.DestroyUI(UIType.CropToolView);
+            completed(new Texture2D(512, 512));
         }
 
         /// <summary>The signed-in account as the server stand-in holds it.</summary>
@@ -170,8 +187,7 @@ namespace Tests.Account
                 info.nameInputField.SubmitText("小王");
                 Until(() => ServerAccount(phone).Name == "小王");
 
-                FileBrowser.NextPath = picture;
-                info.setAvatar.onClick.Invoke();
+                PickPicture(picture, info.setAvatar);
                 Until(() => ServerAccount(phone).Avatar.Length > 0);
 
                 // Phone: verify the account, then the new phone with its own code.
@@ -316,6 +332,44 @@ namespace Tests.Account
             finally
             {
                 UI.DestroyUI(UIType.QrCodeView);
+                UserHelper.Logout();
+            }
+        }
+
+        /// <summary>
+        /// Brands: the brand manager lists the server's brands; a brand created on its create page,
+        /// with a logo picked from a file, is listed after, and found by searching for it.
+        /// </summary>
+        [Fact]
+        public void BrandsAreListedAndOneCreated()
+        {
+            SignedInNew();
+            string logo = System.IO.Path.Combine(program.WorkingFolder, "logo.png");
+            System.IO.File.WriteAllBytes(logo, new Texture2D(4, 4).EncodeToPNG());
+            string name = "北欧之家" + new System.Random().Next(1000, 9999);
+            try
+            {
+                // As the goods page's brand manager entry does.
+                UI.ShowUI(UIType.BrandManagerView, delegate { }, new object[0]);
+                var view = Shown<BrandManagerView>(UIType.BrandManagerView);
+                Func<string[]> rows = () => view.grid.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.gameObject != view.brandItem)
+                    .Select(t => t.Find("Name").GetComponent<Text>().text).ToArray();
+                view.create.button.onClick.Invoke();
+                var create = Shown<CreateBrandView>(UIType.CreateBrandView);
+                create.nameInput.TextContent = name;
+                create.descriptionInput.TextContent = "北欧风格家具";
+                PickPicture(logo, create.logoBtn.button);
+                create.submit.button.onClick.Invoke();
+                Until(() => !UI.LoadedUI(UIType.CreateBrandView) && rows().Contains(name));
+
+                view.search.inputField.SubmitText(name.Substring(4));
+                Until(() => rows().SequenceEqual(new[] { name }));
+                lock (program.Server.Store) Assert.NotEmpty((string)program.Server.Store.Brands.Single(b => (string)b["Name"] == name)["Logo"]);
+            }
+            finally
+            {
+                UI.DestroyUI(UIType.CreateBrandView);
+                UI.DestroyUI(UIType.BrandManagerView);
                 UserHelper.Logout();
             }
         }
