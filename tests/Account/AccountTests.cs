@@ -139,6 +139,16 @@ namespace Tests.Account
             completed(new Texture2D(512, 512));
         }
 
+        /// <summary>Presses a send-code button and answers the new code the server sent to account.</summary>
+        private string NewCode(string account, GameObject sendButton)
+        {
+            Func<int> sent = () => program.ServerLog.ToString().Split('\n').Count(l => l.Trim().StartsWith("authcode " + account + " "));
+            int before = sent();
+            UIClickListener.Get(sendButton).OnClick();
+            Until(() => sent() == before + 1);
+            return program.LastCode(account);
+        }
+
         /// <summary>The signed-in account as the server stand-in holds it.</summary>
         private LanvafenServer.Account ServerAccount(string login)
         {
@@ -195,16 +205,12 @@ namespace Tests.Account
                 info.setPhoneBtn.onClick.Invoke();
                 var verify = Shown<SetVerifyView>(UIType.SetVerifyView);
                 Assert.Equal(phone, verify.verifyInput.TextContent);
-                UIClickListener.Get(verify.newGetCode.gameObject).OnClick();
-                Until(() => program.LastCode(phone) != null);
-                verify.codeInput.TextContent = program.LastCode(phone);
+                verify.codeInput.TextContent = NewCode(phone, verify.newGetCode.gameObject);
                 verify.submitBtn.button.onClick.Invoke();
                 Until(() => UI.LoadedUI(UIType.SetPhoneView));
                 var setPhone = Shown<SetPhoneView>(UIType.SetPhoneView);
                 setPhone.phoneInput.TextContent = newPhone;
-                UIClickListener.Get(setPhone.newGetCode.gameObject).OnClick();
-                Until(() => program.LastCode(newPhone) != null);
-                setPhone.codeInput.TextContent = program.LastCode(newPhone);
+                setPhone.codeInput.TextContent = NewCode(newPhone, setPhone.newGetCode.gameObject);
                 setPhone.submitBtn.button.onClick.Invoke();
                 Until(() => ServerAccount(newPhone) != null && !UI.LoadedUI(UIType.SetPhoneView));
                 Assert.Equal(newPhone, info.phoneNum.text);
@@ -214,26 +220,19 @@ namespace Tests.Account
                 info.bindEml.onClick.Invoke();
                 verify = Shown<SetVerifyView>(UIType.SetVerifyView);
                 Assert.Equal(newPhone, verify.verifyInput.TextContent);
-                UIClickListener.Get(verify.newGetCode.gameObject).OnClick();
-                Until(() => program.LastCode(newPhone) != setPhone.codeInput.TextContent);
-                verify.codeInput.TextContent = program.LastCode(newPhone);
+                verify.codeInput.TextContent = NewCode(newPhone, verify.newGetCode.gameObject);
                 verify.submitBtn.button.onClick.Invoke();
                 Until(() => UI.LoadedUI(UIType.SetEmailView));
                 var setEmail = Shown<SetEmailView>(UIType.SetEmailView);
                 setEmail.emailInput.TextContent = email;
-                UIClickListener.Get(setEmail.newGetCode.gameObject).OnClick();
-                Until(() => program.LastCode(email) != null);
-                setEmail.codeInput.TextContent = program.LastCode(email);
+                setEmail.codeInput.TextContent = NewCode(email, setEmail.newGetCode.gameObject);
                 setEmail.submitBtn.button.onClick.Invoke();
                 Until(() => ServerAccount(email) != null);
 
                 // Password: verify, then the new one typed twice.
-                string used = program.LastCode(newPhone);
                 info.setPwd.onClick.Invoke();
                 verify = Shown<SetVerifyView>(UIType.SetVerifyView);
-                UIClickListener.Get(verify.newGetCode.gameObject).OnClick();
-                Until(() => program.LastCode(newPhone) != used);
-                verify.codeInput.TextContent = program.LastCode(newPhone);
+                verify.codeInput.TextContent = NewCode(newPhone, verify.newGetCode.gameObject);
                 verify.submitBtn.button.onClick.Invoke();
                 Until(() => UI.LoadedUI(UIType.SetPasswordView));
                 var setPassword = Shown<SetPasswordView>(UIType.SetPasswordView);
