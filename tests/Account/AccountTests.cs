@@ -372,5 +372,63 @@ namespace Tests.Account
                 UserHelper.Logout();
             }
         }
+
+        /// <summary>
+        /// Switch workspace: on the account screen, switching to the account's company workspace
+        /// (given to it on the server here) and confirming switches it on the server, saves the
+        /// account in the new workspace, starts the helper from the data folder's Managed (as the
+        /// Player lays it out) to start this program again once it has quit, and quits.
+        /// </summary>
+        [Fact(Skip = "needs the scene's MessageBoxView (helper 19a's Scene); unskip once merged")]
+        public void SwitchWorkspaceQuitsAndTheHelperRestartsTheProgram()
+        {
+            string phone = SignedInNew();
+            var company = new LanvafenServer.Workspace { Id = Guid.NewGuid().ToString("N"), Name = "设计公司", Type = 1, CompanyId = Guid.NewGuid().ToString("N"), Created = DateTime.Now };
+            lock (program.Server.Store) ServerAccount(phone).Workspaces.Add(company);
+            HTTPStatus? read = null;
+            UserHelper.GetUserInfo(s => read = s);
+            Until(() => read != null);
+            LanvafenPlayer.Program.LayOutData();
+            int self = System.Diagnostics.Process.GetCurrentProcess().Id;
+            System.Diagnostics.Process helper = null;
+            try
+            {
+                UI.ShowUI(UIType.MyInfoView);
+                var info = Shown<MyInfoView>(UIType.MyInfoView);
+                Transform row = info.grid.Cast<Transform>().Single(t => t.gameObject.activeSelf && t.Find("Name").GetComponent<Text>().text == "设计公司");
+                row.Find("AdminSpace").GetComponent<Button>().onClick.Invoke();
+                MessageBoxView.Instance.trueAct.button.onClick.Invoke();
+                Until(() => PlayerLoopHost.QuitRequested);
+
+                lock (program.Server.Store) Assert.Equal(company.Id, ServerAccount(phone).WorkspaceId);
+                Assert.Equal(company.Id, StorageHelper.Read<Lanvafen.HouseBox.Models.Account>("account").WorkspaceId);
+                // The helper, waiting for this process to end before starting it again.
+                Until(() => (helper = HelperWaitingFor(self)) != null);
+                string[] args = System.IO.File.ReadAllText("/proc/" + helper.Id + "/cmdline").TrimEnd('\0').Split('\0');
+                Assert.Equal(System.IO.Path.GetFullPath(Application.dataPath + "/Managed/HouseBoxHelper.exe"), System.IO.Path.GetFullPath(helper.MainModule.FileName));
+                Assert.Equal(new[] { "-switchworkspace", self.ToString(), System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName }, args.Skip(1));
+                Assert.False(helper.HasExited);
+            }
+            finally
+            {
+                if (helper != null && !helper.HasExited) helper.Kill();
+                UI.DestroyUI(UIType.MyInfoView);
+                UserHelper.Logout();
+            }
+        }
+
+        private static System.Diagnostics.Process HelperWaitingFor(int pid)
+        {
+            foreach (string dir in System.IO.Directory.GetDirectories("/proc"))
+            {
+                if (!int.TryParse(System.IO.Path.GetFileName(dir), out int id)) continue;
+                string cmdline;
+                try { cmdline = System.IO.File.ReadAllText(dir + "/cmdline"); }
+                catch (System.IO.IOException) { continue; }
+                catch (UnauthorizedAccessException) { continue; }
+                if (cmdline.Contains("-switchworkspace\0" + pid + "\0")) return System.Diagnostics.Process.GetProcessById(id);
+            }
+            return null;
+        }
     }
 }

@@ -231,9 +231,13 @@ namespace UnityEngine
         }
 
         /// <summary>Application.Quit: asks wantsToQuit, then sends OnApplicationQuit.</summary>
+        /// <summary>Set once Application.Quit went through; the host ends its loop on it.</summary>
+        public static bool QuitRequested { get; private set; }
+
         internal static void Quit()
         {
             if (!Application.RaiseWantsToQuit()) return;
+            QuitRequested = true;
             foreach (MonoBehaviour mb in Behaviours.Snapshot())
                 if (!mb.m_Destroyed) Send(mb, "OnApplicationQuit");
         }
