@@ -256,6 +256,35 @@ namespace Tests.Account
         }
 
         /// <summary>
+        /// Logout: when the server answers a signed-in request as unauthorised (a token it no
+        /// longer knows), the program closes the design tab, signs out and shows the login screen
+        /// in place of the home screens.
+        /// </summary>
+        [Fact]
+        public void UnauthorisedReplyLogsOutToTheLoginScreen()
+        {
+            SignedInNew();
+            try
+            {
+                // As a successful login shows them.
+                UI.ShowUI(UIType.NewRichHomeView);
+                UI.ShowUI(UIType.NewPurePersonalView);
+                Lanvafen.MelvoVio.APIHelper.AccessToken += "x";
+                HTTPStatus? status = null;
+                Lanvafen.MelvoVio.APIHelper.GetTags(0, (tags, s) => status = s);
+                Until(() => UI.currentUI == UIType.HomeLoginView);
+                Assert.Equal(HTTPStatus.Error, status);
+                Assert.Equal(AccessLevel.None, UserHelper.AuthLevel);
+                Assert.Null(UI.GetController(UIType.NewPurePersonalView).View);
+                Assert.Null(UI.GetController(UIType.NewRichHomeView).View);
+            }
+            finally
+            {
+                LeaveHome();
+            }
+        }
+
+        /// <summary>
         /// Daily sign-in: the points screen signs in once, adding the day's score to the balance
         /// and a line to the history; opened again the same day, it can't sign in a second time.
         /// </summary>
