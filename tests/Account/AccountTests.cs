@@ -256,6 +256,47 @@ namespace Tests.Account
         }
 
         /// <summary>
+        /// Login on the page login screen (as the old personal page opens it): by password, then,
+        /// after logging out, by a code sent to the phone; each lands on the home screens.
+        /// </summary>
+        [Fact]
+        public void LoginByPasswordAndByCode()
+        {
+            string phone = program.SignInNew();
+            UserHelper.Logout();
+            try
+            {
+                UI.ShowUI(UIType.NormalLoginView, null, UIDepth.LastDepth);
+                var view = Shown<NormalLoginView>(UIType.NormalLoginView);
+                view.accountInput.TextContent = phone;
+                view.passwordInput.TextContent = "secret12";
+                view.login.button.onClick.Invoke();
+                Until(() => UI.LoadedUI(UIType.NewRichHomeView) && UserHelper.User?.Phone == phone);
+                Assert.Null(UI.GetController(UIType.NormalLoginView).View);
+                LeaveHome();
+
+                UI.ShowUI(UIType.NormalLoginView, null, UIDepth.LastDepth);
+                view = Shown<NormalLoginView>(UIType.NormalLoginView);
+                UIClickListener.Get(view.checkLogin.gameObject).OnClick();
+                Until(() => !view.accountInput.transform.parent.gameObject.activeSelf);
+                view.phoneInput.TextContent = phone;
+                Func<int> sent = () => program.ServerLog.ToString().Split('\n').Count(l => l.Trim().StartsWith("authcode " + phone + " "));
+                int before = sent();
+                view.sendCode.button.onClick.Invoke();
+                Until(() => sent() == before + 1);
+                view.codeInput.TextContent = program.LastCode(phone);
+                view.login.button.onClick.Invoke();
+                Until(() => UI.LoadedUI(UIType.NewRichHomeView) && UserHelper.AuthLevel != AccessLevel.None);
+                Assert.Equal(phone, UserHelper.User.Phone);
+            }
+            finally
+            {
+                UI.DestroyUI(UIType.NormalLoginView);
+                LeaveHome();
+            }
+        }
+
+        /// <summary>
         /// Logout: when the server answers a signed-in request as unauthorised (a token it no
         /// longer knows), the program closes the design tab, signs out and shows the login screen
         /// in place of the home screens.
