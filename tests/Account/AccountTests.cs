@@ -440,6 +440,11 @@ namespace Tests.Account
                 UI.DestroyUI(UIType.CreateBrandView);
                 UI.DestroyUI(UIType.BrandManagerView);
                 UserHelper.Logout();
+                // A new brand changes the server's category config: sync it, as the next start
+                // would, so the program holds the server's flags again.
+                int categories = program.Calls("GetCategoryConfig");
+                WebConfigHelper.Sync();
+                Until(() => program.Calls("GetCategoryConfig") == categories + 1 && WebConfigHelper.Category.Brands.Any(b => b.Name == name));
             }
         }
 
