@@ -149,6 +149,21 @@ namespace Tests.Account
             return program.LastCode(account);
         }
 
+        /// <summary>
+        /// Presses an account screen's change button, verifies the account (shown as account) with a
+        /// code sent to it, and answers the change screen that the verification opens.
+        /// </summary>
+        private T Verified<T>(Button change, string account, UIType next) where T : ViewPresenter
+        {
+            change.onClick.Invoke();
+            var verify = Shown<SetVerifyView>(UIType.SetVerifyView);
+            Assert.Equal(account, verify.verifyInput.TextContent);
+            verify.codeInput.TextContent = NewCode(account, verify.newGetCode.gameObject);
+            verify.submitBtn.button.onClick.Invoke();
+            Until(() => UI.LoadedUI(next));
+            return Shown<T>(next);
+        }
+
         /// <summary>The signed-in account as the server stand-in holds it.</summary>
         private LanvafenServer.Account ServerAccount(string login)
         {
@@ -202,13 +217,7 @@ namespace Tests.Account
 
                 // Phone: verify the account, then the new phone with its own code.
                 string newPhone = "136" + new System.Random().Next(10000000, 99999999);
-                info.setPhoneBtn.onClick.Invoke();
-                var verify = Shown<SetVerifyView>(UIType.SetVerifyView);
-                Assert.Equal(phone, verify.verifyInput.TextContent);
-                verify.codeInput.TextContent = NewCode(phone, verify.newGetCode.gameObject);
-                verify.submitBtn.button.onClick.Invoke();
-                Until(() => UI.LoadedUI(UIType.SetPhoneView));
-                var setPhone = Shown<SetPhoneView>(UIType.SetPhoneView);
+                var setPhone = Verified<SetPhoneView>(info.setPhoneBtn, phone, UIType.SetPhoneView);
                 setPhone.phoneInput.TextContent = newPhone;
                 setPhone.codeInput.TextContent = NewCode(newPhone, setPhone.newGetCode.gameObject);
                 setPhone.submitBtn.button.onClick.Invoke();
@@ -217,25 +226,14 @@ namespace Tests.Account
 
                 // E-mail: the account has none, so it is verified through the phone.
                 string email = "w" + new System.Random().Next(100000, 999999) + "@example.com";
-                info.bindEml.onClick.Invoke();
-                verify = Shown<SetVerifyView>(UIType.SetVerifyView);
-                Assert.Equal(newPhone, verify.verifyInput.TextContent);
-                verify.codeInput.TextContent = NewCode(newPhone, verify.newGetCode.gameObject);
-                verify.submitBtn.button.onClick.Invoke();
-                Until(() => UI.LoadedUI(UIType.SetEmailView));
-                var setEmail = Shown<SetEmailView>(UIType.SetEmailView);
+                var setEmail = Verified<SetEmailView>(info.bindEml, newPhone, UIType.SetEmailView);
                 setEmail.emailInput.TextContent = email;
                 setEmail.codeInput.TextContent = NewCode(email, setEmail.newGetCode.gameObject);
                 setEmail.submitBtn.button.onClick.Invoke();
                 Until(() => ServerAccount(email) != null);
 
                 // Password: verify, then the new one typed twice.
-                info.setPwd.onClick.Invoke();
-                verify = Shown<SetVerifyView>(UIType.SetVerifyView);
-                verify.codeInput.TextContent = NewCode(newPhone, verify.newGetCode.gameObject);
-                verify.submitBtn.button.onClick.Invoke();
-                Until(() => UI.LoadedUI(UIType.SetPasswordView));
-                var setPassword = Shown<SetPasswordView>(UIType.SetPasswordView);
+                var setPassword = Verified<SetPasswordView>(info.setPwd, newPhone, UIType.SetPasswordView);
                 setPassword.codeInput.TextContent = "newpass99";
                 setPassword.passwordInput.TextContent = "newpass99";
                 setPassword.submitBtn.button.onClick.Invoke();
