@@ -303,6 +303,11 @@ namespace Tests.Account
         public void UnauthorisedReplyLogsOutToTheLoginScreen()
         {
             SignedInNew();
+            // Closing the design tab switches the design layers off; they are put back after, as
+            // the other tests found them.
+            GameObject back = UI.uiBack.gameObject, middle = UI.uiMiddle.gameObject, plan2D = GlobalValue._2DParent.gameObject;
+            var shown = (back.activeSelf, middle.activeSelf, plan2D.activeSelf);
+            Tabpage tab = TabpageManager.currentTabpage;
             try
             {
                 // As a successful login shows them.
@@ -320,6 +325,10 @@ namespace Tests.Account
             finally
             {
                 LeaveHome();
+                back.SetActive(shown.Item1);
+                middle.SetActive(shown.Item2);
+                plan2D.SetActive(shown.Item3);
+                TabpageManager.currentTabpage = tab;
             }
         }
 
