@@ -479,6 +479,7 @@ namespace Tests.Account
                 var info = Shown<MyInfoView>(UIType.MyInfoView);
                 Transform row = info.grid.Cast<Transform>().Single(t => t.gameObject.activeSelf && t.Find("Name").GetComponent<Text>().text == "设计公司");
                 row.Find("AdminSpace").GetComponent<Button>().onClick.Invoke();
+                Until(() => MessageBoxView.Instance.GetComponent<CanvasGroup>().alpha == 1f);
                 MessageBoxView.Instance.trueAct.button.onClick.Invoke();
                 Until(() => PlayerLoopHost.QuitRequested);
 

@@ -334,6 +334,11 @@ namespace Lanvafen.Tests.ModelTools
             // The upload screen: a category, then its kind (not a texture), then "upload".
             UIManager ui = Singleton<UIManager>.Instance;
             UploadModelManager.Instance.CleanObj();
+            // The screen lives in the model library tab, which shows the middle layer (a plan's
+            // design tab hides it).
+            GameObject middle = ui.uiMiddle.gameObject;
+            bool middleShown = middle.activeSelf;
+            middle.SetActive(true);
             ui.ShowUI(UIType.UploadModelView);
             var view = ui.GetController(UIType.UploadModelView).View;
             try
@@ -372,6 +377,7 @@ namespace Lanvafen.Tests.ModelTools
                 {
                     ui.DestroyUI(screen);
                 }
+                middle.SetActive(middleShown);
             }
         }
     }

@@ -230,9 +230,10 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Application.Quit: asks wantsToQuit, then sends OnApplicationQuit.</summary>
         /// <summary>Set once Application.Quit went through; the host ends its loop on it.</summary>
         public static bool QuitRequested { get; private set; }
+
+        /// <summary>Application.Quit: asks wantsToQuit, then sends OnApplicationQuit.</summary>
 
         internal static void Quit()
         {
