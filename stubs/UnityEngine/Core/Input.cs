@@ -41,10 +41,24 @@ namespace UnityEngine
 
         public static Vector3 mousePosition => s_mousePosition;
 
-        // No wheel, typed text or touch screen: the host only holds keys and moves the mouse.
+        // No wheel or touch screen: the host only holds keys and moves the mouse.
         public static Vector2 mouseScrollDelta => Vector2.zero;
 
-        public static string inputString => string.Empty;
+        /// <summary>The text typed this frame: the characters of the keys that went down (Backspace '\b', Return '\n').</summary>
+        public static string inputString => new string(s_thisFrame.Where(k => !s_lastFrame.Contains(k)).Select(TypedChar).Where(c => c != '\0').ToArray());
+
+        private static char TypedChar(KeyCode key)
+        {
+            if (key == KeyCode.Return || key == KeyCode.KeypadEnter) return '\n';
+            if (key >= KeyCode.Keypad0 && key <= KeyCode.Keypad9) return (char)('0' + (key - KeyCode.Keypad0));
+            if (key == KeyCode.KeypadPeriod) return '.';
+            if (key == KeyCode.Backspace || key >= KeyCode.Space && key <= KeyCode.Tilde)
+            {
+                char c = (char)key;
+                return char.IsLetter(c) && (s_thisFrame.Contains(KeyCode.LeftShift) || s_thisFrame.Contains(KeyCode.RightShift)) ? char.ToUpperInvariant(c) : c;
+            }
+            return '\0';
+        }
 
         public static bool anyKey => s_thisFrame.Count > 0;
         public static bool anyKeyDown => s_thisFrame.Any(k => !s_lastFrame.Contains(k));
