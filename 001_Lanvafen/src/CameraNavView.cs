@@ -32,11 +32,13 @@ public class CameraNavView : ViewPresenter , IPointerDownHandler,IDragHandler,IP
         SwitchCameraView(currentView);
     }
 
+    // Also called while the view is hidden (the camera switches after GoDraw hides it), hence
+    // the labels are looked up including inactive ones.
     public void SwitchCameraView(CameraView cameraView) {
         if (selectedCameraBtn) {
             if (Singleton<LanguageManager>.Instance.Lauguage == LauguageType.Chinese || Singleton<LanguageManager>.Instance.Lauguage == LauguageType.ChineseTraditional)
             {
-                selectedCameraBtn.GetComponentInChildren<Text>().color = new Color(1f, 1f, 1f, 1f);
+                selectedCameraBtn.GetComponentInChildren<Text>(true).color = new Color(1f, 1f, 1f, 1f);
             }
             else {
                 selectedCameraBtn.GetComponent<Image>().color = new Color32(153, 153, 153, 255);
@@ -48,7 +50,7 @@ public class CameraNavView : ViewPresenter , IPointerDownHandler,IDragHandler,IP
             selectedCameraBtn = target.gameObject;
             if (Singleton<LanguageManager>.Instance.Lauguage == LauguageType.Chinese || Singleton<LanguageManager>.Instance.Lauguage == LauguageType.ChineseTraditional)
             {
-                selectedCameraBtn.GetComponentInChildren<Text>().color = new Color32(255, 140, 20, 255);
+                selectedCameraBtn.GetComponentInChildren<Text>(true).color = new Color32(255, 140, 20, 255);
             }
             else {
                 selectedCameraBtn.GetComponent<Image>().color = new Color32(255, 140, 20, 255);

@@ -443,8 +443,10 @@ public class MainController : UIController
 
     public void UpdatePlanName(int index)
     {
-        // The index must be valid for both the tab buttons and MainModel.planInfos.
-        mainView.planGroup.childrens[index].text.text = Singleton<MainModel>.Instance.planInfos[index].Name;
+        // The index must be valid for MainModel.planInfos. Tabs are reused in sibling order (see
+        // AddPlan and DeletePlan), so plan index's tab is the child at that index, not
+        // planGroup.childrens[index].
+        mainView.housePlans.GetChild(index).GetComponent<ToggleButton>().text.text = Singleton<MainModel>.Instance.planInfos[index].Name;
     }
 
     public void AddPlan(HousePlanInfo plan)

@@ -465,15 +465,17 @@ public static class MenuBarBehaviour
     {
         if (currentView == CameraView.LayoutView)
         {
-            foreach (var w in WallManager.Instance.wallSurfaces[HousePlanHelper.PlanInfo.Id])
+            // The switch may end after the plan was closed and its tables went with it; then
+            // there is nothing to clear.
+            foreach (var w in HousePlanHelper.PlanTable(WallManager.Instance.wallSurfaces))
             {
                 w.Value.WallFaceClear();
             }
-            foreach (var w in WallManager.Instance.walls[HousePlanHelper.PlanInfo.Id])
+            foreach (var w in HousePlanHelper.PlanTable(WallManager.Instance.walls))
             {
                 w.Value.WallFaceClear();
             }
-            foreach (var r in RoomManager.Instance.rooms[HousePlanHelper.PlanInfo.Id])
+            foreach (var r in HousePlanHelper.PlanTable(RoomManager.Instance.rooms))
             {
                 r.Value.Set2DCamera();
             }

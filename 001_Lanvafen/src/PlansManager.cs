@@ -213,9 +213,8 @@ class PlansManager : ISingleton<PlansManager>
     }
     public void GoToHome()
     {
-        // curplan is dereferenced before IsCurPlan is checked, so this throws when no plan is
-        // selected.
-        if (IsCurPlan(curplan.planid)) {
+        // No plan is selected when the plan was closed before its house was built.
+        if (curplan != null && IsCurPlan(curplan.planid)) {
             curplan.GoToHome();
         }
     }

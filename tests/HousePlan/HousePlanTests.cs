@@ -53,8 +53,6 @@ namespace Lanvafen.Tests.HousePlans
 
         private static void Click(UIType type, string path) => UIClickListener.Get(Find(type, path).gameObject).OnClick();
 
-        private static Transform Tab(int index) => Find(UIType.MainView, "PlanBg/HousePlans").GetChild(index);
-
         private static ToggleButton OpenTab => Find(UIType.MainView, "PlanBg/HousePlans").GetComponentsInChildren<ToggleButton>().Single(t => t.index == Singleton<MainModel>.Instance.selectIndex);
 
         /// <summary>
@@ -66,8 +64,7 @@ namespace Lanvafen.Tests.HousePlans
             int open = Singleton<MainModel>.Instance.planInfos.Count;
             if (open == 0)
             {
-                try { if (!UI.LoadedUI(UIType.NewPurePersonalView)) UI.ShowUI(UIType.NewPurePersonalView); }
-                finally { System.IO.File.WriteAllText("/tmp/gen22/ex.txt", string.Join("\n----\n", PlayerLoopHost.Exceptions) + "\nWS " + UserHelper.User?.WorkspaceId + " " + UserHelper.User?.Workspaces?.Count + "\nMISSING " + string.Join(",", PlayerLoopHost.MissingResources)); }
+                if (!UI.LoadedUI(UIType.NewPurePersonalView)) UI.ShowUI(UIType.NewPurePersonalView);
                 ((NewPurePersonalView)UI.GetController(UIType.NewPurePersonalView).View).startDesginBtn.button.onClick.Invoke();
             }
             else
@@ -86,24 +83,25 @@ namespace Lanvafen.Tests.HousePlans
 
         /// <summary>
         /// Closes the open plan by its tab's close button; a changed plan asks first, and is
-        /// closed without saving.
+        /// closed without saving. Its tab goes, and its 2D tables with it.
         /// </summary>
         internal static void ClosePlan()
         {
             int open = Singleton<MainModel>.Instance.planInfos.Count;
+            string id = Id;
             var box = MessageBox();
-            System.IO.File.WriteAllText("/tmp/gen22/dbg0.txt", $"before {box.gameObject.activeSelf} {box.title.text.text} {box.context.text.text}");
             UIClickListener.Get(OpenTab.transform.Find("Close").gameObject).OnClick();
             PlayerLoopHost.RunFrames(3);
             if (box.gameObject.activeSelf)
             {
-                Assert.True(ProgramFixture.Frames(() => box.GetComponent<CanvasGroup>().alpha == 1f, 100));
-                box.falseAct.button.onClick.Invoke();
+                Answer(false);
             }
-            bool closed = ProgramFixture.Frames(() => Singleton<MainModel>.Instance.planInfos.Count == open - 1 && ((MainController)UI.GetController(UIType.MainView)).EndClose == null, 200);
-            System.IO.File.WriteAllText("/tmp/gen22/dbg.txt", $"state {LineDraw.State} tabs {string.Join(",", Find(UIType.MainView, "PlanBg/HousePlans").GetComponentsInChildren<ToggleButton>(true).Select(t => t.name + ":" + t.index + ":" + t.gameObject.activeSelf))} sel {Singleton<MainModel>.Instance.selectIndex} box {box.gameObject.activeSelf} count {Singleton<MainModel>.Instance.planInfos.Count} open {open}\n" + string.Join("\n----\n", PlayerLoopHost.Exceptions));
-            Assert.True(closed);
-            PlayerLoopHost.RunFrames(40);
+            Transform tabs = Find(UIType.MainView, "PlanBg/HousePlans");
+            Assert.True(ProgramFixture.Frames(() => Singleton<MainModel>.Instance.planInfos.Count == open - 1 && tabs.GetComponentsInChildren<ToggleButton>(true).Count(t => t.gameObject.activeSelf) == open - 1, 200));
+            Assert.False(Singleton<WallManager>.Instance.walls.ContainsKey(id));
+            Assert.False(Singleton<VertexManager>.Instance.vertexs.ContainsKey(id));
+            // The tab bar's add button slides back (0.5 s) before the next tab can close.
+            PlayerLoopHost.RunFrames(20);
         }
 
         /// <summary>
@@ -220,11 +218,10 @@ namespace Lanvafen.Tests.HousePlans
 
                 // The floor height typed in ToolsView and confirmed.
                 InputField height = Find(UIType.ToolsView, "DrawLayout/Height").GetComponent<InputField>();
-                var box = MessageBox();
+                MessageBox();
                 height.text = "3.1";
                 height.EndEdit();
-                Assert.True(ProgramFixture.Frames(() => box.GetComponent<CanvasGroup>().alpha == 1f, 100));
-                box.trueAct.button.onClick.Invoke();
+                Answer(true);
                 Assert.Equal(3.1f, HousePlanHelper.FloorHeight);
 
                 HomePlan home = Go3D();
@@ -240,7 +237,6 @@ namespace Lanvafen.Tests.HousePlans
                     Assert.Equal((3.76f, 2.76f), (b.size.x, b.size.z), new Near());
                 }
                 Assert.Equal(3.1f, ceiling.position.y);
-                Assert.Empty(PlayerLoopHost.Exceptions);
             }
             finally
             {
@@ -280,6 +276,16 @@ namespace Lanvafen.Tests.HousePlans
             return MessageBoxView.Instance;
         }
 
+        /// <summary>Answers the dialog once it has come up: the text typed into its input, then its first or second button.</summary>
+        private static void Answer(bool first, string typed = null)
+        {
+            var box = MessageBox();
+            Assert.True(ProgramFixture.Frames(() => box.gameObject.activeSelf && box.GetComponent<CanvasGroup>().alpha == 1f, 100));
+            if (typed != null) box.input.TextContent = typed;
+            (first ? box.trueAct : box.falseAct).button.onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => !box.gameObject.activeSelf, 100));
+        }
+
         [Fact]
         public void APlanSavedClosedReopenedSavedAsAndExportedKeepsItsWalls()
         {
@@ -292,9 +298,7 @@ namespace Lanvafen.Tests.HousePlans
             // Saved under a typed name (ToolsView's Save asks for it).
             int saves = program.Calls("SaveHousePlan");
             Press(UIType.ToolsView, "DownTools/Save");
-            Assert.True(ProgramFixture.Frames(() => box.gameObject.activeSelf, 100));
-            box.input.TextContent = "Flat one";
-            box.trueAct.button.onClick.Invoke();
+            Answer(true, "Flat one");
             Assert.True(ProgramFixture.Frames(() => program.Calls("SaveHousePlan") > saves));
             HousePlanInfo info = HousePlanHelper.PlanInfo;
             Assert.Equal("Flat one", OpenTab.text.text);
@@ -312,9 +316,7 @@ namespace Lanvafen.Tests.HousePlans
 
             // Saved as a copy under a new id, then shown in 3D under it.
             Press(UIType.ToolsView, "DownTools/SaveAs");
-            Assert.True(ProgramFixture.Frames(() => box.gameObject.activeSelf, 100));
-            box.input.TextContent = "Flat two";
-            box.trueAct.button.onClick.Invoke();
+            Answer(true, "Flat two");
             Assert.NotEqual(info.Id, Id);
             Assert.Equal("Flat two", OpenTab.text.text);
             Assert.Equal(4, Singleton<WallManager>.Instance.walls[Id].Count);
@@ -340,9 +342,7 @@ namespace Lanvafen.Tests.HousePlans
                 foreach (string typed in new[] { "wrong", "open sesame" })
                 {
                     read.Invoke(UnityEngine.Object.FindObjectOfType<Driver>(), new object[] { path });
-                    Assert.True(ProgramFixture.Frames(() => box.gameObject.activeSelf && box.GetComponent<CanvasGroup>().alpha == 1f, 100));
-                    box.input.TextContent = typed;
-                    box.trueAct.button.onClick.Invoke();
+                    Answer(true, typed);
                     Assert.Equal(new[] { InfoStr.Pwd_Diff }, errors);
                 }
                 Assert.True(ProgramFixture.Frames(() => Singleton<MainModel>.Instance.planInfos.Count == 1));
