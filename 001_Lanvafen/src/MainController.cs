@@ -550,8 +550,9 @@ public class MainController : UIController
         Singleton<MainModel>.Instance.DeletePlan(index, isSelect);
 
         // Buttons are listed in sibling order, and that order must match the tab indices. This is
-        // why the removed tab is moved to sibling 1 later.
-        List<ToggleButton> buttons = new List<ToggleButton>(mainView.housePlans.GetComponentsInChildren<ToggleButton>());
+        // why the removed tab is moved to sibling 1 later. The shown tabs are counted also while
+        // the tab bar itself is hidden (VR, or the main view hidden).
+        List<ToggleButton> buttons = new List<ToggleButton>(mainView.housePlans.GetComponentsInChildren<ToggleButton>(true)).FindAll(b => b.gameObject.activeSelf);
         ToggleButton button = buttons[index];
         buttons.RemoveAt(index);
         // Later tabs are renumbered down by one so they stay in line with planInfos.

@@ -15,6 +15,13 @@ namespace Tests.CAD
     [Collection("Program")]
     public class CadWallsTests
     {
+        private readonly ProgramFixture program;
+
+        public CadWallsTests(ProgramFixture program)
+        {
+            this.program = program;
+        }
+
         [Fact]
         public void WallLayerBecomesPlanWallsCentredBetweenParallelLines()
         {
@@ -25,7 +32,7 @@ namespace Tests.CAD
             UIManager ui = Singleton<UIManager>.Instance;
             try
             {
-                HousePlanTests.NewPlan();
+                HousePlanTests.NewPlan(program);
                 float drawWidth = DrawHelper.Width;
                 ui.ShowUI(UIType.CADPreview);
                 var view = (CADPreview)ui.GetController(UIType.CADPreview).View;
@@ -53,6 +60,7 @@ namespace Tests.CAD
             finally
             {
                 (ui.GetController(UIType.CADPreview) as CADPreviewController).CloseView();
+                HousePlanTests.ClosePlan();
                 Resources.HostAsset("NewUI/Prefabs/CADPreview", null);
                 Resources.HostAsset("CAD/Image", null);
                 Object.DestroyImmediate(prefab);

@@ -71,6 +71,8 @@ namespace Lanvafen.Tests.Decorating
             {
                 return;
             }
+            // The design tab, as "start design" opens it (closing the last plan leaves it).
+            if (TabpageManager.currentTabpage != Tabpage.PlanDesign) TabpageManager.Create(Tabpage.PlanDesign, null);
             // GlobalFunc.OpenPlan without its screens (their prefabs are not written).
             HousePlanHelper.Create();
             Singleton<DataController>.Instance.CheckInit(HousePlanHelper.PlanInfo.Id);

@@ -25,7 +25,7 @@ namespace Lanvafen.Tests.HousePlans
         }
 
         /// <summary>Signed in, with the account (and its workspace) read as the home screen reads it.</summary>
-        private void SignedIn()
+        private static void SignedIn(ProgramFixture program)
         {
             program.SignedIn();
             if (UserHelper.Workspace == null)
@@ -56,11 +56,12 @@ namespace Lanvafen.Tests.HousePlans
         private static ToggleButton OpenTab => Find(UIType.MainView, "PlanBg/HousePlans").GetComponentsInChildren<ToggleButton>().Single(t => t.index == Singleton<MainModel>.Instance.selectIndex);
 
         /// <summary>
-        /// A new plan, as the user starts one: the home screen's "start design" (or the tab bar's
-        /// add button when a plan is open), then the plan type screen's Draw button.
+        /// A new plan, as the signed-in user starts one: the home screen's "start design" (or the
+        /// tab bar's add button when a plan is open), then the plan type screen's Draw button.
         /// </summary>
-        internal static string NewPlan()
+        internal static string NewPlan(ProgramFixture program)
         {
+            SignedIn(program);
             int open = Singleton<MainModel>.Instance.planInfos.Count;
             if (open == 0)
             {
@@ -166,8 +167,7 @@ namespace Lanvafen.Tests.HousePlans
         [Fact]
         public void ANewPlanGetsTwoRoomsByClicksAndAWallOfATypedLength()
         {
-            SignedIn();
-            NewPlan();
+            NewPlan(program);
             try
             {
                 DrawRoom(0, 0, 4, 3);
@@ -175,16 +175,17 @@ namespace Lanvafen.Tests.HousePlans
                 Assert.Equal(8, Plan.Walls.Count);
                 Assert.Equal(new[] { 2.76f * 2.76f, 3.76f * 2.76f }, Plan.Rooms.Select(RoomArea).OrderBy(a => a), new Near());
 
-                // The wall tool: a click to start, the mouse pointing the way, a length typed in
-                // millimetres and Enter; a right click ends the line, a second one the tool.
+                // The wall tool: a click to start, the mouse pointing the way, a length of 2.5 m
+                // typed in the unit shown and Enter; a right click ends the line, a second one the
+                // tool.
                 Click(UIType.DrawView, "Draw/Line");
                 ClickAt(0, 5);
                 MouseTo(3, 5);
-                Type("2500\n");
+                Type((2.5f * ConfigHelper.Unit.Factor).ToString(System.Globalization.CultureInfo.InvariantCulture) + "\n");
                 ClickAt(3, 5, KeyCode.Mouse1);
                 ClickAt(3, 5, KeyCode.Mouse1);
                 Assert.Equal(DrawState.none, LineDraw.State);
-                Assert.Contains((new Vector2(0, 5), new Vector2(2.5f, 5)), WallEnds);
+                Assert.Contains(WallEnds, w => Vector2.Distance(w.Item1, new Vector2(0, 5)) < 1e-4f && Vector2.Distance(w.Item2, new Vector2(2.5f, 5)) < 1e-4f);
                 Assert.Equal(2, Plan.Rooms.Count);
             }
             finally
@@ -196,8 +197,7 @@ namespace Lanvafen.Tests.HousePlans
         [Fact]
         public void DoorAndWindowFloorHeightUndoRedoAndThe3DHouse()
         {
-            SignedIn();
-            NewPlan();
+            NewPlan(program);
             try
             {
                 DrawRoom(0, 0, 4, 3);
@@ -289,8 +289,7 @@ namespace Lanvafen.Tests.HousePlans
         [Fact]
         public void APlanSavedClosedReopenedSavedAsAndExportedKeepsItsWalls()
         {
-            SignedIn();
-            NewPlan();
+            NewPlan(program);
             DrawRoom(0, 0, 4, 3);
             var wallEnds = WallEnds;
             var box = MessageBox();
@@ -322,9 +321,15 @@ namespace Lanvafen.Tests.HousePlans
             Assert.Equal(4, Singleton<WallManager>.Instance.walls[Id].Count);
             Assert.False(Singleton<WallManager>.Instance.walls.ContainsKey(info.Id));
             Press(UIType.MiniView, "GoDraw");
+            Assert.True(ProgramFixture.Frames(() => CameraControl.Instance.CurrentView == CameraView.LayoutView && !CameraControl.Instance.easingCamera.gameObject.activeSelf, 100));
             HomePlan home = Go3D();
             Assert.Equal(4, home.housetype.walls.Count);
             HousePlanInfo copy = HousePlanHelper.PlanInfo;
+            // The copy's information screen, from the 3D tools.
+            Press(UIType.ToolsView, "UpTools/Menus/Switch");
+            Assert.Equal(copy.Id, ((EditPlanView)UI.GetController(UIType.EditPlanView).View).housePlanInfo.Id);
+            Click(UIType.EditPlanView, "Close");
+            Assert.True(ProgramFixture.Frames(() => !UI.LoadedUI(UIType.EditPlanView) || UI.IsHideUI(UIType.EditPlanView), 100));
             ClosePlan();
 
             // Exported with a password (the design list's export), and opened by Driver's /o with

@@ -317,7 +317,9 @@ namespace House.Wall
             GameObject nearby = GetNearby(1 << 10, temp_ori + dir * WallWidth);
             if (nearby.tag == "OutdoorFloor")
             {
-                GameObject Filllights = GameObject.Find(HouseType.House + "/Lights/FilllightSFX");
+                // The fill lights are switched off (inactive) once the house is built, and
+                // GameObject.Find finds active objects only, so they are looked up under the house.
+                GameObject Filllights = GameObject.Find(HouseType.House).transform.Find("Lights/FilllightSFX").gameObject;
                 GameObject Addslight;
                 // Lights are named by doorid under FilllightSFX, so an existing one is moved and
                 // re-aimed instead of duplicated.
