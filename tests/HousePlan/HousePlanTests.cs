@@ -143,6 +143,31 @@ namespace Lanvafen.Tests.HousePlans
             Assert.Equal(DrawState.none, LineDraw.State);
         }
 
+        /// <summary>DrawView's wall tool: a click at each end, then right clicks until the tool stops.</summary>
+        private static void DrawLine(float x0, float y0, float x1, float y1)
+        {
+            Click(UIType.DrawView, "Draw/Line");
+            ClickAt(x0, y0);
+            MouseTo(x1, y1);
+            ClickAt(x1, y1);
+            for (int i = 0; i < 2 && LineDraw.State != DrawState.none; i++) ClickAt(x1, y1, KeyCode.Mouse1);
+            Assert.Equal(DrawState.none, LineDraw.State);
+        }
+
+        /// <summary>
+        /// What LineDraw does when the mouse is let go after a wall or corner drag.
+        /// </summary>
+        private static void EndDrag()
+        {
+            var dc = Singleton<DataController>.Instance;
+            Assert.False(dc.EffectiveDrag());
+            Singleton<DataGenerator>.Instance.MoveUpdate();
+            Singleton<VertexManager>.Instance.DrawDownVertexSet();
+            Singleton<DataGenerator>.Instance.UpdateAllVertexList();
+            dc.UpdateArea();
+            dc.MoveInfoClear();
+        }
+
         private static void Type(string keys)
         {
             foreach (char c in keys)
@@ -162,6 +187,84 @@ namespace Lanvafen.Tests.HousePlans
             Assert.True(ProgramFixture.Frames(() => (home = Common.CurPlan) != null && home.planid == Id && home.housetype.walls.Count > 0, 200));
             Assert.True(ProgramFixture.Frames(() => CameraControl.Instance.CurrentView == CameraView.BirdView, 100));
             return home;
+        }
+
+        [Fact]
+        public void AClosedRectangleMakesOneRoomAndAWallThatClosesNothingAddsNone()
+        {
+            NewPlan(program);
+            try
+            {
+                DrawRoom(0, 0, 4, 3);
+                Assert.Equal(4, Plan.Walls.Count);
+                var room = Assert.Single(Plan.Rooms);
+                Assert.Equal(4, room.Walls.Count);
+                Assert.Equal(3.76f * 2.76f, RoomArea(room), 3);
+                Assert.Equal(3.76f * 2.76f, HousePlanHelper.InnerArea(), 3);
+
+                // A wall from a corner out into the open closes nothing.
+                DrawLine(4, 3, 6, 3);
+                Assert.Equal(5, Plan.Walls.Count);
+                Assert.Equal(room.Id, Assert.Single(Plan.Rooms).Id);
+
+                // A wall across the room closes two rooms of half the width.
+                DrawLine(2, 0, 2, 3);
+                Assert.Equal(2, Plan.Rooms.Count);
+                Assert.All(Plan.Rooms, r => Assert.Equal(1.76f * 2.76f, RoomArea(r), 3));
+                Assert.Contains(Plan.Walls, w => At(w.StartId) == new Vector2(4, 3) && At(w.EndId) == new Vector2(6, 3));
+            }
+            finally
+            {
+                ClosePlan();
+            }
+        }
+
+        [Fact]
+        public void TheRoomAndADoorFollowAMovedWallAndAMovedCorner()
+        {
+            NewPlan(program);
+            try
+            {
+                DrawRoom(0, 0, 4, 3);
+                var dc = Singleton<DataController>.Instance;
+                MouseTo(3, 0.1f);
+                Click(UIType.DrawView, "Widget/Door");
+                ClickAt(3, 0.1f);
+                Doorway door = Assert.Single(Plan.Doorways);
+                Assert.Equal(new Vector2(3, 0), (Vector2)door.Position);
+
+                // The right wall dragged 1 m out (the drag's part along the wall is dropped), as
+                // LineDraw drags it.
+                Wall right = Plan.Walls.Find(w => Mathf.Abs(At(w.StartId).x - 4) < 1e-4f && Mathf.Abs(At(w.EndId).x - 4) < 1e-4f);
+                List<Vertex> moved = dc.PrepareEdgeMove(dc.WallsParent.Find(right.Id).gameObject);
+                dc.EdgeMove(new Vector2(1f, 0.3f));
+                dc.DragWallAction(moved, new Vector2(1f, 0.3f));
+                EndDrag();
+                Assert.Equal(4.76f * 2.76f, RoomArea(Assert.Single(Plan.Rooms)), 3);
+                Assert.Equal(new Vector2(3, 0), (Vector2)door.Position);
+
+                // The bottom right corner dragged from (5, 0) to (5, -1): the door's wall slants and
+                // the door stays on it; inside, the room is a trapezium 4.76 wide.
+                Vertex corner = Plan.Vertexs.Find(v => (Vector2)v.Data == new Vector2(5, 0));
+                dc.PrepareVertexMoveSelf(corner.Id);
+                dc.VertexMove(corner.Id, new Vector2(5, -1));
+                dc.EdgeMoveChangeDoorway();
+                dc.DragVertexAction(new List<Vertex> { corner });
+                EndDrag();
+                float shift = 0.12f * Mathf.Sqrt(26f) / 5f;
+                float leftHeight = 2.88f - (shift - 0.12f / 5f), rightHeight = 2.88f + (4.88f / 5f - shift);
+                Assert.Equal(4.76f * (leftHeight + rightHeight) / 2f, RoomArea(Assert.Single(Plan.Rooms)), 3);
+                door = Assert.Single(Plan.Doorways);
+                Wall wall = Plan.Walls.Find(w => w.Id == door.WallId);
+                Assert.Equal((new Vector2(0, 0), new Vector2(5, -1)), (At(wall.StartId), At(wall.EndId)));
+                Vector2 p = door.Position;
+                Assert.Equal(0f, p.x + 5f * p.y, 2);
+                Assert.InRange(p.x, 0.45f, 4.55f);
+            }
+            finally
+            {
+                ClosePlan();
+            }
         }
 
         [Fact]
