@@ -40,6 +40,8 @@ namespace Lanvafen.Tests.HousePlans
         private static Lanvafen.MelvoVio.Models.HousePlan Plan => HousePlanHelper.Plan;
         private static string Id => HousePlanHelper.PlanInfo.Id;
         private static Vector2 At(string vertexId) => Plan.GetVertexData(vertexId);
+        /// <summary>Points clicked on the plan come back through the camera, so to within rounding.</summary>
+        private static bool Close(Vector2 a, Vector2 b) => Vector2.Distance(a, b) < 1e-4f;
         private static List<(Vector2, Vector2)> WallEnds => Plan.Walls.Select(w => (At(w.StartId), At(w.EndId))).ToList();
 
         private static Transform Find(UIType type, string path)
@@ -211,7 +213,7 @@ namespace Lanvafen.Tests.HousePlans
                 DrawLine(2, 0, 2, 3);
                 Assert.Equal(2, Plan.Rooms.Count);
                 Assert.All(Plan.Rooms, r => Assert.Equal(1.76f * 2.76f, RoomArea(r), 3));
-                Assert.Contains(Plan.Walls, w => At(w.StartId) == new Vector2(4, 3) && At(w.EndId) == new Vector2(6, 3));
+                Assert.Contains(Plan.Walls, w => Close(At(w.StartId), new Vector2(4, 3)) && Close(At(w.EndId), new Vector2(6, 3)));
             }
             finally
             {
@@ -231,21 +233,21 @@ namespace Lanvafen.Tests.HousePlans
                 Click(UIType.DrawView, "Widget/Door");
                 ClickAt(3, 0.1f);
                 Doorway door = Assert.Single(Plan.Doorways);
-                Assert.Equal(new Vector2(3, 0), (Vector2)door.Position);
+                Assert.True(Close((Vector2)door.Position, new Vector2(3, 0)));
 
                 // The right wall dragged 1 m out (the drag's part along the wall is dropped), as
                 // LineDraw drags it.
-                Wall right = Plan.Walls.Find(w => Mathf.Abs(At(w.StartId).x - 4) < 1e-4f && Mathf.Abs(At(w.EndId).x - 4) < 1e-4f);
+                Wall right = Plan.Walls.Find(w => Close(At(w.StartId), new Vector2(4, 0)) && Close(At(w.EndId), new Vector2(4, 3)));
                 List<Vertex> moved = dc.PrepareEdgeMove(dc.WallsParent.Find(right.Id).gameObject);
                 dc.EdgeMove(new Vector2(1f, 0.3f));
                 dc.DragWallAction(moved, new Vector2(1f, 0.3f));
                 EndDrag();
                 Assert.Equal(4.76f * 2.76f, RoomArea(Assert.Single(Plan.Rooms)), 3);
-                Assert.Equal(new Vector2(3, 0), (Vector2)door.Position);
+                Assert.True(Close((Vector2)door.Position, new Vector2(3, 0)));
 
                 // The bottom right corner dragged from (5, 0) to (5, -1): the door's wall slants and
                 // the door stays on it; inside, the room is a trapezium 4.76 wide.
-                Vertex corner = Plan.Vertexs.Find(v => (Vector2)v.Data == new Vector2(5, 0));
+                Vertex corner = Plan.Vertexs.Find(v => Close(v.Data, new Vector2(5, 0)));
                 dc.PrepareVertexMoveSelf(corner.Id);
                 dc.VertexMove(corner.Id, new Vector2(5, -1));
                 dc.EdgeMoveChangeDoorway();
@@ -256,7 +258,7 @@ namespace Lanvafen.Tests.HousePlans
                 Assert.Equal(4.76f * (leftHeight + rightHeight) / 2f, RoomArea(Assert.Single(Plan.Rooms)), 3);
                 door = Assert.Single(Plan.Doorways);
                 Wall wall = Plan.Walls.Find(w => w.Id == door.WallId);
-                Assert.Equal((new Vector2(0, 0), new Vector2(5, -1)), (At(wall.StartId), At(wall.EndId)));
+                Assert.True(Close(At(wall.StartId), new Vector2(0, 0)) && Close(At(wall.EndId), new Vector2(5, -1)));
                 Vector2 p = door.Position;
                 Assert.Equal(0f, p.x + 5f * p.y, 2);
                 Assert.InRange(p.x, 0.45f, 4.55f);
@@ -288,7 +290,7 @@ namespace Lanvafen.Tests.HousePlans
                 ClickAt(3, 5, KeyCode.Mouse1);
                 ClickAt(3, 5, KeyCode.Mouse1);
                 Assert.Equal(DrawState.none, LineDraw.State);
-                Assert.Contains(WallEnds, w => Vector2.Distance(w.Item1, new Vector2(0, 5)) < 1e-4f && Vector2.Distance(w.Item2, new Vector2(2.5f, 5)) < 1e-4f);
+                Assert.Contains(WallEnds, w => Close(w.Item1, new Vector2(0, 5)) && Close(w.Item2, new Vector2(2.5f, 5)));
                 Assert.Equal(2, Plan.Rooms.Count);
             }
             finally
