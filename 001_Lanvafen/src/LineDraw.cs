@@ -74,10 +74,6 @@ public partial class LineDraw : MonoBehaviour
 	{
 		drawVertexParent = GlobalValue._2DParent.Find("drawVertexParent");
 		pointPrefab = Resources.Load<GameObject>("Line/Prefabs/quad");
-		if (pointPrefab == null)
-		{
-			pointPrefab = VertexManager.FallbackPointPrefab();
-		}
 		helplineMat = Resources.Load<Material>("Line/Materials/helpline");
 		alignX = Resources.Load<Texture>("Line/Textures/alignX");
 		alignY = Resources.Load<Texture>("Line/Textures/alignY");

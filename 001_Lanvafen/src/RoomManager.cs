@@ -278,8 +278,7 @@ public class RoomController : ISelect
         mesh = new Mesh { name = "room" };
         Obj.GetComponent<MeshFilter>().mesh = mesh;
         renderer = Obj.GetComponent<MeshRenderer>();
-        Material material = Resources.Load<Material>("Line/Materials/room");
-        renderer.material = material != null ? new Material(material) : new Material(Shader.Find("Unlit/Color"));
+        renderer.material = new Material(Resources.Load<Material>("Line/Materials/room"));
         renderer.material.color = GlobalValue.roomNameColor;
         var text = new GameObject(GlobalValue.roomName, typeof(TextMesh));
         text.transform.SetParent(Obj.transform, false);

@@ -13,31 +13,7 @@ public class VertexManager : Singleton<VertexManager>
     protected override void Init()
     {
         pointPrefab = Resources.Load<GameObject>("Line/Prefabs/quad");
-        if (pointPrefab == null)
-        {
-            pointPrefab = FallbackPointPrefab();
-        }
         vertexs = new Dictionary<string, Dictionary<string, VertexController>>();
-    }
-
-    private static GameObject fallbackPoint;
-
-    /// <summary>
-    /// Marker template used when the "Line/Prefabs/quad" asset is absent: one plain quad (hidden,
-    /// without a working collider), made on first use and shared by the vertex markers and the
-    /// drawing tool.
-    /// </summary>
-    public static GameObject FallbackPointPrefab()
-    {
-        if (fallbackPoint == null)
-        {
-            fallbackPoint = GameObject.CreatePrimitive(PrimitiveType.Quad);
-            fallbackPoint.name = "quad";
-            fallbackPoint.transform.position = new Vector3(0f, -1000f, 0f);
-            fallbackPoint.GetComponent<Renderer>().enabled = false;
-            fallbackPoint.GetComponent<Collider>().enabled = false;
-        }
-        return fallbackPoint;
     }
 
     /// <summary>

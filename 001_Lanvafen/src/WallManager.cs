@@ -685,28 +685,10 @@ public class WallController : ISelect
 
     private static ChiCunController MakeChicun(Transform parent)
     {
-        GameObject prefab = Resources.Load<GameObject>("Line/Prefabs/chicun");
-        GameObject go;
-        if (prefab != null)
-        {
-            go = Object.Instantiate(prefab);
-        }
-        else
-        {
-            go = new GameObject(GlobalValue.chicun, typeof(TextMesh));
-            foreach (string part in new[] { "left", "right", "length" })
-            {
-                new GameObject(part).transform.SetParent(go.transform, false);
-            }
-        }
+        GameObject go = Object.Instantiate(Resources.Load<GameObject>("Line/Prefabs/chicun"));
         go.name = GlobalValue.chicun;
         go.transform.SetParent(parent, false);
         go.transform.SetAsFirstSibling();
-        var controller = go.GetComponent<ChiCunController>();
-        if (controller == null)
-        {
-            controller = go.AddComponent<ChiCunController>();
-        }
-        return controller;
+        return go.GetComponent<ChiCunController>();
     }
 }
