@@ -430,9 +430,20 @@ namespace Lanvafen.Tests.HousePlans
             HomePlan home = Go3D();
             Assert.Equal(4, home.housetype.walls.Count);
             HousePlanInfo copy = HousePlanHelper.PlanInfo;
-            // The copy's information screen, from the 3D tools.
+            // The copy's information screen, from the 3D tools: a description typed there is
+            // saved with the plan on the server.
             Press(UIType.ToolsView, "UpTools/Menus/Switch");
             Assert.Equal(copy.Id, ((EditPlanView)UI.GetController(UIType.EditPlanView).View).housePlanInfo.Id);
+            InputField description = Find(UIType.EditPlanView, "Description").GetComponent<InputField>();
+            description.text = "南北通透";
+            description.EndEdit();
+            Assert.True(ProgramFixture.Frames(() =>
+            {
+                List<HousePlanInfo> plans = null;
+                Lanvafen.MelvoVio.APIHelper.GetHousePlans(0, (list, s) => plans = list ?? new List<HousePlanInfo>());
+                ProgramFixture.Frames(() => plans != null);
+                return plans.Any(p => p.Id == copy.Id && p.Description == "南北通透");
+            }));
             Click(UIType.EditPlanView, "Close");
             Assert.True(ProgramFixture.Frames(() => !UI.LoadedUI(UIType.EditPlanView) || UI.IsHideUI(UIType.EditPlanView), 100));
             ClosePlan();

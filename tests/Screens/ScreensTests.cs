@@ -201,32 +201,6 @@ namespace Tests.Screens
         }
 
         /// <summary>
-        /// Output: the plan editing page saves a changed description with the plan on the server.
-        /// </summary>
-        [Fact]
-        public void EditPlanSavesTheDescriptionWithThePlan()
-        {
-            program.SignedIn();
-            HousePlanInfo saved = null;
-            Lanvafen.MelvoVio.APIHelper.SaveHousePlan(new HousePlanInfo { Name = "样板间" }, new HousePlan(), null, (info, s) => saved = info);
-            Assert.True(ProgramFixture.Frames(() => saved != null));
-
-            var view = new GameObject("EditPlanView").AddComponent<EditPlanView>();
-            view.housePlanInfo = saved;
-            view.housePlanInfo.Description = "南北通透";
-            view.SaveEditPlan();
-
-            // The save is a fetch then a store; the list is read until it shows the new text.
-            Assert.True(ProgramFixture.Frames(() =>
-            {
-                List<HousePlanInfo> plans = null;
-                Lanvafen.MelvoVio.APIHelper.GetHousePlans(0, (list, s) => plans = list ?? new List<HousePlanInfo>());
-                ProgramFixture.Frames(() => plans != null);
-                return plans != null && plans.Any(p => p.Id == saved.Id && p.Description == "南北通透");
-            }));
-        }
-
-        /// <summary>
         /// Settings: the language editor's lists are emptied without losing their templates.
         /// </summary>
         [Fact]
