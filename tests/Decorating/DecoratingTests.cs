@@ -29,44 +29,11 @@ namespace Lanvafen.Tests.Decorating
         private static CameraControl Cameras => CameraControl.Instance;
 
         /// <summary>
-        /// What the scene holds besides the Player's objects: the sun-position view and the
-        /// decorating menu's close button (prefabs are not written).
-        /// </summary>
-        private static void Scene()
-        {
-            var controller = Singleton<UIManager>.Instance.GetController(UIType.SetSunView);
-            if (controller.View == null)
-            {
-                using (PlayerLoopHost.LoadingScene())
-                {
-                    var sun = new GameObject("SetSunView", typeof(RectTransform));
-                    sun.transform.SetParent(Singleton<UIManager>.Instance.uiForward, false);
-                    var tip = new GameObject("Tip", typeof(RectTransform));
-                    tip.transform.SetParent(sun.transform, false);
-                    tip.AddComponent<CanvasGroup>();
-                    var view = sun.AddComponent<SetSunView>();
-                    typeof(UIController).GetField("view", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controller, view);
-                }
-            }
-            // The decorating menu's close button, hidden in the close-up view.
-            var decorate = Singleton<UIManager>.Instance.GetController(UIType.DecorateView);
-            FieldInfo menuField = typeof(DecorateController).GetField("decorateView", BindingFlags.NonPublic | BindingFlags.Instance);
-            if (menuField.GetValue(decorate) != null) return;
-            var menu = new GameObject("DecorateView", typeof(RectTransform));
-            menu.SetActive(false);
-            var decorateView = menu.AddComponent<DecorateView>();
-            decorateView.CloseBtn = new GameObject("CloseBtn", typeof(RectTransform)).AddComponent<ButtonView>();
-            decorateView.CloseBtn.transform.SetParent(menu.transform, false);
-            menuField.SetValue(decorate, decorateView);
-        }
-
-        /// <summary>
         /// A new plan, one room drawn wall by wall, then the 3D house built and shown in bird view
         /// (the steps of GlobalFunc.OpenPlan, the drawing tools and MiniController.GoDecorate).
         /// </summary>
         private static void House()
         {
-            Scene();
             if (housePlanId != null && HousePlanHelper.PlanInfo?.Id == housePlanId && Common.CurPlan?.planid == housePlanId)
             {
                 return;
@@ -88,6 +55,9 @@ namespace Lanvafen.Tests.Decorating
             Singleton<DataGenerator>.Instance.Generate();
             state.SetValue(null, DrawState.none);
 
+            // The decorating menu and the sun-position view, as opening a plan shows them.
+            Singleton<UIManager>.Instance.ShowUI(UIType.DecorateView);
+            Singleton<UIManager>.Instance.ShowUI(UIType.SetSunView);
             ((MiniController)Singleton<UIManager>.Instance.GetController(UIType.MiniView)).ChangeToDecorate();
             string id = HousePlanHelper.PlanInfo.Id;
             EventDispatcher.TriggerEvent<string>(MyEventType.SelectPlan, id);
