@@ -443,8 +443,10 @@ public class MainController : UIController
 
     public void UpdatePlanName(int index)
     {
-        // The index must be valid for both the tab buttons and MainModel.planInfos.
-        mainView.planGroup.childrens[index].text.text = Singleton<MainModel>.Instance.planInfos[index].Name;
+        // The index must be valid for MainModel.planInfos. Tabs are reused in sibling order (see
+        // AddPlan and DeletePlan), so plan index's tab is the child at that index, not
+        // planGroup.childrens[index].
+        mainView.housePlans.GetChild(index).GetComponent<ToggleButton>().text.text = Singleton<MainModel>.Instance.planInfos[index].Name;
     }
 
     public void AddPlan(HousePlanInfo plan)
@@ -548,8 +550,9 @@ public class MainController : UIController
         Singleton<MainModel>.Instance.DeletePlan(index, isSelect);
 
         // Buttons are listed in sibling order, and that order must match the tab indices. This is
-        // why the removed tab is moved to sibling 1 later.
-        List<ToggleButton> buttons = new List<ToggleButton>(mainView.housePlans.GetComponentsInChildren<ToggleButton>());
+        // why the removed tab is moved to sibling 1 later. The shown tabs are counted also while
+        // the tab bar itself is hidden (VR, or the main view hidden).
+        List<ToggleButton> buttons = new List<ToggleButton>(mainView.housePlans.GetComponentsInChildren<ToggleButton>(true)).FindAll(b => b.gameObject.activeSelf);
         ToggleButton button = buttons[index];
         buttons.RemoveAt(index);
         // Later tabs are renumbered down by one so they stay in line with planInfos.

@@ -16,13 +16,20 @@ namespace Tests.CAD
     [Collection("Program")]
     public class CadWallsTests
     {
+        private readonly ProgramFixture program;
+
+        public CadWallsTests(ProgramFixture program)
+        {
+            this.program = program;
+        }
+
         [Fact]
         public void DxfLayersArePreviewedAndTheWallLayerBecomesPlanWalls()
         {
             UIManager ui = Singleton<UIManager>.Instance;
             try
             {
-                HousePlanTests.NewPlan();
+                HousePlanTests.NewPlan(program);
                 float drawWidth = DrawHelper.Width;
                 ui.ShowUI(UIType.CADPreview);
                 var view = (CADPreview)ui.GetController(UIType.CADPreview).View;
@@ -58,6 +65,7 @@ namespace Tests.CAD
             finally
             {
                 ((CADPreview)ui.GetController(UIType.CADPreview).View).closeViewButton.onClick.Invoke();
+                HousePlanTests.ClosePlan();
             }
         }
     }
