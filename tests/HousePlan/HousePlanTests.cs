@@ -67,6 +67,7 @@ namespace Lanvafen.Tests.HousePlans
             int open = Singleton<MainModel>.Instance.planInfos.Count;
             if (open == 0)
             {
+                layersBefore = (UI.uiBack.gameObject.activeSelf, UI.uiMiddle.gameObject.activeSelf, GlobalValue._2DParent.gameObject.activeSelf);
                 if (!UI.LoadedUI(UIType.NewPurePersonalView)) UI.ShowUI(UIType.NewPurePersonalView);
                 ((NewPurePersonalView)UI.GetController(UIType.NewPurePersonalView).View).startDesginBtn.button.onClick.Invoke();
             }
@@ -105,7 +106,17 @@ namespace Lanvafen.Tests.HousePlans
             Assert.False(Singleton<VertexManager>.Instance.vertexs.ContainsKey(id));
             // The tab bar's add button slides back (0.5 s) before the next tab can close.
             PlayerLoopHost.RunFrames(20);
+            // Closing the design tab switches the design layers off; the last plan's close puts
+            // them back as the other tests found them.
+            if (open == 1)
+            {
+                UI.uiBack.gameObject.SetActive(layersBefore.back);
+                UI.uiMiddle.gameObject.SetActive(layersBefore.middle);
+                GlobalValue._2DParent.gameObject.SetActive(layersBefore.plan2D);
+            }
         }
+
+        private static (bool back, bool middle, bool plan2D) layersBefore = (true, true, true);
 
         /// <summary>
         /// The plan's camera. It looks straight down; until the Player's scene sets that up (helper
@@ -135,7 +146,7 @@ namespace Lanvafen.Tests.HousePlans
         }
 
         /// <summary>DrawView's rectangle tool: a click on one corner, a click on the opposite one, a right click to stop.</summary>
-        private static void DrawRoom(float x0, float y0, float x1, float y1)
+        internal static void DrawRoom(float x0, float y0, float x1, float y1)
         {
             Click(UIType.DrawView, "Draw/Rect");
             ClickAt(x0, y0);
@@ -182,7 +193,7 @@ namespace Lanvafen.Tests.HousePlans
         private static float RoomArea(Lanvafen.MelvoVio.Models.Room room) => Singleton<RoomManager>.Instance.rooms[Id][room.Id].Area;
 
         /// <summary>MiniView's 3D button, then the house the Load3DData event builds.</summary>
-        private static HomePlan Go3D()
+        internal static HomePlan Go3D()
         {
             Press(UIType.MiniView, "GoDecorate");
             HomePlan home = null;
@@ -323,7 +334,6 @@ namespace Lanvafen.Tests.HousePlans
 
                 // The floor height typed in ToolsView and confirmed.
                 InputField height = Find(UIType.ToolsView, "DrawLayout/Height").GetComponent<InputField>();
-                MessageBoxView.Instance;
                 height.text = "3.1";
                 height.EndEdit();
                 Answer(true);

@@ -24,9 +24,9 @@ namespace Lanvafen.Tests.ModelTools
         }
 
         /// <summary>A new plan with one 4 x 3 room; answers the room's id.</summary>
-        private static string Room()
+        private string Room()
         {
-            HousePlanTests.NewPlan();
+            HousePlanTests.NewPlan(program);
             var ring = new[] { new Vector2(0, 0), new Vector2(4, 0), new Vector2(4, 3), new Vector2(0, 3) };
             for (int i = 0; i < ring.Length; i++)
             {

@@ -234,11 +234,9 @@ namespace Tests.Settings
         }
 
         /// <summary>
-        /// Paid features: on a free workspace the tool bar's VR and electric entries are greyed and
-        /// disabled, and hovering one shows a tip whose button opens the purchase; once the test has
-        /// made the workspace paid, a new tool bar has them enabled and without tips.
-        /// ToolsView's prefab is another part's: this hosts a view of its shape (the two entries at
-        /// their paths, under the name ToolsView) and registers the purchase action as ToolsView does.
+        /// Paid features: on a free workspace the plan tool bar's VR and electric entries are greyed
+        /// and disabled, and hovering one shows a tip whose button opens the purchase; once the test
+        /// has made the workspace paid, a new tool bar has them enabled and without tips.
         /// </summary>
         [Fact]
         public void PaidFeaturesAreLockedOnAFreeWorkspaceAndOpenOnAPaidOne()
@@ -250,27 +248,19 @@ namespace Tests.Settings
             UserHelper.GetUserInfo(s => fetched = s);
             Assert.True(ProgramFixture.Frames(() => fetched != null));
 
-            var shape = Views.Child<ViewPresenter>(null, "ToolsView").gameObject;
-            Transform menus = Views.Child<RectTransform>(Views.Child<RectTransform>(shape.transform, "UpTools"), "Menus");
-            foreach (string entry in new[] { "VR", "Electric" })
-            {
-                var button = Views.Child<Button>(menus, entry);
-                button.gameObject.AddComponent<Image>();
-                Views.Child<Image>(button.transform, "Icon");
-                Views.Child<Text>(button.transform, "Text");
-            }
-            shape.SetActive(false);
-            Resources.HostAsset("NewUI/Prefabs/" + UIType.NewMiniView, shape);
-            UI.RegisterController(UIType.NewMiniView, new UIController(UIType.NewMiniView, UILayer.Back, UIDepth.LastDepth));
+            // The 3D tool bar of a new plan with a room (ToolsView registers the purchase actions in its Start).
             Transform Open()
             {
-                UI.ShowUI(UIType.NewMiniView);
-                Transform view = UI.GetController(UIType.NewMiniView).View.transform;
-                foreach (string entry in new[] { "VR", "Electric" })
-                {
-                    GuideTipsBoxManager.RegisterAction(view.Find("UpTools/Menus/" + entry), () => UI.ShowUI(UIType.QrCodeView, null, UserHelper.PurchaseLink));
-                }
-                return view;
+                Lanvafen.Tests.HousePlans.HousePlanTests.NewPlan(program);
+                Lanvafen.Tests.HousePlans.HousePlanTests.DrawRoom(0, 0, 4, 3);
+                Lanvafen.Tests.HousePlans.HousePlanTests.Go3D();
+                return UI.GetController(UIType.ToolsView).View.transform;
+            }
+            // Closed with its plan; destroyed so that the next plan builds a new one.
+            void Close()
+            {
+                Lanvafen.Tests.HousePlans.HousePlanTests.ClosePlan();
+                UI.DestroyUI(UIType.ToolsView);
             }
             try
             {
@@ -289,7 +279,7 @@ namespace Tests.Settings
                     Assert.Equal(UIType.QrCodeView, UI.currentUI);
                     UI.DestroyUI(UIType.QrCodeView);
                 }
-                UI.DestroyUI(UIType.NewMiniView);
+                Close();
 
                 lock (program.Server.Store)
                 {
@@ -309,9 +299,7 @@ namespace Tests.Settings
             }
             finally
             {
-                UI.DestroyUI(UIType.NewMiniView);
-                UI.RemoveUI(UIType.NewMiniView);
-                UnityEngine.Object.Destroy(shape);
+                if (Singleton<MainModel>.Instance.planInfos.Count > 0) Close();
                 GuideTipsBoxManager.UpdateBySwitchUser();
             }
         }

@@ -40,7 +40,8 @@ namespace UnityEngine
             {
                 foreach (JProperty p in spec.Properties())
                 {
-                    if (p.Name == "type" || p.Name == "enabled") continue;
+                    // A behaviour's flag is set as it is built (no OnEnable on a template); a collider's or renderer's like any member.
+                    if (p.Name == "type" || p.Name == "enabled" && component is Behaviour) continue;
                     SetMember(component, p.Name, p.Value, root);
                 }
             }
