@@ -1,6 +1,7 @@
 /// <summary>
-/// View of DecorateGoodsController.
+/// View of DecorateGoodsController: the goods list, one library card (MatItem) per goods.
 /// </summary>
 public class DecorateGoodsView : ViewPresenter
 {
+    public SupScrollView goods;
 }

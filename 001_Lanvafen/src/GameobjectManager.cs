@@ -61,6 +61,13 @@ public class GameobjectManager : MonoBehaviour
         {
             highlight = new GameobjectHighLightBehavious(transform);
         }
+        // The picked item's menu and edit panel, with what its parameters allow.
+        if (Furniture != null)
+        {
+            Furniture.ItemInit();
+            Singleton<UIManager>.Instance.ShowUI(UIType.MenuDecorateView, null, gameObject, Furniture.Obparam);
+            Singleton<UIManager>.Instance.ShowUI(UIType.FurnitureEditView);
+        }
     }
 
     private void LateUpdate()
@@ -194,6 +201,8 @@ public class GameobjectManager : MonoBehaviour
         }
         if (Instance == this)
         {
+            Singleton<UIManager>.Instance.HideUI(UIType.MenuDecorateView);
+            Singleton<UIManager>.Instance.HideUI(UIType.FurnitureEditView);
             Instance = null;
             Curpickedobj = null;
             Furniture = null;

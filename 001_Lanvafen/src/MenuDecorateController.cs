@@ -20,7 +20,40 @@ public class MenuDecorateController : UIController
 
     protected override void SetView()
     {
+        foreach (Transform button in (view as MenuDecorateView).buttons)
+        {
+            Behaviour behaviour = (Behaviour)System.Enum.Parse(typeof(Behaviour), button.name);
+            button.GetComponent<Button>().onClick.AddListener(() => Act(behaviour));
+        }
         base.SetView();
+    }
+
+    /// <summary>
+    /// A menu button: paving and modelling open their tools, replace the replacement list, rotate
+    /// turns as the edit panel does; the other actions go to the picked item as commands.
+    /// </summary>
+    private void Act(Behaviour behaviour)
+    {
+        DecorAssetDetail detail = GetDecorAssetDetail();
+        var edit = Singleton<UIManager>.Instance.GetController(UIType.FurnitureEditView) as Lanvafen.HouseBox.FurnitureEditController;
+        switch (behaviour)
+        {
+            case Behaviour.Paving:
+                MaterialControl.EnterPavingView(detail.Target, detail.AssetStyleId);
+                break;
+            case Behaviour.Modeling:
+                MaterialControl.EnterModelingView(detail.Target, detail.AssetStyleId);
+                break;
+            case Behaviour.Replace:
+                EventDispatcher.TriggerEvent<string>(MyEventType.ReplaceList, detail.AssetStyleId);
+                break;
+            case Behaviour.Rotate:
+                edit.Rotate();
+                break;
+            default:
+                (edit.View as FurnitureEditView).ObjectBehaviourHandle(behaviour, 0);
+                break;
+        }
     }
 
     /// <summary>

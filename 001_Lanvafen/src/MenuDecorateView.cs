@@ -13,6 +13,10 @@ public class MenuDecorateView : ViewPresenter
     /// Opens the picked item's material panel.
     /// </summary>
     public Toggle materialToggle;
+    /// <summary>
+    /// One button per action, named after its Behaviour; only those the item allows are shown.
+    /// </summary>
+    public Transform buttons;
 
     /// <summary>
     /// True while the material panel is open.
@@ -29,6 +33,10 @@ public class MenuDecorateView : ViewPresenter
     public void SetAssetDetail(DecorAssetDetail assetDetail)
     {
         detail = assetDetail;
+        foreach (Transform button in buttons)
+        {
+            button.gameObject.SetActive((detail.Behaviour & (Behaviour)System.Enum.Parse(typeof(Behaviour), button.name)) != 0);
+        }
         if (materialToggle != null)
         {
             bool material = (detail.Behaviour & (Behaviour.Paving | Behaviour.Modeling)) != 0;

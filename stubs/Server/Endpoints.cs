@@ -719,11 +719,14 @@ namespace LanvafenServer
         {
             int category = r.Int("category"), brand = r.Int("brandid"), library = r.Int("librarytype");
             string keyword = r.Str("keyword").Trim(), member = r.Str("memberid").Trim();
+            string[] filters = Ids(r.Str("filters")), styleFilters = Ids(r.Str("stylefilters"));
             var found = Styles(assets.Where(a => (category <= 0 || (int?)a.Fields["category"] == category)
                     && (library <= 0 || (int?)a.Fields["library"] == library)
-                    && (member.Length == 0 || a.Owner == member)))
+                    && (member.Length == 0 || a.Owner == member)
+                    && filters.All(Ids((string)a.Fields["attributes"]).Contains)))
                 .Where(t => (keyword.Length == 0 || ((string)t.Item2.Fields["name"] ?? string.Empty).Contains(keyword))
-                    && (brand <= 0 || (int?)t.Item2.Fields["brandid"] == brand));
+                    && (brand <= 0 || (int?)t.Item2.Fields["brandid"] == brand)
+                    && styleFilters.All(Ids((string)t.Item2.Fields["attributes"]).Contains));
             int count;
             var page = Page(found, r.Int(pageField, 1), r.Int("pagesize"), out count);
             return new JObject { ["Count"] = count, ["Items"] = new JArray(page.Select(t => AssetItem(t.Item1, t.Item2))) };
@@ -802,7 +805,7 @@ namespace LanvafenServer
                 return new JArray(a.Styles.Select(s => new JObject
                 {
                     ["Id"] = s.Guid, ["Flag"] = s.Flag, ["Name"] = s.Fields["name"], ["Thumb"] = s.Fields["thumb"], ["Size"] = s.Fields["size"],
-                    ["Explain"] = s.Fields["explain"], ["Brand"] = s.Fields["brandname"], ["Price"] = 0f, ["GoodsId"] = s.Fields["goodsguid"], ["Link"] = string.Empty
+                    ["Explain"] = s.Fields["explain"], ["Brand"] = s.Fields["brandname"], ["Price"] = (float?)s.Fields["price"] ?? 0f, ["GoodsId"] = s.Fields["goodsguid"], ["Link"] = (string)s.Fields["link"] ?? string.Empty
                 }));
             });
 
@@ -886,7 +889,8 @@ namespace LanvafenServer
                     s = new AssetStyle { Guid = Store.NewGuid(), AssetGuid = a.Guid };
                     a.Styles.Add(s);
                 }
-                foreach (var f in new[] { "attributes", "name", "thumb", "explain", "size" }) s.Fields[f] = r.Str(f);
+                foreach (var f in new[] { "attributes", "name", "thumb", "explain", "size", "link" }) s.Fields[f] = r.Str(f);
+                s.Fields["price"] = r.Float("price");
                 s.Fields["type"] = r.Int("type");
                 s.Fields["brandid"] = r.Int("brandid");
                 s.Config = ConfigText(r) ?? s.Config;
