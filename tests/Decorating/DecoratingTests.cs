@@ -223,54 +223,78 @@ namespace Lanvafen.Tests.Decorating
             return creator.newitem;
         }
 
+        private static T Opened<T>(UIType type) where T : ViewPresenter
+        {
+            return (T)Singleton<UIManager>.Instance.GetController(type).View;
+        }
+
+        private static void Press(Transform view, string path)
+        {
+            view.Find(path).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            ProgramFixture.Frames(() => false, 5);
+        }
+
+        /// <summary>
+        /// Clicks an item in the room, as a click's release does (the pick of InputManager); the
+        /// release that ended a drop is not a click, so a second click may be needed.
+        /// </summary>
+        private static void Click(GameObject obj)
+        {
+            InputManager.Instance.PickObjectClear();
+            for (int i = 0; i < 2 && GameobjectManager.Curpickedobj != obj; i++) InputManager.Instance.PickObject(obj);
+            ProgramFixture.Frames(() => false, 2);
+        }
+
         [Fact]
-        public void FurnitureIsPlacedMovedTurnedDeletedRestoredAndReplaced()
+        public void ClickingPlacedGoodsOpensItsMenuWhichTurnsScalesDeletesAndReplaces()
         {
             SwitchTo(CameraView.BirdView);
             DecorateManager dm = Common.DM;
             DecorateItem sofa = Place(Goods(9001, "sofa", 501), new Vector3(2, 0, 1.5f));
             Assert.Same(sofa, dm.FindAItem(sofa.itemid));
-            Assert.Equal(LivingRoom.roomname, sofa.itemroomname);
             GameObject obj = sofa.itemgameobj;
-            Assert.True(obj.activeInHierarchy);
-            Near(new Vector3(2, 0, 1.5f), obj.transform.position);
-            var component = obj.GetComponent<BaseItemComponent>();
 
-            // Move to a given point (as alignment does: the target in Givenpos), then turn by 90°.
-            typeof(BaseItemComponent).Assembly.GetType("WELDAREX.Extand.GameobjectTransBehavious")
-                .GetField("Givenpos", BindingFlags.Public | BindingFlags.Static).SetValue(null, new Vector3(2, 0, 1));
-            component.Behavice2Command(ObjBehaviour.Trans, "Given");
-            ProgramFixture.Frames(() => false, 5);
-            Near(new Vector3(2, 0, 1), obj.transform.position);
-            component.Behavice2Command(ObjBehaviour.Rotate, 90f);
+            // The click opens the item's menu with the actions a piece of furniture allows.
+            Click(obj);
+            Assert.Same(sofa, GameobjectManager.Furniture.decitem);
+            Assert.True(Singleton<UIManager>.Instance.LoadedUI(UIType.MenuDecorateView));
+            Transform menu = Opened<MenuDecorateView>(UIType.MenuDecorateView).transform;
+            Assert.Equal(new[] { "Remove", "Rotate", "Mirroring", "Replace", "Copy" },
+                menu.Find("buttons").Cast<Transform>().Where(b => b.gameObject.activeSelf).Select(b => b.name));
+            Assert.True(Singleton<UIManager>.Instance.LoadedUI(UIType.GoodsControlView));
+
+            // Rotate turns it by 90°; the length slider of its panel scales it.
+            Press(menu, "buttons/Rotate");
             ProgramFixture.Frames(() => false, 60);
             Assert.Equal(90f, obj.transform.eulerAngles.y, 1);
-
-            // Delete, then undo the delete: the same object comes back where it was.
-            component.Behavice2Command(ObjBehaviour.Remove, 0);
+            var panel = Opened<GoodsControlView>(UIType.GoodsControlView).transform;
+            panel.Find("Properties/Length/Slider").GetComponent<UnityEngine.UI.Slider>().value *= 1.5f;
             ProgramFixture.Frames(() => false, 5);
+            Assert.Equal(1.5f, obj.transform.localScale.x, 2);
+
+            // Remove, then undo: the same object comes back where it was.
+            Vector3 at = obj.transform.position;
+            Press(menu, "buttons/Remove");
             Assert.Null(dm.FindAItem(sofa.itemid));
             Assert.False(obj.activeInHierarchy);
             EventDispatcher.TriggerEvent(MyEventType.Undo);
             ProgramFixture.Frames(() => false, 5);
             Assert.Same(sofa, dm.FindAItem(sofa.itemid));
-            Assert.True(obj.activeInHierarchy);
-            Near(new Vector3(2, 0, 1), obj.transform.position);
+            Near(at, obj.transform.position);
 
-            // Replace with another sofa of the same category: the replacement screen raises
-            // ReplaceGoodItem for the picked item; the new one takes its place.
-            // The release that ended the drop is not a click; the next click picks the sofa.
-            InputManager.Instance.PickObject(obj);
-            Assert.Null(GameobjectManager.Furniture);
-            InputManager.Instance.PickObject(obj);
-            Assert.Same(sofa, GameobjectManager.Furniture.decitem);
+            // Replace opens the replacement list; choosing another sofa puts it in its place.
+            Click(obj);
+            Press(menu, "buttons/Replace");
+            Assert.True(Singleton<UIManager>.Instance.LoadedUI(UIType.ReplaceGoodsView));
             GoodsItem other = Goods(9002, "sofa2", 501);
             EventDispatcher.TriggerEvent(MyEventType.ReplaceGoodItem, other);
             ProgramFixture.Frames(() => false, 5);
             DecorateItem replaced = LivingRoom.decorateplan.decorateitems.Single(i => i.itemgoodsid == "9002");
             Assert.Null(dm.FindAItem(sofa.itemid));
-            Assert.Equal(LivingRoom.roomname, replaced.itemroomname);
-            Near(new Vector3(2, 0, 1), replaced.itemgameobj.transform.position);
+            Near(at, replaced.itemgameobj.transform.position);
+            Singleton<UIManager>.Instance.DestroyUI(UIType.ReplaceGoodsView);
+            InputManager.Instance.PickObjectClear();
+            Assert.False(Singleton<UIManager>.Instance.LoadedUI(UIType.MenuDecorateView));
         }
 
         [Fact]
