@@ -176,7 +176,7 @@ namespace Lanvafen.Tests.Decorating
         /// would give: bundles can't load here, so the model is built as the loader hands it over
         /// (inactive, in DecorateManager.newobj) - a 2 m x 0.8 m x 0.9 m box, the collider on its root.
         /// </summary>
-        private static GoodsItem Goods(int id, string name, int sortId)
+        private static GoodsItem Goods(int id, string name, int sortId, string styleId = null)
         {
             var model = new GameObject(name);
             var body = new GameObject("body");
@@ -192,7 +192,7 @@ namespace Lanvafen.Tests.Decorating
             DecorateManager.newobj = model;
             return new GoodsItem
             {
-                Id = id, Name = name, Layer = LayerMask.LayerToName(10), ResType = 19, Bundle = name, StyleId = "style-" + name,
+                Id = id, Name = name, Layer = LayerMask.LayerToName(10), ResType = 19, Bundle = name, StyleId = styleId ?? "style-" + name,
                 SortId = sortId, Size = (IVector3)new Vector3(200, 80, 90), Parts = new List<GoodsItem>(),
             };
         }
@@ -223,6 +223,8 @@ namespace Lanvafen.Tests.Decorating
             return creator.newitem;
         }
 
+        private static int Category(string name) => WebConfigHelper.Category.Categorys.First(c => c.Name == name).Id;
+
         private static T Opened<T>(UIType type) where T : ViewPresenter
         {
             return (T)Singleton<UIManager>.Instance.GetController(type).View;
@@ -241,16 +243,51 @@ namespace Lanvafen.Tests.Decorating
         private static void Click(GameObject obj)
         {
             InputManager.Instance.PickObjectClear();
+            ProgramFixture.Frames(() => false, 2);
             for (int i = 0; i < 2 && GameobjectManager.Curpickedobj != obj; i++) InputManager.Instance.PickObject(obj);
             ProgramFixture.Frames(() => false, 2);
         }
 
         [Fact]
+        public void TheLibraryFindsGoodsByKeywordCategoryAndStyle()
+        {
+            program.SignedIn();
+            string modern = WebConfigHelper.Category.Attributes.First(a => a.Alias == "AssetStyle").Options.First(o => o.Alias == "XD").Id.ToString();
+            string chinese = WebConfigHelper.Category.Attributes.First(a => a.Alias == "AssetStyle").Options.First(o => o.Alias == "ZS").Id.ToString();
+            LibraryAsset("布艺沙发甲", Category("沙发"), "Model", modern);
+            LibraryAsset("皮沙发乙", Category("沙发"), "Model", chinese);
+            LibraryAsset("台灯丙", Category("灯具"), "Model", modern);
+
+            // The decorate bar's soft-furnishing button opens the library on the public goods.
+            Singleton<UIManager>.Instance.ShowUI(UIType.MaterialLibraryView, null, new object[] { "soft" });
+            var view = Opened<MaterialLibraryView>(UIType.MaterialLibraryView);
+            Func<string[]> listed = () => view.supScrollView.content.Cast<Transform>()
+                .Select(c => c.Find("Name").GetComponent<UnityEngine.UI.Text>().text).Where(n => n.EndsWith("甲") || n.EndsWith("乙") || n.EndsWith("丙")).OrderBy(n => n).ToArray();
+            var search = view.searchInfoBox.searchInput;
+
+            // A keyword, then a category's name, typed in the search box.
+            search.SubmitText("布艺");
+            Assert.True(ProgramFixture.Frames(() => listed().SequenceEqual(new[] { "布艺沙发甲" })), string.Join(",", listed()) + " cells " + string.Join(",", view.supScrollView.content.Cast<Transform>().Select(c => c.name + "=" + c.Find("Name").GetComponent<UnityEngine.UI.Text>().text)) + string.Join("\n", PlayerLoopHost.Exceptions.TakeLast(2)) + " dict " + Singleton<MaterialLibraryModel>.Instance.AssetItemDict.Count + " calls " + program.Calls("GetAssetItems") + " active " + view.supScrollView.gameObject.activeSelf + " | " + string.Join("\n", program.ServerLog.ToString().Split('\n').Where(l => l.Contains("GetAssetItems")).TakeLast(3)));
+            search.SubmitText("沙发");
+            Assert.True(ProgramFixture.Frames(() => listed().SequenceEqual(new[] { "布艺沙发甲", "皮沙发乙" })), string.Join(",", listed()) + " cells " + string.Join(",", view.supScrollView.content.Cast<Transform>().Select(c => c.name + "=" + c.Find("Name").GetComponent<UnityEngine.UI.Text>().text)) + string.Join("\n", PlayerLoopHost.Exceptions.TakeLast(2)) + " dict " + Singleton<MaterialLibraryModel>.Instance.AssetItemDict.Count + " calls " + program.Calls("GetAssetItems") + " active " + view.supScrollView.gameObject.activeSelf + " | " + string.Join("\n", program.ServerLog.ToString().Split('\n').Where(l => l.Contains("GetAssetItems")).TakeLast(3)));
+
+            // A style chosen in the style filter narrows the category to the goods of that style.
+            var filter = Singleton<MaterialLibraryModel>.Instance.curInfo;
+            filter.stylefilterDict = new Dictionary<int, string> { [0] = chinese };
+            search.SubmitText("沙发");
+            Assert.True(ProgramFixture.Frames(() => listed().SequenceEqual(new[] { "皮沙发乙" })), string.Join(",", listed()));
+            filter.stylefilterDict = new Dictionary<int, string>();
+            view.closeBtn.button.onClick.Invoke();
+        }
+
+        [Fact]
         public void ClickingPlacedGoodsOpensItsMenuWhichTurnsScalesDeletesAndReplaces()
         {
+            program.SignedIn();
             SwitchTo(CameraView.BirdView);
             DecorateManager dm = Common.DM;
-            DecorateItem sofa = Place(Goods(9001, "sofa", 501), new Vector3(2, 0, 1.5f));
+            string style = LibraryAsset("sofa", Category("沙发"), "Model", string.Empty);
+            DecorateItem sofa = Place(Goods(9001, "sofa", 501, style), new Vector3(2, 0, 1.5f));
             Assert.Same(sofa, dm.FindAItem(sofa.itemid));
             GameObject obj = sofa.itemgameobj;
 
@@ -282,14 +319,21 @@ namespace Lanvafen.Tests.Decorating
             Assert.Same(sofa, dm.FindAItem(sofa.itemid));
             Near(at, obj.transform.position);
 
-            // Replace opens the replacement list; choosing another sofa puts it in its place.
+            // Replace opens the replacement list of the sofa's category; choosing another sofa
+            // there puts it in its place.
+            string other = LibraryAsset("sofa2", Category("沙发"), "Model", string.Empty);
             Click(obj);
             Press(menu, "buttons/Replace");
-            Assert.True(Singleton<UIManager>.Instance.LoadedUI(UIType.ReplaceGoodsView));
-            GoodsItem other = Goods(9002, "sofa2", 501);
-            EventDispatcher.TriggerEvent(MyEventType.ReplaceGoodItem, other);
+            Assert.True(ProgramFixture.Frames(() => Singleton<UIManager>.Instance.LoadedUI(UIType.ReplaceGoodsView)));
+            var list = Opened<ReplaceGoodsView>(UIType.ReplaceGoodsView).supScrollView.content;
+            Func<Transform> card = () => list.Cast<Transform>().FirstOrDefault(c => c.Find("Name").GetComponent<UnityEngine.UI.Text>().text == "sofa2");
+            Assert.True(ProgramFixture.Frames(() => card() != null));
+            Assert.Same(obj, GameobjectManager.Curpickedobj);
+            Goods(9002, "sofa2", 501, other); // the model the loader hands over
+            UIClickListener.Get(card().gameObject).OnClick();
+            Assert.True(ProgramFixture.Frames(() => LivingRoom.decorateplan.decorateitems.Any(i => i.styleid == other)));
             ProgramFixture.Frames(() => false, 5);
-            DecorateItem replaced = LivingRoom.decorateplan.decorateitems.Single(i => i.itemgoodsid == "9002");
+            DecorateItem replaced = LivingRoom.decorateplan.decorateitems.Single(i => i.styleid == other);
             Assert.Null(dm.FindAItem(sofa.itemid));
             Near(at, replaced.itemgameobj.transform.position);
             Singleton<UIManager>.Instance.DestroyUI(UIType.ReplaceGoodsView);
@@ -472,19 +516,27 @@ namespace Lanvafen.Tests.Decorating
         /// The server stand-in holds no art, so loading its bundle fails and the program uses its
         /// own fallback material for surface finishes.
         /// </summary>
-        private string LibraryFinish(string name)
+        private string LibraryFinish(string name) => LibraryAsset(name, 0, "Texture", string.Empty);
+
+        /// <summary>
+        /// A public library asset of a category with one style (of a CombinationCategory type and
+        /// style attributes), known to the program's asset cache; answers the style's id.
+        /// </summary>
+        private string LibraryAsset(string name, int category, string type, string attributes, int brand = 0)
         {
             var asset = new LanvafenServer.Asset { Guid = Guid.NewGuid().ToString("N"), Number = 1, Owner = "library", Modified = DateTime.Now };
             asset.Fields["accesslevel"] = 2;
             asset.Fields["size"] = "(60, 60, 1)";
             asset.Fields["angle"] = "(0, 0, 0)";
             asset.Fields["attributes"] = string.Empty;
-            asset.Fields["category"] = 0;
+            asset.Fields["category"] = category;
+            asset.Fields["library"] = WebConfigHelper.GetLibraryTypeId(LibraryType.Goods);
             asset.Fields["attachlayer"] = 0;
             var style = new LanvafenServer.AssetStyle { Guid = Guid.NewGuid().ToString("N"), AssetGuid = asset.Guid, Flag = "1", Modified = DateTime.Now };
             style.Fields["name"] = name;
-            style.Fields["type"] = WebConfigHelper.Category.Attributes.First(a => a.Alias == "CombinationCategory").Options.First(o => o.Alias == "Texture").Id;
-            style.Fields["attributes"] = string.Empty;
+            style.Fields["type"] = WebConfigHelper.Category.Attributes.First(a => a.Alias == "CombinationCategory").Options.First(o => o.Alias == type).Id;
+            style.Fields["attributes"] = attributes;
+            style.Fields["brandid"] = brand;
             asset.Styles.Add(style);
             program.Server.Store.Assets.Add(asset);
             bool synced = false;
