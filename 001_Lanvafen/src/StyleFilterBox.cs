@@ -125,14 +125,11 @@ public class StyleFilterBox : MonoBehaviour
 
     public void FillItem(Category category,bool isPrivate,Action<int, int, int, Dictionary<int, string>, Dictionary<int, string>> action)
     {
-        // A null stored category always forces a rebuild, even when the same null is passed again.
+        // A null stored category always forces a rebuild, even when the same null is passed again;
+        // a rebuild still pending (the box not opened since) is kept.
         if (this.category != category || this.isPrivate != isPrivate || this.category == null)
         {
             isClear = true;
-        }
-        else
-        {
-            isClear = false;
         }
 
 

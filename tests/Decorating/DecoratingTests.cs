@@ -267,16 +267,20 @@ namespace Lanvafen.Tests.Decorating
 
             // A keyword, then a category's name, typed in the search box.
             search.SubmitText("布艺");
-            Assert.True(ProgramFixture.Frames(() => listed().SequenceEqual(new[] { "布艺沙发甲" })), string.Join(",", listed()) + " cells " + string.Join(",", view.supScrollView.content.Cast<Transform>().Select(c => c.name + "=" + c.Find("Name").GetComponent<UnityEngine.UI.Text>().text)) + string.Join("\n", PlayerLoopHost.Exceptions.TakeLast(2)) + " dict " + Singleton<MaterialLibraryModel>.Instance.AssetItemDict.Count + " calls " + program.Calls("GetAssetItems") + " active " + view.supScrollView.gameObject.activeSelf + " | " + string.Join("\n", program.ServerLog.ToString().Split('\n').Where(l => l.Contains("GetAssetItems")).TakeLast(3)));
+            Assert.True(ProgramFixture.Frames(() => listed().SequenceEqual(new[] { "布艺沙发甲" })), string.Join(",", listed()));
             search.SubmitText("沙发");
-            Assert.True(ProgramFixture.Frames(() => listed().SequenceEqual(new[] { "布艺沙发甲", "皮沙发乙" })), string.Join(",", listed()) + " cells " + string.Join(",", view.supScrollView.content.Cast<Transform>().Select(c => c.name + "=" + c.Find("Name").GetComponent<UnityEngine.UI.Text>().text)) + string.Join("\n", PlayerLoopHost.Exceptions.TakeLast(2)) + " dict " + Singleton<MaterialLibraryModel>.Instance.AssetItemDict.Count + " calls " + program.Calls("GetAssetItems") + " active " + view.supScrollView.gameObject.activeSelf + " | " + string.Join("\n", program.ServerLog.ToString().Split('\n').Where(l => l.Contains("GetAssetItems")).TakeLast(3)));
+            Assert.True(ProgramFixture.Frames(() => listed().SequenceEqual(new[] { "布艺沙发甲", "皮沙发乙" })), string.Join(",", listed()));
 
-            // A style chosen in the style filter narrows the category to the goods of that style.
-            var filter = Singleton<MaterialLibraryModel>.Instance.curInfo;
-            filter.stylefilterDict = new Dictionary<int, string> { [0] = chinese };
-            search.SubmitText("沙发");
+            // A style chosen in the style filter box narrows the category to the goods of that style.
+            StyleFilterBox box = view.styleFilterBox;
+            box.styleFilterTg.isOn = true;
+            ScreenItem styles = box.GetComponentsInChildren<ScreenItem>().First(i => i.categoryAttribute?.Alias == "AssetStyle");
+            styles.content.Find(chinese).GetComponent<UnityEngine.UI.Toggle>().isOn = true;
+            Press(box.transform, "ScrollView/Viewport/Content/BottomPanel/SureBtn");
             Assert.True(ProgramFixture.Frames(() => listed().SequenceEqual(new[] { "皮沙发乙" })), string.Join(",", listed()));
-            filter.stylefilterDict = new Dictionary<int, string>();
+            box.styleFilterTg.isOn = true;
+            Press(box.transform, "ScrollView/Viewport/Content/BottomPanel/ClearBtn");
+            Press(box.transform, "ScrollView/Viewport/Content/BottomPanel/SureBtn");
             view.closeBtn.button.onClick.Invoke();
         }
 
