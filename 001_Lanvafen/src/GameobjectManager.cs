@@ -61,10 +61,14 @@ public class GameobjectManager : MonoBehaviour
         {
             highlight = new GameobjectHighLightBehavious(transform);
         }
-        // The picked item's menu and edit panel, with what its parameters allow.
+        // The picked item's menu and edit panel, with what its parameters allow (an item that sets
+        // none has no menu).
         if (Furniture != null)
         {
             Furniture.ItemInit();
+        }
+        if (Furniture != null && Furniture.Obparam[0] != null)
+        {
             Singleton<UIManager>.Instance.ShowUI(UIType.MenuDecorateView, null, gameObject, Furniture.Obparam);
             Singleton<UIManager>.Instance.ShowUI(UIType.FurnitureEditView);
         }

@@ -337,6 +337,14 @@ public class WebConfigHelper
         // prefix fall into neither list.
         HardCategorys = MajorCategorys.FindAll(m => m.Alias.StartsWith("H_"));
         SoftCategorys = MajorCategorys.FindAll(m => m.Alias.StartsWith("S_"));
+        // The older model's decorate menu (ConfigHelper.Category.Categorys): each major category,
+        // the categories carrying its option as its second levels.
+        ConfigHelper.Category.Categorys = MajorCategorys.ConvertAll(m => new Lanvafen.MelvoVio.Models.FirstLevel
+        {
+            Id = m.Id, Name = m.Name, Alias = m.Alias,
+            SecondLevels = Category.Categorys.FindAll(c => c.AttributeOptions.Contains(m.Id))
+                .ConvertAll(c => new Lanvafen.MelvoVio.Models.SecondLevel { Id = c.Id, Name = c.Name, Alias = c.Alias })
+        });
         // These are the categories linked to the option aliased H_SD under any attribute. A
         // category repeats if several such options match.
         HydropowerCategorys = (from a in Category.Attributes

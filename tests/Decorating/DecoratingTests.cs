@@ -285,6 +285,45 @@ namespace Lanvafen.Tests.Decorating
         }
 
         [Fact]
+        public void TheDecorateMenuListsACategorysGoodsAndOneDragsIntoTheRoom()
+        {
+            program.SignedIn();
+            SwitchTo(CameraView.BirdView);
+            string style = LibraryAsset("床甲", Category("床"), "Model", string.Empty);
+
+            // A second-level category of the decorate menu opens the goods list with its goods.
+            Singleton<UIManager>.Instance.ShowUI(UIType.DecorateSortView);
+            var menu = Opened<DecorateSortView>(UIType.DecorateSortView);
+            Transform bed = menu.grid.GetComponentsInChildren<UnityEngine.UI.Text>().First(t => t.text == "床" && t.transform.parent.name == "Second").transform;
+            UIClickListener.Get(bed.gameObject).OnClick();
+            Assert.True(ProgramFixture.Frames(() => Singleton<UIManager>.Instance.LoadedUI(UIType.DecorateGoodsView)));
+            var list = Opened<DecorateGoodsView>(UIType.DecorateGoodsView).goods.content;
+            Func<Transform> card = () => list.Cast<Transform>().FirstOrDefault(c => c.Find("Name").GetComponent<UnityEngine.UI.Text>().text == "床甲");
+            Assert.True(ProgramFixture.Frames(() => card() != null));
+
+            // Dragged out of the list over the room, the good is handed to the scene, which loads
+            // its model and places it where the pointer is released.
+            InputHost.MousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+            ProgramFixture.Frames(() => false, 2);
+            GoodsItem handed = null;
+            Action<GoodsItem> toScene = g => handed = g;
+            EventDispatcher.AddListener(MyEventType.DragModelToScene, toScene);
+            var item = card().GetComponent<MatItem>();
+            var press = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = InputHost.MousePosition, delta = new Vector2(30, 0), pointerPress = item.gameObject, pointerDrag = item.gameObject };
+            InputHost.SetKey(KeyCode.Mouse0, true);
+            item.OnPointerDown(press);
+            item.OnDrag(press);
+            item.OnEndDrag(press);
+            Assert.True(ProgramFixture.Frames(() => handed != null));
+            EventDispatcher.RemoveListener(MyEventType.DragModelToScene, toScene);
+            Assert.Equal(style, handed.StyleId);
+            InputHost.SetKey(KeyCode.Mouse0, false);
+            ProgramFixture.Frames(() => false, 3);
+            Singleton<UIManager>.Instance.HideUI(UIType.DecorateGoodsView);
+            UIClickListener.Get(menu.close.gameObject).OnClick();
+        }
+
+        [Fact]
         public void ClickingPlacedGoodsOpensItsMenuWhichTurnsScalesDeletesAndReplaces()
         {
             program.SignedIn();
@@ -341,7 +380,11 @@ namespace Lanvafen.Tests.Decorating
             Assert.Null(dm.FindAItem(sofa.itemid));
             Near(at, replaced.itemgameobj.transform.position);
             Singleton<UIManager>.Instance.DestroyUI(UIType.ReplaceGoodsView);
+            Click(replaced.itemgameobj);
+            Press(menu, "buttons/Remove");
+            Assert.Null(dm.FindAItem(replaced.itemid));
             InputManager.Instance.PickObjectClear();
+            ProgramFixture.Frames(() => false, 2);
             Assert.False(Singleton<UIManager>.Instance.LoadedUI(UIType.MenuDecorateView));
         }
 
