@@ -632,6 +632,44 @@ namespace Lanvafen.Tests.Decorating
         }
 
         [Fact]
+        public void PavingAndModellingOpenFromAFloorsAndACeilingsMenu()
+        {
+            program.SignedIn();
+            SwitchTo(CameraView.BirdView);
+            string tile = LibraryFinish("tile");
+
+            // The floor's menu offers paving, which goes to the paving view.
+            TextureItem floor = Finish(tile, 10, new Ray(new Vector3(1, 2.5f, 2.5f), Vector3.down));
+            Click(floor.itemgameobj);
+            Transform menu = Opened<MenuDecorateView>(UIType.MenuDecorateView).transform;
+            Assert.Equal((true, false), (menu.Find("buttons/Paving").gameObject.activeSelf, menu.Find("buttons/Modeling").gameObject.activeSelf));
+            Press(menu, "buttons/Paving");
+            Assert.True(ProgramFixture.Frames(() => Cameras.CurrentView == CameraView.PavingView));
+            InputManager.Instance.PickObjectClear();
+            LeaveForBirdView(CameraView.PavingView);
+
+            // The ceiling's menu offers modelling instead (its button enters the ceiling editor,
+            // MaterialControl.EnterModelingView, whose scene tools are the model tools' part).
+            TextureItem ceiling = Finish(tile, 14, new Ray(new Vector3(1, 1.5f, 2.5f), Vector3.up));
+            Click(ceiling.itemgameobj);
+            Assert.Equal((false, true), (menu.Find("buttons/Paving").gameObject.activeSelf, menu.Find("buttons/Modeling").gameObject.activeSelf));
+            InputManager.Instance.PickObjectClear();
+            ProgramFixture.Frames(() => false, 2);
+        }
+
+        /// <summary>
+        /// Back to bird view from a tool's view. Leaving it refreshes the tools bar, a screen of the
+        /// plan editor whose prefab is not here, so the view is put back by hand.
+        /// </summary>
+        private static void LeaveForBirdView(CameraView from)
+        {
+            Cameras.transform.Find(from.ToString()).gameObject.SetActive(false);
+            Cameras.CurrentView = CameraView.TopView;
+            Cameras.SetCameraView(CameraView.BirdView);
+            EventDispatcher.TriggerEvent(MyEventType.ChangeSunIntensity);
+        }
+
+        [Fact]
         public void FinishOnAWallFace()
         {
             program.SignedIn();
