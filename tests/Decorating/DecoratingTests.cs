@@ -517,6 +517,47 @@ namespace Lanvafen.Tests.Decorating
         }
 
         [Fact]
+        public void AnEffectPictureIsMadeUploadedAndSharedFromTheRenderOutputScreens()
+        {
+            program.SignedIn();
+            string friend = "137" + new System.Random().Next(10000000, 99999999);
+            lock (program.Server.Store) program.Server.Store.Create("friend", friend, "secret12");
+            bool? saved = null;
+            HousePlanHelper.Submit(ok => saved = ok);
+            Assert.True(ProgramFixture.Frames(() => saved.HasValue) && saved.Value);
+            var plan = program.Server.Store.Plans.Single(p => p.Id == HousePlanHelper.Plan.Id);
+            int pictures = plan.Pictures.Count;
+            // The saved plan is among the user's designs, as the personal page lists them (a new
+            // one is first saved through the save dialog).
+            if (!PersonalModel.Instance.designList.Exists(p => p.Id == plan.Id)) PersonalModel.Instance.designList.Add(HousePlanHelper.PlanInfo);
+
+            // The tools bar's Capture button opens the render output panel; its effect picture
+            // entry opens the plan's effect page, whose button takes an HD picture.
+            Singleton<UIManager>.Instance.ShowUI(UIType.RenderOutputView);
+            Press(Opened<RenderOutputView>(UIType.RenderOutputView).transform, "Effect");
+            Assert.True(ProgramFixture.Frames(() => Singleton<UIManager>.Instance.LoadedUI(UIType.PlanEffectView)));
+            Transform effects = Opened<PlanEffectView>(UIType.PlanEffectView).transform;
+            Press(effects, "Bottom/EffectPicturePanel/EffectBtn");
+            Press(effects, "SelectResolutionPanel/CreateBtn");
+
+            // The picture editor uploads it at once as an effect picture of the plan.
+            Assert.True(ProgramFixture.Frames(() => plan.Pictures.Count == pictures + 1));
+            Assert.Equal("HD", (string)plan.Pictures.Last()["Size"]);
+            Assert.Equal((1920, 1080), Stored((string)plan.Pictures.Last()["Picture"]));
+
+            // Shared to another account from the editor's message button.
+            Transform editor = Opened<CaptureEditorView>(UIType.CaptureEditorView).transform;
+            Press(editor, "Capture/QrCodePanel/SendMessageBtn");
+            Transform share = Opened<MessageShareView>(UIType.MessageShareView).transform;
+            share.Find("AccountInput").GetComponent<UnityEngine.UI.InputField>().SubmitText(friend);
+            int shares = program.Server.Store.Shares.Count;
+            Press(share, "SendBtn");
+            Assert.True(ProgramFixture.Frames(() => program.Server.Store.Shares.Count == shares + 1));
+            Singleton<UIManager>.Instance.DestroyUI(UIType.CaptureEditorView);
+            Singleton<UIManager>.Instance.HideUI(UIType.PlanEffectView);
+        }
+
+        [Fact]
         public void ScreenshotAndPanoramaAreUploaded()
         {
             program.SignedIn();
