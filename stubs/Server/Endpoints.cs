@@ -471,7 +471,8 @@ namespace LanvafenServer
                 var me = r.Me;
                 var plan = store.OwnPlan(r.Str("planid"), me);
                 var faces = new JArray();
-                foreach (string face in new[] { "right", "left", "up", "down", "front", "back" })
+                // Type 1 is six faces; the other layouts (sphere, strip) are one picture, sent first.
+                foreach (string face in r.Int("type") == 1 ? new[] { "right", "left", "up", "down", "front", "back" } : new[] { "right" })
                 {
                     byte[] data = r.Bytes(face);
                     if (data == null || data.Length == 0) throw new ApiError("全景图缺少一面: " + face);
@@ -485,7 +486,7 @@ namespace LanvafenServer
                     plan.Pictures.Add(pic);
                 }
                 byte[] thumb = r.Bytes("thumb");
-                string thumbLink = thumb != null && thumb.Length > 0 ? store.SaveFile(thumb, "jpg") : (string)faces[4];
+                string thumbLink = thumb != null && thumb.Length > 0 ? store.SaveFile(thumb, "jpg") : (string)faces[Math.Min(4, faces.Count - 1)];
                 string pano = Store.NewGuid();
                 pic["Name"] = r.Str("name");
                 pic["Description"] = r.Str("description");

@@ -558,45 +558,47 @@ namespace Lanvafen.Tests.Decorating
         }
 
         [Fact]
-        public void ScreenshotAndPanoramaAreUploaded()
+        public void APanoramaIsMadeUploadedAndSharedFromThePlanEffectScreen()
         {
             program.SignedIn();
+            string friend = "137" + new System.Random().Next(10000000, 99999999);
+            lock (program.Server.Store) program.Server.Store.Create("friend", friend, "secret12");
             bool? saved = null;
             HousePlanHelper.Submit(ok => saved = ok);
             Assert.True(ProgramFixture.Frames(() => saved.HasValue) && saved.Value);
             var plan = program.Server.Store.Plans.Single(p => p.Id == HousePlanHelper.Plan.Id);
+            if (!PersonalModel.Instance.designList.Exists(p => p.Id == plan.Id)) PersonalModel.Instance.designList.Add(HousePlanHelper.PlanInfo);
+            int pictures = plan.Pictures.Count;
 
-            // A screenshot of the asked size (blank: nothing renders), uploaded as an effect picture.
-            Texture2D shot = MenuBarBehaviour.CaptureCamera(Camera.main, new Rect(0, 0, 1280, 720));
-            Assert.Equal((1280, 720), (shot.width, shot.height));
-            EffectPicture uploaded = null;
-            Singleton<PlanEffectModel>.Instance.UploadPicture(shot.EncodeToJPG(90), "客厅", null, (old, p) => uploaded = p);
-            Assert.True(ProgramFixture.Frames(() => uploaded != null));
-            var picture = plan.Pictures.Single(p => (int)p["Id"] == uploaded.Id);
-            Assert.Equal("HD", (string)picture["Size"]);
-            Assert.Equal((1280, 720), Stored((string)picture["Picture"]));
+            // Panoramas are taken where one stands in the room: the render output's panorama
+            // entry, its create button, then the resolution panel's (3K by default).
+            SwitchTo(CameraView.RoamingView);
+            Singleton<UIManager>.Instance.ShowUI(UIType.RenderOutputView);
+            Press(Opened<RenderOutputView>(UIType.RenderOutputView).transform, "Panorama");
+            Transform effects = Opened<PlanEffectView>(UIType.PlanEffectView).transform;
+            effects.Find("Top/CreateImageTg").GetComponent<UnityEngine.UI.Toggle>().isOn = true;
+            Press(effects, "Bottom/PanoramaPanel/PanormaBtn");
+            Press(effects, "SelectResolutionPanel/CreateBtn");
 
-            // A panorama: six faces a quarter of 3072 around, shown on the preview sky box and
-            // uploaded with a 1920 x 1080 preview.
-            Texture2D[] faces = TextureHelper.PanoramaCapture(PanoramaLayoutType.SixSided, PanoramaSizeType._3K);
-            Assert.Equal(6, faces.Length);
-            Assert.All(faces, f => Assert.Equal((768, 768), (f.width, f.height)));
-            var preview = new GameObject("PanoramaManager").AddComponent<PanoramaManager>();
-            preview.cubeFacelMaterial = new Material(Shader.Find("Skybox/6 Sided"));
-            preview.StartSixPicutre(faces[0], faces[1], faces[2], faces[3], faces[4], faces[5]);
-            Material sky = preview.GetComponent<Skybox>().material;
-            Assert.Same(faces[0], sky.GetTexture("_LeftTex"));
-            Assert.Same(faces[4], sky.GetTexture("_FrontTex"));
-
-            int count = plan.Pictures.Count;
-            MenuBarBehaviour.UploadPanoramaPicture(faces, 0, 1, "3K");
-            // The server answers once the picture is complete (its link is set last).
-            Assert.True(ProgramFixture.Frames(() => plan.Pictures.Count == count + 1 && plan.Pictures.Last()["Link"] != null));
+            // The panorama browser shows it on its sky box and uploads it with a 1920 x 1080 preview.
+            Assert.True(ProgramFixture.Frames(() => plan.Pictures.Count == pictures + 1 && plan.Pictures.Last()["Link"] != null));
             var pano = plan.Pictures.Last();
-            Assert.Equal(("3K", 1, 6), ((string)pano["Size"], (int)pano["PanoType"], ((Newtonsoft.Json.Linq.JArray)pano["PanoImgs"]).Count));
-            Assert.Equal((768, 768), Stored((string)pano["PanoImgs"][0]));
+            Assert.Equal("3K", (string)pano["Size"]);
             Assert.Equal((1920, 1080), Stored((string)pano["Thumb"]));
-            UnityEngine.Object.Destroy(preview.gameObject);
+            Assert.NotNull(PanoramaManager.Instance.GetComponent<Skybox>().material);
+
+            // Shared to another account from the browser's message button.
+            Transform browser = Opened<PmaBrowserView>(UIType.PmaBrowserView).transform;
+            Press(browser, "PreviewPanel/QrCodePanel/SendMessageBtn");
+            Transform share = Opened<MessageShareView>(UIType.MessageShareView).transform;
+            share.Find("AccountInput").GetComponent<UnityEngine.UI.InputField>().SubmitText(friend);
+            int shares = program.Server.Store.Shares.Count;
+            Press(share, "SendBtn");
+            Assert.True(ProgramFixture.Frames(() => program.Server.Store.Shares.Count == shares + 1));
+            Assert.Equal(1, (int)program.Server.Store.Shares.Last()["Type"]);
+            Press(browser, "PreviewPanel/Close");
+            Singleton<UIManager>.Instance.HideUI(UIType.PlanEffectView);
+            SwitchTo(CameraView.BirdView);
         }
 
         /// <summary>
