@@ -517,7 +517,7 @@ namespace Lanvafen.Tests.Decorating
         }
 
         [Fact]
-        public void AnEffectPictureIsMadeUploadedAndSharedFromTheRenderOutputScreens()
+        public void AnEffectPictureIsMadeUploadedDownloadedAndSharedFromTheRenderOutputScreens()
         {
             program.SignedIn();
             string friend = "137" + new System.Random().Next(10000000, 99999999);
@@ -545,8 +545,16 @@ namespace Lanvafen.Tests.Decorating
             Assert.Equal("HD", (string)plan.Pictures.Last()["Size"]);
             Assert.Equal((1920, 1080), Stored((string)plan.Pictures.Last()["Picture"]));
 
-            // Shared to another account from the editor's message button.
+            // The editor's download button writes the picture to the file chosen.
             Transform editor = Opened<CaptureEditorView>(UIType.CaptureEditorView).transform;
+            string file = System.IO.Path.Combine(program.WorkingFolder, "shot.jpg");
+            FileBrowser.NextPath = file;
+            Press(editor, "Download");
+            var written = new Texture2D(2, 2);
+            Assert.True(written.LoadImage(System.IO.File.ReadAllBytes(file)));
+            Assert.Equal((1920, 1080), (written.width, written.height));
+
+            // Shared to another account from the editor's message button.
             Press(editor, "Capture/QrCodePanel/SendMessageBtn");
             Transform share = Opened<MessageShareView>(UIType.MessageShareView).transform;
             share.Find("AccountInput").GetComponent<UnityEngine.UI.InputField>().SubmitText(friend);
