@@ -416,24 +416,23 @@ namespace Lanvafen.Tests.Decorating
         [Fact]
         public void LightsSunAmbientAndQuality()
         {
-            // A point light added where the pointer is, on the floor of the room below the camera.
-            Camera camera = Camera.main;
-            camera.transform.position = new Vector3(2, 2.5f, 1.5f);
-            camera.transform.rotation = Quaternion.Euler(90, 0, 0);
+            // A point light added from the light manager (the tools bar's picture adjust panel):
+            // its add button gives a picture that follows the pointer, a click in the room drops
+            // the light there, in the room under the pointer.
             InputHost.MousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
             var lights = ISingleton<LightManager>.Instance.PlanLights[housePlanId];
             int before = lights.Values.Sum(l => l.Count);
-            // The point light's prefab is not written: its model arrives as the loader hands one
-            // over (DecorateManager.newobj), a light in a child as the prefab holds it.
-            var bulb = new GameObject("point");
-            new GameObject("Point Light").AddComponent<Light>().transform.SetParent(bulb.transform, false);
-            bulb.AddComponent<SphereCollider>().radius = 0.1f;
-            bulb.SetActive(false);
-            DecorateManager.newobj = bulb;
-            EventDispatcher.TriggerEvent<int>(MyEventType.CreateLighting, 0);
-            ProgramFixture.Frames(() => false, 10);
-            Assert.Equal(before + 1, lights.Values.Sum(l => l.Count));
-            Assert.True(lights.ContainsKey(LivingRoom.roomname));
+            var counts = lights.ToDictionary(l => l.Key, l => l.Value.Count);
+            Singleton<UIManager>.Instance.ShowUI(UIType.PictureAdjustView);
+            ProgramFixture.Frames(() => false, 3);
+            Opened<PictureAdjustView>(UIType.PictureAdjustView).transform.Find("Top/LightManToggle").GetComponent<UnityEngine.UI.Toggle>().isOn = true;
+            Assert.True(ProgramFixture.Frames(() => Singleton<UIManager>.Instance.LoadedUI(UIType.LightManageView)));
+            PlayerLoopHost.Exceptions.Clear();
+            Press(Opened<LightManageView>(UIType.LightManageView).transform, "BottomPanel/VirScrollView/0");
+            InputHost.PressOnce(KeyCode.Mouse0);
+            Assert.True(ProgramFixture.Frames(() => lights.Values.Sum(l => l.Count) == before + 1));
+            string lit = lights.Keys.Single(k => !counts.ContainsKey(k) || counts[k] < lights[k].Count);
+            Assert.Contains(Common.CurPlan.roomsmanager.Rooms, r => r.roomname == lit);
 
             // The sun: the position set in the sun view turns it (along +x: yaw 270; from -x: 90).
             HousePlanHelper.Plan.SunLight = null;
