@@ -343,6 +343,21 @@ namespace Lanvafen.Tests.Decorating
                 menu.Find("buttons").Cast<Transform>().Where(b => b.gameObject.activeSelf).Select(b => b.name));
             Assert.True(Singleton<UIManager>.Instance.LoadedUI(UIType.GoodsControlView));
 
+            // The edit panel's detail button shows the buy panel with the price and shop link stored
+            // with the style.
+            LanvafenServer.AssetStyle stored;
+            lock (program.Server.Store)
+            {
+                program.Server.Store.FindAssetByStyle(style, out stored);
+                stored.Fields["price"] = 2999f;
+                stored.Fields["link"] = "http://shop.example/sofa";
+            }
+            Press(Opened<FurnitureEditView>(UIType.FurnitureEditView).transform, "detailBtn");
+            Transform buy = Opened<BuyControllerView>(UIType.BuyControlView).transform;
+            Assert.True(ProgramFixture.Frames(() => buy.Find("InfoPrice").GetComponent<UnityEngine.UI.Text>().text.EndsWith("2999")));
+            Assert.True(buy.Find("Button").gameObject.activeSelf);
+            Singleton<UIManager>.Instance.DestroyUI(UIType.BuyControlView);
+
             // Rotate turns it by 90°; the length slider of its panel scales it.
             Press(menu, "buttons/Rotate");
             ProgramFixture.Frames(() => false, 60);
