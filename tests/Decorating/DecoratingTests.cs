@@ -449,6 +449,8 @@ namespace Lanvafen.Tests.Decorating
             string lit = lights.Keys.Single(k => !counts.ContainsKey(k) || counts[k] < lights[k].Count);
             Assert.Contains(Common.CurPlan.roomsmanager.Rooms, r => r.roomname == lit);
 
+            Singleton<UIManager>.Instance.HideUI(UIType.PictureAdjustView);
+
             // The sun: the position set in the sun view turns it (along +x: yaw 270; from -x: 90).
             HousePlanHelper.Plan.SunLight = null;
             Singleton<UIManager>.Instance.ShowUI(UIType.SetSunView);
