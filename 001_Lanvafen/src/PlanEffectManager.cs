@@ -70,11 +70,8 @@ public class PlanEffectManager : MonoBehaviour {
         Transform navLineTra = this.transform.parent.parent.Find("List/LineRenderer");
         this.lineRenderer = navLineTra.gameObject.AddComponent<LineRenderer>();
         this.lineMateril = Resources.Load<Material>("Line/Materils/line");
-        // Reading materials returns a copy, so the element assignment and colour change below act
-        // on that copy, not on the renderer.
-        this.lineRenderer.materials = new Material[1];
-        this.lineRenderer.materials[0] = this.lineMateril;
-        this.lineRenderer.materials[0].color = new Color(1f, 160 / 255f, 22 / 255f);
+        this.lineRenderer.material = this.lineMateril;
+        this.lineRenderer.material.color = new Color(1f, 160 / 255f, 22 / 255f);
         this.lineRenderer.startWidth = 0.06f;
         this.lineRenderer.endWidth = 0.06f;
         this.lineRenderer.positionCount = 0;
