@@ -532,20 +532,39 @@ namespace Lanvafen.Tests.Decorating
             ProgramFixture.Frames(() => false, 2);
         }
 
-        [Fact]
-        public void AnEffectPictureIsMadeUploadedDownloadedAndSharedFromTheRenderOutputScreens()
+        /// <summary>
+        /// The plan saved by the signed-in user and among the user's designs, as the personal page
+        /// lists them (a new one is first saved through the save dialog).
+        /// </summary>
+        private LanvafenServer.Plan SavedPlan()
         {
             program.SignedIn();
-            string friend = "137" + new System.Random().Next(10000000, 99999999);
-            lock (program.Server.Store) program.Server.Store.Create("friend", friend, "secret12");
             bool? saved = null;
             HousePlanHelper.Submit(ok => saved = ok);
             Assert.True(ProgramFixture.Frames(() => saved.HasValue) && saved.Value);
-            var plan = program.Server.Store.Plans.Single(p => p.Id == HousePlanHelper.Plan.Id);
+            if (!PersonalModel.Instance.designList.Exists(p => p.Id == HousePlanHelper.Plan.Id)) PersonalModel.Instance.designList.Add(HousePlanHelper.PlanInfo);
+            return program.Server.Store.Plans.Single(p => p.Id == HousePlanHelper.Plan.Id);
+        }
+
+        /// <summary>Presses a screen's message button and sends the picture to another account.</summary>
+        private void ShareToAnotherAccount(Transform screen, string button)
+        {
+            string friend = "137" + new System.Random().Next(10000000, 99999999);
+            lock (program.Server.Store) program.Server.Store.Create("friend", friend, "secret12");
+            Press(screen, button);
+            Transform share = Opened<MessageShareView>(UIType.MessageShareView).transform;
+            share.Find("AccountInput").GetComponent<UnityEngine.UI.InputField>().SubmitText(friend);
+            int shares = program.Server.Store.Shares.Count;
+            Press(share, "SendBtn");
+            Assert.True(ProgramFixture.Frames(() => program.Server.Store.Shares.Count == shares + 1));
+            Assert.Equal(program.Server.Store.FindLogin(friend).OpenId, (string)program.Server.Store.Shares.Last()["To"]);
+        }
+
+        [Fact]
+        public void AnEffectPictureIsMadeUploadedDownloadedAndSharedFromTheRenderOutputScreens()
+        {
+            var plan = SavedPlan();
             int pictures = plan.Pictures.Count;
-            // The saved plan is among the user's designs, as the personal page lists them (a new
-            // one is first saved through the save dialog).
-            if (!PersonalModel.Instance.designList.Exists(p => p.Id == plan.Id)) PersonalModel.Instance.designList.Add(HousePlanHelper.PlanInfo);
 
             // The tools bar's Capture button opens the render output panel; its effect picture
             // entry opens the plan's effect page, whose button takes an HD picture.
@@ -571,12 +590,7 @@ namespace Lanvafen.Tests.Decorating
             Assert.Equal((1920, 1080), (written.width, written.height));
 
             // Shared to another account from the editor's message button.
-            Press(editor, "Capture/QrCodePanel/SendMessageBtn");
-            Transform share = Opened<MessageShareView>(UIType.MessageShareView).transform;
-            share.Find("AccountInput").GetComponent<UnityEngine.UI.InputField>().SubmitText(friend);
-            int shares = program.Server.Store.Shares.Count;
-            Press(share, "SendBtn");
-            Assert.True(ProgramFixture.Frames(() => program.Server.Store.Shares.Count == shares + 1));
+            ShareToAnotherAccount(editor, "Capture/QrCodePanel/SendMessageBtn");
             Singleton<UIManager>.Instance.DestroyUI(UIType.CaptureEditorView);
             Singleton<UIManager>.Instance.HideUI(UIType.PlanEffectView);
         }
@@ -584,14 +598,7 @@ namespace Lanvafen.Tests.Decorating
         [Fact]
         public void APanoramaIsMadeUploadedAndSharedFromThePlanEffectScreen()
         {
-            program.SignedIn();
-            string friend = "137" + new System.Random().Next(10000000, 99999999);
-            lock (program.Server.Store) program.Server.Store.Create("friend", friend, "secret12");
-            bool? saved = null;
-            HousePlanHelper.Submit(ok => saved = ok);
-            Assert.True(ProgramFixture.Frames(() => saved.HasValue) && saved.Value);
-            var plan = program.Server.Store.Plans.Single(p => p.Id == HousePlanHelper.Plan.Id);
-            if (!PersonalModel.Instance.designList.Exists(p => p.Id == plan.Id)) PersonalModel.Instance.designList.Add(HousePlanHelper.PlanInfo);
+            var plan = SavedPlan();
             int pictures = plan.Pictures.Count;
 
             // Panoramas are taken where one stands in the room: the render output's panorama
@@ -613,12 +620,7 @@ namespace Lanvafen.Tests.Decorating
 
             // Shared to another account from the browser's message button.
             Transform browser = Opened<PmaBrowserView>(UIType.PmaBrowserView).transform;
-            Press(browser, "PreviewPanel/QrCodePanel/SendMessageBtn");
-            Transform share = Opened<MessageShareView>(UIType.MessageShareView).transform;
-            share.Find("AccountInput").GetComponent<UnityEngine.UI.InputField>().SubmitText(friend);
-            int shares = program.Server.Store.Shares.Count;
-            Press(share, "SendBtn");
-            Assert.True(ProgramFixture.Frames(() => program.Server.Store.Shares.Count == shares + 1));
+            ShareToAnotherAccount(browser, "PreviewPanel/QrCodePanel/SendMessageBtn");
             Assert.Equal(1, (int)program.Server.Store.Shares.Last()["Type"]);
             Press(browser, "PreviewPanel/Close");
             Singleton<UIManager>.Instance.HideUI(UIType.PlanEffectView);
