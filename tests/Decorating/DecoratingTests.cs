@@ -411,21 +411,27 @@ namespace Lanvafen.Tests.Decorating
             DecorateItem placed = Place(Goods(9003, "armchair", 502), new Vector3(3, 0, 2));
             Vector3 at = placed.itemgameobj.transform.position;
 
-            // The sample: this plan as saved, its living room holding the armchair alone.
-            HousePlan sample = Helper.Clone(HousePlanHelper.Plan);
-            sample.DecorateList.RemoveAll(g => g.GoodsId != "9003");
+            // The sample: this plan as saved and published, shown in the library's plan window;
+            // its add button lays the sample's goods in this plan's rooms of the same name.
+            var sample = SavedPlan();
+            lock (program.Server.Store) sample.Info["AccessLevel"] = 3;
+            DecorateMenuModel.curSelectRoomId = string.Empty;
+            Singleton<UIManager>.Instance.ShowUI(UIType.MaterialLibraryView, null, new object[] { "plan" });
+            var library = Opened<MaterialLibraryView>(UIType.MaterialLibraryView);
+            var works = Singleton<MaterialLibraryModel>.Instance;
+            Func<Transform> card = () => library.suitSupScrollView.content.Cast<Transform>().FirstOrDefault(c => works.DesignWorkDict.TryGetValue(int.Parse(c.name), out var w) && w.Id == sample.WorkId);
+            Assert.True(ProgramFixture.Frames(() => card() != null));
             Goods(9003, "armchair", 502); // the model the loader hands over for the armchair laid again
-            QuickDecorateData.CopyRoomDecorate(room.roomname, room.roomname, sample);
+            card().Find("Mask/addBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             // The room is cleared, the sample's goods laid, then the one-key pass that keeps doors
             // free (AKeyDecorate) runs and the room leaves one-key mode.
-            Assert.True(ProgramFixture.Frames(() => room.decorateplan.decorateitems.Count == 1 && room.decorateplan.decorateitems[0] != placed
-                && room.decorateplan.decorateitems[0].itemgameobj && !room.decorateplan.AKeyDecorate, 600));
-            DecorateItem chair = room.decorateplan.decorateitems[0];
-            Assert.Equal("9003", chair.itemgoodsid);
+            Func<DecorateItem> chair = () => room.decorateplan.decorateitems.FirstOrDefault(i => i.itemgoodsid == "9003" && i != placed && i.itemgameobj);
+            Assert.True(ProgramFixture.Frames(() => chair() != null && !room.decorateplan.AKeyDecorate, 600));
             Assert.False(placed.itemgameobj);
-            Assert.Equal(new[] { "9003" }, HousePlanHelper.DecorateList(room.roomname).Select(g => g.GoodsId));
+            Assert.Contains("9003", HousePlanHelper.DecorateList(room.roomname).Select(g => g.GoodsId));
+            library.closeBtn.button.onClick.Invoke();
             // Placed again from its place relative to the room (kept to the wall it stands by).
-            Near(at, chair.itemgameobj.transform.position, 0.1f);
+            Near(at, chair().itemgameobj.transform.position, 0.1f);
         }
 
         [Fact]
