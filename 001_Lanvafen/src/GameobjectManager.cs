@@ -61,6 +61,17 @@ public class GameobjectManager : MonoBehaviour
         {
             highlight = new GameobjectHighLightBehavious(transform);
         }
+        // The picked item's menu and edit panel, with what its parameters allow (an item that sets
+        // none has no menu).
+        if (Furniture != null)
+        {
+            Furniture.ItemInit();
+        }
+        if (Furniture != null && Furniture.Obparam[0] != null)
+        {
+            Singleton<UIManager>.Instance.ShowUI(UIType.MenuDecorateView, null, gameObject, Furniture.Obparam);
+            Singleton<UIManager>.Instance.ShowUI(UIType.FurnitureEditView);
+        }
     }
 
     private void LateUpdate()
@@ -194,6 +205,8 @@ public class GameobjectManager : MonoBehaviour
         }
         if (Instance == this)
         {
+            Singleton<UIManager>.Instance.HideUI(UIType.MenuDecorateView);
+            Singleton<UIManager>.Instance.HideUI(UIType.FurnitureEditView);
             Instance = null;
             Curpickedobj = null;
             Furniture = null;
