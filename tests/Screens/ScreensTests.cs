@@ -9,33 +9,6 @@ using Xunit;
 
 namespace Tests.Screens
 {
-    /// <summary>
-    /// Helpers for the screen tests. The program and the server stand-in are started once by
-    /// ProgramFixture; screens get views built here, since prefabs are not written.
-    /// </summary>
-    internal static class ScreenHost
-    {
-        /// <summary>
-        /// Gives the registered controller of type a view built here (prefabs are not written) and
-        /// lets the controller bind it, as UIController.CreateView does after loading the prefab.
-        /// </summary>
-        public static T Attach<T>(UIType type, Action<T> fill) where T : ViewPresenter
-        {
-            T view = Views.Child<T>(Singleton<UIManager>.Instance.uiForward, type.ToString());
-            fill(view);
-            Views.Bind(type, view);
-            return view;
-        }
-
-        public static ButtonView ButtonView(string name)
-        {
-            var view = Views.Child<ButtonView>(null, name);
-            view.button = view.gameObject.AddComponent<Button>();
-            view.text = new GameObject("Text").AddComponent<Text>();
-            return view;
-        }
-    }
-
     [Collection("Program")]
     public class ScreensTests
     {
@@ -44,15 +17,6 @@ namespace Tests.Screens
         public ScreensTests(ProgramFixture program)
         {
             this.program = program;
-            // The scene's tip bar template shows refusals in a label; give it one if the scene
-            // built it bare.
-            GameObject tipBar = GameObject.Find("/UIRoot/InfoTipsView/TipBar");
-            if (tipBar != null && tipBar.GetComponentInChildren<Text>(true) == null)
-            {
-                var label = new GameObject("Text", typeof(RectTransform));
-                label.AddComponent<Text>();
-                label.transform.SetParent(tipBar.transform, false);
-            }
         }
 
         /// <summary>
@@ -87,18 +51,10 @@ namespace Tests.Screens
             source.SetPixels(pixels);
             source.Apply();
 
-            CropToolView view = ScreenHost.Attach<CropToolView>(UIType.CropToolView, v =>
-            {
-                v.picture = Views.Child<RawImage>(null, "Picture");
-                v.picture.rectTransform.sizeDelta = new Vector2(400, 400);
-                v.frame = new GameObject("Frame").AddComponent<RectTransform>();
-                v.frame.SetParent(v.picture.transform, false);
-                v.confirm = Views.Child<Button>(null, "Confirm");
-                v.cancel = Views.Child<Button>(null, "Cancel");
-            });
             // Kept proportions 1:2 give a 200 x 400 frame in the middle of the 400 x 400 picture;
             // dragged far left, it stops at the picture's left half.
             Singleton<UIManager>.Instance.ShowUI(UIType.CropToolView, null, source, true, new Vector2(2, 4));
+            var view = (CropToolView)Singleton<UIManager>.Instance.GetController(UIType.CropToolView).View;
             var controller = (CropToolController)Singleton<UIManager>.Instance.GetController(UIType.CropToolView);
             Texture2D result = null;
             controller.OnCompleted = t => result = t;
