@@ -413,6 +413,52 @@ namespace Tests.Account
         }
 
         /// <summary>
+        /// Company page: the account's company workspace (given to it on the server here, with a
+        /// splash logo uploaded) opens from the account screen's admin entry; "launch preview"
+        /// shows the launch screen with that logo, and its close button closes it.
+        /// </summary>
+        [Fact]
+        public void LaunchPreviewShowsTheCompanysSplashLogo()
+        {
+            string phone = SignedInNew();
+            var tex = new Texture2D(6, 3);
+            Lanvafen.MelvoVio.Models.WebFileAddress address = null;
+            Lanvafen.MelvoVio.APIHelper.UploadFile(tex.EncodeToPNG(), ".png", (a, s) => address = a);
+            Until(() => address != null);
+            string companyId = Guid.NewGuid().ToString("N");
+            var company = new LanvafenServer.Workspace { Id = Guid.NewGuid().ToString("N"), Name = "设计公司", Type = 1, CompanyId = companyId, Created = DateTime.Now };
+            lock (program.Server.Store)
+            {
+                program.Server.Store.Companies[companyId] = new Newtonsoft.Json.Linq.JObject { ["Id"] = companyId, ["Name"] = "设计公司", ["SplashLogo"] = address.Link };
+                ServerAccount(phone).Workspaces.Add(company);
+                ServerAccount(phone).WorkspaceId = company.Id;
+            }
+            HTTPStatus? read = null;
+            UserHelper.GetUserInfo(s => read = s);
+            Until(() => read != null);
+            try
+            {
+                UI.ShowUI(UIType.MyInfoView);
+                Shown<MyInfoView>(UIType.MyInfoView).enterpriseAdmin.onClick.Invoke();
+                var page = Shown<CompanyView>(UIType.CompanyView);
+                Until(() => page.lunchLogoRaw.texture != null && page.lunchLogoRaw.texture.width == 6);
+
+                page.launchPlay.onClick.Invoke();
+                var launch = Shown<launchView>(UIType.LaunchView);
+                Assert.Same(page.lunchLogoRaw.texture, launch.Housebox.texture);
+                launch.close.OnClick();
+                Assert.False(UI.LoadedUI(UIType.LaunchView));
+            }
+            finally
+            {
+                UI.DestroyUI(UIType.LaunchView);
+                UI.DestroyUI(UIType.CompanyView);
+                UI.DestroyUI(UIType.MyInfoView);
+                UserHelper.Logout();
+            }
+        }
+
+        /// <summary>
         /// Brands: the brand manager lists the server's brands; a brand created on its create page,
         /// with a logo picked from a file, is listed after, and found by searching for it.
         /// </summary>
