@@ -710,7 +710,7 @@ public class AssetHelper
             {
                 // A config saved earlier in local storage is used before asking the server. A
                 // server result is saved only if the request succeeded.
-                AssetConfig localObject = StorageHelper.Read<T>(configName) as AssetConfig;
+                AssetConfig localObject = StorageHelper.Read<T>(configName, true) as AssetConfig;
                 if (localObject != null)
                 {
                     configPairs.Add(styleId, localObject);

@@ -1084,14 +1084,16 @@ namespace LanvafenServer
                 }
                 return Done();
             });
-            server.Map("GetGoodsModelConfig", r =>
-            {
-                var me = r.Me;
-                AssetStyle s;
-                var a = store.FindAssetByStyle(r.Str("guid"), out s);
-                if (a == null || !Visible(a, me) || string.IsNullOrEmpty(s.Config)) throw new ApiError("配置不存在");
-                return StoredConfig(s.Config);
-            });
+            // A style's config by its guid: a goods model's, or any asset's as the asset loader asks for it.
+            foreach (var name in new[] { "GetGoodsModelConfig", "GetAssetConfig" })
+                server.Map(name, r =>
+                {
+                    var me = r.Me;
+                    AssetStyle s;
+                    var a = store.FindAssetByStyle(r.Str("guid"), out s);
+                    if (a == null || !Visible(a, me) || string.IsNullOrEmpty(s.Config)) throw new ApiError("配置不存在");
+                    return StoredConfig(s.Config);
+                });
 
             server.Map("GetBrands", r =>
             {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Lanvafen.HouseBox.Models;
 using Lanvafen.Tests.HousePlans;
@@ -187,6 +188,74 @@ namespace Lanvafen.Tests.ModelTools
                 GlobalValue._2DParent.GetComponent<PolyLofting>().enabled = false;
                 CameraControl.Instance.SetCameraView(CameraView.BlankView);
                 Object.Destroy(ceiling.transform.parent.gameObject);
+            }
+        }
+
+        /// <summary>
+        /// The material library tab of the model editor's material settings: a library material
+        /// (published on the server here) is found by name in the tab's search box, and picking its
+        /// tile puts its colour on the material selected in the editor.
+        /// </summary>
+        [Fact]
+        public void MaterialPickedInTheLibraryTabIsAppliedToTheSelectedMaterial()
+        {
+            program.SignedIn();
+            string name = "W" + System.Guid.NewGuid().ToString("N").Substring(0, 6);
+            var walnut = new Material(Shader.Find("Standard")) { name = name, color = new Color(0.4f, 0.2f, 0.1f) };
+            byte[] config = System.Text.Encoding.UTF8.GetBytes(XXTEA.NetEncrypt(LitJson.JsonMapper.ToJson(ModelEditHelper.GetMaterialInfo(walnut, walnut)), StorageHelper.Key));
+            RecordId asset = null, style = null;
+            Lanvafen.HouseBox.APIHelper.AddAsset(string.Empty, 0, string.Empty, 0, string.Empty, string.Empty, string.Empty, string.Empty, 0, 0, string.Empty, WebConfigHelper.GetLibraryTypeId(LibraryType.Material), (r, s) => asset = r);
+            Assert.True(ProgramFixture.Frames(() => asset != null));
+            Lanvafen.HouseBox.APIHelper.AddAssetStyle(string.Empty, string.Empty, string.Empty, string.Empty, name, string.Empty, string.Empty, config, asset.Guid, WebConfigHelper.GetAssetTypeId(AssetType.Material), 0, string.Empty, string.Empty, string.Empty, (r, s) => style = r);
+            Assert.True(ProgramFixture.Frames(() => style != null));
+
+            // The editor on an imported model, as the upload screen opens it (see ModelToolsTests).
+            string obj = Path.Combine(program.WorkingFolder, "cube-" + name + ".obj");
+            File.WriteAllText(obj, "o box\nv 0 0 0\nv 0.4 0 0\nv 0.4 0 0.4\nv 0 0.45 0\nf 1 2 3\nf 1 2 4\n");
+            UIManager ui = Singleton<UIManager>.Instance;
+            UploadModelManager.Instance.CleanObj();
+            GameObject middle = ui.uiMiddle.gameObject;
+            bool middleShown = middle.activeSelf;
+            middle.SetActive(true);
+            ui.ShowUI(UIType.UploadModelView);
+            var upload = ui.GetController(UIType.UploadModelView).View;
+            try
+            {
+                PlayerLoopHost.RunFrame();
+                Transform categories = upload.transform.Find("classification/FirstLevelsBg/Grid");
+                Transform kinds = upload.transform.Find("classification/SecondLevelsBg/Grid");
+                Transform kind = null;
+                for (int i = 0; i < categories.childCount && kind == null; i++)
+                {
+                    Click(categories.GetChild(i).gameObject);
+                    kind = Enumerable.Range(0, kinds.childCount).Select(kinds.GetChild)
+                        .FirstOrDefault(k => k.gameObject.activeSelf && k.GetComponent<ClassifyItem>().type != ResType.Texture);
+                }
+                Click(kind.gameObject);
+                FileBrowser.NextPath = obj;
+                Click(upload.transform.Find("moveObj/UploadBtn").gameObject);
+                Assert.True(ProgramFixture.Frames(() => ui.GetController(UIType.MatSettingView).View != null));
+                var settings = (MatSettingView)ui.GetController(UIType.MatSettingView).View;
+                Material selected = ModelEditModel.Instance.selected;
+                Assert.NotNull(selected);
+
+                Click(settings.matLibraryBtn.gameObject);
+                var library = (MaterialModuleView)ui.GetController(UIType.MaterialModuleView).View;
+                Assert.True(library.gameObject.activeSelf);
+                library.searchInfoBox.searchInput.SubmitText(name);
+                Transform content = library.supScrollView.content;
+                Assert.True(ProgramFixture.Frames(() => content.childCount == 1 && content.GetChild(0).Find("Name").GetComponent<Text>().text == name));
+                Click(content.GetChild(0).gameObject);
+                Assert.True(ProgramFixture.Frames(() => selected.color == walnut.color));
+                Assert.Same(selected, ModelEditModel.Instance.selected);
+            }
+            finally
+            {
+                foreach (UIType screen in new[] { UIType.MaterialModuleView, UIType.MatEditView, UIType.MatSettingView, UIType.ModelStyleEditView, UIType.ModelEditView, UIType.UploadModelView })
+                {
+                    ui.DestroyUI(screen);
+                }
+                middle.SetActive(middleShown);
             }
         }
     }
