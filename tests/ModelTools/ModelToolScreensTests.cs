@@ -209,31 +209,17 @@ namespace Lanvafen.Tests.ModelTools
             Lanvafen.HouseBox.APIHelper.AddAssetStyle(string.Empty, string.Empty, string.Empty, string.Empty, name, string.Empty, string.Empty, config, asset.Guid, WebConfigHelper.GetAssetTypeId(AssetType.Material), 0, string.Empty, string.Empty, string.Empty, (r, s) => style = r);
             Assert.True(ProgramFixture.Frames(() => style != null));
 
-            // The editor on an imported model, as the upload screen opens it (see ModelToolsTests).
+            // The editor on an imported model, as the upload screen opens it.
             string obj = Path.Combine(program.WorkingFolder, "cube-" + name + ".obj");
             File.WriteAllText(obj, "o box\nv 0 0 0\nv 0.4 0 0\nv 0.4 0 0.4\nv 0 0.45 0\nf 1 2 3\nf 1 2 4\n");
             UIManager ui = Singleton<UIManager>.Instance;
-            UploadModelManager.Instance.CleanObj();
             GameObject middle = ui.uiMiddle.gameObject;
             bool middleShown = middle.activeSelf;
-            middle.SetActive(true);
-            ui.ShowUI(UIType.UploadModelView);
-            var upload = ui.GetController(UIType.UploadModelView).View;
             try
             {
-                PlayerLoopHost.RunFrame();
-                Transform categories = upload.transform.Find("classification/FirstLevelsBg/Grid");
-                Transform kinds = upload.transform.Find("classification/SecondLevelsBg/Grid");
-                Transform kind = null;
-                for (int i = 0; i < categories.childCount && kind == null; i++)
-                {
-                    Click(categories.GetChild(i).gameObject);
-                    kind = Enumerable.Range(0, kinds.childCount).Select(kinds.GetChild)
-                        .FirstOrDefault(k => k.gameObject.activeSelf && k.GetComponent<ClassifyItem>().type != ResType.Texture);
-                }
-                Click(kind.gameObject);
+                Transform upload = ModelToolsTests.UploadButton();
                 FileBrowser.NextPath = obj;
-                Click(upload.transform.Find("moveObj/UploadBtn").gameObject);
+                Click(upload.gameObject);
                 Assert.True(ProgramFixture.Frames(() => ui.GetController(UIType.MatSettingView).View != null));
                 var settings = (MatSettingView)ui.GetController(UIType.MatSettingView).View;
                 Material selected = ModelEditModel.Instance.selected;

@@ -321,6 +321,34 @@ namespace Lanvafen.Tests.ModelTools
             button.GetComponent<UIClickListener>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
         }
 
+        /// <summary>
+        /// The upload screen as the model library tab shows it, with a category and then its first
+        /// kind that is not a texture chosen; answers its "upload" button.
+        /// </summary>
+        internal static Transform UploadButton()
+        {
+            UIManager ui = Singleton<UIManager>.Instance;
+            UploadModelManager.Instance.CleanObj();
+            // The screen lives in the model library tab, which shows the middle layer (a plan's
+            // design tab hides it).
+            ui.uiMiddle.gameObject.SetActive(true);
+            ui.ShowUI(UIType.UploadModelView);
+            Transform view = ui.GetController(UIType.UploadModelView).View.transform;
+            PlayerLoopHost.RunFrame();
+            Transform categories = view.Find("classification/FirstLevelsBg/Grid");
+            Transform kinds = view.Find("classification/SecondLevelsBg/Grid");
+            Transform kind = null;
+            for (int i = 0; i < categories.childCount && kind == null; i++)
+            {
+                Press(categories.GetChild(i));
+                kind = Enumerable.Range(0, kinds.childCount).Select(kinds.GetChild)
+                    .FirstOrDefault(k => k.gameObject.activeSelf && k.GetComponent<ClassifyItem>().type != ResType.Texture);
+            }
+            Assert.True(kind != null, categories.childCount + " categories, " + kinds.childCount + " kinds");
+            Press(kind);
+            return view.Find("moveObj/UploadBtn");
+        }
+
         [Fact]
         public void ObjImportedOnTheUploadScreenOpensTheEditorOnItsDetailAndMaxIsRefused()
         {
@@ -331,31 +359,12 @@ namespace Lanvafen.Tests.ModelTools
             File.WriteAllText(max, "not a model");
             int uploads = program.Calls("UploadAssetFile");
 
-            // The upload screen: a category, then its kind (not a texture), then "upload".
             UIManager ui = Singleton<UIManager>.Instance;
-            UploadModelManager.Instance.CleanObj();
-            // The screen lives in the model library tab, which shows the middle layer (a plan's
-            // design tab hides it).
             GameObject middle = ui.uiMiddle.gameObject;
             bool middleShown = middle.activeSelf;
-            middle.SetActive(true);
-            ui.ShowUI(UIType.UploadModelView);
-            var view = ui.GetController(UIType.UploadModelView).View;
             try
             {
-                PlayerLoopHost.RunFrame();
-                Transform categories = view.transform.Find("classification/FirstLevelsBg/Grid");
-                Transform kinds = view.transform.Find("classification/SecondLevelsBg/Grid");
-                Transform kind = null;
-                for (int i = 0; i < categories.childCount && kind == null; i++)
-                {
-                    Press(categories.GetChild(i));
-                    kind = Enumerable.Range(0, kinds.childCount).Select(kinds.GetChild)
-                        .FirstOrDefault(k => k.gameObject.activeSelf && k.GetComponent<ClassifyItem>().type != ResType.Texture);
-                }
-                Assert.True(kind != null, categories.childCount + " categories, " + kinds.childCount + " kinds");
-                Press(kind);
-                Transform upload = view.transform.Find("moveObj/UploadBtn");
+                Transform upload = UploadButton();
 
                 FileBrowser.NextPath = max;
                 Press(upload);
