@@ -115,6 +115,7 @@ public class DataController : Singleton<DataController>
         HousePlanHelper.PlanTable(Singleton<DoorwayManager>.Instance.doorways, planId);
         HousePlanHelper.PlanTable(Singleton<StructuralPartManager>.Instance.parts, planId);
         HousePlanHelper.PlanTable(Singleton<PavingAreaManager>.Instance.areas, planId);
+        HousePlanHelper.PlanTable(Singleton<PavingAreaManager>.Instance.changeAreas, planId);
     }
 
     /// <summary>

@@ -58,5 +58,6 @@ public static class ManagerHelper
         Singleton<RoomManager>.Instance.rooms, Singleton<DoorwayManager>.Instance.doorways,
         Singleton<StructuralPartManager>.Instance.parts, Singleton<PavingAreaManager>.Instance.areas,
         Singleton<PavingVertexManager>.Instance.pavingVertexs, Singleton<LineSegManager>.Instance.lineSegs,
+        Singleton<PavingAreaManager>.Instance.changeAreas,
     };
 }

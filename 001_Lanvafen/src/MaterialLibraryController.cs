@@ -482,11 +482,11 @@ public class MaterialLibraryController : UIController
             // always loads that category. This needs the left panel to have been rebuilt first, as
             // PassValue does.
             UIClickListener.Get(materialLibraryView.leftPanel.GetChild(0).gameObject).OnClick();
-            materialLibraryView.publicTg.GetComponentInChildren<Text>().color = selectColor;
+            materialLibraryView.publicTg.GetComponentInChildren<Text>(true).color = selectColor;
         }
         else
         {
-            materialLibraryView.publicTg.GetComponentInChildren<Text>().color = normalColor;
+            materialLibraryView.publicTg.GetComponentInChildren<Text>(true).color = normalColor;
         }
         IsShowTag();
     }

@@ -251,7 +251,6 @@ public class PlanEffectModel : Singleton<PlanEffectModel> {
             ssr.active = true;
         }
 
-        // The grid is turned off here and never turned back on in this method.
         GlobalValue.ToggleGrid(false);
 
         Texture2D texture;
@@ -309,6 +308,7 @@ public class PlanEffectModel : Singleton<PlanEffectModel> {
         }
 
         UIManager.Instance.ShowUI(UIType.CaptureEditorView, null, texture, pic);
+        GlobalValue.ToggleGrid(true);
         if (highlight) {
             highlight.enabled = highlightBeforeShot;
         }

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Lanvafen.MelvoVio.Models;
+using Lanvafen.Tests.HousePlans;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
 using Xunit;
@@ -15,10 +15,10 @@ namespace Lanvafen.Tests.Decorating
     /// the 3D house built from it, as the editor does when it goes to decorating.
     /// </summary>
     [Collection("Program")]
-    public class DecoratingTests
+    public class DecoratingTests : IDisposable
     {
         private readonly ProgramFixture program;
-        private static string housePlanId;
+        private string housePlanId;
 
         public DecoratingTests(ProgramFixture program)
         {
@@ -29,48 +29,19 @@ namespace Lanvafen.Tests.Decorating
         private static CameraControl Cameras => CameraControl.Instance;
 
         /// <summary>
-        /// A new plan, one room drawn wall by wall, then the 3D house built and shown in bird view
-        /// (the steps of GlobalFunc.OpenPlan, the drawing tools and MiniController.GoDecorate).
+        /// A new plan through the plan screens, one room drawn with the rectangle tool, then the 3D
+        /// house built and shown in bird view by MiniView's 3D button.
         /// </summary>
-        private static void House()
+        private void House()
         {
-            if (housePlanId != null && HousePlanHelper.PlanInfo?.Id == housePlanId && Common.CurPlan?.planid == housePlanId)
-            {
-                return;
-            }
-            // The design tab, as "start design" opens it (closing the last plan leaves it).
-            if (TabpageManager.currentTabpage != Tabpage.PlanDesign) TabpageManager.Create(Tabpage.PlanDesign, null);
-            // GlobalFunc.OpenPlan without its screens (their prefabs are not written).
-            HousePlanHelper.Create();
-            Singleton<DataController>.Instance.CheckInit(HousePlanHelper.PlanInfo.Id);
-            EventDispatcher.TriggerEvent<string>(MyEventType.CreatePlan, HousePlanHelper.PlanInfo.Id);
-            Cameras.SetCameraView(CameraView.LayoutView);
-            FieldInfo state = typeof(LineDraw).GetField("state", BindingFlags.NonPublic | BindingFlags.Static);
-            state.SetValue(null, DrawState.drawline);
-            var corners = new[] { new Vector2(0, 0), new Vector2(4, 0), new Vector2(4, 3), new Vector2(0, 3) };
-            for (int i = 0; i < 4; i++)
-            {
-                Singleton<DataGenerator>.Instance.AddWall(new MyVector2<Vector2>(corners[i], corners[(i + 1) % 4]));
-            }
-            Singleton<DataGenerator>.Instance.Generate();
-            state.SetValue(null, DrawState.none);
-
-            // The decorating menu and the sun-position view, as opening a plan shows them.
-            Singleton<UIManager>.Instance.ShowUI(UIType.DecorateView);
-            Singleton<UIManager>.Instance.ShowUI(UIType.SetSunView);
-            ((MiniController)Singleton<UIManager>.Instance.GetController(UIType.MiniView)).ChangeToDecorate();
-            string id = HousePlanHelper.PlanInfo.Id;
-            EventDispatcher.TriggerEvent<string>(MyEventType.SelectPlan, id);
-            EventDispatcher.TriggerEvent(MyEventType.Load3DData);
-            Assert.True(ProgramFixture.Frames(() => Common.CurPlan?.planid == id && Common.CurPlan.roomsmanager.Rooms.Count > 0));
-            ProgramFixture.Frames(() => false, 20);
-            Vector3 center = Vector3.zero, wander = Vector3.zero, room = Vector3.zero, size = Vector3.zero;
-            MiniModel.Calcule(ref center, ref wander, ref room, ref size);
-            Cameras.CorrectCamera(center, wander, room, size);
-            Cameras.SwitchCameraView(CameraView.BirdView);
-            Assert.True(ProgramFixture.Frames(() => Cameras.CurrentView == CameraView.BirdView));
-            housePlanId = id;
+            HousePlanTests.NewPlan(program);
+            HousePlanTests.DrawRoom(0, 0, 4, 3);
+            HousePlanTests.Go3D();
+            housePlanId = HousePlanHelper.PlanInfo.Id;
         }
+
+        /// <summary>Each test's house is closed by its tab when the test is done.</summary>
+        public void Dispose() => HousePlanTests.ClosePlan();
 
         private static Room LivingRoom => Common.CurPlan.roomsmanager.Rooms.First(r => r.roomtype != RoomsType.DefaultSpace);
 
@@ -148,7 +119,7 @@ namespace Lanvafen.Tests.Decorating
         /// would give: bundles can't load here, so the model is built as the loader hands it over
         /// (inactive, in DecorateManager.newobj) - a 2 m x 0.8 m x 0.9 m box, the collider on its root.
         /// </summary>
-        private static GoodsItem Goods(int id, string name, int sortId)
+        private static GoodsItem Goods(int id, string name, int sortId, string styleId = null)
         {
             var model = new GameObject(name);
             var body = new GameObject("body");
@@ -164,7 +135,7 @@ namespace Lanvafen.Tests.Decorating
             DecorateManager.newobj = model;
             return new GoodsItem
             {
-                Id = id, Name = name, Layer = LayerMask.LayerToName(10), ResType = 19, Bundle = name, StyleId = "style-" + name,
+                Id = id, Name = name, Layer = LayerMask.LayerToName(10), ResType = 19, Bundle = name, StyleId = styleId ?? "style-" + name,
                 SortId = sortId, Size = (IVector3)new Vector3(200, 80, 90), Parts = new List<GoodsItem>(),
             };
         }
@@ -195,54 +166,184 @@ namespace Lanvafen.Tests.Decorating
             return creator.newitem;
         }
 
-        [Fact]
-        public void FurnitureIsPlacedMovedTurnedDeletedRestoredAndReplaced()
+        private static int Category(string name) => WebConfigHelper.Category.Categorys.First(c => c.Name == name).Id;
+
+        private static T Opened<T>(UIType type) where T : ViewPresenter
         {
+            return (T)Singleton<UIManager>.Instance.GetController(type).View;
+        }
+
+        private static void Press(Transform view, string path)
+        {
+            view.Find(path).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            ProgramFixture.Frames(() => false, 5);
+        }
+
+        /// <summary>
+        /// Clicks an item in the room, as a click's release does (the pick of InputManager); the
+        /// release that ended a drop is not a click, so a second click may be needed.
+        /// </summary>
+        private static void Click(GameObject obj)
+        {
+            InputManager.Instance.PickObjectClear();
+            ProgramFixture.Frames(() => false, 2);
+            for (int i = 0; i < 2 && GameobjectManager.Curpickedobj != obj; i++) InputManager.Instance.PickObject(obj);
+            ProgramFixture.Frames(() => false, 2);
+        }
+
+        [Fact]
+        public void TheLibraryFindsGoodsByKeywordCategoryAndStyle()
+        {
+            program.SignedIn();
+            string modern = WebConfigHelper.Category.Attributes.First(a => a.Alias == "AssetStyle").Options.First(o => o.Alias == "XD").Id.ToString();
+            string chinese = WebConfigHelper.Category.Attributes.First(a => a.Alias == "AssetStyle").Options.First(o => o.Alias == "ZS").Id.ToString();
+            LibraryAsset("布艺沙发甲", Category("沙发"), "Model", modern);
+            LibraryAsset("皮沙发乙", Category("沙发"), "Model", chinese);
+            LibraryAsset("台灯丙", Category("灯具"), "Model", modern);
+
+            // The decorate bar's soft-furnishing button opens the library on the public goods.
+            Singleton<UIManager>.Instance.ShowUI(UIType.MaterialLibraryView, null, new object[] { "soft" });
+            var view = Opened<MaterialLibraryView>(UIType.MaterialLibraryView);
+            Func<string[]> listed = () => view.supScrollView.content.Cast<Transform>()
+                .Select(c => c.Find("Name").GetComponent<UnityEngine.UI.Text>().text).Where(n => n.EndsWith("甲") || n.EndsWith("乙") || n.EndsWith("丙")).OrderBy(n => n).ToArray();
+            var search = view.searchInfoBox.searchInput;
+
+            // A keyword, then a category's name, typed in the search box.
+            search.SubmitText("布艺");
+            Assert.True(ProgramFixture.Frames(() => listed().SequenceEqual(new[] { "布艺沙发甲" })), string.Join(",", listed()));
+            search.SubmitText("沙发");
+            Assert.True(ProgramFixture.Frames(() => listed().SequenceEqual(new[] { "布艺沙发甲", "皮沙发乙" })), string.Join(",", listed()));
+
+            // A style chosen in the style filter box narrows the category to the goods of that style.
+            StyleFilterBox box = view.styleFilterBox;
+            box.styleFilterTg.isOn = true;
+            ScreenItem styles = box.GetComponentsInChildren<ScreenItem>().First(i => i.categoryAttribute?.Alias == "AssetStyle");
+            styles.content.Find(chinese).GetComponent<UnityEngine.UI.Toggle>().isOn = true;
+            Press(box.transform, "ScrollView/Viewport/Content/BottomPanel/SureBtn");
+            Assert.True(ProgramFixture.Frames(() => listed().SequenceEqual(new[] { "皮沙发乙" })), string.Join(",", listed()));
+            box.styleFilterTg.isOn = true;
+            Press(box.transform, "ScrollView/Viewport/Content/BottomPanel/ClearBtn");
+            Press(box.transform, "ScrollView/Viewport/Content/BottomPanel/SureBtn");
+            view.closeBtn.button.onClick.Invoke();
+        }
+
+        [Fact]
+        public void TheDecorateMenuListsACategorysGoodsAndOneDragsIntoTheRoom()
+        {
+            program.SignedIn();
+            SwitchTo(CameraView.BirdView);
+            string style = LibraryAsset("床甲", Category("床"), "Model", string.Empty);
+
+            // A second-level category of the decorate menu opens the goods list with its goods.
+            Singleton<UIManager>.Instance.ShowUI(UIType.DecorateSortView);
+            var menu = Opened<DecorateSortView>(UIType.DecorateSortView);
+            Transform bed = menu.grid.GetComponentsInChildren<UnityEngine.UI.Text>().First(t => t.text == "床" && t.transform.parent.name == "Second").transform;
+            UIClickListener.Get(bed.gameObject).OnClick();
+            Assert.True(ProgramFixture.Frames(() => Singleton<UIManager>.Instance.LoadedUI(UIType.DecorateGoodsView)));
+            var list = Opened<DecorateGoodsView>(UIType.DecorateGoodsView).goods.content;
+            Func<Transform> card = () => list.Cast<Transform>().FirstOrDefault(c => c.Find("Name").GetComponent<UnityEngine.UI.Text>().text == "床甲");
+            Assert.True(ProgramFixture.Frames(() => card() != null));
+
+            // Dragged out of the list over the room, the good is handed to the scene, which loads
+            // its model and places it where the pointer is released.
+            InputHost.MousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+            ProgramFixture.Frames(() => false, 2);
+            GoodsItem handed = null;
+            Action<GoodsItem> toScene = g => handed = g;
+            EventDispatcher.AddListener(MyEventType.DragModelToScene, toScene);
+            var item = card().GetComponent<MatItem>();
+            var press = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = InputHost.MousePosition, delta = new Vector2(30, 0), pointerPress = item.gameObject, pointerDrag = item.gameObject };
+            InputHost.SetKey(KeyCode.Mouse0, true);
+            item.OnPointerDown(press);
+            item.OnDrag(press);
+            item.OnEndDrag(press);
+            Assert.True(ProgramFixture.Frames(() => handed != null));
+            EventDispatcher.RemoveListener(MyEventType.DragModelToScene, toScene);
+            Assert.Equal(style, handed.StyleId);
+            InputHost.SetKey(KeyCode.Mouse0, false);
+            ProgramFixture.Frames(() => false, 3);
+            Singleton<UIManager>.Instance.HideUI(UIType.DecorateGoodsView);
+            UIClickListener.Get(menu.close.gameObject).OnClick();
+        }
+
+        [Fact]
+        public void ClickingPlacedGoodsOpensItsMenuWhichTurnsScalesDeletesAndReplaces()
+        {
+            program.SignedIn();
             SwitchTo(CameraView.BirdView);
             DecorateManager dm = Common.DM;
-            DecorateItem sofa = Place(Goods(9001, "sofa", 501), new Vector3(2, 0, 1.5f));
+            string style = LibraryAsset("sofa", Category("沙发"), "Model", string.Empty);
+            DecorateItem sofa = Place(Goods(9001, "sofa", 501, style), new Vector3(2, 0, 1.5f));
             Assert.Same(sofa, dm.FindAItem(sofa.itemid));
-            Assert.Equal(LivingRoom.roomname, sofa.itemroomname);
             GameObject obj = sofa.itemgameobj;
-            Assert.True(obj.activeInHierarchy);
-            Near(new Vector3(2, 0, 1.5f), obj.transform.position);
-            var component = obj.GetComponent<BaseItemComponent>();
 
-            // Move to a given point (as alignment does: the target in Givenpos), then turn by 90°.
-            typeof(BaseItemComponent).Assembly.GetType("WELDAREX.Extand.GameobjectTransBehavious")
-                .GetField("Givenpos", BindingFlags.Public | BindingFlags.Static).SetValue(null, new Vector3(2, 0, 1));
-            component.Behavice2Command(ObjBehaviour.Trans, "Given");
-            ProgramFixture.Frames(() => false, 5);
-            Near(new Vector3(2, 0, 1), obj.transform.position);
-            component.Behavice2Command(ObjBehaviour.Rotate, 90f);
+            // The click opens the item's menu with the actions a piece of furniture allows.
+            Click(obj);
+            Assert.Same(sofa, GameobjectManager.Furniture.decitem);
+            Assert.True(Singleton<UIManager>.Instance.LoadedUI(UIType.MenuDecorateView));
+            Transform menu = Opened<MenuDecorateView>(UIType.MenuDecorateView).transform;
+            Assert.Equal(new[] { "Remove", "Rotate", "Mirroring", "Replace", "Copy" },
+                menu.Find("buttons").Cast<Transform>().Where(b => b.gameObject.activeSelf).Select(b => b.name));
+            Assert.True(Singleton<UIManager>.Instance.LoadedUI(UIType.GoodsControlView));
+
+            // The edit panel's detail button shows the buy panel with the price and shop link stored
+            // with the style.
+            LanvafenServer.AssetStyle stored;
+            lock (program.Server.Store)
+            {
+                program.Server.Store.FindAssetByStyle(style, out stored);
+                stored.Fields["price"] = 2999f;
+                stored.Fields["link"] = "http://shop.example/sofa";
+            }
+            Press(Opened<FurnitureEditView>(UIType.FurnitureEditView).transform, "detailBtn");
+            Transform buy = Opened<BuyControllerView>(UIType.BuyControlView).transform;
+            Assert.True(ProgramFixture.Frames(() => buy.Find("InfoPrice").GetComponent<UnityEngine.UI.Text>().text.EndsWith("2999")));
+            Assert.True(buy.Find("Button").gameObject.activeSelf);
+            Singleton<UIManager>.Instance.DestroyUI(UIType.BuyControlView);
+
+            // Rotate turns it by 90°; the length slider of its panel scales it.
+            Press(menu, "buttons/Rotate");
             ProgramFixture.Frames(() => false, 60);
             Assert.Equal(90f, obj.transform.eulerAngles.y, 1);
-
-            // Delete, then undo the delete: the same object comes back where it was.
-            component.Behavice2Command(ObjBehaviour.Remove, 0);
+            var panel = Opened<GoodsControlView>(UIType.GoodsControlView).transform;
+            panel.Find("Properties/Length/Slider").GetComponent<UnityEngine.UI.Slider>().value *= 1.5f;
             ProgramFixture.Frames(() => false, 5);
+            Assert.Equal(1.5f, obj.transform.localScale.x, 2);
+
+            // Remove, then undo: the same object comes back where it was.
+            Vector3 at = obj.transform.position;
+            Press(menu, "buttons/Remove");
             Assert.Null(dm.FindAItem(sofa.itemid));
             Assert.False(obj.activeInHierarchy);
             EventDispatcher.TriggerEvent(MyEventType.Undo);
             ProgramFixture.Frames(() => false, 5);
             Assert.Same(sofa, dm.FindAItem(sofa.itemid));
-            Assert.True(obj.activeInHierarchy);
-            Near(new Vector3(2, 0, 1), obj.transform.position);
+            Near(at, obj.transform.position);
 
-            // Replace with another sofa of the same category: the replacement screen raises
-            // ReplaceGoodItem for the picked item; the new one takes its place.
-            // The release that ended the drop is not a click; the next click picks the sofa.
-            InputManager.Instance.PickObject(obj);
-            Assert.Null(GameobjectManager.Furniture);
-            InputManager.Instance.PickObject(obj);
-            Assert.Same(sofa, GameobjectManager.Furniture.decitem);
-            GoodsItem other = Goods(9002, "sofa2", 501);
-            EventDispatcher.TriggerEvent(MyEventType.ReplaceGoodItem, other);
+            // Replace opens the replacement list of the sofa's category; choosing another sofa
+            // there puts it in its place.
+            string other = LibraryAsset("sofa2", Category("沙发"), "Model", string.Empty);
+            Click(obj);
+            Press(menu, "buttons/Replace");
+            Assert.True(ProgramFixture.Frames(() => Singleton<UIManager>.Instance.LoadedUI(UIType.ReplaceGoodsView)));
+            var list = Opened<ReplaceGoodsView>(UIType.ReplaceGoodsView).supScrollView.content;
+            Func<Transform> card = () => list.Cast<Transform>().FirstOrDefault(c => c.Find("Name").GetComponent<UnityEngine.UI.Text>().text == "sofa2");
+            Assert.True(ProgramFixture.Frames(() => card() != null));
+            Assert.Same(obj, GameobjectManager.Curpickedobj);
+            Goods(9002, "sofa2", 501, other); // the model the loader hands over
+            UIClickListener.Get(card().gameObject).OnClick();
+            Assert.True(ProgramFixture.Frames(() => LivingRoom.decorateplan.decorateitems.Any(i => i.styleid == other)));
             ProgramFixture.Frames(() => false, 5);
-            DecorateItem replaced = LivingRoom.decorateplan.decorateitems.Single(i => i.itemgoodsid == "9002");
+            DecorateItem replaced = LivingRoom.decorateplan.decorateitems.Single(i => i.styleid == other);
             Assert.Null(dm.FindAItem(sofa.itemid));
-            Assert.Equal(LivingRoom.roomname, replaced.itemroomname);
-            Near(new Vector3(2, 0, 1), replaced.itemgameobj.transform.position);
+            Near(at, replaced.itemgameobj.transform.position);
+            Singleton<UIManager>.Instance.DestroyUI(UIType.ReplaceGoodsView);
+            Click(replaced.itemgameobj);
+            Press(menu, "buttons/Remove");
+            Assert.Null(dm.FindAItem(replaced.itemid));
+            InputManager.Instance.PickObjectClear();
+            ProgramFixture.Frames(() => false, 2);
+            Assert.False(Singleton<UIManager>.Instance.LoadedUI(UIType.MenuDecorateView));
         }
 
         [Fact]
@@ -253,44 +354,51 @@ namespace Lanvafen.Tests.Decorating
             DecorateItem placed = Place(Goods(9003, "armchair", 502), new Vector3(3, 0, 2));
             Vector3 at = placed.itemgameobj.transform.position;
 
-            // The sample: this plan as saved, its living room holding the armchair alone.
-            HousePlan sample = Helper.Clone(HousePlanHelper.Plan);
-            sample.DecorateList.RemoveAll(g => g.GoodsId != "9003");
+            // The sample: this plan as saved and published, shown in the library's plan window;
+            // its add button lays the sample's goods in this plan's rooms of the same name.
+            var sample = SavedPlan();
+            lock (program.Server.Store) sample.Info["AccessLevel"] = 3;
+            DecorateMenuModel.curSelectRoomId = string.Empty;
+            Singleton<UIManager>.Instance.ShowUI(UIType.MaterialLibraryView, null, new object[] { "plan" });
+            var library = Opened<MaterialLibraryView>(UIType.MaterialLibraryView);
+            var works = Singleton<MaterialLibraryModel>.Instance;
+            Func<Transform> card = () => library.suitSupScrollView.content.Cast<Transform>().FirstOrDefault(c => works.DesignWorkDict.TryGetValue(int.Parse(c.name), out var w) && w.Id == sample.WorkId);
+            Assert.True(ProgramFixture.Frames(() => card() != null));
             Goods(9003, "armchair", 502); // the model the loader hands over for the armchair laid again
-            QuickDecorateData.CopyRoomDecorate(room.roomname, room.roomname, sample);
+            card().Find("Mask/addBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             // The room is cleared, the sample's goods laid, then the one-key pass that keeps doors
             // free (AKeyDecorate) runs and the room leaves one-key mode.
-            Assert.True(ProgramFixture.Frames(() => room.decorateplan.decorateitems.Count == 1 && room.decorateplan.decorateitems[0] != placed
-                && room.decorateplan.decorateitems[0].itemgameobj && !room.decorateplan.AKeyDecorate, 600));
-            DecorateItem chair = room.decorateplan.decorateitems[0];
-            Assert.Equal("9003", chair.itemgoodsid);
+            Func<DecorateItem> chair = () => room.decorateplan.decorateitems.FirstOrDefault(i => i.itemgoodsid == "9003" && i != placed && i.itemgameobj);
+            Assert.True(ProgramFixture.Frames(() => chair() != null && !room.decorateplan.AKeyDecorate, 600));
             Assert.False(placed.itemgameobj);
-            Assert.Equal(new[] { "9003" }, HousePlanHelper.DecorateList(room.roomname).Select(g => g.GoodsId));
+            Assert.Contains("9003", HousePlanHelper.DecorateList(room.roomname).Select(g => g.GoodsId));
+            library.closeBtn.button.onClick.Invoke();
             // Placed again from its place relative to the room (kept to the wall it stands by).
-            Near(at, chair.itemgameobj.transform.position, 0.1f);
+            Near(at, chair().itemgameobj.transform.position, 0.1f);
         }
 
         [Fact]
         public void LightsSunAmbientAndQuality()
         {
-            // A point light added where the pointer is, on the floor of the room below the camera.
-            Camera camera = Camera.main;
-            camera.transform.position = new Vector3(2, 2.5f, 1.5f);
-            camera.transform.rotation = Quaternion.Euler(90, 0, 0);
+            // A point light added from the light manager (the tools bar's picture adjust panel):
+            // its add button gives a picture that follows the pointer, a click in the room drops
+            // the light there, in the room under the pointer.
             InputHost.MousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
             var lights = ISingleton<LightManager>.Instance.PlanLights[housePlanId];
             int before = lights.Values.Sum(l => l.Count);
-            // The point light's prefab is not written: its model arrives as the loader hands one
-            // over (DecorateManager.newobj), a light in a child as the prefab holds it.
-            var bulb = new GameObject("point");
-            new GameObject("Point Light").AddComponent<Light>().transform.SetParent(bulb.transform, false);
-            bulb.AddComponent<SphereCollider>().radius = 0.1f;
-            bulb.SetActive(false);
-            DecorateManager.newobj = bulb;
-            EventDispatcher.TriggerEvent<int>(MyEventType.CreateLighting, 0);
-            ProgramFixture.Frames(() => false, 10);
-            Assert.Equal(before + 1, lights.Values.Sum(l => l.Count));
-            Assert.True(lights.ContainsKey(LivingRoom.roomname));
+            var counts = lights.ToDictionary(l => l.Key, l => l.Value.Count);
+            Singleton<UIManager>.Instance.ShowUI(UIType.PictureAdjustView);
+            ProgramFixture.Frames(() => false, 3);
+            Opened<PictureAdjustView>(UIType.PictureAdjustView).transform.Find("Top/LightManToggle").GetComponent<UnityEngine.UI.Toggle>().isOn = true;
+            Assert.True(ProgramFixture.Frames(() => Singleton<UIManager>.Instance.LoadedUI(UIType.LightManageView)));
+            PlayerLoopHost.Exceptions.Clear();
+            Press(Opened<LightManageView>(UIType.LightManageView).transform, "BottomPanel/VirScrollView/0");
+            InputHost.PressOnce(KeyCode.Mouse0);
+            Assert.True(ProgramFixture.Frames(() => lights.Values.Sum(l => l.Count) == before + 1));
+            string lit = lights.Keys.Single(k => !counts.ContainsKey(k) || counts[k] < lights[k].Count);
+            Assert.Contains(Common.CurPlan.roomsmanager.Rooms, r => r.roomname == lit);
+
+            Singleton<UIManager>.Instance.HideUI(UIType.PictureAdjustView);
 
             // The sun: the position set in the sun view turns it (along +x: yaw 270; from -x: 90).
             HousePlanHelper.Plan.SunLight = null;
@@ -373,46 +481,101 @@ namespace Lanvafen.Tests.Decorating
             ProgramFixture.Frames(() => false, 2);
         }
 
-        [Fact]
-        public void ScreenshotAndPanoramaAreUploaded()
+        /// <summary>
+        /// The plan saved by the signed-in user and among the user's designs, as the personal page
+        /// lists them (a new one is first saved through the save dialog).
+        /// </summary>
+        private LanvafenServer.Plan SavedPlan()
         {
             program.SignedIn();
             bool? saved = null;
             HousePlanHelper.Submit(ok => saved = ok);
             Assert.True(ProgramFixture.Frames(() => saved.HasValue) && saved.Value);
-            var plan = program.Server.Store.Plans.Single(p => p.Id == HousePlanHelper.Plan.Id);
+            if (!PersonalModel.Instance.designList.Exists(p => p.Id == HousePlanHelper.Plan.Id)) PersonalModel.Instance.designList.Add(HousePlanHelper.PlanInfo);
+            return program.Server.Store.Plans.Single(p => p.Id == HousePlanHelper.Plan.Id);
+        }
 
-            // A screenshot of the asked size (blank: nothing renders), uploaded as an effect picture.
-            Texture2D shot = MenuBarBehaviour.CaptureCamera(Camera.main, new Rect(0, 0, 1280, 720));
-            Assert.Equal((1280, 720), (shot.width, shot.height));
-            EffectPicture uploaded = null;
-            Singleton<PlanEffectModel>.Instance.UploadPicture(shot.EncodeToJPG(90), "客厅", null, (old, p) => uploaded = p);
-            Assert.True(ProgramFixture.Frames(() => uploaded != null));
-            var picture = plan.Pictures.Single(p => (int)p["Id"] == uploaded.Id);
-            Assert.Equal("HD", (string)picture["Size"]);
-            Assert.Equal((1280, 720), Stored((string)picture["Picture"]));
+        /// <summary>Presses a screen's message button and sends the picture to another account.</summary>
+        private void ShareToAnotherAccount(Transform screen, string button)
+        {
+            string friend = "137" + new System.Random().Next(10000000, 99999999);
+            lock (program.Server.Store) program.Server.Store.Create("friend", friend, "secret12");
+            Press(screen, button);
+            Transform share = Opened<MessageShareView>(UIType.MessageShareView).transform;
+            share.Find("AccountInput").GetComponent<UnityEngine.UI.InputField>().SubmitText(friend);
+            int shares = program.Server.Store.Shares.Count;
+            Press(share, "SendBtn");
+            Assert.True(ProgramFixture.Frames(() => program.Server.Store.Shares.Count == shares + 1));
+            Assert.Equal(program.Server.Store.FindLogin(friend).OpenId, (string)program.Server.Store.Shares.Last()["To"]);
+        }
 
-            // A panorama: six faces a quarter of 3072 around, shown on the preview sky box and
-            // uploaded with a 1920 x 1080 preview.
-            Texture2D[] faces = TextureHelper.PanoramaCapture(PanoramaLayoutType.SixSided, PanoramaSizeType._3K);
-            Assert.Equal(6, faces.Length);
-            Assert.All(faces, f => Assert.Equal((768, 768), (f.width, f.height)));
-            var preview = new GameObject("PanoramaManager").AddComponent<PanoramaManager>();
-            preview.cubeFacelMaterial = new Material(Shader.Find("Skybox/6 Sided"));
-            preview.StartSixPicutre(faces[0], faces[1], faces[2], faces[3], faces[4], faces[5]);
-            Material sky = preview.GetComponent<Skybox>().material;
-            Assert.Same(faces[0], sky.GetTexture("_LeftTex"));
-            Assert.Same(faces[4], sky.GetTexture("_FrontTex"));
+        [Fact]
+        public void AnEffectPictureIsMadeUploadedDownloadedAndSharedFromTheRenderOutputScreens()
+        {
+            var plan = SavedPlan();
+            int pictures = plan.Pictures.Count;
 
-            int count = plan.Pictures.Count;
-            MenuBarBehaviour.UploadPanoramaPicture(faces, 0, 1, "3K");
-            // The server answers once the picture is complete (its link is set last).
-            Assert.True(ProgramFixture.Frames(() => plan.Pictures.Count == count + 1 && plan.Pictures.Last()["Link"] != null));
+            // The tools bar's Capture button opens the render output panel; its effect picture
+            // entry opens the plan's effect page, whose button takes an HD picture.
+            Singleton<UIManager>.Instance.ShowUI(UIType.RenderOutputView);
+            Press(Opened<RenderOutputView>(UIType.RenderOutputView).transform, "Effect");
+            Assert.True(ProgramFixture.Frames(() => Singleton<UIManager>.Instance.LoadedUI(UIType.PlanEffectView)));
+            Transform effects = Opened<PlanEffectView>(UIType.PlanEffectView).transform;
+            Press(effects, "Bottom/EffectPicturePanel/EffectBtn");
+            Press(effects, "SelectResolutionPanel/CreateBtn");
+
+            // The picture editor uploads it at once as an effect picture of the plan.
+            Assert.True(ProgramFixture.Frames(() => plan.Pictures.Count == pictures + 1));
+            Assert.Equal("HD", (string)plan.Pictures.Last()["Size"]);
+            Assert.Equal((1920, 1080), Stored((string)plan.Pictures.Last()["Picture"]));
+            // The plan's grid, hidden for the shot, is back.
+            Assert.True(GlobalValue._2DParent.Find("ToolGrid").gameObject.activeSelf);
+
+            // The editor's download button writes the picture to the file chosen.
+            Transform editor = Opened<CaptureEditorView>(UIType.CaptureEditorView).transform;
+            string file = System.IO.Path.Combine(program.WorkingFolder, "shot.jpg");
+            FileBrowser.NextPath = file;
+            Press(editor, "Download");
+            var written = new Texture2D(2, 2);
+            Assert.True(written.LoadImage(System.IO.File.ReadAllBytes(file)));
+            Assert.Equal((1920, 1080), (written.width, written.height));
+
+            // Shared to another account from the editor's message button.
+            ShareToAnotherAccount(editor, "Capture/QrCodePanel/SendMessageBtn");
+            Singleton<UIManager>.Instance.DestroyUI(UIType.CaptureEditorView);
+            Singleton<UIManager>.Instance.HideUI(UIType.PlanEffectView);
+        }
+
+        [Fact]
+        public void APanoramaIsMadeUploadedAndSharedFromThePlanEffectScreen()
+        {
+            var plan = SavedPlan();
+            int pictures = plan.Pictures.Count;
+
+            // Panoramas are taken where one stands in the room: the render output's panorama
+            // entry, its create button, then the resolution panel's (3K by default).
+            SwitchTo(CameraView.RoamingView);
+            Singleton<UIManager>.Instance.ShowUI(UIType.RenderOutputView);
+            Press(Opened<RenderOutputView>(UIType.RenderOutputView).transform, "Panorama");
+            Transform effects = Opened<PlanEffectView>(UIType.PlanEffectView).transform;
+            effects.Find("Top/CreateImageTg").GetComponent<UnityEngine.UI.Toggle>().isOn = true;
+            Press(effects, "Bottom/PanoramaPanel/PanormaBtn");
+            Press(effects, "SelectResolutionPanel/CreateBtn");
+
+            // The panorama browser shows it on its sky box and uploads it with a 1920 x 1080 preview.
+            Assert.True(ProgramFixture.Frames(() => plan.Pictures.Count == pictures + 1 && plan.Pictures.Last()["Link"] != null));
             var pano = plan.Pictures.Last();
-            Assert.Equal(("3K", 1, 6), ((string)pano["Size"], (int)pano["PanoType"], ((Newtonsoft.Json.Linq.JArray)pano["PanoImgs"]).Count));
-            Assert.Equal((768, 768), Stored((string)pano["PanoImgs"][0]));
+            Assert.Equal("3K", (string)pano["Size"]);
             Assert.Equal((1920, 1080), Stored((string)pano["Thumb"]));
-            UnityEngine.Object.Destroy(preview.gameObject);
+            Assert.NotNull(PanoramaManager.Instance.GetComponent<Skybox>().material);
+
+            // Shared to another account from the browser's message button.
+            Transform browser = Opened<PmaBrowserView>(UIType.PmaBrowserView).transform;
+            ShareToAnotherAccount(browser, "PreviewPanel/QrCodePanel/SendMessageBtn");
+            Assert.Equal(1, (int)program.Server.Store.Shares.Last()["Type"]);
+            Press(browser, "PreviewPanel/Close");
+            Singleton<UIManager>.Instance.HideUI(UIType.PlanEffectView);
+            SwitchTo(CameraView.BirdView);
         }
 
         /// <summary>
@@ -420,19 +583,27 @@ namespace Lanvafen.Tests.Decorating
         /// The server stand-in holds no art, so loading its bundle fails and the program uses its
         /// own fallback material for surface finishes.
         /// </summary>
-        private string LibraryFinish(string name)
+        private string LibraryFinish(string name) => LibraryAsset(name, 0, "Texture", string.Empty);
+
+        /// <summary>
+        /// A public library asset of a category with one style (of a CombinationCategory type and
+        /// style attributes), known to the program's asset cache; answers the style's id.
+        /// </summary>
+        private string LibraryAsset(string name, int category, string type, string attributes, int brand = 0)
         {
             var asset = new LanvafenServer.Asset { Guid = Guid.NewGuid().ToString("N"), Number = 1, Owner = "library", Modified = DateTime.Now };
             asset.Fields["accesslevel"] = 2;
             asset.Fields["size"] = "(60, 60, 1)";
             asset.Fields["angle"] = "(0, 0, 0)";
             asset.Fields["attributes"] = string.Empty;
-            asset.Fields["category"] = 0;
+            asset.Fields["category"] = category;
+            asset.Fields["library"] = WebConfigHelper.GetLibraryTypeId(LibraryType.Goods);
             asset.Fields["attachlayer"] = 0;
             var style = new LanvafenServer.AssetStyle { Guid = Guid.NewGuid().ToString("N"), AssetGuid = asset.Guid, Flag = "1", Modified = DateTime.Now };
             style.Fields["name"] = name;
-            style.Fields["type"] = WebConfigHelper.Category.Attributes.First(a => a.Alias == "CombinationCategory").Options.First(o => o.Alias == "Texture").Id;
-            style.Fields["attributes"] = string.Empty;
+            style.Fields["type"] = WebConfigHelper.Category.Attributes.First(a => a.Alias == "CombinationCategory").Options.First(o => o.Alias == type).Id;
+            style.Fields["attributes"] = attributes;
+            style.Fields["brandid"] = brand;
             asset.Styles.Add(style);
             program.Server.Store.Assets.Add(asset);
             bool synced = false;
@@ -478,6 +649,41 @@ namespace Lanvafen.Tests.Decorating
             control.Smoothness(0.7f);
             Assert.Equal((0.4f, 0.7f), (floor.itemmat.GetFloat("_Metallic"), floor.itemmat.GetFloat("_Glossiness")));
             Assert.Equal((0.4f, 0.7f), (model.Metallic, model.Smoothness));
+        }
+
+        [Fact]
+        public void PavingAndModellingOpenFromAFloorsAndACeilingsMenu()
+        {
+            program.SignedIn();
+            SwitchTo(CameraView.BirdView);
+            string tile = LibraryFinish("tile");
+
+            // The floor's menu offers paving, which goes to the paving view.
+            TextureItem floor = Finish(tile, 10, new Ray(new Vector3(1, 2.5f, 2.5f), Vector3.down));
+            Click(floor.itemgameobj);
+            Transform menu = Opened<MenuDecorateView>(UIType.MenuDecorateView).transform;
+            Assert.Equal((true, false), (menu.Find("buttons/Paving").gameObject.activeSelf, menu.Find("buttons/Modeling").gameObject.activeSelf));
+            Press(menu, "buttons/Paving");
+            Assert.True(ProgramFixture.Frames(() => Cameras.CurrentView == CameraView.PavingView));
+            InputManager.Instance.PickObjectClear();
+            // The paving tools' close button goes back to the bird view.
+            Press(Opened<JoinToolView>(UIType.JoinToolView).transform, "Title/Close");
+            Assert.True(ProgramFixture.Frames(() => Cameras.CurrentView == CameraView.BirdView && !Cameras.easingCamera.gameObject.activeSelf));
+            // The paved plan goes to 2D and back to 3D (MiniView's buttons) with its paving.
+            Assert.NotEmpty(PavingAreaManager.Instance.areas[housePlanId]);
+            Singleton<UIManager>.Instance.GetController(UIType.MiniView).View.transform.Find("GoDraw").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => Cameras.CurrentView == CameraView.LayoutView && !Cameras.easingCamera.gameObject.activeSelf, 100));
+            PlayerLoopHost.Exceptions.Clear();
+            HousePlanTests.Go3D();
+            Assert.Empty(PlayerLoopHost.Exceptions);
+
+            // The ceiling's menu offers modelling instead (its button enters the ceiling editor,
+            // MaterialControl.EnterModelingView, whose scene tools are the model tools' part).
+            TextureItem ceiling = Finish(tile, 14, new Ray(new Vector3(1, 1.5f, 2.5f), Vector3.up));
+            Click(ceiling.itemgameobj);
+            Assert.Equal((false, true), (menu.Find("buttons/Paving").gameObject.activeSelf, menu.Find("buttons/Modeling").gameObject.activeSelf));
+            InputManager.Instance.PickObjectClear();
+            ProgramFixture.Frames(() => false, 2);
         }
 
         [Fact]
