@@ -94,16 +94,13 @@ namespace Lanvafen.Tests.Decorating
             SwitchTo(CameraView.BottomView);
             Assert.Equal(1 << 14, PickerManager.LayerMask);
 
-            // Close-up view puts the sun out and picks what its camera draws. Leaving it refreshes
-            // the tools bar, a screen whose prefab is not written, so the view is put back by hand.
+            // Close-up view puts the sun out and picks what its camera draws.
             SwitchTo(CameraView.GoodsView);
             Light sun = GameObject.Find(HouseType.House + "/Lights/Sun").GetComponentInChildren<Light>();
             Assert.Equal(0f, sun.intensity);
             Assert.Equal(cc.GetCamera(CameraView.GoodsView).cullingMask, PickerManager.LayerMask);
-            cc.transform.Find(CameraView.GoodsView.ToString()).gameObject.SetActive(false);
-            cc.CurrentView = CameraView.TopView;
-            cc.SetCameraView(CameraView.BirdView);
-            EventDispatcher.TriggerEvent(MyEventType.ChangeSunIntensity);
+            SwitchTo(CameraView.BirdView);
+            Assert.True(sun.intensity > 0f);
 
             // The mobile view locks the state: the camera still switches, the state does not.
             Main.CurState = ViewState.VMobileView;
