@@ -14,6 +14,9 @@ namespace LanvafenServer
         /// <summary>The reply of endpoints whose model is Empty.</summary>
         static object Done() { return new JObject(); }
 
+        /// <summary>An asset's processing status once it is ready (the client's -1).</summary>
+        const int AssetProcessed = -1;
+
         static List<T> Page<T>(IEnumerable<T> items, int page, int pageSize, out int count)
         {
             var list = items.ToList();
@@ -979,7 +982,7 @@ namespace LanvafenServer
                     ["Items"] = new JArray(page.Select(a => new JObject
                     {
                         ["Id"] = a.Guid, ["Name"] = a.Styles.Count > 0 ? a.Styles[0].Fields["name"] : JValue.CreateString(string.Empty),
-                        ["Status"] = 3, ["Tips"] = string.Empty,
+                        ["Status"] = AssetProcessed, ["Tips"] = string.Empty,
                         ["TagIds"] = new JArray(IntIds((string)a.Fields["tags"])),
                         ["Styles"] = new JArray(a.Styles.Select(s => new JObject { ["Id"] = s.Guid, ["Name"] = s.Fields["name"], ["Thumb"] = s.Fields["thumb"], ["GoodsId"] = s.Fields["goodsguid"] }))
                     }))
@@ -1004,11 +1007,13 @@ namespace LanvafenServer
             });
 
             // Uploads are processed at once: 3 is "done" (the client knows -1..2 as loading, waiting, failed).
+            // Nothing converts an uploaded model here: an added asset is served as it was sent, so it is
+            // processed (0 would be processing, 1 awaiting review, 2 failed).
             server.Map("GetAssetStatus", r =>
             {
                 var me = r.Me;
                 if (!store.Assets.Any(a => a.Guid == r.Str("guid") && Visible(a, me))) throw new ApiError("素材不存在");
-                return new JObject { ["Status"] = 3, ["Tips"] = string.Empty };
+                return new JObject { ["Status"] = AssetProcessed, ["Tips"] = string.Empty };
             });
 
             server.Map("FavoriteAsset", r => { Favorites(store, r.Me).Add(r.Str("guid")); return Done(); });

@@ -278,6 +278,7 @@ namespace Lanvafen.Tests.ModelTools
         [Fact]
         public void OwnObjModelIsUploadedFromTheUploadScreenAndListed()
         {
+            int exceptions = PlayerLoopHost.Exceptions.Count;
             string folder = NewFolder();
             string obj = Path.Combine(folder, "chair.obj");
             File.WriteAllText(obj, "# " + folder + "\nmtllib chair.mtl\no seat\nv 0 0 0\nv 0.5 0 0\nv 0.5 0 0.4\nv 0 0 0.4\nv 0 0.45 0\nusemtl Fabric\nf 1 2 3 4\nf 1 2 5\n");
@@ -298,12 +299,14 @@ namespace Lanvafen.Tests.ModelTools
                 // The file is new to the server: it is uploaded (with its .mtl) and added as an asset.
                 Assert.True(ProgramFixture.Frames(() => !string.IsNullOrEmpty(item.guid)));
                 Assert.Equal((uploads + 1, adds + 1), (program.Calls("UploadAssetFile"), program.Calls("AddAsset")));
-                Assert.Equal(3, item.status);
+                // The server has nothing to convert: the status asked next says processed ("正常").
+                Assert.True(ProgramFixture.Frames(() => item.status == 5 && item.inHandle == "正常"));
 
                 PersonalAssets mine = null;
                 Lanvafen.HouseBox.APIHelper.GetPersonalAssets(0, 1, 20, string.Empty, 0, -1, 0, (r, s) => mine = r);
                 Assert.True(ProgramFixture.Frames(() => mine != null));
                 Assert.Contains(mine.Items, a => a.Id == item.guid);
+                Assert.Equal(exceptions, PlayerLoopHost.Exceptions.Count);
             }
             finally
             {
