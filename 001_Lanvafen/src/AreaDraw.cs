@@ -102,7 +102,7 @@ public class AreaDraw : MonoBehaviour
     /// <summary>
     /// Lays the dropped tile with the chosen paving way on the innermost area of the surface being
     /// paved under the drop point (the surface's base area when the point is outside all of them),
-    /// once the tile's material is loaded. The tile's size is its style's (length, height, width) in cm.
+    /// once the tile's material is loaded. The tile's size is its style's (length, width, thickness) in cm.
     /// </summary>
     private void AddPaving(AssetDetail tile, IVector3 mousePosition, string pavingName)
     {
@@ -128,7 +128,7 @@ public class AreaDraw : MonoBehaviour
             }
         }
         Vector3 size = (Vector3)Lanvafen.HouseBox.Models.IVector3.Parse(tile.Detail.Size);
-        var brick = new BrickItem { Name = tile.Detail.Name, Size = new IVector3(size.x, size.z, size.y), StyleId = tile.Detail.Id };
+        var brick = new BrickItem { Name = tile.Detail.Name, Size = new IVector3(size.x, size.y, size.z), StyleId = tile.Detail.Id };
         AssetHelper.Load(HousePlanHelper.Plan.Id, tile.Detail.Id, (status, progress) => { }, assetObject =>
         {
             Material mat = assetObject as Material;
@@ -138,7 +138,7 @@ public class AreaDraw : MonoBehaviour
             }
             Vector2 effect = mat.IsKeywordEnabled("_Metallic") ? new Vector2(mat.GetFloat("_Metallic"), mat.GetFloat("_Glossiness")) : new Vector2(0, mat.GetFloat("_Glossiness"));
             Singleton<PavingAreaManager>.Instance.areas[HousePlanHelper.PlanInfo.Id][target.Id].Paving(pavingName, new List<Texture> { mat.mainTexture },
-                new List<BrickItem> { brick }, new Vector2(size.x, size.z), new List<Vector2> { effect }, new List<Texture> { mat.GetTexture("_BumpMap") });
+                new List<BrickItem> { brick }, new Vector2(size.x, size.y), new List<Vector2> { effect }, new List<Texture> { mat.GetTexture("_BumpMap") });
         });
     }
 

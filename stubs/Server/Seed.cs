@@ -49,7 +49,7 @@ namespace LanvafenServer
         /// <summary>
         /// The category list (HouseBox CategoryConfig): the attributes the client looks up by alias
         /// (TopSort, MajorSort, SpaceSort, DecorStyle, AssetStyle, AssetColor, ColorsSeries, RoomType,
-        /// CombinationCategory, AttachLayer, ClassifyResType) and a basic set of categories. Brands are
+        /// CombinationCategory, AttachLayer, ClassifyResType, PavingWay) and a basic set of categories. Brands are
         /// the ones users have created.
         /// </summary>
         public static JObject Categories(Store store)
@@ -81,6 +81,9 @@ namespace LanvafenServer
                 Attribute("AttachLayer", "附着层", ("DM", "地面"), ("QM", "墙面"), ("MD", "门洞"), ("CK", "窗口"), ("DD", "顶面"), ("TJ", "踢脚"), ("DJ", "吊顶"),
                     ("CL", "层类"), ("YT", "阳台"), ("CT", "厨灶"), ("PJ", "平顶"), ("PT", "派件"), ("Other", "其他")),
                 Attribute("ClassifyResType", "资源类型", ("Texture", "贴图"), ("Model", "模型")),
+                // The paving tool lists the paving library's styles by the option of its pattern's name.
+                Attribute("PavingWay", "铺贴方式", ("StackBond", "连续直铺"), ("StretcherBond", "工字铺"), ("IncreaseBond", "三六九铺"),
+                    ("CycloneBond", "旋风铺"), ("HerringBone", "人字铺")),
             };
             JObject Attr(string alias) => attributes.First(a => (string)a["Alias"] == alias);
             int Opt(string attr, string alias) => (int)Attr(attr)["Options"].First(o => (string)o["Alias"] == alias)["Id"];

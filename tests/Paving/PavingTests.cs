@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lanvafen.MelvoVio.Models;
+using Lanvafen.Tests.HousePlans;
 using UnityEngine;
 using Xunit;
 
@@ -228,6 +229,118 @@ namespace Lanvafen.Tests.Paving
             PavingAreaController reopened = Controller(back);
             Assert.Equal(4, reopened.wallArray.Length);
             Assert.True(PavingVertexManager.Instance.pavingVertexs[HousePlanHelper.PlanInfo.Id].ContainsKey(vertexIds[0]));
+        }
+
+        /// <summary>
+        /// A tile of the paving library (the back office's: an 80 x 40 cm tile of the 瓷砖 category
+        /// whose texture file, a 3 x 2 image, is its style's file and whose config names it as the
+        /// main texture), offered for the herringbone and stack bond patterns.
+        /// </summary>
+        private string LibraryTile(Texture2D image)
+        {
+            Func<string, string, int> option = (attribute, alias) => WebConfigHelper.Category.Attributes.First(a => a.Alias == attribute).Options.First(o => o.Alias == alias).Id;
+            var store = program.Server.Store;
+            string link = store.SaveFile(image.EncodeToPNG(), null, "asset");
+            string file = link.Substring(link.LastIndexOf('/') + 1);
+            var asset = new LanvafenServer.Asset { Guid = Guid.NewGuid().ToString("N"), Number = store.NextId(), Owner = "library", Modified = DateTime.Now };
+            asset.Fields["accesslevel"] = 2;
+            asset.Fields["category"] = WebConfigHelper.GetCategoryByAlias("CZ").Id;
+            asset.Fields["library"] = WebConfigHelper.GetLibraryTypeId(LibraryType.Paving);
+            asset.Fields["attachlayer"] = WebConfigHelper.GetAttachLayerId(AttachLayer.DM);
+            asset.Fields["attributes"] = string.Empty;
+            var style = new LanvafenServer.AssetStyle { Guid = Guid.NewGuid().ToString("N"), AssetGuid = asset.Guid, Flag = "1", Modified = DateTime.Now };
+            style.Fields["name"] = "米白砖";
+            style.Fields["size"] = "(80, 40, 1)";
+            style.Fields["thumb"] = store.SaveFile(image.EncodeToPNG(), "png");
+            style.Fields["type"] = option("CombinationCategory", "Texture");
+            style.Fields["attributes"] = option("PavingWay", "HerringBone") + "_" + option("PavingWay", "StackBond");
+            style.Files.Add(file);
+            style.Config = LitJson.JsonMapper.ToJson(new Lanvafen.HouseBox.Models.StyleConfig
+            {
+                Materials = new List<Lanvafen.HouseBox.Models.MaterialConfig>
+                {
+                    new Lanvafen.HouseBox.Models.MaterialConfig
+                    {
+                        ShaderName = "Standard", MainTex = file, Alpha = 1, Glossiness = 0.3f, BaseColor = new IColor(Color.white), EmissionColor = new IColor(Color.black),
+                        MainTilling = Vector2.one, MainOffset = Vector2.zero, DetailTilling = Vector2.one, DetailOffset = Vector2.zero,
+                    },
+                },
+            });
+            asset.Styles.Add(style);
+            store.Assets.Add(asset);
+            return style.Guid;
+        }
+
+        [Fact]
+        public void AFloorIsPavedWithALibraryTileInTheChosenPattern()
+        {
+            var image = new Texture2D(3, 2);
+            image.SetPixels32(Enumerable.Repeat(new Color32(200, 180, 150, 255), 6).ToArray());
+            image.SetPixel(2, 1, Color.red);
+            // At most two plans are open at once (MainModel.PlanCount); a plan that an earlier test
+            // left open is closed by its tab first.
+            while (Singleton<MainModel>.Instance.planInfos.Count >= MainModel.PlanCount) HousePlanTests.ClosePlan();
+            HousePlanTests.NewPlan(program);
+            try
+            {
+                string tile = LibraryTile(image);
+                HousePlanTests.DrawRoom(0, 0, 4, 3);
+                HousePlanTests.Go3D();
+                PlayerLoopHost.Exceptions.Clear();
+
+                // The floor's menu's paving button (MenuDecorateController) opens the paving tools on the floor.
+                string floorName = "floor_" + Common.CurPlan.roomsmanager.Rooms.First(r => r.roomtype != RoomsType.DefaultSpace).roomname;
+                GameObject floor = GameObject.Find(HouseType.House).transform.Find("Floor/" + floorName).gameObject;
+                MaterialControl.EnterPavingView(floor, string.Empty);
+                Assert.True(ProgramFixture.Frames(() => CameraControl.Instance.CurrentView == CameraView.PavingView));
+                Transform tools = Singleton<UIManager>.Instance.GetController(UIType.JoinToolView).View.transform;
+                PavingArea area = Assert.Single(HousePlanHelper.Plan.PavingAreas, a => a.AttachId == floorName);
+                Assert.Empty(area.Bricks);
+                tools.Find("ContentBackGroud/ToolArea/MainArea/MainToggle/Floor").GetComponent<ToggleButton>().OnClick();
+
+                // A pattern lists the library's tiles offered for it; a click on one picks it up and the
+                // next click on the floor lays it.
+                Transform list = tools.Find("ContentBackGroud/ToolArea/ThreePanel/ThreeArea/SupScrollView/Viewport/Content");
+                Action<string> pave = way =>
+                {
+                    var before = list.Cast<Transform>().ToList();
+                    tools.Find("ContentBackGroud/ToolArea/MainArea/FloorArea/" + way).GetComponent<ToggleButton>().OnClick();
+                    Func<PavingItemView> listed = () => list.Cast<Transform>().Where(c => c.gameObject.activeSelf && !before.Any(o => ReferenceEquals(o, c)))
+                        .Select(c => c.GetComponent<PavingItemView>()).SingleOrDefault();
+                    Assert.True(ProgramFixture.Frames(() => listed() != null));
+                    InputHost.MousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+                    listed().OnPointerUp(null);
+                    ProgramFixture.Frames(() => false, 3);
+                    InputHost.SetKey(KeyCode.Mouse0, true);
+                    ProgramFixture.Frames(() => false, 1);
+                    InputHost.SetKey(KeyCode.Mouse0, false);
+                    Assert.True(ProgramFixture.Frames(() => area.PavingWay == way && area.Bricks.Count == 1));
+                };
+                pave("HerringBone");
+                Material laid = Controller(area).Obj.GetComponent<Renderer>().sharedMaterial;
+                Assert.Equal("Paving/HerringBone", laid.shader.name);
+                Brick brick = area.Bricks[0];
+                Assert.Equal((tile, 80f, 40f), (brick.StyleId, brick.Size.X, brick.Size.Y));
+                Assert.Equal((80f, 40f), (area.CellSize.X, area.CellSize.Y));
+                // The bricks show the tile's own texture, from its file.
+                var texture = (Texture2D)laid.GetTexture("_MainTex");
+                Assert.Equal((3, 2, Color.red), (texture.width, texture.height, texture.GetPixel(2, 1)));
+
+                // Another pattern with the same tile changes the way the bricks are laid.
+                pave("StackBond");
+                laid = Controller(area).Obj.GetComponent<Renderer>().sharedMaterial;
+                Assert.Equal("Paving/StackBond", laid.shader.name);
+                Assert.Equal((100f / 80, 100f / 40), (laid.GetFloat("_Long"), laid.GetFloat("_Wide")));
+                Assert.Equal(tile, area.Bricks[0].StyleId);
+                Assert.Empty(PlayerLoopHost.Exceptions);
+
+                tools.Find("Title/Close").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                Assert.True(ProgramFixture.Frames(() => CameraControl.Instance.CurrentView == CameraView.BirdView && !CameraControl.Instance.easingCamera.gameObject.activeSelf));
+            }
+            finally
+            {
+                HousePlanTests.ClosePlan();
+            }
         }
     }
 }

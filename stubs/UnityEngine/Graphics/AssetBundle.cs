@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.AssetBundle, AssetBundleCreateRequest, AssetBundleRequest): a bundle is art in Unity's
 // own format, which is not read; any data loads as a bundle whose assets are blank placeholders, a unit cube (mesh, renderer,
-// collider) with its own material under the asked name (the bundle's name when all are asked for).
+// collider) with its own material under the asked name (the bundle's name when all are asked for). Data that is an image
+// (PNG, JPG: an uploaded texture, served as sent) loads as a bundle holding that texture.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,14 +18,17 @@ namespace UnityEngine
 
         // ---- loading: the bundle format is Unity's own; its bytes stand for placeholder art.
 
-        private static AssetBundle Open(string name, long length, string what)
+        private static AssetBundle Open(string name, byte[] data, string what)
         {
-            if (length == 0)
+            if (data.Length == 0)
             {
                 Debug.LogError("Unable to read header from archive file: " + what);
                 return null;
             }
             var bundle = new AssetBundle(name);
+            var texture = new Texture2D(2, 2) { name = name };
+            if (texture.LoadImage(data)) bundle.m_Assets[name] = texture;
+            else DestroyImmediate(texture);
             s_Loaded.Add(bundle);
             return bundle;
         }
@@ -56,7 +60,7 @@ namespace UnityEngine
                 Debug.LogError("Unable to open archive file: " + path);
                 return null;
             }
-            return Open(Path.GetFileNameWithoutExtension(path), new FileInfo(path).Length, path);
+            return Open(Path.GetFileNameWithoutExtension(path), File.ReadAllBytes(path), path);
         }
 
         public static AssetBundle LoadFromMemory(byte[] binary) => LoadFromMemory(binary, 0u);
@@ -64,7 +68,7 @@ namespace UnityEngine
         public static AssetBundle LoadFromMemory(byte[] binary, uint crc)
         {
             if (binary == null) throw new ArgumentNullException(nameof(binary));
-            return Open("AssetBundle", binary.Length, "memory");
+            return Open("AssetBundle", binary, "memory");
         }
 
         public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) => Request(LoadFromMemory(binary));
@@ -77,7 +81,9 @@ namespace UnityEngine
         {
             if (stream == null) throw new ArgumentNullException(nameof(stream));
             if (!stream.CanRead) throw new ArgumentException("Stream must be readable", nameof(stream));
-            return Open(stream is FileStream file ? Path.GetFileNameWithoutExtension(file.Name) : "AssetBundle", stream.Length, "stream");
+            var data = new MemoryStream();
+            stream.CopyTo(data);
+            return Open(stream is FileStream file ? Path.GetFileNameWithoutExtension(file.Name) : "AssetBundle", data.ToArray(), "stream");
         }
 
         public static AssetBundleCreateRequest LoadFromStreamAsync(Stream stream) => Request(LoadFromStream(stream));
