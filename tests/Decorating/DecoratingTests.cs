@@ -192,24 +192,36 @@ namespace Lanvafen.Tests.Decorating
         public void TheLibraryFindsGoodsByKeywordCategoryAndStyle()
         {
             program.SignedIn();
+            // A brand made on the account screens' create page is in the category config from the
+            // next sync (as the next start does it).
+            string brandName = "品牌" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Singleton<UIManager>.Instance.ShowUI(UIType.CreateBrandView);
+            var create = Opened<CreateBrandView>(UIType.CreateBrandView);
+            create.nameInput.TextContent = brandName;
+            create.submit.button.onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => !Singleton<UIManager>.Instance.LoadedUI(UIType.CreateBrandView)));
+            WebConfigHelper.Sync();
+            Assert.True(ProgramFixture.Frames(() => WebConfigHelper.Category.Brands.Any(b => b.Name == brandName)));
+            int brand = WebConfigHelper.Category.Brands.First(b => b.Name == brandName).Id;
             string modern = WebConfigHelper.Category.Attributes.First(a => a.Alias == "AssetStyle").Options.First(o => o.Alias == "XD").Id.ToString();
             string chinese = WebConfigHelper.Category.Attributes.First(a => a.Alias == "AssetStyle").Options.First(o => o.Alias == "ZS").Id.ToString();
             LibraryAsset("布艺沙发甲", Category("沙发"), "Model", modern);
             LibraryAsset("皮沙发乙", Category("沙发"), "Model", chinese);
             LibraryAsset("台灯丙", Category("灯具"), "Model", modern);
+            LibraryAsset("实木沙发丁", Category("沙发"), "Model", modern, brand);
 
             // The decorate bar's soft-furnishing button opens the library on the public goods.
             Singleton<UIManager>.Instance.ShowUI(UIType.MaterialLibraryView, null, new object[] { "soft" });
             var view = Opened<MaterialLibraryView>(UIType.MaterialLibraryView);
             Func<string[]> listed = () => view.supScrollView.content.Cast<Transform>()
-                .Select(c => c.Find("Name").GetComponent<UnityEngine.UI.Text>().text).Where(n => n.EndsWith("甲") || n.EndsWith("乙") || n.EndsWith("丙")).OrderBy(n => n).ToArray();
+                .Select(c => c.Find("Name").GetComponent<UnityEngine.UI.Text>().text).Where(n => "甲乙丙丁".Contains(n[n.Length - 1])).OrderBy(n => n).ToArray();
             var search = view.searchInfoBox.searchInput;
 
             // A keyword, then a category's name, typed in the search box.
             search.SubmitText("布艺");
             Assert.True(ProgramFixture.Frames(() => listed().SequenceEqual(new[] { "布艺沙发甲" })), string.Join(",", listed()));
             search.SubmitText("沙发");
-            Assert.True(ProgramFixture.Frames(() => listed().SequenceEqual(new[] { "布艺沙发甲", "皮沙发乙" })), string.Join(",", listed()));
+            Assert.True(ProgramFixture.Frames(() => listed().SequenceEqual(new[] { "实木沙发丁", "布艺沙发甲", "皮沙发乙" })), string.Join(",", listed()));
 
             // A style chosen in the style filter box narrows the category to the goods of that style.
             StyleFilterBox box = view.styleFilterBox;
@@ -221,6 +233,23 @@ namespace Lanvafen.Tests.Decorating
             box.styleFilterTg.isOn = true;
             Press(box.transform, "ScrollView/Viewport/Content/BottomPanel/ClearBtn");
             Press(box.transform, "ScrollView/Viewport/Content/BottomPanel/SureBtn");
+
+            // The furniture entry of the category bar picks its first category, the sofas; the
+            // brand row of the filter box narrows them to the brand's.
+            int furniture = WebConfigHelper.Category.Attributes.First(a => a.Alias == "MajorSort").Options.First(o => o.Alias == "S_JJ").Id;
+            UIClickListener.Get(view.leftPanel.Find(furniture.ToString()).gameObject).OnClick();
+            Assert.True(ProgramFixture.Frames(() => listed().SequenceEqual(new[] { "实木沙发丁", "布艺沙发甲", "皮沙发乙" })), string.Join(",", listed()));
+            box.styleFilterTg.isOn = true;
+            ScreenItem brands = box.GetComponentsInChildren<ScreenItem>().First(i => i.type == 0);
+            brands.content.Find(brand.ToString()).GetComponent<UnityEngine.UI.Toggle>().isOn = true;
+            Press(box.transform, "ScrollView/Viewport/Content/BottomPanel/SureBtn");
+            Assert.True(ProgramFixture.Frames(() => listed().SequenceEqual(new[] { "实木沙发丁" })), string.Join(",", listed()));
+            box.styleFilterTg.isOn = true;
+            Press(box.transform, "ScrollView/Viewport/Content/BottomPanel/ClearBtn");
+            Press(box.transform, "ScrollView/Viewport/Content/BottomPanel/SureBtn");
+            // The brand's name typed in the search box finds its goods too.
+            search.SubmitText(brandName);
+            Assert.True(ProgramFixture.Frames(() => listed().SequenceEqual(new[] { "实木沙发丁" })), string.Join(",", listed()));
             view.closeBtn.button.onClick.Invoke();
         }
 
