@@ -42,7 +42,9 @@ public class MenuDecorateController : UIController
                 MaterialControl.EnterPavingView(detail.Target, detail.AssetStyleId);
                 break;
             case Behaviour.Modeling:
-                MaterialControl.EnterModelingView(detail.Target, detail.AssetStyleId);
+                // The editor's id is the ceiling the shape attaches to: a ceiling's own name, or
+                // none for a built shape, whose ceiling EnterModelingView looks up.
+                MaterialControl.EnterModelingView(detail.Target, detail.BehaviourTarget == BehaviourTarget.Modeling ? string.Empty : detail.Target.name);
                 break;
             case Behaviour.Replace:
                 EventDispatcher.TriggerEvent<string>(MyEventType.ReplaceList, detail.AssetStyleId);

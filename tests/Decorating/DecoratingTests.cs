@@ -703,11 +703,24 @@ namespace Lanvafen.Tests.Decorating
             HousePlanTests.Go3D();
             Assert.Empty(PlayerLoopHost.Exceptions);
 
-            // The ceiling's menu offers modelling instead (its button enters the ceiling editor,
-            // MaterialControl.EnterModelingView, whose scene tools are the model tools' part).
+            // The ceiling's menu offers modelling instead: its button saves the new plan (the name
+            // asked for is confirmed) and opens the ceiling editor on that ceiling, in the goods view.
             TextureItem ceiling = Finish(tile, 14, new Ray(new Vector3(1, 1.5f, 2.5f), Vector3.up));
             Click(ceiling.itemgameobj);
             Assert.Equal((false, true), (menu.Find("buttons/Paving").gameObject.activeSelf, menu.Find("buttons/Modeling").gameObject.activeSelf));
+            PlayerLoopHost.Exceptions.Clear();
+            Press(menu, "buttons/Modeling");
+            var box = MessageBoxView.Instance;
+            Assert.True(ProgramFixture.Frames(() => box.gameObject.activeSelf && box.GetComponent<CanvasGroup>().alpha == 1f, 100));
+            box.trueAct.button.onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => Singleton<UIManager>.Instance.LoadedUI(UIType.CeilingOperationView) && Cameras.CurrentView == CameraView.GoodsView, 100));
+            BuiderModelController shape = BuiderModelManager.Instance.currentModel;
+            Assert.Same(ceiling.itemgameobj, BuiderModelManager.Instance.FindCeiling(shape.model.name));
+            // Its return button goes back to the bird view; the shape is kept in the plan on that ceiling.
+            Press(Opened<CeilingOperationView>(UIType.CeilingOperationView).transform, "TopPanel/ReturnBtn");
+            Assert.True(ProgramFixture.Frames(() => Cameras.CurrentView == CameraView.BirdView && !Cameras.easingCamera.gameObject.activeSelf, 100));
+            Assert.Equal(ceiling.itemgameobj.name, HousePlanHelper.Plan.Decors.Single(d => d.Id == shape.model.name).AttachId);
+            Assert.Empty(PlayerLoopHost.Exceptions);
             InputManager.Instance.PickObjectClear();
             ProgramFixture.Frames(() => false, 2);
         }
