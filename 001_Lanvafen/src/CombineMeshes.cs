@@ -40,7 +40,8 @@ public static class CombineMeshes
 
     /// <summary>
     /// Merges the meshes under root into one mesh on root itself (in root's space), one sub-mesh
-    /// per material, or a single one with mergeSubMeshes. The merged parts stop drawing.
+    /// per material, or a single one with mergeSubMeshes. The merged parts stop drawing; a root
+    /// without a collider is picked and measured by the merged mesh.
     /// </summary>
     public static void Combine(GameObject root, bool mergeSubMeshes)
     {
@@ -58,6 +59,7 @@ public static class CombineMeshes
         var renderer = root.GetComponent<MeshRenderer>();
         if (renderer == null) renderer = root.AddComponent<MeshRenderer>();
         renderer.sharedMaterials = materials.ToArray();
+        if (root.GetComponent<Collider>() == null) root.AddComponent<MeshCollider>().sharedMesh = mesh;
         foreach (var filter in filters)
         {
             var r = filter.GetComponent<Renderer>();

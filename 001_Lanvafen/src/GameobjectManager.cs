@@ -62,8 +62,8 @@ public class GameobjectManager : MonoBehaviour
             highlight = new GameobjectHighLightBehavious(transform);
         }
         // The picked item's menu and edit panel, with what its parameters allow (an item that sets
-        // none has no menu).
-        if (Furniture != null)
+        // none, or a surface with nothing laid on it, has no menu).
+        if (Furniture != null && Furniture.decitem != null)
         {
             Furniture.ItemInit();
         }

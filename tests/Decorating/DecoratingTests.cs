@@ -254,11 +254,27 @@ namespace Lanvafen.Tests.Decorating
         }
 
         [Fact]
-        public void TheDecorateMenuListsACategorysGoodsAndOneDragsIntoTheRoom()
+        public void TheDecorateMenuListsACategorysGoodsWhichDragIntoTwoRooms()
         {
             program.SignedIn();
+            // A second room, apart from the first, drawn in 2D (MiniView's 2D button), then 3D again.
+            Singleton<UIManager>.Instance.GetController(UIType.MiniView).View.transform.Find("GoDraw").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => Cameras.CurrentView == CameraView.LayoutView && !Cameras.easingCamera.gameObject.activeSelf, 100));
+            HousePlanTests.DrawRoom(6, 0, 9, 3);
+            HousePlanTests.Go3D();
             SwitchTo(CameraView.BirdView);
+            Room[] rooms = Common.CurPlan.roomsmanager.Rooms.Where(r => r.roomtype != RoomsType.DefaultSpace).OrderBy(r => r.roomcenter.x).ToArray();
+            Assert.Equal(2, rooms.Length);
+            PlayerLoopHost.Exceptions.Clear();
             string style = LibraryAsset("床甲", Category("床"), "Model", string.Empty);
+            // Its model: a bundle file on the server (any bytes load as a placeholder cube here);
+            // the changed asset is synced again on its next load.
+            lock (program.Server.Store)
+            {
+                string link = program.Server.Store.SaveFile(Guid.NewGuid().ToByteArray(), string.Empty, "bundles");
+                program.Server.Store.FindAssetByStyle(style, out _).Fields["fileguid"] = link.Substring(link.LastIndexOf('/') + 1);
+            }
+            AssetHelper.SetDirty(style);
 
             // A second-level category of the decorate menu opens the goods list with its goods.
             Singleton<UIManager>.Instance.ShowUI(UIType.DecorateSortView);
@@ -270,24 +286,33 @@ namespace Lanvafen.Tests.Decorating
             Func<Transform> card = () => list.Cast<Transform>().FirstOrDefault(c => c.Find("Name").GetComponent<UnityEngine.UI.Text>().text == "床甲");
             Assert.True(ProgramFixture.Frames(() => card() != null));
 
-            // Dragged out of the list over the room, the good is handed to the scene, which loads
-            // its model and places it where the pointer is released.
-            InputHost.MousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
-            ProgramFixture.Frames(() => false, 2);
-            GoodsItem handed = null;
-            Action<GoodsItem> toScene = g => handed = g;
-            EventDispatcher.AddListener(MyEventType.DragModelToScene, toScene);
-            var item = card().GetComponent<MatItem>();
-            var press = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = InputHost.MousePosition, delta = new Vector2(30, 0), pointerPress = item.gameObject, pointerDrag = item.gameObject };
-            InputHost.SetKey(KeyCode.Mouse0, true);
-            item.OnPointerDown(press);
-            item.OnDrag(press);
-            item.OnEndDrag(press);
-            Assert.True(ProgramFixture.Frames(() => handed != null));
-            EventDispatcher.RemoveListener(MyEventType.DragModelToScene, toScene);
-            Assert.Equal(style, handed.StyleId);
-            InputHost.SetKey(KeyCode.Mouse0, false);
-            ProgramFixture.Frames(() => false, 3);
+            // Dragged out of the list and released over a room, the good is handed to the scene,
+            // which loads its model and places it in the room under the pointer.
+            foreach (Room room in rooms)
+            {
+                InputHost.MousePosition = Camera.main.WorldToScreenPoint(room.roomcenter);
+                ProgramFixture.Frames(() => false, 2);
+                GoodsItem handed = null;
+                Action<GoodsItem> toScene = g => handed = g;
+                EventDispatcher.AddListener(MyEventType.DragModelToScene, toScene);
+                var item = card().GetComponent<MatItem>();
+                var press = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = InputHost.MousePosition, delta = new Vector2(30, 0), pointerPress = item.gameObject, pointerDrag = item.gameObject };
+                InputHost.SetKey(KeyCode.Mouse0, true);
+                item.OnPointerDown(press);
+                item.OnDrag(press);
+                item.OnEndDrag(press);
+                Assert.True(ProgramFixture.Frames(() => handed != null));
+                EventDispatcher.RemoveListener(MyEventType.DragModelToScene, toScene);
+                Assert.Equal(style, handed.StyleId);
+                // Held there, the loaded model follows the pointer; then the button is released.
+                Assert.True(ProgramFixture.Frames(() => (DecorateManager.newobj as GameObject)?.GetComponent<TemItemComponent>() != null, 100));
+                InputHost.SetKey(KeyCode.Mouse0, false);
+                DecorateItem placed = null;
+                Assert.True(ProgramFixture.Frames(() => (placed = room.decorateplan.decorateitems.FirstOrDefault(i => i.styleid == style && i.itemgameobj)) != null, 100));
+                Assert.Same(room, Common.DM.PointInRoom(placed.itemgameobj.transform.position));
+                Assert.Equal(room.roomname, HousePlanHelper.Plan.DecorateList.Single(g => g.Id == placed.itemid).RoomId);
+            }
+            Assert.Empty(PlayerLoopHost.Exceptions);
             Singleton<UIManager>.Instance.HideUI(UIType.DecorateGoodsView);
             UIClickListener.Get(menu.close.gameObject).OnClick();
         }
