@@ -192,24 +192,36 @@ namespace Lanvafen.Tests.Decorating
         public void TheLibraryFindsGoodsByKeywordCategoryAndStyle()
         {
             program.SignedIn();
+            // A brand made on the account screens' create page is in the category config from the
+            // next sync (as the next start does it).
+            string brandName = "品牌" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Singleton<UIManager>.Instance.ShowUI(UIType.CreateBrandView);
+            var create = Opened<CreateBrandView>(UIType.CreateBrandView);
+            create.nameInput.TextContent = brandName;
+            create.submit.button.onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => !Singleton<UIManager>.Instance.LoadedUI(UIType.CreateBrandView)));
+            WebConfigHelper.Sync();
+            Assert.True(ProgramFixture.Frames(() => WebConfigHelper.Category.Brands.Any(b => b.Name == brandName)));
+            int brand = WebConfigHelper.Category.Brands.First(b => b.Name == brandName).Id;
             string modern = WebConfigHelper.Category.Attributes.First(a => a.Alias == "AssetStyle").Options.First(o => o.Alias == "XD").Id.ToString();
             string chinese = WebConfigHelper.Category.Attributes.First(a => a.Alias == "AssetStyle").Options.First(o => o.Alias == "ZS").Id.ToString();
             LibraryAsset("布艺沙发甲", Category("沙发"), "Model", modern);
             LibraryAsset("皮沙发乙", Category("沙发"), "Model", chinese);
             LibraryAsset("台灯丙", Category("灯具"), "Model", modern);
+            LibraryAsset("实木沙发丁", Category("沙发"), "Model", modern, brand);
 
             // The decorate bar's soft-furnishing button opens the library on the public goods.
             Singleton<UIManager>.Instance.ShowUI(UIType.MaterialLibraryView, null, new object[] { "soft" });
             var view = Opened<MaterialLibraryView>(UIType.MaterialLibraryView);
             Func<string[]> listed = () => view.supScrollView.content.Cast<Transform>()
-                .Select(c => c.Find("Name").GetComponent<UnityEngine.UI.Text>().text).Where(n => n.EndsWith("甲") || n.EndsWith("乙") || n.EndsWith("丙")).OrderBy(n => n).ToArray();
+                .Select(c => c.Find("Name").GetComponent<UnityEngine.UI.Text>().text).Where(n => "甲乙丙丁".Contains(n[n.Length - 1])).OrderBy(n => n).ToArray();
             var search = view.searchInfoBox.searchInput;
 
             // A keyword, then a category's name, typed in the search box.
             search.SubmitText("布艺");
             Assert.True(ProgramFixture.Frames(() => listed().SequenceEqual(new[] { "布艺沙发甲" })), string.Join(",", listed()));
             search.SubmitText("沙发");
-            Assert.True(ProgramFixture.Frames(() => listed().SequenceEqual(new[] { "布艺沙发甲", "皮沙发乙" })), string.Join(",", listed()));
+            Assert.True(ProgramFixture.Frames(() => listed().SequenceEqual(new[] { "实木沙发丁", "布艺沙发甲", "皮沙发乙" })), string.Join(",", listed()));
 
             // A style chosen in the style filter box narrows the category to the goods of that style.
             StyleFilterBox box = view.styleFilterBox;
@@ -221,15 +233,48 @@ namespace Lanvafen.Tests.Decorating
             box.styleFilterTg.isOn = true;
             Press(box.transform, "ScrollView/Viewport/Content/BottomPanel/ClearBtn");
             Press(box.transform, "ScrollView/Viewport/Content/BottomPanel/SureBtn");
+
+            // The furniture entry of the category bar picks its first category, the sofas; the
+            // brand row of the filter box narrows them to the brand's.
+            int furniture = WebConfigHelper.Category.Attributes.First(a => a.Alias == "MajorSort").Options.First(o => o.Alias == "S_JJ").Id;
+            UIClickListener.Get(view.leftPanel.Find(furniture.ToString()).gameObject).OnClick();
+            Assert.True(ProgramFixture.Frames(() => listed().SequenceEqual(new[] { "实木沙发丁", "布艺沙发甲", "皮沙发乙" })), string.Join(",", listed()));
+            box.styleFilterTg.isOn = true;
+            ScreenItem brands = box.GetComponentsInChildren<ScreenItem>().First(i => i.type == 0);
+            brands.content.Find(brand.ToString()).GetComponent<UnityEngine.UI.Toggle>().isOn = true;
+            Press(box.transform, "ScrollView/Viewport/Content/BottomPanel/SureBtn");
+            Assert.True(ProgramFixture.Frames(() => listed().SequenceEqual(new[] { "实木沙发丁" })), string.Join(",", listed()));
+            box.styleFilterTg.isOn = true;
+            Press(box.transform, "ScrollView/Viewport/Content/BottomPanel/ClearBtn");
+            Press(box.transform, "ScrollView/Viewport/Content/BottomPanel/SureBtn");
+            // The brand's name typed in the search box finds its goods too.
+            search.SubmitText(brandName);
+            Assert.True(ProgramFixture.Frames(() => listed().SequenceEqual(new[] { "实木沙发丁" })), string.Join(",", listed()));
             view.closeBtn.button.onClick.Invoke();
         }
 
         [Fact]
-        public void TheDecorateMenuListsACategorysGoodsAndOneDragsIntoTheRoom()
+        public void TheDecorateMenuListsACategorysGoodsWhichDragIntoTwoRooms()
         {
             program.SignedIn();
+            // A second room, apart from the first, drawn in 2D (MiniView's 2D button), then 3D again.
+            Singleton<UIManager>.Instance.GetController(UIType.MiniView).View.transform.Find("GoDraw").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => Cameras.CurrentView == CameraView.LayoutView && !Cameras.easingCamera.gameObject.activeSelf, 100));
+            HousePlanTests.DrawRoom(6, 0, 9, 3);
+            HousePlanTests.Go3D();
             SwitchTo(CameraView.BirdView);
+            Room[] rooms = Common.CurPlan.roomsmanager.Rooms.Where(r => r.roomtype != RoomsType.DefaultSpace).OrderBy(r => r.roomcenter.x).ToArray();
+            Assert.Equal(2, rooms.Length);
+            PlayerLoopHost.Exceptions.Clear();
             string style = LibraryAsset("床甲", Category("床"), "Model", string.Empty);
+            // Its model: a bundle file on the server (any bytes load as a placeholder cube here);
+            // the changed asset is synced again on its next load.
+            lock (program.Server.Store)
+            {
+                string link = program.Server.Store.SaveFile(Guid.NewGuid().ToByteArray(), string.Empty, "bundles");
+                program.Server.Store.FindAssetByStyle(style, out _).Fields["fileguid"] = link.Substring(link.LastIndexOf('/') + 1);
+            }
+            AssetHelper.SetDirty(style);
 
             // A second-level category of the decorate menu opens the goods list with its goods.
             Singleton<UIManager>.Instance.ShowUI(UIType.DecorateSortView);
@@ -241,24 +286,33 @@ namespace Lanvafen.Tests.Decorating
             Func<Transform> card = () => list.Cast<Transform>().FirstOrDefault(c => c.Find("Name").GetComponent<UnityEngine.UI.Text>().text == "床甲");
             Assert.True(ProgramFixture.Frames(() => card() != null));
 
-            // Dragged out of the list over the room, the good is handed to the scene, which loads
-            // its model and places it where the pointer is released.
-            InputHost.MousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
-            ProgramFixture.Frames(() => false, 2);
-            GoodsItem handed = null;
-            Action<GoodsItem> toScene = g => handed = g;
-            EventDispatcher.AddListener(MyEventType.DragModelToScene, toScene);
-            var item = card().GetComponent<MatItem>();
-            var press = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = InputHost.MousePosition, delta = new Vector2(30, 0), pointerPress = item.gameObject, pointerDrag = item.gameObject };
-            InputHost.SetKey(KeyCode.Mouse0, true);
-            item.OnPointerDown(press);
-            item.OnDrag(press);
-            item.OnEndDrag(press);
-            Assert.True(ProgramFixture.Frames(() => handed != null));
-            EventDispatcher.RemoveListener(MyEventType.DragModelToScene, toScene);
-            Assert.Equal(style, handed.StyleId);
-            InputHost.SetKey(KeyCode.Mouse0, false);
-            ProgramFixture.Frames(() => false, 3);
+            // Dragged out of the list and released over a room, the good is handed to the scene,
+            // which loads its model and places it in the room under the pointer.
+            foreach (Room room in rooms)
+            {
+                InputHost.MousePosition = Camera.main.WorldToScreenPoint(room.roomcenter);
+                ProgramFixture.Frames(() => false, 2);
+                GoodsItem handed = null;
+                Action<GoodsItem> toScene = g => handed = g;
+                EventDispatcher.AddListener(MyEventType.DragModelToScene, toScene);
+                var item = card().GetComponent<MatItem>();
+                var press = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = InputHost.MousePosition, delta = new Vector2(30, 0), pointerPress = item.gameObject, pointerDrag = item.gameObject };
+                InputHost.SetKey(KeyCode.Mouse0, true);
+                item.OnPointerDown(press);
+                item.OnDrag(press);
+                item.OnEndDrag(press);
+                Assert.True(ProgramFixture.Frames(() => handed != null));
+                EventDispatcher.RemoveListener(MyEventType.DragModelToScene, toScene);
+                Assert.Equal(style, handed.StyleId);
+                // Held there, the loaded model follows the pointer; then the button is released.
+                Assert.True(ProgramFixture.Frames(() => (DecorateManager.newobj as GameObject)?.GetComponent<TemItemComponent>() != null, 100));
+                InputHost.SetKey(KeyCode.Mouse0, false);
+                DecorateItem placed = null;
+                Assert.True(ProgramFixture.Frames(() => (placed = room.decorateplan.decorateitems.FirstOrDefault(i => i.styleid == style && i.itemgameobj)) != null, 100));
+                Assert.Same(room, Common.DM.PointInRoom(placed.itemgameobj.transform.position));
+                Assert.Equal(room.roomname, HousePlanHelper.Plan.DecorateList.Single(g => g.Id == placed.itemid).RoomId);
+            }
+            Assert.Empty(PlayerLoopHost.Exceptions);
             Singleton<UIManager>.Instance.HideUI(UIType.DecorateGoodsView);
             UIClickListener.Get(menu.close.gameObject).OnClick();
         }
@@ -674,11 +728,24 @@ namespace Lanvafen.Tests.Decorating
             HousePlanTests.Go3D();
             Assert.Empty(PlayerLoopHost.Exceptions);
 
-            // The ceiling's menu offers modelling instead (its button enters the ceiling editor,
-            // MaterialControl.EnterModelingView, whose scene tools are the model tools' part).
+            // The ceiling's menu offers modelling instead: its button saves the new plan (the name
+            // asked for is confirmed) and opens the ceiling editor on that ceiling, in the goods view.
             TextureItem ceiling = Finish(tile, 14, new Ray(new Vector3(1, 1.5f, 2.5f), Vector3.up));
             Click(ceiling.itemgameobj);
             Assert.Equal((false, true), (menu.Find("buttons/Paving").gameObject.activeSelf, menu.Find("buttons/Modeling").gameObject.activeSelf));
+            PlayerLoopHost.Exceptions.Clear();
+            Press(menu, "buttons/Modeling");
+            var box = MessageBoxView.Instance;
+            Assert.True(ProgramFixture.Frames(() => box.gameObject.activeSelf && box.GetComponent<CanvasGroup>().alpha == 1f, 100));
+            box.trueAct.button.onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => Singleton<UIManager>.Instance.LoadedUI(UIType.CeilingOperationView) && Cameras.CurrentView == CameraView.GoodsView, 100));
+            BuiderModelController shape = BuiderModelManager.Instance.currentModel;
+            Assert.Same(ceiling.itemgameobj, BuiderModelManager.Instance.FindCeiling(shape.model.name));
+            // Its return button goes back to the bird view; the shape is kept in the plan on that ceiling.
+            Press(Opened<CeilingOperationView>(UIType.CeilingOperationView).transform, "TopPanel/ReturnBtn");
+            Assert.True(ProgramFixture.Frames(() => Cameras.CurrentView == CameraView.BirdView && !Cameras.easingCamera.gameObject.activeSelf, 100));
+            Assert.Equal(ceiling.itemgameobj.name, HousePlanHelper.Plan.Decors.Single(d => d.Id == shape.model.name).AttachId);
+            Assert.Empty(PlayerLoopHost.Exceptions);
             InputManager.Instance.PickObjectClear();
             ProgramFixture.Frames(() => false, 2);
         }
