@@ -158,4 +158,20 @@ public class FurnitureEditView : ViewPresenter
         panoramicBtn.onClick.RemoveListener(SetPanoramicClick);
         curSelectUI = UIType.None;
     }
+
+    /// <summary>
+    /// The panels placed under content go with this view: their screens are destroyed through the
+    /// UI manager too, so that it keeps none of their dead objects.
+    /// </summary>
+    protected override void WhenDestroy()
+    {
+        foreach (UIType type in new[] { UIType.GoodsControlView, UIType.TextureControlView, UIType.DynamicShowView })
+        {
+            GameObject panel;
+            if (Singleton<UIManager>.Instance.UIViews.TryGetValue(type, out panel) && (!panel || panel.transform.IsChildOf(content)))
+            {
+                Singleton<UIManager>.Instance.DestroyUI(type);
+            }
+        }
+    }
 }

@@ -835,12 +835,17 @@ public static class HousePlanHelper
     }
 
     /// <summary>
-    /// Lights edited in the light panels: their stored copies take the new settings.
+    /// Lights edited in the light panels: their stored copies take the new settings, and so do
+    /// the scene's lights (LightItem.LightsBehavious, as the picked item's light panel does).
     /// </summary>
     public static void ChangingLights(List<Lighting> lights)
     {
         WriteLightings(lights);
         if (planInfo != null) planInfo.Modified = true;
+        foreach (var light in lights)
+        {
+            (ISingleton<LightManager>.Instance.FindALight(planInfo.Id, light.Id) as LightItem)?.LightsBehavious(light);
+        }
     }
 
     #endregion

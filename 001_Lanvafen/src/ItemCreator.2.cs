@@ -603,7 +603,8 @@ public class VirtualLightCreator : ItemCreator
             return null;
         Common.DM.curhitpoint = PickerManager.Hitpoint;
         Room room = Common.DM.PointInRoom(PickerManager.Hitpoint);
-        if (room == null)
+        // Outside every room PointInRoom gives the outdoor space, which has no ceiling to hang from.
+        if (room == null || room.roomtype == RoomsType.DefaultSpace)
             return null;
         GoodsItem light = new GoodsItem();
         // A fixed Id of -1001 and the name "virtuallight" mark these as virtual lights rather than

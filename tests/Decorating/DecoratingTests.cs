@@ -375,28 +375,69 @@ namespace Lanvafen.Tests.Decorating
         }
 
         [Fact]
-        public void LightsSunAmbientAndQuality()
+        public void ALightIsAddedAndChangedFromTheLightManager()
         {
-            // A point light added from the light manager (the tools bar's picture adjust panel):
-            // its add button gives a picture that follows the pointer, a click in the room drops
-            // the light there, in the room under the pointer.
-            InputHost.MousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
-            var lights = ISingleton<LightManager>.Instance.PlanLights[housePlanId];
-            int before = lights.Values.Sum(l => l.Count);
-            var counts = lights.ToDictionary(l => l.Key, l => l.Value.Count);
-            Singleton<UIManager>.Instance.ShowUI(UIType.PictureAdjustView);
-            ProgramFixture.Frames(() => false, 3);
-            Opened<PictureAdjustView>(UIType.PictureAdjustView).transform.Find("Top/LightManToggle").GetComponent<UnityEngine.UI.Toggle>().isOn = true;
+            // The tools bar's picture adjust panel, its light manager tab, the virtual lights tab.
+            PressTool("UpTools/Menus/PostProcessing");
+            var panel = Opened<PictureAdjustView>(UIType.PictureAdjustView);
+            panel.lightManToggle.isOn = true;
             Assert.True(ProgramFixture.Frames(() => Singleton<UIManager>.Instance.LoadedUI(UIType.LightManageView)));
+            var manager = Opened<LightManageView>(UIType.LightManageView);
+            manager.virLightToggle.isOn = true;
             PlayerLoopHost.Exceptions.Clear();
-            Press(Opened<LightManageView>(UIType.LightManageView).transform, "BottomPanel/VirScrollView/0");
+            // Dropped outside the house, the light would hang from no ceiling: nothing is made.
+            Room room = LivingRoom;
+            InputHost.MousePosition = Camera.main.WorldToScreenPoint(new Vector3(-3, 0, 1.5f));
+            Press(manager.transform, "BottomPanel/VirScrollView/0");
             InputHost.PressOnce(KeyCode.Mouse0);
-            Assert.True(ProgramFixture.Frames(() => lights.Values.Sum(l => l.Count) == before + 1));
-            string lit = lights.Keys.Single(k => !counts.ContainsKey(k) || counts[k] < lights[k].Count);
-            Assert.Contains(Common.CurPlan.roomsmanager.Rooms, r => r.roomname == lit);
+            ProgramFixture.Frames(() => false, 5);
+            Assert.Empty(HousePlanHelper.Plan.Lights);
+            // The add button's picture follows the pointer; a click over the room (seen from
+            // above, the pointer on its ceiling) hangs a point light from that ceiling.
+            Bounds ceiling = GameObject.Find("ceiling_" + room.roomname).GetComponent<Renderer>().bounds;
+            InputHost.MousePosition = Camera.main.WorldToScreenPoint(ceiling.center);
+            Press(manager.transform, "BottomPanel/VirScrollView/0");
+            InputHost.PressOnce(KeyCode.Mouse0);
+            Assert.True(ProgramFixture.Frames(() => HousePlanHelper.Plan.Lights.Count == 1));
+            Assert.Empty(PlayerLoopHost.Exceptions);
+            Lighting kept = HousePlanHelper.Plan.Lights[0];
+            var item = Assert.Single(room.decorateplan.decorateitems, i => i.itemid == kept.Id);
+            Near(ceiling.center, item.itemgameobj.transform.position);
+            Assert.Equal(room.roomname, HousePlanHelper.Plan.DecorateList.Single(g => g.Id == kept.Id).RoomId);
 
+            // The new light is picked (its menu hides the panel); the tools bar's button brings the
+            // light manager back, which lists it under its room.
+            PressTool("UpTools/Menus/PostProcessing");
+            Assert.True(ProgramFixture.Frames(() => manager.norContent.Cast<Transform>().Any(r => r.GetComponent<LightManItem>().lighting == kept)));
+            manager.lightToggle.isOn = true;
+            var row = manager.norContent.Cast<Transform>().Single().GetComponent<LightManItem>();
+            Assert.Equal(HousePlanHelper.Plan.Rooms.Single(r => r.Id == room.roomname).Name, row.roomName.text);
+            // Its row opens the light's panel, whose brightness, range and colour change the light.
+            row.itemToggle.isOn = true;
+            Assert.True(ProgramFixture.Frames(() => Singleton<UIManager>.Instance.LoadedUI(UIType.LightingInfoView)));
+            ProgramFixture.Frames(() => false, 2);
+            var info = Opened<LightingInfoView>(UIType.LightingInfoView);
+            info.brightnessInput.SubmitText("0.6");
+            info.rangeInput.SubmitText("0.8");
+            info.palettesubView.transform.Find("HexColorValue").GetComponent<UnityEngine.UI.InputField>().SubmitText("804000");
+            ProgramFixture.Frames(() => false, 2);
+            Light light = item.itemgameobj.GetComponentInChildren<Light>();
+            Assert.Equal((0.6f, 0.8f), (light.intensity, light.range));
+            Near(new Vector3(0.5f, 0.25f, 0), new Vector3(light.color.r, light.color.g, light.color.b), 0.01f);
+            Assert.Equal((0.6f, 0.8f, light.color), (kept.Intensity, kept.Range, (Color)kept.Color));
+            Assert.Empty(PlayerLoopHost.Exceptions);
             Singleton<UIManager>.Instance.HideUI(UIType.PictureAdjustView);
+            InputManager.Instance.PickObjectClear();
+        }
 
+        private static void PressTool(string path)
+        {
+            Press(Singleton<UIManager>.Instance.GetController(UIType.ToolsView).View.transform, path);
+        }
+
+        [Fact]
+        public void SunAmbientAndQuality()
+        {
             // The sun: the position set in the sun view turns it (along +x: yaw 270; from -x: 90).
             HousePlanHelper.Plan.SunLight = null;
             Singleton<UIManager>.Instance.ShowUI(UIType.SetSunView);
