@@ -412,19 +412,22 @@ namespace Lanvafen.Tests.Decorating
             manager.lightToggle.isOn = true;
             var row = manager.norContent.Cast<Transform>().Single().GetComponent<LightManItem>();
             Assert.Equal(HousePlanHelper.Plan.Rooms.Single(r => r.Id == room.roomname).Name, row.roomName.text);
-            // Its row opens the light's panel, whose brightness, range and colour change the light.
+            // Its row opens the light's panel (which leaves the light as it is), whose brightness,
+            // range and colour change the light.
+            var made = (kept.Intensity, kept.Range, kept.Angle);
             row.itemToggle.isOn = true;
             Assert.True(ProgramFixture.Frames(() => Singleton<UIManager>.Instance.LoadedUI(UIType.LightingInfoView)));
             ProgramFixture.Frames(() => false, 2);
+            Assert.Equal(made, (kept.Intensity, kept.Range, kept.Angle));
             var info = Opened<LightingInfoView>(UIType.LightingInfoView);
-            info.brightnessInput.SubmitText("0.6");
-            info.rangeInput.SubmitText("0.8");
+            info.brightnessInput.SubmitText("2.5");
+            info.rangeInput.SubmitText("6");
             info.palettesubView.transform.Find("HexColorValue").GetComponent<UnityEngine.UI.InputField>().SubmitText("804000");
             ProgramFixture.Frames(() => false, 2);
             Light light = item.itemgameobj.GetComponentInChildren<Light>();
-            Assert.Equal((0.6f, 0.8f), (light.intensity, light.range));
+            Assert.Equal((2.5f, 6f), (light.intensity, light.range));
             Near(new Vector3(0.5f, 0.25f, 0), new Vector3(light.color.r, light.color.g, light.color.b), 0.01f);
-            Assert.Equal((0.6f, 0.8f, light.color), (kept.Intensity, kept.Range, (Color)kept.Color));
+            Assert.Equal((2.5f, 6f, light.color), (kept.Intensity, kept.Range, (Color)kept.Color));
             Assert.Empty(PlayerLoopHost.Exceptions);
             Singleton<UIManager>.Instance.HideUI(UIType.PictureAdjustView);
             InputManager.Instance.PickObjectClear();
