@@ -428,6 +428,15 @@ namespace Lanvafen.Tests.Decorating
             Assert.Equal((2.5f, 6f), (light.intensity, light.range));
             Near(new Vector3(0.5f, 0.25f, 0), new Vector3(light.color.r, light.color.g, light.color.b), 0.01f);
             Assert.Equal((2.5f, 6f, light.color), (kept.Intensity, kept.Range, (Color)kept.Color));
+            // Saved with the plan (the tools bar's Save asks a new plan's name).
+            int saves = program.Calls("SaveHousePlan");
+            PressTool("DownTools/Save");
+            var box = MessageBoxView.Instance;
+            Assert.True(ProgramFixture.Frames(() => box.gameObject.activeSelf && box.GetComponent<CanvasGroup>().alpha == 1f, 100));
+            box.input.TextContent = "Lit";
+            box.trueAct.button.onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => program.Calls("SaveHousePlan") > saves && !box.gameObject.activeSelf));
+            lock (program.Server.Store) Assert.Equal(2.5f, (float)program.Server.Store.FindPlan(housePlanId).Data["Lights"].Single()["Intensity"]);
             Assert.Empty(PlayerLoopHost.Exceptions);
             Singleton<UIManager>.Instance.HideUI(UIType.PictureAdjustView);
             InputManager.Instance.PickObjectClear();
