@@ -2248,13 +2248,11 @@ public class ModelEditor : MonoBehaviour
         {
             PrepareState();
         }
-        else if (state == EditorState.extrude)
+        else if (state == EditorState.extrude || state == EditorState.shrink)
         {
-            State = EditorState.none;
-        }
-        else if (state == EditorState.shrink)
-        {
-            State = EditorState.none;
+            // The mode stays until another is chosen: Update's extrude/shrink branch picks the
+            // face that the gizmo then lifts or scales.
+            AxisReset();
         }
         else if (state == EditorState.edgeEditor)
         {

@@ -95,11 +95,11 @@ namespace Lanvafen.Tests.ModelTools
                 PlayerLoopHost.RunFrame();
                 LowPolyController cube = Assert.Single(model.polys.Values);
                 Assert.IsType<ProCube>(cube.poly);
-                InputHost.MousePosition = Screen(new Vector3(3, 0, 2));
+                InputHost.MousePosition = Screen(new Vector3(6, 0, 1.5f));
                 PlayerLoopHost.RunFrame();
                 LeftClick();
-                Assert.Equal(3f, cube.model.transform.position.x, 1);
-                Assert.Equal(2f, cube.model.transform.position.z, 1);
+                Assert.Equal(6f, cube.model.transform.position.x, 1);
+                Assert.Equal(1.5f, cube.model.transform.position.z, 1);
 
                 InputHost.MousePosition = Screen(new Vector3(1, 0, 1));
                 Click(view.d3Model.Find("401").gameObject);
@@ -116,9 +116,37 @@ namespace Lanvafen.Tests.ModelTools
                 Assert.Equal(2f, ((ProCylinder)cylinder.poly).Height, 3);
                 Assert.Equal(2f, cylinder.model.GetComponent<MeshFilter>().sharedMesh.bounds.size.y, 3);
 
+                // Extrusion (the tool bar's button), a click on the cube's top face, and the
+                // gizmo's up handle dragged by 0.5 (the test holds the handle, as the gizmo does
+                // while the pointer drags it): the face is lifted on four new walls. The cube
+                // stands beside the room, as over the room the plan's 2D room takes the click.
+                view.extrusionBtn.onClick.Invoke();
+                Vector3 size = cube.model.msh.bounds.size;
+                int faces = cube.model.faces.Length;
+                Bounds box = cube.model.GetComponent<MeshRenderer>().bounds;
+                InputHost.MousePosition = Screen(new Vector3(box.center.x, box.max.y, box.center.z));
+                PlayerLoopHost.RunFrame();
+                LeftClick();
+                Transform handle = GlobalValue._2DParent.Find("axisObj");
+                Assert.Equal(box.max.y, handle.position.y, 2);
+                var gizmo = CameraControl.Instance.GetCamera(CameraView.GoodsView).GetComponent<TransformGizmo>();
+                gizmo.selectedAxis = Axis.Y;
+                InputHost.SetKey(KeyCode.Mouse0, true);
+                handle.position += new Vector3(0, 0.5f, 0);
+                PlayerLoopHost.RunFrame();
+                PlayerLoopHost.RunFrame();
+                InputHost.SetKey(KeyCode.Mouse0, false);
+                PlayerLoopHost.RunFrame();
+                gizmo.selectedAxis = Axis.None;
+                Assert.Equal(faces + 4, cube.model.faces.Length);
+                Assert.Equal(size.y + 0.5f, cube.model.msh.bounds.size.y, 3);
+
                 view.save.onClick.Invoke();
                 Lanvafen.MelvoVio.Models.DecorAsset saved = HousePlanHelper.Plan.Decors.Single(d => d.Id == model.model.name);
                 Assert.Equal(roomId, saved.AttachId);
+                // The cube is saved as its extruded mesh.
+                Assert.Equal(0, cube.poly.Type);
+                Assert.Equal(size.y + 0.5f, cube.poly.PolyMesh.Vertices.Max(v => v.Y) - cube.poly.PolyMesh.Vertices.Min(v => v.Y), 3);
             }
             finally
             {
