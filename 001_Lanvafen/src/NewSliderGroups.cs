@@ -13,15 +13,16 @@ public class NewSliderGroups : MonoBehaviour
     /// </summary>
     public float InitValue
     {
-        // May run before Awake, so it finds the components itself when the slider is not cached
-        // yet.
+        // May run before Awake, which waits until the group is first active (a panel hidden
+        // before its children woke, as MatEditView's Advanced), so it finds the components itself,
+        // inactive ones included, when the slider is not cached yet.
         set
         {
             initValue = value;
             if (!slider)
             {
-                slider = GetComponentInChildren<Slider>();
-                input = GetComponentInChildren<InputField>();
+                slider = GetComponentInChildren<Slider>(true);
+                input = GetComponentInChildren<InputField>(true);
                 InitComponent();
             }
             if (slider)

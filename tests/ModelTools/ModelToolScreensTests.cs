@@ -243,6 +243,7 @@ namespace Lanvafen.Tests.ModelTools
             UIManager ui = Singleton<UIManager>.Instance;
             GameObject middle = ui.uiMiddle.gameObject;
             bool middleShown = middle.activeSelf;
+            int exceptions = PlayerLoopHost.Exceptions.Count;
             try
             {
                 Transform upload = ModelToolsTests.UploadButton();
@@ -262,6 +263,8 @@ namespace Lanvafen.Tests.ModelTools
                 Click(content.GetChild(0).gameObject);
                 Assert.True(ProgramFixture.Frames(() => selected.color == walnut.color));
                 Assert.Same(selected, ModelEditModel.Instance.selected);
+                // The editor opened, and the material panel shows the applied material's values.
+                Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
             }
             finally
             {
