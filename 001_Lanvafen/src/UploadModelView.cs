@@ -540,7 +540,10 @@ public class UploadModelView : PersonalNextView
 
         StartCoroutine(ShowClassify());                                       //开启等待协成
         MaterialControl.EnterModelEditorView(UploadModelManager.Instance.model);
-        // An empty Id marks the asset as new.
+        // An empty Id marks the asset as new; the editor starts without the last edit's state, as
+        // it does when opened on a listed asset (MyGoodView.EnterModleEdit).
+        Singleton<ModelEditModel>.Instance.InitInfo();
+        ModelRedoHelper.ClearInfo();
         UploadModelManager.Instance.personalAssetDetail.Id = string.Empty;
         // The editor reads the asset being edited from AssetEditorHelper, as after Open or Copy.
         AssetEditorHelper.AssetDetail = UploadModelManager.Instance.personalAssetDetail;

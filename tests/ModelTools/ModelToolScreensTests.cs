@@ -275,5 +275,86 @@ namespace Lanvafen.Tests.ModelTools
                 middle.SetActive(middleShown);
             }
         }
+
+        /// <summary>
+        /// A style of an imported model with two materials, each given its colour in the material
+        /// panel, given a picture on the style screen and submitted: the server keeps the style
+        /// with both materials' colours, and its picture.
+        /// </summary>
+        [Fact]
+        public void StyleWithTwoMaterialsIsSubmittedFromTheStyleScreen()
+        {
+            program.SignedIn();
+            string folder = Path.Combine(program.WorkingFolder, "style-" + System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string obj = Path.Combine(folder, "table.obj");
+            File.WriteAllText(obj, "mtllib table.mtl\no table\nv 0 0 0\nv 1 0 0\nv 1 0 1\nv 0 0 1\nv 0 0.7 0\nusemtl Oak\nf 1 2 3 4\nusemtl Steel\nf 1 2 5\n");
+            File.WriteAllText(Path.Combine(folder, "table.mtl"), "newmtl Oak\nKd 1 1 1\nnewmtl Steel\nKd 1 1 1\n");
+            UIManager ui = Singleton<UIManager>.Instance;
+            GameObject middle = ui.uiMiddle.gameObject;
+            bool middleShown = middle.activeSelf;
+            int exceptions = PlayerLoopHost.Exceptions.Count;
+            try
+            {
+                Transform upload = ModelToolsTests.UploadButton();
+                FileBrowser.NextPath = obj;
+                Click(upload.gameObject);
+                PersonalAssetDetail asset = UploadModelManager.Instance.personalAssetDetail;
+                Assert.True(ProgramFixture.Frames(() => ui.GetController(UIType.MatSettingView).View != null && !string.IsNullOrEmpty(asset.File?.Guid)));
+                // The new model becomes an asset as the size step's "go edit" (NewSetSize, not in
+                // the orientation screen's prefab) makes it.
+                Lanvafen.HouseBox.APIHelper.AddAsset(asset.Id, asset.Category, asset.Tags, asset.AccessLevel, UploadModelManager.Instance.AddAttributes, asset.Size, asset.Angle,
+                    asset.File.Guid, asset.AllowCopying, asset.AttachLayerId, string.Empty, 0, (r, st) => asset.Id = r.Guid);
+                Assert.True(ProgramFixture.Frames(() => !string.IsNullOrEmpty(asset.Id)));
+                var settings = (MatSettingView)ui.GetController(UIType.MatSettingView).View;
+                var edit = (MatEditView)ui.GetController(UIType.MatEditView).View;
+                Assert.Equal(2, settings.grid.childCount);
+                // Oak red and Steel green, each picked in the material list and typed in the panel.
+                var colours = new Dictionary<string, Color> { ["Oak"] = Color.red, ["Steel"] = Color.green };
+                foreach (Transform material in settings.grid)
+                {
+                    Click(material.gameObject);
+                    edit.baseColorInput.SubmitText(ColorUtility.ToHtmlStringRGBA(colours[material.name]));
+                }
+
+                var styles = (ModelStyleEditView)ui.GetController(UIType.ModelStyleEditView).View;
+                // The style's picture: the capture panel's "local upload" of a picture of the user's.
+                string picture = Path.Combine(folder, "table.png");
+                var png = new Texture2D(4, 4);
+                png.SetPixels(Enumerable.Repeat(Color.red, 16).ToArray());
+                File.WriteAllBytes(picture, png.EncodeToPNG());
+                styles.addRenderingBtn.onClick.Invoke();
+                PlayerLoopHost.RunFrame();
+                FileBrowser.NextPath = picture;
+                styles.renderPanel.localUploadBtn.onClick.Invoke();
+                int uploads = program.Calls("UploadFile");
+                styles.submit.onClick.Invoke();
+                MaterialList style = ModelEditModel.Instance.materialDto.Styles[ModelEditModel.Instance.idStyle];
+                Assert.True(ProgramFixture.Frames(() => !string.IsNullOrEmpty(style.Id)));
+
+                PersonalAssetDetail detail = null;
+                Lanvafen.HouseBox.APIHelper.GetPersonalAssetDetail(asset.Id, (r, st) => detail = r);
+                Assert.True(ProgramFixture.Frames(() => detail != null));
+                var saved = Assert.Single(detail.Styles, st => st.Id == style.Id);
+                // Its picture went up first, and the style carries its link.
+                Assert.Equal(uploads + 1, program.Calls("UploadFile"));
+                Assert.False(string.IsNullOrEmpty(style.Thumb));
+                var config = LitJson.JsonMapper.ToObject<StyleConfig>(XXTEA.NetDecrypt(saved.Config, StorageHelper.Key));
+                Assert.Equal(new[] { "Oak", "Steel" }, config.Materials.Select(m => m.Name).OrderBy(n => n));
+                foreach (var m in config.Materials)
+                {
+                    Assert.Equal(colours[m.Name], new Color(m.BaseColor.R, m.BaseColor.G, m.BaseColor.B));
+                }
+                Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
+            }
+            finally
+            {
+                foreach (UIType screen in new[] { UIType.MatEditView, UIType.MatSettingView, UIType.ModelStyleEditView, UIType.ModelEditView, UIType.UploadModelView, UIType.HollowOutMaskView })
+                {
+                    ui.DestroyUI(screen);
+                }
+                middle.SetActive(middleShown);
+            }
+        }
     }
 }
