@@ -69,6 +69,28 @@ namespace Lanvafen.Tests.ModelTools
 
         private static Vector3 Screen(Vector3 world) => CameraControl.Instance.GetCamera(CameraView.GoodsView).WorldToScreenPoint(world);
 
+        /// <summary>The model editor opened on an imported .obj, as the upload screen opens it; answers its material panel.</summary>
+        private static MatSettingView Import(string obj)
+        {
+            Transform upload = ModelToolsTests.UploadButton();
+            FileBrowser.NextPath = obj;
+            Click(upload.gameObject);
+            UIManager ui = Singleton<UIManager>.Instance;
+            Assert.True(ProgramFixture.Frames(() => ui.GetController(UIType.MatSettingView).View != null));
+            return (MatSettingView)ui.GetController(UIType.MatSettingView).View;
+        }
+
+        /// <summary>Closes the editor's screens and gives the middle layer back its state.</summary>
+        private static void CloseEditor(bool middleShown)
+        {
+            UIManager ui = Singleton<UIManager>.Instance;
+            foreach (UIType screen in new[] { UIType.MaterialModuleView, UIType.MatEditView, UIType.MatSettingView, UIType.ModelStyleEditView, UIType.ModelEditView, UIType.UploadModelView, UIType.HollowOutMaskView })
+            {
+                ui.DestroyUI(screen);
+            }
+            ui.uiMiddle.gameObject.SetActive(middleShown);
+        }
+
         [Fact]
         public void CubeAndCylinderFromTheModelToolAreMovedScaledAndSaved()
         {
@@ -241,16 +263,11 @@ namespace Lanvafen.Tests.ModelTools
             string obj = Path.Combine(program.WorkingFolder, "cube-" + name + ".obj");
             File.WriteAllText(obj, "o box\nv 0 0 0\nv 0.4 0 0\nv 0.4 0 0.4\nv 0 0.45 0\nf 1 2 3\nf 1 2 4\n");
             UIManager ui = Singleton<UIManager>.Instance;
-            GameObject middle = ui.uiMiddle.gameObject;
-            bool middleShown = middle.activeSelf;
+            bool middleShown = ui.uiMiddle.gameObject.activeSelf;
             int exceptions = PlayerLoopHost.Exceptions.Count;
             try
             {
-                Transform upload = ModelToolsTests.UploadButton();
-                FileBrowser.NextPath = obj;
-                Click(upload.gameObject);
-                Assert.True(ProgramFixture.Frames(() => ui.GetController(UIType.MatSettingView).View != null));
-                var settings = (MatSettingView)ui.GetController(UIType.MatSettingView).View;
+                MatSettingView settings = Import(obj);
                 Material selected = ModelEditModel.Instance.selected;
                 Assert.NotNull(selected);
 
@@ -268,11 +285,7 @@ namespace Lanvafen.Tests.ModelTools
             }
             finally
             {
-                foreach (UIType screen in new[] { UIType.MaterialModuleView, UIType.MatEditView, UIType.MatSettingView, UIType.ModelStyleEditView, UIType.ModelEditView, UIType.UploadModelView })
-                {
-                    ui.DestroyUI(screen);
-                }
-                middle.SetActive(middleShown);
+                CloseEditor(middleShown);
             }
         }
 
@@ -291,22 +304,18 @@ namespace Lanvafen.Tests.ModelTools
             File.WriteAllText(obj, "mtllib table.mtl\no table\nv 0 0 0\nv 1 0 0\nv 1 0 1\nv 0 0 1\nv 0 0.7 0\nusemtl Oak\nf 1 2 3 4\nusemtl Steel\nf 1 2 5\n");
             File.WriteAllText(Path.Combine(folder, "table.mtl"), "newmtl Oak\nKd 1 1 1\nnewmtl Steel\nKd 1 1 1\n");
             UIManager ui = Singleton<UIManager>.Instance;
-            GameObject middle = ui.uiMiddle.gameObject;
-            bool middleShown = middle.activeSelf;
+            bool middleShown = ui.uiMiddle.gameObject.activeSelf;
             int exceptions = PlayerLoopHost.Exceptions.Count;
             try
             {
-                Transform upload = ModelToolsTests.UploadButton();
-                FileBrowser.NextPath = obj;
-                Click(upload.gameObject);
+                MatSettingView settings = Import(obj);
                 PersonalAssetDetail asset = UploadModelManager.Instance.personalAssetDetail;
-                Assert.True(ProgramFixture.Frames(() => ui.GetController(UIType.MatSettingView).View != null && !string.IsNullOrEmpty(asset.File?.Guid)));
+                Assert.True(ProgramFixture.Frames(() => !string.IsNullOrEmpty(asset.File?.Guid)));
                 // The new model becomes an asset as the size step's "go edit" (NewSetSize, not in
                 // the orientation screen's prefab) makes it.
                 Lanvafen.HouseBox.APIHelper.AddAsset(asset.Id, asset.Category, asset.Tags, asset.AccessLevel, UploadModelManager.Instance.AddAttributes, asset.Size, asset.Angle,
                     asset.File.Guid, asset.AllowCopying, asset.AttachLayerId, string.Empty, 0, (r, st) => asset.Id = r.Guid);
                 Assert.True(ProgramFixture.Frames(() => !string.IsNullOrEmpty(asset.Id)));
-                var settings = (MatSettingView)ui.GetController(UIType.MatSettingView).View;
                 var edit = (MatEditView)ui.GetController(UIType.MatEditView).View;
                 Assert.Equal(2, settings.grid.childCount);
                 // Oak red and Steel green, each picked in the material list and typed in the panel.
@@ -349,11 +358,7 @@ namespace Lanvafen.Tests.ModelTools
             }
             finally
             {
-                foreach (UIType screen in new[] { UIType.MatEditView, UIType.MatSettingView, UIType.ModelStyleEditView, UIType.ModelEditView, UIType.UploadModelView, UIType.HollowOutMaskView })
-                {
-                    ui.DestroyUI(screen);
-                }
-                middle.SetActive(middleShown);
+                CloseEditor(middleShown);
             }
         }
     }
