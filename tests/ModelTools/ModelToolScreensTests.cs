@@ -69,6 +69,28 @@ namespace Lanvafen.Tests.ModelTools
 
         private static Vector3 Screen(Vector3 world) => CameraControl.Instance.GetCamera(CameraView.GoodsView).WorldToScreenPoint(world);
 
+        /// <summary>The model editor opened on an imported .obj, as the upload screen opens it; answers its material panel.</summary>
+        private static MatSettingView Import(string obj)
+        {
+            Transform upload = ModelToolsTests.UploadButton();
+            FileBrowser.NextPath = obj;
+            Click(upload.gameObject);
+            UIManager ui = Singleton<UIManager>.Instance;
+            Assert.True(ProgramFixture.Frames(() => ui.GetController(UIType.MatSettingView).View != null));
+            return (MatSettingView)ui.GetController(UIType.MatSettingView).View;
+        }
+
+        /// <summary>Closes the editor's screens and gives the middle layer back its state.</summary>
+        private static void CloseEditor(bool middleShown)
+        {
+            UIManager ui = Singleton<UIManager>.Instance;
+            foreach (UIType screen in new[] { UIType.MaterialModuleView, UIType.MatEditView, UIType.MatSettingView, UIType.ModelStyleEditView, UIType.ModelEditView, UIType.UploadModelView, UIType.HollowOutMaskView })
+            {
+                ui.DestroyUI(screen);
+            }
+            ui.uiMiddle.gameObject.SetActive(middleShown);
+        }
+
         [Fact]
         public void CubeAndCylinderFromTheModelToolAreMovedScaledAndSaved()
         {
@@ -95,11 +117,11 @@ namespace Lanvafen.Tests.ModelTools
                 PlayerLoopHost.RunFrame();
                 LowPolyController cube = Assert.Single(model.polys.Values);
                 Assert.IsType<ProCube>(cube.poly);
-                InputHost.MousePosition = Screen(new Vector3(3, 0, 2));
+                InputHost.MousePosition = Screen(new Vector3(6, 0, 1.5f));
                 PlayerLoopHost.RunFrame();
                 LeftClick();
-                Assert.Equal(3f, cube.model.transform.position.x, 1);
-                Assert.Equal(2f, cube.model.transform.position.z, 1);
+                Assert.Equal(6f, cube.model.transform.position.x, 1);
+                Assert.Equal(1.5f, cube.model.transform.position.z, 1);
 
                 InputHost.MousePosition = Screen(new Vector3(1, 0, 1));
                 Click(view.d3Model.Find("401").gameObject);
@@ -116,9 +138,37 @@ namespace Lanvafen.Tests.ModelTools
                 Assert.Equal(2f, ((ProCylinder)cylinder.poly).Height, 3);
                 Assert.Equal(2f, cylinder.model.GetComponent<MeshFilter>().sharedMesh.bounds.size.y, 3);
 
+                // Extrusion (the tool bar's button), a click on the cube's top face, and the
+                // gizmo's up handle dragged by 0.5 (the test holds the handle, as the gizmo does
+                // while the pointer drags it): the face is lifted on four new walls. The cube
+                // stands beside the room, as over the room the plan's 2D room takes the click.
+                view.extrusionBtn.onClick.Invoke();
+                Vector3 size = cube.model.msh.bounds.size;
+                int faces = cube.model.faces.Length;
+                Bounds box = cube.model.GetComponent<MeshRenderer>().bounds;
+                InputHost.MousePosition = Screen(new Vector3(box.center.x, box.max.y, box.center.z));
+                PlayerLoopHost.RunFrame();
+                LeftClick();
+                Transform handle = GlobalValue._2DParent.Find("axisObj");
+                Assert.Equal(box.max.y, handle.position.y, 2);
+                var gizmo = CameraControl.Instance.GetCamera(CameraView.GoodsView).GetComponent<TransformGizmo>();
+                gizmo.selectedAxis = Axis.Y;
+                InputHost.SetKey(KeyCode.Mouse0, true);
+                handle.position += new Vector3(0, 0.5f, 0);
+                PlayerLoopHost.RunFrame();
+                PlayerLoopHost.RunFrame();
+                InputHost.SetKey(KeyCode.Mouse0, false);
+                PlayerLoopHost.RunFrame();
+                gizmo.selectedAxis = Axis.None;
+                Assert.Equal(faces + 4, cube.model.faces.Length);
+                Assert.Equal(size.y + 0.5f, cube.model.msh.bounds.size.y, 3);
+
                 view.save.onClick.Invoke();
                 Lanvafen.MelvoVio.Models.DecorAsset saved = HousePlanHelper.Plan.Decors.Single(d => d.Id == model.model.name);
                 Assert.Equal(roomId, saved.AttachId);
+                // The cube is saved as its extruded mesh.
+                Assert.Equal(0, cube.poly.Type);
+                Assert.Equal(size.y + 0.5f, cube.poly.PolyMesh.Vertices.Max(v => v.Y) - cube.poly.PolyMesh.Vertices.Min(v => v.Y), 3);
             }
             finally
             {
@@ -213,15 +263,11 @@ namespace Lanvafen.Tests.ModelTools
             string obj = Path.Combine(program.WorkingFolder, "cube-" + name + ".obj");
             File.WriteAllText(obj, "o box\nv 0 0 0\nv 0.4 0 0\nv 0.4 0 0.4\nv 0 0.45 0\nf 1 2 3\nf 1 2 4\n");
             UIManager ui = Singleton<UIManager>.Instance;
-            GameObject middle = ui.uiMiddle.gameObject;
-            bool middleShown = middle.activeSelf;
+            bool middleShown = ui.uiMiddle.gameObject.activeSelf;
+            int exceptions = PlayerLoopHost.Exceptions.Count;
             try
             {
-                Transform upload = ModelToolsTests.UploadButton();
-                FileBrowser.NextPath = obj;
-                Click(upload.gameObject);
-                Assert.True(ProgramFixture.Frames(() => ui.GetController(UIType.MatSettingView).View != null));
-                var settings = (MatSettingView)ui.GetController(UIType.MatSettingView).View;
+                MatSettingView settings = Import(obj);
                 Material selected = ModelEditModel.Instance.selected;
                 Assert.NotNull(selected);
 
@@ -234,14 +280,85 @@ namespace Lanvafen.Tests.ModelTools
                 Click(content.GetChild(0).gameObject);
                 Assert.True(ProgramFixture.Frames(() => selected.color == walnut.color));
                 Assert.Same(selected, ModelEditModel.Instance.selected);
+                // The editor opened, and the material panel shows the applied material's values.
+                Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
             }
             finally
             {
-                foreach (UIType screen in new[] { UIType.MaterialModuleView, UIType.MatEditView, UIType.MatSettingView, UIType.ModelStyleEditView, UIType.ModelEditView, UIType.UploadModelView })
+                CloseEditor(middleShown);
+            }
+        }
+
+        /// <summary>
+        /// A style of an imported model with two materials, each given its colour in the material
+        /// panel, given a picture on the style screen and submitted: the server keeps the style
+        /// with both materials' colours, and its picture.
+        /// </summary>
+        [Fact]
+        public void StyleWithTwoMaterialsIsSubmittedFromTheStyleScreen()
+        {
+            program.SignedIn();
+            string folder = Path.Combine(program.WorkingFolder, "style-" + System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string obj = Path.Combine(folder, "table.obj");
+            File.WriteAllText(obj, "mtllib table.mtl\no table\nv 0 0 0\nv 1 0 0\nv 1 0 1\nv 0 0 1\nv 0 0.7 0\nusemtl Oak\nf 1 2 3 4\nusemtl Steel\nf 1 2 5\n");
+            File.WriteAllText(Path.Combine(folder, "table.mtl"), "newmtl Oak\nKd 1 1 1\nnewmtl Steel\nKd 1 1 1\n");
+            UIManager ui = Singleton<UIManager>.Instance;
+            bool middleShown = ui.uiMiddle.gameObject.activeSelf;
+            int exceptions = PlayerLoopHost.Exceptions.Count;
+            try
+            {
+                MatSettingView settings = Import(obj);
+                PersonalAssetDetail asset = UploadModelManager.Instance.personalAssetDetail;
+                Assert.True(ProgramFixture.Frames(() => !string.IsNullOrEmpty(asset.File?.Guid)));
+                // The new model becomes an asset as the size step's "go edit" (NewSetSize, not in
+                // the orientation screen's prefab) makes it.
+                Lanvafen.HouseBox.APIHelper.AddAsset(asset.Id, asset.Category, asset.Tags, asset.AccessLevel, UploadModelManager.Instance.AddAttributes, asset.Size, asset.Angle,
+                    asset.File.Guid, asset.AllowCopying, asset.AttachLayerId, string.Empty, 0, (r, st) => asset.Id = r.Guid);
+                Assert.True(ProgramFixture.Frames(() => !string.IsNullOrEmpty(asset.Id)));
+                var edit = (MatEditView)ui.GetController(UIType.MatEditView).View;
+                Assert.Equal(2, settings.grid.childCount);
+                // Oak red and Steel green, each picked in the material list and typed in the panel.
+                var colours = new Dictionary<string, Color> { ["Oak"] = Color.red, ["Steel"] = Color.green };
+                foreach (Transform material in settings.grid)
                 {
-                    ui.DestroyUI(screen);
+                    Click(material.gameObject);
+                    edit.baseColorInput.SubmitText(ColorUtility.ToHtmlStringRGBA(colours[material.name]));
                 }
-                middle.SetActive(middleShown);
+
+                var styles = (ModelStyleEditView)ui.GetController(UIType.ModelStyleEditView).View;
+                // The style's picture: the capture panel's "local upload" of a picture of the user's.
+                string picture = Path.Combine(folder, "table.png");
+                var png = new Texture2D(4, 4);
+                png.SetPixels(Enumerable.Repeat(Color.red, 16).ToArray());
+                File.WriteAllBytes(picture, png.EncodeToPNG());
+                styles.addRenderingBtn.onClick.Invoke();
+                PlayerLoopHost.RunFrame();
+                FileBrowser.NextPath = picture;
+                styles.renderPanel.localUploadBtn.onClick.Invoke();
+                int uploads = program.Calls("UploadFile");
+                styles.submit.onClick.Invoke();
+                MaterialList style = ModelEditModel.Instance.materialDto.Styles[ModelEditModel.Instance.idStyle];
+                Assert.True(ProgramFixture.Frames(() => !string.IsNullOrEmpty(style.Id)));
+
+                PersonalAssetDetail detail = null;
+                Lanvafen.HouseBox.APIHelper.GetPersonalAssetDetail(asset.Id, (r, st) => detail = r);
+                Assert.True(ProgramFixture.Frames(() => detail != null));
+                var saved = Assert.Single(detail.Styles, st => st.Id == style.Id);
+                // Its picture went up first, and the style carries its link.
+                Assert.Equal(uploads + 1, program.Calls("UploadFile"));
+                Assert.False(string.IsNullOrEmpty(style.Thumb));
+                var config = LitJson.JsonMapper.ToObject<StyleConfig>(XXTEA.NetDecrypt(saved.Config, StorageHelper.Key));
+                Assert.Equal(new[] { "Oak", "Steel" }, config.Materials.Select(m => m.Name).OrderBy(n => n));
+                foreach (var m in config.Materials)
+                {
+                    Assert.Equal(colours[m.Name], new Color(m.BaseColor.R, m.BaseColor.G, m.BaseColor.B));
+                }
+                Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
+            }
+            finally
+            {
+                CloseEditor(middleShown);
             }
         }
     }
