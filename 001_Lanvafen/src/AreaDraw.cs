@@ -6,7 +6,7 @@ using UnityEngine;
 /// Drawing tool for paving areas on a floor, wall or ceiling (the paving counterpart of LineDraw):
 /// started on a surface with BeginPaving, it draws lines, rectangles or circles on the surface's
 /// first paving and hands them to PavingGenerator; a tile dropped from the paving panels
-/// (MyEventType.AddPaving) is laid on the area under the pointer.
+/// (MyEventType.AddPaving) is laid on the area under the pointer; a click on an area selects it.
 /// </summary>
 public class AreaDraw : MonoBehaviour
 {
@@ -48,6 +48,7 @@ public class AreaDraw : MonoBehaviour
     private static Vector2 endPoint = GlobalValue.initVec2;
     private GameObject attach;
     private Camera drawCamera;
+    private Vector3 pressPosition;
 
     /// <summary>
     /// Starts paving the surface given as args[0] (a floor, wall face or ceiling object).
@@ -142,15 +143,54 @@ public class AreaDraw : MonoBehaviour
         });
     }
 
-    private void Update()
+    /// <summary>
+    /// A click (press and release at one spot) on a paving area selects it, which opens its panel;
+    /// a click beside every area closes the panel, as LineDraw does on the plan.
+    /// </summary>
+    private void SelectUpdate()
     {
-        if (State == DrawAreaState.none || State == DrawAreaState.dragTile)
+        if (drawCamera == null || UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject())
         {
             return;
         }
+        if (Input.GetMouseButtonDown(0))
+        {
+            showInfoObj = null;
+            pressPosition = Input.mousePosition;
+            // The nearest area of this plan; edge and vertex handles on the same layer are passed.
+            foreach (RaycastHit hit in Physics.RaycastAll(drawCamera.ScreenPointToRay(Input.mousePosition), 1000f, 1 << GlobalValue.layerToPH))
+            {
+                if (hit.collider.transform.parent == Singleton<DataController>.Instance.AreasParent)
+                {
+                    showInfoObj = hit.collider.gameObject;
+                    break;
+                }
+            }
+        }
+        else if (Input.GetMouseButtonUp(0) && (Input.mousePosition - pressPosition).sqrMagnitude < 25f)
+        {
+            ViewHelper.Close();
+            if (showInfoObj != null)
+            {
+                Singleton<PavingAreaManager>.Instance.areas[HousePlanHelper.PlanInfo.Id][showInfoObj.name].Select();
+            }
+        }
+    }
+
+    private void Update()
+    {
         if (drawCamera == null)
         {
             drawCamera = CameraControl.Instance.GetCamera(CameraView.LayoutView);
+        }
+        if (State == DrawAreaState.none)
+        {
+            SelectUpdate();
+            return;
+        }
+        if (State == DrawAreaState.dragTile)
+        {
+            return;
         }
         if (drawCamera == null || !Input.GetMouseButtonDown(0))
         {

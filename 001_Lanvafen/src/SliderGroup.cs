@@ -5,7 +5,8 @@ using UnityEngine.UI;
 /// <summary>
 /// Wraps a Slider, an InputField and optional Plus/Minus buttons under one transform so all of them
 /// show the same value. Callbacks receive the value in the caller's base unit, while the slider
-/// holds it scaled by unitFactor.
+/// holds it scaled by unitFactor. The group is made on a hidden target too (the paving panel's
+/// groove sliders are built while their panel is closed), so its slider and field are found there.
 /// </summary>
 public class SliderGroup
 {
@@ -39,8 +40,8 @@ public class SliderGroup
         unitFactor = ConfigHelper.Unit.Factor * multiples;
         format = ConfigHelper.Unit.Format;
 
-        slider = target.GetComponentInChildren<Slider>();
-        input = target.GetComponentInChildren<InputField>();
+        slider = target.GetComponentInChildren<Slider>(true);
+        input = target.GetComponentInChildren<InputField>(true);
 
         slider.wholeNumbers = false;
         input.contentType = InputField.ContentType.DecimalNumber;
@@ -129,8 +130,8 @@ public class SliderGroup
         // decimals and a 0.01 step.
         format = "F2";
 
-        slider = target.GetComponentInChildren<Slider>();
-        input = target.GetComponentInChildren<InputField>();
+        slider = target.GetComponentInChildren<Slider>(true);
+        input = target.GetComponentInChildren<InputField>(true);
 
         slider.wholeNumbers = false;
         input.contentType = InputField.ContentType.DecimalNumber;
@@ -194,8 +195,8 @@ public class SliderGroup
     {
         // Integer counts. Unlike the float overloads, this one does not clear existing slider
         // listeners.
-        slider = target.GetComponentInChildren<Slider>();
-        input = target.GetComponentInChildren<InputField>();
+        slider = target.GetComponentInChildren<Slider>(true);
+        input = target.GetComponentInChildren<InputField>(true);
 
         slider.wholeNumbers = true;
         input.contentType = InputField.ContentType.IntegerNumber;

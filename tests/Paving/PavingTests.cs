@@ -271,6 +271,17 @@ namespace Lanvafen.Tests.Paving
             return style.Guid;
         }
 
+        /// <summary>
+        /// A click on a UI object: each of its click handlers gets it, as the event system sends it.
+        /// </summary>
+        private static void Click(GameObject target)
+        {
+            foreach (var handler in target.GetComponents<UnityEngine.EventSystems.IPointerClickHandler>())
+            {
+                handler.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+            }
+        }
+
         [Fact]
         public void AFloorIsPavedWithALibraryTileInTheChosenPattern()
         {
@@ -334,8 +345,44 @@ namespace Lanvafen.Tests.Paving
                 Assert.Equal(tile, area.Bricks[0].StyleId);
                 Assert.Empty(PlayerLoopHost.Exceptions);
 
+                // A click beside the floor closes the area's panel, a click on the floor selects the
+                // area and opens it, listing the laid tile.
+                Action<float, float> click = (x, y) =>
+                {
+                    InputHost.MousePosition = new Vector3(x, y, 0);
+                    InputHost.SetKey(KeyCode.Mouse0, true);
+                    ProgramFixture.Frames(() => false, 1);
+                    InputHost.SetKey(KeyCode.Mouse0, false);
+                    ProgramFixture.Frames(() => false, 2);
+                };
+                click(1, 1);
+                Assert.Null(ViewHelper.View);
+                Vector3 middle = CameraControl.Instance.GetCamera(CameraView.LayoutView).WorldToScreenPoint(new Vector3(2, 0, 1.5f));
+                click(middle.x, middle.y);
+                var panel = Assert.IsType<PavingAreaView>(ViewHelper.View).transform;
+                Assert.True(Controller(area).selected);
+                Transform item = panel.Find("StyleArea/ScrollView/Viewport/Content/0");
+                Assert.Equal("米白砖", item.Find("NameText").GetComponent<UnityEngine.UI.Text>().text);
+
+                // The tile's length (in mm) lays shorter bricks; the rotate button turns them by 45°;
+                // a pattern button lays them as herringbone again.
+                Click(item.gameObject);
+                var length = item.Find("ValueView/Length").GetComponentInChildren<UnityEngine.UI.InputField>();
+                Assert.Equal("800", length.text);
+                length.SubmitText("500");
+                Assert.Equal((50f, 40f), (area.CellSize.X, area.CellSize.Y));
+                Assert.Equal((100f / 50, 100f / 40), (laid.GetFloat("_Long"), laid.GetFloat("_Wide")));
+                panel.Find("SecondToggle/Rotaback").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                Assert.Equal((45f, 45f), (area.Angle, laid.GetFloat("_Angle")));
+                Click(panel.Find("AlignArea/PavingType/HerringBone").gameObject);
+                laid = Controller(area).Obj.GetComponent<Renderer>().sharedMaterial;
+                Assert.Equal(("HerringBone", "Paving/HerringBone"), (area.PavingWay, laid.shader.name));
+                Assert.Empty(PlayerLoopHost.Exceptions);
+
                 tools.Find("Title/Close").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                 Assert.True(ProgramFixture.Frames(() => CameraControl.Instance.CurrentView == CameraView.BirdView && !CameraControl.Instance.easingCamera.gameObject.activeSelf));
+                Assert.Null(ViewHelper.View);
+                Assert.False(Controller(area).selected);
             }
             finally
             {
