@@ -119,6 +119,8 @@ namespace LanvafenServer
             Category("DJ", "灯具", "S_DJ", "Goods", "Model", "DD", "KT", "WS", "CT", "SF");
             Category("PIC", "装饰画", "S_SP", "Goods", "Model", "QM", "KT", "WS", "SF");
             Category("DQ", "电器", "S_DQ", "Goods", "Model", "DM", "KT", "CF");
+            // Paving designs saved from the paving panel (PavingAreaController.Save) are filed under it.
+            Category("CZPH", "瓷砖拼花", "H_DM", "Paving", "Texture", "DM", "KT", "CF", "WSJ", "CT", "YT");
 
             return new JObject
             {

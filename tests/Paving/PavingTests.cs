@@ -236,7 +236,7 @@ namespace Lanvafen.Tests.Paving
         /// whose texture file, a 3 x 2 image, is its style's file and whose config names it as the
         /// main texture), offered for the herringbone and stack bond patterns.
         /// </summary>
-        private string LibraryTile(Texture2D image)
+        private string LibraryTile(Texture2D image, LibraryType library = LibraryType.Paving, string name = "米白砖")
         {
             Func<string, string, int> option = (attribute, alias) => WebConfigHelper.Category.Attributes.First(a => a.Alias == attribute).Options.First(o => o.Alias == alias).Id;
             var store = program.Server.Store;
@@ -245,11 +245,11 @@ namespace Lanvafen.Tests.Paving
             var asset = new LanvafenServer.Asset { Guid = Guid.NewGuid().ToString("N"), Number = store.NextId(), Owner = "library", Modified = DateTime.Now };
             asset.Fields["accesslevel"] = 2;
             asset.Fields["category"] = WebConfigHelper.GetCategoryByAlias("CZ").Id;
-            asset.Fields["library"] = WebConfigHelper.GetLibraryTypeId(LibraryType.Paving);
+            asset.Fields["library"] = WebConfigHelper.GetLibraryTypeId(library);
             asset.Fields["attachlayer"] = WebConfigHelper.GetAttachLayerId(AttachLayer.DM);
             asset.Fields["attributes"] = string.Empty;
             var style = new LanvafenServer.AssetStyle { Guid = Guid.NewGuid().ToString("N"), AssetGuid = asset.Guid, Flag = "1", Modified = DateTime.Now };
-            style.Fields["name"] = "米白砖";
+            style.Fields["name"] = name;
             style.Fields["size"] = "(80, 40, 1)";
             style.Fields["thumb"] = store.SaveFile(image.EncodeToPNG(), "png");
             style.Fields["type"] = option("CombinationCategory", "Texture");
@@ -374,15 +374,44 @@ namespace Lanvafen.Tests.Paving
                 Assert.Equal((100f / 50, 100f / 40), (laid.GetFloat("_Long"), laid.GetFloat("_Wide")));
                 panel.Find("SecondToggle/Rotaback").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                 Assert.Equal((45f, 45f), (area.Angle, laid.GetFloat("_Angle")));
+
+                // The tile's switch button lists the goods library's tiles; a click on one lays it
+                // in place of the first.
+                var grey = new Texture2D(2, 2);
+                grey.SetPixels32(Enumerable.Repeat(new Color32(90, 90, 90, 255), 4).ToArray());
+                string other = LibraryTile(grey, LibraryType.Goods, "灰砖");
+                Click(item.Find("0|CZ").gameObject);
+                Assert.True(ProgramFixture.Frames(() => Singleton<UIManager>.Instance.LoadedUI(UIType.JoinGoodsView)));
+                Transform goods = Singleton<UIManager>.Instance.GetController(UIType.JoinGoodsView).View.transform;
+                Func<Transform> listedGoods = () => goods.Find("ThreeArea/SupScrollView/Viewport/Content").Cast<Transform>().FirstOrDefault(c => c.gameObject.activeSelf && c.Find("Name").GetComponent<UnityEngine.UI.Text>().text == "灰砖");
+                Assert.True(ProgramFixture.Frames(() => listedGoods() != null));
+                Click(listedGoods().gameObject);
+                Assert.True(ProgramFixture.Frames(() => area.Bricks[0].StyleId == other));
+                Assert.Equal(("灰砖", 2), (item.Find("NameText").GetComponent<UnityEngine.UI.Text>().text, laid.GetTexture("_MainTex").width));
                 Click(panel.Find("AlignArea/PavingType/HerringBone").gameObject);
                 laid = Controller(area).Obj.GetComponent<Renderer>().sharedMaterial;
                 Assert.Equal(("HerringBone", "Paving/HerringBone"), (area.PavingWay, laid.shader.name));
+
+                // The save button keeps the design, under the name typed, in the paving library's
+                // tile-pattern category with the pattern as its paving way.
+                panel.Find("StyleArea/Save_Button").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                var box = MessageBoxView.Instance;
+                Assert.True(ProgramFixture.Frames(() => box.gameObject.activeSelf && box.GetComponent<CanvasGroup>().alpha == 1f));
+                box.input.inputField.text = "人字灰砖";
+                box.trueAct.button.onClick.Invoke();
+                LanvafenServer.Asset design = null;
+                Assert.True(ProgramFixture.Frames(() => (design = program.Server.Store.Assets.FirstOrDefault(a => a.Styles.Any(st => (string)st.Fields["name"] == "人字灰砖"))) != null));
+                LanvafenServer.AssetStyle saved = design.Styles[0];
+                Assert.Equal((WebConfigHelper.GetCategoryByAlias("CZPH").Id, WebConfigHelper.GetLibraryTypeId(LibraryType.Paving)), ((int)design.Fields["category"], (int)design.Fields["library"]));
+                Assert.Equal(WebConfigHelper.GetOptionIdByAlias("HerringBone").ToString(), (string)saved.Fields["attributes"]);
+                Assert.Contains(other, string.Join("_", saved.Members));
                 Assert.Empty(PlayerLoopHost.Exceptions);
 
                 tools.Find("Title/Close").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                 Assert.True(ProgramFixture.Frames(() => CameraControl.Instance.CurrentView == CameraView.BirdView && !CameraControl.Instance.easingCamera.gameObject.activeSelf));
                 Assert.Null(ViewHelper.View);
                 Assert.False(Controller(area).selected);
+                Assert.False(Singleton<UIManager>.Instance.LoadedUI(UIType.JoinGoodsView));
             }
             finally
             {
