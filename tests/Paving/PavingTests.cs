@@ -295,6 +295,9 @@ namespace Lanvafen.Tests.Paving
             try
             {
                 string tile = LibraryTile(image);
+                var grey = new Texture2D(2, 2);
+                grey.SetPixels32(Enumerable.Repeat(new Color32(90, 90, 90, 255), 4).ToArray());
+                string other = LibraryTile(grey, LibraryType.Goods, "灰砖");
                 HousePlanTests.DrawRoom(0, 0, 4, 3);
                 HousePlanTests.Go3D();
                 PlayerLoopHost.Exceptions.Clear();
@@ -345,6 +348,10 @@ namespace Lanvafen.Tests.Paving
                 Assert.Equal(tile, area.Bricks[0].StyleId);
                 Assert.Empty(PlayerLoopHost.Exceptions);
 
+                // The tiles button lists the goods library's tiles (瓷砖) instead of a pattern's.
+                tools.Find("ContentBackGroud/ToolArea/MainArea/FloorArea/CZ").GetComponent<ToggleButton>().OnClick();
+                Assert.True(ProgramFixture.Frames(() => JoinToolModel.Instance.PavingDict.Count == 1 && JoinToolModel.Instance.PavingDict[0].Id == other));
+
                 // A click beside the floor closes the area's panel, a click on the floor selects the
                 // area and opens it, listing the laid tile.
                 Action<float, float> click = (x, y) =>
@@ -377,9 +384,6 @@ namespace Lanvafen.Tests.Paving
 
                 // The tile's switch button lists the goods library's tiles; a click on one lays it
                 // in place of the first.
-                var grey = new Texture2D(2, 2);
-                grey.SetPixels32(Enumerable.Repeat(new Color32(90, 90, 90, 255), 4).ToArray());
-                string other = LibraryTile(grey, LibraryType.Goods, "灰砖");
                 Click(item.Find("0|CZ").gameObject);
                 Assert.True(ProgramFixture.Frames(() => Singleton<UIManager>.Instance.LoadedUI(UIType.JoinGoodsView)));
                 Transform goods = Singleton<UIManager>.Instance.GetController(UIType.JoinGoodsView).View.transform;
