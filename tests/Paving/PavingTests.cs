@@ -371,8 +371,7 @@ namespace Lanvafen.Tests.Paving
                 Transform item = panel.Find("StyleArea/ScrollView/Viewport/Content/0");
                 Assert.Equal("米白砖", item.Find("NameText").GetComponent<UnityEngine.UI.Text>().text);
 
-                // The tile's length (in mm) lays shorter bricks; the rotate button turns them by 45°;
-                // a pattern button lays them as herringbone again.
+                // The tile's length (in mm) lays shorter bricks; the rotate button turns them by 45°.
                 Click(item.gameObject);
                 var length = item.Find("ValueView/Length").GetComponentInChildren<UnityEngine.UI.InputField>();
                 Assert.Equal("800", length.text);
@@ -381,6 +380,12 @@ namespace Lanvafen.Tests.Paving
                 Assert.Equal((100f / 50, 100f / 40), (laid.GetFloat("_Long"), laid.GetFloat("_Wide")));
                 panel.Find("SecondToggle/Rotaback").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                 Assert.Equal((45f, 45f), (area.Angle, laid.GetFloat("_Angle")));
+                // The seam tab's width field widens the seams.
+                Click(panel.Find("SecondToggle/Seamback").gameObject);
+                Assert.Equal((true, false), (panel.Find("SeamArea").gameObject.activeSelf, panel.Find("StyleArea").gameObject.activeSelf));
+                panel.Find("SeamArea/Seam").GetComponentInChildren<UnityEngine.UI.InputField>().SubmitText("0.3");
+                Assert.Equal((0.3f, 0.3f), (area.SeamSize, laid.GetFloat("_SeamSize")));
+                Click(panel.Find("SecondToggle/Styleback").gameObject);
 
                 // The tile's switch button lists the goods library's tiles; a click on one lays it
                 // in place of the first.
@@ -392,6 +397,7 @@ namespace Lanvafen.Tests.Paving
                 Click(listedGoods().gameObject);
                 Assert.True(ProgramFixture.Frames(() => area.Bricks[0].StyleId == other));
                 Assert.Equal(("灰砖", 2), (item.Find("NameText").GetComponent<UnityEngine.UI.Text>().text, laid.GetTexture("_MainTex").width));
+                // A pattern button lays them as herringbone again.
                 Click(panel.Find("AlignArea/PavingType/HerringBone").gameObject);
                 laid = Controller(area).Obj.GetComponent<Renderer>().sharedMaterial;
                 Assert.Equal(("HerringBone", "Paving/HerringBone"), (area.PavingWay, laid.shader.name));
