@@ -273,6 +273,8 @@ public class CADPreviewController : UIController
     {
         string wallLayerName = (view as CADPreview).dropdown.captionText.text;
         List<SingleWall> singleWalls = Manager.Instance.GetWallDataInLayer(wallLayerName);
+        // A layer with fewer than two wall lines each way gives no walls (null).
+        if (singleWalls == null) return;
         // Walls are drawn under CADPanel, the same parent that ActiveUILayer searches.
         Manager.Instance.DrawWall(singleWalls, (View as CADPreview).transform.Find("CADPanel"));
         // Then added to the open plan as drawn walls are, each at its own width (the file is in

@@ -45,6 +45,11 @@ namespace Tests.CAD
                 toggles[1].isOn = false;
                 Assert.False(panel.Find("FURN").gameObject.activeSelf);
 
+                // A layer without walls (FURN: one line) adds nothing.
+                view.dropdown.value = 1;
+                view.getWallDataButton.onClick.Invoke();
+                Assert.Equal((2, 0), (panel.childCount, HousePlanHelper.Plan.Walls.Count));
+                view.dropdown.value = 0;
                 view.getWallDataButton.onClick.Invoke();
 
                 // The preview shows the two walls beside the layers: vertical pair x = 0 / 240, horizontal pair y = 0 / 240.
