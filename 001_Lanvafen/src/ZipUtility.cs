@@ -165,22 +165,23 @@ public static class ZipUtility
 	/// </summary>  
 	/// <param name="sourceFilePath">需要压缩的文件夹名</param>  
 	/// <param name="zipStream">压缩输出流</param>  
-	private static void CreateZipFiles(string sourceFilePath, ZipOutputStream zipStream)
+	private static void CreateZipFiles(string sourceFilePath, ZipOutputStream zipStream, string rootPath = null)
 	{
+		rootPath = rootPath ?? sourceFilePath; // entry names are relative to the zipped folder, at any depth
 		Crc32 crc32 = new Crc32();
 		string[] filesArray = Directory.GetFileSystemEntries(sourceFilePath);
 		foreach (string file in filesArray)
 		{
 			if (Directory.Exists(file))
 			{
-				CreateZipFiles(file, zipStream);
+				CreateZipFiles(file, zipStream, rootPath);
 			}
 			else
 			{
 				FileStream fileStream = File.OpenRead(file);
 				byte[] buffer = new byte[fileStream.Length];
 				fileStream.Read(buffer, 0, buffer.Length);
-				string tempFile = file.Substring(sourceFilePath.LastIndexOf(Path.DirectorySeparatorChar) + 1);
+				string tempFile = file.Substring(rootPath.Length);
 				ZipEntry entry = new ZipEntry(tempFile);
 				entry.CompressionMethod = CompressionMethod.Stored;
 				entry.DateTime = DateTime.Now;

@@ -61,6 +61,8 @@ namespace Tests.CAD
             // A code that is not a number throws, and the caller can catch it.
             Manager.Instance.Destroy();
             Assert.Throws<FormatException>(() => Manager.Instance.LoadDXF(Data("badcode.dxf")));
+            // The file is closed again: it can be opened unshared.
+            File.Open(Data("badcode.dxf"), FileMode.Open, FileAccess.Read, FileShare.None).Dispose();
         }
 
         [Fact]

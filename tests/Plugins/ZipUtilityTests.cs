@@ -10,7 +10,8 @@ namespace Tests.Plugins
         {
             string root = Path.Combine(Path.GetTempPath(), "ziputility-" + Path.GetRandomFileName());
             string source = Path.Combine(root, "source");
-            Directory.CreateDirectory(Path.Combine(source, "sub"));
+            Directory.CreateDirectory(Path.Combine(source, "sub", "deep"));
+            File.WriteAllText(Path.Combine(source, "sub", "deep", "note.txt"), "deep");
             File.WriteAllText(Path.Combine(source, "plan.txt"), "plan data");
             File.WriteAllBytes(Path.Combine(source, "sub", "cover.png"), new byte[] { 137, 80, 78, 71, 1, 2, 3 });
             try
@@ -23,6 +24,7 @@ namespace Tests.Plugins
 
                 Assert.Equal("plan data", File.ReadAllText(Path.Combine(target, "plan.txt")));
                 Assert.Equal(new byte[] { 137, 80, 78, 71, 1, 2, 3 }, File.ReadAllBytes(Path.Combine(target, "sub", "cover.png")));
+                Assert.Equal("deep", File.ReadAllText(Path.Combine(target, "sub", "deep", "note.txt")));
                 Assert.Equal(new[] { "sub/cover.png" }, images);
             }
             finally

@@ -25,10 +25,11 @@ namespace CAD
 
         public void LoadDXF(string path)
         {
-            DiskFile di = new DiskFile(path, System.Text.Encoding.UTF8);
-            dxfStructure = new DXFConvert.DXFStructure(di);
-            dxfStructure.Load();
-            di.Dispose(); // Releasing the file when done
+            using (DiskFile di = new DiskFile(path, System.Text.Encoding.UTF8)) // Releasing the file when done, also when reading throws
+            {
+                dxfStructure = new DXFConvert.DXFStructure(di);
+                dxfStructure.Load();
+            }
         }
 
         /// <summary>
