@@ -390,6 +390,11 @@ namespace Lanvafen.Tests.Decorating
             Near(at, replaced.itemgameobj.transform.position);
             Singleton<UIManager>.Instance.DestroyUI(UIType.ReplaceGoodsView);
             Click(replaced.itemgameobj);
+            // The edit panel's close button hides it, and its panoramic controls 0.4 s later.
+            var edit = Opened<FurnitureEditView>(UIType.FurnitureEditView);
+            Assert.True(edit.panoramicObj.activeSelf);
+            Press(edit.transform, "closeBtn");
+            Assert.True(ProgramFixture.Frames(() => !edit.panoramicObj.activeSelf, 30));
             Press(menu, "buttons/Remove");
             Assert.Null(dm.FindAItem(replaced.itemid));
             InputManager.Instance.PickObjectClear();

@@ -326,10 +326,10 @@ namespace Lanvafen.HouseBox
             Singleton<UIManager>.Instance.HideUI(UIType.FurnitureEditView);
             (Singleton<UIManager>.Instance.GetController(UIType.MenuDecorateView) as MenuDecorateController).GetMaterialState();
             // Panoramic controls are hidden 0.4 s later, after the close has run.
-            DelayToInvoke.DelayToInvokeDo(() =>
+            MJSingleton<MiniMonoBehaviour>.Instance.StartCoroutine(DelayToInvoke.DelayToInvokeDo(() =>
             {
                 SetPanramicPos();
-            }, 0.4f);
+            }, 0.4f));
         }
         private void BuyClick()
         {
