@@ -210,7 +210,9 @@ public class RoomManager : Singleton<RoomManager>
     }
 
     /// <summary>
-    /// Shows or hides the wall faces of a room in 3D (while a shape is edited on it).
+    /// Shows or hides the wall faces of a room in 3D (while a shape is edited on it). PolyLofting
+    /// passes its ceiling's name (ceiling_&lt;room id&gt;), true at start and false at end, which
+    /// matches no room; matched, the end would leave the room's faces hidden.
     /// </summary>
     public void RoomWallActive(string roomId, bool active)
     {

@@ -344,6 +344,9 @@ namespace Lanvafen.Tests.HousePlans
                 string roomId = Assert.Single(Plan.Rooms, r => r.Name != RoomManager.OutdoorName).Id;
                 Assert.Equal(4, home.housetype.walls.Count);
                 Assert.Equal(2, home.housetype.walls.Sum(w => w.doors.Count));
+                // Each opening is cut into both sides of its wall's face.
+                var faces = Singleton<WallManager>.Instance.wallSurfaces[Id].Values;
+                Assert.Equal((2, 2), (faces.Sum(f => f.polygon_bk.Count), faces.Sum(f => f.polygon_fr.Count)));
                 Assert.Equal(3.1f, HouseType.Height);
                 Transform floor = house.Find("Floor/floor_" + roomId), ceiling = house.Find("Ceiling/ceiling_" + roomId);
                 foreach (Transform t in new[] { floor, ceiling })
