@@ -49,7 +49,7 @@ namespace LanvafenServer
         /// <summary>
         /// The category list (HouseBox CategoryConfig): the attributes the client looks up by alias
         /// (TopSort, MajorSort, SpaceSort, DecorStyle, AssetStyle, AssetColor, ColorsSeries, RoomType,
-        /// CombinationCategory, AttachLayer, ClassifyResType, PavingWay) and a basic set of categories. Brands are
+        /// CombinationCategory, AttachLayer, ClassifyResType, PavingWay, SkyboxTime) and a basic set of categories. Brands are
         /// the ones users have created.
         /// </summary>
         public static JObject Categories(Store store)
@@ -84,6 +84,8 @@ namespace LanvafenServer
                 // The paving tool lists the paving library's styles by the option of its pattern's name.
                 Attribute("PavingWay", "铺贴方式", ("StackBond", "连续直铺"), ("StretcherBond", "工字铺"), ("IncreaseBond", "三六九铺"),
                     ("CycloneBond", "旋风铺"), ("HerringBone", "人字铺")),
+                // The environment settings list the general library's skyboxes by the option of the time of day.
+                Attribute("SkyboxTime", "天空时段", ("Day", "白天"), ("Night", "夜晚")),
             };
             JObject Attr(string alias) => attributes.First(a => (string)a["Alias"] == alias);
             int Opt(string attr, string alias) => (int)Attr(attr)["Options"].First(o => (string)o["Alias"] == alias)["Id"];
@@ -119,6 +121,11 @@ namespace LanvafenServer
             Category("DJ", "灯具", "S_DJ", "Goods", "Model", "DD", "KT", "WS", "CT", "SF");
             Category("PIC", "装饰画", "S_SP", "Goods", "Model", "QM", "KT", "WS", "SF");
             Category("DQ", "电器", "S_DQ", "Goods", "Model", "DM", "KT", "CF");
+            categories.Add(new JObject
+            {
+                ["Id"] = ++categoryId, ["Name"] = "天空盒", ["Alias"] = "Skybox", ["AttributeOptions"] = new JArray(Opt("TopSort", "General")),
+                ["BrandIds"] = new JArray(), ["FilterIds"] = new JArray(AttrId("SkyboxTime")), ["StyleFilterIds"] = new JArray(),
+            });
 
             return new JObject
             {

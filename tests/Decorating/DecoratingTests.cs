@@ -496,6 +496,54 @@ namespace Lanvafen.Tests.Decorating
             InputManager.Instance.PickObjectClear();
         }
 
+
+        /// <summary>
+        /// A skybox of the general library for one time of day (the back office's: its file an
+        /// image); answers the file name of its thumbnail.
+        /// </summary>
+        private string Skybox(string time)
+        {
+            var store = program.Server.Store;
+            var image = new Texture2D(1, 1);
+            string link = store.SaveFile(image.EncodeToPNG(), null, "asset");
+            var asset = new LanvafenServer.Asset { Guid = Guid.NewGuid().ToString("N"), Number = store.NextId(), Owner = "library", Modified = DateTime.Now };
+            asset.Fields["accesslevel"] = 2;
+            asset.Fields["category"] = WebConfigHelper.GetCategoryByAlias("Skybox").Id;
+            asset.Fields["library"] = WebConfigHelper.GetLibraryTypeId(LibraryType.General);
+            asset.Fields["attributes"] = WebConfigHelper.GetOptionIdByAlias(time).ToString();
+            asset.Fields["fileguid"] = link.Substring(link.LastIndexOf('/') + 1);
+            var style = new LanvafenServer.AssetStyle { Guid = Guid.NewGuid().ToString("N"), AssetGuid = asset.Guid, Flag = "1", Modified = DateTime.Now };
+            style.Fields["name"] = time;
+            style.Fields["thumb"] = store.SaveFile(image.EncodeToPNG(), "png");
+            style.Fields["type"] = WebConfigHelper.Category.Attributes.First(a => a.Alias == "CombinationCategory").Options.First(o => o.Alias == "RawAsset").Id;
+            style.Fields["attributes"] = string.Empty;
+            asset.Styles.Add(style);
+            lock (store) store.Assets.Add(asset);
+            return System.IO.Path.GetFileName((string)style.Fields["thumb"]);
+        }
+
+        [Fact]
+        public void TheEnvironmentSettingsListTheLibrarysSkyboxesOfTheTimeOfDay()
+        {
+            string day = Skybox("Day"), night = Skybox("Night");
+            // The tools bar's picture adjust panel opens on its environment tab, at the plan's
+            // time (9 o'clock): the default scene, then the day skyboxes with their thumbnails.
+            PlayerLoopHost.Exceptions.Clear();
+            PressTool("UpTools/Menus/PostProcessing");
+            Assert.True(ProgramFixture.Frames(() => Singleton<UIManager>.Instance.LoadedUI(UIType.EnvironmentSettingView)));
+            var view = Opened<EnvironmentSettingView>(UIType.EnvironmentSettingView);
+            Transform list = view.defaultScene.transform.parent;
+            Func<string, bool> listed = thumb => list.childCount == 2 && list.GetChild(1).Find("Background").GetComponent<UnityEngine.UI.RawImage>().texture.name.EndsWith(thumb);
+            Assert.True(ProgramFixture.Frames(() => listed(day)));
+            // Its night button (21 o'clock) lists the night skyboxes instead and locks the sun.
+            int time = ConfigHelper.EnvironmentProfile.Environments.FindIndex(e => e.Time == 21);
+            view.transform.Find("Time/Times/" + time).GetComponent<UnityEngine.UI.Toggle>().isOn = true;
+            Assert.True(ProgramFixture.Frames(() => listed(night)));
+            Assert.Equal((21, false), (HousePlanHelper.Plan.SunLight.Time, view.transform.Find("SunLight").GetComponent<CanvasGroup>().interactable));
+            Assert.Empty(PlayerLoopHost.Exceptions);
+            Singleton<UIManager>.Instance.HideUI(UIType.PictureAdjustView);
+        }
+
         private static void PressTool(string path)
         {
             Press(Singleton<UIManager>.Instance.GetController(UIType.ToolsView).View.transform, path);
