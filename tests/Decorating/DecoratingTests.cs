@@ -499,12 +499,13 @@ namespace Lanvafen.Tests.Decorating
 
         /// <summary>
         /// A skybox of the general library for one time of day (the back office's: its file an
-        /// image); answers the file name of its thumbnail.
+        /// image of six 1-pixel faces in a row, +x red); answers its id and its thumbnail's file name.
         /// </summary>
-        private string Skybox(string time)
+        private (string id, string thumb) Skybox(string time)
         {
             var store = program.Server.Store;
-            var image = new Texture2D(1, 1);
+            var image = new Texture2D(6, 1);
+            image.SetPixel(0, 0, Color.red);
             string link = store.SaveFile(image.EncodeToPNG(), null, "asset");
             var asset = new LanvafenServer.Asset { Guid = Guid.NewGuid().ToString("N"), Number = store.NextId(), Owner = "library", Modified = DateTime.Now };
             asset.Fields["accesslevel"] = 2;
@@ -512,6 +513,8 @@ namespace Lanvafen.Tests.Decorating
             asset.Fields["library"] = WebConfigHelper.GetLibraryTypeId(LibraryType.General);
             asset.Fields["attributes"] = WebConfigHelper.GetOptionIdByAlias(time).ToString();
             asset.Fields["fileguid"] = link.Substring(link.LastIndexOf('/') + 1);
+            asset.Fields["attachlayer"] = WebConfigHelper.GetAttachLayerId(AttachLayer.Other);
+            asset.Fields["size"] = "(1, 1, 1)";
             var style = new LanvafenServer.AssetStyle { Guid = Guid.NewGuid().ToString("N"), AssetGuid = asset.Guid, Flag = "1", Modified = DateTime.Now };
             style.Fields["name"] = time;
             style.Fields["thumb"] = store.SaveFile(image.EncodeToPNG(), "png");
@@ -519,13 +522,13 @@ namespace Lanvafen.Tests.Decorating
             style.Fields["attributes"] = string.Empty;
             asset.Styles.Add(style);
             lock (store) store.Assets.Add(asset);
-            return System.IO.Path.GetFileName((string)style.Fields["thumb"]);
+            return (style.Guid, System.IO.Path.GetFileName((string)style.Fields["thumb"]));
         }
 
         [Fact]
-        public void TheEnvironmentSettingsListTheLibrarysSkyboxesOfTheTimeOfDay()
+        public void TheEnvironmentSettingsListAndApplyTheLibrarysSkyboxesOfTheTimeOfDay()
         {
-            string day = Skybox("Day"), night = Skybox("Night");
+            var (day, night) = (Skybox("Day"), Skybox("Night"));
             // The tools bar's picture adjust panel opens on its environment tab, at the plan's
             // time (9 o'clock): the default scene, then the day skyboxes with their thumbnails.
             PlayerLoopHost.Exceptions.Clear();
@@ -534,11 +537,17 @@ namespace Lanvafen.Tests.Decorating
             var view = Opened<EnvironmentSettingView>(UIType.EnvironmentSettingView);
             Transform list = view.defaultScene.transform.parent;
             Func<string, bool> listed = thumb => list.childCount == 2 && list.GetChild(1).Find("Background").GetComponent<UnityEngine.UI.RawImage>().texture.name.EndsWith(thumb);
-            Assert.True(ProgramFixture.Frames(() => listed(day)));
+            Assert.True(ProgramFixture.Frames(() => listed(day.thumb)));
+            // Picked, the skybox is loaded and shown, for every daytime setting of the plan.
+            list.GetChild(1).GetComponent<UnityEngine.UI.Toggle>().isOn = true;
+            Assert.True(ProgramFixture.Frames(() => HousePlanHelper.Environment.SkyboxId == day.id));
+            var sky = Assert.IsType<Cubemap>(HousePlanHelper.Environment.SkyboxMaterial.GetTexture("_Tex"));
+            Assert.Equal(Color.red, sky.GetPixel(CubemapFace.PositiveX, 0, 0));
+            Assert.All(HousePlanHelper.Plan.EnvironmentSettings.Where(e => e.Time != 21), e => Assert.Equal(day.id, e.SkyboxId));
             // Its night button (21 o'clock) lists the night skyboxes instead and locks the sun.
             int time = ConfigHelper.EnvironmentProfile.Environments.FindIndex(e => e.Time == 21);
             view.transform.Find("Time/Times/" + time).GetComponent<UnityEngine.UI.Toggle>().isOn = true;
-            Assert.True(ProgramFixture.Frames(() => listed(night)));
+            Assert.True(ProgramFixture.Frames(() => listed(night.thumb)));
             Assert.Equal((21, false), (HousePlanHelper.Plan.SunLight.Time, view.transform.Find("SunLight").GetComponent<CanvasGroup>().interactable));
             Assert.Empty(PlayerLoopHost.Exceptions);
             Singleton<UIManager>.Instance.HideUI(UIType.PictureAdjustView);

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine.AssetBundle, AssetBundleCreateRequest, AssetBundleRequest): a bundle is art in Unity's
 // own format, which is not read; any data loads as a bundle whose assets are blank placeholders, a unit cube (mesh, renderer,
 // collider) with its own material under the asked name (the bundle's name when all are asked for). Data that is an image
-// (PNG, JPG: an uploaded texture, served as sent) loads as a bundle holding that texture.
+// (PNG, JPG: an uploaded texture, served as sent) loads as a bundle holding that texture, or a cubemap when the image is six
+// square faces side by side (+x, -x, +y, -y, +z, -z), as Unity imports a cube texture laid out in a row.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,10 +28,19 @@ namespace UnityEngine
             }
             var bundle = new AssetBundle(name);
             var texture = new Texture2D(2, 2) { name = name };
-            if (texture.LoadImage(data)) bundle.m_Assets[name] = texture;
+            if (texture.LoadImage(data)) bundle.m_Assets[name] = texture.width == 6 * texture.height ? Cube(texture) : texture;
             else DestroyImmediate(texture);
             s_Loaded.Add(bundle);
             return bundle;
+        }
+
+        private static Object Cube(Texture2D row)
+        {
+            int size = row.height;
+            var cube = new Cubemap(size, TextureFormat.RGBA32, false) { name = row.name };
+            for (int face = 0; face < 6; face++) cube.SetPixels(row.GetPixels(face * size, 0, size, size), (CubemapFace)face);
+            DestroyImmediate(row);
+            return cube;
         }
 
         /// <summary>The placeholder cube and its material, as the bundle's assets under the name.</summary>
