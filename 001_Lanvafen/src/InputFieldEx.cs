@@ -5,9 +5,9 @@ using UnityEngine.UI;
 
 /// <summary>
 /// An input field with suggestions: FillLabel shows a list of names under the field, clicking one
-/// puts it into the field. SelectAction gets the text when a suggestion is chosen or the edit
-/// ends. The list's entries are copies of the "Labels/Label" child when the prefab has one,
-/// otherwise plain text rows made here.
+/// puts it into the field. SelectAction gets the text when a suggestion is chosen (an ended edit
+/// is the field's own onEndEdit). The list's entries are copies of the "Labels/Label" child when
+/// the prefab has one, otherwise plain text rows made here.
 /// </summary>
 public class InputFieldEx : MonoBehaviour
 {
@@ -32,10 +32,6 @@ public class InputFieldEx : MonoBehaviour
             return;
         }
         inputField = GetComponentInChildren<InputField>(true);
-        if (inputField)
-        {
-            inputField.onEndEdit.AddListener(OnEndEdit);
-        }
         labels = transform.Find("Labels") as RectTransform;
         if (labels)
         {
@@ -99,14 +95,6 @@ public class InputFieldEx : MonoBehaviour
         if (SelectAction != null)
         {
             SelectAction(name);
-        }
-    }
-
-    private void OnEndEdit(string text)
-    {
-        if (SelectAction != null)
-        {
-            SelectAction(text);
         }
     }
 

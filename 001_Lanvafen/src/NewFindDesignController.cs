@@ -82,11 +82,12 @@ public class NewFindDesignController : UIController {
     /// </summary>
     private void FillSupScrollViewPage()
     {
-        DesignWorkDict = new Dictionary<int, DesignWork>();
+        var works = DesignWorkDict = new Dictionary<int, DesignWork>();
         newFindDesignView.supScrollView.CurPage = 1;
         APIHelper.GetDesignWorks(0, styleId, minArea, maxArea, houseTypeId, rooms, newFindDesignView.searchInputField.text, newFindDesignView.supScrollView.CurPage, 16, -1, (list, status) =>
         {
-            if (status == 0)
+            // A reply to an earlier search that a newer one replaced is dropped.
+            if (status == 0 && works == DesignWorkDict)
             {
                 for (int i = 0; i < list.Items.Count; i++)
                 {

@@ -241,6 +241,11 @@ public class SupScrollView : MonoBehaviour
     {
         Transform item = items[index];
         item.name = index.ToString();
+        TableViewItem row = item.GetComponent<TableViewItem>();
+        if (row)
+        {
+            row.Index = index;
+        }
         if (FillItem != null)
         {
             FillItem(index, item);

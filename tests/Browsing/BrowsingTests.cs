@@ -85,6 +85,16 @@ namespace Tests.Browsing
             Assert.Equal("A户型", layouts.GetChild(0).GetComponent<LayoutItem>().label.text);
             Assert.True(ProgramFixture.Frames(() => estates.GetComponentsInChildren<HouseItemView>().Any(c => c.nameText.text == "江景三居")));
             UI.DestroyUI(UIType.EstatesView);
+
+            // Enter on the full name opens the estate once: its layout is listed once.
+            search.search.inputField.text = estate;
+            search.search.inputField.EndEdit();
+            estates = Assert.IsType<EstatesView>(UI.GetController(UIType.EstatesView).View);
+            Assert.True(ProgramFixture.Frames(() => estates.GetComponentsInChildren<HouseItemView>().Any(c => c.nameText.text == "江景三居")));
+            Transform listed = estates.transform.Find("Content/Grid/Layout/ScrollView/Grid");
+            ProgramFixture.Frames(() => listed.childCount > 1, 20);
+            Assert.Equal(1, listed.childCount);
+            UI.DestroyUI(UIType.EstatesView);
             UI.DestroyUI(UIType.SearchView);
         }
 
@@ -140,8 +150,7 @@ namespace Tests.Browsing
             SavePublicPlan("别的方案", "湖景苑", StyleId("现代"), 90);
 
             var find = Open<NewFindDesignView>(UIType.NewFindDesignView);
-            // The first list (every work) is in before the keyword is typed.
-            Assert.True(ProgramFixture.Frames(() => find.supScrollView.content.GetComponentsInChildren<NewWorksView>().Any(w => w.workName.text == "别的方案")));
+            // The keyword is searched before the first list (every work) is in.
             find.searchInputField.text = word;
             find.searchBtn.onClick.Invoke();
             ShowsWorks(find.supScrollView, word + "中式", word + "现代");
@@ -251,9 +260,12 @@ namespace Tests.Browsing
             SavePlan("回收甲");
             SavePlan("回收乙");
             var my = MyDesigns(2);
-            Click(Row(my, "回收甲").Find("CopyAndDelete/Delete"));
+            // The second row goes; the first stays as it is.
+            Transform first = Rows(my)[0];
+            Click(Rows(my)[1].Find("CopyAndDelete/Delete"));
             Assert.True(ProgramFixture.Frames(() => Rows(my).Length == 1));
-            Click(Row(my, "回收乙").Find("CopyAndDelete/Delete"));
+            Assert.Same(first, Rows(my)[0]);
+            Click(first.Find("CopyAndDelete/Delete"));
             Assert.True(ProgramFixture.Frames(() => Rows(my).Length == 0));
 
             Click(my.recycleBin.transform);
