@@ -321,6 +321,8 @@ namespace Tests.Account
                 Assert.Equal(AccessLevel.None, UserHelper.AuthLevel);
                 Assert.Null(UI.GetController(UIType.NewPurePersonalView).View);
                 Assert.Null(UI.GetController(UIType.NewRichHomeView).View);
+                // The login screen has its background.
+                Assert.True(UI.GetController(UIType.BgView).View.gameObject.activeInHierarchy);
             }
             finally
             {
