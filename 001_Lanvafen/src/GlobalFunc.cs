@@ -199,7 +199,10 @@ public class GlobalFunc
         Singleton<UIManager>.Instance.DestroyUI(UIType.DecorateView, null);
         Singleton<UIManager>.Instance.DestroyUI(UIType.MiniView, null);
         Singleton<UIManager>.Instance.DestroyUI(UIType.ToolsView, null);
-        // The background is on the back layer, which closing the design tab switched off.
+        // The background is on the back layer, which closing the design tab switched off; the
+        // plan's screens still on it go.
+        Singleton<UIManager>.Instance.DestroyUI(UIType.DrawView, null);
+        Singleton<UIManager>.Instance.DestroyUI(UIType.SetSunView, null);
         Singleton<UIManager>.Instance.uiBack.gameObject.SetActive(true);
         Singleton<UIManager>.Instance.ShowUI(UIType.BgView, null, new object[0]);
         Singleton<UIManager>.Instance.ShowUI(UIType.HomeLoginView, null, new object[0]);
