@@ -121,7 +121,7 @@ public class ConfigHelper
     }
 
 
-    public static Config WebConfig { get; private set; }
+    public static Config WebConfig { get; internal set; }
 
     public static List<Lanvafen.HouseBox.Models.Country> Countries { get; private set; }
 

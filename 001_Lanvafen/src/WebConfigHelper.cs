@@ -37,6 +37,8 @@ public class WebConfigHelper
                     {
                         Config = result;
                         StorageHelper.Save(Config, "webconfig");
+                        // The older model's copy (picture and bundle paths) was read at start only.
+                        ConfigHelper.WebConfig = StorageHelper.Read<Lanvafen.MelvoVio.Models.Config>("webconfig", false);
                     }
                     // Set once the config request returns, whether or not a result came back, and
                     // before the category and city downloads finish.

@@ -360,21 +360,27 @@ namespace Tests.Browsing
         }
 
         /// <summary>
-        /// Design info: the work's style is named from the category config's styles.
+        /// Design info: the work's style is named from the category config's styles; the first
+        /// picture of its gallery is shown.
         /// </summary>
         [Fact]
         public void DesignInfoNamesTheStyleOfTheWork()
         {
             program.SignInNew();
             string name = "北欧两居" + new System.Random().Next(1000, 9999);
-            SavePublicPlan(name, "北欧苑", StyleId("北欧"), 70);
+            HousePlanInfo plan = SavePublicPlan(name, "北欧苑", StyleId("北欧"), 70);
+            EffectPicture picture = null;
+            Lanvafen.MelvoVio.APIHelper.UploadEffectPicture(string.Empty, "效果", new Texture2D(8, 4).EncodeToPNG(), string.Empty, plan.Id, "0,0,0", "0,0,0", 0, -1, "8*4", (r, s) => picture = r);
+            Assert.True(ProgramFixture.Frames(() => picture != null));
             DesignWorks works = null;
             Lanvafen.MelvoVio.APIHelper.GetDesignWorks(0, 0, keyword: name, onComplete: (r, s) => works = r);
             Assert.True(ProgramFixture.Frames(() => works != null));
             DesignWork work = Assert.Single(works.Items);
 
-            var info = Open<DesignInfoView>(UIType.DesignInfoView, new DesignWorkInfo { Id = work.Id, Name = work.Name, Gallerys = new List<EffectPicture>() });
+            var info = Open<DesignInfoView>(UIType.DesignInfoView, new DesignWorkInfo { Id = work.Id, Name = work.Name, Gallerys = new List<EffectPicture> { picture } });
             Assert.True(ProgramFixture.Frames(() => info.style.text.Contains("北欧")));
+            // Its first picture is shown, from the server's picture path.
+            Assert.True(ProgramFixture.Frames(() => info.picture.RawImageTexture?.width == 8));
             Assert.Equal(name, info.infoName.text);
             UI.DestroyUI(UIType.DesignInfoView);
         }
