@@ -85,6 +85,16 @@ namespace Tests.Browsing
             Assert.Equal("A户型", layouts.GetChild(0).GetComponent<LayoutItem>().label.text);
             Assert.True(ProgramFixture.Frames(() => estates.GetComponentsInChildren<HouseItemView>().Any(c => c.nameText.text == "江景三居")));
             UI.DestroyUI(UIType.EstatesView);
+
+            // Enter on the full name opens the estate once: its layout is listed once.
+            search.search.inputField.text = estate;
+            search.search.inputField.EndEdit();
+            estates = Assert.IsType<EstatesView>(UI.GetController(UIType.EstatesView).View);
+            Assert.True(ProgramFixture.Frames(() => estates.GetComponentsInChildren<HouseItemView>().Any(c => c.nameText.text == "江景三居")));
+            Transform listed = estates.transform.Find("Content/Grid/Layout/ScrollView/Grid");
+            ProgramFixture.Frames(() => listed.childCount > 1, 20);
+            Assert.Equal(1, listed.childCount);
+            UI.DestroyUI(UIType.EstatesView);
             UI.DestroyUI(UIType.SearchView);
         }
 
@@ -140,8 +150,7 @@ namespace Tests.Browsing
             SavePublicPlan("别的方案", "湖景苑", StyleId("现代"), 90);
 
             var find = Open<NewFindDesignView>(UIType.NewFindDesignView);
-            // The first list (every work) is in before the keyword is typed.
-            Assert.True(ProgramFixture.Frames(() => find.supScrollView.content.GetComponentsInChildren<NewWorksView>().Any(w => w.workName.text == "别的方案")));
+            // The keyword is searched before the first list (every work) is in.
             find.searchInputField.text = word;
             find.searchBtn.onClick.Invoke();
             ShowsWorks(find.supScrollView, word + "中式", word + "现代");
@@ -251,9 +260,12 @@ namespace Tests.Browsing
             SavePlan("回收甲");
             SavePlan("回收乙");
             var my = MyDesigns(2);
-            Click(Row(my, "回收甲").Find("CopyAndDelete/Delete"));
+            // The second row goes; the first stays as it is.
+            Transform first = Rows(my)[0];
+            Click(Rows(my)[1].Find("CopyAndDelete/Delete"));
             Assert.True(ProgramFixture.Frames(() => Rows(my).Length == 1));
-            Click(Row(my, "回收乙").Find("CopyAndDelete/Delete"));
+            Assert.Same(first, Rows(my)[0]);
+            Click(first.Find("CopyAndDelete/Delete"));
             Assert.True(ProgramFixture.Frames(() => Rows(my).Length == 0));
 
             Click(my.recycleBin.transform);
@@ -348,21 +360,27 @@ namespace Tests.Browsing
         }
 
         /// <summary>
-        /// Design info: the work's style is named from the category config's styles.
+        /// Design info: the work's style is named from the category config's styles; the first
+        /// picture of its gallery is shown.
         /// </summary>
         [Fact]
         public void DesignInfoNamesTheStyleOfTheWork()
         {
             program.SignInNew();
             string name = "北欧两居" + new System.Random().Next(1000, 9999);
-            SavePublicPlan(name, "北欧苑", StyleId("北欧"), 70);
+            HousePlanInfo plan = SavePublicPlan(name, "北欧苑", StyleId("北欧"), 70);
+            EffectPicture picture = null;
+            Lanvafen.MelvoVio.APIHelper.UploadEffectPicture(string.Empty, "效果", new Texture2D(8, 4).EncodeToPNG(), string.Empty, plan.Id, "0,0,0", "0,0,0", 0, -1, "8*4", (r, s) => picture = r);
+            Assert.True(ProgramFixture.Frames(() => picture != null));
             DesignWorks works = null;
             Lanvafen.MelvoVio.APIHelper.GetDesignWorks(0, 0, keyword: name, onComplete: (r, s) => works = r);
             Assert.True(ProgramFixture.Frames(() => works != null));
             DesignWork work = Assert.Single(works.Items);
 
-            var info = Open<DesignInfoView>(UIType.DesignInfoView, new DesignWorkInfo { Id = work.Id, Name = work.Name, Gallerys = new List<EffectPicture>() });
+            var info = Open<DesignInfoView>(UIType.DesignInfoView, new DesignWorkInfo { Id = work.Id, Name = work.Name, Gallerys = new List<EffectPicture> { picture } });
             Assert.True(ProgramFixture.Frames(() => info.style.text.Contains("北欧")));
+            // Its first picture is shown, from the server's picture path.
+            Assert.True(ProgramFixture.Frames(() => info.picture.RawImageTexture?.width == 8));
             Assert.Equal(name, info.infoName.text);
             UI.DestroyUI(UIType.DesignInfoView);
         }
