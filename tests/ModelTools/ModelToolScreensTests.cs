@@ -311,11 +311,28 @@ namespace Lanvafen.Tests.ModelTools
                 MatSettingView settings = Import(obj);
                 PersonalAssetDetail asset = UploadModelManager.Instance.personalAssetDetail;
                 Assert.True(ProgramFixture.Frames(() => !string.IsNullOrEmpty(asset.File?.Guid)));
-                // The new model becomes an asset as the size step's "go edit" (NewSetSize, not in
-                // the orientation screen's prefab) makes it.
-                Lanvafen.HouseBox.APIHelper.AddAsset(asset.Id, asset.Category, asset.Tags, asset.AccessLevel, UploadModelManager.Instance.AddAttributes, asset.Size, asset.Angle,
-                    asset.File.Guid, asset.AllowCopying, asset.AttachLayerId, string.Empty, 0, (r, st) => asset.Id = r.Guid);
+                // The size step, from the editor's "adjust size": a category picked, placed on the
+                // wall, scaled by 2; its "go edit" makes the new model an asset and goes back to the editor.
+                var editor = (ModelEditView)ui.GetController(UIType.ModelEditView).View;
+                editor.adjustSizeBtn.onClick.Invoke();
+                var orientation = (AdjustOrientationView)ui.GetController(UIType.AdjustOrientationView).View;
+                Transform size = orientation.transform.Find("AdjustSizePanel");
+                PlayerLoopHost.RunFrame();
+                Click(size.Find("bg/ClassifyBtn").gameObject);
+                PlayerLoopHost.RunFrame();
+                Transform classes = size.Find("SelectClass");
+                Category category = WebConfigHelper.Category.Categorys.First(c => WebConfigHelper.MajorCategorys.Exists(m => c.AttributeOptions.Contains(m.Id)));
+                classes.Find("SecondView/Grid").Cast<Transform>().First(t => category.AttributeOptions.Contains(int.Parse(t.name))).GetComponent<Toggle>().isOn = true;
+                classes.Find("ThirdView/Grid/" + category.Id).GetComponent<Toggle>().isOn = true;
+                Click(classes.Find("Ensure").gameObject);
+                size.Find("bg/ModelPanel/PlacePosition/Content/QMBtn").GetComponent<Toggle>().isOn = true;
+                size.Find("bg/ModelPanel/DocumentUnit/CustomInput").GetComponent<InputField>().text = "2";
+                int added = program.Calls("AddAsset");
+                Click(size.Find("bg/goEditBtn").gameObject);
                 Assert.True(ProgramFixture.Frames(() => !string.IsNullOrEmpty(asset.Id)));
+                Assert.Equal(added + 1, program.Calls("AddAsset"));
+                Assert.False(orientation.gameObject.activeSelf);
+                Assert.True(editor.gameObject.activeSelf);
                 var edit = (MatEditView)ui.GetController(UIType.MatEditView).View;
                 Assert.Equal(2, settings.grid.childCount);
                 // Oak red and Steel green, each picked in the material list and typed in the panel.
@@ -345,6 +362,10 @@ namespace Lanvafen.Tests.ModelTools
                 Lanvafen.HouseBox.APIHelper.GetPersonalAssetDetail(asset.Id, (r, st) => detail = r);
                 Assert.True(ProgramFixture.Frames(() => detail != null));
                 var saved = Assert.Single(detail.Styles, st => st.Id == style.Id);
+                // The size step's choices: the category, the wall layer and twice the file's 1 m width.
+                Assert.Equal(category.Id, detail.Category);
+                Assert.Equal(WebConfigHelper.GetAttachLayerId(AttachLayer.QM), detail.AttachLayerId);
+                Assert.Equal(200f, ((Vector3)Lanvafen.MelvoVio.Models.IVector3.Parse(detail.Size)).x, 1);
                 // Its picture went up first, and the style carries its link.
                 Assert.Equal(uploads + 1, program.Calls("UploadFile"));
                 Assert.False(string.IsNullOrEmpty(style.Thumb));
