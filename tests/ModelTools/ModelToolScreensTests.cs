@@ -321,7 +321,7 @@ namespace Lanvafen.Tests.ModelTools
                 Click(size.Find("bg/ClassifyBtn").gameObject);
                 PlayerLoopHost.RunFrame();
                 Transform classes = size.Find("SelectClass");
-                Category category = WebConfigHelper.Category.Categorys.First(c => WebConfigHelper.MajorCategorys.Exists(m => c.AttributeOptions.Contains(m.Id)));
+                Category category = WebConfigHelper.Category.Categorys.First(c => c.Id != asset.Category && WebConfigHelper.MajorCategorys.Exists(m => c.AttributeOptions.Contains(m.Id)));
                 classes.Find("SecondView/Grid").Cast<Transform>().First(t => category.AttributeOptions.Contains(int.Parse(t.name))).GetComponent<Toggle>().isOn = true;
                 classes.Find("ThirdView/Grid/" + category.Id).GetComponent<Toggle>().isOn = true;
                 Click(classes.Find("Ensure").gameObject);
