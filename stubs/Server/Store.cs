@@ -153,6 +153,9 @@ namespace LanvafenServer
         int nextId = 1;
         int configVersion = 1;
         int categoryVersion = 1;
+        // The store lives in memory, so each start is a new data set: its flags carry the start, and a
+        // client that synced with an earlier run fetches the configuration and categories again.
+        readonly string started = DateTime.UtcNow.Ticks.ToString();
 
         public Store(string baseUrl, TextWriter log)
         {
@@ -167,8 +170,8 @@ namespace LanvafenServer
         #region configuration
 
         /// <summary>An update placed there moves the flag on, so clients fetch the configuration again.</summary>
-        public string ConfigFlag { get { return "config-" + configVersion + (UpdateVersion() is string v ? "-" + v : string.Empty); } }
-        public string CategoryFlag { get { return "category-" + categoryVersion; } }
+        public string ConfigFlag { get { return "config-" + started + "-" + configVersion + (UpdateVersion() is string v ? "-" + v : string.Empty); } }
+        public string CategoryFlag { get { return "category-" + started + "-" + categoryVersion; } }
 
         /// <summary>
         /// An update is offered while the data folder's update/ holds version.txt (the version),
