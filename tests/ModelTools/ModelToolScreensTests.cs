@@ -325,6 +325,19 @@ namespace Lanvafen.Tests.ModelTools
                 classes.Find("SecondView/Grid").Cast<Transform>().First(t => category.AttributeOptions.Contains(int.Parse(t.name))).GetComponent<Toggle>().isOn = true;
                 classes.Find("ThirdView/Grid/" + category.Id).GetComponent<Toggle>().isOn = true;
                 Click(classes.Find("Ensure").gameObject);
+                // A label of the user's own: made in the tag popup's field, picked there and confirmed.
+                Click(size.Find("bg/LabelBtn").gameObject);
+                Transform tags = size.Find("SelectTag/TagPopup");
+                InputField newTag = tags.GetComponentInChildren<InputField>();
+                Transform grid = tags.Find("Template/Grid");
+                Assert.True(ProgramFixture.Frames(() => newTag.transform.parent == grid));
+                string tagName = "oak " + System.Guid.NewGuid().ToString("N").Substring(0, 6);
+                newTag.SubmitText(tagName);
+                Transform tag = null;
+                Assert.True(ProgramFixture.Frames(() => (tag = grid.Cast<Transform>().FirstOrDefault(t => t.Find("Content")?.GetComponent<Text>().text == tagName)) != null));
+                Click(tag.gameObject);
+                Click(size.Find("SelectTag/Ensure").gameObject);
+                Assert.Equal(tagName, size.Find("bg/Label/Text").GetComponent<Text>().text);
                 size.Find("bg/ModelPanel/PlacePosition/Content/QMBtn").GetComponent<Toggle>().isOn = true;
                 size.Find("bg/ModelPanel/DocumentUnit/CustomInput").GetComponent<InputField>().text = "2";
                 int added = program.Calls("AddAsset");
@@ -362,8 +375,9 @@ namespace Lanvafen.Tests.ModelTools
                 Lanvafen.HouseBox.APIHelper.GetPersonalAssetDetail(asset.Id, (r, st) => detail = r);
                 Assert.True(ProgramFixture.Frames(() => detail != null));
                 var saved = Assert.Single(detail.Styles, st => st.Id == style.Id);
-                // The size step's choices: the category, the wall layer and twice the file's 1 m width.
+                // The size step's choices: the category, the label, the wall layer and twice the file's 1 m width.
                 Assert.Equal(category.Id, detail.Category);
+                Assert.Equal(tag.name, detail.Tags);
                 Assert.Equal(WebConfigHelper.GetAttachLayerId(AttachLayer.QM), detail.AttachLayerId);
                 Assert.Equal(200f, ((Vector3)Lanvafen.MelvoVio.Models.IVector3.Parse(detail.Size)).x, 1);
                 // Its picture went up first, and the style carries its link.
