@@ -125,8 +125,7 @@ public class SearchModel
                 }
                 if (estateNames != null)
                 {
-                    // Throws if no handler is subscribed to EstateCallback.
-                    EstateCallback(estateNames);
+                    EstateCallback?.Invoke(estateNames);
                 }
             }
         });

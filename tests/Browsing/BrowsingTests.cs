@@ -162,6 +162,7 @@ namespace Tests.Browsing
             ShowsWorks(find.supScrollView, word + "现代");
             UI.DestroyUI(UIType.NewFindDesignView);
 
+            int exceptions = PlayerLoopHost.Exceptions.Count;
             var searchView = Open<SearchView>(UIType.SearchView);
             searchView.search.inputField.text = word + "中";
             searchView.find.button.onClick.Invoke();
@@ -170,6 +171,9 @@ namespace Tests.Browsing
             ShowsWorks(old.supScrollView, word + "中式");
             UI.DestroyUI(UIType.FindDesignView);
             UI.DestroyUI(UIType.SearchView);
+            // The estate suggestions for the typed text come back after the screen closed.
+            ProgramFixture.Frames(() => false, 10);
+            Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
         }
 
         /// <summary>

@@ -192,14 +192,19 @@ namespace Lanvafen.Tests.Decorating
         public void TheLibraryFindsGoodsByKeywordCategoryAndStyle()
         {
             program.SignedIn();
-            // A brand made on the account screens' create page is in the category config from the
-            // next sync (as the next start does it).
+            // A brand made on the account screens' brand manager (its create page) is in the
+            // category config from the next sync (as the next start does it).
             string brandName = "品牌" + Guid.NewGuid().ToString("N").Substring(0, 6);
-            Singleton<UIManager>.Instance.ShowUI(UIType.CreateBrandView);
+            int exceptions = PlayerLoopHost.Exceptions.Count;
+            Singleton<UIManager>.Instance.ShowUI(UIType.BrandManagerView);
+            var brandManager = Opened<BrandManagerView>(UIType.BrandManagerView);
+            brandManager.create.button.onClick.Invoke();
             var create = Opened<CreateBrandView>(UIType.CreateBrandView);
             create.nameInput.TextContent = brandName;
             create.submit.button.onClick.Invoke();
             Assert.True(ProgramFixture.Frames(() => !Singleton<UIManager>.Instance.LoadedUI(UIType.CreateBrandView)));
+            UIClickListener.Get(brandManager.close.gameObject).OnClick();
+            Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
             WebConfigHelper.Sync();
             Assert.True(ProgramFixture.Frames(() => WebConfigHelper.Category.Brands.Any(b => b.Name == brandName)));
             int brand = WebConfigHelper.Category.Brands.First(b => b.Name == brandName).Id;
