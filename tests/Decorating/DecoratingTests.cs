@@ -305,17 +305,20 @@ namespace Lanvafen.Tests.Decorating
                 InputHost.SetKey(KeyCode.Mouse0, true);
                 item.OnPointerDown(press);
                 item.OnDrag(press);
-                item.OnEndDrag(press);
                 Assert.True(ProgramFixture.Frames(() => handed != null));
                 EventDispatcher.RemoveListener(MyEventType.DragModelToScene, toScene);
                 Assert.Equal(style, handed.StyleId);
                 // Held there, the loaded model follows the pointer; then the button is released.
                 Assert.True(ProgramFixture.Frames(() => (DecorateManager.newobj as GameObject)?.GetComponent<TemItemComponent>() != null, 100));
                 InputHost.SetKey(KeyCode.Mouse0, false);
+                item.OnEndDrag(press);
                 DecorateItem placed = null;
                 Assert.True(ProgramFixture.Frames(() => (placed = room.decorateplan.decorateitems.FirstOrDefault(i => i.styleid == style && i.itemgameobj)) != null, 100));
                 Assert.Same(room, Common.DM.PointInRoom(placed.itemgameobj.transform.position));
                 Assert.Equal(room.roomname, HousePlanHelper.Plan.DecorateList.Single(g => g.Id == placed.itemid).RoomId);
+                // Placed with its collider (the item starts the next frame).
+                ProgramFixture.Frames(() => false, 2);
+                Assert.NotNull(placed.itemgameobj.GetComponent<Collider>());
             }
             Assert.Empty(PlayerLoopHost.Exceptions);
             Singleton<UIManager>.Instance.HideUI(UIType.DecorateGoodsView);
