@@ -830,7 +830,7 @@ public class ModelEditor : MonoBehaviour
         Ray raycast = m_Camera.ScreenPointToRay(pos);
 
         RaycastHit hitinfo;
-        if (Physics.Raycast(raycast, out hitinfo))
+        if (Physics.Raycast(raycast, out hitinfo, 100, 1 << GlobalValue.layerToGoods))
         {
             pb = hitinfo.transform.gameObject.GetComponent<pb_Object>();
             // On a hit without a pb_Object, pb goes back to the selected object, which later

@@ -117,11 +117,11 @@ namespace Lanvafen.Tests.ModelTools
                 PlayerLoopHost.RunFrame();
                 LowPolyController cube = Assert.Single(model.polys.Values);
                 Assert.IsType<ProCube>(cube.poly);
-                InputHost.MousePosition = Screen(new Vector3(6, 0, 1.5f));
+                InputHost.MousePosition = Screen(new Vector3(3, 0, 2));
                 PlayerLoopHost.RunFrame();
                 LeftClick();
-                Assert.Equal(6f, cube.model.transform.position.x, 1);
-                Assert.Equal(1.5f, cube.model.transform.position.z, 1);
+                Assert.Equal(3f, cube.model.transform.position.x, 1);
+                Assert.Equal(2f, cube.model.transform.position.z, 1);
 
                 InputHost.MousePosition = Screen(new Vector3(1, 0, 1));
                 Click(view.d3Model.Find("401").gameObject);
@@ -140,8 +140,7 @@ namespace Lanvafen.Tests.ModelTools
 
                 // Extrusion (the tool bar's button), a click on the cube's top face, and the
                 // gizmo's up handle dragged by 0.5 (the test holds the handle, as the gizmo does
-                // while the pointer drags it): the face is lifted on four new walls. The cube
-                // stands beside the room, as over the room the plan's 2D room takes the click.
+                // while the pointer drags it): the face is lifted on four new walls.
                 view.extrusionBtn.onClick.Invoke();
                 Vector3 size = cube.model.msh.bounds.size;
                 int faces = cube.model.faces.Length;
