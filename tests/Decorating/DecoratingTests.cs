@@ -192,14 +192,19 @@ namespace Lanvafen.Tests.Decorating
         public void TheLibraryFindsGoodsByKeywordCategoryAndStyle()
         {
             program.SignedIn();
-            // A brand made on the account screens' create page is in the category config from the
-            // next sync (as the next start does it).
+            // A brand made on the account screens' brand manager (its create page) is in the
+            // category config from the next sync (as the next start does it).
             string brandName = "品牌" + Guid.NewGuid().ToString("N").Substring(0, 6);
-            Singleton<UIManager>.Instance.ShowUI(UIType.CreateBrandView);
+            int exceptions = PlayerLoopHost.Exceptions.Count;
+            Singleton<UIManager>.Instance.ShowUI(UIType.BrandManagerView);
+            var brandManager = Opened<BrandManagerView>(UIType.BrandManagerView);
+            brandManager.create.button.onClick.Invoke();
             var create = Opened<CreateBrandView>(UIType.CreateBrandView);
             create.nameInput.TextContent = brandName;
             create.submit.button.onClick.Invoke();
             Assert.True(ProgramFixture.Frames(() => !Singleton<UIManager>.Instance.LoadedUI(UIType.CreateBrandView)));
+            UIClickListener.Get(brandManager.close.gameObject).OnClick();
+            Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
             WebConfigHelper.Sync();
             Assert.True(ProgramFixture.Frames(() => WebConfigHelper.Category.Brands.Any(b => b.Name == brandName)));
             int brand = WebConfigHelper.Category.Brands.First(b => b.Name == brandName).Id;
@@ -300,17 +305,20 @@ namespace Lanvafen.Tests.Decorating
                 InputHost.SetKey(KeyCode.Mouse0, true);
                 item.OnPointerDown(press);
                 item.OnDrag(press);
-                item.OnEndDrag(press);
                 Assert.True(ProgramFixture.Frames(() => handed != null));
                 EventDispatcher.RemoveListener(MyEventType.DragModelToScene, toScene);
                 Assert.Equal(style, handed.StyleId);
                 // Held there, the loaded model follows the pointer; then the button is released.
                 Assert.True(ProgramFixture.Frames(() => (DecorateManager.newobj as GameObject)?.GetComponent<TemItemComponent>() != null, 100));
                 InputHost.SetKey(KeyCode.Mouse0, false);
+                item.OnEndDrag(press);
                 DecorateItem placed = null;
                 Assert.True(ProgramFixture.Frames(() => (placed = room.decorateplan.decorateitems.FirstOrDefault(i => i.styleid == style && i.itemgameobj)) != null, 100));
                 Assert.Same(room, Common.DM.PointInRoom(placed.itemgameobj.transform.position));
                 Assert.Equal(room.roomname, HousePlanHelper.Plan.DecorateList.Single(g => g.Id == placed.itemid).RoomId);
+                // Placed with its collider (the item starts the next frame).
+                ProgramFixture.Frames(() => false, 2);
+                Assert.NotNull(placed.itemgameobj.GetComponent<Collider>());
             }
             Assert.Empty(PlayerLoopHost.Exceptions);
             Singleton<UIManager>.Instance.HideUI(UIType.DecorateGoodsView);
