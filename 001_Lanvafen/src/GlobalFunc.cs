@@ -21,14 +21,12 @@ public class GlobalFunc
         // home screens instead of the editor.
         if (HousePlanHelper.PlanInfo == null || Singleton<MainModel>.Instance.planInfos.Count == 0)
         {
-            if (Singleton<UIManager>.Instance.currentUI != UIType.RichHomeView)
+            if (Singleton<UIManager>.Instance.currentUI != UIType.NewRichHomeView)
             {
                 Singleton<UIManager>.Instance.HideUI(Singleton<UIManager>.Instance.currentUI, null);
-                Singleton<UIManager>.Instance.ShowUI(UIType.RichHomeView, null, new object[0]);
-                // Simulates a click on the "Home" entry so the personal view opens on its home
-                // tab; this throws if no PurePersonalView is under uiForward.
-                GameObject gameObject = Singleton<UIManager>.Instance.uiForward.GetComponentInChildren<PurePersonalView>().transform.Find("Home").gameObject;
-                UIClickListener.Get(gameObject).OnClick();
+                Singleton<UIManager>.Instance.ShowUI(UIType.NewRichHomeView, null, new object[0]);
+                // As a click on the "Home" entry, so the personal view opens on its home tab.
+                (Singleton<UIManager>.Instance.GetController(UIType.NewPurePersonalView) as NewPurePersonalController).HomeBtnClick();
             }
             else
             {

@@ -417,7 +417,8 @@ namespace Tests.Account
         /// <summary>
         /// Company page: the account's company workspace (given to it on the server here, with a
         /// splash logo uploaded) opens from the account screen's admin entry; "launch preview"
-        /// shows the launch screen with that logo, and its close button closes it.
+        /// shows the launch screen with that logo, and its close button closes it; the page's own
+        /// close goes back to the home screen.
         /// </summary>
         [Fact]
         public void LaunchPreviewShowsTheCompanysSplashLogo()
@@ -440,7 +441,10 @@ namespace Tests.Account
             Until(() => read != null);
             try
             {
-                UI.ShowUI(UIType.MyInfoView);
+                // As a successful login shows them; the account entry of the home screen.
+                UI.ShowUI(UIType.NewRichHomeView);
+                UI.ShowUI(UIType.NewPurePersonalView);
+                Shown<NewRichHomeView>(UIType.NewRichHomeView).accountSetBtn.onClick.Invoke();
                 Shown<MyInfoView>(UIType.MyInfoView).enterpriseAdmin.onClick.Invoke();
                 var page = Shown<CompanyView>(UIType.CompanyView);
                 Until(() => page.lunchLogoRaw.texture != null && page.lunchLogoRaw.texture.width == 6);
@@ -450,13 +454,19 @@ namespace Tests.Account
                 Assert.Same(page.lunchLogoRaw.texture, launch.Housebox.texture);
                 launch.close.OnClick();
                 Assert.False(UI.LoadedUI(UIType.LaunchView));
+
+                // The page's close, with no plan open, goes back to the home screen.
+                UIClickListener.Get(page.close.gameObject).OnClick();
+                Assert.False(page.gameObject.activeSelf);
+                Assert.Equal(UIType.NewRichHomeView, UI.currentUI);
+                Assert.True(Shown<NewRichHomeView>(UIType.NewRichHomeView).gameObject.activeInHierarchy);
             }
             finally
             {
                 UI.DestroyUI(UIType.LaunchView);
                 UI.DestroyUI(UIType.CompanyView);
                 UI.DestroyUI(UIType.MyInfoView);
-                UserHelper.Logout();
+                LeaveHome();
             }
         }
 
