@@ -67,8 +67,10 @@ namespace Tests.Account
         }
 
         /// <summary>
-        /// Register from the login screen: a wrong code is refused by the server; the right one
-        /// registers, signs in and the home screens replace the login screen.
+        /// Register from the login screen: a short password and a wrong code are refused; the right
+        /// code registers, signs in and the home screens replace the login screen. After English is
+        /// picked through the personal page's language button, its log-out dialog and the login
+        /// screen's refusal read in English.
         /// </summary>
         [Fact]
         public void RegisterRefusesAWrongCodeThenLandsOnHome()
@@ -84,8 +86,12 @@ namespace Tests.Account
                 view.phoneInput.TextContent = phone;
                 view.sendCode.button.onClick.Invoke();
                 Assert.True(ProgramFixture.Frames(() => program.LastCode(phone) != null));
-                view.passwordInput.TextContent = "secret12";
                 view.agree.toggle.isOn = true;
+                view.passwordInput.TextContent = "12345";
+                view.checkCodeInput.TextContent = "000000";
+                view.register.button.onClick.Invoke();
+                Assert.Equal("密码长度为6-16位", Tip());
+                view.passwordInput.TextContent = "secret12";
                 Assert.True(view.register.Interactable);
 
                 string code = program.LastCode(phone);
@@ -106,11 +112,37 @@ namespace Tests.Account
                 Assert.Equal(phone, UserHelper.User.Phone);
                 Assert.False(UI.LoadedUI(UIType.HomeRegisterView));
                 Assert.Equal(phone, Shown<NewRichHomeView>(UIType.NewRichHomeView).username.text);
+
+                var personal = Shown<NewPurePersonalView>(UIType.NewPurePersonalView);
+                personal.languageBtn.button.onClick.Invoke();
+                var languages = Shown<MultiLanguageView>(UIType.MultiLanguageView);
+                languages.content.Find("English").GetComponent<Toggle>().isOn = true;
+                languages.sureBtn.onClick.Invoke();
+                personal.cancelBtn.button.onClick.Invoke();
+                var box = MessageBoxView.Instance;
+                Until(() => box.GetComponent<CanvasGroup>().alpha == 1f);
+                Assert.Equal(("Tip", "Sign out of this account?", "OK"), (box.title.TextContent, box.context.TextContent, box.trueAct.TextContent));
+                box.trueAct.button.onClick.Invoke();
+                var login = Shown<LoginView>(UIType.HomeLoginView);
+                login.accountInput.TextContent = phone;
+                login.login.button.onClick.Invoke();
+                Assert.Equal("Enter the phone number and password", Tip());
             }
             finally
             {
                 LeaveHome();
+                UI.ShowUI(UIType.MultiLanguageView);
+                var languages = Shown<MultiLanguageView>(UIType.MultiLanguageView);
+                languages.content.Find("Chinese").GetComponent<Toggle>().isOn = true;
+                languages.sureBtn.onClick.Invoke();
             }
+        }
+
+        /// <summary>The text of the newest bar the tips overlay shows.</summary>
+        private static string Tip()
+        {
+            Transform tips = UnityEngine.Object.FindObjectOfType<InfoTipsView>().transform;
+            return tips.GetChild(tips.childCount - 1).GetComponentInChildren<Text>().text;
         }
 
         /// <summary>A fresh account signed in with its info read, as the register screen leaves it.</summary>
