@@ -57,8 +57,9 @@ public class RoomsManager
     {
         bool isoutdoor = false;
         // The outdoor entry is built by CreateOutdoorRoom, and UpdateRoomData then skips it by
-        // name, so each saved room yields exactly one Room.
-        foreach (Lanvafen.MelvoVio.Models.Room r in DataManager.CurPlan.Rooms)
+        // name, so each saved room yields exactly one Room. CreateOutdoorRoom puts that entry back
+        // into the plan's rooms, so the loop walks a copy of them.
+        foreach (Lanvafen.MelvoVio.Models.Room r in DataManager.CurPlan.Rooms.ToArray())
         {
             if (r.Name == "室外空间")
             {
