@@ -159,7 +159,7 @@ public class MyDesignModel : Singleton<MyDesignModel>
     public void DeletePlan(HousePlanInfo info, Action callback)
     {
         // A plan that is still open cannot be moved to the trash.
-        if (MainModel.Instance.planInfos.Contains(info))
+        if (MainModel.Instance.planInfos.Exists(p => p.Id == info.Id))
         {
             HTTPEvents.ErrorHandle(-1, InfoStr.Plan_Has_Open_To_Delete);
             return;
