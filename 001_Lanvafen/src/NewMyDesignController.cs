@@ -335,9 +335,11 @@ public class NewMyDesignController : UIController
         Singleton<PersonalModel>.Instance.UpdateDesignList(
             delegate(List<HousePlanInfo> list)
             {
-                // The reload callback can arrive after the view has been torn down, so the list is
-                // only rebuilt while a view is present.
-                if (designView != null)
+                // The reload callback can arrive after the view has been torn down, or while it is
+                // hidden behind another tab, where new rows would not run Awake before being
+                // filled; the list is only rebuilt while the view is shown (showing the tab again
+                // rebuilds it from the reloaded list).
+                if (designView != null && designView.gameObject.activeInHierarchy)
                 {
                     designView.housePlanInfoList = OnChangList(NewMyDesignView.designStyleId, NewMyDesignView.isSort, NewMyDesignView.designLimitId,
                         NewMyDesignView.designTagID);
