@@ -53,7 +53,9 @@ namespace Lanvafen.Tests.HousePlans
 
         private static void Press(UIType type, string path) => Find(type, path).GetComponent<Button>().onClick.Invoke();
 
-        private static void Click(UIType type, string path) => UIClickListener.Get(Find(type, path).gameObject).OnClick();
+        private static void Click(UIType type, string path) => Click(Find(type, path));
+
+        private static void Click(Transform t) => UIClickListener.Get(t.gameObject).OnClick();
 
         private static ToggleButton OpenTab => Find(UIType.MainView, "PlanBg/HousePlans").GetComponentsInChildren<ToggleButton>().Single(t => t.index == Singleton<MainModel>.Instance.selectIndex);
 
@@ -192,13 +194,19 @@ namespace Lanvafen.Tests.HousePlans
 
         private static float RoomArea(Lanvafen.MelvoVio.Models.Room room) => Singleton<RoomManager>.Instance.rooms[Id][room.Id].Area;
 
-        /// <summary>MiniView's 3D button, then the house the Load3DData event builds.</summary>
+        /// <summary>
+        /// MiniView's 3D button, then the house the Load3DData event builds, with its rooms and
+        /// outdoor space decorated (which marks them not first), and nothing thrown on the way.
+        /// </summary>
         internal static HomePlan Go3D()
         {
+            int exceptions = PlayerLoopHost.Exceptions.Count;
             Press(UIType.MiniView, "GoDecorate");
             HomePlan home = null;
             Assert.True(ProgramFixture.Frames(() => (home = Common.CurPlan) != null && home.planid == Id && home.housetype.walls.Count > 0, 200));
             Assert.True(ProgramFixture.Frames(() => CameraControl.Instance.CurrentView == CameraView.BirdView, 100));
+            Assert.True(ProgramFixture.Frames(() => home.roomsmanager.Rooms.Count > 1 && home.roomsmanager.Rooms.TrueForAll(r => !r.Isfirst), 100));
+            Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
             return home;
         }
 
@@ -380,7 +388,9 @@ namespace Lanvafen.Tests.HousePlans
             var wallEnds = WallEnds;
             var box = MessageBoxView.Instance;
 
-            // Saved under a typed name (ToolsView's Save asks for it).
+            // Saved under a typed name (ToolsView's Save asks for it), from 3D, so the outdoor
+            // space the 3D house adds is saved with it.
+            Go3D();
             int saves = program.Calls("SaveHousePlan");
             Press(UIType.ToolsView, "DownTools/Save");
             Answer(true, "Flat one");
@@ -398,6 +408,44 @@ namespace Lanvafen.Tests.HousePlans
             Assert.Equal("Flat one", OpenTab.text.text);
             Assert.Equal(wallEnds, WallEnds);
             Assert.Equal(4, Singleton<WallManager>.Instance.walls[Id].Count);
+            Go3D();
+
+            // My designs, from the home bar, will not delete the plan that is open; the design
+            // button goes back to the plan, the list staying behind it, hidden.
+            var errors = new List<string>();
+            Action<int, string> onError = (c, e) => errors.Add(e);
+            HTTPEvents.OnErrorEvent += onError;
+            var personal = (NewPurePersonalView)UI.GetController(UIType.NewPurePersonalView).View;
+            Singleton<PersonalModel>.Instance.isFirstRequestDesignList = true;
+            personal.myDesignBtn.button.onClick.Invoke();
+            var my = (NewMyDesignView)UI.GetController(UIType.NewMyDesignView).View;
+            Func<NewSingleDesignView> row = () => my.supScrollView.content.GetComponentsInChildren<NewSingleDesignView>().FirstOrDefault(r => r.info.Id == info.Id);
+            Assert.True(ProgramFixture.Frames(() => row() != null));
+            PlayerLoopHost.RunFrame();
+            Click(row().transform.Find("CopyAndDelete/Delete"));
+            Assert.Equal(new[] { InfoStr.Plan_Has_Open_To_Delete }, errors);
+            personal.startDesginBtn.button.onClick.Invoke();
+            Assert.False(UI.IsHideUI(UIType.DecorateView));
+
+            // The effect page, from the 3D tools' capture panel, opens on its effect tab alone;
+            // the plan information tab opens with one click, and a name saved there renames the
+            // plan, nothing thrown while the hidden list is read again.
+            int exceptions = PlayerLoopHost.Exceptions.Count;
+            Press(UIType.ToolsView, "UpTools/Menus/Capture");
+            Press(UIType.RenderOutputView, "Effect");
+            var effect = (PlanEffectView)UI.GetController(UIType.PlanEffectView).View;
+            Assert.True(ProgramFixture.Frames(() => effect.effectPicturePanel.gameObject.activeSelf));
+            effect.planInfoTg.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+            Assert.True(effect.planInfoPanel.gameObject.activeSelf);
+            effect.editBtn.onClick.Invoke();
+            effect.inputField.text = "Flat three";
+            effect.saveBtn.onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => Singleton<PersonalModel>.Instance.designList.Any(p => p.Id == info.Id && p.Name == "Flat three")));
+            PlayerLoopHost.RunFrames(3);
+            Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
+            UI.HideUI(UIType.PlanEffectView);
+            Click(personal.tabpages[Tabpage.PlanList].transform.Find("Close"));
+            Assert.False(UI.LoadedUI(UIType.NewMyDesignView));
 
             // Saved as a copy under a new id, then shown in 3D under it.
             Press(UIType.ToolsView, "DownTools/SaveAs");
@@ -435,9 +483,7 @@ namespace Lanvafen.Tests.HousePlans
             Singleton<MyDesignModel>.Instance.ExportPlan(info, path, "open sesame");
             Assert.True(ProgramFixture.Frames(() => System.IO.File.Exists(path)));
             Assert.DoesNotContain("Walls", System.IO.File.ReadAllText(path));
-            var errors = new List<string>();
-            Action<int, string> onError = (c, e) => errors.Add(e);
-            HTTPEvents.OnErrorEvent += onError;
+            errors.Clear();
             var read = typeof(Driver).GetMethod("ReadHousePlanFile", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
             try
             {
@@ -451,6 +497,7 @@ namespace Lanvafen.Tests.HousePlans
                 Assert.NotEqual(info.Id, Id);
                 Assert.Equal(wallEnds, WallEnds);
                 Assert.Equal(4, Singleton<WallManager>.Instance.walls[Id].Count);
+                Go3D();
             }
             finally
             {
