@@ -167,16 +167,24 @@ public class ModelEditor : MonoBehaviour
     private void OnEnable()
     {
         // Requires a PolyBuildering on the same object to supply map and attach.
-        PolyBuildering polyBuild = GetComponent<PolyBuildering>();
-        attach = polyBuild.attach;
-        attachLayer = polyBuild.attachLayer;
-        map = polyBuild.map;
-
+        SetSurface(GetComponent<PolyBuildering>());
 
         // The listeners are added here and removed in OnDisable, so they only fire while the
         // component is enabled.
         EventDispatcher.AddListener<int, Vector3>(MyEventType.GetPrefabPro, GetPrefabPro);
         EventDispatcher.AddListener<PolyModelEventType>(MyEventType.PolyModelEvent, PolyModelEvent);
+    }
+
+    /// <summary>
+    /// Takes the surface being built on, its own layer and its picking plane from polyBuild; it
+    /// also hands them over when it starts building, which is after the tool's basic tab has
+    /// enabled this editor.
+    /// </summary>
+    public void SetSurface(PolyBuildering polyBuild)
+    {
+        attach = polyBuild.attach;
+        attachLayer = polyBuild.attachLayer;
+        map = polyBuild.map;
     }
 
     // Update is called once per frame

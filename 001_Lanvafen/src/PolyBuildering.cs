@@ -5,7 +5,7 @@ using UnityEngine;
 /// While enabled it answers StartBuilderPro: the surface becomes the attach object (on the goods
 /// layer, so picking hits it), a builder model is made on it, and map, a thin plane over the
 /// surface, takes the clicks that place new shapes. Disabling saves the shapes and gives the
-/// surface its layer back and stops the ModelEditor. ModelEditor reads map, attach and attachLayer when it is enabled.
+/// surface its layer back and stops the ModelEditor. The ModelEditor is handed map, attach and attachLayer when building starts.
 /// </summary>
 public class PolyBuildering : MonoBehaviour
 {
@@ -73,6 +73,12 @@ public class PolyBuildering : MonoBehaviour
         map.transform.rotation = Quaternion.LookRotation(-normal, Mathf.Abs(Vector3.Dot(normal, Vector3.up)) > 0.99f ? Vector3.forward : Vector3.up);
         float side = Mathf.Max(bounds.size.x, Mathf.Max(bounds.size.y, bounds.size.z)) * 2f + 1f;
         map.transform.localScale = new Vector3(side, side, 1);
+
+        ModelEditor editor = GetComponent<ModelEditor>();
+        if (editor != null)
+        {
+            editor.SetSurface(this);
+        }
     }
 
     private void EndBuilder()

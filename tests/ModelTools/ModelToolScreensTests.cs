@@ -67,6 +67,22 @@ namespace Lanvafen.Tests.ModelTools
             PlayerLoopHost.RunFrame();
         }
 
+        /// <summary>A dropped shape picked by a click on it, then dragged by the pointer to a point of the floor.</summary>
+        private static void PickAndMove(LowPolyController shape, Vector3 to)
+        {
+            InputHost.MousePosition = Screen(shape.model.GetComponent<MeshRenderer>().bounds.center);
+            PlayerLoopHost.RunFrame();
+            LeftClick();
+            InputHost.SetKey(KeyCode.Mouse0, true);
+            PlayerLoopHost.RunFrames(2);
+            InputHost.MousePosition = Screen(to);
+            PlayerLoopHost.RunFrames(2);
+            InputHost.SetKey(KeyCode.Mouse0, false);
+            PlayerLoopHost.RunFrames(2);
+            Assert.Equal(to.x, shape.model.transform.position.x, 1);
+            Assert.Equal(to.z, shape.model.transform.position.z, 1);
+        }
+
         private static Vector3 Screen(Vector3 world) => CameraControl.Instance.GetCamera(CameraView.GoodsView).WorldToScreenPoint(world);
 
         /// <summary>The model editor opened on an imported .obj, as the upload screen opens it; answers its material panel.</summary>
@@ -138,6 +154,10 @@ namespace Lanvafen.Tests.ModelTools
                 Assert.Equal(2f, ((ProCylinder)cylinder.poly).Height, 3);
                 Assert.Equal(2f, cylinder.model.GetComponent<MeshFilter>().sharedMesh.bounds.size.y, 3);
 
+                // Each dropped shape is picked by a click on it and moved by dragging it.
+                PickAndMove(cube, new Vector3(0.5f, 0, 2.5f));
+                PickAndMove(cylinder, new Vector3(3.5f, 0, 0.5f));
+
                 // Extrusion (the tool bar's button), a click on the cube's top face, and the
                 // gizmo's up handle dragged by 0.5 (the test holds the handle, as the gizmo does
                 // while the pointer drags it): the face is lifted on four new walls.
@@ -165,6 +185,9 @@ namespace Lanvafen.Tests.ModelTools
                 view.save.onClick.Invoke();
                 Lanvafen.MelvoVio.Models.DecorAsset saved = HousePlanHelper.Plan.Decors.Single(d => d.Id == model.model.name);
                 Assert.Equal(roomId, saved.AttachId);
+                // The shapes are saved where they were moved to.
+                Assert.Equal(0.5f, model.model.transform.TransformPoint((Vector3)cube.poly.Position).x, 1);
+                Assert.Equal(3.5f, model.model.transform.TransformPoint((Vector3)cylinder.poly.Position).x, 1);
                 // The cube is saved as its extruded mesh.
                 Assert.Equal(0, cube.poly.Type);
                 Assert.Equal(size.y + 0.5f, cube.poly.PolyMesh.Vertices.Max(v => v.Y) - cube.poly.PolyMesh.Vertices.Min(v => v.Y), 3);
