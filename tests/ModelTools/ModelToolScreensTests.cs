@@ -155,8 +155,8 @@ namespace Lanvafen.Tests.ModelTools
                 Assert.Equal(2f, cylinder.model.GetComponent<MeshFilter>().sharedMesh.bounds.size.y, 3);
 
                 // Each dropped shape is picked by a click on it and moved by dragging it.
-                PickAndMove(cube, new Vector3(0.5f, 0, 2.5f));
-                PickAndMove(cylinder, new Vector3(3.5f, 0, 0.5f));
+                PickAndMove(cube, new Vector3(3.5f, 0, 0.5f));
+                PickAndMove(cylinder, new Vector3(2.5f, 0, 2.5f));
 
                 // Extrusion (the tool bar's button), a click on the cube's top face, and the
                 // gizmo's up handle dragged by 0.5 (the test holds the handle, as the gizmo does
@@ -186,8 +186,8 @@ namespace Lanvafen.Tests.ModelTools
                 Lanvafen.MelvoVio.Models.DecorAsset saved = HousePlanHelper.Plan.Decors.Single(d => d.Id == model.model.name);
                 Assert.Equal(roomId, saved.AttachId);
                 // The shapes are saved where they were moved to.
-                Assert.Equal(0.5f, model.model.transform.TransformPoint((Vector3)cube.poly.Position).x, 1);
-                Assert.Equal(3.5f, model.model.transform.TransformPoint((Vector3)cylinder.poly.Position).x, 1);
+                Assert.Equal(3.5f, model.model.transform.TransformPoint((Vector3)cube.poly.Position).x, 1);
+                Assert.Equal(2.5f, model.model.transform.TransformPoint((Vector3)cylinder.poly.Position).x, 1);
                 // The cube is saved as its extruded mesh.
                 Assert.Equal(0, cube.poly.Type);
                 Assert.Equal(size.y + 0.5f, cube.poly.PolyMesh.Vertices.Max(v => v.Y) - cube.poly.PolyMesh.Vertices.Min(v => v.Y), 3);
