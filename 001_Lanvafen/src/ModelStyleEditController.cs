@@ -824,6 +824,9 @@ public class ModelStyleEditController : UIController
             Singleton<ModelEditModel>.Instance.materialDto.Styles = new Dictionary<string, MaterialList>();
             Singleton<ModelEditModel>.Instance.AddStyle();
             AddStyleBtn(string.Empty);
+            // The new style has no picture yet: its row hid the add button, which is shown again
+            // (as AddBtnClick does for a later style) so that the capture panel can be opened.
+            (view as ModelStyleEditView).addRenderingBtn.gameObject.SetActive(true);
 
             Singleton<ModelEditModel>.Instance.AddMoldMatList();
 

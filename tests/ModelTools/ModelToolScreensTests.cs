@@ -384,8 +384,11 @@ namespace Lanvafen.Tests.ModelTools
                 var png = new Texture2D(4, 4);
                 png.SetPixels(Enumerable.Repeat(Color.red, 16).ToArray());
                 File.WriteAllBytes(picture, png.EncodeToPNG());
+                // The style has no picture yet, so its add button is shown; it opens the capture panel.
+                Assert.True(styles.addRenderingBtn.gameObject.activeInHierarchy);
                 styles.addRenderingBtn.onClick.Invoke();
                 PlayerLoopHost.RunFrame();
+                Assert.True(styles.renderPanel.gameObject.activeInHierarchy);
                 FileBrowser.NextPath = picture;
                 styles.renderPanel.localUploadBtn.onClick.Invoke();
                 int uploads = program.Calls("UploadFile");
