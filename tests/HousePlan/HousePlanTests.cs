@@ -338,6 +338,13 @@ namespace Lanvafen.Tests.HousePlans
                 height.EndEdit();
                 Answer(true);
                 Assert.Equal(3.1f, HousePlanHelper.FloorHeight);
+                // The trace-picture panel, opened by its toggle, runs its frames without a fault.
+                int faults = PlayerLoopHost.Exceptions.Count;
+                Toggle trace = Find(UIType.ToolsView, "DrawLayout/CopyDraw").GetComponent<Toggle>();
+                trace.isOn = true;
+                PlayerLoopHost.RunFrames(10);
+                trace.isOn = false;
+                Assert.Empty(PlayerLoopHost.Exceptions.Skip(faults));
 
                 HomePlan home = Go3D();
                 Transform house = home.housetype.HouseObj.transform;
