@@ -27,7 +27,10 @@ public class DecorateController : UIController
 
     public DecorateController()
         : base(UIType.DecorateView, UILayer.Back, UIDepth.Forward)
-    { }
+    {
+        // Resident, as the plan's other bars are, so closing a page over the plan keeps it.
+        resident = true;
+    }
 
     protected override void SetView()
     {

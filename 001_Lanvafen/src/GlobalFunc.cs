@@ -35,8 +35,10 @@ public class GlobalFunc
         }
         else
         {
-            // An open plan exists, so closing returns to the drawing or decorating view.
+            // An open plan exists, so closing returns to the drawing or decorating view, with the
+            // decorate bar that a page such as the account screen hid.
             Singleton<UIManager>.Instance.DrawOrDecorate();
+            Singleton<UIManager>.Instance.ShowUI(UIType.DecorateView);
             Singleton<UIManager>.Instance.HideUI(UIType.PurePersonalView, null);
         }
     }

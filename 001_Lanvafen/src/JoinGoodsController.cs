@@ -423,11 +423,12 @@ public class JoinGoodsController : UIController
     }
     public override void DestroyView(Action callback = null)
     {
-        // toggleList is only created in PassValue, so destroying the view before PassValue runs
-        // throws here.
-        for (int i = 0; i < toggleList.Count; i++)
+        if (view != null)
         {
-            toggleList[i].onValueChanged.RemoveListener(ToggleClick);
+            for (int i = 0; i < toggleList.Count; i++)
+            {
+                toggleList[i].onValueChanged.RemoveListener(ToggleClick);
+            }
         }
         base.DestroyView(callback);
     }

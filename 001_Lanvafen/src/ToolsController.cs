@@ -9,7 +9,8 @@ public class ToolsController : UIController
     /// </summary>
     public ToolsController() : base(UIType.ToolsView, UILayer.Back, UIDepth.LastDepth)
     {
-        
+        // Resident, as the plan's other bars are, so closing a page over the plan keeps it.
+        resident = true;
     }
 
     protected override void SetView()

@@ -460,6 +460,16 @@ namespace Tests.Account
                 Assert.False(page.gameObject.activeSelf);
                 Assert.Equal(UIType.NewRichHomeView, UI.currentUI);
                 Assert.True(Shown<NewRichHomeView>(UIType.NewRichHomeView).gameObject.activeInHierarchy);
+
+                // With a plan open (from the personal bar's account settings) it closes back to
+                // the plan, with the plan's tool and decorate bars.
+                Lanvafen.Tests.HousePlans.HousePlanTests.NewPlan(program);
+                Shown<NewPurePersonalView>(UIType.NewPurePersonalView).settingBtn.button.onClick.Invoke();
+                Shown<MyInfoView>(UIType.MyInfoView).enterpriseAdmin.onClick.Invoke();
+                UIClickListener.Get(Shown<CompanyView>(UIType.CompanyView).close.gameObject).OnClick();
+                Assert.False(UI.LoadedUI(UIType.CompanyView) || UI.LoadedUI(UIType.MyInfoView));
+                Assert.True(Shown<ToolsView>(UIType.ToolsView).gameObject.activeInHierarchy && Shown<DecorateView>(UIType.DecorateView).gameObject.activeInHierarchy);
+                Lanvafen.Tests.HousePlans.HousePlanTests.ClosePlan();
             }
             finally
             {
