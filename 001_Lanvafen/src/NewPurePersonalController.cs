@@ -463,7 +463,7 @@ public class NewPurePersonalController : UIController
 
             ExecuteInternalMono.ProcessStart("HouseBoxHelper", arguments);
             // The application quits right after starting the helper.
-            GlobalFunc.QuitApplication();
+            GlobalFunc.QuitApplication(true);
 
         }, null, null);
     }

@@ -568,7 +568,45 @@ namespace Tests.Account
             }
         }
 
-        private static System.Diagnostics.Process HelperWaitingFor(int pid)
+        /// <summary>
+        /// Clear data, from the personal bar's settings menu and confirmed: starts the helper to
+        /// reset the data folder once this process has ended, and quits at once.
+        /// </summary>
+        [Fact]
+        public void ClearDataQuitsAndTheHelperResetsTheDataFolder()
+        {
+            SignedInNew();
+            LanvafenPlayer.Program.LayOutData();
+            int self = System.Diagnostics.Process.GetCurrentProcess().Id;
+            System.Diagnostics.Process helper = null;
+            bool quitting = false;
+            Func<bool> asked = () => quitting = true;
+            Application.wantsToQuit += asked;
+            try
+            {
+                UI.ShowUI(UIType.NewPurePersonalView);
+                var bar = Shown<NewPurePersonalView>(UIType.NewPurePersonalView);
+                UIClickListener.Get(bar.settingView.gameObject).OnClick();
+                bar.clearDataButton.button.onClick.Invoke();
+                Until(() => MessageBoxView.Instance.GetComponent<CanvasGroup>().alpha == 1f);
+                MessageBoxView.Instance.trueAct.button.onClick.Invoke();
+                Until(() => quitting && PlayerLoopHost.QuitRequested);
+
+                Until(() => (helper = HelperWaitingFor(self, "-reset")) != null);
+                string[] args = System.IO.File.ReadAllText("/proc/" + helper.Id + "/cmdline").TrimEnd('\0').Split('\0');
+                Assert.Equal(new[] { "-reset", self.ToString(), System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName, MJPath.PersistentDataFilePath }, args.Skip(1));
+            }
+            finally
+            {
+                Application.wantsToQuit -= asked;
+                if (helper != null && !helper.HasExited) helper.Kill();
+                Until(() => !MessageBoxView.Instance.gameObject.activeSelf);
+                UI.DestroyUI(UIType.NewPurePersonalView);
+                UserHelper.Logout();
+            }
+        }
+
+        private static System.Diagnostics.Process HelperWaitingFor(int pid, string mode = "-switchworkspace")
         {
             foreach (string dir in System.IO.Directory.GetDirectories("/proc"))
             {
@@ -577,7 +615,7 @@ namespace Tests.Account
                 try { cmdline = System.IO.File.ReadAllText(dir + "/cmdline"); }
                 catch (System.IO.IOException) { continue; }
                 catch (UnauthorizedAccessException) { continue; }
-                if (cmdline.Contains("-switchworkspace\0" + pid + "\0")) return System.Diagnostics.Process.GetProcessById(id);
+                if (cmdline.Contains(mode + "\0" + pid + "\0")) return System.Diagnostics.Process.GetProcessById(id);
             }
             return null;
         }
