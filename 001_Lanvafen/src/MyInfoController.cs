@@ -217,8 +217,8 @@ public class MyInfoController : UIController
     /// </summary>
     private void SetAvatar()
     {
-        // The picked texture is uploaded as PNG; the panel is refreshed, and so re-reads the
-        // avatar, only on an OK reply.
+        // The picked texture is uploaded as PNG; only on an OK reply the account is read again,
+        // for its new avatar, and the panel refreshed, which shows it here and on the personal bar.
         getPic = new GetLocalPic { callback = (Texture2D t) =>
         {
             Lanvafen.MelvoVio.APIHelper.DoWaiting();
@@ -227,7 +227,7 @@ public class MyInfoController : UIController
             {
                 if (s == HTTPStatus.OK)
                 {
-                    Singleton<UIManager>.Instance.Refresh(UIType.MyInfoView);
+                    UserHelper.GetUserInfo(st => Singleton<UIManager>.Instance.Refresh(UIType.MyInfoView));
                 }
             });
         } };

@@ -204,16 +204,20 @@ namespace Tests.Account
             System.IO.File.WriteAllBytes(picture, tex.EncodeToPNG());
             try
             {
-                // As the home screen's account button does.
-                UI.ShowUI(UIType.MyInfoView);
+                // The personal bar's account settings.
+                UI.ShowUI(UIType.NewPurePersonalView);
+                var bar = Shown<NewPurePersonalView>(UIType.NewPurePersonalView);
+                bar.settingBtn.button.onClick.Invoke();
                 var info = Shown<MyInfoView>(UIType.MyInfoView);
                 Assert.Equal(phone, info.phoneNum.text);
 
                 info.nameInputField.SubmitText("小王");
                 Until(() => ServerAccount(phone).Name == "小王");
 
+                // The new avatar (the 512 x 512 crop) shows at once here and on the personal bar.
                 PickPicture(picture, info.setAvatar);
                 Until(() => ServerAccount(phone).Avatar.Length > 0);
+                Until(() => info.rawImage.texture?.width == 512 && bar.avator.texture?.width == 512);
 
                 // Phone: verify the account, then the new phone with its own code.
                 string newPhone = "136" + new System.Random().Next(10000000, 99999999);
@@ -249,6 +253,7 @@ namespace Tests.Account
             finally
             {
                 UI.DestroyUI(UIType.MyInfoView);
+                UI.DestroyUI(UIType.NewPurePersonalView);
                 UserHelper.Logout();
             }
         }
