@@ -553,8 +553,7 @@ namespace Tests.Account
                 Transform row = info.grid.Cast<Transform>().Single(t => t.gameObject.activeSelf && t.Find("Name").GetComponent<Text>().text == "设计公司");
                 row.Find("AdminSpace").GetComponent<Button>().onClick.Invoke();
                 Until(() => MessageBoxView.Instance.GetComponent<CanvasGroup>().alpha == 1f);
-                MessageBoxView.Instance.trueAct.button.onClick.Invoke();
-                Until(() => PlayerLoopHost.QuitRequested);
+                Quits(MessageBoxView.Instance.trueAct.button.onClick.Invoke);
 
                 lock (program.Server.Store) Assert.Equal(company.Id, ServerAccount(phone).WorkspaceId);
                 Assert.Equal(company.Id, StorageHelper.Read<Lanvafen.HouseBox.Models.Account>("account").WorkspaceId);
@@ -584,9 +583,6 @@ namespace Tests.Account
             LanvafenPlayer.Program.LayOutData();
             int self = System.Diagnostics.Process.GetCurrentProcess().Id;
             System.Diagnostics.Process helper = null;
-            bool quitting = false;
-            Func<bool> asked = () => quitting = true;
-            Application.wantsToQuit += asked;
             try
             {
                 UI.ShowUI(UIType.NewPurePersonalView);
@@ -594,21 +590,35 @@ namespace Tests.Account
                 UIClickListener.Get(bar.settingView.gameObject).OnClick();
                 bar.clearDataButton.button.onClick.Invoke();
                 Until(() => MessageBoxView.Instance.GetComponent<CanvasGroup>().alpha == 1f);
-                MessageBoxView.Instance.trueAct.button.onClick.Invoke();
-                Until(() => quitting && PlayerLoopHost.QuitRequested);
-
+                Quits(MessageBoxView.Instance.trueAct.button.onClick.Invoke);
                 Until(() => (helper = HelperWaitingFor(self, "-reset")) != null);
                 string[] args = System.IO.File.ReadAllText("/proc/" + helper.Id + "/cmdline").TrimEnd('\0').Split('\0');
                 Assert.Equal(new[] { "-reset", self.ToString(), System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName, MJPath.PersistentDataFilePath }, args.Skip(1));
             }
             finally
             {
-                Application.wantsToQuit -= asked;
                 if (helper != null && !helper.HasExited) helper.Kill();
                 Until(() => !MessageBoxView.Instance.gameObject.activeSelf);
                 UI.DestroyUI(UIType.NewPurePersonalView);
                 UserHelper.Logout();
             }
+        }
+
+        /// <summary>
+        /// Runs the action and waits until the program quits through Application.Quit (its
+        /// wantsToQuit asked: PlayerLoopHost.QuitRequested stays set once a test has quit).
+        /// </summary>
+        private static void Quits(Action action)
+        {
+            bool asked = false;
+            Func<bool> quitting = () => asked = true;
+            Application.wantsToQuit += quitting;
+            try
+            {
+                action();
+                Until(() => asked && PlayerLoopHost.QuitRequested);
+            }
+            finally { Application.wantsToQuit -= quitting; }
         }
 
         private static System.Diagnostics.Process HelperWaitingFor(int pid, string mode = "-switchworkspace")
