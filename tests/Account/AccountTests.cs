@@ -236,16 +236,20 @@ namespace Tests.Account
             System.IO.File.WriteAllBytes(picture, tex.EncodeToPNG());
             try
             {
-                // As the home screen's account button does.
-                UI.ShowUI(UIType.MyInfoView);
+                // The personal bar's account settings.
+                UI.ShowUI(UIType.NewPurePersonalView);
+                var bar = Shown<NewPurePersonalView>(UIType.NewPurePersonalView);
+                bar.settingBtn.button.onClick.Invoke();
                 var info = Shown<MyInfoView>(UIType.MyInfoView);
                 Assert.Equal(phone, info.phoneNum.text);
 
                 info.nameInputField.SubmitText("小王");
                 Until(() => ServerAccount(phone).Name == "小王");
 
+                // The new avatar (the 512 x 512 crop) shows at once here and on the personal bar.
                 PickPicture(picture, info.setAvatar);
                 Until(() => ServerAccount(phone).Avatar.Length > 0);
+                Until(() => info.rawImage.texture?.width == 512 && bar.avator.texture?.width == 512);
 
                 // Phone: verify the account, then the new phone with its own code.
                 string newPhone = "136" + new System.Random().Next(10000000, 99999999);
@@ -281,6 +285,7 @@ namespace Tests.Account
             finally
             {
                 UI.DestroyUI(UIType.MyInfoView);
+                UI.DestroyUI(UIType.NewPurePersonalView);
                 UserHelper.Logout();
             }
         }
@@ -492,6 +497,16 @@ namespace Tests.Account
                 Assert.False(page.gameObject.activeSelf);
                 Assert.Equal(UIType.NewRichHomeView, UI.currentUI);
                 Assert.True(Shown<NewRichHomeView>(UIType.NewRichHomeView).gameObject.activeInHierarchy);
+
+                // With a plan open (from the personal bar's account settings) it closes back to
+                // the plan, with the plan's tool and decorate bars.
+                Lanvafen.Tests.HousePlans.HousePlanTests.NewPlan(program);
+                Shown<NewPurePersonalView>(UIType.NewPurePersonalView).settingBtn.button.onClick.Invoke();
+                Shown<MyInfoView>(UIType.MyInfoView).enterpriseAdmin.onClick.Invoke();
+                UIClickListener.Get(Shown<CompanyView>(UIType.CompanyView).close.gameObject).OnClick();
+                Assert.False(UI.LoadedUI(UIType.CompanyView) || UI.LoadedUI(UIType.MyInfoView));
+                Assert.True(Shown<ToolsView>(UIType.ToolsView).gameObject.activeInHierarchy && Shown<DecorateView>(UIType.DecorateView).gameObject.activeInHierarchy);
+                Lanvafen.Tests.HousePlans.HousePlanTests.ClosePlan();
             }
             finally
             {
@@ -570,8 +585,7 @@ namespace Tests.Account
                 Transform row = info.grid.Cast<Transform>().Single(t => t.gameObject.activeSelf && t.Find("Name").GetComponent<Text>().text == "设计公司");
                 row.Find("AdminSpace").GetComponent<Button>().onClick.Invoke();
                 Until(() => MessageBoxView.Instance.GetComponent<CanvasGroup>().alpha == 1f);
-                MessageBoxView.Instance.trueAct.button.onClick.Invoke();
-                Until(() => PlayerLoopHost.QuitRequested);
+                Quits(MessageBoxView.Instance.trueAct.button.onClick.Invoke);
 
                 lock (program.Server.Store) Assert.Equal(company.Id, ServerAccount(phone).WorkspaceId);
                 Assert.Equal(company.Id, StorageHelper.Read<Lanvafen.HouseBox.Models.Account>("account").WorkspaceId);
@@ -590,7 +604,56 @@ namespace Tests.Account
             }
         }
 
-        private static System.Diagnostics.Process HelperWaitingFor(int pid)
+        /// <summary>
+        /// Clear data, from the personal bar's settings menu and confirmed: starts the helper to
+        /// reset the data folder once this process has ended, and quits at once.
+        /// </summary>
+        [Fact]
+        public void ClearDataQuitsAndTheHelperResetsTheDataFolder()
+        {
+            SignedInNew();
+            LanvafenPlayer.Program.LayOutData();
+            int self = System.Diagnostics.Process.GetCurrentProcess().Id;
+            System.Diagnostics.Process helper = null;
+            try
+            {
+                UI.ShowUI(UIType.NewPurePersonalView);
+                var bar = Shown<NewPurePersonalView>(UIType.NewPurePersonalView);
+                UIClickListener.Get(bar.settingView.gameObject).OnClick();
+                bar.clearDataButton.button.onClick.Invoke();
+                Until(() => MessageBoxView.Instance.GetComponent<CanvasGroup>().alpha == 1f);
+                Quits(MessageBoxView.Instance.trueAct.button.onClick.Invoke);
+                Until(() => (helper = HelperWaitingFor(self, "-reset")) != null);
+                string[] args = System.IO.File.ReadAllText("/proc/" + helper.Id + "/cmdline").TrimEnd('\0').Split('\0');
+                Assert.Equal(new[] { "-reset", self.ToString(), System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName, MJPath.PersistentDataFilePath }, args.Skip(1));
+            }
+            finally
+            {
+                if (helper != null && !helper.HasExited) helper.Kill();
+                Until(() => !MessageBoxView.Instance.gameObject.activeSelf);
+                UI.DestroyUI(UIType.NewPurePersonalView);
+                UserHelper.Logout();
+            }
+        }
+
+        /// <summary>
+        /// Runs the action and waits until the program quits through Application.Quit (its
+        /// wantsToQuit asked: PlayerLoopHost.QuitRequested stays set once a test has quit).
+        /// </summary>
+        private static void Quits(Action action)
+        {
+            bool asked = false;
+            Func<bool> quitting = () => asked = true;
+            Application.wantsToQuit += quitting;
+            try
+            {
+                action();
+                Until(() => asked && PlayerLoopHost.QuitRequested);
+            }
+            finally { Application.wantsToQuit -= quitting; }
+        }
+
+        private static System.Diagnostics.Process HelperWaitingFor(int pid, string mode = "-switchworkspace")
         {
             foreach (string dir in System.IO.Directory.GetDirectories("/proc"))
             {
@@ -599,7 +662,7 @@ namespace Tests.Account
                 try { cmdline = System.IO.File.ReadAllText(dir + "/cmdline"); }
                 catch (System.IO.IOException) { continue; }
                 catch (UnauthorizedAccessException) { continue; }
-                if (cmdline.Contains("-switchworkspace\0" + pid + "\0")) return System.Diagnostics.Process.GetProcessById(id);
+                if (cmdline.Contains(mode + "\0" + pid + "\0")) return System.Diagnostics.Process.GetProcessById(id);
             }
             return null;
         }
