@@ -224,7 +224,9 @@ public class CADPreviewController : UIController
                     string selectedAreaName = null;
 
                     // Only the first selected area is used. Its vertices are made relative to the
-                    // model position. Example: (5,3) with the model at (2,1) gives (3,1).
+                    // model position. Example: (5,3) with the model at (2,1) gives (3,1). With no
+                    // model in the model tool (the start screen's CAD button) nothing is selected.
+                    if (Singleton<BuiderModelManager>.Instance.currentModel != null)
                     foreach (var item in Singleton<BuiderModelManager>.Instance.currentModel.areas)
                     {
                         if (item.Value.selected)

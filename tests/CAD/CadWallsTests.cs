@@ -11,7 +11,7 @@ namespace Tests.CAD
     /// <summary>
     /// The CAD preview screen as the program shows it (from its prefab, as the type picker's CAD
     /// button opens it): open a DXF, see its layers drawn and listed, pick its wall layer, and turn
-    /// it into the open plan's walls.
+    /// it into the open plan's walls; a layer holding a closed outline opens the custom outline tool.
     /// </summary>
     [Collection("Program")]
     public class CadWallsTests
@@ -66,6 +66,16 @@ namespace Tests.CAD
                         || (Vector2.Distance(w.Item1, b) < 1e-4f && Vector2.Distance(w.Item2, a) < 1e-4f));
                 }
                 Assert.Equal(drawWidth, DrawHelper.Width);
+
+                // A layer whose closed outline is four lines (no arcs), 600 x 400, opens the custom outline tool with it, scaled to 1000 across.
+                FileBrowser.NextPath = CadImportTests.Data("outline.dxf");
+                view.openDXFFileButton.onClick.Invoke();
+                view.importLayerDataButton.onClick.Invoke();
+                var outline = (CustonDrawLineView)ui.GetController(UIType.CustonDrawLineView).View;
+                Transform canvas = outline.canvas.transform;
+                Assert.Equal(new[] { "1000", "667", "1000", "667" }, Enumerable.Range(0, canvas.childCount).Select(canvas.GetChild)
+                    .Where(t => t.name == "BezerCurve").Select(t => t.Find("LengthInput").GetComponent<InputField>().text));
+                outline.closeButton.onClick.Invoke();
             }
             finally
             {

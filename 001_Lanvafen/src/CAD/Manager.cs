@@ -219,13 +219,13 @@ namespace CAD
 
             bool flag = false; //线循环标志
             // Each pass appends at most one line or one arc whose nearer end lies within err of
-            // the current outline end. A line matched at its end point is added reversed.
-            while (lines.Count != 0 && arcs.Count != 0)
+            // the current outline end. A line matched at its end point is added reversed. The
+            // chain ends when lines and arcs are all used or a pass joins nothing.
+            while (lines.Count != 0 || arcs.Count != 0)
             {
+                flag = false;
                 foreach (var l in lines)
                 {
-                    flag = false;
-
                     if(Vector3.Distance(data[data.Count - 1], l.startPoint) < err)
                     {
                         data.Add(l.endPoint);
@@ -256,6 +256,7 @@ namespace CAD
                             {
                                 data.Add(arc.points[i]);
                             }
+                            flag = true;
                             arcs.Remove(arc);
                             break;
                         }
@@ -265,12 +266,15 @@ namespace CAD
                             {
                                 data.Add(arc.points[i]);
                             }
+                            flag = true;
                             arcs.Remove(arc);
                             break;
                         }
                         else { continue; }
                     }
                 }
+
+                if(flag == false) { break; }
             }
 
             if(data.Count < 3)
