@@ -412,12 +412,12 @@ public class RoomController : ISelect
     }
 
     /// <summary>
-    /// Decorating: the floor only catches clicks (see-through); drawing: it shows the room colour.
+    /// Decorating: the floor of the drawing is not drawn and, on the 2D layer, is passed over by
+    /// the 3D picks, which reach the house's own floors; drawing: it shows the room colour.
     /// </summary>
     public void ChangeFloorShader(bool decorate)
     {
         renderer.enabled = !decorate;
-        Obj.layer = decorate ? GlobalValue.layerToDM : GlobalValue.layerTo2D;
     }
 
     public void SetRender(bool enable)

@@ -258,28 +258,76 @@ namespace Lanvafen.Tests.Decorating
             view.closeBtn.button.onClick.Invoke();
         }
 
-        [Fact]
-        public void TheDecorateMenuListsACategorysGoodsWhichDragIntoTwoRooms()
+        /// <summary>
+        /// A second room, apart from the first, drawn in 2D (MiniView's 2D button), then 3D again
+        /// in the given view; a library good (a bed of that name) whose model is a bundle file on the server
+        /// (any bytes load as a placeholder cube here; the changed asset is synced again on its
+        /// next load). Answers the two rooms, left to right.
+        /// </summary>
+        private Room[] TwoRoomsAndABed(CameraView view, string name, out string style)
         {
             program.SignedIn();
-            // A second room, apart from the first, drawn in 2D (MiniView's 2D button), then 3D again.
             Singleton<UIManager>.Instance.GetController(UIType.MiniView).View.transform.Find("GoDraw").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             Assert.True(ProgramFixture.Frames(() => Cameras.CurrentView == CameraView.LayoutView && !Cameras.easingCamera.gameObject.activeSelf, 100));
             HousePlanTests.DrawRoom(6, 0, 9, 3);
             HousePlanTests.Go3D();
-            SwitchTo(CameraView.BirdView);
+            SwitchTo(view);
             Room[] rooms = Common.CurPlan.roomsmanager.Rooms.Where(r => r.roomtype != RoomsType.DefaultSpace).OrderBy(r => r.roomcenter.x).ToArray();
             Assert.Equal(2, rooms.Length);
             PlayerLoopHost.Exceptions.Clear();
-            string style = LibraryAsset("床甲", Category("床"), "Model", string.Empty);
-            // Its model: a bundle file on the server (any bytes load as a placeholder cube here);
-            // the changed asset is synced again on its next load.
+            style = LibraryAsset(name, Category("床"), "Model", string.Empty);
             lock (program.Server.Store)
             {
                 string link = program.Server.Store.SaveFile(Guid.NewGuid().ToByteArray(), string.Empty, "bundles");
                 program.Server.Store.FindAssetByStyle(style, out _).Fields["fileguid"] = link.Substring(link.LastIndexOf('/') + 1);
             }
             AssetHelper.SetDirty(style);
+            return rooms;
+        }
+
+        /// <summary>
+        /// Drags a card out of its list and releases it over the room's centre, as a user does: the
+        /// button goes down on the card (the UI), the pointer moves out over the room and the good is
+        /// handed to the scene, which loads its model; held there, the model follows the pointer; then
+        /// the button is released. Answers the item placed in the room.
+        /// </summary>
+        private static DecorateItem DragInto(Room room, MatItem item, string style)
+        {
+            Vector3 over = Camera.main.WorldToScreenPoint(room.roomcenter);
+            InputHost.MousePosition = over + new Vector3(-200, 0, 0);
+            UnityEngine.EventSystems.EventSystem.current.pointerOverGameObject = true;
+            ProgramFixture.Frames(() => false, 2);
+            GoodsItem handed = null;
+            Action<GoodsItem> toScene = g => handed = g;
+            EventDispatcher.AddListener(MyEventType.DragModelToScene, toScene);
+            var press = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = InputHost.MousePosition, delta = new Vector2(30, 0), pointerPress = item.gameObject, pointerDrag = item.gameObject };
+            InputHost.SetKey(KeyCode.Mouse0, true);
+            item.OnPointerDown(press);
+            ProgramFixture.Frames(() => false, 1);
+            UnityEngine.EventSystems.EventSystem.current.pointerOverGameObject = false;
+            InputHost.MousePosition = press.position = over;
+            item.OnDrag(press);
+            Assert.True(ProgramFixture.Frames(() => handed != null));
+            EventDispatcher.RemoveListener(MyEventType.DragModelToScene, toScene);
+            Assert.Equal(style, handed.StyleId);
+            Assert.True(ProgramFixture.Frames(() => (DecorateManager.newobj as GameObject)?.GetComponent<TemItemComponent>() != null, 100));
+            ProgramFixture.Frames(() => false, 2);
+            InputHost.SetKey(KeyCode.Mouse0, false);
+            item.OnEndDrag(press);
+            DecorateItem placed = null;
+            Assert.True(ProgramFixture.Frames(() => (placed = room.decorateplan.decorateitems.FirstOrDefault(i => i.styleid == style && i.itemgameobj)) != null, 100));
+            Assert.Same(room, Common.DM.PointInRoom(placed.itemgameobj.transform.position));
+            Assert.Equal(room.roomname, HousePlanHelper.Plan.DecorateList.Single(g => g.Id == placed.itemid).RoomId);
+            // Placed with its collider (the item starts the next frame).
+            ProgramFixture.Frames(() => false, 2);
+            Assert.NotNull(placed.itemgameobj.GetComponent<Collider>());
+            return placed;
+        }
+
+        [Fact]
+        public void TheDecorateMenuListsACategorysGoodsWhichDragIntoTwoRooms()
+        {
+            Room[] rooms = TwoRoomsAndABed(CameraView.BirdView, "床甲", out string style);
 
             // A second-level category of the decorate menu opens the goods list with its goods.
             Singleton<UIManager>.Instance.ShowUI(UIType.DecorateSortView);
@@ -291,38 +339,36 @@ namespace Lanvafen.Tests.Decorating
             Func<Transform> card = () => list.Cast<Transform>().FirstOrDefault(c => c.Find("Name").GetComponent<UnityEngine.UI.Text>().text == "床甲");
             Assert.True(ProgramFixture.Frames(() => card() != null));
 
-            // Dragged out of the list and released over a room, the good is handed to the scene,
-            // which loads its model and places it in the room under the pointer.
-            foreach (Room room in rooms)
-            {
-                InputHost.MousePosition = Camera.main.WorldToScreenPoint(room.roomcenter);
-                ProgramFixture.Frames(() => false, 2);
-                GoodsItem handed = null;
-                Action<GoodsItem> toScene = g => handed = g;
-                EventDispatcher.AddListener(MyEventType.DragModelToScene, toScene);
-                var item = card().GetComponent<MatItem>();
-                var press = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = InputHost.MousePosition, delta = new Vector2(30, 0), pointerPress = item.gameObject, pointerDrag = item.gameObject };
-                InputHost.SetKey(KeyCode.Mouse0, true);
-                item.OnPointerDown(press);
-                item.OnDrag(press);
-                Assert.True(ProgramFixture.Frames(() => handed != null));
-                EventDispatcher.RemoveListener(MyEventType.DragModelToScene, toScene);
-                Assert.Equal(style, handed.StyleId);
-                // Held there, the loaded model follows the pointer; then the button is released.
-                Assert.True(ProgramFixture.Frames(() => (DecorateManager.newobj as GameObject)?.GetComponent<TemItemComponent>() != null, 100));
-                InputHost.SetKey(KeyCode.Mouse0, false);
-                item.OnEndDrag(press);
-                DecorateItem placed = null;
-                Assert.True(ProgramFixture.Frames(() => (placed = room.decorateplan.decorateitems.FirstOrDefault(i => i.styleid == style && i.itemgameobj)) != null, 100));
-                Assert.Same(room, Common.DM.PointInRoom(placed.itemgameobj.transform.position));
-                Assert.Equal(room.roomname, HousePlanHelper.Plan.DecorateList.Single(g => g.Id == placed.itemid).RoomId);
-                // Placed with its collider (the item starts the next frame).
-                ProgramFixture.Frames(() => false, 2);
-                Assert.NotNull(placed.itemgameobj.GetComponent<Collider>());
-            }
+            // Dragged out of the list and released over a room, the good is placed in the room under the pointer.
+            foreach (Room room in rooms) DragInto(room, card().GetComponent<MatItem>(), style);
             Assert.Empty(PlayerLoopHost.Exceptions);
             Singleton<UIManager>.Instance.HideUI(UIType.DecorateGoodsView);
             UIClickListener.Get(menu.close.gameObject).OnClick();
+        }
+
+        [Fact]
+        public void GoodsDraggedFromTheLibraryInTopViewStandOnTheRoomsFloorsAndOpenTheirMenus()
+        {
+            Room[] rooms = TwoRoomsAndABed(CameraView.TopView, "床乙", out string style);
+            Singleton<UIManager>.Instance.ShowUI(UIType.MaterialLibraryView, null, new object[] { "soft" });
+            var library = Opened<MaterialLibraryView>(UIType.MaterialLibraryView);
+            library.searchInfoBox.searchInput.SubmitText("床乙");
+            Func<Transform> card = () => library.supScrollView.content.Cast<Transform>().FirstOrDefault(c => c.Find("Name").GetComponent<UnityEngine.UI.Text>().text == "床乙");
+            Assert.True(ProgramFixture.Frames(() => card() != null));
+            foreach (DecorateItem placed in rooms.Select(room => DragInto(room, card().GetComponent<MatItem>(), style)).ToList())
+            {
+                // On its room's floor; the pointer moved over it, a click (through the plan's 2D room shapes) picks it,
+                // from the other good too, and opens its menu (the first click after a drop only ends the drop, as Click says).
+                Assert.Equal(0f, placed.itemgameobj.transform.position.y, 2);
+                InputHost.MousePosition = Camera.main.WorldToScreenPoint(placed.itemgameobj.transform.position);
+                ProgramFixture.Frames(() => false, 2);
+                Func<bool> opened = () => GameobjectManager.Furniture?.decitem == placed && Singleton<UIManager>.Instance.LoadedUI(UIType.MenuDecorateView);
+                InputHost.PressOnce(KeyCode.Mouse0);
+                if (!ProgramFixture.Frames(opened, 10)) InputHost.PressOnce(KeyCode.Mouse0);
+                Assert.True(ProgramFixture.Frames(opened, 10));
+            }
+            Assert.Empty(PlayerLoopHost.Exceptions);
+            library.closeBtn.button.onClick.Invoke();
         }
 
         [Fact]

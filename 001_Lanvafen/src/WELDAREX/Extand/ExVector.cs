@@ -243,7 +243,8 @@ namespace WELDAREX.Extand
         }
 
         /// <summary>
-        /// Removes the components T of go, and of all objects below it when children is set.
+        /// Removes the components T of go, and of all objects below it when children is set, at
+        /// once: a click that clears the picked item and picks another in the same frame finds none.
         /// </summary>
         public static void ExDestroyComponent<T>(this GameObject go, bool children) where T : Component
         {
@@ -251,7 +252,7 @@ namespace WELDAREX.Extand
             T[] components = children ? go.GetComponentsInChildren<T>(true) : go.GetComponents<T>();
             foreach (var c in components)
             {
-                Object.Destroy(c);
+                Object.DestroyImmediate(c);
             }
         }
 
