@@ -24,13 +24,13 @@ public class CameraNavController : UIController {
                 Object.Destroy(item.GetComponent<UITipListener>());
 
                 item.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
-                item.GetComponentInChildren<Text>().color = new Color(1f, 1f, 1f, 1f);
+                item.GetComponentInChildren<Text>(true).color = new Color(1f, 1f, 1f, 1f);
             }
             else {
-                UITipListener.Get(item.gameObject).SetTextInfo(item.GetComponentInChildren<Text>().text, 0.2f);
+                UITipListener.Get(item.gameObject).SetTextInfo(item.GetComponentInChildren<Text>(true).text, 0.2f);
 
                 item.GetComponent<Image>().color = new Color(0.6f, 0.6f, 0.6f, 1f);
-                item.GetComponentInChildren<Text>().color = new Color(0, 0, 0, 0f);
+                item.GetComponentInChildren<Text>(true).color = new Color(0, 0, 0, 0f);
             }
            
         }
