@@ -77,7 +77,7 @@ namespace LanvafenServer
             server.Map("GetConfig", r => r.Str("flag") == store.ConfigFlag ? null : Seed.Config(store), true);
             server.Map("GetCategoryConfig", r => Seed.Categories(store), true);
             // The cities of the estates and plans held, most held first.
-            server.Map("GetHotCities", r => new JArray(store.Estates.Select(e => (int)e["CityId"]).Concat(store.Plans.Select(p => (int?)p.Info["CityId"] ?? 0))
+            server.Map("GetHotCities", r => new JArray(store.Estates().Select(e => (int)e["CityId"]).Concat(store.Plans.Select(p => (int?)p.Info["CityId"] ?? 0))
                 .Where(c => c > 0).GroupBy(c => c).OrderByDescending(g => g.Count()).Select(g => new JObject { ["Id"] = g.Key, ["Name"] = string.Empty })), true);
             server.Map("CheckForUpdates", r => store.UpdateFor(r.Str("version")) ?? throw new ApiError("已是最新版本"), true);
             server.Map("GetContentConfig", r =>
@@ -232,36 +232,38 @@ namespace LanvafenServer
             {
                 int city = r.Int("cityid");
                 string keyword = r.Str("keyword").Trim();
-                var found = store.Estates.Where(e => (city <= 0 || (int)e["CityId"] == city) && (keyword.Length == 0 || ((string)e["Name"]).Contains(keyword)));
+                var found = store.Estates().Where(e => (city <= 0 || (int)e["CityId"] == city) && (keyword.Length == 0 || ((string)e["Name"]).Contains(keyword)))
+                    .Select(e => new JObject { ["Id"] = e["Id"], ["Name"] = e["Name"], ["CityId"] = e["CityId"], ["Picture"] = (string)e["Picture"] ?? string.Empty });
                 int count;
                 var items = Page(found, r.Int("page", 1), r.Int("pagesize"), out count);
                 return new JObject { ["Count"] = count, ["Items"] = new JArray(items) };
             });
 
             Func<JObject, JObject> layout = l => new JObject { ["Id"] = l["Id"], ["Name"] = l["Name"], ["Area"] = l["Area"], ["Layout"] = l["Layout"], ["Thumb"] = l["Thumb"] };
-            server.Map("GetHouseLayouts", r => new JArray(store.Layouts.Where(l => (int)l["EstateId"] == r.Int("estateid")).Select(layout)));
+            server.Map("GetHouseLayouts", r => new JArray(store.Layouts().Where(l => (int)l["EstateId"] == r.Int("estateid")).Select(layout)));
             server.Map("GetPersonalHouseLayouts", r =>
             {
                 var me = r.Me;
-                return new JArray(store.Layouts.Where(l => (int)l["EstateId"] == r.Int("estateid")
+                return new JArray(store.Layouts().Where(l => (int)l["EstateId"] == r.Int("estateid")
                     && store.Plans.Any(p => p.Owner == me.OpenId && (int?)p.Info["HouseLayoutId"] == (int)l["Id"])).Select(layout));
             });
             server.Map("GetSimpleHouseLayouts", r =>
             {
                 string keyword = r.Str("keyword").Trim();
-                return new JArray(store.Layouts.Where(l => (int)l["EstateId"] == r.Int("estateid") && (keyword.Length == 0 || ((string)l["Name"]).Contains(keyword)))
+                return new JArray(store.Layouts().Where(l => (int)l["EstateId"] == r.Int("estateid") && (keyword.Length == 0 || ((string)l["Name"]).Contains(keyword)))
                     .Select(l => new JObject { ["Id"] = l["Id"], ["Name"] = l["Name"] }));
             });
             server.Map("GetHouseLayoutPlanInfo", r =>
             {
-                var l = store.Layouts.Find(x => (int)x["Id"] == r.Int("houselayoutid"));
+                var l = store.Layouts().Find(x => (int)x["Id"] == r.Int("houselayoutid"));
                 if (l == null) throw new ApiError("户型不存在");
                 var plan = store.FindPlan((string)l["PlanId"]);
-                if (plan != null && (plan.Owner == r.Me.OpenId || Store.IsPublic(plan))) return plan.Info;
-                // The layout is known but its plan is private: only the layout itself is told.
+                if (plan != null) return plan.Info;
+                // The layout's plan is not held: only the layout itself is told.
                 return new JObject { ["Id"] = string.Empty, ["Name"] = l["Name"], ["HouseLayoutId"] = l["Id"], ["HouseLayoutName"] = l["Name"], ["Picture"] = string.Empty };
             });
-            server.Map("GetHouseLayoutPlan", r => store.ReadablePlan(r.Str("id"), r.Me).Data);
+            // A layout's plan is read by anyone who starts a design from the layout.
+            server.Map("GetHouseLayoutPlan", r => (store.Layouts().Any(l => (string)l["PlanId"] == r.Str("id")) ? store.FindPlan(r.Str("id")) : store.ReadablePlan(r.Str("id"), r.Me)).Data);
             // Show rooms are made by the operator; a new server has none.
             server.Map("GetModelRooms", r => new JObject { ["Count"] = 0, ["Items"] = new JArray() });
         }
@@ -312,7 +314,6 @@ namespace LanvafenServer
                 byte[] thumb = r.Bytes("thumb");
                 if (thumb != null && thumb.Length > 0) plan.Info["Thumb"] = store.SaveFile(thumb, "jpg");
                 plan.Info["ModifyTime"] = Store.Now();
-                store.LearnEstate(plan);
                 return plan.Info;
             });
 
@@ -340,7 +341,6 @@ namespace LanvafenServer
                 byte[] thumb = r.Bytes("thumb");
                 if (thumb != null && thumb.Length > 0) info["Thumb"] = store.SaveFile(thumb, "jpg");
                 info["ModifyTime"] = Store.Now();
-                store.LearnEstate(plan);
                 return Done();
             });
 
@@ -410,7 +410,10 @@ namespace LanvafenServer
                 string keyword = r.Str("keyword").Trim(), rooms = r.Str("rooms").Trim();
                 // House types are listed from one bedroom (id 0, which also stands for all) on.
                 int houseType = r.Int("housetypeid");
-                var found = store.Plans.Where(p => Store.IsPublic(p)
+                // Read first, the estates join their layouts' plans to them.
+                store.Layouts();
+                var works = store.PublicWorks();
+                var found = store.Plans.Where(p => Store.IsPublic(p, works)
                     && (estate <= 0 || (int?)p.Info["EstateId"] == estate)
                     && (style <= 0 || (int?)p.Info["StyleId"] == style)
                     && (layout <= 0 || (int?)p.Info["HouseLayoutId"] == layout)
@@ -427,14 +430,14 @@ namespace LanvafenServer
 
             server.Map("GetDesignWorkPlanInfo", r =>
             {
-                var plan = store.Plans.Find(p => p.WorkId == r.Int("id") && (Store.IsPublic(p) || p.Owner == r.Me.OpenId));
+                var plan = store.Plans.Find(p => p.WorkId == r.Int("id") && (store.IsPublic(p) || p.Owner == r.Me.OpenId));
                 if (plan == null) throw new ApiError("作品不存在");
                 plan.Browsers++;
                 return plan.Info;
             });
             server.Map("GetDesignWorkPlan", r => store.ReadablePlan(r.Str("id"), r.Me).Data);
 
-            server.Map("GetGallerys", r => new JArray(store.Plans.Where(p => Store.IsPublic(p) && p.Pictures.Count > 0).Select(p => new JObject
+            server.Map("GetGallerys", r => new JArray(store.Plans.Where(p => store.IsPublic(p) && p.Pictures.Count > 0).Select(p => new JObject
             {
                 ["PlanId"] = p.Id, ["Name"] = p.Info["Name"], ["Layout"] = p.Info["HouseLayout"], ["Style"] = p.Info["StyleId"], ["Pictures"] = new JArray(p.Pictures)
             })));
@@ -649,7 +652,8 @@ namespace LanvafenServer
             server.Map("GetDesigners", r =>
             {
                 string keyword = r.Str("keyword").Trim();
-                var found = store.Accounts.Values.Where(a => store.Plans.Any(p => p.Owner == a.OpenId && Store.IsPublic(p))
+                var works = store.PublicWorks();
+                var found = store.Accounts.Values.Where(a => store.Plans.Any(p => p.Owner == a.OpenId && Store.IsPublic(p, works))
                     && (keyword.Length == 0 || (a.Name ?? string.Empty).Contains(keyword)));
                 int count;
                 var page = Page(found, r.Int("page", 1), r.Int("pagesize"), out count);
@@ -666,7 +670,7 @@ namespace LanvafenServer
                 var me = r.Me;
                 var home = (JObject)me.DesignerHome.DeepClone();
                 home["Name"] = me.Name;
-                home["DesignWorks"] = new JArray(store.Plans.Where(p => p.Owner == me.OpenId && Store.IsPublic(p))
+                home["DesignWorks"] = new JArray(store.Plans.Where(p => p.Owner == me.OpenId && store.IsPublic(p))
                     .Select(p => new JObject { ["Id"] = p.WorkId, ["Name"] = p.Info["Name"], ["Thumb"] = p.Info["Thumb"] }));
                 return home;
             });

@@ -135,8 +135,6 @@ namespace LanvafenServer
         readonly Dictionary<string, Tuple<string, DateTime>> authCodes = new Dictionary<string, Tuple<string, DateTime>>(StringComparer.OrdinalIgnoreCase);
         public readonly Dictionary<string, StoredFile> Files = new Dictionary<string, StoredFile>(StringComparer.OrdinalIgnoreCase);
         public readonly List<Plan> Plans = new List<Plan>();
-        public readonly List<JObject> Estates = new List<JObject>();
-        public readonly List<JObject> Layouts = new List<JObject>();
         public readonly List<Asset> Assets = new List<Asset>();
         public readonly Dictionary<string, HashSet<string>> Favorites = new Dictionary<string, HashSet<string>>();
         public readonly List<JObject> Tags = new List<JObject>();
@@ -146,8 +144,8 @@ namespace LanvafenServer
         public readonly List<JObject> Shares = new List<JObject>();
         public readonly Dictionary<string, JObject> Companies = new Dictionary<string, JObject>();
 
-        /// <summary>What the back office puts beside the server: contents/&lt;id&gt;.txt (title line, then the text)
-        /// and drawings/&lt;plan id&gt;.dwg (construction drawings).</summary>
+        /// <summary>What the back office puts beside the server: contents/&lt;id&gt;.txt (title line, then the text),
+        /// drawings/&lt;plan id&gt;.dwg (construction drawings), estates.json and works.txt (public works).</summary>
         public string DataFolder = Path.Combine(AppContext.BaseDirectory, "data");
 
         int nextId = 1;
@@ -406,7 +404,7 @@ namespace LanvafenServer
             return plan;
         }
 
-        /// <summary>A plan the user may read: their own, or a public one (access level 3).</summary>
+        /// <summary>A plan the user may read: their own, or a public work.</summary>
         public Plan ReadablePlan(string id, Account me)
         {
             var plan = FindPlan(id);
@@ -414,54 +412,57 @@ namespace LanvafenServer
             return plan;
         }
 
-        public static bool IsPublic(Plan p)
+        /// <summary>The ids of the plans the back office made public works: the lines of the data folder's works.txt.</summary>
+        public HashSet<string> PublicWorks()
         {
-            return (int?)p.Info["AccessLevel"] == 3 && !((bool?)p.Info["Removed"] ?? false);
+            string path = Path.Combine(DataFolder, "works.txt");
+            return new HashSet<string>(File.Exists(path) ? File.ReadAllLines(path).Select(l => l.Trim()) : new string[0]);
+        }
+
+        public bool IsPublic(Plan p) { return IsPublic(p, PublicWorks()); }
+
+        public static bool IsPublic(Plan p, HashSet<string> works)
+        {
+            return works.Contains(p.Id) && !((bool?)p.Info["Removed"] ?? false);
         }
 
         /// <summary>
-        /// Estates and their house layouts are learnt from the plans users save: a plan that names an
-        /// estate (and a layout) registers them in its city, and gets their ids back.
+        /// The back office's estates, from the data folder's estates.json: a JSON array of
+        /// {Id, Name, CityId, Picture, Layouts: [{Id, Name, PlanId}]}, a layout's plan being a plan saved
+        /// through the program.
         /// </summary>
-        public void LearnEstate(Plan plan)
+        public List<JObject> Estates()
         {
-            JObject info = plan.Info;
-            string estateName = ((string)info["EstateName"] ?? string.Empty).Trim();
-            int estateId = (int?)info["EstateId"] ?? 0;
-            JObject estate = Estates.Find(e => (int)e["Id"] == estateId && estateId > 0)
-                ?? (estateName.Length == 0 ? null : Estates.Find(e => (string)e["Name"] == estateName && (int)e["CityId"] == ((int?)info["CityId"] ?? 0)));
-            if (estate == null && estateName.Length > 0)
-            {
-                estate = new JObject { ["Id"] = NextId(), ["Name"] = estateName, ["CityId"] = (int?)info["CityId"] ?? 0, ["Picture"] = (string)info["Thumb"] ?? string.Empty };
-                Estates.Add(estate);
-            }
-            if (estate == null) return;
-            if (string.IsNullOrEmpty((string)estate["Picture"])) estate["Picture"] = (string)info["Thumb"] ?? string.Empty;
-            info["EstateId"] = estate["Id"];
-            info["EstateName"] = estate["Name"];
+            string path = Path.Combine(DataFolder, "estates.json");
+            return File.Exists(path) ? JArray.Parse(File.ReadAllText(path)).Cast<JObject>().ToList() : new List<JObject>();
+        }
 
-            string layoutName = ((string)info["HouseLayoutName"] ?? string.Empty).Trim();
-            int layoutId = (int?)info["HouseLayoutId"] ?? 0;
-            JObject layout = Layouts.Find(l => (int)l["Id"] == layoutId && layoutId > 0 && (int)l["EstateId"] == (int)estate["Id"])
-                ?? (layoutName.Length == 0 ? null : Layouts.Find(l => (string)l["Name"] == layoutName && (int)l["EstateId"] == (int)estate["Id"]));
-            if (layout == null && layoutName.Length > 0)
+        /// <summary>
+        /// The estates' layouts, each with its EstateId and, from its plan, its Area, Layout and Thumb. The
+        /// plan's info is given the city, estate and layout the back office joins it to, so the works of an
+        /// estate or layout are found by their info (as is a copy designed from that plan).
+        /// </summary>
+        public List<JObject> Layouts()
+        {
+            var layouts = new List<JObject>();
+            foreach (var estate in Estates())
             {
-                // Area, Layout and Thumb are filled just below, from the plan that made it known.
-                layout = new JObject { ["Id"] = NextId(), ["EstateId"] = estate["Id"], ["Name"] = layoutName, ["PlanId"] = plan.Id };
-                Layouts.Add(layout);
-            }
-            if (layout != null)
-            {
-                if ((string)layout["PlanId"] == plan.Id)
+                foreach (JObject layout in estate["Layouts"] ?? new JArray())
                 {
-                    // The plan that made the layout known keeps describing it.
+                    layout["EstateId"] = estate["Id"];
+                    JObject info = FindPlan((string)layout["PlanId"])?.Info ?? new JObject();
+                    info["CityId"] = estate["CityId"];
+                    info["EstateId"] = estate["Id"];
+                    info["EstateName"] = estate["Name"];
+                    info["HouseLayoutId"] = layout["Id"];
+                    info["HouseLayoutName"] = layout["Name"];
                     layout["Area"] = (float?)info["InnerArea"] ?? 0f;
                     layout["Layout"] = (string)info["HouseLayout"] ?? string.Empty;
                     layout["Thumb"] = (string)info["Thumb"] ?? string.Empty;
+                    layouts.Add(layout);
                 }
-                info["HouseLayoutId"] = layout["Id"];
-                info["HouseLayoutName"] = layout["Name"];
             }
+            return layouts;
         }
 
         #endregion

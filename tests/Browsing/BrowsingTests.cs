@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Lanvafen.MelvoVio.Models;
 using Lanvafen.Tests;
+using Lanvafen.Tests.HousePlans;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -15,7 +16,7 @@ namespace Tests.Browsing
     /// own buttons against the server stand-in.
     /// </summary>
     [Collection("Program")]
-    public class BrowsingTests
+    public class BrowsingTests : IDisposable
     {
         private readonly ProgramFixture program;
 
@@ -33,16 +34,35 @@ namespace Tests.Browsing
         }
 
         /// <summary>
-        /// Saves a public plan as the plan editor does; its estate and layout are made with it.
+        /// Saves a plan as the plan editor does (private: nothing in the program makes a plan public).
         /// </summary>
-        private static HousePlanInfo SavePublicPlan(string name, string estate, int styleId, float area, int city = 110100, params string[] rooms)
+        private static HousePlanInfo SavePlan(string name, int styleId = 0, float area = 0, params string[] rooms)
         {
             HousePlanInfo saved = null;
-            var info = new HousePlanInfo { Name = name, CityId = city, EstateName = estate, HouseLayoutName = "A户型", AccessLevel = 3, StyleId = styleId, InnerArea = area };
+            var info = new HousePlanInfo { Name = name, StyleId = styleId, InnerArea = area };
             var plan = new HousePlan { Rooms = rooms.Select(r => new Lanvafen.MelvoVio.Models.Room { Name = r }).ToList() };
             Lanvafen.MelvoVio.APIHelper.SaveHousePlan(info, plan, null, (r, s) => saved = r);
             Assert.True(ProgramFixture.Frames(() => saved != null));
             return saved;
+        }
+
+        private string BackOfficeFile(string name) => Path.Combine(program.Server.Store.DataFolder, name);
+
+        /// <summary>The back office makes the saved plans public works.</summary>
+        private void PublicWorks(params HousePlanInfo[] works) => File.WriteAllLines(BackOfficeFile("works.txt"), works.Select(w => w.Id));
+
+        /// <summary>The back office's estate in the city, a layout (A户型, B户型 ...) made from each saved plan given.</summary>
+        private void Estate(string name, int city, params HousePlanInfo[] layouts)
+        {
+            var estate = new Newtonsoft.Json.Linq.JObject { ["Id"] = 1, ["Name"] = name, ["CityId"] = city, ["Layouts"] = new Newtonsoft.Json.Linq.JArray(
+                layouts.Select((p, i) => new Newtonsoft.Json.Linq.JObject { ["Id"] = i + 1, ["Name"] = (char)('A' + i) + "户型", ["PlanId"] = p.Id })) };
+            File.WriteAllText(BackOfficeFile("estates.json"), new Newtonsoft.Json.Linq.JArray(estate).ToString());
+        }
+
+        public void Dispose()
+        {
+            File.Delete(BackOfficeFile("works.txt"));
+            File.Delete(BackOfficeFile("estates.json"));
         }
 
         private static void Click(Transform t)
@@ -64,7 +84,9 @@ namespace Tests.Browsing
         {
             program.SignInNew();
             string estate = "滨江花园" + new System.Random().Next(1000, 9999);
-            SavePublicPlan("江景三居", estate, StyleId("现代"), 90);
+            HousePlanInfo plan = SavePlan("江景三居", StyleId("现代"), 90);
+            Estate(estate, 110100, plan);
+            PublicWorks(plan);
 
             var search = Open<SearchView>(UIType.SearchView);
             Transform list = search.city.transform.Find("List");
@@ -100,15 +122,26 @@ namespace Tests.Browsing
 
         /// <summary>
         /// Estate search on the newer screen: a city picked and part of the name typed list the
-        /// estate; picking it lists its layouts, and a layout's works are searched by keyword.
+        /// estate; picking it lists its layouts; a layout's works are searched by keyword, and its
+        /// add button starts a design from its plan.
         /// </summary>
         [Fact]
         public void NewEstateSearchListsLayoutsWhoseWorksAreSearchedByKeyword()
         {
             program.SignInNew();
             string estate = "云栖小镇" + new System.Random().Next(1000, 9999);
-            SavePublicPlan("云景三居", estate, StyleId("现代"), 90, 310100);
-            SavePublicPlan("山景两居", estate, StyleId("现代"), 70, 310100);
+            // Layout A's plan: a room drawn in a new plan, saved under its name from the tools bar.
+            HousePlanTests.NewPlan(program);
+            HousePlanTests.DrawRoom(0, 0, 4, 3);
+            int saves = program.Calls("SaveHousePlan");
+            UI.GetController(UIType.ToolsView).View.transform.Find("DownTools/Save").GetComponent<Button>().onClick.Invoke();
+            HousePlanTests.Answer(true, "云景三居");
+            Assert.True(ProgramFixture.Frames(() => program.Calls("SaveHousePlan") > saves));
+            HousePlanInfo cloud = HousePlanHelper.PlanInfo;
+            HousePlanTests.ClosePlan();
+            HousePlanInfo hill = SavePlan("山景两居", StyleId("现代"), 70);
+            Estate(estate, 310100, cloud, hill);
+            PublicWorks(cloud, hill);
 
             var estates = Open<NewEstatesView>(UIType.NewEstatesView);
             Func<string[]> hot = () => estates.floorItem.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.GetComponent<Text>().text).ToArray();
@@ -121,18 +154,25 @@ namespace Tests.Browsing
             EstateItemInfo found = null;
             Assert.True(ProgramFixture.Frames(() => (found = estates.estateItems.FirstOrDefault(i => i.gameObject.activeSelf && i.transform.Find("Name").GetComponent<Text>().text == estate)) != null));
             Click(found.transform);
-            LayoutItemView layout = null;
-            Assert.True(ProgramFixture.Frames(() => (layout = estates.supScrollView.content.GetComponentsInChildren<LayoutItemView>().FirstOrDefault()) != null));
-            Assert.Equal("A户型", layout.layoutName.text);
+            LayoutItemView[] layouts = null;
+            Assert.True(ProgramFixture.Frames(() => (layouts = estates.supScrollView.content.GetComponentsInChildren<LayoutItemView>()).Length == 2));
+            Assert.Equal(new[] { "A户型", "B户型" }, layouts.Select(l => l.layoutName.text).OrderBy(n => n));
+            LayoutItemView layout = layouts.First(l => l.layoutName.text == "A户型");
 
             layout.info.button.onClick.Invoke();
             var works = Assert.IsType<NewLayoutWorksView>(UI.GetController(UIType.NewLayoutWorksView).View);
-            ShowsWorks(works.supScrollView, "云景三居", "山景两居");
+            ShowsWorks(works.supScrollView, "云景三居");
             works.searchInputField.text = "山景";
             works.searchBtn.onClick.Invoke();
-            ShowsWorks(works.supScrollView, "山景两居");
+            ShowsWorks(works.supScrollView);
             UI.DestroyUI(UIType.NewLayoutWorksView);
-            UI.DestroyUI(UIType.NewEstatesView);
+
+            layout.addBtn.onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => Singleton<MainModel>.Instance.planInfos.Any(p => p.Id == cloud.Id)));
+            Assert.Equal(cloud.Id, HousePlanHelper.PlanInfo.Id);
+            Assert.Equal("A户型", HousePlanHelper.PlanInfo.HouseLayoutName);
+            Assert.Null(UI.GetController(UIType.NewEstatesView).View);
+            HousePlanTests.ClosePlan();
         }
 
         /// <summary>
@@ -145,9 +185,9 @@ namespace Tests.Browsing
         {
             program.SignInNew();
             string word = "湖景" + new System.Random().Next(1000, 9999);
-            SavePublicPlan(word + "现代", "湖景苑", StyleId("现代"), 90);
-            SavePublicPlan(word + "中式", "湖景苑", StyleId("中式"), 120);
-            SavePublicPlan("别的方案", "湖景苑", StyleId("现代"), 90);
+            // The private plan is no work, though its name holds the word.
+            SavePlan(word + "私有", StyleId("中式"), 120);
+            PublicWorks(SavePlan(word + "现代", StyleId("现代"), 90), SavePlan(word + "中式", StyleId("中式"), 120), SavePlan("别的方案", StyleId("现代"), 90));
 
             var find = Open<NewFindDesignView>(UIType.NewFindDesignView);
             // The keyword is searched before the first list (every work) is in.
@@ -184,9 +224,9 @@ namespace Tests.Browsing
         {
             program.SignInNew();
             string word = "房型" + new System.Random().Next(1000, 9999);
-            SavePublicPlan(word + "两居书房", "房型苑", StyleId("现代"), 90, 110100, "主卧", "次卧", "书房", "客厅");
-            SavePublicPlan(word + "两居", "房型苑", StyleId("现代"), 80, 110100, "主卧", "次卧", "客厅");
-            SavePublicPlan(word + "三居", "房型苑", StyleId("现代"), 120, 110100, "主卧", "次卧", "次卧", "书房");
+            PublicWorks(SavePlan(word + "两居书房", StyleId("现代"), 90, "主卧", "次卧", "书房", "客厅"),
+                SavePlan(word + "两居", StyleId("现代"), 80, "主卧", "次卧", "客厅"),
+                SavePlan(word + "三居", StyleId("现代"), 120, "主卧", "次卧", "次卧", "书房"));
 
             var find = Open<NewFindDesignView>(UIType.NewFindDesignView);
             Assert.True(ProgramFixture.Frames(() => find.supScrollView.content.GetComponentsInChildren<NewWorksView>().Length > 0));
@@ -212,14 +252,6 @@ namespace Tests.Browsing
         {
             box.transform.Find("MainToggle").GetComponent<Toggle>().isOn = true;
             Click(box.transform.Find("List").Cast<Transform>().First(t => t.gameObject.activeSelf && t.GetComponentInChildren<Text>().text == name));
-        }
-
-        private static HousePlanInfo SavePlan(string name)
-        {
-            HousePlanInfo saved = null;
-            Lanvafen.MelvoVio.APIHelper.SaveHousePlan(new HousePlanInfo { Name = name }, new HousePlan(), null, (r, s) => saved = r);
-            Assert.True(ProgramFixture.Frames(() => saved != null));
-            return saved;
         }
 
         /// <summary>
@@ -335,7 +367,8 @@ namespace Tests.Browsing
         public void GalleryPictureIsDownloadedToAFile()
         {
             program.SignInNew();
-            HousePlanInfo plan = SavePublicPlan("画廊方案", "画廊苑", StyleId("北欧"), 60);
+            HousePlanInfo plan = SavePlan("画廊方案", StyleId("北欧"), 60);
+            PublicWorks(plan);
             var picture = new Texture2D(8, 4);
             picture.SetPixels(Enumerable.Repeat(Color.red, 32).ToArray());
             string name = "客厅效果" + new System.Random().Next(1000, 9999);
@@ -372,7 +405,8 @@ namespace Tests.Browsing
         {
             program.SignInNew();
             string name = "北欧两居" + new System.Random().Next(1000, 9999);
-            HousePlanInfo plan = SavePublicPlan(name, "北欧苑", StyleId("北欧"), 70);
+            HousePlanInfo plan = SavePlan(name, StyleId("北欧"), 70);
+            PublicWorks(plan);
             EffectPicture picture = null;
             Lanvafen.MelvoVio.APIHelper.UploadEffectPicture(string.Empty, "效果", new Texture2D(8, 4).EncodeToPNG(), string.Empty, plan.Id, "0,0,0", "0,0,0", 0, -1, "8*4", (r, s) => picture = r);
             Assert.True(ProgramFixture.Frames(() => picture != null));

@@ -418,16 +418,20 @@ namespace Lanvafen.Tests.Decorating
             DecorateItem placed = Place(Goods(9003, "armchair", 502), new Vector3(3, 0, 2));
             Vector3 at = placed.itemgameobj.transform.position;
 
-            // The sample: this plan as saved and published, shown in the library's plan window;
-            // its add button lays the sample's goods in this plan's rooms of the same name.
+            // The sample: this plan as saved and made a public work by the back office (the server's
+            // works.txt), shown in the library's plan window; its add button lays the sample's goods
+            // in this plan's rooms of the same name.
             var sample = SavedPlan();
-            lock (program.Server.Store) sample.Info["AccessLevel"] = 3;
+            string published = System.IO.Path.Combine(program.Server.Store.DataFolder, "works.txt");
+            System.IO.File.WriteAllText(published, sample.Id);
             DecorateMenuModel.curSelectRoomId = string.Empty;
             Singleton<UIManager>.Instance.ShowUI(UIType.MaterialLibraryView, null, new object[] { "plan" });
             var library = Opened<MaterialLibraryView>(UIType.MaterialLibraryView);
             var works = Singleton<MaterialLibraryModel>.Instance;
             Func<Transform> card = () => library.suitSupScrollView.content.Cast<Transform>().FirstOrDefault(c => works.DesignWorkDict.TryGetValue(int.Parse(c.name), out var w) && w.Id == sample.WorkId);
-            Assert.True(ProgramFixture.Frames(() => card() != null));
+            bool listed = ProgramFixture.Frames(() => card() != null);
+            System.IO.File.Delete(published);
+            Assert.True(listed);
             Goods(9003, "armchair", 502); // the model the loader hands over for the armchair laid again
             card().Find("Mask/addBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             // The room is cleared, the sample's goods laid, then the one-key pass that keeps doors

@@ -363,7 +363,7 @@ namespace Lanvafen.Tests.HousePlans
         }
 
         /// <summary>Answers the dialog once it has come up: the text typed into its input, then its first or second button.</summary>
-        private static void Answer(bool first, string typed = null)
+        internal static void Answer(bool first, string typed = null)
         {
             var box = MessageBoxView.Instance;
             Assert.True(ProgramFixture.Frames(() => box.gameObject.activeSelf && box.GetComponent<CanvasGroup>().alpha == 1f, 100));
