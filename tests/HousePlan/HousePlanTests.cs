@@ -58,8 +58,9 @@ namespace Lanvafen.Tests.HousePlans
         private static ToggleButton OpenTab => Find(UIType.MainView, "PlanBg/HousePlans").GetComponentsInChildren<ToggleButton>().Single(t => t.index == Singleton<MainModel>.Instance.selectIndex);
 
         /// <summary>
-        /// A new plan, as the signed-in user starts one: the home screen's "start design" (or the
-        /// tab bar's add button when a plan is open), then the plan type screen's Draw button.
+        /// A new plan, as the signed-in user starts one: the home screen's "start design" (pressed
+        /// with no hover before it; or the tab bar's add button when a plan is open), then the plan
+        /// type screen's Draw button.
         /// </summary>
         internal static string NewPlan(ProgramFixture program)
         {
@@ -69,7 +70,8 @@ namespace Lanvafen.Tests.HousePlans
             {
                 layersBefore = (UI.uiBack.gameObject.activeSelf, UI.uiMiddle.gameObject.activeSelf, GlobalValue._2DParent.gameObject.activeSelf);
                 if (!UI.LoadedUI(UIType.NewPurePersonalView)) UI.ShowUI(UIType.NewPurePersonalView);
-                ((NewPurePersonalView)UI.GetController(UIType.NewPurePersonalView).View).startDesginBtn.button.onClick.Invoke();
+                if (!UI.LoadedUI(UIType.NewRichHomeView)) UI.ShowUI(UIType.NewRichHomeView);
+                ((NewRichHomeView)UI.GetController(UIType.NewRichHomeView).View).startDesignBtn.button.onClick.Invoke();
             }
             else
             {

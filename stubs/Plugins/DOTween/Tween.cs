@@ -47,7 +47,7 @@ namespace DG.Tweening
         internal void Resume() { if (!killed) isPlaying = true; }
 
         /// <summary>Kills the tween; with complete set it first jumps to its end and runs OnComplete.</summary>
-        public void Kill(bool complete = false)
+        internal void Kill(bool complete = false)
         {
             if (killed) return;
             if (complete && !completed) Complete();

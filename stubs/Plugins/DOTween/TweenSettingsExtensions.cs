@@ -36,4 +36,13 @@ namespace DG.Tweening
             return t;
         }
     }
+
+    public static class TweenExtensions
+    {
+        /// <summary>Kills the tween (see Tween.Kill); a null tween is ignored, as DOTween's is.</summary>
+        public static void Kill(this Tween t, bool complete = false)
+        {
+            t?.Kill(complete);
+        }
+    }
 }
