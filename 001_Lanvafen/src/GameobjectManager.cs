@@ -54,6 +54,13 @@ public class GameobjectManager : MonoBehaviour
         Instance = this;
         Curpickedobj = gameObject;
         Furniture = GetComponent<BaseItemComponent>();
+        // A wall's face (under the wall surfaces) stands for its wall, the item of the same name
+        // under the house's Walls, as its finish attaches to it.
+        if (Furniture == null && name == GlobalValue.BK && gameObject.layer == 12 && Common.CurPlan != null)
+        {
+            Transform wall = Common.CurPlan.housetype.HouseObj.transform.Find("Walls/" + transform.parent.name);
+            Furniture = wall != null ? wall.GetComponent<BaseItemComponent>() : null;
+        }
         CurItemId = Furniture != null ? Furniture.itemid : gameObject.name;
         Ispicking = true;
         lastPosition = transform.position;

@@ -752,7 +752,7 @@ namespace LanvafenServer
 
         static bool Visible(Asset a, Account me)
         {
-            return a.Owner == me.OpenId || (int?)a.Fields["accesslevel"] == 2;
+            return (me != null && a.Owner == me.OpenId) || (int?)a.Fields["accesslevel"] == 2;
         }
 
         static JObject AssetItem(Asset a, AssetStyle s)
@@ -863,9 +863,10 @@ namespace LanvafenServer
                 }));
             });
 
+            // Asked for at start, before anyone signs in, for the default decoration (public assets).
             server.Map("GetAssetStyleDetails", r =>
             {
-                var me = r.Me;
+                var me = r.Account;
                 var list = new JArray();
                 foreach (var guid in Ids(r.Str("guids")))
                 {
@@ -874,7 +875,7 @@ namespace LanvafenServer
                     if (a != null && Visible(a, me)) list.Add(StyleDetail(store, a, s));
                 }
                 return list;
-            });
+            }, true);
 
             // Files are known by the MD5 of their content, which is also their guid and bundle path;
             // an unknown one answers OK with no file, so the client uploads it.

@@ -1,4 +1,4 @@
-// Stand-in for the product's web API server: what a new, empty server holds — one configuration and the category list.
+// Stand-in for the product's web API server: what a new, empty server holds — one configuration, the category list and its default decoration.
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -47,10 +47,31 @@ namespace LanvafenServer
         }
 
         /// <summary>
+        /// The default decoration of new rooms, by the names the client looks up (DefaultDecorateData):
+        /// room floors, wall paints, ceiling, lamp, skirting and cornice, doors and windows by their
+        /// DoorwayType, the bare finish (毛胚) and the inlay tile (拼花); sizes in cm, x the smaller for doors and windows.
+        /// </summary>
+        static readonly (string names, string layer, string type, string size)[] DefaultDecor =
+        {
+            ("卧室 卫生间 阳台 厨房 餐厅 客厅 空地 拼花", "DM", "Texture", "(80, 80, 1)"),
+            ("墙面 卧室墙面 卫生间墙面 阳台墙面 厨房墙面 毛胚", "QM", "Texture", "(100, 100, 1)"),
+            ("天花板", "DD", "Texture", "(100, 100, 1)"),
+            ("灯饰", "DD", "Model", "(60, 60, 15)"),
+            ("踢脚线", "TJ", "Model", "(100, 1.5, 10)"),
+            ("顶角线", "DJ", "Model", "(100, 8, 8)"),
+            ("单开门 门洞", "MD", "Model", "(24, 90, 210)"),
+            ("双开门", "MD", "Model", "(24, 150, 210)"),
+            ("移门", "MD", "Model", "(24, 160, 210)"),
+            ("普通窗 窗洞", "CK", "Model", "(24, 150, 150)"),
+            ("落地窗", "CK", "Model", "(24, 180, 240)"),
+            ("飘窗", "CK", "Model", "(60, 180, 150)"),
+        };
+
+        /// <summary>
         /// The category list (HouseBox CategoryConfig): the attributes the client looks up by alias
         /// (TopSort, MajorSort, SpaceSort, DecorStyle, AssetStyle, AssetColor, ColorsSeries, RoomType,
-        /// CombinationCategory, AttachLayer, ClassifyResType, PavingWay, SkyboxTime) and a basic set of categories. Brands are
-        /// the ones users have created.
+        /// CombinationCategory, AttachLayer, ClassifyResType, PavingWay, SkyboxTime), a basic set of categories and the
+        /// default decoration (DefaultDecor, made once per store). Brands are the ones users have created.
         /// </summary>
         public static JObject Categories(Store store)
         {
@@ -129,12 +150,39 @@ namespace LanvafenServer
                 ["BrandIds"] = new JArray(), ["FilterIds"] = new JArray(AttrId("SkyboxTime")), ["StyleFilterIds"] = new JArray(),
             });
 
+            // The default decoration, made once: a public asset for each name the client asks for,
+            // with blank art served as an uploaded file is (a 2×2 image for a finish, plain bytes for a model).
+            if (store.DefaultDecors.Count == 0)
+            {
+                byte[] image = System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAYAAABytg0kAAAADklEQVR42mP4DwUMMAYAj4IP8SHNGCcAAAAASUVORK5CYII=");
+                foreach (var (names, layer, type, size) in DefaultDecor)
+                {
+                    foreach (var name in names.Split(' '))
+                    {
+                        string link = store.SaveFile(type == "Texture" ? image : System.Text.Encoding.UTF8.GetBytes(name), type == "Texture" ? "png" : null, "asset");
+                        var asset = new Asset { Guid = Store.NewGuid(), Number = store.NextId(), Owner = string.Empty, Modified = System.DateTime.Now };
+                        asset.Fields["accesslevel"] = 2;
+                        asset.Fields["category"] = 0;
+                        asset.Fields["attachlayer"] = Opt("AttachLayer", layer);
+                        asset.Fields["size"] = size;
+                        asset.Fields["angle"] = "(0, 0, 0)";
+                        asset.Fields["fileguid"] = link.Substring(link.LastIndexOf('/') + 1);
+                        var style = new AssetStyle { Guid = Store.NewGuid(), AssetGuid = asset.Guid, Flag = Store.NewGuid(), Modified = asset.Modified };
+                        style.Fields["name"] = name;
+                        style.Fields["type"] = Opt("CombinationCategory", type);
+                        asset.Styles.Add(style);
+                        store.Assets.Add(asset);
+                        store.DefaultDecors.Add(new JObject { ["Id"] = style.Guid, ["Alias"] = name, ["Flag"] = style.Flag });
+                    }
+                }
+            }
+
             return new JObject
             {
                 ["Attributes"] = new JArray(attributes),
                 ["Categorys"] = categories,
                 ["Brands"] = new JArray(store.Brands.Select(b => new JObject { ["Id"] = b["Id"], ["Name"] = b["Name"], ["Logo"] = b["Logo"], ["Sorts"] = b["Sorts"] })),
-                ["DefaultDecors"] = new JArray(),
+                ["DefaultDecors"] = new JArray(store.DefaultDecors),
                 ["OutdoorScenes"] = new JArray(),
                 // The fields the older model (MelvoVio CategoryConfig) reads, from the same attributes.
                 ["Styles"] = new JArray(Attr("DecorStyle")["Options"].Select(o => new JObject { ["Id"] = o["Id"], ["Name"] = o["Name"] })),

@@ -1,4 +1,4 @@
-// Stand-in for the product's web API server: the in-memory store (empty at start but for one configuration and the category list).
+// Stand-in for the product's web API server: the in-memory store (empty at start but for one configuration, the category list and its default decoration).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -145,6 +145,8 @@ namespace LanvafenServer
         public readonly List<JObject> Comments = new List<JObject>();
         public readonly List<JObject> Shares = new List<JObject>();
         public readonly Dictionary<string, JObject> Companies = new Dictionary<string, JObject>();
+        /// <summary>The category config's DefaultDecors (id, alias, flag of each default decoration's style).</summary>
+        public readonly List<JObject> DefaultDecors = new List<JObject>();
 
         /// <summary>What the back office puts beside the server: contents/&lt;id&gt;.txt (title line, then the text)
         /// and drawings/&lt;plan id&gt;.dwg (construction drawings).</summary>

@@ -295,7 +295,8 @@ namespace Lanvafen.Tests.Decorating
             // which loads its model and places it in the room under the pointer.
             foreach (Room room in rooms)
             {
-                InputHost.MousePosition = Camera.main.WorldToScreenPoint(room.roomcenter);
+                // Behind the room's middle, so that the pointer is over its floor beyond the skirting.
+                InputHost.MousePosition = Camera.main.WorldToScreenPoint(room.roomcenter + new Vector3(0, 0, 0.7f));
                 ProgramFixture.Frames(() => false, 2);
                 GoodsItem handed = null;
                 Action<GoodsItem> toScene = g => handed = g;
@@ -415,7 +416,16 @@ namespace Lanvafen.Tests.Decorating
         {
             SwitchTo(CameraView.BirdView);
             Room room = LivingRoom;
-            DecorateItem placed = Place(Goods(9003, "armchair", 502), new Vector3(3, 0, 2));
+            // The armchair is a library model (a bundle file on the server), which the sample's
+            // laying loads, as it does the room's default decoration.
+            string style = LibraryAsset("armchair", Category("沙发"), "Model", string.Empty);
+            lock (program.Server.Store)
+            {
+                string link = program.Server.Store.SaveFile(Guid.NewGuid().ToByteArray(), string.Empty, "bundles");
+                program.Server.Store.FindAssetByStyle(style, out _).Fields["fileguid"] = link.Substring(link.LastIndexOf('/') + 1);
+            }
+            AssetHelper.SetDirty(style);
+            DecorateItem placed = Place(Goods(9003, "armchair", 502, style), new Vector3(2.5f, 0, 1.5f));
             Vector3 at = placed.itemgameobj.transform.position;
 
             // The sample: this plan as saved and published, shown in the library's plan window;
@@ -428,7 +438,6 @@ namespace Lanvafen.Tests.Decorating
             var works = Singleton<MaterialLibraryModel>.Instance;
             Func<Transform> card = () => library.suitSupScrollView.content.Cast<Transform>().FirstOrDefault(c => works.DesignWorkDict.TryGetValue(int.Parse(c.name), out var w) && w.Id == sample.WorkId);
             Assert.True(ProgramFixture.Frames(() => card() != null));
-            Goods(9003, "armchair", 502); // the model the loader hands over for the armchair laid again
             card().Find("Mask/addBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             // The room is cleared, the sample's goods laid, then the one-key pass that keeps doors
             // free (AKeyDecorate) runs and the room leaves one-key mode.
@@ -437,13 +446,15 @@ namespace Lanvafen.Tests.Decorating
             Assert.False(placed.itemgameobj);
             Assert.Contains("9003", HousePlanHelper.DecorateList(room.roomname).Select(g => g.GoodsId));
             library.closeBtn.button.onClick.Invoke();
-            // Placed again from its place relative to the room (kept to the wall it stands by).
+            // Placed again from its place relative to the room.
             Near(at, chair().itemgameobj.transform.position, 0.1f);
         }
 
         [Fact]
         public void ALightIsAddedAndChangedFromTheLightManager()
         {
+            // Seen from above: the bird view looks along the ceiling, over the room's cornice.
+            SwitchTo(CameraView.TopView);
             // The tools bar's picture adjust panel, its light manager tab, the virtual lights tab.
             PressTool("UpTools/Menus/PostProcessing");
             var panel = Opened<PictureAdjustView>(UIType.PictureAdjustView);
@@ -461,15 +472,16 @@ namespace Lanvafen.Tests.Decorating
             Assert.Empty(HousePlanHelper.Plan.Lights);
             // The add button's picture follows the pointer; a click over the room (seen from
             // above, the pointer on its ceiling) hangs a point light from that ceiling.
-            Bounds ceiling = GameObject.Find("ceiling_" + room.roomname).GetComponent<Renderer>().bounds;
-            InputHost.MousePosition = Camera.main.WorldToScreenPoint(ceiling.center);
+            // The point is beside the room's lamp, which hangs in the middle of the ceiling.
+            Vector3 under = GameObject.Find("ceiling_" + room.roomname).GetComponent<Renderer>().bounds.center - new Vector3(1, 0, 0);
+            InputHost.MousePosition = Camera.main.WorldToScreenPoint(under);
             Press(manager.transform, "BottomPanel/VirScrollView/0");
             InputHost.PressOnce(KeyCode.Mouse0);
             Assert.True(ProgramFixture.Frames(() => HousePlanHelper.Plan.Lights.Count == 1));
             Assert.Empty(PlayerLoopHost.Exceptions);
             Lighting kept = HousePlanHelper.Plan.Lights[0];
             var item = Assert.Single(room.decorateplan.decorateitems, i => i.itemid == kept.Id);
-            Near(ceiling.center, item.itemgameobj.transform.position);
+            Near(under, item.itemgameobj.transform.position);
             Assert.Equal(room.roomname, HousePlanHelper.Plan.DecorateList.Single(g => g.Id == kept.Id).RoomId);
 
             // The new light is picked (its menu hides the panel); the tools bar's button brings the
@@ -826,16 +838,43 @@ namespace Lanvafen.Tests.Decorating
         }
 
         [Fact]
-        public void PavingAndModellingOpenFromAFloorsAndACeilingsMenu()
+        public void ANewPlansSurfacesAreFinishedAndTheirMenusOpenPavingAndModelling()
         {
             program.SignedIn();
-            SwitchTo(CameraView.BirdView);
-            string tile = LibraryFinish("tile");
+            // The new plan's room is finished with the server's default decoration: the floor of
+            // its kind (an unnamed room's is the bedroom's), the paint on each wall face, the
+            // ceiling (each a 2×2 blank image).
+            Room room = LivingRoom;
+            GameObject floor = GameObject.Find("floor_" + room.roomname), ceiling = GameObject.Find("ceiling_" + room.roomname);
+            Func<string, TextureItem[]> finish = name => room.decorateplan.decorateitems.OfType<TextureItem>()
+                .Where(i => i.Decodata.styleid == ConfigHelper.Category.DefaultGoods.Single(g => g.Name == name).StyleId).ToArray();
+            Assert.True(ProgramFixture.Frames(() => finish("天花板").Length == 1));
+            Assert.Same(Assert.Single(finish("卧室")).itemmat, floor.GetComponent<Renderer>().sharedMaterial);
+            Assert.Equal(4, finish("墙面").Length);
+            Assert.Same(finish("墙面")[0].itemmat, room.WallFaces.Single(f => f.wallid == finish("墙面")[0].itemframe).faceobj.GetComponent<Renderer>().sharedMaterial);
+            Assert.Same(Assert.Single(finish("天花板")).itemmat, ceiling.GetComponent<Renderer>().sharedMaterial);
+            Assert.Equal(2, floor.GetComponent<Renderer>().sharedMaterial.mainTexture.width);
 
-            // The floor's menu offers paving, which goes to the paving view.
-            TextureItem floor = Finish(tile, 10, new Ray(new Vector3(1, 2.5f, 2.5f), Vector3.down));
-            Click(floor.itemgameobj);
+            // A wall's face, clicked in the bird view, opens the wall's menu, whose paving button
+            // takes the paving tools to that wall.
+            SwitchTo(CameraView.BirdView);
+            HousePlanTests.ClickIn3D(new Vector3(2, 1.5f, 2.88f));
             Transform menu = Opened<MenuDecorateView>(UIType.MenuDecorateView).transform;
+            Transform face = Opened<MenuDecorateView>(UIType.MenuDecorateView).detail.Target.transform;
+            Assert.Equal(("bk", DataController.Instance.WallSurfacesParent), (face.name, face.parent.parent));
+            Press(menu, "buttons/Paving");
+            Assert.True(ProgramFixture.Frames(() => Cameras.CurrentView == CameraView.PavingView));
+            InputManager.Instance.PickObjectClear();
+            Press(Opened<JoinToolView>(UIType.JoinToolView).transform, "Title/Close");
+            Assert.True(ProgramFixture.Frames(() => Cameras.CurrentView == CameraView.BirdView && !Cameras.easingCamera.gameObject.activeSelf));
+
+            // The bird view is turned to look down on the room (a drag with the wheel button); a
+            // click on the floor opens its menu, which offers paving; its button goes to the
+            // paving view.
+            HousePlanTests.LookDown();
+            HousePlanTests.ClickIn3D(new Vector3(2, 0, 1.5f));
+            HousePlanTests.LookDown(false);
+            Assert.Same(floor, Opened<MenuDecorateView>(UIType.MenuDecorateView).detail.Target);
             Assert.Equal((true, false), (menu.Find("buttons/Paving").gameObject.activeSelf, menu.Find("buttons/Modeling").gameObject.activeSelf));
             Press(menu, "buttons/Paving");
             Assert.True(ProgramFixture.Frames(() => Cameras.CurrentView == CameraView.PavingView));
@@ -851,10 +890,13 @@ namespace Lanvafen.Tests.Decorating
             HousePlanTests.Go3D();
             Assert.Empty(PlayerLoopHost.Exceptions);
 
-            // The ceiling's menu offers modelling instead: its button saves the new plan (the name
-            // asked for is confirmed) and opens the ceiling editor on that ceiling, in the goods view.
-            TextureItem ceiling = Finish(tile, 14, new Ray(new Vector3(1, 1.5f, 2.5f), Vector3.up));
-            Click(ceiling.itemgameobj);
+            // The ceiling, clicked from below (away from the lamp), offers modelling instead: its
+            // button saves the new plan (the name asked for is confirmed) and opens the ceiling
+            // editor on that ceiling, in the goods view.
+            ceiling = GameObject.Find("ceiling_" + room.roomname);
+            SwitchTo(CameraView.BottomView);
+            HousePlanTests.ClickIn3D(ceiling.GetComponent<Renderer>().bounds.center - new Vector3(1, 0, 0.5f));
+            Assert.Same(ceiling, Opened<MenuDecorateView>(UIType.MenuDecorateView).detail.Target);
             Assert.Equal((false, true), (menu.Find("buttons/Paving").gameObject.activeSelf, menu.Find("buttons/Modeling").gameObject.activeSelf));
             PlayerLoopHost.Exceptions.Clear();
             Press(menu, "buttons/Modeling");
@@ -863,11 +905,11 @@ namespace Lanvafen.Tests.Decorating
             box.trueAct.button.onClick.Invoke();
             Assert.True(ProgramFixture.Frames(() => Singleton<UIManager>.Instance.LoadedUI(UIType.CeilingOperationView) && Cameras.CurrentView == CameraView.GoodsView, 100));
             BuiderModelController shape = BuiderModelManager.Instance.currentModel;
-            Assert.Same(ceiling.itemgameobj, BuiderModelManager.Instance.FindCeiling(shape.model.name));
-            // Its return button goes back to the bird view; the shape is kept in the plan on that ceiling.
+            Assert.Same(ceiling, BuiderModelManager.Instance.FindCeiling(shape.model.name));
+            // Its return button goes back to the view it came from; the shape is kept in the plan on that ceiling.
             Press(Opened<CeilingOperationView>(UIType.CeilingOperationView).transform, "TopPanel/ReturnBtn");
-            Assert.True(ProgramFixture.Frames(() => Cameras.CurrentView == CameraView.BirdView && !Cameras.easingCamera.gameObject.activeSelf, 100));
-            Assert.Equal(ceiling.itemgameobj.name, HousePlanHelper.Plan.Decors.Single(d => d.Id == shape.model.name).AttachId);
+            Assert.True(ProgramFixture.Frames(() => Cameras.CurrentView == CameraView.BottomView && !Cameras.easingCamera.gameObject.activeSelf, 100));
+            Assert.Equal(ceiling.name, HousePlanHelper.Plan.Decors.Single(d => d.Id == shape.model.name).AttachId);
             Assert.Empty(PlayerLoopHost.Exceptions);
             InputManager.Instance.PickObjectClear();
             ProgramFixture.Frames(() => false, 2);

@@ -204,6 +204,34 @@ namespace Lanvafen.Tests.HousePlans
             return home;
         }
 
+        /// <summary>
+        /// A left click in 3D on a point of the scene, as seen by the view's camera: the pointer is
+        /// moved there first (so the camera takes no drag), then pressed and let go.
+        /// </summary>
+        internal static void ClickIn3D(Vector3 world)
+        {
+            InputHost.MousePosition = Camera.main.WorldToScreenPoint(world);
+            PlayerLoopHost.RunFrames(2);
+            InputHost.PressOnce(KeyCode.Mouse0);
+            PlayerLoopHost.RunFrames(4);
+        }
+
+        /// <summary>
+        /// The bird view turned 59° down (from its 30°, to look straight down), or back up: a drag
+        /// with the wheel button held.
+        /// </summary>
+        internal static void LookDown(bool down = true)
+        {
+            InputHost.SetKey(KeyCode.Mouse2, true);
+            for (int i = 0; i < 10; i++)
+            {
+                InputHost.MousePosition += new Vector3(0, down ? -29.5f : 29.5f, 0);
+                PlayerLoopHost.RunFrame();
+            }
+            InputHost.SetKey(KeyCode.Mouse2, false);
+            ProgramFixture.Frames(() => false, 30);
+        }
+
         [Fact]
         public void AClosedRectangleMakesOneRoomAndAWallThatClosesNothingAddsNone()
         {

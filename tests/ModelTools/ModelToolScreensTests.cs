@@ -11,8 +11,8 @@ using Xunit;
 namespace Lanvafen.Tests.ModelTools
 {
     /// <summary>
-    /// The model tool and the ceiling editor from their prefabs, opened as the picked floor's or
-    /// ceiling's menu opens them (MaterialControl.EnterModelingView), through their own tiles and buttons.
+    /// The model tool and the ceiling editor from their prefabs (the ceiling editor opened by the
+    /// clicked ceiling's menu), through their own tiles and buttons.
     /// </summary>
     [Collection("Program")]
     public class ModelToolScreensTests
@@ -24,23 +24,16 @@ namespace Lanvafen.Tests.ModelTools
             this.program = program;
         }
 
-        /// <summary>A new plan with one 4 x 3 room; answers the room's id.</summary>
+        /// <summary>A new plan with one 4 x 3 room, shown in 3D; answers the room's id.</summary>
         private string Room()
         {
             HousePlanTests.NewPlan(program);
-            var ring = new[] { new Vector2(0, 0), new Vector2(4, 0), new Vector2(4, 3), new Vector2(0, 3) };
-            for (int i = 0; i < ring.Length; i++)
-            {
-                Singleton<DataGenerator>.Instance.AddWall(new MyVector2<Vector2>(ring[i], ring[(i + 1) % ring.Length]));
-            }
-            Singleton<DataGenerator>.Instance.Generate();
-            // A new plan starts on a blank view (GlobalFunc.NewPlan) and is shown in the bird view.
-            CameraControl.Instance.SetCameraView(CameraView.BlankView);
-            CameraControl.Instance.SwitchCameraView(CameraView.BirdView);
+            HousePlanTests.DrawRoom(0, 0, 4, 3);
+            HousePlanTests.Go3D();
             Settled(CameraView.BirdView);
             // The plan is one of the user's saved designs, so the tools open without asking to save it.
             PersonalModel.Instance.designList.Add(HousePlanHelper.PlanInfo);
-            return HousePlanHelper.Plan.Rooms.Single().Id;
+            return Common.CurPlan.roomsmanager.Rooms.First(r => r.roomtype != RoomsType.DefaultSpace).roomname;
         }
 
         /// <summary>Frames until the camera has eased into the view.</summary>
@@ -96,10 +89,9 @@ namespace Lanvafen.Tests.ModelTools
         {
             program.SignedIn();
             string roomId = Room();
-            // The floor picked in the plan: a surface facing up over the room.
-            GameObject floor = GameObject.CreatePrimitive(PrimitiveType.Plane);
-            floor.name = roomId;
-            floor.transform.position = new Vector3(2, 0, 1.5f);
+            // The model tool on the room's floor (no menu offers modelling for a floor: a floor's
+            // menu offers paving, so the tool is opened as MaterialControl.EnterModelingView does it).
+            GameObject floor = GameObject.Find("floor_" + roomId);
             UIManager ui = Singleton<UIManager>.Instance;
             MaterialControl.EnterModelingView(floor, roomId);
             Assert.True(ProgramFixture.Frames(() => ui.GetController(UIType.ModelToolView).View != null));
@@ -177,7 +169,6 @@ namespace Lanvafen.Tests.ModelTools
                 ui.DestroyUI(UIType.ModelOperationView);
                 GlobalValue._2DParent.GetComponent<PolyBuildering>().enabled = false;
                 CameraControl.Instance.SetCameraView(CameraView.BlankView);
-                Object.Destroy(floor);
             }
         }
 
@@ -186,19 +177,15 @@ namespace Lanvafen.Tests.ModelTools
         {
             program.SignedIn();
             string roomId = Room();
-            // The ceiling picked in the plan: the room's outline at ceiling height, on the ceiling layer.
-            var ceiling = new GameObject("ceiling_" + roomId, typeof(MeshFilter), typeof(MeshRenderer));
-            ceiling.transform.SetParent(new GameObject("Ceiling").transform, false);
+            // The room's ceiling, clicked from below (beside its lamp), opens its menu, whose
+            // modelling button opens the ceiling editor on it.
+            GameObject ceiling = GameObject.Find("ceiling_" + roomId);
             float h = HousePlanHelper.FloorHeight;
-            ceiling.GetComponent<MeshFilter>().mesh = new Mesh
-            {
-                vertices = new[] { new Vector3(0, h, 0), new Vector3(4, h, 0), new Vector3(4, h, 3), new Vector3(0, h, 3) },
-                triangles = new[] { 0, 1, 2, 0, 2, 3 },
-            };
-            ceiling.AddComponent<MeshCollider>();
-            ceiling.layer = GlobalValue.layerToDD;
+            CameraControl.Instance.SwitchCameraView(CameraView.BottomView);
+            Settled(CameraView.BottomView);
+            HousePlanTests.ClickIn3D(ceiling.GetComponent<Renderer>().bounds.center - new Vector3(1, 0, 0.5f));
             UIManager ui = Singleton<UIManager>.Instance;
-            MaterialControl.EnterModelingView(ceiling, ceiling.name);
+            ui.GetController(UIType.MenuDecorateView).View.transform.Find("buttons/Modeling").GetComponent<Button>().onClick.Invoke();
             Assert.True(ProgramFixture.Frames(() => ui.GetController(UIType.CeilingOperationView).View != null));
             var view = (CeilingOperationView)ui.GetController(UIType.CeilingOperationView).View;
             try
@@ -236,7 +223,6 @@ namespace Lanvafen.Tests.ModelTools
                 ui.DestroyUI(UIType.CeilingProfileParamView);
                 GlobalValue._2DParent.GetComponent<PolyLofting>().enabled = false;
                 CameraControl.Instance.SetCameraView(CameraView.BlankView);
-                Object.Destroy(ceiling.transform.parent.gameObject);
             }
         }
 

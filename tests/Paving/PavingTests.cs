@@ -16,7 +16,7 @@ namespace Lanvafen.Tests.Paving
     /// repeats per metre, so the tests count bricks from those.
     /// </summary>
     [Collection("Program")]
-    public class PavingTests
+    public class PavingTests : IDisposable
     {
         private readonly ProgramFixture program;
 
@@ -32,6 +32,20 @@ namespace Lanvafen.Tests.Paving
             PavingAreaManager.Instance.matFirst = new Material(Shader.Find("Standard"));
         }
 
+        /// <summary>The made-up surfaces Draw paved; their areas leave the scene when the test is done.</summary>
+        private static readonly List<string> drawnOn = new List<string>();
+
+        public void Dispose()
+        {
+            if (drawnOn.Count == 0) return;
+            var areas = PavingAreaManager.Instance.areas[HousePlanHelper.PlanInfo.Id];
+            foreach (PavingArea area in HousePlanHelper.Plan.PavingAreas.Where(a => drawnOn.Contains(a.AttachId) && areas.ContainsKey(a.Id)).ToList())
+            {
+                PavingAreaManager.Instance.DeletePaving(area);
+            }
+            drawnOn.Clear();
+        }
+
         /// <summary>
         /// Draws a closed outline (or any set of segments) on a new floor surface and answers the
         /// areas made from it, in order.
@@ -40,6 +54,7 @@ namespace Lanvafen.Tests.Paving
         {
             PavingGenerator.State = AreaState.floor;
             PavingGenerator.Instance.AttachId = "floor_" + Guid.NewGuid().ToString("N");
+            drawnOn.Add(PavingGenerator.Instance.AttachId);
             foreach (var line in polylines)
             {
                 for (int i = 0; i + 1 < line.Length; i++)
@@ -288,9 +303,9 @@ namespace Lanvafen.Tests.Paving
             var image = new Texture2D(3, 2);
             image.SetPixels32(Enumerable.Repeat(new Color32(200, 180, 150, 255), 6).ToArray());
             image.SetPixel(2, 1, Color.red);
-            // At most two plans are open at once (MainModel.PlanCount); a plan that an earlier test
-            // left open is closed by its tab first.
-            while (Singleton<MainModel>.Instance.planInfos.Count >= MainModel.PlanCount) HousePlanTests.ClosePlan();
+            // Plans that earlier tests left open are closed by their tabs first, so that the 3D
+            // view frames this plan's house alone.
+            while (Singleton<MainModel>.Instance.planInfos.Count > 0) HousePlanTests.ClosePlan();
             HousePlanTests.NewPlan(program);
             try
             {
@@ -302,10 +317,13 @@ namespace Lanvafen.Tests.Paving
                 HousePlanTests.Go3D();
                 PlayerLoopHost.Exceptions.Clear();
 
-                // The floor's menu's paving button (MenuDecorateController) opens the paving tools on the floor.
+                // A click on the floor (the bird view turned to look down) opens its menu, whose
+                // paving button opens the paving tools on the floor.
                 string floorName = "floor_" + Common.CurPlan.roomsmanager.Rooms.First(r => r.roomtype != RoomsType.DefaultSpace).roomname;
-                GameObject floor = GameObject.Find(HouseType.House).transform.Find("Floor/" + floorName).gameObject;
-                MaterialControl.EnterPavingView(floor, string.Empty);
+                HousePlanTests.LookDown();
+                HousePlanTests.ClickIn3D(new Vector3(2, 0, 1.5f));
+                HousePlanTests.LookDown(false);
+                Singleton<UIManager>.Instance.GetController(UIType.MenuDecorateView).View.transform.Find("buttons/Paving").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                 Assert.True(ProgramFixture.Frames(() => CameraControl.Instance.CurrentView == CameraView.PavingView));
                 Transform tools = Singleton<UIManager>.Instance.GetController(UIType.JoinToolView).View.transform;
                 PavingArea area = Assert.Single(HousePlanHelper.Plan.PavingAreas, a => a.AttachId == floorName);

@@ -25,7 +25,7 @@ namespace Lanvafen.Tests
             Server.Start();
             PlayerLoopHost.Initialize(WorkingFolder, Path.Combine(RepoRoot(), "001_Lanvafen", "Resources"));
             new LanvafenPlayer.Scene(typeof(Driver).Assembly).Build(Server.BaseUrl, "test-storage-key");
-            Frames(() => WebConfigHelper.SyncDone && WebConfigHelper.Category != null && ConfigHelper.Category?.DefaultGoods != null, 3000);
+            Frames(() => WebConfigHelper.SyncDone && WebConfigHelper.Category != null && ConfigHelper.Category?.DefaultGoods?.Count > 0, 3000);
         }
 
         /// <summary>

@@ -21,6 +21,14 @@ namespace Lanvafen.Tests.WaterElectric
 
         public WaterElectricTests(ProgramFixture program)
         {
+            // The tool's screen works on the open plan's 3D house: when no plan is open, one is
+            // opened with a room away from the house these tests lay out, and shown in 3D.
+            if (Common.CurPlan == null)
+            {
+                Lanvafen.Tests.HousePlans.HousePlanTests.NewPlan(program);
+                Lanvafen.Tests.HousePlans.HousePlanTests.DrawRoom(10, 10, 12, 12);
+                Lanvafen.Tests.HousePlans.HousePlanTests.Go3D();
+            }
             HousePlanHelper.Create();
             DataController.Instance.CheckInit(HousePlanHelper.PlanInfo.Id);
             DataGenerator draw = Singleton<DataGenerator>.Instance;
