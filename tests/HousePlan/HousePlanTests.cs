@@ -60,8 +60,9 @@ namespace Lanvafen.Tests.HousePlans
         private static ToggleButton OpenTab => Find(UIType.MainView, "PlanBg/HousePlans").GetComponentsInChildren<ToggleButton>().Single(t => t.index == Singleton<MainModel>.Instance.selectIndex);
 
         /// <summary>
-        /// A new plan, as the signed-in user starts one: the home screen's "start design" (or the
-        /// tab bar's add button when a plan is open), then the plan type screen's Draw button.
+        /// A new plan, as the signed-in user starts one: the home screen's "start design" (pressed
+        /// with no hover before it; or the tab bar's add button when a plan is open), then the plan
+        /// type screen's Draw button.
         /// </summary>
         internal static string NewPlan(ProgramFixture program)
         {
@@ -71,7 +72,8 @@ namespace Lanvafen.Tests.HousePlans
             {
                 layersBefore = (UI.uiBack.gameObject.activeSelf, UI.uiMiddle.gameObject.activeSelf, GlobalValue._2DParent.gameObject.activeSelf);
                 if (!UI.LoadedUI(UIType.NewPurePersonalView)) UI.ShowUI(UIType.NewPurePersonalView);
-                ((NewPurePersonalView)UI.GetController(UIType.NewPurePersonalView).View).startDesginBtn.button.onClick.Invoke();
+                if (!UI.LoadedUI(UIType.NewRichHomeView)) UI.ShowUI(UIType.NewRichHomeView);
+                ((NewRichHomeView)UI.GetController(UIType.NewRichHomeView).View).startDesignBtn.button.onClick.Invoke();
             }
             else
             {
@@ -208,6 +210,34 @@ namespace Lanvafen.Tests.HousePlans
             Assert.True(ProgramFixture.Frames(() => home.roomsmanager.Rooms.Count > 1 && home.roomsmanager.Rooms.TrueForAll(r => !r.Isfirst), 100));
             Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
             return home;
+        }
+
+        /// <summary>
+        /// A left click in 3D on a point of the scene, as seen by the view's camera: the pointer is
+        /// moved there first (so the camera takes no drag), then pressed and let go.
+        /// </summary>
+        internal static void ClickIn3D(Vector3 world)
+        {
+            InputHost.MousePosition = Camera.main.WorldToScreenPoint(world);
+            PlayerLoopHost.RunFrames(2);
+            InputHost.PressOnce(KeyCode.Mouse0);
+            PlayerLoopHost.RunFrames(4);
+        }
+
+        /// <summary>
+        /// The bird view turned 59° down (from its 30°, to look straight down), or back up: a drag
+        /// with the wheel button held.
+        /// </summary>
+        internal static void LookDown(bool down = true)
+        {
+            InputHost.SetKey(KeyCode.Mouse2, true);
+            for (int i = 0; i < 10; i++)
+            {
+                InputHost.MousePosition += new Vector3(0, down ? -29.5f : 29.5f, 0);
+                PlayerLoopHost.RunFrame();
+            }
+            InputHost.SetKey(KeyCode.Mouse2, false);
+            ProgramFixture.Frames(() => false, 30);
         }
 
         [Fact]
