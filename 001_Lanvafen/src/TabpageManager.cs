@@ -20,8 +20,8 @@ public static class TabpageManager
             switch (tabpage)
             {
                 case Tabpage.PlanDesign:
-                    // PlanRoot may be missing here, so it is checked; UnJudgeSelected and Close
-                    // use it without a check.
+                    // PlanRoot may be missing here, so it is checked (as in UnJudgeSelected);
+                    // Close uses it without a check.
                     if (HousePlanHelper.PlanRoot)
                         HousePlanHelper.PlanRoot.gameObject.SetActive(true);
                     GlobalValue._2DParent.gameObject.SetActive(true);
@@ -95,7 +95,9 @@ public static class TabpageManager
         switch (tabpage)
         {
             case Tabpage.PlanDesign:
-                HousePlanHelper.PlanRoot.gameObject.SetActive(true);
+                // A plan opened from my designs is already the current plan, its node not yet made.
+                if (HousePlanHelper.PlanRoot)
+                    HousePlanHelper.PlanRoot.gameObject.SetActive(true);
                 GlobalValue._2DParent.gameObject.SetActive(true);
                 Singleton<UIManager>.Instance.uiBack.gameObject.SetActive(true);
                 CameraControl.Instance.EnableDesignView = true;

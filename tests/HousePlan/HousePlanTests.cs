@@ -491,6 +491,15 @@ namespace Lanvafen.Tests.HousePlans
             Assert.Equal("Flat two", OpenTab.text.text);
             Assert.Equal(4, Singleton<WallManager>.Instance.walls[Id].Count);
             Assert.False(Singleton<WallManager>.Instance.walls.ContainsKey(info.Id));
+            // The saved plan, opened beside its copy by my designs' own button, is built in 3D.
+            personal.myDesignBtn.button.onClick.Invoke();
+            my = (NewMyDesignView)UI.GetController(UIType.NewMyDesignView).View;
+            Assert.True(ProgramFixture.Frames(() => row() != null));
+            PlayerLoopHost.RunFrame();
+            Click(row().transform.Find("StartDesign"));
+            Assert.True(ProgramFixture.Frames(() => Singleton<MainModel>.Instance.planInfos.Count == 2 && Id == info.Id));
+            Go3D();
+            ClosePlan();
             Press(UIType.MiniView, "GoDraw");
             Assert.True(ProgramFixture.Frames(() => CameraControl.Instance.CurrentView == CameraView.LayoutView && !CameraControl.Instance.easingCamera.gameObject.activeSelf, 100));
             HomePlan home = Go3D();
