@@ -165,6 +165,7 @@ public class InfoTipsView : MonoBehaviour
 
         if (!string.IsNullOrEmpty(tips))
         {
+            tips = LanguageHelper.GetInfoString(tips);
             infoText.text = tips;
             if (error)
             {

@@ -127,6 +127,11 @@ namespace Tests.Account
                 login.accountInput.TextContent = phone;
                 login.login.button.onClick.Invoke();
                 Assert.Equal("Enter the phone number and password", Tip());
+                // A wrong password, refused by the server, is told in English too.
+                login.passwordInput.TextContent = "wrong123";
+                login.login.button.onClick.Invoke();
+                Text waiting = UnityEngine.Object.FindObjectOfType<InfoTipsView>().transform.Find("Waiting/Text").GetComponent<Text>();
+                Until(() => waiting.text == "Wrong password");
             }
             finally
             {
