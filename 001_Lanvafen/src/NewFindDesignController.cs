@@ -114,14 +114,15 @@ public class NewFindDesignController : UIController {
     }
 
     /// <summary>
-    /// Index 0 is always "全部" with the default id, and entries after it get id 0..n-1, one less
-    /// than their position in the list.
+    /// Index 0 is always "全部" with id -1 (no filter, as SetView starts), and entries after it get
+    /// id 0..n-1, one less than their position in the list.
     /// </summary>
     private List<DropBoxItemInfo> CreateDropBoxInfo(string[] infos)
     {
         List<DropBoxItemInfo> list = new List<DropBoxItemInfo>();
         DropBoxItemInfo dropBoxInfo = new DropBoxItemInfo();
         dropBoxInfo.name = "全部";
+        dropBoxInfo.id = -1;
         list.Add(dropBoxInfo);
         for (int i = 0; i < infos.Length; i++)
         {
@@ -236,7 +237,7 @@ public class NewFindDesignController : UIController {
 
     private void AreaName(int arg1, string arg2)
     {
-        if(arg1 != 0)
+        if(arg1 >= 0)
         {
             // When the label has no ㎡ after a leading number, the last range is kept and only the
             // reload runs.

@@ -200,6 +200,9 @@ namespace Tests.Browsing
             ShowsWorks(find.supScrollView);
             Pick(find.styleDropBox, "全部");
             ShowsWorks(find.supScrollView, word + "现代");
+            // The first range narrows too (it is not "all").
+            Pick(find.areaDropBox, "50-80㎡");
+            ShowsWorks(find.supScrollView);
             UI.DestroyUI(UIType.NewFindDesignView);
 
             int exceptions = PlayerLoopHost.Exceptions.Count;
