@@ -385,11 +385,12 @@ public class GlobalValue
     /// </summary>
     public static Transform JZ
     {
+        // The shown plan's house (HouseType.House), looked up again when another plan is shown.
         // This may return null when no House object exists. The lookup is then retried on the next
         // access.
         get
         {
-            if(jiazhuang == null)
+            if(jiazhuang == null || "Homes/" + jiazhuang.name != HouseType.House)
             {
                 GameObject jz = GameObject.Find(HouseType.House);
                 if (jz)

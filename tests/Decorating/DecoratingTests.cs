@@ -40,8 +40,11 @@ namespace Lanvafen.Tests.Decorating
             housePlanId = HousePlanHelper.PlanInfo.Id;
         }
 
-        /// <summary>Each test's house is closed by its tab when the test is done.</summary>
-        public void Dispose() => HousePlanTests.ClosePlan();
+        /// <summary>Each test's houses are closed by their tabs when the test is done.</summary>
+        public void Dispose()
+        {
+            while (Singleton<MainModel>.Instance.planInfos.Count > 0) HousePlanTests.ClosePlan();
+        }
 
         private static Room LivingRoom => Common.CurPlan.roomsmanager.Rooms.First(r => r.roomtype != RoomsType.DefaultSpace);
 
@@ -891,6 +894,12 @@ namespace Lanvafen.Tests.Decorating
         public void ANewPlansSurfacesAreFinishedAndTheirMenusOpenPavingAndModelling()
         {
             program.SignedIn();
+            // A second plan, added from the tab bar beside the first: its 3D views look at its
+            // own house, not at the first one (hidden 1000 m away).
+            HousePlanTests.NewPlan(program);
+            HousePlanTests.DrawRoom(0, 0, 4, 3);
+            HousePlanTests.Go3D();
+            housePlanId = HousePlanHelper.PlanInfo.Id;
             // The new plan's room is finished with the server's default decoration: the floor of
             // its kind (an unnamed room's is the bedroom's), the paint on each wall face, the
             // ceiling (each a 2×2 blank image).
