@@ -70,7 +70,7 @@ public class ModelEditModel : Singleton<ModelEditModel>
     /// <summary>For each style, the model's materials with the renderers that use them.</summary>
     public Dictionary<string, Dictionary<string, AssignMaterial.MeshMatInfo>> moldMatList = new Dictionary<string, Dictionary<string, AssignMaterial.MeshMatInfo>>();
     /// <summary>True when the editor was opened from the goods list (not from a placed item).</summary>
-    public bool isOpenView;
+    public bool isOpenView = true;
     /// <summary>Live materials of the model by name.</summary>
     public Dictionary<string, Material> materialList = new Dictionary<string, Material>();
     /// <summary>Colour before a palette edit, to tell whether a redo step is due.</summary>

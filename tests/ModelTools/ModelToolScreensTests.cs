@@ -344,6 +344,7 @@ namespace Lanvafen.Tests.ModelTools
                 Transform tag = null;
                 Assert.True(ProgramFixture.Frames(() => (tag = grid.Cast<Transform>().FirstOrDefault(t => t.Find("Content")?.GetComponent<Text>().text == tagName)) != null));
                 Click(tag.gameObject);
+                string tagId = tag.name;
                 Click(size.Find("SelectTag/Ensure").gameObject);
                 Assert.Equal(tagName, size.Find("bg/Label/Text").GetComponent<Text>().text);
                 size.Find("bg/ModelPanel/PlacePosition/Content/QMBtn").GetComponent<Toggle>().isOn = true;
@@ -378,9 +379,11 @@ namespace Lanvafen.Tests.ModelTools
                 FileBrowser.NextPath = picture;
                 styles.renderPanel.localUploadBtn.onClick.Invoke();
                 int uploads = program.Calls("UploadFile");
-                styles.submit.onClick.Invoke();
+                styles.submitAndExit.onClick.Invoke();
                 MaterialList style = ModelEditModel.Instance.materialDto.Styles[ModelEditModel.Instance.idStyle];
                 Assert.True(ProgramFixture.Frames(() => !string.IsNullOrEmpty(style.Id)));
+                // Submitted and exited, the editor (opened from the upload screen) goes back to the goods list.
+                Assert.True(ProgramFixture.Frames(() => ui.LoadedUI(UIType.MyGoodView) && !ui.LoadedUI(UIType.ModelEditView)));
 
                 PersonalAssetDetail detail = null;
                 Lanvafen.HouseBox.APIHelper.GetPersonalAssetDetail(asset.Id, (r, st) => detail = r);
@@ -388,7 +391,7 @@ namespace Lanvafen.Tests.ModelTools
                 var saved = Assert.Single(detail.Styles, st => st.Id == style.Id);
                 // The size step's choices: the category, the label, the wall layer and twice the file's 1 m width.
                 Assert.Equal(category.Id, detail.Category);
-                Assert.Equal(tag.name, detail.Tags);
+                Assert.Equal(tagId, detail.Tags);
                 Assert.Equal(WebConfigHelper.GetAttachLayerId(AttachLayer.QM), detail.AttachLayerId);
                 Assert.Equal(200f, ((Vector3)Lanvafen.MelvoVio.Models.IVector3.Parse(detail.Size)).x, 1);
                 // Its picture went up first, and the style carries its link.
