@@ -76,6 +76,13 @@ namespace Tests.CAD
                 Assert.Equal(new[] { "1000", "667", "1000", "667" }, Enumerable.Range(0, canvas.childCount).Select(canvas.GetChild)
                     .Where(t => t.name == "BezerCurve").Select(t => t.Find("LengthInput").GetComponent<InputField>().text));
                 outline.closeButton.onClick.Invoke();
+                // Three lines and a half round of 200 (18 chords, met at its start), 600 across: the lines follow the arc's end.
+                FileBrowser.NextPath = CadImportTests.Data("rounded.dxf");
+                view.openDXFFileButton.onClick.Invoke();
+                view.importLayerDataButton.onClick.Invoke();
+                outline = (CustonDrawLineView)ui.GetController(UIType.CustonDrawLineView).View;
+                Assert.Equal(21, outline.canvas.transform.Cast<Transform>().Count(t => t.name == "BezerCurve"));
+                outline.closeButton.onClick.Invoke();
             }
             finally
             {

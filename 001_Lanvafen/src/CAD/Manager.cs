@@ -252,7 +252,7 @@ namespace CAD
 
                         if(Vector3.Distance(data[data.Count - 1], arc.points[0]) < err)
                         {
-                            for (int i = 0; i < t - 1; i++)
+                            for (int i = 0; i < t; i++)
                             {
                                 data.Add(arc.points[i]);
                             }
