@@ -385,14 +385,19 @@ public class AssetHelper
     /// <param name="content"></param>
     public static void LoadPolygonAsset(string group, string guid, Action<AssetStatus, float> progress, Action<PolygonConfig> content)
     {
-        LoadAsset<PolygonConfig>(group, guid, progress,
-            () =>
-            {
-                if (allAssets[guid].Status != AssetStatus.Failed)
+        // A plan's shape may not have been synced in this run (a reopened plan), so, as for a
+        // material, its details are synced first.
+        SyncAssetDetail(new AssetItem {Id = guid, Flag = string.Empty}, detail =>
+        {
+            LoadAsset<PolygonConfig>(group, guid, progress,
+                () =>
                 {
-                    content(allAssets[guid].Config as PolygonConfig);
-                }
-            });
+                    if (allAssets[guid].Status != AssetStatus.Failed)
+                    {
+                        content(allAssets[guid].Config as PolygonConfig);
+                    }
+                });
+        });
     }
     
     /// <summary>

@@ -919,17 +919,19 @@ namespace LanvafenServer
             {
                 var me = r.Me;
                 string guid = r.Str("guid").Trim();
-                Asset a = guid.Length > 0 ? OwnAsset(store, r, guid) : null;
+                // The client names a plan's asset (and its one style) itself: a new name is a new asset.
+                Asset a = guid.Length > 0 ? store.Assets.Find(x => x.Guid == guid && x.Owner == me.OpenId) : null;
                 if (a == null)
                 {
-                    a = new Asset { Guid = Store.NewGuid(), Number = store.NextId(), Owner = me.OpenId };
+                    a = new Asset { Guid = guid.Length > 0 ? guid : Store.NewGuid(), Number = store.NextId(), Owner = me.OpenId };
+                    a.Fields["category"] = a.Fields["accesslevel"] = 0;
                     store.Assets.Add(a);
                 }
                 a.Fields["size"] = r.Str("size");
                 a.Fields["library"] = r.Int("library");
                 a.Fields["attachlayer"] = r.Int("attachlayer");
                 var s = a.Styles.FirstOrDefault();
-                if (s == null) { s = new AssetStyle { Guid = Store.NewGuid(), AssetGuid = a.Guid }; a.Styles.Add(s); }
+                if (s == null) { s = new AssetStyle { Guid = a.Guid, AssetGuid = a.Guid }; a.Styles.Add(s); }
                 s.Fields["type"] = r.Int("type");
                 s.Config = ConfigText(r) ?? s.Config;
                 EditStyleLists(r, s);

@@ -183,6 +183,20 @@ namespace Lanvafen.Tests.ModelTools
                 // The cube is saved as its extruded mesh.
                 Assert.Equal(0, cube.poly.Type);
                 Assert.Equal(size.y + 0.5f, cube.poly.PolyMesh.Vertices.Max(v => v.Y) - cube.poly.PolyMesh.Vertices.Min(v => v.Y), 3);
+
+                // Back from the tool, the plan is saved, closed and reopened from the recent designs: its shapes are built again where they were moved.
+                view.returnBtn.onClick.Invoke();
+                int saves = program.Calls("SaveHousePlan");
+                ui.GetController(UIType.ToolsView).View.transform.Find("DownTools/Save").GetComponent<Button>().onClick.Invoke();
+                Assert.True(ProgramFixture.Frames(() => program.Calls("SaveHousePlan") > saves));
+                string planId = HousePlanHelper.PlanInfo.Id, name = model.model.name;
+                HousePlanTests.ClosePlan();
+                ((NewPurePersonalView)ui.GetController(UIType.NewPurePersonalView).View).startDesginBtn.button.onClick.Invoke();
+                Transform recent = ui.GetController(UIType.SelectTypeView).View.transform.Find("SelectView/RecentDesignPanel/MyDesign/DesignGrid/Item0");
+                Assert.True(ProgramFixture.Frames(() => recent.GetComponent<SingleSleectView>().housePlanInfo?.Id == planId));
+                UIClickListener.Get(recent.gameObject).OnClick();
+                Assert.True(ProgramFixture.Frames(() => BuiderModelManager.Instance.models[name].model));
+                Assert.Equal(new[] { "2.5", "3.5" }, BuiderModelManager.Instance.models[name].polys.Values.Select(p => p.model.transform.position.x.ToString("F1")).OrderBy(x => x));
             }
             finally
             {
