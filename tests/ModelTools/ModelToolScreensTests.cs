@@ -183,6 +183,20 @@ namespace Lanvafen.Tests.ModelTools
                 // The cube is saved as its extruded mesh.
                 Assert.Equal(0, cube.poly.Type);
                 Assert.Equal(size.y + 0.5f, cube.poly.PolyMesh.Vertices.Max(v => v.Y) - cube.poly.PolyMesh.Vertices.Min(v => v.Y), 3);
+
+                // Back from the tool, the plan is saved, closed and reopened from the recent designs: its shapes are built again where they were moved.
+                view.returnBtn.onClick.Invoke();
+                int saves = program.Calls("SaveHousePlan");
+                ui.GetController(UIType.ToolsView).View.transform.Find("DownTools/Save").GetComponent<Button>().onClick.Invoke();
+                Assert.True(ProgramFixture.Frames(() => program.Calls("SaveHousePlan") > saves));
+                string planId = HousePlanHelper.PlanInfo.Id, name = model.model.name;
+                HousePlanTests.ClosePlan();
+                ((NewPurePersonalView)ui.GetController(UIType.NewPurePersonalView).View).startDesginBtn.button.onClick.Invoke();
+                Transform recent = ui.GetController(UIType.SelectTypeView).View.transform.Find("SelectView/RecentDesignPanel/MyDesign/DesignGrid/Item0");
+                Assert.True(ProgramFixture.Frames(() => recent.GetComponent<SingleSleectView>().housePlanInfo?.Id == planId));
+                UIClickListener.Get(recent.gameObject).OnClick();
+                Assert.True(ProgramFixture.Frames(() => BuiderModelManager.Instance.models[name].model));
+                Assert.Equal(new[] { "2.5", "3.5" }, BuiderModelManager.Instance.models[name].polys.Values.Select(p => p.model.transform.position.x.ToString("F1")).OrderBy(x => x));
             }
             finally
             {
@@ -344,6 +358,7 @@ namespace Lanvafen.Tests.ModelTools
                 Transform tag = null;
                 Assert.True(ProgramFixture.Frames(() => (tag = grid.Cast<Transform>().FirstOrDefault(t => t.Find("Content")?.GetComponent<Text>().text == tagName)) != null));
                 Click(tag.gameObject);
+                string tagId = tag.name;
                 Click(size.Find("SelectTag/Ensure").gameObject);
                 Assert.Equal(tagName, size.Find("bg/Label/Text").GetComponent<Text>().text);
                 size.Find("bg/ModelPanel/PlacePosition/Content/QMBtn").GetComponent<Toggle>().isOn = true;
@@ -378,9 +393,11 @@ namespace Lanvafen.Tests.ModelTools
                 FileBrowser.NextPath = picture;
                 styles.renderPanel.localUploadBtn.onClick.Invoke();
                 int uploads = program.Calls("UploadFile");
-                styles.submit.onClick.Invoke();
+                styles.submitAndExit.onClick.Invoke();
                 MaterialList style = ModelEditModel.Instance.materialDto.Styles[ModelEditModel.Instance.idStyle];
                 Assert.True(ProgramFixture.Frames(() => !string.IsNullOrEmpty(style.Id)));
+                // Submitted and exited, the editor (opened from the upload screen) goes back to the goods list.
+                Assert.True(ProgramFixture.Frames(() => ui.LoadedUI(UIType.MyGoodView) && !ui.LoadedUI(UIType.ModelEditView)));
 
                 PersonalAssetDetail detail = null;
                 Lanvafen.HouseBox.APIHelper.GetPersonalAssetDetail(asset.Id, (r, st) => detail = r);
@@ -388,7 +405,7 @@ namespace Lanvafen.Tests.ModelTools
                 var saved = Assert.Single(detail.Styles, st => st.Id == style.Id);
                 // The size step's choices: the category, the label, the wall layer and twice the file's 1 m width.
                 Assert.Equal(category.Id, detail.Category);
-                Assert.Equal(tag.name, detail.Tags);
+                Assert.Equal(tagId, detail.Tags);
                 Assert.Equal(WebConfigHelper.GetAttachLayerId(AttachLayer.QM), detail.AttachLayerId);
                 Assert.Equal(200f, ((Vector3)Lanvafen.MelvoVio.Models.IVector3.Parse(detail.Size)).x, 1);
                 // Its picture went up first, and the style carries its link.
