@@ -224,7 +224,10 @@ namespace Tests.Account
                 }
             }
             var source = new ZXing.RGBLuminanceSource(bytes, w, h, ZXing.RGBLuminanceSource.BitmapFormat.RGBA32);
-            return new ZXing.QrCode.QRCodeReader().decode(new ZXing.BinaryBitmap(new ZXing.Common.HybridBinarizer(source))).Text;
+            // A generated code with a one-module margin, read as a pure code: otherwise the finder
+            // search misses about one link in two hundred.
+            var pure = new System.Collections.Generic.Dictionary<ZXing.DecodeHintType, object> { { ZXing.DecodeHintType.PURE_BARCODE, true } };
+            return new ZXing.QrCode.QRCodeReader().decode(new ZXing.BinaryBitmap(new ZXing.Common.HybridBinarizer(source)), pure).Text;
         }
 
         /// <summary>
