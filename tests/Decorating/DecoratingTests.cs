@@ -371,6 +371,9 @@ namespace Lanvafen.Tests.Decorating
                 if (!ProgramFixture.Frames(opened, 10)) InputHost.PressOnce(KeyCode.Mouse0);
                 Assert.True(ProgramFixture.Frames(opened, 10));
             }
+            // The clicks in the room ended the typing in the search box: the key 1 turns to the bird view.
+            InputHost.PressOnce(KeyCode.Alpha1);
+            Assert.True(ProgramFixture.Frames(() => Cameras.CurrentView == CameraView.BirdView && !Cameras.easingCamera.gameObject.activeSelf));
             Assert.Empty(PlayerLoopHost.Exceptions);
             library.closeBtn.button.onClick.Invoke();
         }

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine.EventSystems): EventSystem, the input modules and EventTrigger. No input is polled;
-// the host decides whether the pointer is over UI, and RaycastAll hit-tests the enabled UI graphics at the pointer position.
+// Stand-in for the Unity engine (UnityEngine.EventSystems): EventSystem, the input modules and EventTrigger. The host decides
+// whether the pointer is over UI (a left press elsewhere clears the selection), and RaycastAll hit-tests the enabled UI graphics at the pointer position.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -48,6 +48,12 @@ namespace UnityEngine.EventSystems
         {
             s_Systems.Remove(this);
             base.OnDisable();
+        }
+
+        /// <summary>As the standalone input module's mouse press: a left press not over UI clears the selection.</summary>
+        protected virtual void Update()
+        {
+            if (Input.GetMouseButtonDown(0) && !pointerOverGameObject) SetSelectedGameObject(null);
         }
 
         public bool IsPointerOverGameObject()
