@@ -54,12 +54,11 @@ public class GameobjectManager : MonoBehaviour
         Instance = this;
         Curpickedobj = gameObject;
         Furniture = GetComponent<BaseItemComponent>();
-        // A wall's face (under the wall surfaces) stands for its wall, the item of the same name
-        // under the house's Walls, as its finish attaches to it.
+        // A wall's face (under the wall surfaces) stands for its wall, found by the face's parent
+        // name as DecorateManager.GetHomeWall finds it, as its finish attaches to it.
         if (Furniture == null && name == GlobalValue.BK && gameObject.layer == 12 && Common.CurPlan != null)
         {
-            Transform wall = Common.CurPlan.housetype.HouseObj.transform.Find("Walls/" + transform.parent.name);
-            Furniture = wall != null ? wall.GetComponent<BaseItemComponent>() : null;
+            Furniture = Common.CurPlan.housetype.FindWall(transform.parent.name)?.wall.GetComponent<BaseItemComponent>();
         }
         CurItemId = Furniture != null ? Furniture.itemid : gameObject.name;
         Ispicking = true;
