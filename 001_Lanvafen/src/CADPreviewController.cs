@@ -215,10 +215,6 @@ public class CADPreviewController : UIController
                 }
                 else
                 {
-                    //激活画多边形UI
-                    Singleton<UIManager>.Instance.ShowUI(UIType.CustonDrawLineView);
-                    RectTransform rect = (Singleton<UIManager>.Instance.GetController(UIType.CustonDrawLineView).View as CustonDrawLineView).canvas.GetComponent<RectTransform>();
-
                     // 判断当前模型坐标上是否有本地区域数据已选中
                     List<Lanvafen.HouseBox.Models.IVector2> points = new List<Lanvafen.HouseBox.Models.IVector2>();
                     string selectedAreaName = null;
@@ -242,8 +238,32 @@ public class CADPreviewController : UIController
 
 
                     }
-                    // Init runs before ReadData. With nothing selected, the name is null and
-                    // points is empty.
+                    // With nothing selected (no ceiling being edited, as from the start screen's
+                    // CAD button), the outline goes round the open plan's first room on a new
+                    // shape of its ceiling, along the room's outline, as a ceiling template
+                    // dropped outside any area is (BuiderModelManager.CreateLofting).
+                    if (selectedAreaName == null)
+                    {
+                        Lanvafen.MelvoVio.Models.Room room = HousePlanHelper.Plan.Rooms.Find(r => r.Name != RoomManager.OutdoorName);
+                        if (room == null)
+                        {
+                            HTTPEvents.ErrorHandle(-1, InfoStr.EmptyRoom_To_Decorate);
+                            break;
+                        }
+                        List<Vector2> outline = Singleton<RoomManager>.Instance.GetRoomInner(room);
+                        if (MyMathf.IsCW(outline.ToArray()))
+                        {
+                            outline.Reverse();
+                        }
+                        Bounds bounds = new Bounds(Helper.Vec2ToVec3(outline[0], HousePlanHelper.FloorHeight), Vector3.zero);
+                        outline.ForEach(v => bounds.Encapsulate(Helper.Vec2ToVec3(v, HousePlanHelper.FloorHeight)));
+                        Vector2 modelPoint = Helper.Vec3ToVec2(Singleton<BuiderModelManager>.Instance.CreatModel("ceiling_" + room.Id, bounds.center).transform.position);
+                        outline.ForEach(v => points.Add((Lanvafen.HouseBox.Models.IVector2)(v - modelPoint)));
+                    }
+                    //激活画多边形UI
+                    Singleton<UIManager>.Instance.ShowUI(UIType.CustonDrawLineView);
+                    RectTransform rect = (Singleton<UIManager>.Instance.GetController(UIType.CustonDrawLineView).View as CustonDrawLineView).canvas.GetComponent<RectTransform>();
+                    // Init runs before ReadData. With nothing selected, the name is null.
                     CustonDrawLineManager.Instance.Init(CustonDrawLineManager.OpenType.create, rect, selectedAreaName, points);
 
                     //加载数据

@@ -204,8 +204,25 @@ public class CustonDrawLineManager : MonoBehaviour
         {
             // On create, the profile replaces the area given by areaKey.
             case OpenType.create:
-                Singleton<BuiderModelManager>.Instance.AddLofting(loftingTempletCuston);
-                Singleton<BuiderModelManager>.Instance.DeletArea(areaKey);
+                BuiderModelManager manager = Singleton<BuiderModelManager>.Instance;
+                manager.AddLofting(loftingTempletCuston);
+                if (areaKey != null)
+                {
+                    manager.DeletArea(areaKey);
+                }
+                else
+                {
+                    // Without an area (the CAD preview, no ceiling being edited) the profile went
+                    // round a room on its ceiling's shape, which no editor is open to finish:
+                    // it is saved and finished here as the ceiling editor's end does.
+                    manager.currentModel.SaveLofting();
+                    foreach (Transform child in manager.currentModel.model.GetComponentsInChildren<Transform>())
+                    {
+                        child.gameObject.layer = GlobalValue.layerToDD;
+                        DestroyImmediate(child.gameObject.GetComponent<MeshCollider>());
+                    }
+                    CombineMeshes.CombineMesh(manager.currentModel.model);
+                }
                 break;
             // On edit, the source profile is removed by its own Id, or by the reused Id for a
             // custom profile, before the new one is added and selected.

@@ -1,5 +1,6 @@
 using System.Linq;
 using CAD;
+using Lanvafen.HouseBox.Models;
 using Lanvafen.Tests;
 using Lanvafen.Tests.HousePlans;
 using UnityEngine;
@@ -68,6 +69,9 @@ namespace Tests.CAD
                 Assert.Equal(drawWidth, DrawHelper.Width);
 
                 // A layer whose closed outline is four lines (no arcs), 600 x 400, opens the custom outline tool with it, scaled to 1000 across.
+                // With no ceiling being edited, it goes round the plan's room (drawn beside the walls) on its ceiling's shape.
+                HousePlanTests.DrawRoom(6, 0, 10, 3);
+                string ceiling = "ceiling_" + HousePlanHelper.Plan.Rooms.Single().Id;
                 FileBrowser.NextPath = CadImportTests.Data("outline.dxf");
                 view.openDXFFileButton.onClick.Invoke();
                 view.importLayerDataButton.onClick.Invoke();
@@ -75,18 +79,29 @@ namespace Tests.CAD
                 Transform canvas = outline.canvas.transform;
                 Assert.Equal(new[] { "1000", "667", "1000", "667" }, Enumerable.Range(0, canvas.childCount).Select(canvas.GetChild)
                     .Where(t => t.name == "BezerCurve").Select(t => t.Find("LengthInput").GetComponent<InputField>().text));
-                outline.closeButton.onClick.Invoke();
+                outline.saveButton.onClick.Invoke();
                 // Three lines and a half round of 200 (18 chords, met at its start), 600 across: the lines follow the arc's end.
                 FileBrowser.NextPath = CadImportTests.Data("rounded.dxf");
                 view.openDXFFileButton.onClick.Invoke();
                 view.importLayerDataButton.onClick.Invoke();
                 outline = (CustonDrawLineView)ui.GetController(UIType.CustonDrawLineView).View;
                 Assert.Equal(21, outline.canvas.transform.Cast<Transform>().Count(t => t.name == "BezerCurve"));
-                outline.closeButton.onClick.Invoke();
+                outline.saveButton.onClick.Invoke();
+
+                // Both saved (the tool closes) stand round the room's four corners on its ceiling's shape, which the saved plan holds.
+                Assert.False(ui.LoadedUI(UIType.CustonDrawLineView));
+                BuiderModelController shape = BuiderModelManager.Instance.models.Values.Single(m => m.attachId == ceiling);
+                Assert.Equal(new[] { 4, 4 }, shape.polys.Values.Select(p => ((LoftingTempletCuston)p.poly).Track.Count));
+                view.closeViewButton.onClick.Invoke();
+                HousePlanTests.Go3D();
+                ui.GetController(UIType.ToolsView).View.transform.Find("DownTools/Save").GetComponent<Button>().onClick.Invoke();
+                HousePlanTests.Answer(true, "CAD ceiling");
+                Assert.True(ProgramFixture.Frames(() => program.Server.Store.FindPlan(HousePlanHelper.PlanInfo.Id)?.Data?["Decors"]?
+                    .Any(d => (string)d["Id"] == shape.model.name && (string)d["AttachId"] == ceiling) == true));
             }
             finally
             {
-                ((CADPreview)ui.GetController(UIType.CADPreview).View).closeViewButton.onClick.Invoke();
+                if (ui.LoadedUI(UIType.CADPreview)) ((CADPreview)ui.GetController(UIType.CADPreview).View).closeViewButton.onClick.Invoke();
                 HousePlanTests.ClosePlan();
             }
         }
