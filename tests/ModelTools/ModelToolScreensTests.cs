@@ -378,6 +378,10 @@ namespace Lanvafen.Tests.ModelTools
                     Click(material.gameObject);
                     edit.baseColorInput.SubmitText(ColorUtility.ToHtmlStringRGBA(colours[material.name]));
                 }
+                // Oak's tiling X slid to 3 in the panel: the material repeats its texture 3 times across.
+                Click(settings.grid.Find("Oak").gameObject);
+                edit.baseTillXSliderGroups.GetComponentInChildren<Slider>().value = 3;
+                Assert.Equal(3f, ModelEditModel.Instance.selected.mainTextureScale.x);
 
                 var styles = (ModelStyleEditView)ui.GetController(UIType.ModelStyleEditView).View;
                 // The style's picture: the capture panel's "local upload" of a picture of the user's.
@@ -416,6 +420,7 @@ namespace Lanvafen.Tests.ModelTools
                 foreach (var m in config.Materials)
                 {
                     Assert.Equal(colours[m.Name], new Color(m.BaseColor.R, m.BaseColor.G, m.BaseColor.B));
+                    Assert.Equal(m.Name == "Oak" ? 3f : 1f, m.MainTilling.X);
                 }
                 Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
             }
