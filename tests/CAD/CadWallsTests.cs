@@ -12,7 +12,8 @@ namespace Tests.CAD
     /// <summary>
     /// The CAD preview screen as the program shows it (from its prefab, as the type picker's CAD
     /// button opens it): open a DXF, see its layers drawn and listed, pick its wall layer, and turn
-    /// it into the open plan's walls; a layer holding a closed outline opens the custom outline tool.
+    /// it into the open plan's walls; a layer holding a closed outline opens the custom outline tool,
+    /// whose Save puts it round the plan's room as a ceiling shape.
     /// </summary>
     [Collection("Program")]
     public class CadWallsTests
