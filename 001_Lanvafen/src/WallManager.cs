@@ -242,11 +242,11 @@ public class WallController : ISelect
         set
         {
             if (chicun == null) return;
-            chicun.gameObject.SetActive(value);
-            if (value)
+            // The tools bar's size line set to none shows no dimension.
+            chicun.gameObject.SetActive(value && ConfigHelper.SizeLineType != SizeLineType.None);
+            if (chicun.gameObject.activeSelf)
             {
-                chicun.wallVertArray = wallVertArray;
-                chicun.UpdateInfo(GetWallLength(), (StartData + EndData) * 0.5f, Model.Angle, ChiCunController.ChiCunType.Mid);
+                UpdateChicun();
             }
         }
     }
@@ -297,20 +297,58 @@ public class WallController : ISelect
         mesh.Clear();
         mesh.vertices = wallVertArray;
         mesh.uv = MyMesh.PloygonUV(wallVertArray);
-        mesh.triangles = new int[] { 0, 2, 1, 0, 3, 2, 0, 4, 3, 0, 5, 4 };
+        mesh.triangles = new int[] { 0, 1, 2, 0, 2, 3, 0, 3, 4, 0, 4, 5 };
         mesh.RecalculateNormals();
         mesh.RecalculateBounds();
         var collider = Obj.GetComponent<MeshCollider>();
         if (collider == null) collider = Obj.AddComponent<MeshCollider>();
         collider.sharedMesh = mesh;
 
-        Vector2 mid = (start + end) * 0.5f;
         markA.position = new Vector3(start.x, 6.1f, start.y);
         markB.position = new Vector3(end.x, 6.1f, end.y);
         if (chicun != null && chicun.gameObject.activeSelf)
         {
-            chicun.wallVertArray = wallVertArray;
-            chicun.UpdateInfo(GetWallLength(), mid, Model.Angle, ChiCunController.ChiCunType.Mid);
+            UpdateChicun();
+        }
+    }
+
+    /// <summary>
+    /// The dimension along the centre line or, when the tools bar's size line is the outside
+    /// line, along the outer face to its corners.
+    /// </summary>
+    private void UpdateChicun()
+    {
+        Vector2 start = StartData, end = EndData;
+        var type = ChiCunController.ChiCunType.Mid;
+        if (ConfigHelper.SizeLineType == SizeLineType.OutsideLine)
+        {
+            OuterCorners(out start, out end);
+            type = ChiCunController.ChiCunType.Outer;
+        }
+        chicun.wallVertArray = wallVertArray;
+        chicun.UpdateInfo(Vector2.Distance(start, end), (start + end) * 0.5f, Model.Angle, type);
+    }
+
+    /// <summary>
+    /// The outer face line carried at each end to where it meets the outer face of a wall joined
+    /// there, as the outer faces are cut in 3D (DataController.CheckOutWall).
+    /// </summary>
+    public void OuterCorners(out Vector2 start, out Vector2 end)
+    {
+        OuterLine(out start, out end);
+        Vector2 s = start, e = end;
+        foreach (var other in HousePlanHelper.PlanTable(Singleton<WallManager>.Instance.walls).Values)
+        {
+            string shared = other == this ? null
+                : other.Model.StartId == Model.StartId || other.Model.EndId == Model.StartId ? Model.StartId
+                : other.Model.StartId == Model.EndId || other.Model.EndId == Model.EndId ? Model.EndId : null;
+            if (shared == null) continue;
+            Vector2 p, q;
+            other.OuterLine(out p, out q);
+            Vector2 cross = MyMathf.LineCrossPoint(s, e, p, q);
+            if (cross == GlobalValue.initVec2 || Vector2.Distance(cross, HousePlanHelper.Plan.GetVertexData(shared)) > Mathf.Max(Model.Width, other.Model.Width) * 2f) continue;
+            if (shared == Model.StartId) start = cross;
+            else end = cross;
         }
     }
 
