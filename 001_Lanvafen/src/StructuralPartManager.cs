@@ -273,10 +273,12 @@ public class StructuralPartController : ISelect
         if (selected)
         {
             UnSelect();
+            ViewHelper.Close();
             return;
         }
         selected = true;
         renderer.material.color = GlobalValue.selectWallColor;
+        ViewHelper.Open(this, Model);
     }
 
     public void UnSelect()
