@@ -8,13 +8,13 @@ using UnityEngine.EventSystems;
 /// cleared from anywhere.
 /// </summary>
 public class UIClickListener : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler, IPointerExitHandler,
-    IBeginDragHandler, IDragHandler, IEndDragHandler, IDeselectHandler
+    IDragHandler, IEndDragHandler, IDeselectHandler
 {
     public Action<GameObject> ClickHandler;
     public Action<GameObject> MouseEnterHandler;
     public Action<GameObject> MouseExitHandler;
     /// <summary>
-    /// Raised when a drag starts on the object.
+    /// Raised at each step of a drag on the object.
     /// </summary>
     public Action<GameObject> OnDragHandler;
     public Action<GameObject> OnEndDragDragHandler;
@@ -77,18 +77,12 @@ public class UIClickListener : MonoBehaviour, IPointerClickHandler, IPointerEnte
         }
     }
 
-    public void OnBeginDrag(PointerEventData eventData)
+    public void OnDrag(PointerEventData eventData)
     {
         if (OnDragHandler != null)
         {
             OnDragHandler(gameObject);
         }
-    }
-
-    public void OnDrag(PointerEventData eventData)
-    {
-        // Unity sends begin and end drag only to an object that also takes the drag itself; the
-        // moves are followed by whoever handled the start.
     }
 
     public void OnEndDrag(PointerEventData eventData)
