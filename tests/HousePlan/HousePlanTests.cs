@@ -376,12 +376,44 @@ namespace Lanvafen.Tests.HousePlans
                 height.EndEdit();
                 Answer(true);
                 Assert.Equal(3.1f, HousePlanHelper.FloorHeight);
-                // The trace-picture panel, opened by its toggle, runs its frames without a fault.
+                // The trace-picture panel, opened by its toggle: a picture uploaded and measured
+                // (1 m between the scale's marks), then its transparency set by the arrows that
+                // show over the slider: a drag to the right steps it up, one to the left down.
                 int faults = PlayerLoopHost.Exceptions.Count;
                 Toggle trace = Find(UIType.ToolsView, "DrawLayout/CopyDraw").GetComponent<Toggle>();
                 trace.isOn = true;
                 PlayerLoopHost.RunFrames(10);
+                float zoom = Layout.orthographicSize;
+                FileBrowser.NextPath = System.IO.Path.Combine(program.WorkingFolder, "trace.png");
+                System.IO.File.WriteAllBytes(FileBrowser.NextPath, new Texture2D(4, 2).EncodeToPNG());
+                Press(UIType.ToolsView, "DrawLayout/CopyDrawPanel/Upload");
+                Assert.True(ProgramFixture.Frames(() => UI.LoadedUI(UIType.PlottingTableScaleView), 100));
+                var scale = (PlottingTableScaleView)UI.GetController(UIType.PlottingTableScaleView).View;
+                scale.PhsicalLengthInputField.text = (1f * ConfigHelper.Unit.Factor).ToString(System.Globalization.CultureInfo.InvariantCulture);
+                scale.SureButton.onClick.Invoke();
+                Assert.True(ProgramFixture.Frames(() => !string.IsNullOrEmpty(HousePlanHelper.PlanInfo.Picture)));
+                Material picture = GlobalValue.BgPlane.GetComponent<MeshRenderer>().material;
+                Transform arrows = Find(UIType.ToolsView, "DrawLayout/CopyDrawPanel/Transparency/DoubleArrow");
+                UIClickListener mask = UIClickListener.Get(Find(UIType.ToolsView, "DrawLayout/CopyDrawPanel/Transparency/DoubleArrowMask").gameObject);
+                var pointer = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+                mask.OnPointerEnter(pointer);
+                Assert.True(arrows.gameObject.activeSelf);
+                var alphas = new List<float>();
+                foreach (float x in new[] { 200f, 210f, 220f, 210f })
+                {
+                    InputHost.MousePosition = new Vector3(x, 40f, 0f);
+                    mask.OnDrag(pointer);
+                    alphas.Add(picture.color.a);
+                }
+                Assert.Equal(new[] { 1f, 0.1f, 0.2f, 0.1f }, alphas, new Near());
+                mask.OnEndDrag(pointer);
+                mask.OnPointerExit(pointer);
+                Assert.False(arrows.gameObject.activeSelf);
+                Press(UIType.ToolsView, "DrawLayout/CopyDrawPanel/Display");
                 trace.isOn = false;
+                // The scale dialog zoomed the plan camera; the zoom is put back as the other tests
+                // found it (the default decoration of a later plan's 3D house is laid out otherwise).
+                ((TopViewBehaviour)CameraControl.Instance.GetCameraBehaviour(CameraView.LayoutView)).OrthographicSize = zoom;
                 Assert.Empty(PlayerLoopHost.Exceptions.Skip(faults));
 
                 HomePlan home = Go3D();
@@ -403,6 +435,127 @@ namespace Lanvafen.Tests.HousePlans
             }
             finally
             {
+                ClosePlan();
+            }
+        }
+
+        /// <summary>A click on the plan, then the frame in which the panel it opened starts.</summary>
+        private static Transform PanelAt(float x, float y)
+        {
+            ClickAt(x, y);
+            PlayerLoopHost.RunFrame();
+            Assert.NotNull(ViewHelper.View);
+            return ((MonoBehaviour)ViewHelper.View).transform;
+        }
+
+        /// <summary>A length in metres typed into a panel's field, in the unit shown.</summary>
+        private static void TypeLength(Transform panel, string path, float metres)
+        {
+            InputField field = panel.Find(path).GetComponent<InputField>();
+            field.text = (metres * ConfigHelper.Unit.Factor).ToString(System.Globalization.CultureInfo.InvariantCulture);
+            field.EndEdit();
+        }
+
+        [Fact]
+        public void AClickOnAWallOpensItsPanelWhereItsTypeAndHeightAreSet()
+        {
+            NewPlan(program);
+            try
+            {
+                DrawRoom(0, 0, 4, 3);
+                DrawLine(1, 6, 3.5f, 6);
+                Wall free = Plan.Walls.Single(w => Close(At(w.StartId), new Vector2(1, 6)));
+                Wall right = Plan.Walls.Single(w => Close(At(w.StartId), new Vector2(4, 0)) && Close(At(w.EndId), new Vector2(4, 3)));
+                var walls = Singleton<WallManager>.Instance.walls[Id];
+
+                // A free wall made load-bearing on its panel.
+                Transform panel = PanelAt(2.25f, 6);
+                Assert.True(walls[free.Id].selected);
+                panel.Find("Type/BearingWall").GetComponent<Toggle>().isOn = true;
+                Assert.Equal((int)WallType.WallMain, free.Type);
+
+                // A wall of the room made a low wall 1.5 m high, which the 3D house builds so.
+                panel = PanelAt(4, 1.5f);
+                Assert.True(walls[right.Id].selected && !walls[free.Id].selected);
+                panel.Find("Type/LowWall").GetComponent<Toggle>().isOn = true;
+                TypeLength(panel, "Height/Input", 1.5f);
+                Assert.Equal(((int)WallType.WallShort, 1.5f), (right.Type, right.Height));
+                HomePlan home = Go3D();
+                Assert.Equal(1.5f, home.housetype.walls.Single(w => w.wpm.id == right.WallFaceId).wallheight);
+            }
+            finally
+            {
+                ClosePlan();
+            }
+        }
+
+        [Fact]
+        public void AColumnsPanelSetsItsLengthAndWidthAndABeamsTurnsIt()
+        {
+            NewPlan(program);
+            try
+            {
+                DrawRoom(0, 0, 4, 3);
+                // A column and a beam: their icon clicked, then put down by a click in the room.
+                foreach (var (icon, x, y) in new[] { ("Widget/Column", 1f, 1f), ("Widget/Beam", 2.5f, 2f) })
+                {
+                    MouseTo(x, y);
+                    Click(UIType.DrawView, icon);
+                    ClickAt(x, y);
+                }
+                var parts = Singleton<StructuralPartManager>.Instance.parts[Id];
+                Func<StructuralPart, Vector3> size = p => parts[p.Id].Obj.GetComponent<MeshFilter>().sharedMesh.bounds.size;
+                StructuralPart column = Plan.StructuralParts.Single(p => p.Type == 1), beam = Plan.StructuralParts.Single(p => p.Type == 3);
+
+                Transform panel = PanelAt(1, 1);
+                Assert.Equal("柱子", panel.Find("Title/Text").GetComponent<Text>().text);
+                TypeLength(panel, "Length/Input", 0.6f);
+                TypeLength(panel, "Width/Input", 0.5f);
+                Assert.Equal((0.6f, 0.5f), (size(column).x, size(column).z), new Near());
+
+                // The beam, 2 m along x, lies along z once turned.
+                panel = PanelAt(2.5f, 2);
+                Assert.Equal((2f, 0.24f), (size(beam).x, size(beam).z), new Near());
+                panel.Find("Title/Rotate").GetComponent<Button>().onClick.Invoke();
+                Assert.Equal(90f, beam.Angle);
+                Assert.Equal((0.24f, 2f), (size(beam).x, size(beam).z), new Near());
+            }
+            finally
+            {
+                ClosePlan();
+            }
+        }
+
+        [Fact]
+        public void TheOutsideSizeLineMeasuresAWallAlongItsOuterFace()
+        {
+            NewPlan(program);
+            Dropdown sizeLine = Find(UIType.ToolsView, "DrawLayout/SizeLine").GetComponent<Dropdown>();
+            try
+            {
+                DrawRoom(0, 0, 4, 3);
+                Func<string> dimension = () =>
+                {
+                    WallController wall = Singleton<WallManager>.Instance.walls[Id].Values.Single(w => w.selected);
+                    Transform chicun = wall.Obj.transform.Find(GlobalValue.chicun);
+                    return chicun.gameObject.activeSelf ? chicun.GetComponent<TextMesh>().text : null;
+                };
+                string Length(float metres) => (metres * ConfigHelper.Unit.Factor).ToString(ConfigHelper.Unit.Format) + ConfigHelper.Unit.Unit;
+
+                PanelAt(4, 1.5f);
+                Assert.Equal(Length(3f), dimension());
+                // The outside line runs to the outer corners, half a wall further at each end.
+                sizeLine.value = (int)SizeLineType.OutsideLine;
+                Assert.Equal(SizeLineType.OutsideLine, ConfigHelper.SizeLineType);
+                PanelAt(4, 1.5f);
+                Assert.Equal(Length(3.24f), dimension());
+                sizeLine.value = (int)SizeLineType.None;
+                PanelAt(4, 1.5f);
+                Assert.Null(dimension());
+            }
+            finally
+            {
+                sizeLine.value = (int)SizeLineType.CenterLine;
                 ClosePlan();
             }
         }
