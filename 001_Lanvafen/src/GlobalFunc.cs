@@ -36,8 +36,10 @@ public class GlobalFunc
         else
         {
             // An open plan exists, so closing returns to the drawing or decorating view, with the
-            // decorate bar that a page such as the account screen hid.
+            // decorate bar that a page such as the account screen hid, and to the design tab, as
+            // the tab that was on (my designs, the gallery...) lost its view here.
             Singleton<UIManager>.Instance.DrawOrDecorate();
+            (Singleton<UIManager>.Instance.GetController(UIType.NewPurePersonalView) as NewPurePersonalController).OnStartDeginBtnClick();
             Singleton<UIManager>.Instance.ShowUI(UIType.DecorateView);
             Singleton<UIManager>.Instance.HideUI(UIType.PurePersonalView, null);
         }

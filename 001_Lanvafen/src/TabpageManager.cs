@@ -109,6 +109,13 @@ public static class TabpageManager
                 Singleton<UIManager>.Instance.ShowUI(UIType.DecorateView);
                 break;
             case Tabpage.PlanList:
+                // A page closed over the plan destroys the hidden list (UIManager.DrawOrDecorate);
+                // it is then made again.
+                if (Singleton<UIManager>.Instance.GetController(UIType.NewMyDesignView).View == null)
+                {
+                    Singleton<UIManager>.Instance.ShowUI(UIType.NewMyDesignView);
+                    break;
+                }
                 Singleton<UIManager>.Instance.SetUIDepth(UIType.NewMyDesignView, UIDepth.Forward);
                 Singleton<UIManager>.Instance.Refresh(UIType.NewMyDesignView);
                 break;

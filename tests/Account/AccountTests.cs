@@ -463,7 +463,8 @@ namespace Tests.Account
         /// Company page: the account's company workspace (given to it on the server here, with a
         /// splash logo uploaded) opens from the account screen's admin entry; "launch preview"
         /// shows the launch screen with that logo, and its close button closes it; the page's own
-        /// close goes back to the home screen.
+        /// close goes back to the home screen, or, over my designs of an open plan, to the plan,
+        /// my designs listing the plans again after.
         /// </summary>
         [Fact]
         public void LaunchPreviewShowsTheCompanysSplashLogo()
@@ -506,14 +507,28 @@ namespace Tests.Account
                 Assert.Equal(UIType.NewRichHomeView, UI.currentUI);
                 Assert.True(Shown<NewRichHomeView>(UIType.NewRichHomeView).gameObject.activeInHierarchy);
 
-                // With a plan open (from the personal bar's account settings) it closes back to
-                // the plan, with the plan's tool and decorate bars.
+                // With a plan open, under my designs (which lists a plan saved before), the page
+                // opened from the personal bar's account settings closes back to the plan, with
+                // the plan's tool and decorate bars; my designs then lists the plans again.
+                Lanvafen.MelvoVio.Models.HousePlanInfo saved = null;
+                var empty = new Lanvafen.MelvoVio.Models.HousePlan { Rooms = new List<Lanvafen.MelvoVio.Models.Room>() };
+                Lanvafen.MelvoVio.APIHelper.SaveHousePlan(new Lanvafen.MelvoVio.Models.HousePlanInfo { Name = "江景一居" }, empty, null, (r, s) => saved = r);
+                Until(() => saved != null);
                 Lanvafen.Tests.HousePlans.HousePlanTests.NewPlan(program);
-                Shown<NewPurePersonalView>(UIType.NewPurePersonalView).settingBtn.button.onClick.Invoke();
+                var bar = Shown<NewPurePersonalView>(UIType.NewPurePersonalView);
+                Func<bool> listed = () => UI.GetController(UIType.NewMyDesignView).View is NewMyDesignView my && my.gameObject.activeInHierarchy
+                    && my.supScrollView.content.GetComponentsInChildren<NewSingleDesignView>().Any(r => r.info.Id == saved.Id);
+                Singleton<PersonalModel>.Instance.isFirstRequestDesignList = true;
+                bar.myDesignBtn.button.onClick.Invoke();
+                Until(listed);
+                bar.settingBtn.button.onClick.Invoke();
                 Shown<MyInfoView>(UIType.MyInfoView).enterpriseAdmin.onClick.Invoke();
                 UIClickListener.Get(Shown<CompanyView>(UIType.CompanyView).close.gameObject).OnClick();
                 Assert.False(UI.LoadedUI(UIType.CompanyView) || UI.LoadedUI(UIType.MyInfoView));
                 Assert.True(Shown<ToolsView>(UIType.ToolsView).gameObject.activeInHierarchy && Shown<DecorateView>(UIType.DecorateView).gameObject.activeInHierarchy);
+                bar.myDesignBtn.button.onClick.Invoke();
+                Until(listed);
+                UIClickListener.Get(bar.tabpages[Tabpage.PlanList].transform.Find("Close").gameObject).OnClick();
                 Lanvafen.Tests.HousePlans.HousePlanTests.ClosePlan();
             }
             finally
