@@ -25,6 +25,21 @@ public class PlanEffectController : UIController
             Singleton<PlanEffectModel>.Instance.viewType = int.Parse(args[0].ToString());
         }
         Singleton<UIManager>.Instance.HideUI(UIType.PictureAdjustView);
+        // Close only hides the page: opened again over another tab's plan, it shows and saves
+        // that plan, its pictures, tags and style in place of the last one's.
+        if (housePlanInfo != HousePlanHelper.PlanInfo)
+        {
+            PlanEffectView planEffectView = view as PlanEffectView;
+            foreach (Transform content in new[] { planEffectView.scrollContent, planEffectView.effectContent, planEffectView.panContent, planEffectView.tagContent, planEffectView.styleContent })
+            {
+                ClearContent(content);
+            }
+            PlanEffectManager.Instance.DeleteAllPicItem();
+            Singleton<PlanEffectModel>.Instance.navPicture = null;
+            housePlanInfo = HousePlanHelper.PlanInfo;
+            Singleton<PhotoEditorModel>.Instance.info = housePlanInfo;
+            InitInfo();
+        }
 
         // The video list and the counts are refreshed on every PassValue, not only when the view
         // is created.

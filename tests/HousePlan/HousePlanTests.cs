@@ -491,6 +491,19 @@ namespace Lanvafen.Tests.HousePlans
             Assert.Equal("Flat two", OpenTab.text.text);
             Assert.Equal(4, Singleton<WallManager>.Instance.walls[Id].Count);
             Assert.False(Singleton<WallManager>.Instance.walls.ContainsKey(info.Id));
+            // The effect page, opened again over the copy, shows the copy, and a name saved there
+            // renames the copy, not the plan it was opened over before.
+            Press(UIType.ToolsView, "UpTools/Menus/Capture");
+            Press(UIType.RenderOutputView, "Effect");
+            effect.planInfoTg.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+            Assert.Equal("Flat two", effect.inputField.text);
+            effect.editBtn.onClick.Invoke();
+            effect.inputField.text = "Flat four";
+            effect.saveBtn.onClick.Invoke();
+            string copyId = Id;
+            Assert.True(ProgramFixture.Frames(() => Singleton<PersonalModel>.Instance.designList.Any(p => p.Id == copyId && p.Name == "Flat four")));
+            Assert.Contains(Singleton<PersonalModel>.Instance.designList, p => p.Id == info.Id && p.Name == "Flat three");
+            UI.HideUI(UIType.PlanEffectView);
             // The saved plan, opened beside its copy by my designs' own button, is built in 3D.
             personal.myDesignBtn.button.onClick.Invoke();
             my = (NewMyDesignView)UI.GetController(UIType.NewMyDesignView).View;
