@@ -104,7 +104,9 @@ public class TagManagerView : PersonalNextView
     {
         APIHelper.GetTags(0, delegate (List<TagItem> r, HTTPStatus s)
         {
-            if (s == HTTPStatus.Success)
+            // The page may be closed, and destroyed (as a close over a plan does), before the list
+            // arrives.
+            if (s == HTTPStatus.Success && this)
             {
                 for (int i = 0; i < r.Count; i++)
                 {

@@ -63,7 +63,9 @@ public class UIClickListener : MonoBehaviour, IPointerClickHandler, IPointerEnte
 
     public void OnPointerEnter(PointerEventData eventData)
     {
-        if (MouseEnterHandler != null)
+        // As Unity's event system, which sends no pointer event to an inactive object: a tile of a
+        // hidden screen takes no hover (nor its end, below).
+        if (MouseEnterHandler != null && isActiveAndEnabled)
         {
             MouseEnterHandler(gameObject);
         }
@@ -71,7 +73,7 @@ public class UIClickListener : MonoBehaviour, IPointerClickHandler, IPointerEnte
 
     public void OnPointerExit(PointerEventData eventData)
     {
-        if (MouseExitHandler != null)
+        if (MouseExitHandler != null && isActiveAndEnabled)
         {
             MouseExitHandler(gameObject);
         }

@@ -541,6 +541,49 @@ namespace Tests.Account
         }
 
         /// <summary>
+        /// With a plan open, the tag page closed before its list arrived, and the home screen's
+        /// draw shortcut (home shown by the personal bar's home button, its tile hovered and
+        /// pressed, then hovered again once home is hidden) throw nothing.
+        /// </summary>
+        [Fact]
+        public void TagPageClosedAtOnceAndHomeDrawShortcutOverAPlanThrowNothing()
+        {
+            SignedInNew();
+            int exceptions = PlayerLoopHost.Exceptions.Count;
+            Lanvafen.Tests.HousePlans.HousePlanTests.NewPlan(program);
+            try
+            {
+                // As the goods page's tag manager entry opens it; the server holds its answer (its
+                // store locked) until the closed page is gone.
+                int lists = program.Calls("GetTags");
+                lock (program.Server.Store)
+                {
+                    UI.ShowUI(UIType.TagManagerView, delegate { }, new object[0]);
+                    UIClickListener.Get(Shown<TagManagerView>(UIType.TagManagerView).close.gameObject).OnClick();
+                    PlayerLoopHost.RunFrame();
+                }
+                Until(() => program.Calls("GetTags") > lists);
+                ProgramFixture.Frames(() => false, 10);
+
+                Shown<NewPurePersonalView>(UIType.NewPurePersonalView).LognBtn.button.onClick.Invoke();
+                var home = Shown<NewRichHomeView>(UIType.NewRichHomeView);
+                UIClickListener tile = UIClickListener.Get(home.drawBtn.gameObject);
+                tile.OnPointerEnter(null);
+                home.drawBtn.button.onClick.Invoke();
+                Assert.False(home.gameObject.activeInHierarchy);
+                tile.OnPointerEnter(null);
+                tile.OnPointerExit(null);
+                PlayerLoopHost.RunFrames(3);
+                Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
+            }
+            finally
+            {
+                Lanvafen.Tests.HousePlans.HousePlanTests.ClosePlan();
+                LeaveHome();
+            }
+        }
+
+        /// <summary>
         /// Brands: the brand manager lists the server's brands; a brand created on its create page,
         /// with a logo picked from a file, is listed after, and found by searching for it.
         /// </summary>
