@@ -136,7 +136,7 @@ public class NewFindDesignController : UIController {
     
     private void FillHouseTypeDropBox()
     {
-        // HouseTypeName passes the chosen id straight on as houseTypeId, so the order of this
+        // HouseTypeName sends the chosen id plus one, the number of bedrooms, so the order of this
         // array is what the request sends.
         string[] houseTypeSrc = new string[] { "一居室", "二居室", "三居室", "四居室", "五居室" };
         newFindDesignView.houseTypeDropBox.SetMainToggleText("房型");
@@ -267,7 +267,9 @@ public class NewFindDesignController : UIController {
 
     private void HouseTypeName(int arg1, string arg2)
     {
-        houseTypeId = arg1;
+        // The house type goes as the number of bedrooms (一居室, id 0, sends 1), as 0 means every
+        // house type: 全部 (-1) sends 0, as the home screen and the layout works send 0.
+        houseTypeId = arg1 + 1;
         FillSupScrollViewPage();
     }
 

@@ -408,7 +408,7 @@ namespace LanvafenServer
                 int estate = r.Int("estateid"), style = r.Int("styleid"), layout = r.Int("layoutid");
                 float min = r.Float("minarea"), max = r.Float("maxarea");
                 string keyword = r.Str("keyword").Trim(), rooms = r.Str("rooms").Trim();
-                // House types are listed from one bedroom (id 0, which also stands for all) on.
+                // The house type is the number of bedrooms; 0 or less stands for all.
                 int houseType = r.Int("housetypeid");
                 // Read first, the estates join their layouts' plans to them.
                 store.Layouts();
@@ -420,7 +420,7 @@ namespace LanvafenServer
                     && (min <= 0 || ((float?)p.Info["InnerArea"] ?? 0) >= min)
                     && (max <= 0 || ((float?)p.Info["InnerArea"] ?? 0) <= max)
                     && (keyword.Length == 0 || ((string)p.Info["Name"] ?? string.Empty).Contains(keyword))
-                    && (houseType <= 0 || RoomNames(p).Count(n => n.Contains("卧")) == houseType + 1)
+                    && (houseType <= 0 || RoomNames(p).Count(n => n.Contains("卧")) == houseType)
                     && (rooms.Length == 0 || RoomNames(p).Contains(rooms)))
                     .Reverse();
                 int count;

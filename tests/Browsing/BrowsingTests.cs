@@ -220,24 +220,33 @@ namespace Tests.Browsing
         }
 
         /// <summary>
-        /// Find-design by house type and room: two bedrooms, then a study among the rooms.
+        /// Find-design by house type and room: one bedroom (none, then the one-bedroom work made
+        /// public after), two bedrooms, then a study among the rooms.
         /// </summary>
         [Fact]
         public void FindDesignByHouseTypeAndRoomListsThePlansHoldingThem()
         {
             program.SignInNew();
             string word = "房型" + new System.Random().Next(1000, 9999);
-            PublicWorks(SavePlan(word + "两居书房", StyleId("现代"), 90, "主卧", "次卧", "书房", "客厅"),
+            var works = new List<HousePlanInfo> { SavePlan(word + "两居书房", StyleId("现代"), 90, "主卧", "次卧", "书房", "客厅"),
                 SavePlan(word + "两居", StyleId("现代"), 80, "主卧", "次卧", "客厅"),
-                SavePlan(word + "三居", StyleId("现代"), 120, "主卧", "次卧", "次卧", "书房"));
+                SavePlan(word + "三居", StyleId("现代"), 120, "主卧", "次卧", "次卧", "书房") };
+            PublicWorks(works.ToArray());
 
             var find = Open<NewFindDesignView>(UIType.NewFindDesignView);
             Assert.True(ProgramFixture.Frames(() => find.supScrollView.content.GetComponentsInChildren<NewWorksView>().Length > 0));
             find.searchInputField.text = word;
+            Pick(find.houseTypeDropBox, "一居室");
+            ShowsWorks(find.supScrollView);
             Pick(find.houseTypeDropBox, "二居室");
             ShowsWorks(find.supScrollView, word + "两居", word + "两居书房");
             Pick(find.roomDropBox, "书房");
             ShowsWorks(find.supScrollView, word + "两居书房");
+            works.Add(SavePlan(word + "一居", StyleId("现代"), 50, "卧室", "客厅"));
+            PublicWorks(works.ToArray());
+            Pick(find.roomDropBox, "全部");
+            Pick(find.houseTypeDropBox, "一居室");
+            ShowsWorks(find.supScrollView, word + "一居");
             UI.DestroyUI(UIType.NewFindDesignView);
         }
 
