@@ -70,7 +70,8 @@ namespace Tests.Account
         /// Register from the login screen: a short password and a wrong code are refused; the right
         /// code registers, signs in and the home screens replace the login screen. After English is
         /// picked through the personal page's language button, its log-out dialog and the login
-        /// screen's refusal read in English.
+        /// screen's refusals (its own, and the server's of a wrong password and a wrong code) read
+        /// in English.
         /// </summary>
         [Fact]
         public void RegisterRefusesAWrongCodeThenLandsOnHome()
@@ -132,9 +133,22 @@ namespace Tests.Account
                 login.login.button.onClick.Invoke();
                 Text waiting = UnityEngine.Object.FindObjectOfType<InfoTipsView>().transform.Find("Waiting/Text").GetComponent<Text>();
                 Until(() => waiting.text == "Wrong password");
+                // So is a wrong code, on the screen's login by code.
+                UIClickListener.Get(login.checkLogin.gameObject).OnClick();
+                Until(() => !login.accountInput.transform.parent.gameObject.activeSelf);
+                login.phoneInput.TextContent = phone;
+                Func<int> codes = () => program.ServerLog.ToString().Split('\n').Count(l => l.Trim().StartsWith("authcode " + phone + " "));
+                int codesBefore = codes();
+                login.sendCode.button.onClick.Invoke();
+                Until(() => codes() == codesBefore + 1);
+                login.codeInput.TextContent = program.LastCode(phone) == "000000" ? "111111" : "000000";
+                login.login.button.onClick.Invoke();
+                Until(() => waiting.text == "Wrong verification code");
             }
             finally
             {
+                // Left on its code tab, counting down: the next login screen starts afresh.
+                UI.DestroyUI(UIType.HomeLoginView);
                 LeaveHome();
                 UI.ShowUI(UIType.MultiLanguageView);
                 var languages = Shown<MultiLanguageView>(UIType.MultiLanguageView);
