@@ -70,7 +70,8 @@ namespace Tests.Account
         /// Register from the login screen: a short password and a wrong code are refused; the right
         /// code registers, signs in and the home screens replace the login screen. After English is
         /// picked through the personal page's language button, its log-out dialog and the login
-        /// screen's refusal read in English.
+        /// screen's refusals (its own, and the server's of a wrong password and a wrong code) read
+        /// in English.
         /// </summary>
         [Fact]
         public void RegisterRefusesAWrongCodeThenLandsOnHome()
@@ -132,9 +133,22 @@ namespace Tests.Account
                 login.login.button.onClick.Invoke();
                 Text waiting = UnityEngine.Object.FindObjectOfType<InfoTipsView>().transform.Find("Waiting/Text").GetComponent<Text>();
                 Until(() => waiting.text == "Wrong password");
+                // So is a wrong code, on the screen's login by code.
+                UIClickListener.Get(login.checkLogin.gameObject).OnClick();
+                Until(() => !login.accountInput.transform.parent.gameObject.activeSelf);
+                login.phoneInput.TextContent = phone;
+                Func<int> codes = () => program.ServerLog.ToString().Split('\n').Count(l => l.Trim().StartsWith("authcode " + phone + " "));
+                int codesBefore = codes();
+                login.sendCode.button.onClick.Invoke();
+                Until(() => codes() == codesBefore + 1);
+                login.codeInput.TextContent = program.LastCode(phone) == "000000" ? "111111" : "000000";
+                login.login.button.onClick.Invoke();
+                Until(() => waiting.text == "Wrong verification code");
             }
             finally
             {
+                // Left on its code tab, counting down: the next login screen starts afresh.
+                UI.DestroyUI(UIType.HomeLoginView);
                 LeaveHome();
                 UI.ShowUI(UIType.MultiLanguageView);
                 var languages = Shown<MultiLanguageView>(UIType.MultiLanguageView);
@@ -463,7 +477,8 @@ namespace Tests.Account
         /// Company page: the account's company workspace (given to it on the server here, with a
         /// splash logo uploaded) opens from the account screen's admin entry; "launch preview"
         /// shows the launch screen with that logo, and its close button closes it; the page's own
-        /// close goes back to the home screen.
+        /// close goes back to the home screen, or, over my designs of an open plan, to the plan,
+        /// my designs listing the plans again after.
         /// </summary>
         [Fact]
         public void LaunchPreviewShowsTheCompanysSplashLogo()
@@ -506,14 +521,28 @@ namespace Tests.Account
                 Assert.Equal(UIType.NewRichHomeView, UI.currentUI);
                 Assert.True(Shown<NewRichHomeView>(UIType.NewRichHomeView).gameObject.activeInHierarchy);
 
-                // With a plan open (from the personal bar's account settings) it closes back to
-                // the plan, with the plan's tool and decorate bars.
+                // With a plan open, under my designs (which lists a plan saved before), the page
+                // opened from the personal bar's account settings closes back to the plan, with
+                // the plan's tool and decorate bars; my designs then lists the plans again.
+                Lanvafen.MelvoVio.Models.HousePlanInfo saved = null;
+                var empty = new Lanvafen.MelvoVio.Models.HousePlan { Rooms = new List<Lanvafen.MelvoVio.Models.Room>() };
+                Lanvafen.MelvoVio.APIHelper.SaveHousePlan(new Lanvafen.MelvoVio.Models.HousePlanInfo { Name = "江景一居" }, empty, null, (r, s) => saved = r);
+                Until(() => saved != null);
                 Lanvafen.Tests.HousePlans.HousePlanTests.NewPlan(program);
-                Shown<NewPurePersonalView>(UIType.NewPurePersonalView).settingBtn.button.onClick.Invoke();
+                var bar = Shown<NewPurePersonalView>(UIType.NewPurePersonalView);
+                Func<bool> listed = () => UI.GetController(UIType.NewMyDesignView).View is NewMyDesignView my && my.gameObject.activeInHierarchy
+                    && my.supScrollView.content.GetComponentsInChildren<NewSingleDesignView>().Any(r => r.info.Id == saved.Id);
+                Singleton<PersonalModel>.Instance.isFirstRequestDesignList = true;
+                bar.myDesignBtn.button.onClick.Invoke();
+                Until(listed);
+                bar.settingBtn.button.onClick.Invoke();
                 Shown<MyInfoView>(UIType.MyInfoView).enterpriseAdmin.onClick.Invoke();
                 UIClickListener.Get(Shown<CompanyView>(UIType.CompanyView).close.gameObject).OnClick();
                 Assert.False(UI.LoadedUI(UIType.CompanyView) || UI.LoadedUI(UIType.MyInfoView));
                 Assert.True(Shown<ToolsView>(UIType.ToolsView).gameObject.activeInHierarchy && Shown<DecorateView>(UIType.DecorateView).gameObject.activeInHierarchy);
+                bar.myDesignBtn.button.onClick.Invoke();
+                Until(listed);
+                UIClickListener.Get(bar.tabpages[Tabpage.PlanList].transform.Find("Close").gameObject).OnClick();
                 Lanvafen.Tests.HousePlans.HousePlanTests.ClosePlan();
             }
             finally
@@ -521,6 +550,49 @@ namespace Tests.Account
                 UI.DestroyUI(UIType.LaunchView);
                 UI.DestroyUI(UIType.CompanyView);
                 UI.DestroyUI(UIType.MyInfoView);
+                LeaveHome();
+            }
+        }
+
+        /// <summary>
+        /// With a plan open, the tag page closed before its list arrived, and the home screen's
+        /// draw shortcut (home shown by the personal bar's home button, its tile hovered and
+        /// pressed, then hovered again once home is hidden) throw nothing.
+        /// </summary>
+        [Fact]
+        public void TagPageClosedAtOnceAndHomeDrawShortcutOverAPlanThrowNothing()
+        {
+            SignedInNew();
+            int exceptions = PlayerLoopHost.Exceptions.Count;
+            Lanvafen.Tests.HousePlans.HousePlanTests.NewPlan(program);
+            try
+            {
+                // As the goods page's tag manager entry opens it; the server holds its answer (its
+                // store locked) until the closed page is gone.
+                int lists = program.Calls("GetTags");
+                lock (program.Server.Store)
+                {
+                    UI.ShowUI(UIType.TagManagerView, delegate { }, new object[0]);
+                    UIClickListener.Get(Shown<TagManagerView>(UIType.TagManagerView).close.gameObject).OnClick();
+                    PlayerLoopHost.RunFrame();
+                }
+                Until(() => program.Calls("GetTags") > lists);
+                ProgramFixture.Frames(() => false, 10);
+
+                Shown<NewPurePersonalView>(UIType.NewPurePersonalView).LognBtn.button.onClick.Invoke();
+                var home = Shown<NewRichHomeView>(UIType.NewRichHomeView);
+                UIClickListener tile = UIClickListener.Get(home.drawBtn.gameObject);
+                tile.OnPointerEnter(null);
+                home.drawBtn.button.onClick.Invoke();
+                Assert.False(home.gameObject.activeInHierarchy);
+                tile.OnPointerEnter(null);
+                tile.OnPointerExit(null);
+                PlayerLoopHost.RunFrames(3);
+                Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
+            }
+            finally
+            {
+                Lanvafen.Tests.HousePlans.HousePlanTests.ClosePlan();
                 LeaveHome();
             }
         }
