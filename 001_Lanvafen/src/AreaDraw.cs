@@ -46,7 +46,10 @@ public class AreaDraw : MonoBehaviour
 
     private static Vector2 startPoint = GlobalValue.initVec2;
     private static Vector2 endPoint = GlobalValue.initVec2;
-    private GameObject attach;
+    /// <summary>
+    /// The surface being paved (BeginPaving's args[0]).
+    /// </summary>
+    public GameObject attach;
     private Camera drawCamera;
     private Vector3 pressPosition;
 

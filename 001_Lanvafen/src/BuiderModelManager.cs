@@ -754,6 +754,12 @@ public class BuiderModelManager : Singleton<BuiderModelManager>
         models.Add(assetsObject.name, new BuiderModelController(assetsObject, asset.AttachId));
         currentModel = models[assetsObject.name];
         currentModel.LoadModel(polyConfig.LowPolys, polyConfig.StyleConfig, layer);
+        // As the tools leave a model they built, its one collider is the combined one, so a click
+        // picks the model, not a shape of it.
+        foreach (MeshCollider collider in currentModel.model.GetComponentsInChildren<MeshCollider>())
+        {
+            UnityEngine.Object.DestroyImmediate(collider);
+        }
         CombineMeshes.CombineMesh(currentModel.model);
         currentModel.model.layer = layer;
     }
@@ -1606,11 +1612,17 @@ public class BuiderModelManager : Singleton<BuiderModelManager>
         }
         return result;
     }
+    /// <summary>
+    /// The surface the built model id stands on: the ceiling or floor named by its attach id, or
+    /// the wall face at that path under the wall surfaces.
+    /// </summary>
     public GameObject FindCeiling(string id)
     {
         if (models.ContainsKey(id))
         {
-            return GameObject.Find("Homes/" + HousePlanHelper.PlanInfo.Id + "/Ceiling/"+ models[id].attachId);
+            string home = "Homes/" + HousePlanHelper.PlanInfo.Id;
+            Transform face = DataController.Instance.WallSurfacesParent.Find(models[id].attachId);
+            return GameObject.Find(home + "/Ceiling/" + models[id].attachId) ?? GameObject.Find(home + "/Floor/" + models[id].attachId) ?? (face ? face.gameObject : null);
         }
         return null;
     }

@@ -550,10 +550,18 @@ public class CameraControl : MonoBehaviour
         else
         {
             //中断当前切换
+            // The interrupted ease ends on its own target (viewObject; the current view's object is
+            // already off), which this one starts from; a switch to that target only ends it.
             if (easing)
             {
                 StopAllCoroutines();
-                CameraEasingFinished(lastView, currentView, true);
+                CameraView eased = (CameraView)System.Enum.Parse(typeof(CameraView), viewObject.name);
+                CameraEasingFinished(lastView, eased, eased != currentView);
+                if (eased == currentView)
+                {
+                    return;
+                }
+                lastView = eased;
             }
 
             Transform lastViewTransform = transform.Find(lastView.ToString());

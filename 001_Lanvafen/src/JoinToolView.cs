@@ -111,6 +111,7 @@ public class JoinToolView : ViewPresenter
     {
         transform.Find("Title/Close").GetComponent<Button>().onClick.AddListener(() => { Close(); });
         transform.Find("Title/Back").GetComponent<ImageView>().AddClickListener(BackClick);
+        transform.Find("Title/Modeling").GetComponent<Button>().onClick.AddListener(ModelingClick);
         toolArea = transform.Find("ContentBackGroud/ToolArea");
 
         mainArea = toolArea.Find("MainArea");
@@ -904,6 +905,18 @@ public class JoinToolView : ViewPresenter
     void BackClick(GameObject obj)
     {
         Close();
+    }
+
+    /// <summary>
+    /// Leaves paving for the model tool on the same surface, whose shapes attach to it by its
+    /// name (a wall face by its path under the wall surfaces, as face names repeat).
+    /// </summary>
+    void ModelingClick()
+    {
+        Transform surface = GlobalValue._2DParent.GetComponent<AreaDraw>().attach.transform;
+        string id = surface.parent.parent == DataController.Instance.WallSurfacesParent ? surface.parent.name + "/" + surface.name : surface.name;
+        Close(false);
+        MaterialControl.EnterModelingView(surface.gameObject, id);
     }
 
     #region 补充界面

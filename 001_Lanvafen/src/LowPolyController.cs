@@ -55,6 +55,8 @@ public class LowPolyController : ISelect
         Vector3 pos = model.gameObject.transform.localPosition;
         Quaternion rota = model.gameObject.transform.localRotation;
         Vector3 scale = model.gameObject.transform.localScale;
+        // The new object takes the old one's layer (goods while editing, the surface's once built).
+        pb.gameObject.layer = model.gameObject.layer;
         // DestroyImmediate is used so the old object is gone in this frame and the name and parent
         // are free before the new one takes over.
         GameObject.DestroyImmediate(model.gameObject);

@@ -161,12 +161,12 @@ public class MaterialControl : ISelect
 
     static public void EnterModelingView(GameObject goodsObj, string goodsId)
     {
-        // With no goodsId, the object is treated as a ceiling and is looked up by name, and its
-        // name then becomes the id.
+        // With no goodsId, the object is a built shape: the tool opens again on the surface the
+        // shape is attached to, with its attach id.
         if (string.IsNullOrEmpty(goodsId))
         {
+            goodsId = BuiderModelManager.Instance.models[goodsObj.name].attachId;
             goodsObj = BuiderModelManager.Instance.FindCeiling(goodsObj.name);
-            goodsId = goodsObj.name;
         }
 
         Action NextStep = () =>

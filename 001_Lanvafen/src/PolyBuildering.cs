@@ -4,8 +4,9 @@ using UnityEngine;
 /// Free modelling on a floor or wall surface (the ModelToolView mode; ceilings use PolyLofting).
 /// While enabled it answers StartBuilderPro: the surface becomes the attach object (on the goods
 /// layer, so picking hits it), a builder model is made on it, and map, a thin plane over the
-/// surface, takes the clicks that place new shapes. Disabling saves the shapes and gives the
-/// surface its layer back and stops the ModelEditor. The ModelEditor is handed map, attach and attachLayer when building starts.
+/// surface, takes the clicks that place new shapes. Disabling saves the shapes, gives the
+/// surface (and them) its layer back, leaves the model one collider and stops the ModelEditor.
+/// The ModelEditor is handed map, attach and attachLayer when building starts.
 /// </summary>
 public class PolyBuildering : MonoBehaviour
 {
@@ -54,6 +55,16 @@ public class PolyBuildering : MonoBehaviour
             normal = obj.transform.TransformDirection(normals[0]).normalized;
         }
         BuiderModelManager.Instance.CreatModel(id, bounds.center);
+        // Shapes built here before are picked and edited again: on the goods layer, each with its
+        // collider (EndBuilder took them off).
+        foreach (LowPolyController poly in BuiderModelManager.Instance.currentModel.polys.Values)
+        {
+            poly.model.gameObject.layer = GlobalValue.layerToGoods;
+            if (poly.model.GetComponent<MeshCollider>() == null)
+            {
+                poly.model.gameObject.AddComponent<MeshCollider>();
+            }
+        }
 
         if (map == null)
         {
@@ -90,9 +101,12 @@ public class PolyBuildering : MonoBehaviour
         if (BuiderModelManager.Instance.currentModel != null && BuiderModelManager.Instance.currentModel.model)
         {
             BuiderModelManager.Instance.currentModel.Save();
+            // As the ceiling tool does, the shapes lose their own colliders, so a click in 3D hits
+            // the model's combined one and picks the model.
             foreach (var child in BuiderModelManager.Instance.currentModel.model.GetComponentsInChildren<Transform>())
             {
                 child.gameObject.layer = attachLayer;
+                DestroyImmediate(child.gameObject.GetComponent<MeshCollider>());
             }
             CombineMeshes.CombineMesh(BuiderModelManager.Instance.currentModel.model);
         }

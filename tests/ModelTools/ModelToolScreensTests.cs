@@ -76,6 +76,41 @@ namespace Lanvafen.Tests.ModelTools
             Assert.Equal(to.z, shape.model.transform.position.z, 1);
         }
 
+        /// <summary>
+        /// The clicked floor's or wall's menu: its paving button opens the paving tools on the
+        /// surface, whose Modeling button takes it to the model tool; answers the tool.
+        /// </summary>
+        private static ModelToolView ModelTool()
+        {
+            UIManager ui = Singleton<UIManager>.Instance;
+            ui.GetController(UIType.MenuDecorateView).View.transform.Find("buttons/Paving").GetComponent<Button>().onClick.Invoke();
+            Settled(CameraView.PavingView);
+            InputManager.Instance.PickObjectClear();
+            ui.GetController(UIType.JoinToolView).View.transform.Find("Title/Modeling").GetComponent<Button>().onClick.Invoke();
+            Assert.False(ui.LoadedUI(UIType.JoinToolView));
+            Assert.True(ProgramFixture.Frames(() => ui.GetController(UIType.ModelToolView).View != null));
+            Settled(CameraView.GoodsView);
+            return (ModelToolView)ui.GetController(UIType.ModelToolView).View;
+        }
+
+        /// <summary>
+        /// A built shape clicked in 3D (near its foot, under the room's cornice) opens its model's
+        /// menu, whose Modeling opens the model tool on it again.
+        /// </summary>
+        private static ModelToolView Remodel(LowPolyController shape)
+        {
+            UIManager ui = Singleton<UIManager>.Instance;
+            Bounds box = shape.model.GetComponent<MeshRenderer>().bounds;
+            HousePlanTests.ClickIn3D(new Vector3(box.center.x, box.min.y + 0.2f, box.center.z));
+            var menu = (MenuDecorateView)ui.GetController(UIType.MenuDecorateView).View;
+            Assert.Same(BuiderModelManager.Instance.currentModel.model, menu.detail.Target);
+            menu.transform.Find("buttons/Modeling").GetComponent<Button>().onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => ui.GetController(UIType.ModelToolView).View != null));
+            Settled(CameraView.GoodsView);
+            InputManager.Instance.PickObjectClear();
+            return (ModelToolView)ui.GetController(UIType.ModelToolView).View;
+        }
+
         private static Vector3 Screen(Vector3 world) => CameraControl.Instance.GetCamera(CameraView.GoodsView).WorldToScreenPoint(world);
 
         /// <summary>The model editor opened on an imported .obj, as the upload screen opens it; answers its material panel.</summary>
@@ -105,16 +140,16 @@ namespace Lanvafen.Tests.ModelTools
         {
             program.SignedIn();
             string roomId = Room();
-            // The model tool on the room's floor (no menu offers modelling for a floor: a floor's
-            // menu offers paving, so the tool is opened as MaterialControl.EnterModelingView does it).
+            // The room's floor, clicked in the top view (the camera bar's button), goes to the model tool.
             GameObject floor = GameObject.Find("floor_" + roomId);
             UIManager ui = Singleton<UIManager>.Instance;
-            MaterialControl.EnterModelingView(floor, roomId);
-            Assert.True(ProgramFixture.Frames(() => ui.GetController(UIType.ModelToolView).View != null));
-            var view = (ModelToolView)ui.GetController(UIType.ModelToolView).View;
+            ui.GetController(UIType.CameraNavView).View.transform.Find("view/TopView").GetComponent<Button>().onClick.Invoke();
+            Settled(CameraView.TopView);
+            HousePlanTests.ClickIn3D(new Vector3(3, 0, 2));
+            Assert.Same(floor, ((MenuDecorateView)ui.GetController(UIType.MenuDecorateView).View).detail.Target);
+            var view = ModelTool();
             try
             {
-                Settled(CameraView.GoodsView);
                 var model = BuiderModelManager.Instance.currentModel;
                 Assert.Equal(9, view.d3ModelTgs.Count);
 
@@ -147,8 +182,8 @@ namespace Lanvafen.Tests.ModelTools
                 Assert.Equal(2f, cylinder.model.GetComponent<MeshFilter>().sharedMesh.bounds.size.y, 3);
 
                 // Each dropped shape is picked by a click on it and moved by dragging it.
-                PickAndMove(cube, new Vector3(3.5f, 0, 0.5f));
-                PickAndMove(cylinder, new Vector3(2.5f, 0, 2.5f));
+                PickAndMove(cube, new Vector3(3f, 0, 1f));
+                PickAndMove(cylinder, new Vector3(3f, 0, 2.3f));
 
                 // Extrusion (the tool bar's button), a click on the cube's top face, and the
                 // gizmo's up handle dragged by 0.5 (the test holds the handle, as the gizmo does
@@ -176,16 +211,27 @@ namespace Lanvafen.Tests.ModelTools
 
                 view.save.onClick.Invoke();
                 Lanvafen.MelvoVio.Models.DecorAsset saved = HousePlanHelper.Plan.Decors.Single(d => d.Id == model.model.name);
-                Assert.Equal(roomId, saved.AttachId);
+                Assert.Equal(floor.name, saved.AttachId);
                 // The shapes are saved where they were moved to.
-                Assert.Equal(3.5f, model.model.transform.TransformPoint((Vector3)cube.poly.Position).x, 1);
-                Assert.Equal(2.5f, model.model.transform.TransformPoint((Vector3)cylinder.poly.Position).x, 1);
+                Assert.Equal(3f, model.model.transform.TransformPoint((Vector3)cube.poly.Position).x, 1);
+                Assert.Equal(2.3f, model.model.transform.TransformPoint((Vector3)cylinder.poly.Position).z, 1);
                 // The cube is saved as its extruded mesh.
                 Assert.Equal(0, cube.poly.Type);
                 Assert.Equal(size.y + 0.5f, cube.poly.PolyMesh.Vertices.Max(v => v.Y) - cube.poly.PolyMesh.Vertices.Min(v => v.Y), 3);
 
-                // Back from the tool, the plan is saved, closed and reopened from the recent designs: its shapes are built again where they were moved.
+                // Back in 3D, a click on the cube opens its model's menu, whose Modeling goes back
+                // to the tool on the floor, where (out of extrusion by the tool bar's model
+                // toggle) the cylinder is picked and moved again.
                 view.returnBtn.onClick.Invoke();
+                Settled(CameraView.TopView);
+                view = Remodel(cube);
+                Assert.Same(floor, GlobalValue._2DParent.GetComponent<PolyBuildering>().attach);
+                view.modelTg.isOn = true;
+                PickAndMove(cylinder, new Vector3(1.5f, 0, 2.3f));
+                view.returnBtn.onClick.Invoke();
+                Settled(CameraView.TopView);
+
+                // The plan is saved, closed and reopened from the recent designs: its shapes are built again where they were moved.
                 int saves = program.Calls("SaveHousePlan");
                 ui.GetController(UIType.ToolsView).View.transform.Find("DownTools/Save").GetComponent<Button>().onClick.Invoke();
                 Assert.True(ProgramFixture.Frames(() => program.Calls("SaveHousePlan") > saves));
@@ -196,7 +242,15 @@ namespace Lanvafen.Tests.ModelTools
                 Assert.True(ProgramFixture.Frames(() => recent.GetComponent<SingleSleectView>().housePlanInfo?.Id == planId));
                 UIClickListener.Get(recent.gameObject).OnClick();
                 Assert.True(ProgramFixture.Frames(() => BuiderModelManager.Instance.models[name].model));
-                Assert.Equal(new[] { "2.5", "3.5" }, BuiderModelManager.Instance.models[name].polys.Values.Select(p => p.model.transform.position.x.ToString("F1")).OrderBy(x => x));
+                Assert.Equal(new[] { "1.5", "3.0" }, BuiderModelManager.Instance.models[name].polys.Values.Select(p => p.model.transform.position.x.ToString("F1")).OrderBy(x => x));
+                Assert.All(BuiderModelManager.Instance.models[name].polys.Values, p => Assert.Equal(GlobalValue.layerToDM, p.model.gameObject.layer));
+                // In 3D, the reopened model is picked by a click on its cube (saved as its mesh) as well.
+                HousePlanTests.Go3D();
+                ui.GetController(UIType.CameraNavView).View.transform.Find("view/TopView").GetComponent<Button>().onClick.Invoke();
+                Settled(CameraView.TopView);
+                view = Remodel(BuiderModelManager.Instance.models[name].polys.Values.Single(p => p.poly.Type == 0));
+                view.returnBtn.onClick.Invoke();
+                Settled(CameraView.TopView);
             }
             finally
             {
@@ -205,6 +259,61 @@ namespace Lanvafen.Tests.ModelTools
                 ui.DestroyUI(UIType.ModelToolView);
                 ui.DestroyUI(UIType.ModelOperationView);
                 GlobalValue._2DParent.GetComponent<PolyBuildering>().enabled = false;
+                CameraControl.Instance.SetCameraView(CameraView.BlankView);
+            }
+        }
+
+        [Fact]
+        public void ShapesBuiltOnAWallArePickedInTheRoomAndEditedAgain()
+        {
+            program.SignedIn();
+            Room();
+            UIManager ui = Singleton<UIManager>.Instance;
+            // The far wall's face, clicked in the bird view, goes to the model tool.
+            HousePlanTests.ClickIn3D(new Vector3(2, 1.5f, 2.88f));
+            GameObject face = ((MenuDecorateView)ui.GetController(UIType.MenuDecorateView).View).detail.Target;
+            var view = ModelTool();
+            try
+            {
+                Assert.Same(face, GlobalValue._2DParent.GetComponent<PolyBuildering>().attach);
+                var model = BuiderModelManager.Instance.currentModel;
+                // A cube and a cylinder are dropped on the wall, and the cube is moved along it.
+                InputHost.MousePosition = Screen(new Vector3(1, 1.6f, 2.88f));
+                Click(view.d3Model.Find("101").gameObject);
+                PlayerLoopHost.RunFrame();
+                InputHost.MousePosition = Screen(new Vector3(2.5f, 1.6f, 2.88f));
+                PlayerLoopHost.RunFrame();
+                LeftClick();
+                InputHost.MousePosition = Screen(new Vector3(1, 1.6f, 2.88f));
+                Click(view.d3Model.Find("401").gameObject);
+                PlayerLoopHost.RunFrame();
+                LeftClick();
+                LowPolyController cube = model.polys.Values.Single(p => p.poly is ProCube), cylinder = model.polys.Values.Single(p => p.poly is ProCylinder);
+                PickAndMove(cube, new Vector3(3.2f, 1.7f, 2.88f));
+                view.save.onClick.Invoke();
+                Assert.Equal(face.transform.parent.name + "/" + face.name, HousePlanHelper.Plan.Decors.Single(d => d.Id == model.model.name).AttachId);
+
+                // Back in the room, a click on either shape opens the model's menu, whose Modeling
+                // opens the tool on the wall again with both shapes.
+                foreach (LowPolyController shape in new[] { cube, cylinder })
+                {
+                    view.returnBtn.onClick.Invoke();
+                    Settled(CameraView.BirdView);
+                    view = Remodel(shape);
+                    Assert.Same(face, GlobalValue._2DParent.GetComponent<PolyBuildering>().attach);
+                    Assert.Equal(2, BuiderModelManager.Instance.currentModel.polys.Count);
+                }
+                PickAndMove(cylinder, new Vector3(1.8f, 1.6f, 2.88f));
+                view.returnBtn.onClick.Invoke();
+                Settled(CameraView.BirdView);
+            }
+            finally
+            {
+                ui.DestroyUI(UIType.ModelToolView);
+                ui.DestroyUI(UIType.ModelOperationView);
+                GlobalValue._2DParent.GetComponent<PolyBuildering>().enabled = false;
+                // A free workspace keeps two plans open at most.
+                HousePlanTests.ClosePlan();
                 CameraControl.Instance.SetCameraView(CameraView.BlankView);
             }
         }
@@ -252,6 +361,31 @@ namespace Lanvafen.Tests.ModelTools
 
                 view.saveBtn.onClick.Invoke();
                 Assert.Contains(HousePlanHelper.Plan.Decors, d => d.AttachId == ceiling.name);
+
+                // Twice: Return goes back to the bottom view, where a click on the moulding opens
+                // its model's menu, whose Modeling opens the editor again with it.
+                int exceptions = PlayerLoopHost.Exceptions.Count;
+                for (int i = 0; i < 2; i++)
+                {
+                    view.returnBtn.onClick.Invoke();
+                    Settled(CameraView.BottomView);
+                    HousePlanTests.ClickIn3D(new Vector3(0.05f, h - 0.1f, 1.5f));
+                    var menu = (MenuDecorateView)ui.GetController(UIType.MenuDecorateView).View;
+                    Assert.Same(model.model, menu.detail.Target);
+                    menu.transform.Find("buttons/Modeling").GetComponent<Button>().onClick.Invoke();
+                    Assert.True(ProgramFixture.Frames(() => ui.GetController(UIType.CeilingOperationView).View != null));
+                    view = (CeilingOperationView)ui.GetController(UIType.CeilingOperationView).View;
+                    Settled(CameraView.GoodsView);
+                    Assert.Same(loft, Assert.Single(BuiderModelManager.Instance.currentModel.polys.Values));
+                }
+                view.returnBtn.onClick.Invoke();
+                Settled(CameraView.BottomView);
+                // Two view keys pressed within the camera's ease (top, then bird) end in the bird view.
+                InputHost.PressOnce(KeyCode.Alpha3);
+                PlayerLoopHost.RunFrames(4);
+                InputHost.PressOnce(KeyCode.Alpha1);
+                Settled(CameraView.BirdView);
+                Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
             }
             finally
             {
@@ -259,6 +393,7 @@ namespace Lanvafen.Tests.ModelTools
                 ui.DestroyUI(UIType.CeilingOperationView);
                 ui.DestroyUI(UIType.CeilingProfileParamView);
                 GlobalValue._2DParent.GetComponent<PolyLofting>().enabled = false;
+                HousePlanTests.ClosePlan();
                 CameraControl.Instance.SetCameraView(CameraView.BlankView);
             }
         }
