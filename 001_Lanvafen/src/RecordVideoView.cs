@@ -1,6 +1,9 @@
+using UnityEngine.UI;
+
 /// <summary>
 /// View of RecordVideoController.
 /// </summary>
 public class RecordVideoView : ViewPresenter
 {
+    public Button returnBtn;
 }

@@ -818,6 +818,15 @@ namespace Lanvafen.Tests.Decorating
             Press(browser, "PreviewPanel/Close");
             Singleton<UIManager>.Instance.HideUI(UIType.PlanEffectView);
             SwitchTo(CameraView.BirdView);
+
+            // The videos' VR button goes to the recording view, whose return button brings the camera back.
+            Singleton<UIManager>.Instance.ShowUI(UIType.RenderOutputView);
+            Press(Opened<RenderOutputView>(UIType.RenderOutputView).transform, "Video");
+            Press(Opened<PlanEffectView>(UIType.PlanEffectView).transform, "Bottom/VRVideoPanel/VRBtn");
+            Assert.True(ProgramFixture.Frames(() => Cameras.CurrentView == CameraView.RecordView && !Cameras.easingCamera.gameObject.activeSelf));
+            Press(Opened<RecordVideoView>(UIType.RecordVideoView).transform, "ReturnBtn");
+            Assert.True(ProgramFixture.Frames(() => Cameras.CurrentView == CameraView.BirdView && !Cameras.easingCamera.gameObject.activeSelf));
+            Assert.False(Singleton<UIManager>.Instance.LoadedUI(UIType.RecordVideoView));
         }
 
         /// <summary>
