@@ -910,7 +910,12 @@ namespace LanvafenServer
                     store.Assets.Add(a);
                 }
                 foreach (var f in new[] { "tags", "attributes", "size", "angle", "fileguid", "sourceid" }) a.Fields[f] = r.Str(f);
-                foreach (var f in new[] { "category", "accesslevel", "allowcopy", "attachlayer", "library" }) a.Fields[f] = r.Int(f);
+                foreach (var f in new[] { "category", "accesslevel", "allowcopy", "attachlayer" }) a.Fields[f] = r.Int(f);
+                // Library 0 names none (an own model's upload, its size step, a copy): the asset keeps
+                // its library, and a new one is filed in the goods library.
+                int library = r.Int("library");
+                if (library > 0 || a.Fields["library"] == null)
+                    a.Fields["library"] = library > 0 ? library : (int)Seed.Categories(store)["Attributes"].First(t => (string)t["Alias"] == "TopSort")["Options"].First(o => (string)o["Alias"] == "Goods")["Id"];
                 a.Modified = DateTime.Now;
                 return new JObject { ["Guid"] = a.Guid };
             });

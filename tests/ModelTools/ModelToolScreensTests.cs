@@ -343,7 +343,8 @@ namespace Lanvafen.Tests.ModelTools
                 Click(size.Find("bg/ClassifyBtn").gameObject);
                 PlayerLoopHost.RunFrame();
                 Transform classes = size.Find("SelectClass");
-                Category category = WebConfigHelper.Category.Categorys.First(c => c.Id != asset.Category && WebConfigHelper.MajorCategorys.Exists(m => c.AttributeOptions.Contains(m.Id)));
+                // The table's category (so it is one of the goods library's tables, not its tiles, which other tests list).
+                Category category = WebConfigHelper.Category.Categorys.First(c => c.Name == "桌椅");
                 classes.Find("SecondView/Grid").Cast<Transform>().First(t => category.AttributeOptions.Contains(int.Parse(t.name))).GetComponent<Toggle>().isOn = true;
                 classes.Find("ThirdView/Grid/" + category.Id).GetComponent<Toggle>().isOn = true;
                 Click(classes.Find("Ensure").gameObject);

@@ -1,0 +1,114 @@
+using System.IO;
+using System.Linq;
+using Lanvafen.HouseBox.Models;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Lanvafen.Tests.ModelTools
+{
+    /// <summary>
+    /// Own .obj models: uploaded from my goods (the home screen's model library, its add button,
+    /// the upload list's edit) or imported on the upload screen, through the model editor, its size
+    /// step and the style screen.
+    /// </summary>
+    [Collection("Program")]
+    public class OwnModelUploadTests
+    {
+        private readonly ProgramFixture program;
+
+        public OwnModelUploadTests(ProgramFixture program)
+        {
+            this.program = program;
+        }
+
+        /// <summary>A click: each of the object's click handlers gets it, as the event system sends it.</summary>
+        private static void Click(GameObject target)
+        {
+            foreach (var handler in target.GetComponents<IPointerClickHandler>())
+            {
+                handler.OnPointerClick(new PointerEventData(EventSystem.current));
+            }
+        }
+
+        private static T Shown<T>(UIType type) where T : ViewPresenter => (T)Singleton<UIManager>.Instance.GetController(type).View;
+
+        /// <summary>A new folder holding a flat .obj of the given width (m), depth 0.4 and height 0.45.</summary>
+        private string Obj(string name, string width)
+        {
+            program.SignedIn();
+            string folder = Path.Combine(program.WorkingFolder, "own-" + System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string obj = Path.Combine(folder, name + ".obj");
+            File.WriteAllText(obj, "# " + folder + "\no " + name + "\nv 0 0 0\nv " + width + " 0 0\nv " + width + " 0 0.4\nv 0 0.45 0\nf 1 2 3\nf 1 2 4\n");
+            return obj;
+        }
+
+        [Fact]
+        public void TwoObjsUploadedFromMyGoodsAreEditedStyledAndFoundInTheGoodsLibrary()
+        {
+            program.SignedIn();
+            if (UserHelper.Workspace == null)
+            {
+                HTTPStatus? read = null;
+                UserHelper.GetUserInfo(s => read = s);
+                Assert.True(ProgramFixture.Frames(() => read.HasValue));
+            }
+            UIManager ui = Singleton<UIManager>.Instance;
+            int exceptions = PlayerLoopHost.Exceptions.Count;
+            if (!ui.LoadedUI(UIType.NewPurePersonalView)) ui.ShowUI(UIType.NewPurePersonalView);
+            var home = Shown<NewPurePersonalView>(UIType.NewPurePersonalView);
+            home.modelBtn.button.onClick.Invoke();
+            string name = "凳" + System.Guid.NewGuid().ToString("N").Substring(0, 6);
+            try
+            {
+                foreach (string n in new[] { "1", "2" })
+                {
+                    // My goods' add button, then the upload list's "upload model" with the file.
+                    Assert.True(ProgramFixture.Frames(() => ui.LoadedUI(UIType.MyGoodView)));
+                    Click(Shown<MyGoodView>(UIType.MyGoodView).transform.Find("ScrollViewBg/AddGoodBtn").gameObject);
+                    var upload = Shown<UploadResourceView>(UIType.UploadResourceView);
+                    FileBrowser.NextPath = Obj("stool" + n, "0.4");
+                    Click(upload._uploadModel.gameObject);
+                    ResourceItem item = UploadResourceModel.Instance.ResourceItemList.Last();
+                    ResourceItemView row = upload.itemViews.Last();
+                    Assert.True(ProgramFixture.Frames(() => row.inHandle.text == "正常" && row.operationBtn.GetComponentInChildren<Text>().text == "编辑"));
+
+                    // Its edit opens the model editor on the new asset.
+                    Click(row.operationBtn.gameObject);
+                    Assert.True(ProgramFixture.Frames(() => ui.LoadedUI(UIType.ModelEditView) && UploadModelManager.Instance.personalAssetDetail.Id == item.guid));
+
+                    // The style named and given its picture (the capture panel's local upload), then submitted.
+                    var styles = Shown<ModelStyleEditView>(UIType.ModelStyleEditView);
+                    styles.grid.GetComponentInChildren<ModelStyleItem>().styleNameInput.SubmitText(name + n);
+                    string picture = Path.ChangeExtension(item.path, ".png");
+                    File.WriteAllBytes(picture, new Texture2D(4, 4).EncodeToPNG());
+                    styles.addRenderingBtn.onClick.Invoke();
+                    PlayerLoopHost.RunFrame();
+                    FileBrowser.NextPath = picture;
+                    styles.renderPanel.localUploadBtn.onClick.Invoke();
+                    styles.submitAndExit.onClick.Invoke();
+                    MaterialList style = ModelEditModel.Instance.materialDto.Styles[ModelEditModel.Instance.idStyle];
+                    Assert.True(ProgramFixture.Frames(() => !string.IsNullOrEmpty(style.Id) && !ui.LoadedUI(UIType.ModelEditView)));
+                }
+
+                // Both are goods of the library, found by their names.
+                ui.ShowUI(UIType.MaterialLibraryView, null, new object[] { "soft" });
+                var library = Shown<MaterialLibraryView>(UIType.MaterialLibraryView);
+                library.searchInfoBox.searchInput.SubmitText(name);
+                Assert.True(ProgramFixture.Frames(() => library.supScrollView.content.Cast<Transform>()
+                    .Select(c => c.Find("Name").GetComponent<Text>().text).OrderBy(t => t).SequenceEqual(new[] { name + "1", name + "2" })));
+                library.closeBtn.button.onClick.Invoke();
+                Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
+            }
+            finally
+            {
+                ui.DestroyUI(UIType.MaterialLibraryView);
+                ui.DestroyUI(UIType.UploadResourceView);
+                // The model library tab closed by its close button.
+                if (home.tabpages.ContainsKey(Tabpage.ModelLibrary)) Click(home.tabpages[Tabpage.ModelLibrary].transform.Find("Close").gameObject);
+            }
+        }
+    }
+}
