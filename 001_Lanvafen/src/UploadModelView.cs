@@ -366,6 +366,10 @@ public class UploadModelView : PersonalNextView
         #endregion
         if (string.IsNullOrEmpty(fn))
             return;
+        // A new model starts the upload manager anew: nothing of the last upload (its record's
+        // size, tags and layer, which the size step compares against) is kept but the kind picked here.
+        UploadModelManager.Instance.CleanObj();
+        UploadModelManager.Instance.personalAssetDetail.Category = oldID;
         // Matching is done on Contains over the whole path. FBX and unitypackage files are
         // uploaded straight away without being loaded into the scene. All other types are loaded
         // and shown first.

@@ -331,7 +331,6 @@ namespace Lanvafen.Tests.ModelTools
         internal static Transform UploadButton()
         {
             UIManager ui = Singleton<UIManager>.Instance;
-            UploadModelManager.Instance.CleanObj();
             // The screen lives in the model library tab, which shows the middle layer (a plan's
             // design tab hides it).
             ui.uiMiddle.gameObject.SetActive(true);

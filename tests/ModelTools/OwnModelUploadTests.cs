@@ -110,5 +110,55 @@ namespace Lanvafen.Tests.ModelTools
                 if (home.tabpages.ContainsKey(Tabpage.ModelLibrary)) Click(home.tabpages[Tabpage.ModelLibrary].transform.Find("Close").gameObject);
             }
         }
+
+        /// <summary>
+        /// Two models imported on the upload screen one after the other: the size step's "go edit"
+        /// makes each an asset of its own, of its own size, though nothing was changed there.
+        /// </summary>
+        [Fact]
+        public void EachModelImportedOnTheUploadScreenIsAddedByItsSizeStep()
+        {
+            UIManager ui = Singleton<UIManager>.Instance;
+            bool middleShown = ui.uiMiddle.gameObject.activeSelf;
+            int exceptions = PlayerLoopHost.Exceptions.Count;
+            string last = null;
+            try
+            {
+                foreach (string width in new[] { "0.4", "1.2" })
+                {
+                    string obj = Obj("desk", width);
+                    Transform upload = ModelToolsTests.UploadButton();
+                    FileBrowser.NextPath = obj;
+                    Click(upload.gameObject);
+                    Assert.True(ProgramFixture.Frames(() => ui.GetController(UIType.ModelEditView).View != null));
+                    PersonalAssetDetail asset = UploadModelManager.Instance.personalAssetDetail;
+                    Assert.True(ProgramFixture.Frames(() => !string.IsNullOrEmpty(asset.File?.Guid)));
+
+                    Shown<ModelEditView>(UIType.ModelEditView).adjustSizeBtn.onClick.Invoke();
+                    Transform size = Shown<AdjustOrientationView>(UIType.AdjustOrientationView).transform.Find("AdjustSizePanel");
+                    ProgramFixture.Frames(() => false, 5);
+                    int added = program.Calls("AddAsset");
+                    Click(size.Find("bg/goEditBtn").gameObject);
+                    Assert.True(ProgramFixture.Frames(() => !string.IsNullOrEmpty(asset.Id)));
+                    Assert.Equal(added + 1, program.Calls("AddAsset"));
+                    Assert.NotEqual(last, asset.Id);
+                    Assert.Equal(float.Parse(width) * 100, ((Vector3)IVector3.Parse(asset.Size)).x, 1);
+                    last = asset.Id;
+                    foreach (UIType screen in new[] { UIType.MatEditView, UIType.MatSettingView, UIType.ModelStyleEditView, UIType.ModelEditView, UIType.UploadModelView })
+                    {
+                        ui.DestroyUI(screen);
+                    }
+                }
+                Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
+            }
+            finally
+            {
+                foreach (UIType screen in new[] { UIType.MatEditView, UIType.MatSettingView, UIType.ModelStyleEditView, UIType.ModelEditView, UIType.UploadModelView })
+                {
+                    ui.DestroyUI(screen);
+                }
+                ui.uiMiddle.gameObject.SetActive(middleShown);
+            }
+        }
     }
 }
