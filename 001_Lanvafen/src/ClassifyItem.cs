@@ -21,8 +21,8 @@ public class ClassifyItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Switching off reports nothing. action must be set through FillInfo before the first switch,
-    /// or this throws.
+    /// Switching off reports nothing. action must be set (through FillInfo, or by the screen that
+    /// builds the item) before the first switch, or this throws.
     /// </summary>
     void ToggleChanged(bool arg0)
     {

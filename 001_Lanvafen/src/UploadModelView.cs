@@ -123,6 +123,8 @@ public class UploadModelView : PersonalNextView
 
             go.transform.Find("Image").GetComponent<RawImage>().texture = Resources.Load<Texture>("Textures/NewDecorateSort/" + imageName);
             go.GetComponent<ClassifyItem>().id = major.Id;
+            // Its toggle, switched on, picks the category as the click does (a repeat is ignored).
+            go.GetComponent<ClassifyItem>().action = (id, name) => OnFirstClassifyBtnClick(go);
             UIClickListener.Get(go).ClickHandler += OnFirstClassifyBtnClick;       //给新克隆出来的按钮挂载点击器
         }
         SetGridSize(firstClassifyGrid, firstClassifyGrid.childCount, 1302);
@@ -219,6 +221,7 @@ public class UploadModelView : PersonalNextView
             goo.GetComponent<ClassifyItem>().id = category.Id;                   //给克隆出来的将id赋值
             goo.GetComponent<ClassifyItem>().layer = WebConfigHelper.GetAttachLayer(category); //拿到模型物体对应的层级
             goo.GetComponent<ClassifyItem>().type = WebConfigHelper.GetResType(category);   //拿到模型物体对应的类型
+            goo.GetComponent<ClassifyItem>().action = (id, name) => OnSecondClassifyBtnClick(goo);
 
             UIClickListener.Get(goo).ClickHandler += OnSecondClassifyBtnClick;       //给二级分类按钮添加点击事件
         }

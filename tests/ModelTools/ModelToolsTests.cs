@@ -319,9 +319,13 @@ namespace Lanvafen.Tests.ModelTools
             Assert.Null(LoadModel.GetModel(max));
         }
 
+        /// <summary>A click: each of the object's click handlers gets it, as the event system sends it.</summary>
         private static void Press(Transform button)
         {
-            button.GetComponent<UIClickListener>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+            foreach (var handler in button.GetComponents<UnityEngine.EventSystems.IPointerClickHandler>())
+            {
+                handler.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+            }
         }
 
         /// <summary>
