@@ -319,9 +319,13 @@ namespace Lanvafen.Tests.ModelTools
             Assert.Null(LoadModel.GetModel(max));
         }
 
+        /// <summary>A click: each of the object's click handlers gets it, as the event system sends it.</summary>
         private static void Press(Transform button)
         {
-            button.GetComponent<UIClickListener>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+            foreach (var handler in button.GetComponents<UnityEngine.EventSystems.IPointerClickHandler>())
+            {
+                handler.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+            }
         }
 
         /// <summary>
@@ -331,7 +335,6 @@ namespace Lanvafen.Tests.ModelTools
         internal static Transform UploadButton()
         {
             UIManager ui = Singleton<UIManager>.Instance;
-            UploadModelManager.Instance.CleanObj();
             // The screen lives in the model library tab, which shows the middle layer (a plan's
             // design tab hides it).
             ui.uiMiddle.gameObject.SetActive(true);
