@@ -68,10 +68,10 @@ namespace LanvafenServer
         };
 
         /// <summary>
-        /// A default model's file: an .obj box of the size (cm, x and y across, z up, as the client turns a model
-        /// upright), standing on its origin, or hanging from it for a ceiling's lamp or cornice.
+        /// A default model's file: an .obj box of the size (cm; x and y across, z up, as a model is made and its size
+        /// given), standing on its origin, or hanging from it for a ceiling's lamp or cornice.
         /// </summary>
-        static byte[] Box(string size, bool hangs)
+        public static byte[] Box(string size, bool hangs)
         {
             float[] s = size.Trim('(', ')').Split(',').Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) / 100f).ToArray();
             var obj = new System.Text.StringBuilder();
