@@ -376,7 +376,7 @@ public class FurnitureItem : BaseItemComponent, ITransenable, IAnimationbility
                 decitem.itemgameobj.transform.localEulerAngles = decitem.itemangle;
                 if (!Common.CompatibleProgress(1, decitem))
                 {
-                    decitem.itemgameobj.transform.Rotate(objrotate.Axis, objrotate.curangle, Space.World);
+                    decitem.itemgameobj.transform.Rotate(objrotate.Axis, objrotate.curangle, Space.Self);
                     decitem.itemangle = decitem.itemgameobj.transform.localEulerAngles;
 
                 }
@@ -385,7 +385,7 @@ public class FurnitureItem : BaseItemComponent, ITransenable, IAnimationbility
             {
                 if (!Common.CompatibleProgress(1, decitem))
                 {
-                    decitem.itemgameobj.transform.Rotate(objrotate.Axis, objrotate.curangle, Space.World);
+                    decitem.itemgameobj.transform.Rotate(objrotate.Axis, objrotate.curangle, Space.Self);
                     decitem.itemangle = decitem.itemgameobj.transform.localEulerAngles;
                 }
                 else

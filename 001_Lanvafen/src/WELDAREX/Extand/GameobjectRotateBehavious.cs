@@ -17,7 +17,8 @@ namespace WELDAREX.Extand
         private Vector3 axis;
         
         /// <summary>
-        /// 不断力的环绕的轴向，默认是绕着world坐标的y轴，但实际上会根据localseanle的情况来设置
+        /// The axis turned about, in the object's own space, as the items give it (their Axis, the
+        /// gizmo ring's axis made local); its own y by default.
         /// </summary>
         public Vector3 Axis { set { axis = value; } get { return axis; } }
 
@@ -73,7 +74,7 @@ namespace WELDAREX.Extand
         public void Rotate()
         {
             transform.localEulerAngles = startangles;
-            transform.Rotate(axis, curangle, Space.World);
+            transform.Rotate(axis, curangle, Space.Self);
         }
 
         /// <summary>
@@ -81,7 +82,7 @@ namespace WELDAREX.Extand
         /// </summary>
         public void Rotate(float angle)
         {
-            transform.Rotate(axis, angle,Space.World);
+            transform.Rotate(axis, angle, Space.Self);
         }
 
         IEnumerator Rotate1(float angle)
@@ -98,7 +99,7 @@ namespace WELDAREX.Extand
                 percent = Mathf.Clamp01(percent);
                 if (transform)
                 {
-                    transform.Rotate(axis, angle * (percent - r), Space.World);
+                    transform.Rotate(axis, angle * (percent - r), Space.Self);
                 }
                 r = percent;
             }
