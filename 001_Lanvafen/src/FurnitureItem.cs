@@ -583,18 +583,30 @@ public class FurnitureItem : BaseItemComponent, ITransenable, IAnimationbility
             // position.
             copyitem.itempos = Vector3.zero;
         }
-        copyitem.InitItem(copyitem.itemframe, copyitem.itemangle, true, decitem.decorateplan.InCaculateRealPos(CopyObjPos()));
-        Debug.Log(copyitem.itemid);
-        //灯光
-        if (decitem.itemlight != null)
-        {
-            copyitem.itemlight.lightid = copyitem.itemid;
-            copyitem.itemlight.CopyLightToCom(decitem.itemlight.lighting);
-        }
-
-
-        decitem.decorateplan.AddItem(copyitem, true);
+        Vector3 pos = decitem.decorateplan.InCaculateRealPos(CopyObjPos());
         ((CopyItemCommand)curcommand).undoparam = copyitem.itemid;
+        // The clone still holds the source's object: the copy loads a model of its own, as a
+        // replacement does.
+        DataManager.LoadResByDecoData(copyitem.itempath, decitem.decorateplan.planname, copyitem.Decodata, (obj, path) =>
+        {
+            if (obj == null)
+            {
+                return false;
+            }
+            copyitem.itemobj = obj;
+            copyitem.InitItem(copyitem.itemframe, copyitem.itemangle, true, pos);
+            Debug.Log(copyitem.itemid);
+            //灯光
+            if (decitem.itemlight != null)
+            {
+                copyitem.itemlight.lightid = copyitem.itemid;
+                copyitem.itemlight.CopyLightToCom(decitem.itemlight.lighting);
+            }
+
+
+            decitem.decorateplan.AddItem(copyitem, true);
+            return false;
+        });
     }
 
     private Vector3 CopyObjPos()
