@@ -12,7 +12,7 @@ public class GoodsControl : UIController
     /// <summary>
     /// Takes the asset argument array: args[1] angle (float), args[2] scale and args[3] size
     /// (Vector3). The values are set before the view's Init, which builds the sliders from them
-    /// once; later calls only update the values.
+    /// once; a later call (another item picked) shows its values on them.
     /// </summary>
     public override void PassValue(params object[] args)
     {
@@ -26,6 +26,10 @@ public class GoodsControl : UIController
             {
                 controlView.Init();
                 controlView.initialized = true;
+            }
+            else
+            {
+                controlView.ShowValues();
             }
         }
     }

@@ -253,6 +253,22 @@ public class GoodsControlView : ViewPresenter
     }
 
     /// <summary>
+    /// Shows the values of another item on the sliders Init built, without sending them back to
+    /// the item: each value is set before and after its new range, so no range change moves it.
+    /// </summary>
+    public void ShowValues()
+    {
+        angle.InitValue((int) angleValue);
+        SliderGroup[] sliders = { length, width, height };
+        for (int i = 0; i < 3; i++)
+        {
+            sliders[i].InitValue(sizeValue[i] * scaleValue[i]);
+            sliders[i].SetRanges(sizeValue[i] * 0.1f, sizeValue[i] * 10);
+            sliders[i].InitValue(sizeValue[i] * scaleValue[i]);
+        }
+    }
+
+    /// <summary>
     /// Snaps up to the next multiple of 90 and wraps; 45 gives 90, 90 gives 180, 270 gives 0.
     /// </summary>
     public void ChangeAngle()
