@@ -114,58 +114,6 @@ namespace Lanvafen.Tests.Decorating
             Assert.Equal(ViewState.VOverlook, Main.CurState);
         }
 
-        /// <summary>
-        /// A goods item from the library (floor furniture, layer 10) and the model its bundle
-        /// would give: bundles can't load here, so the model is built as the loader hands it over
-        /// (inactive, in DecorateManager.newobj) - a 2 m x 0.8 m x 0.9 m box, the collider on its root.
-        /// </summary>
-        private static GoodsItem Goods(int id, string name, int sortId, string styleId = null)
-        {
-            var model = new GameObject(name);
-            var body = new GameObject("body");
-            body.transform.SetParent(model.transform, false);
-            body.transform.localPosition = new Vector3(0, 0.4f, 0);
-            body.transform.localScale = new Vector3(2f, 0.8f, 0.9f);
-            body.AddComponent<MeshFilter>().sharedMesh = CubeMesh();
-            body.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
-            var box = model.AddComponent<BoxCollider>();
-            box.center = new Vector3(0, 0.4f, 0);
-            box.size = new Vector3(2f, 0.8f, 0.9f);
-            model.SetActive(false);
-            DecorateManager.newobj = model;
-            return new GoodsItem
-            {
-                Id = id, Name = name, Layer = LayerMask.LayerToName(10), ResType = 19, Bundle = name, StyleId = styleId ?? "style-" + name,
-                SortId = sortId, Size = (IVector3)new Vector3(200, 80, 90), Parts = new List<GoodsItem>(),
-            };
-        }
-
-        private static Mesh CubeMesh()
-        {
-            var mesh = new Mesh();
-            var v = new List<Vector3>();
-            for (int i = 0; i < 8; i++) v.Add(new Vector3((i & 1) - 0.5f, ((i >> 1) & 1) - 0.5f, ((i >> 2) & 1) - 0.5f));
-            mesh.vertices = v.ToArray();
-            mesh.triangles = new[] { 0, 2, 1, 1, 2, 3, 4, 5, 6, 5, 7, 6, 0, 1, 4, 1, 5, 4, 2, 6, 3, 3, 6, 7, 0, 4, 2, 2, 4, 6, 1, 3, 5, 3, 7, 5 };
-            mesh.RecalculateBounds();
-            return mesh;
-        }
-
-        /// <summary>
-        /// Drops the goods where the pointer is (the middle of the screen), from a camera looking
-        /// down on the room, as dragging from the library does once the model is loaded.
-        /// </summary>
-        private static DecorateItem Place(GoodsItem goods, Vector3 at)
-        {
-            Camera camera = Camera.main;
-            camera.transform.position = at + Vector3.up * 2.5f;
-            camera.transform.rotation = Quaternion.Euler(90, 0, 0);
-            var creator = new ItemCreator();
-            Assert.Equal("sucess", creator.BeginDecorateItem(goods, camera.ScreenPointToRay(new Vector3(Screen.width / 2f, Screen.height / 2f, 0))));
-            ProgramFixture.Frames(() => false, 5);
-            return creator.newitem;
-        }
-
         private static int Category(string name) => WebConfigHelper.Category.Categorys.First(c => c.Name == name).Id;
 
         private static T Opened<T>(UIType type) where T : ViewPresenter
@@ -177,18 +125,6 @@ namespace Lanvafen.Tests.Decorating
         {
             view.Find(path).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             ProgramFixture.Frames(() => false, 5);
-        }
-
-        /// <summary>
-        /// Clicks an item in the room, as a click's release does (the pick of InputManager); the
-        /// release that ended a drop is not a click, so a second click may be needed.
-        /// </summary>
-        private static void Click(GameObject obj)
-        {
-            InputManager.Instance.PickObjectClear();
-            ProgramFixture.Frames(() => false, 2);
-            for (int i = 0; i < 2 && GameobjectManager.Curpickedobj != obj; i++) InputManager.Instance.PickObject(obj);
-            ProgramFixture.Frames(() => false, 2);
         }
 
         [Fact]
@@ -218,7 +154,9 @@ namespace Lanvafen.Tests.Decorating
             LibraryAsset("台灯丙", Category("灯具"), "Model", modern);
             LibraryAsset("实木沙发丁", Category("沙发"), "Model", modern, brand);
 
-            // The decorate bar's soft-furnishing button opens the library on the public goods.
+            // The decorate bar's soft-furnishing button opens the library on the public goods (a
+            // new one, as at the next start: one opened before keeps the brands it was built with).
+            Singleton<UIManager>.Instance.DestroyUI(UIType.MaterialLibraryView);
             Singleton<UIManager>.Instance.ShowUI(UIType.MaterialLibraryView, null, new object[] { "soft" });
             var view = Opened<MaterialLibraryView>(UIType.MaterialLibraryView);
             Func<string[]> listed = () => view.supScrollView.content.Cast<Transform>()
@@ -263,9 +201,8 @@ namespace Lanvafen.Tests.Decorating
 
         /// <summary>
         /// A second room, apart from the first, drawn in 2D (MiniView's 2D button), then 3D again
-        /// in the given view; a library good (a bed of that name) whose model is a bundle file on the server
-        /// (any bytes load as a placeholder cube here; the changed asset is synced again on its
-        /// next load). Answers the two rooms, left to right.
+        /// in the given view; a library good (a bed of that name, 2 m x 1.8 m x 0.5 m) whose model
+        /// is a file on the server. Answers the two rooms, left to right.
         /// </summary>
         private Room[] TwoRoomsAndABed(CameraView view, string name, out string style)
         {
@@ -278,13 +215,7 @@ namespace Lanvafen.Tests.Decorating
             Room[] rooms = Common.CurPlan.roomsmanager.Rooms.Where(r => r.roomtype != RoomsType.DefaultSpace).OrderBy(r => r.roomcenter.x).ToArray();
             Assert.Equal(2, rooms.Length);
             PlayerLoopHost.Exceptions.Clear();
-            style = LibraryAsset(name, Category("床"), "Model", string.Empty);
-            lock (program.Server.Store)
-            {
-                string link = program.Server.Store.SaveFile(Guid.NewGuid().ToByteArray(), string.Empty, "bundles");
-                program.Server.Store.FindAssetByStyle(style, out _).Fields["fileguid"] = link.Substring(link.LastIndexOf('/') + 1);
-            }
-            AssetHelper.SetDirty(style);
+            style = LibraryAsset(name, Category("床"), "Model", string.Empty, model: "(200, 180, 50)");
             return rooms;
         }
 
@@ -296,8 +227,9 @@ namespace Lanvafen.Tests.Decorating
         /// </summary>
         private static DecorateItem DragInto(Room room, MatItem item, string style)
         {
-            // Behind the room's middle, so that the pointer is over its floor beyond the skirting.
+            // Behind the room's middle, where the lamp hangs.
             Vector3 over = Camera.main.WorldToScreenPoint(room.roomcenter + new Vector3(0, 0, 0.7f));
+            var before = room.decorateplan.decorateitems.ToList();
             InputHost.MousePosition = over + new Vector3(-200, 0, 0);
             UnityEngine.EventSystems.EventSystem.current.pointerOverGameObject = true;
             ProgramFixture.Frames(() => false, 2);
@@ -319,13 +251,46 @@ namespace Lanvafen.Tests.Decorating
             InputHost.SetKey(KeyCode.Mouse0, false);
             item.OnEndDrag(press);
             DecorateItem placed = null;
-            Assert.True(ProgramFixture.Frames(() => (placed = room.decorateplan.decorateitems.FirstOrDefault(i => i.styleid == style && i.itemgameobj)) != null, 100));
+            Assert.True(ProgramFixture.Frames(() => (placed = room.decorateplan.decorateitems.FirstOrDefault(i => i.styleid == style && i.itemgameobj && !before.Contains(i))) != null, 100));
             Assert.Same(room, Common.DM.PointInRoom(placed.itemgameobj.transform.position));
             Assert.Equal(room.roomname, HousePlanHelper.Plan.DecorateList.Single(g => g.Id == placed.itemid).RoomId);
-            // Placed with its collider (the item starts the next frame).
             ProgramFixture.Frames(() => false, 2);
-            Assert.NotNull(placed.itemgameobj.GetComponent<Collider>());
             return placed;
+        }
+
+        /// <summary>
+        /// The soft furnishings' library opened (the decorate bar's button) and a good's name
+        /// searched; answers its card.
+        /// </summary>
+        private static MatItem LibraryCard(string name)
+        {
+            Singleton<UIManager>.Instance.ShowUI(UIType.MaterialLibraryView, null, new object[] { "soft" });
+            var library = Opened<MaterialLibraryView>(UIType.MaterialLibraryView);
+            library.searchInfoBox.searchInput.SubmitText(name);
+            Func<Transform> card = () => library.supScrollView.content.Cast<Transform>().FirstOrDefault(c => c.gameObject.activeInHierarchy && c.Find("Name").GetComponent<UnityEngine.UI.Text>().text == name);
+            // The list first shows the library's page, then the search's: the card is taken once it stays.
+            Transform last = null;
+            int kept = 0;
+            Assert.True(ProgramFixture.Frames(() =>
+            {
+                Transform now = card();
+                kept = now != null && now == last ? kept + 1 : 0;
+                last = now;
+                return kept == 10;
+            }));
+            return last.GetComponent<MatItem>();
+        }
+
+        /// <summary>
+        /// Clicks the item where it is seen (again when the first click only ended a drop or
+        /// picked something else) until its menu is open; answers the menu.
+        /// </summary>
+        private static Transform ClickOpens(DecorateItem item)
+        {
+            Func<bool> opened = () => GameobjectManager.Furniture?.decitem == item && Singleton<UIManager>.Instance.LoadedUI(UIType.MenuDecorateView);
+            for (int i = 0; i < 2 && !opened(); i++) HousePlanTests.ClickIn3D(CombineMeshes.GetBounds(item.itemgameobj).center);
+            Assert.True(opened());
+            return Opened<MenuDecorateView>(UIType.MenuDecorateView).transform;
         }
 
         [Fact]
@@ -351,116 +316,89 @@ namespace Lanvafen.Tests.Decorating
         }
 
         [Fact]
-        public void GoodsDraggedFromTheLibraryInTopViewStandOnTheRoomsFloorsAndOpenTheirMenus()
+        public void GoodsDraggedFromTheLibraryInTopViewStandOnTheFloorAndTheirMenusTurnCopyReplaceRemoveAndUndo()
         {
             Room[] rooms = TwoRoomsAndABed(CameraView.TopView, "床乙", out string style);
-            Singleton<UIManager>.Instance.ShowUI(UIType.MaterialLibraryView, null, new object[] { "soft" });
-            var library = Opened<MaterialLibraryView>(UIType.MaterialLibraryView);
-            library.searchInfoBox.searchInput.SubmitText("床乙");
-            Func<Transform> card = () => library.supScrollView.content.Cast<Transform>().FirstOrDefault(c => c.Find("Name").GetComponent<UnityEngine.UI.Text>().text == "床乙");
-            Assert.True(ProgramFixture.Frames(() => card() != null));
-            foreach (DecorateItem placed in rooms.Select(room => DragInto(room, card().GetComponent<MatItem>(), style)).ToList())
+            string other = LibraryAsset("床丙", Category("床"), "Model", string.Empty, model: "(160, 200, 45)");
+            foreach (Room room in rooms)
             {
-                // On its room's floor; the pointer moved over it, a click (through the plan's 2D room shapes) picks it,
-                // from the other good too, and opens its menu (the first click after a drop only ends the drop, as Click says).
-                Assert.Equal(0f, placed.itemgameobj.transform.position.y, 2);
-                InputHost.MousePosition = Camera.main.WorldToScreenPoint(placed.itemgameobj.transform.position);
-                ProgramFixture.Frames(() => false, 2);
-                Func<bool> opened = () => GameobjectManager.Furniture?.decitem == placed && Singleton<UIManager>.Instance.LoadedUI(UIType.MenuDecorateView);
-                InputHost.PressOnce(KeyCode.Mouse0);
-                if (!ProgramFixture.Frames(opened, 10)) InputHost.PressOnce(KeyCode.Mouse0);
-                Assert.True(ProgramFixture.Frames(opened, 10));
+                // The bed stands on the floor with the size its asset gives; a click on it opens
+                // its menu, with what a piece of furniture allows.
+                DecorateItem bed = DragInto(room, LibraryCard("床乙"), style);
+                Bounds size = CombineMeshes.GetBounds(bed.itemgameobj);
+                Near(new Vector3(2, 0.5f, 1.8f), size.size);
+                Assert.Equal(0f, size.min.y, 3);
+                Transform menu = ClickOpens(bed);
+                Assert.Equal(new[] { "Remove", "Rotate", "Mirroring", "Replace", "Copy" },
+                    menu.Find("buttons").Cast<Transform>().Where(b => b.gameObject.activeSelf).Select(b => b.name));
+
+                // Rotate turns it by 90° (about the upright); copy lays a second bed in the room,
+                // which the tools bar's undo takes away again.
+                Press(menu, "buttons/Rotate");
+                ProgramFixture.Frames(() => false, 60);
+                Near(new Vector3(1.8f, 0.5f, 2), CombineMeshes.GetBounds(bed.itemgameobj).size);
+                Func<int> beds = () => room.decorateplan.decorateitems.Where(i => i.styleid == style && i.itemgameobj).Select(i => i.itemgameobj).Distinct().Count();
+                Press(menu, "buttons/Copy");
+                Assert.True(ProgramFixture.Frames(() => beds() == 2));
+                PressTool("DownTools/Undo");
+                Assert.Equal(1, beds());
+
+                // Remove takes it away; undo brings it back where it was.
+                GameObject obj = bed.itemgameobj;
+                Vector3 at = obj.transform.position;
+                Press(ClickOpens(bed), "buttons/Remove");
+                Assert.Null(Common.DM.FindAItem(bed.itemid));
+                Assert.False(obj.activeInHierarchy);
+                PressTool("DownTools/Undo");
+                Assert.Same(bed, Common.DM.FindAItem(bed.itemid));
+                Near(at, obj.transform.position);
+
+                // Replace opens the list of the bed's category; the other bed chosen there takes its place.
+                Press(ClickOpens(bed), "buttons/Replace");
+                Assert.True(ProgramFixture.Frames(() => Singleton<UIManager>.Instance.LoadedUI(UIType.ReplaceGoodsView)));
+                var list = Opened<ReplaceGoodsView>(UIType.ReplaceGoodsView).supScrollView.content;
+                Func<Transform> replacement = () => list.Cast<Transform>().FirstOrDefault(c => c.Find("Name").GetComponent<UnityEngine.UI.Text>().text == "床丙");
+                Assert.True(ProgramFixture.Frames(() => replacement() != null));
+                UIClickListener.Get(replacement().gameObject).OnClick();
+                DecorateItem replaced = null;
+                Assert.True(ProgramFixture.Frames(() => (replaced = room.decorateplan.decorateitems.FirstOrDefault(i => i.styleid == other && i.itemgameobj)) != null));
+                ProgramFixture.Frames(() => false, 5);
+                Assert.Null(Common.DM.FindAItem(bed.itemid));
+                Near(new Vector3(at.x, 0, at.z), replaced.itemgameobj.transform.position);
+                Singleton<UIManager>.Instance.DestroyUI(UIType.ReplaceGoodsView);
+                ClickOpens(replaced);
             }
-            // The clicks in the room ended the typing in the search box: the key 1 turns to the bird view.
-            InputHost.PressOnce(KeyCode.Alpha1);
-            Assert.True(ProgramFixture.Frames(() => Cameras.CurrentView == CameraView.BirdView && !Cameras.easingCamera.gameObject.activeSelf));
-            Assert.Empty(PlayerLoopHost.Exceptions);
-            library.closeBtn.button.onClick.Invoke();
-        }
 
-        [Fact]
-        public void ClickingPlacedGoodsOpensItsMenuWhichTurnsScalesDeletesAndReplaces()
-        {
-            program.SignedIn();
-            SwitchTo(CameraView.BirdView);
-            DecorateManager dm = Common.DM;
-            string style = LibraryAsset("sofa", Category("沙发"), "Model", string.Empty);
-            DecorateItem sofa = Place(Goods(9001, "sofa", 501, style), new Vector3(2, 0, 1.5f));
-            Assert.Same(sofa, dm.FindAItem(sofa.itemid));
-            GameObject obj = sofa.itemgameobj;
-
-            // The click opens the item's menu with the actions a piece of furniture allows.
-            Click(obj);
-            Assert.Same(sofa, GameobjectManager.Furniture.decitem);
-            Assert.True(Singleton<UIManager>.Instance.LoadedUI(UIType.MenuDecorateView));
-            Transform menu = Opened<MenuDecorateView>(UIType.MenuDecorateView).transform;
-            Assert.Equal(new[] { "Remove", "Rotate", "Mirroring", "Replace", "Copy" },
-                menu.Find("buttons").Cast<Transform>().Where(b => b.gameObject.activeSelf).Select(b => b.name));
-            Assert.True(Singleton<UIManager>.Instance.LoadedUI(UIType.GoodsControlView));
-
-            // The edit panel's detail button shows the buy panel with the price and shop link stored
-            // with the style.
-            LanvafenServer.AssetStyle stored;
+            // The edit panel's detail button shows the buy panel with the price and shop link
+            // stored with the style.
             lock (program.Server.Store)
             {
-                program.Server.Store.FindAssetByStyle(style, out stored);
+                program.Server.Store.FindAssetByStyle(other, out LanvafenServer.AssetStyle stored);
                 stored.Fields["price"] = 2999f;
-                stored.Fields["link"] = "http://shop.example/sofa";
+                stored.Fields["link"] = "http://shop.example/bed";
             }
             Press(Opened<FurnitureEditView>(UIType.FurnitureEditView).transform, "detailBtn");
             Transform buy = Opened<BuyControllerView>(UIType.BuyControlView).transform;
             Assert.True(ProgramFixture.Frames(() => buy.Find("InfoPrice").GetComponent<UnityEngine.UI.Text>().text.EndsWith("2999")));
             Assert.True(buy.Find("Button").gameObject.activeSelf);
             Singleton<UIManager>.Instance.DestroyUI(UIType.BuyControlView);
-
-            // Rotate turns it by 90°; the length slider of its panel scales it.
-            Press(menu, "buttons/Rotate");
-            ProgramFixture.Frames(() => false, 60);
-            Assert.Equal(90f, obj.transform.eulerAngles.y, 1);
+            // The length slider of its panel scales it.
+            GameObject picked = GameobjectManager.Curpickedobj;
             var panel = Opened<GoodsControlView>(UIType.GoodsControlView).transform;
             panel.Find("Properties/Length/Slider").GetComponent<UnityEngine.UI.Slider>().value *= 1.5f;
             ProgramFixture.Frames(() => false, 5);
-            Assert.Equal(1.5f, obj.transform.localScale.x, 2);
-
-            // Remove, then undo: the same object comes back where it was.
-            Vector3 at = obj.transform.position;
-            Press(menu, "buttons/Remove");
-            Assert.Null(dm.FindAItem(sofa.itemid));
-            Assert.False(obj.activeInHierarchy);
-            EventDispatcher.TriggerEvent(MyEventType.Undo);
-            ProgramFixture.Frames(() => false, 5);
-            Assert.Same(sofa, dm.FindAItem(sofa.itemid));
-            Near(at, obj.transform.position);
-
-            // Replace opens the replacement list of the sofa's category; choosing another sofa
-            // there puts it in its place.
-            string other = LibraryAsset("sofa2", Category("沙发"), "Model", string.Empty);
-            Click(obj);
-            Press(menu, "buttons/Replace");
-            Assert.True(ProgramFixture.Frames(() => Singleton<UIManager>.Instance.LoadedUI(UIType.ReplaceGoodsView)));
-            var list = Opened<ReplaceGoodsView>(UIType.ReplaceGoodsView).supScrollView.content;
-            Func<Transform> card = () => list.Cast<Transform>().FirstOrDefault(c => c.Find("Name").GetComponent<UnityEngine.UI.Text>().text == "sofa2");
-            Assert.True(ProgramFixture.Frames(() => card() != null));
-            Assert.Same(obj, GameobjectManager.Curpickedobj);
-            Goods(9002, "sofa2", 501, other); // the model the loader hands over
-            UIClickListener.Get(card().gameObject).OnClick();
-            Assert.True(ProgramFixture.Frames(() => LivingRoom.decorateplan.decorateitems.Any(i => i.styleid == other)));
-            ProgramFixture.Frames(() => false, 5);
-            DecorateItem replaced = LivingRoom.decorateplan.decorateitems.Single(i => i.styleid == other);
-            Assert.Null(dm.FindAItem(sofa.itemid));
-            Near(at, replaced.itemgameobj.transform.position);
-            Singleton<UIManager>.Instance.DestroyUI(UIType.ReplaceGoodsView);
-            Click(replaced.itemgameobj);
+            Assert.Equal(1.5f, picked.transform.localScale.x, 2);
             // The edit panel's close button hides it, and its panoramic controls 0.4 s later.
             var edit = Opened<FurnitureEditView>(UIType.FurnitureEditView);
             Assert.True(edit.panoramicObj.activeSelf);
             Press(edit.transform, "closeBtn");
             Assert.True(ProgramFixture.Frames(() => !edit.panoramicObj.activeSelf, 30));
-            Press(menu, "buttons/Remove");
-            Assert.Null(dm.FindAItem(replaced.itemid));
+            // The clicks in the room ended the typing in the search box: the key 1 turns to the bird view.
             InputManager.Instance.PickObjectClear();
-            ProgramFixture.Frames(() => false, 2);
-            Assert.False(Singleton<UIManager>.Instance.LoadedUI(UIType.MenuDecorateView));
+            InputHost.PressOnce(KeyCode.Alpha1);
+            Assert.True(ProgramFixture.Frames(() => Cameras.CurrentView == CameraView.BirdView && !Cameras.easingCamera.gameObject.activeSelf));
+            Assert.Empty(PlayerLoopHost.Exceptions);
+            Opened<MaterialLibraryView>(UIType.MaterialLibraryView).closeBtn.button.onClick.Invoke();
         }
 
         [Fact]
@@ -468,16 +406,12 @@ namespace Lanvafen.Tests.Decorating
         {
             SwitchTo(CameraView.BirdView);
             Room room = LivingRoom;
-            // The armchair is a library model (a bundle file on the server), which the sample's
-            // laying loads, as it does the room's default decoration.
-            string style = LibraryAsset("armchair", Category("沙发"), "Model", string.Empty);
-            lock (program.Server.Store)
-            {
-                string link = program.Server.Store.SaveFile(Guid.NewGuid().ToByteArray(), string.Empty, "bundles");
-                program.Server.Store.FindAssetByStyle(style, out _).Fields["fileguid"] = link.Substring(link.LastIndexOf('/') + 1);
-            }
-            AssetHelper.SetDirty(style);
-            DecorateItem placed = Place(Goods(9003, "armchair", 502, style), new Vector3(2.5f, 0, 1.5f));
+            // The armchair is a library model (a file on the server), dragged from the library
+            // into the room; the sample's laying loads it, as it does the room's default decoration.
+            program.SignedIn();
+            string style = LibraryAsset("armchair", Category("沙发"), "Model", string.Empty, model: "(80, 80, 90)");
+            DecorateItem placed = DragInto(room, LibraryCard("armchair"), style);
+            Opened<MaterialLibraryView>(UIType.MaterialLibraryView).closeBtn.button.onClick.Invoke();
             Vector3 at = placed.itemgameobj.transform.position;
 
             // The sample: this plan as saved and made a public work by the back office (the server's
@@ -497,10 +431,10 @@ namespace Lanvafen.Tests.Decorating
             card().Find("Mask/addBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             // The room is cleared, the sample's goods laid, then the one-key pass that keeps doors
             // free (AKeyDecorate) runs and the room leaves one-key mode.
-            Func<DecorateItem> chair = () => room.decorateplan.decorateitems.FirstOrDefault(i => i.itemgoodsid == "9003" && i != placed && i.itemgameobj);
+            Func<DecorateItem> chair = () => room.decorateplan.decorateitems.FirstOrDefault(i => i.styleid == style && i != placed && i.itemgameobj);
             Assert.True(ProgramFixture.Frames(() => chair() != null && !room.decorateplan.AKeyDecorate, 600));
             Assert.False(placed.itemgameobj);
-            Assert.Contains("9003", HousePlanHelper.DecorateList(room.roomname).Select(g => g.GoodsId));
+            Assert.Contains(style, HousePlanHelper.DecorateList(room.roomname).Select(g => g.StyleId));
             library.closeBtn.button.onClick.Invoke();
             // Placed again from its place relative to the room.
             Near(at, chair().itemgameobj.transform.position, 0.1f);
@@ -829,13 +763,19 @@ namespace Lanvafen.Tests.Decorating
 
         /// <summary>
         /// A public library asset of a category with one style (of a CombinationCategory type and
-        /// style attributes), known to the program's asset cache; answers the style's id.
+        /// style attributes), known to the program's asset cache; answers the style's id. A model
+        /// of that size (cm) is a file on the server, as an uploaded model is (a box here).
         /// </summary>
-        private string LibraryAsset(string name, int category, string type, string attributes, int brand = 0)
+        private string LibraryAsset(string name, int category, string type, string attributes, int brand = 0, string model = null)
         {
             var asset = new LanvafenServer.Asset { Guid = Guid.NewGuid().ToString("N"), Number = 1, Owner = "library", Modified = DateTime.Now };
             asset.Fields["accesslevel"] = 2;
-            asset.Fields["size"] = "(60, 60, 1)";
+            asset.Fields["size"] = model ?? "(60, 60, 1)";
+            if (model != null)
+            {
+                string link = program.Server.Store.SaveFile(LanvafenServer.Seed.Box(model, false), string.Empty, "bundles");
+                asset.Fields["fileguid"] = link.Substring(link.LastIndexOf('/') + 1);
+            }
             asset.Fields["angle"] = "(0, 0, 0)";
             asset.Fields["attributes"] = string.Empty;
             asset.Fields["category"] = category;
