@@ -318,6 +318,11 @@ public class InputManager : MonoBehaviour
                 // The selection moves up to the nearest layer-22 parent, so a child mesh selects
                 // its whole item.
                 curobj = curobj.GetParentWithLayer(22);
+                // A part of an item (a skirting's or cornice's run) selects the item it belongs to.
+                if (!curobj.GetComponent<BaseItemComponent>() && curobj.GetComponentInParent<BaseItemComponent>())
+                {
+                    curobj = curobj.GetComponentInParent<BaseItemComponent>().gameObject;
+                }
                 // Only one GameobjectManager at a time: it is added only if no instance exists.
                 if (!GameobjectManager.Instance)
                 {
