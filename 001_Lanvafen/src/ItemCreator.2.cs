@@ -514,8 +514,9 @@ public class ReplaceCreator : ItemCreator
     {
         DecorateManager.OldItem = Common.DM.FindAItem(oldid);
         // Models above ResType 3 take the old item's position; other types, such as materials,
-        // take the old item's room centre.
-        if (arg1.ResType > 3)
+        // and skirtings and cornices (one object round the room, at the plan's origin) take the
+        // old item's room centre.
+        if (arg1.ResType > 3 && !(DecorateManager.OldItem is WELDAREX.SkirtingItem))
         {
             Common.DM.curhitpoint = DecorateManager.OldItem.itemgameobj.Pos();
         }
