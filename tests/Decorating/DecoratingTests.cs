@@ -402,6 +402,53 @@ namespace Lanvafen.Tests.Decorating
         }
 
         [Fact]
+        public void TheLampTheSkirtingAndTheCorniceOpenTheirMenusAndTheRunsAreReplaced()
+        {
+            program.SignedIn();
+            SwitchTo(CameraView.BirdView);
+            HousePlanTests.LookDown();
+            Room room = LivingRoom;
+            PlayerLoopHost.Exceptions.Clear();
+            // The default lamp hangs from the middle of the ceiling at its asset's size; a click on
+            // it opens its menu.
+            DecorateItem lamp = room.decorateplan.decorateitems.Single(i => i.itemlayer == 14 && !(i is TextureItem));
+            Bounds hung = CombineMeshes.GetBounds(lamp.itemgameobj);
+            Near(new Vector3(0.6f, 0.15f, 0.6f), hung.size);
+            Assert.Equal(HouseType.Height, hung.max.y, 2);
+            HousePlanTests.ClickIn3D(hung.center);
+            Assert.Same(lamp, GameobjectManager.Furniture?.decitem);
+            Assert.True(Singleton<UIManager>.Instance.LoadedUI(UIType.MenuDecorateView));
+            InputManager.Instance.PickObjectClear();
+            foreach (var (layer, name, at) in new[] { (AttachLayer.TJ, "踢脚线乙", new Vector3(3.875f, 0.05f, 1.5f)), (AttachLayer.DJ, "顶角线乙", new Vector3(3.86f, HouseType.Height - 0.05f, 1.5f)) })
+            {
+                // A click on the run along the right wall opens the menu of the room's skirting (cornice).
+                Func<DecorateItem> laid = () => room.decorateplan.decorateitems.SingleOrDefault(i => LayerMask.LayerToName(i.itemlayer) == layer.ToString() && i.itemgameobj);
+                DecorateItem item = laid();
+                HousePlanTests.ClickIn3D(at);
+                Assert.Same(item, GameobjectManager.Furniture?.decitem);
+                Transform menu = Opened<MenuDecorateView>(UIType.MenuDecorateView).transform;
+                Assert.Equal(new[] { "Remove", "Replace", "Copy" }, menu.Find("buttons").Cast<Transform>().Where(b => b.gameObject.activeSelf).Select(b => b.name));
+
+                // Its replace button lists the library's goods; another one searched and chosen
+                // there is laid along the walls instead.
+                string other = LibraryAsset(name, 0, "Model", string.Empty, model: "(100, 2, 12)", layer: layer);
+                Press(menu, "buttons/Replace");
+                Assert.True(ProgramFixture.Frames(() => Singleton<UIManager>.Instance.LoadedUI(UIType.ReplaceGoodsView)));
+                var replace = Opened<ReplaceGoodsView>(UIType.ReplaceGoodsView);
+                replace.searchInfoBox.searchInput.SubmitText(name);
+                Func<Transform> card = () => replace.supScrollView.content.Cast<Transform>().FirstOrDefault(c => c.gameObject.activeInHierarchy && c.Find("Name").GetComponent<UnityEngine.UI.Text>().text == name);
+                Assert.True(ProgramFixture.Frames(() => card() != null));
+                UIClickListener.Get(card().gameObject).OnClick();
+                Assert.True(ProgramFixture.Frames(() => laid()?.styleid == other));
+                Assert.DoesNotContain(item, room.decorateplan.decorateitems);
+                Singleton<UIManager>.Instance.DestroyUI(UIType.ReplaceGoodsView);
+                InputManager.Instance.PickObjectClear();
+            }
+            HousePlanTests.LookDown(false);
+            Assert.Empty(PlayerLoopHost.Exceptions);
+        }
+
+        [Fact]
         public void OneKeyDecorationLaysASampleRoomsGoodsInTheRoom()
         {
             SwitchTo(CameraView.BirdView);
@@ -764,9 +811,10 @@ namespace Lanvafen.Tests.Decorating
         /// <summary>
         /// A public library asset of a category with one style (of a CombinationCategory type and
         /// style attributes), known to the program's asset cache; answers the style's id. A model
-        /// of that size (cm) is a file on the server, as an uploaded model is (a box here).
+        /// of that size (cm) is a file on the server, as an uploaded model is (a box here), laid
+        /// on the layer given.
         /// </summary>
-        private string LibraryAsset(string name, int category, string type, string attributes, int brand = 0, string model = null)
+        private string LibraryAsset(string name, int category, string type, string attributes, int brand = 0, string model = null, AttachLayer? layer = null)
         {
             var asset = new LanvafenServer.Asset { Guid = Guid.NewGuid().ToString("N"), Number = 1, Owner = "library", Modified = DateTime.Now };
             asset.Fields["accesslevel"] = 2;
@@ -780,7 +828,7 @@ namespace Lanvafen.Tests.Decorating
             asset.Fields["attributes"] = string.Empty;
             asset.Fields["category"] = category;
             asset.Fields["library"] = WebConfigHelper.GetLibraryTypeId(LibraryType.Goods);
-            asset.Fields["attachlayer"] = 0;
+            asset.Fields["attachlayer"] = layer == null ? 0 : WebConfigHelper.GetAttachLayerId(layer.Value);
             var style = new LanvafenServer.AssetStyle { Guid = Guid.NewGuid().ToString("N"), AssetGuid = asset.Guid, Flag = "1", Modified = DateTime.Now };
             style.Fields["name"] = name;
             style.Fields["type"] = WebConfigHelper.Category.Attributes.First(a => a.Alias == "CombinationCategory").Options.First(o => o.Alias == type).Id;
