@@ -57,7 +57,8 @@ public class UIController
     /// <summary>
     /// Creates the view on first use, places it again by its depth, hands the arguments to
     /// PassValue and plays the view's show; the callback runs when the show has finished. With no
-    /// prefab for this screen nothing is shown and the callback is not called.
+    /// prefab for this screen nothing is shown and the callback is not called. A hidden view is
+    /// active again before PassValue, so that what PassValue builds under it wakes as it is made.
     /// </summary>
     public virtual void ShowView(Action callback, params object[] args)
     {
@@ -72,6 +73,7 @@ public class UIController
         else
         {
             SetDepth(uiDepth);
+            view.gameObject.SetActive(true);
         }
         PassValue(args);
         view.Show(callback);
