@@ -32,10 +32,24 @@ public class SupScrollView : MonoBehaviour
     private int totalCount;
     private bool waitingPage;
     private bool ready;
+    /// <summary>
+    /// The first entry to fill once the list is shown again (-1 for none).
+    /// </summary>
+    private int pendingFill = -1;
 
     private void Awake()
     {
         Init();
+    }
+
+    private void OnEnable()
+    {
+        if (pendingFill >= 0)
+        {
+            int first = pendingFill;
+            pendingFill = -1;
+            SyncItems(first);
+        }
     }
 
     private void Init()
@@ -213,6 +227,13 @@ public class SupScrollView : MonoBehaviour
     {
         if (!template || !content)
         {
+            return;
+        }
+        // Entries made while the list is hidden would be filled before they wake (a page that
+        // arrives after its screen was closed): the list is synced when it is shown again.
+        if (!gameObject.activeInHierarchy)
+        {
+            pendingFill = pendingFill < 0 ? firstToFill : Mathf.Min(pendingFill, firstToFill);
             return;
         }
         while (items.Count > CurCount)
