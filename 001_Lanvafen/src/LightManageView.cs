@@ -662,6 +662,9 @@ public class LightManageView : ViewPresenter
     public void OnInitDisable()
     {
         ClearContent();
+        // The rows go with the list, so a click in the room while the panel slides out clears no
+        // destroyed row.
+        lightingDict.Clear();
         EventDispatcher.RemoveListener<string, int>(MyEventType.ModifyLighting, ModifyLigthHandle);
         CameraControl.Instance.EnableLightView = false;
         CameraControl.Instance.lightManageBehaviour.DestoryAllLight();
