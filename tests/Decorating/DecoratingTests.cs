@@ -196,6 +196,15 @@ namespace Lanvafen.Tests.Decorating
             // The brand's name typed in the search box finds its goods too.
             search.SubmitText(brandName);
             Assert.True(ProgramFixture.Frames(() => listed().SequenceEqual(new[] { "实木沙发丁" })), string.Join(",", listed()));
+
+            // A search answered while the plans' tab is shown (the goods list hidden) is listed
+            // when the goods are shown again.
+            search.SubmitText("沙发");
+            Singleton<UIManager>.Instance.ShowUI(UIType.MaterialLibraryView, null, new object[] { "plan" });
+            ProgramFixture.Frames(() => false, 30);
+            Singleton<UIManager>.Instance.ShowUI(UIType.MaterialLibraryView, null, new object[] { "soft" });
+            Assert.True(ProgramFixture.Frames(() => listed().Length == 3), string.Join(",", listed()));
+            Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
             view.closeBtn.button.onClick.Invoke();
         }
 
@@ -553,8 +562,14 @@ namespace Lanvafen.Tests.Decorating
             box.trueAct.button.onClick.Invoke();
             Assert.True(ProgramFixture.Frames(() => program.Calls("SaveHousePlan") > saves && !box.gameObject.activeSelf));
             lock (program.Server.Store) Assert.Equal(2.5f, (float)program.Server.Store.FindPlan(housePlanId).Data["Lights"].Single()["Intensity"]);
-            Assert.Empty(PlayerLoopHost.Exceptions);
             Singleton<UIManager>.Instance.HideUI(UIType.PictureAdjustView);
+            // Put down and clicked again, the light is picked with its icons panel filled again.
+            InputManager.Instance.PickObjectClear();
+            ProgramFixture.Frames(() => false, 2);
+            HousePlanTests.ClickIn3D(CombineMeshes.GetBounds(item.itemgameobj).center);
+            Assert.Same(item, GameobjectManager.Furniture?.decitem);
+            Assert.True(Singleton<UIManager>.Instance.LoadedUI(UIType.DynamicShowView));
+            Assert.Empty(PlayerLoopHost.Exceptions);
             InputManager.Instance.PickObjectClear();
         }
 
