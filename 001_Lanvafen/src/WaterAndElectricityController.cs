@@ -440,10 +440,11 @@ public class WaterAndElectricityController : UIController
 
         if (res == string.Empty || res == null)
         {
-            // -1 (never routed) falls back to Standard here, unlike DoNeedLoadWireAndPipe, which
-            // skips it.
+            // -1 (never routed) is routed as Standard, and kept as Standard so that
+            // DoNeedLoadWireAndPipe lays the routes again when the plan is reopened.
             if (HydropowerHelper.HydropowerConfig.WireAndPipeDirection == 0 || HydropowerHelper.HydropowerConfig.WireAndPipeDirection == -1)//【标准】
             {
+                HydropowerHelper.HydropowerConfig.WireAndPipeDirection = 0;//标准
                 ISingleton<ModelWaterAndElectrics>.Instance.LoadWiresForStandradFixed(0f, 0.3f, 0.5f, 0.05f, HousePlanHelper.Plan.FloorHeight, false, true);//模拟点击【标准】
                 ISingleton<ModelWaterAndElectrics>.Instance.ConnectWaterModelsByPipe(0f, false, 0.1f);//模拟点击【开关位自动走管】
             }
