@@ -193,7 +193,9 @@ public static class HousePlanHelper
 
     /// <summary>
     /// Holds info and plan as the current plan: missing parts of the plan are filled in, walls
-    /// and rooms are linked to their vertices, and the plan gets a fresh undo history.
+    /// and rooms are linked to their vertices, the plan gets a fresh undo history, and the asset
+    /// details of its goods are asked for (the 3D house loads only assets whose details are synced
+    /// or syncing).
     /// </summary>
     public static void Create(HousePlanInfo info, HousePlan housePlan)
     {
@@ -213,6 +215,7 @@ public static class HousePlanHelper
         environment = null;
         undoRedos[info.Id] = new UndoRedo();
         FillData();
+        SyncAssetDetails(housePlan, null);
     }
 
     /// <summary>
