@@ -312,3 +312,212 @@ namespace Lanvafen.Tests.WaterElectric
         }
     }
 }
+
+namespace Lanvafen.Tests.WaterElectric
+{
+    using Lanvafen.Tests.HousePlans;
+    using UnityEngine.UI;
+
+    /// <summary>
+    /// The water-and-electricity mode as a user reaches it: a paid workspace, a new plan with a
+    /// 4 m x 3 m room in 3D, the tool bar's Electric entry; fittings dragged from the mode's own
+    /// library (public goods of the 开关插座 category, whose bundles load as the program loads
+    /// every model) onto the room's right wall; the room has its default ceiling lamp.
+    /// </summary>
+    [Collection("Program")]
+    public class WaterElectricModeTests : IDisposable
+    {
+        private readonly ProgramFixture program;
+        private readonly string phone;
+        private readonly int exceptions;
+
+        public WaterElectricModeTests(ProgramFixture program)
+        {
+            this.program = program;
+            phone = program.SignInNew();
+            Paid(true);
+            // Plans left open are closed, and the tool bar is made again for the paid workspace
+            // (as SettingsTests does).
+            while (Singleton<MainModel>.Instance.planInfos.Count > 0) HousePlanTests.ClosePlan();
+            UI.DestroyUI(UIType.ToolsView);
+            HousePlanTests.NewPlan(program);
+            HousePlanTests.DrawRoom(0, 0, 4, 3);
+            HousePlanTests.Go3D();
+            exceptions = PlayerLoopHost.Exceptions.Count;
+        }
+
+        public void Dispose()
+        {
+            if (UI.LoadedUI(UIType.WaterAndElectricityView)) View.BackBtn.onClick.Invoke();
+            while (Singleton<MainModel>.Instance.planInfos.Count > 0) HousePlanTests.ClosePlan();
+            UI.DestroyUI(UIType.ToolsView);
+            Paid(false);
+        }
+
+        private static UIManager UI => Singleton<UIManager>.Instance;
+        private static WaterAndElectricityView View => (WaterAndElectricityView)UI.GetController(UIType.WaterAndElectricityView).View;
+
+        private void Paid(bool paid)
+        {
+            lock (program.Server.Store) program.Server.Store.FindLogin(phone).Workspaces.ForEach(w => w.Paid = paid);
+            HTTPStatus? read = null;
+            UserHelper.GetUserInfo(s => read = s);
+            Assert.True(ProgramFixture.Frames(() => read != null));
+        }
+
+        /// <summary>
+        /// A public good of the switches and sockets category, 20 x 5 x 20 cm, hung on walls; its
+        /// name is the kind's with a mark of its own, answered.
+        /// </summary>
+        private string Fitting(string kind)
+        {
+            string name = kind + Guid.NewGuid().ToString("N").Substring(0, 4);
+            var asset = new LanvafenServer.Asset { Guid = Guid.NewGuid().ToString("N"), Number = 1, Owner = "library", Modified = DateTime.Now };
+            asset.Fields["accesslevel"] = 2;
+            asset.Fields["size"] = "(20, 5, 20)";
+            asset.Fields["angle"] = "(0, 0, 0)";
+            asset.Fields["attributes"] = string.Empty;
+            asset.Fields["category"] = WebConfigHelper.Category.Categorys.First(c => c.Name == "开关插座").Id;
+            asset.Fields["library"] = WebConfigHelper.GetLibraryTypeId(LibraryType.Goods);
+            asset.Fields["attachlayer"] = WebConfigHelper.Category.Attributes.First(a => a.Alias == "AttachLayer").Options.First(o => o.Alias == "QM").Id;
+            var style = new LanvafenServer.AssetStyle { Guid = Guid.NewGuid().ToString("N"), AssetGuid = asset.Guid, Flag = "1", Modified = DateTime.Now };
+            style.Fields["name"] = name;
+            style.Fields["type"] = WebConfigHelper.Category.Attributes.First(a => a.Alias == "CombinationCategory").Options.First(o => o.Alias == "Model").Id;
+            style.Fields["attributes"] = string.Empty;
+            style.Fields["brandid"] = 0;
+            asset.Styles.Add(style);
+            lock (program.Server.Store)
+            {
+                string link = program.Server.Store.SaveFile(Guid.NewGuid().ToByteArray(), string.Empty, "bundles");
+                asset.Fields["fileguid"] = link.Substring(link.LastIndexOf('/') + 1);
+                program.Server.Store.Assets.Add(asset);
+            }
+            return name;
+        }
+
+        /// <summary>The 3D tool bar's Electric entry; answers the mode's library once the named tiles are in.</summary>
+        private static WaterElectricityLibraryView Enter(params string[] tiles)
+        {
+            Button electric = UI.GetController(UIType.ToolsView).View.transform.Find("UpTools/Menus/Electric").GetComponent<Button>();
+            Assert.True(electric.interactable);
+            electric.onClick.Invoke();
+            var library = (WaterElectricityLibraryView)UI.GetController(UIType.WaterElectricityLibraryView).View;
+            Func<string[]> names = () => library.supScrollView.content.GetComponentsInChildren<WaterElectricityItem>().Select(t => t.transform.Find("Name").GetComponent<Text>().text).ToArray();
+            Assert.True(ProgramFixture.Frames(() => tiles.All(names().Contains)), string.Join(",", names()));
+            return library;
+        }
+
+        /// <summary>The fittings the water-and-electricity tool finds on the rooms' walls.</summary>
+        private static int OnWalls() => HydropowerHelper.Rooms.Sum(r => r.WallAssets.Values.Sum(a => a.Count));
+
+        /// <summary>
+        /// Drags the library's tile named so out over the point of the scene and lets it go there,
+        /// as DecoratingTests drags a card.
+        /// </summary>
+        private static void Drop(WaterElectricityLibraryView library, string name, Vector3 at)
+        {
+            var tile = library.supScrollView.content.GetComponentsInChildren<WaterElectricityItem>().Single(t => t.transform.Find("Name").GetComponent<Text>().text == name);
+            int onWalls = OnWalls();
+            Vector3 over = Camera.main.WorldToScreenPoint(at);
+            InputHost.MousePosition = over + new Vector3(-200, 0, 0);
+            UnityEngine.EventSystems.EventSystem.current.pointerOverGameObject = true;
+            ProgramFixture.Frames(() => false, 2);
+            var press = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = InputHost.MousePosition, delta = new Vector2(30, 0), pointerPress = tile.gameObject, pointerDrag = tile.gameObject };
+            InputHost.SetKey(KeyCode.Mouse0, true);
+            tile.OnPointerDown(press);
+            ProgramFixture.Frames(() => false, 1);
+            UnityEngine.EventSystems.EventSystem.current.pointerOverGameObject = false;
+            InputHost.MousePosition = press.position = over;
+            tile.OnDrag(press);
+            Assert.True(ProgramFixture.Frames(() => (DecorateManager.newobj as GameObject)?.GetComponent<TemItemComponent>() != null, 100));
+            ProgramFixture.Frames(() => false, 2);
+            InputHost.SetKey(KeyCode.Mouse0, false);
+            tile.OnEndDrag(press);
+            Assert.True(ProgramFixture.Frames(() => OnWalls() == onWalls + 1, 100));
+        }
+
+        /// <summary>A strong electric box and a switch on the right wall, as a user drops them there from the library.</summary>
+        private string[] BoxAndSwitch()
+        {
+            string[] fittings = { Fitting("强电箱"), Fitting("开关") };
+            WaterElectricityLibraryView library = Enter(fittings);
+            Drop(library, fittings[0], new Vector3(3.88f, 1.6f, 2.2f));
+            Drop(library, fittings[1], new Vector3(3.88f, 1.3f, 0.8f));
+            return fittings;
+        }
+
+        private void NothingThrown() => Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
+
+        [Fact]
+        public void TheLibrarysTilesAreBuiltAndDropAFittingOnTheWall()
+        {
+            string box = Fitting("强电箱");
+            WaterElectricityLibraryView library = Enter(box);
+            NothingThrown();
+            Drop(library, box, new Vector3(3.88f, 1.6f, 2f));
+            HydropowerAsset placed = HydropowerHelper.Rooms.SelectMany(r => r.WallAssets.Values.SelectMany(a => a)).Single();
+            Assert.Equal(HydropowerAssetType.StrongElectricBox, placed.Type);
+            NothingThrown();
+        }
+
+        [Fact]
+        public void ALampIsLinkedToASwitchByClicksOnTheirIconsInTopView()
+        {
+            BoxAndSwitch();
+            View.LampConnectionBtn.onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => CameraControl.Instance.CurrentView == CameraView.TopView && !CameraControl.Instance.easingCamera.gameObject.activeSelf));
+            // The room's default ceiling lamp, then the switch, each clicked on its icon.
+            LampConnection links = ISingleton<LampConnection>.Instance;
+            Transform[] icons = GameObject.Find("SwithAndLampParent").GetComponentsInChildren<LampAndSwithItem>().Select(i => i.transform).ToArray();
+            Transform lamp = icons.Single(t => links.IsLampOrSwith(t.name, HydropowerAssetType.Lamp));
+            Transform swith = icons.Single(t => links.IsLampOrSwith(t.name, HydropowerAssetType.SwitchPanel));
+            foreach (Transform icon in new[] { lamp, swith })
+            {
+                InputHost.MousePosition = Camera.main.WorldToScreenPoint(icon.position);
+                ProgramFixture.Frames(() => false, 2);
+                InputHost.PressOnce(KeyCode.Mouse0);
+                ProgramFixture.Frames(() => false, 2);
+            }
+            LampSwiths link = Assert.Single(HydropowerHelper.HydropowerConfig.LampIdSwithsId);
+            Assert.Equal((lamp.name, swith.name), (link.LampId, Assert.Single(link.SwithsId)));
+            Assert.Contains(GameObject.Find("LineParent").GetComponentsInChildren<Transform>(), t => t.name == lamp.name + "-0");
+            NothingThrown();
+        }
+
+        [Fact]
+        public void AutoConnectionsRoutesComeBackWhenTheSavedPlanIsReopened()
+        {
+            string[] fittings = BoxAndSwitch();
+            Func<string[]> routes = () => GameObject.Find("PipesAndWires").GetComponentsInChildren<WireItem>()
+                .Select(w => w.modleId + ":" + w.StartVertex.ToString("F3") + w.EndVertex.ToString("F3")).OrderBy(r => r).ToArray();
+            View.AutoConnectionBtn.onClick.Invoke();
+            string[] laid = routes();
+            Assert.NotEmpty(laid);
+
+            // Saved by the mode's own save button under a typed name, the mode left, the plan closed.
+            View.SaveBtn.onClick.Invoke();
+            HousePlanTests.Answer(true, "Wired flat");
+            HousePlanInfo info = HousePlanHelper.PlanInfo;
+            Assert.True(ProgramFixture.Frames(() => program.Server.Store.Plans.Any(p => p.Id == info.Id)));
+            View.BackBtn.onClick.Invoke();
+            HousePlanTests.ClosePlan();
+
+            // Opened again from my designs, in 3D, and the mode entered: the same routes are laid.
+            var personal = (NewPurePersonalView)UI.GetController(UIType.NewPurePersonalView).View;
+            Singleton<PersonalModel>.Instance.isFirstRequestDesignList = true;
+            personal.myDesignBtn.button.onClick.Invoke();
+            var my = (NewMyDesignView)UI.GetController(UIType.NewMyDesignView).View;
+            Func<NewSingleDesignView> row = () => my.supScrollView.content.GetComponentsInChildren<NewSingleDesignView>().FirstOrDefault(r => r.info.Id == info.Id);
+            Assert.True(ProgramFixture.Frames(() => row() != null));
+            PlayerLoopHost.RunFrame();
+            UIClickListener.Get(row().transform.Find("StartDesign").gameObject).OnClick();
+            Assert.True(ProgramFixture.Frames(() => Singleton<MainModel>.Instance.planInfos.Count == 1 && HousePlanHelper.PlanInfo.Id == info.Id));
+            UIClickListener.Get(personal.tabpages[Tabpage.PlanList].transform.Find("Close").gameObject).OnClick();
+            HousePlanTests.Go3D();
+            Assert.True(ProgramFixture.Frames(() => OnWalls() == 2, 300));
+            Enter(fittings);
+            Assert.Equal(laid, routes());
+            NothingThrown();
+        }
+    }
+}
