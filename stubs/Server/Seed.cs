@@ -68,6 +68,20 @@ namespace LanvafenServer
         };
 
         /// <summary>
+        /// A default model's file: an .obj box of the size (cm, x and y across, z up, as the client turns a model
+        /// upright), standing on its origin, or hanging from it for a ceiling's lamp or cornice.
+        /// </summary>
+        static byte[] Box(string size, bool hangs)
+        {
+            float[] s = size.Trim('(', ')').Split(',').Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) / 100f).ToArray();
+            var obj = new System.Text.StringBuilder();
+            for (int i = 0; i < 8; i++)
+                obj.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "v {0} {1} {2}\n", ((i & 1) - 0.5f) * s[0], ((i >> 1 & 1) - 0.5f) * s[1], ((i >> 2) - (hangs ? 1 : 0)) * s[2]);
+            obj.Append("f 1 3 4 2\nf 5 6 8 7\nf 1 2 6 5\nf 3 7 8 4\nf 1 5 7 3\nf 2 4 8 6\n");
+            return System.Text.Encoding.UTF8.GetBytes(obj.ToString());
+        }
+
+        /// <summary>
         /// The category list (HouseBox CategoryConfig): the attributes the client looks up by alias
         /// (TopSort, MajorSort, SpaceSort, DecorStyle, AssetStyle, AssetColor, ColorsSeries, RoomType,
         /// CombinationCategory, AttachLayer, ClassifyResType, PavingWay, SkyboxTime), a basic set of categories and the
@@ -151,7 +165,7 @@ namespace LanvafenServer
             });
 
             // The default decoration, made once: a public asset for each name the client asks for,
-            // with blank art served as an uploaded file is (a 2×2 image for a finish, plain bytes for a model).
+            // with blank art served as an uploaded file is (a 2×2 image for a finish, an .obj box of its size for a model).
             if (store.DefaultDecors.Count == 0)
             {
                 byte[] image = System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAYAAABytg0kAAAADklEQVR42mP4DwUMMAYAj4IP8SHNGCcAAAAASUVORK5CYII=");
@@ -159,7 +173,7 @@ namespace LanvafenServer
                 {
                     foreach (var name in names.Split(' '))
                     {
-                        string link = store.SaveFile(type == "Texture" ? image : System.Text.Encoding.UTF8.GetBytes(name), type == "Texture" ? "png" : null, "asset");
+                        string link = store.SaveFile(type == "Texture" ? image : Box(size, layer == "DD" || layer == "DJ"), type == "Texture" ? "png" : null, "asset");
                         var asset = new Asset { Guid = Store.NewGuid(), Number = store.NextId(), Owner = string.Empty, Modified = System.DateTime.Now };
                         asset.Fields["accesslevel"] = 2;
                         asset.Fields["category"] = 0;

@@ -37,14 +37,15 @@ namespace Tests.Start
 
         /// <summary>
         /// A good whose model file was uploaded with the program's own calls is fetched from the
-        /// server as a bundle and reaches the scene as a unit cube with renderer and collider.
+        /// server as a bundle and reaches the scene as a box of the model's extent, with a renderer
+        /// and, as an imported model, no collider.
         /// </summary>
         [Fact]
         public void GoodsBundleReachesTheSceneAsAPlaceholder()
         {
             program.SignedIn();
             AssetFile file = null;
-            Lanvafen.HouseBox.APIHelper.UploadAssetFile(WebConfigHelper.Config.AssetPath, Encoding.UTF8.GetBytes("stool model"), 0, "stool.fbx", string.Empty, null, (r, s) => file = r);
+            Lanvafen.HouseBox.APIHelper.UploadAssetFile(WebConfigHelper.Config.AssetPath, Encoding.UTF8.GetBytes("v 0 0 0\nv 0.4 0.45 0.4\n"), 0, "stool.obj", string.Empty, null, (r, s) => file = r);
             Assert.True(ProgramFixture.Frames(() => file != null));
             RecordId asset = null, style = null;
             int Option(string attribute, string alias) => WebConfigHelper.Category.Attributes.First(a => a.Alias == attribute).Options.First(o => o.Alias == alias).Id;
@@ -63,12 +64,13 @@ namespace Tests.Start
             try
             {
                 // The bundle's bytes as the server served them, kept in the program's bundle cache.
-                Assert.Equal("stool model", File.ReadAllText(MJPath.TemporaryCacheFilePath + Md5Hash.GetMd5Hash(file.Guid)));
+                Assert.Equal("v 0 0 0\nv 0.4 0.45 0.4\n", File.ReadAllText(MJPath.TemporaryCacheFilePath + Md5Hash.GetMd5Hash(file.Guid)));
                 var model = (GameObject)loaded;
                 Assert.Same(model, GameObject.Find("/" + model.name));
                 Renderer body = model.GetComponentInChildren<MeshRenderer>();
                 Assert.NotNull(body.sharedMaterial);
-                Assert.Equal(Vector3.one, body.GetComponent<BoxCollider>().size);
+                Assert.Equal(new Vector3(0.4f, 0.45f, 0.4f), body.GetComponent<MeshFilter>().sharedMesh.bounds.size);
+                Assert.Null(model.GetComponentInChildren<Collider>());
             }
             finally
             {

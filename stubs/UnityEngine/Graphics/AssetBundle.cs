@@ -1,10 +1,12 @@
 // Stand-in for the Unity engine (UnityEngine.AssetBundle, AssetBundleCreateRequest, AssetBundleRequest): a bundle is art in Unity's
-// own format, which is not read; any data loads as a bundle whose assets are blank placeholders, a unit cube (mesh, renderer,
-// collider) with its own material under the asked name (the bundle's name when all are asked for). Data that is an image
+// own format, which is not read; any data loads as a bundle whose assets are blank placeholders, a box (mesh and renderer, no
+// collider, as an imported model has none) with its own material under the asked name (the bundle's name when all are asked
+// for): the extent of a model file's vertices (an .obj's "v" lines, x turned as Unity imports it), a unit cube for other data. Data that is an image
 // (PNG, JPG: an uploaded texture, served as sent) loads as a bundle holding that texture, or a cubemap when the image is six
 // square faces side by side (+x, -x, +y, -y, +z, -z), as Unity imports a cube texture laid out in a row.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -14,6 +16,7 @@ namespace UnityEngine
     {
         private readonly Dictionary<string, Object> m_Assets = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
         private static readonly List<AssetBundle> s_Loaded = new List<AssetBundle>();
+        private Bounds m_Model = new Bounds(Vector3.zero, Vector3.one);
 
         private AssetBundle(string name) { this.name = name; }
 
@@ -29,7 +32,11 @@ namespace UnityEngine
             var bundle = new AssetBundle(name);
             var texture = new Texture2D(2, 2) { name = name };
             if (texture.LoadImage(data)) bundle.m_Assets[name] = texture.width == 6 * texture.height ? Cube(texture) : texture;
-            else DestroyImmediate(texture);
+            else
+            {
+                DestroyImmediate(texture);
+                bundle.m_Model = ModelExtent(data) ?? bundle.m_Model;
+            }
             s_Loaded.Add(bundle);
             return bundle;
         }
@@ -43,10 +50,32 @@ namespace UnityEngine
             return cube;
         }
 
-        /// <summary>The placeholder cube and its material, as the bundle's assets under the name.</summary>
+        /// <summary>The extent of a model file's vertices, or null for data that holds none.</summary>
+        private static Bounds? ModelExtent(byte[] data)
+        {
+            Bounds? extent = null;
+            foreach (string line in System.Text.Encoding.UTF8.GetString(data).Split('\n'))
+            {
+                string[] t = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+                if (t.Length < 4 || t[0] != "v" || !float.TryParse(t[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
+                    || !float.TryParse(t[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float y)
+                    || !float.TryParse(t[3], NumberStyles.Float, CultureInfo.InvariantCulture, out float z)) continue;
+                Bounds b = extent ?? new Bounds(new Vector3(-x, y, z), Vector3.zero);
+                b.Encapsulate(new Vector3(-x, y, z));
+                extent = b;
+            }
+            return extent;
+        }
+
+        /// <summary>The placeholder box and its material, as the bundle's assets under the name.</summary>
         private void AddPlaceholder(string assetName)
         {
             GameObject cube = PrefabLoader.Load(new Newtonsoft.Json.Linq.JObject { ["rect"] = false, ["primitive"] = "Cube" }, assetName);
+            DestroyImmediate(cube.GetComponent<BoxCollider>());
+            var filter = cube.GetComponent<MeshFilter>();
+            var box = new Mesh { name = assetName };
+            box.CombineMeshes(new[] { new CombineInstance { mesh = filter.sharedMesh, transform = Matrix4x4.TRS(m_Model.center, Quaternion.identity, m_Model.size) } });
+            filter.sharedMesh = box;
             var material = new Material(Shader.Find("Standard")) { name = assetName };
             cube.GetComponent<MeshRenderer>().sharedMaterial = material;
             m_Assets[assetName] = cube;
