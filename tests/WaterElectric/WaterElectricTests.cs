@@ -366,15 +366,16 @@ namespace Lanvafen.Tests.WaterElectric
         }
 
         /// <summary>
-        /// A public good of the switches and sockets category, 20 x 5 x 20 cm, hung on walls; its
-        /// name is the kind's with a mark of its own, answered.
+        /// A public good of the switches and sockets category, hung on walls, whose model file is an
+        /// .obj box of its size (20 x 20 cm, 5 cm thick); its name is the kind's with a mark of its
+        /// own, answered.
         /// </summary>
         private string Fitting(string kind)
         {
             string name = kind + Guid.NewGuid().ToString("N").Substring(0, 4);
             var asset = new LanvafenServer.Asset { Guid = Guid.NewGuid().ToString("N"), Number = 1, Owner = "library", Modified = DateTime.Now };
             asset.Fields["accesslevel"] = 2;
-            asset.Fields["size"] = "(20, 5, 20)";
+            asset.Fields["size"] = "(20, 20, 5)";
             asset.Fields["angle"] = "(0, 0, 0)";
             asset.Fields["attributes"] = string.Empty;
             asset.Fields["category"] = WebConfigHelper.Category.Categorys.First(c => c.Name == "开关插座").Id;
@@ -388,7 +389,7 @@ namespace Lanvafen.Tests.WaterElectric
             asset.Styles.Add(style);
             lock (program.Server.Store)
             {
-                string link = program.Server.Store.SaveFile(Guid.NewGuid().ToByteArray(), string.Empty, "bundles");
+                string link = program.Server.Store.SaveFile(System.Text.Encoding.UTF8.GetBytes("v -0.1 -0.1 0\nv 0.1 0.1 0.05\n"), string.Empty, "bundles");
                 asset.Fields["fileguid"] = link.Substring(link.LastIndexOf('/') + 1);
                 program.Server.Store.Assets.Add(asset);
             }
