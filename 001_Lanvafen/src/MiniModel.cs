@@ -96,16 +96,35 @@ public partial class MiniModel
 
     /// <summary>
     /// Works out where the cameras start on the current plan. layoutCenter and layoutSize frame
-    /// the room meshes under JZ/Rooms (the size as GetEmptyLayoutSize gives it). The roaming
-    /// camera stands at wanderCenter, a free spot of the selected room (the first room when none
-    /// is selected) at navCameraOffset height, and faces roomCenter, the middle of that room.
-    /// Plan points (x, y) become world (x, 0, y).
+    /// the plan's walls by their end points (width, depth, floor height), which exist before the
+    /// 3D house is built: going to 3D fits the cameras first and builds the house 0.6 s later. A
+    /// plan without walls keeps the centre at the origin and the size GetEmptyLayoutSize gives.
+    /// The roaming camera stands at wanderCenter, a free spot of the selected room (the first
+    /// room when none is selected) at navCameraOffset height, and faces roomCenter, the middle of
+    /// that room. Plan points (x, y) become world (x, 0, y).
     /// </summary>
     public static void Calcule(ref Vector3 layoutCenter, ref Vector3 wanderCenter, ref Vector3 roomCenter, ref Vector3 layoutSize)
     {
-        Transform rooms = GlobalValue.JZ.Find("Rooms");
-        layoutCenter = rooms ? CombineMeshes.GetBounds(rooms.gameObject).center : Vector3.zero;
-        layoutSize = GetEmptyLayoutSize();
+        layoutCenter = Vector3.zero;
+        if (HousePlanHelper.Plan == null || HousePlanHelper.Plan.Walls.Count == 0)
+        {
+            layoutSize = GetEmptyLayoutSize();
+        }
+        else
+        {
+            Vector2 min = new Vector2(float.MaxValue, float.MaxValue);
+            Vector2 max = new Vector2(float.MinValue, float.MinValue);
+            foreach (Wall wall in HousePlanHelper.Plan.Walls)
+            {
+                foreach (Vector2 end in new[] { HousePlanHelper.Plan.GetVertexData(wall.StartId), HousePlanHelper.Plan.GetVertexData(wall.EndId) })
+                {
+                    min = Vector2.Min(min, end);
+                    max = Vector2.Max(max, end);
+                }
+            }
+            layoutCenter = new Vector3((min.x + max.x) / 2, 0, (min.y + max.y) / 2);
+            layoutSize = new Vector3(max.x - min.x, max.y - min.y, HousePlanHelper.FloorHeight);
+        }
 
         Vector2 middle = new Vector2(layoutCenter.x, layoutCenter.z);
         Vector2 stand = middle;

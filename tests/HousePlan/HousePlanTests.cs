@@ -213,6 +213,24 @@ namespace Lanvafen.Tests.HousePlans
         }
 
         /// <summary>
+        /// The first 3D view takes in the house's plan, the middle of its walls' ends in the middle
+        /// of the bird view's picture, and the mini map is centred there too.
+        /// </summary>
+        private static void Framed()
+        {
+            var ends = WallEnds.SelectMany(e => new[] { e.Item1, e.Item2 }).ToList();
+            var mid = new Vector2((ends.Min(p => p.x) + ends.Max(p => p.x)) / 2, (ends.Min(p => p.y) + ends.Max(p => p.y)) / 2);
+            Camera bird = CameraControl.Instance.GetCamera(CameraView.BirdView);
+            Assert.True(Vector2.Distance(new Vector2(0.5f, 0.5f), bird.WorldToViewportPoint(new Vector3(mid.x, 0, mid.y))) < 0.01f);
+            foreach (var end in ends)
+            {
+                Vector3 seen = bird.WorldToViewportPoint(new Vector3(end.x, 0, end.y));
+                Assert.True(seen.x > 0 && seen.x < 1 && seen.y > 0 && seen.y < 1 && seen.z > 0, end + " seen at " + seen);
+            }
+            Assert.True(Close(mid, CameraControl.Instance.NavViewCamera.transform.localPosition));
+        }
+
+        /// <summary>
         /// A left click in 3D on a point of the scene, as seen by the view's camera: the pointer is
         /// moved there first (so the camera takes no drag), then pressed and let go.
         /// </summary>
@@ -581,6 +599,7 @@ namespace Lanvafen.Tests.HousePlans
             // Saved under a typed name (ToolsView's Save asks for it), from 3D, so the outdoor
             // space the 3D house adds is saved with it.
             Go3D();
+            Framed();
             int saves = program.Calls("SaveHousePlan");
             Press(UIType.ToolsView, "DownTools/Save");
             Answer(true, "Flat one");
@@ -599,6 +618,7 @@ namespace Lanvafen.Tests.HousePlans
             Assert.Equal(wallEnds, WallEnds);
             Assert.Equal(4, Singleton<WallManager>.Instance.walls[Id].Count);
             Go3D();
+            Framed();
 
             // My designs, from the home bar, will not delete the plan that is open; the design
             // button goes back to the plan, the list staying behind it, hidden.
