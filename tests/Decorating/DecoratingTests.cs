@@ -943,10 +943,10 @@ namespace Lanvafen.Tests.Decorating
             Assert.True(ProgramFixture.Frames(() => Cameras.CurrentView == CameraView.BirdView && !Cameras.easingCamera.gameObject.activeSelf));
 
             // The bird view is turned to look down on the room (a drag with the wheel button); a
-            // click on the floor opens its menu, which offers paving; its button goes to the
-            // paving view.
+            // click on the floor (away from the lamp and the wall's paving) opens its menu, which
+            // offers paving; its button goes to the paving view.
             HousePlanTests.LookDown();
-            HousePlanTests.ClickIn3D(new Vector3(2, 0, 1.5f));
+            HousePlanTests.ClickIn3D(new Vector3(0.8f, 0, 0.5f));
             HousePlanTests.LookDown(false);
             Assert.Same(floor, Opened<MenuDecorateView>(UIType.MenuDecorateView).detail.Target);
             Assert.Equal((true, false), (menu.Find("buttons/Paving").gameObject.activeSelf, menu.Find("buttons/Modeling").gameObject.activeSelf));

@@ -317,11 +317,11 @@ namespace Lanvafen.Tests.Paving
                 HousePlanTests.Go3D();
                 PlayerLoopHost.Exceptions.Clear();
 
-                // A click on the floor (the bird view turned to look down) opens its menu, whose
-                // paving button opens the paving tools on the floor.
+                // A click on the floor (the bird view turned to look down; away from the lamp)
+                // opens its menu, whose paving button opens the paving tools on the floor.
                 string floorName = "floor_" + Common.CurPlan.roomsmanager.Rooms.First(r => r.roomtype != RoomsType.DefaultSpace).roomname;
                 HousePlanTests.LookDown();
-                HousePlanTests.ClickIn3D(new Vector3(2, 0, 1.5f));
+                HousePlanTests.ClickIn3D(new Vector3(3, 0, 1));
                 HousePlanTests.LookDown(false);
                 Singleton<UIManager>.Instance.GetController(UIType.MenuDecorateView).View.transform.Find("buttons/Paving").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                 Assert.True(ProgramFixture.Frames(() => CameraControl.Instance.CurrentView == CameraView.PavingView));
