@@ -36,8 +36,9 @@ public class CaptureEidtorController : UIController
             {
                 Singleton<PhotoEditorModel>.Instance.tex = texture;
                 // The model calls this back with the stored picture, which supplies effectPicture
-                // for delete, cover, description and share.
-                Singleton<PhotoEditorModel>.Instance.effectPictureAction = EffectPictureAction;
+                // for delete, cover, description and share; the effect page's own handler, which
+                // lists the new picture, is called too.
+                Singleton<PhotoEditorModel>.Instance.effectPictureAction += EffectPictureAction;
                 captureEditorView.share.button.onClick.AddListener(Singleton<PhotoEditorModel>.Instance.Share);
                 captureEditorView.download.onClick.AddListener(Singleton<PhotoEditorModel>.Instance.Download);
                 captureEditorView.save.button.onClick.AddListener(Save);
@@ -77,6 +78,7 @@ public class CaptureEidtorController : UIController
         if (view != null)
         {
             Singleton<PhotoEditorModel>.Instance.closeCallback -= CloseCallback;
+            Singleton<PhotoEditorModel>.Instance.effectPictureAction -= EffectPictureAction;
             captureEditorView.share.button.onClick.RemoveListener(Singleton<PhotoEditorModel>.Instance.Share);
             captureEditorView.download.onClick.RemoveListener(Singleton<PhotoEditorModel>.Instance.Download);
             captureEditorView.save.button.onClick.RemoveListener(Save);

@@ -156,6 +156,13 @@ public class MiniController : UIController
 
     public void GoDecorate()
     {
+        // A wall still being drawn is ended first, as the O shortcut does before going to 3D;
+        // left drawing, the 3D tools that wait for the plan tools to be idle (the effect
+        // picture's capture, saving, the plan tabs) did nothing.
+        if (LineDraw.State != DrawState.none)
+        {
+            (UIManager.Instance.GetController(UIType.DrawView) as DrawController).InitDrawState();
+        }
         //没有房间不让进入
         if (!isHasPlan())
         {

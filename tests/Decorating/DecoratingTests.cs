@@ -750,12 +750,19 @@ namespace Lanvafen.Tests.Decorating
         [Fact]
         public void AnEffectPictureIsMadeUploadedDownloadedAndSharedFromTheRenderOutputScreens()
         {
+            // A wall drawn in 2D, the wall tool still drawing on from its end when the 3D button
+            // is pressed: going to 3D ends the drawing and keeps the wall.
+            Singleton<UIManager>.Instance.GetController(UIType.MiniView).View.transform.Find("GoDraw").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => Cameras.CurrentView == CameraView.LayoutView && !Cameras.easingCamera.gameObject.activeSelf, 100));
+            HousePlanTests.DrawLine(1, 6, 3.5f, 6, false);
+            HousePlanTests.Go3D();
+            Assert.Equal(5, HousePlanHelper.Plan.Walls.Count);
             var plan = SavedPlan();
             int pictures = plan.Pictures.Count;
 
             // The tools bar's Capture button opens the render output panel; its effect picture
             // entry opens the plan's effect page, whose button takes an HD picture.
-            Singleton<UIManager>.Instance.ShowUI(UIType.RenderOutputView);
+            PressTool("UpTools/Menus/Capture");
             Press(Opened<RenderOutputView>(UIType.RenderOutputView).transform, "Effect");
             Assert.True(ProgramFixture.Frames(() => Singleton<UIManager>.Instance.LoadedUI(UIType.PlanEffectView)));
             Transform effects = Opened<PlanEffectView>(UIType.PlanEffectView).transform;
@@ -766,6 +773,8 @@ namespace Lanvafen.Tests.Decorating
             Assert.True(ProgramFixture.Frames(() => plan.Pictures.Count == pictures + 1));
             Assert.Equal("HD", (string)plan.Pictures.Last()["Size"]);
             Assert.Equal((1920, 1080), Stored((string)plan.Pictures.Last()["Picture"]));
+            // The effect page lists it.
+            Assert.Single(Opened<PlanEffectView>(UIType.PlanEffectView).effectContent.Cast<Transform>(), r => r.GetComponent<RawImageItem>().effectPicture.Picture == (string)plan.Pictures.Last()["Picture"]);
             // The plan's grid, hidden for the shot, is back.
             Assert.True(GlobalValue._2DParent.Find("ToolGrid").gameObject.activeSelf);
 

@@ -160,13 +160,17 @@ namespace Lanvafen.Tests.HousePlans
             Assert.Equal(DrawState.none, LineDraw.State);
         }
 
-        /// <summary>DrawView's wall tool: a click at each end, then right clicks until the tool stops.</summary>
-        private static void DrawLine(float x0, float y0, float x1, float y1)
+        /// <summary>
+        /// DrawView's wall tool: a click at each end, then right clicks until the tool stops (or,
+        /// not stopped, the tool goes on drawing from the second end).
+        /// </summary>
+        internal static void DrawLine(float x0, float y0, float x1, float y1, bool stop = true)
         {
             Click(UIType.DrawView, "Draw/Line");
             ClickAt(x0, y0);
             MouseTo(x1, y1);
             ClickAt(x1, y1);
+            if (!stop) return;
             for (int i = 0; i < 2 && LineDraw.State != DrawState.none; i++) ClickAt(x1, y1, KeyCode.Mouse1);
             Assert.Equal(DrawState.none, LineDraw.State);
         }
