@@ -499,6 +499,11 @@ namespace Lanvafen.Tests.Decorating
         [Fact]
         public void ALightIsAddedAndChangedFromTheLightManager()
         {
+            // A second room beside the first (MiniView's 2D button, the rectangle tool, 3D again).
+            Singleton<UIManager>.Instance.GetController(UIType.MiniView).View.transform.Find("GoDraw").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => Cameras.CurrentView == CameraView.LayoutView && !Cameras.easingCamera.gameObject.activeSelf, 100));
+            HousePlanTests.DrawRoom(6, 0, 9, 3);
+            HousePlanTests.Go3D();
             // Seen from above: the bird view looks along the ceiling, over the room's cornice.
             SwitchTo(CameraView.TopView);
             // The tools bar's picture adjust panel, its light manager tab, the virtual lights tab.
@@ -510,35 +515,44 @@ namespace Lanvafen.Tests.Decorating
             manager.virLightToggle.isOn = true;
             PlayerLoopHost.Exceptions.Clear();
             // Dropped outside the house, the light would hang from no ceiling: nothing is made.
-            Room room = LivingRoom;
             InputHost.MousePosition = Camera.main.WorldToScreenPoint(new Vector3(-3, 0, 1.5f));
             Press(manager.transform, "BottomPanel/VirScrollView/0");
             InputHost.PressOnce(KeyCode.Mouse0);
             ProgramFixture.Frames(() => false, 5);
             Assert.Empty(HousePlanHelper.Plan.Lights);
-            // The add button's picture follows the pointer; a click over the room (seen from
-            // above, the pointer on its ceiling) hangs a point light from that ceiling.
-            // The point is beside the room's lamp, which hangs in the middle of the ceiling.
-            Vector3 under = GameObject.Find("ceiling_" + room.roomname).GetComponent<Renderer>().bounds.center - new Vector3(1, 0, 0);
-            InputHost.MousePosition = Camera.main.WorldToScreenPoint(under);
-            Press(manager.transform, "BottomPanel/VirScrollView/0");
-            InputHost.PressOnce(KeyCode.Mouse0);
-            Assert.True(ProgramFixture.Frames(() => HousePlanHelper.Plan.Lights.Count == 1));
+            // The add button's picture follows the pointer; a click over a room (seen from above,
+            // the pointer on its ceiling) hangs a point light from that ceiling, beside the room's
+            // lamp, which hangs in the middle. One in each room.
+            foreach (Room room in Common.CurPlan.roomsmanager.Rooms.Where(r => r.roomtype != RoomsType.DefaultSpace))
+            {
+                manager.virLightToggle.isOn = true;
+                Vector3 under = GameObject.Find("ceiling_" + room.roomname).GetComponent<Renderer>().bounds.center - new Vector3(1, 0, 0);
+                InputHost.MousePosition = Camera.main.WorldToScreenPoint(under);
+                Press(manager.transform, "BottomPanel/VirScrollView/0");
+                InputHost.PressOnce(KeyCode.Mouse0);
+                Lighting hung = null;
+                Assert.True(ProgramFixture.Frames(() => (hung = HousePlanHelper.Plan.Lights.FirstOrDefault(l => HousePlanHelper.Plan.DecorateList.Single(g => g.Id == l.Id).RoomId == room.roomname)) != null));
+                Near(under, Assert.Single(room.decorateplan.decorateitems, i => i.itemid == hung.Id).itemgameobj.transform.position);
+                // The new light is picked (its menu hides the panel); the tools bar's button
+                // brings the light manager back, which lists it.
+                PressTool("UpTools/Menus/PostProcessing");
+                Assert.True(ProgramFixture.Frames(() => manager.norContent.Cast<Transform>().Any(r => r.GetComponent<LightManItem>().lighting == hung)));
+            }
             Assert.Empty(PlayerLoopHost.Exceptions);
-            Lighting kept = HousePlanHelper.Plan.Lights[0];
-            var item = Assert.Single(room.decorateplan.decorateitems, i => i.itemid == kept.Id);
-            Near(under, item.itemgameobj.transform.position);
-            Assert.Equal(room.roomname, HousePlanHelper.Plan.DecorateList.Single(g => g.Id == kept.Id).RoomId);
 
-            // The new light is picked (its menu hides the panel); the tools bar's button brings the
-            // light manager back, which lists it under its room.
-            PressTool("UpTools/Menus/PostProcessing");
-            Assert.True(ProgramFixture.Frames(() => manager.norContent.Cast<Transform>().Any(r => r.GetComponent<LightManItem>().lighting == kept)));
+            // Both are listed, each under its room.
             manager.lightToggle.isOn = true;
-            var row = manager.norContent.Cast<Transform>().Single().GetComponent<LightManItem>();
-            Assert.Equal(HousePlanHelper.Plan.Rooms.Single(r => r.Id == room.roomname).Name, row.roomName.text);
-            // Its row opens the light's panel (which leaves the light as it is), whose brightness,
-            // range and colour change the light.
+            var rows = manager.norContent.Cast<Transform>().Select(r => r.GetComponent<LightManItem>()).ToArray();
+            Assert.Equal(2, rows.Length);
+            foreach (var listed in rows)
+            {
+                string roomId = HousePlanHelper.Plan.DecorateList.Single(g => g.Id == listed.lighting.Id).RoomId;
+                Assert.Equal(HousePlanHelper.Plan.Rooms.Single(r => r.Id == roomId).Name, listed.roomName.text);
+            }
+            // A row opens the light's panel (which leaves the light as it is), whose brightness,
+            // range and colour change the light, and whose switch turns it off.
+            var row = rows[0];
+            Lighting kept = row.lighting;
             var made = (kept.Intensity, kept.Range, kept.Angle);
             row.itemToggle.isOn = true;
             Assert.True(ProgramFixture.Frames(() => Singleton<UIManager>.Instance.LoadedUI(UIType.LightingInfoView)));
@@ -548,11 +562,13 @@ namespace Lanvafen.Tests.Decorating
             info.brightnessInput.SubmitText("2.5");
             info.rangeInput.SubmitText("6");
             info.palettesubView.transform.Find("HexColorValue").GetComponent<UnityEngine.UI.InputField>().SubmitText("804000");
+            info.switchToggle.isOn = false;
             ProgramFixture.Frames(() => false, 2);
-            Light light = item.itemgameobj.GetComponentInChildren<Light>();
-            Assert.Equal((2.5f, 6f), (light.intensity, light.range));
+            Light light = DecorateManager.GetItemGameObject(kept.Id).GetComponentInChildren<Light>();
+            Assert.Equal((2.5f, 6f, false), (light.intensity, light.range, light.enabled));
             Near(new Vector3(0.5f, 0.25f, 0), new Vector3(light.color.r, light.color.g, light.color.b), 0.01f);
-            Assert.Equal((2.5f, 6f, light.color), (kept.Intensity, kept.Range, (Color)kept.Color));
+            Assert.Equal((2.5f, 6f, light.color, false), (kept.Intensity, kept.Range, (Color)kept.Color, kept.Power));
+            Assert.False(row.showTogggle.isOn);
             // Saved with the plan (the tools bar's Save asks a new plan's name).
             int saves = program.Calls("SaveHousePlan");
             PressTool("DownTools/Save");
@@ -561,18 +577,33 @@ namespace Lanvafen.Tests.Decorating
             box.input.TextContent = "Lit";
             box.trueAct.button.onClick.Invoke();
             Assert.True(ProgramFixture.Frames(() => program.Calls("SaveHousePlan") > saves && !box.gameObject.activeSelf));
-            lock (program.Server.Store) Assert.Equal(2.5f, (float)program.Server.Store.FindPlan(housePlanId).Data["Lights"].Single()["Intensity"]);
+            lock (program.Server.Store) Assert.Equal(2, program.Server.Store.FindPlan(housePlanId).Data["Lights"].Count());
             Singleton<UIManager>.Instance.HideUI(UIType.PictureAdjustView);
             // Put down and clicked again, the light is picked with its icons panel filled again.
             InputManager.Instance.PickObjectClear();
             ProgramFixture.Frames(() => false, 2);
+            var item = Common.DM.FindAItem(kept.Id);
             HousePlanTests.ClickIn3D(CombineMeshes.GetBounds(item.itemgameobj).center);
             Assert.Same(item, GameobjectManager.Furniture?.decitem);
             Assert.True(Singleton<UIManager>.Instance.LoadedUI(UIType.DynamicShowView));
             Assert.Empty(PlayerLoopHost.Exceptions);
             InputManager.Instance.PickObjectClear();
-        }
 
+            // Closed and opened again, in 3D: the light manager lists both lights, the changed
+            // one with its brightness and switched off.
+            HousePlanTests.ClosePlan();
+            HousePlanTests.Reopen(housePlanId);
+            HousePlanTests.Go3D();
+            PressTool("UpTools/Menus/PostProcessing");
+            Opened<PictureAdjustView>(UIType.PictureAdjustView).lightManToggle.isOn = true;
+            manager = Opened<LightManageView>(UIType.LightManageView);
+            Assert.True(ProgramFixture.Frames(() => manager.norContent.Cast<Transform>().Count() == 2));
+            row = manager.norContent.Cast<Transform>().Select(r => r.GetComponent<LightManItem>()).Single(r => r.lighting.Id == kept.Id);
+            Assert.Equal((2.5f, false, false), (row.lighting.Intensity, row.lighting.Power, row.showTogggle.isOn));
+            Assert.Equal(2.5f, DecorateManager.GetItemGameObject(kept.Id).GetComponentInChildren<Light>(true).intensity);
+            Assert.Empty(PlayerLoopHost.Exceptions);
+            Singleton<UIManager>.Instance.HideUI(UIType.PictureAdjustView);
+        }
 
         /// <summary>
         /// A skybox of the general library for one time of day (the back office's: its file an

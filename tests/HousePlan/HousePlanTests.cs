@@ -201,6 +201,19 @@ namespace Lanvafen.Tests.HousePlans
         private static float RoomArea(Lanvafen.MelvoVio.Models.Room room) => Singleton<RoomManager>.Instance.rooms[Id][room.Id].Area;
 
         /// <summary>
+        /// A saved plan, the last one saved, opened again from the plan type screen's recent
+        /// designs (the home screen's start design, no plan open).
+        /// </summary>
+        internal static void Reopen(string id)
+        {
+            ((NewPurePersonalView)UI.GetController(UIType.NewPurePersonalView).View).startDesginBtn.button.onClick.Invoke();
+            Transform recent = Find(UIType.SelectTypeView, "SelectView/RecentDesignPanel/MyDesign/DesignGrid/Item0");
+            Assert.True(ProgramFixture.Frames(() => recent.GetComponent<SingleSleectView>().housePlanInfo?.Id == id));
+            UIClickListener.Get(recent.gameObject).OnClick();
+            Assert.True(ProgramFixture.Frames(() => Singleton<MainModel>.Instance.planInfos.Count > 0 && Id == id));
+        }
+
+        /// <summary>
         /// MiniView's 3D button, then the house the Load3DData event builds, with its rooms and
         /// outdoor space decorated (which marks them not first), and nothing thrown on the way.
         /// </summary>
@@ -613,11 +626,8 @@ namespace Lanvafen.Tests.HousePlans
 
             // Closed, and opened again from the plan type screen's recent designs.
             ClosePlan();
-            ((NewPurePersonalView)UI.GetController(UIType.NewPurePersonalView).View).startDesginBtn.button.onClick.Invoke();
-            Transform recent = Find(UIType.SelectTypeView, "SelectView/RecentDesignPanel/MyDesign/DesignGrid/Item0");
-            Assert.True(ProgramFixture.Frames(() => recent.GetComponent<SingleSleectView>().housePlanInfo?.Id == info.Id));
-            UIClickListener.Get(recent.gameObject).OnClick();
-            Assert.True(ProgramFixture.Frames(() => Singleton<MainModel>.Instance.planInfos.Count == 1 && Id == info.Id));
+            Reopen(info.Id);
+            Assert.Single(Singleton<MainModel>.Instance.planInfos);
             Assert.Equal("Flat one", OpenTab.text.text);
             Assert.Equal(wallEnds, WallEnds);
             Assert.Equal(4, Singleton<WallManager>.Instance.walls[Id].Count);
