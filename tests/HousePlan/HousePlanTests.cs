@@ -160,13 +160,17 @@ namespace Lanvafen.Tests.HousePlans
             Assert.Equal(DrawState.none, LineDraw.State);
         }
 
-        /// <summary>DrawView's wall tool: a click at each end, then right clicks until the tool stops.</summary>
-        private static void DrawLine(float x0, float y0, float x1, float y1)
+        /// <summary>
+        /// DrawView's wall tool: a click at each end, then right clicks until the tool stops (or,
+        /// not stopped, the tool goes on drawing from the second end).
+        /// </summary>
+        internal static void DrawLine(float x0, float y0, float x1, float y1, bool stop = true)
         {
             Click(UIType.DrawView, "Draw/Line");
             ClickAt(x0, y0);
             MouseTo(x1, y1);
             ClickAt(x1, y1);
+            if (!stop) return;
             for (int i = 0; i < 2 && LineDraw.State != DrawState.none; i++) ClickAt(x1, y1, KeyCode.Mouse1);
             Assert.Equal(DrawState.none, LineDraw.State);
         }
@@ -197,6 +201,19 @@ namespace Lanvafen.Tests.HousePlans
         private static float RoomArea(Lanvafen.MelvoVio.Models.Room room) => Singleton<RoomManager>.Instance.rooms[Id][room.Id].Area;
 
         /// <summary>
+        /// A saved plan, the last one saved, opened again from the plan type screen's recent
+        /// designs (the home screen's start design, no plan open).
+        /// </summary>
+        internal static void Reopen(string id)
+        {
+            ((NewPurePersonalView)UI.GetController(UIType.NewPurePersonalView).View).startDesginBtn.button.onClick.Invoke();
+            Transform recent = Find(UIType.SelectTypeView, "SelectView/RecentDesignPanel/MyDesign/DesignGrid/Item0");
+            Assert.True(ProgramFixture.Frames(() => recent.GetComponent<SingleSleectView>().housePlanInfo?.Id == id));
+            UIClickListener.Get(recent.gameObject).OnClick();
+            Assert.True(ProgramFixture.Frames(() => Singleton<MainModel>.Instance.planInfos.Count > 0 && Id == id));
+        }
+
+        /// <summary>
         /// MiniView's 3D button, then the house the Load3DData event builds, with its rooms and
         /// outdoor space decorated (which marks them not first), and nothing thrown on the way.
         /// </summary>
@@ -210,6 +227,24 @@ namespace Lanvafen.Tests.HousePlans
             Assert.True(ProgramFixture.Frames(() => home.roomsmanager.Rooms.Count > 1 && home.roomsmanager.Rooms.TrueForAll(r => !r.Isfirst), 100));
             Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
             return home;
+        }
+
+        /// <summary>
+        /// The first 3D view takes in the house's plan, the middle of its walls' ends in the middle
+        /// of the bird view's picture, and the mini map is centred there too.
+        /// </summary>
+        private static void Framed()
+        {
+            var ends = WallEnds.SelectMany(e => new[] { e.Item1, e.Item2 }).ToList();
+            var mid = new Vector2((ends.Min(p => p.x) + ends.Max(p => p.x)) / 2, (ends.Min(p => p.y) + ends.Max(p => p.y)) / 2);
+            Camera bird = CameraControl.Instance.GetCamera(CameraView.BirdView);
+            Assert.True(Vector2.Distance(new Vector2(0.5f, 0.5f), bird.WorldToViewportPoint(new Vector3(mid.x, 0, mid.y))) < 0.01f);
+            foreach (var end in ends)
+            {
+                Vector3 seen = bird.WorldToViewportPoint(new Vector3(end.x, 0, end.y));
+                Assert.True(seen.x > 0 && seen.x < 1 && seen.y > 0 && seen.y < 1 && seen.z > 0, end + " seen at " + seen);
+            }
+            Assert.True(Close(mid, CameraControl.Instance.NavViewCamera.transform.localPosition));
         }
 
         /// <summary>
@@ -581,6 +616,7 @@ namespace Lanvafen.Tests.HousePlans
             // Saved under a typed name (ToolsView's Save asks for it), from 3D, so the outdoor
             // space the 3D house adds is saved with it.
             Go3D();
+            Framed();
             int saves = program.Calls("SaveHousePlan");
             Press(UIType.ToolsView, "DownTools/Save");
             Answer(true, "Flat one");
@@ -590,15 +626,13 @@ namespace Lanvafen.Tests.HousePlans
 
             // Closed, and opened again from the plan type screen's recent designs.
             ClosePlan();
-            ((NewPurePersonalView)UI.GetController(UIType.NewPurePersonalView).View).startDesginBtn.button.onClick.Invoke();
-            Transform recent = Find(UIType.SelectTypeView, "SelectView/RecentDesignPanel/MyDesign/DesignGrid/Item0");
-            Assert.True(ProgramFixture.Frames(() => recent.GetComponent<SingleSleectView>().housePlanInfo?.Id == info.Id));
-            UIClickListener.Get(recent.gameObject).OnClick();
-            Assert.True(ProgramFixture.Frames(() => Singleton<MainModel>.Instance.planInfos.Count == 1 && Id == info.Id));
+            Reopen(info.Id);
+            Assert.Single(Singleton<MainModel>.Instance.planInfos);
             Assert.Equal("Flat one", OpenTab.text.text);
             Assert.Equal(wallEnds, WallEnds);
             Assert.Equal(4, Singleton<WallManager>.Instance.walls[Id].Count);
             Go3D();
+            Framed();
 
             // My designs, from the home bar, will not delete the plan that is open; the design
             // button goes back to the plan, the list staying behind it, hidden.
