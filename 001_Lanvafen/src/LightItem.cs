@@ -152,7 +152,7 @@ public class LightItem : LightN
                     light.intensity = lightdata.Intensity;
                     light.color = (Color)lightdata.Color;
                     light.spotAngle = lightdata.Angle;
-                    light.enabled = true;
+                    light.enabled = lightdata.Power;
                     light.shadows = (LightShadows)lightdata.Shadow;
 
                     if (!string.IsNullOrEmpty(lightdata.Cookie))

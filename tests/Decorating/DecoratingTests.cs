@@ -600,7 +600,8 @@ namespace Lanvafen.Tests.Decorating
             Assert.True(ProgramFixture.Frames(() => manager.norContent.Cast<Transform>().Count() == 2));
             row = manager.norContent.Cast<Transform>().Select(r => r.GetComponent<LightManItem>()).Single(r => r.lighting.Id == kept.Id);
             Assert.Equal((2.5f, false, false), (row.lighting.Intensity, row.lighting.Power, row.showTogggle.isOn));
-            Assert.Equal(2.5f, DecorateManager.GetItemGameObject(kept.Id).GetComponentInChildren<Light>(true).intensity);
+            Light reopened = DecorateManager.GetItemGameObject(kept.Id).GetComponentInChildren<Light>(true);
+            Assert.Equal((2.5f, false), (reopened.intensity, reopened.enabled));
             Assert.Empty(PlayerLoopHost.Exceptions);
             Singleton<UIManager>.Instance.HideUI(UIType.PictureAdjustView);
         }
