@@ -237,6 +237,10 @@ public class InputManager : MonoBehaviour
                 continue;
             if (hit.transform.name == "floor")
                 continue;
+            // A paving area (or its tiles) covers its floor or wall like the floor itself, so a
+            // shape standing over its centre keeps the pick.
+            if (hit.transform.gameObject.layer == GlobalValue.layerToPH)
+                continue;
             if (hit.transform.name.Contains("doorbox"))
                 continue;
             if (hit.transform.GetComponent<BaseItemComponent>() is FrameItem)

@@ -409,6 +409,9 @@ public class ModelEditor : MonoBehaviour
     public void EndBuilder()
     {
         input = false;
+        // The selection ends with the tool (its shape loses its collider as the tool ends), so
+        // the tool opened on another surface starts with none.
+        showInfoObj = null;
         DestroyModelLengthController();
         AxisReset();
         DrawBoundBoxOfSelectedModel.Instance.DestroyBoundBox();

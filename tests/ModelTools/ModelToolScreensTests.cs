@@ -267,7 +267,7 @@ namespace Lanvafen.Tests.ModelTools
         public void ShapesBuiltOnAWallArePickedInTheRoomAndEditedAgain()
         {
             program.SignedIn();
-            Room();
+            string roomId = Room();
             UIManager ui = Singleton<UIManager>.Instance;
             // The far wall's face, clicked in the bird view, goes to the model tool.
             HousePlanTests.ClickIn3D(new Vector3(2, 1.5f, 2.88f));
@@ -306,6 +306,31 @@ namespace Lanvafen.Tests.ModelTools
                 PickAndMove(cylinder, new Vector3(1.8f, 1.6f, 2.88f));
                 view.returnBtn.onClick.Invoke();
                 Settled(CameraView.BirdView);
+
+                // The floor's tool next (the wall's cylinder, picked last, is no longer the
+                // selection there): a cube dropped beside the lamp over the middle of the floor,
+                // where the floor's paving area (made as the paving tools opened) has its centre,
+                // is picked in the top view and edited again.
+                GameObject floor = GameObject.Find("floor_" + roomId);
+                Vector3 middle = floor.GetComponent<Renderer>().bounds.center;
+                ui.GetController(UIType.CameraNavView).View.transform.Find("view/TopView").GetComponent<Button>().onClick.Invoke();
+                Settled(CameraView.TopView);
+                HousePlanTests.ClickIn3D(new Vector3(3.4f, 0, 0.6f));
+                Assert.Same(floor, ((MenuDecorateView)ui.GetController(UIType.MenuDecorateView).View).detail.Target);
+                view = ModelTool();
+                InputHost.MousePosition = Screen(middle + new Vector3(0.45f, 0, -0.4f));
+                Click(view.d3Model.Find("101").gameObject);
+                PlayerLoopHost.RunFrame();
+                LeftClick();
+                LowPolyController onFloor = Assert.Single(BuiderModelManager.Instance.currentModel.polys.Values);
+                view.returnBtn.onClick.Invoke();
+                Settled(CameraView.TopView);
+                Bounds built = BuiderModelManager.Instance.currentModel.model.GetComponent<Collider>().bounds;
+                Assert.True(built.Contains(new Vector3(middle.x, built.center.y, middle.z)));
+                view = Remodel(onFloor);
+                Assert.Same(floor, GlobalValue._2DParent.GetComponent<PolyBuildering>().attach);
+                view.returnBtn.onClick.Invoke();
+                Settled(CameraView.TopView);
             }
             finally
             {
