@@ -90,11 +90,12 @@ public class CeilingOperationController : UIController
     private void OpenCustonDrawLineView()
     {
         // Only the first selected area is handed over. Its vertices are made relative to the model
-        // position, so the line editor works in model-local space.
-        Singleton<UIManager>.Instance.ShowUI(UIType.CustonDrawLineView);
+        // position, so the line editor works in model-local space. With no area selected the
+        // editor has nothing to go round and is not opened.
         //获取到正在编辑的area key
         foreach (var item in Singleton<BuiderModelManager>.Instance.currentModel.areas) {
             if (item.Value.selected) {
+                Singleton<UIManager>.Instance.ShowUI(UIType.CustonDrawLineView);
                 //传入正在编辑的area key
                 List<IVector2> areaVect2IVector2 = new List<IVector2>();
                 //区域Vec2坐标
@@ -271,9 +272,10 @@ public class CeilingOperationController : UIController
             switch (toggle.name)
             {
                 
-                // Line mode opens the line editor and leaves PolyLofting.State as it was.
+                // Line mode opens the line editor on the selected area, as the area's own button
+                // does, and leaves PolyLofting.State as it was.
                 case "LineTg"://选中声明线
-                    Singleton<UIManager>.Instance.ShowUI(UIType.CustonDrawLineView);
+                    OpenCustonDrawLineView();
                     break; 
                 case "CircleTg"://选中圆形区域
                     PolyLofting.State = LoftingState.drawAreaCircle;

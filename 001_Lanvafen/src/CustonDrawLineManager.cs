@@ -127,7 +127,9 @@ public class CustonDrawLineManager : MonoBehaviour
             return false;
         }
 
-        List<Vector2> points = Points();
+        // An outline with no vertex yet (Points reads the first) is refused as any shape of too
+        // few points is.
+        List<Vector2> points = m_CurveControllers.Count > 0 ? Points() : new List<Vector2>();
         if (points.Count < 3)
         {
             HTTPEvents.InfoTipsHandle(InfoStr.Drawing_Illicit_Shapes);

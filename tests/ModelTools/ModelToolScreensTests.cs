@@ -387,6 +387,30 @@ namespace Lanvafen.Tests.ModelTools
                 view.saveBtn.onClick.Invoke();
                 Assert.Contains(HousePlanHelper.Plan.Decors, d => d.AttachId == ceiling.name);
 
+                // An area drawn with the square toggle (two corners, a right click to end) and
+                // picked: the line toggle opens the outline tool on it, whose Save refuses an
+                // outline not drawn yet and leaves the tool open.
+                view.squareTg.isOn = true;
+                foreach (Vector3 corner in new[] { new Vector3(1, h, 1), new Vector3(3, h, 2) })
+                {
+                    InputHost.MousePosition = Screen(corner);
+                    PlayerLoopHost.RunFrame();
+                    LeftClick();
+                }
+                InputHost.PressOnce(KeyCode.Mouse1);
+                PlayerLoopHost.RunFrames(3);
+                view.squareTg.isOn = false;
+                InputHost.MousePosition = Screen(new Vector3(2, h, 1.5f));
+                PlayerLoopHost.RunFrame();
+                LeftClick();
+                Assert.Single(model.areas.Values, a => a.selected);
+                view.lineTg.isOn = true;
+                var outline = (CustonDrawLineView)ui.GetController(UIType.CustonDrawLineView).View;
+                outline.saveButton.onClick.Invoke();
+                Assert.True(ui.LoadedUI(UIType.CustonDrawLineView));
+                outline.closeButton.onClick.Invoke();
+                view.lineTg.isOn = false;
+
                 // Twice: Return goes back to the bottom view, where a click on the moulding opens
                 // its model's menu, whose Modeling opens the editor again with it.
                 int exceptions = PlayerLoopHost.Exceptions.Count;
@@ -539,10 +563,14 @@ namespace Lanvafen.Tests.ModelTools
                     Click(material.gameObject);
                     edit.baseColorInput.SubmitText(ColorUtility.ToHtmlStringRGBA(colours[material.name]));
                 }
-                // Oak's tiling X slid to 3 in the panel: the material repeats its texture 3 times across.
+                // Oak's tiling X slid to 3 in the panel: the material repeats its texture 3 times
+                // across; its Y typed 2.5, then Steel's X typed 4 (the Oak field losing the focus).
                 Click(settings.grid.Find("Oak").gameObject);
                 edit.baseTillXSliderGroups.GetComponentInChildren<Slider>().value = 3;
                 Assert.Equal(3f, ModelEditModel.Instance.selected.mainTextureScale.x);
+                edit.baseTillYSliderGroups.GetComponentInChildren<InputField>().SubmitText("2.5");
+                Click(settings.grid.Find("Steel").gameObject);
+                edit.baseTillXSliderGroups.GetComponentInChildren<InputField>().SubmitText("4");
 
                 var styles = (ModelStyleEditView)ui.GetController(UIType.ModelStyleEditView).View;
                 // The style's picture: the capture panel's "local upload" of a picture of the user's.
@@ -581,7 +609,7 @@ namespace Lanvafen.Tests.ModelTools
                 foreach (var m in config.Materials)
                 {
                     Assert.Equal(colours[m.Name], new Color(m.BaseColor.R, m.BaseColor.G, m.BaseColor.B));
-                    Assert.Equal(m.Name == "Oak" ? 3f : 1f, m.MainTilling.X);
+                    Assert.Equal(m.Name == "Oak" ? (3f, 2.5f) : (4f, 1f), (m.MainTilling.X, m.MainTilling.Y));
                 }
                 Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
             }
