@@ -848,8 +848,10 @@ namespace Lanvafen.Tests.Decorating
             Assert.Equal((1920, 1080), Stored((string)pano["Thumb"]));
             Assert.NotNull(PanoramaManager.Instance.GetComponent<Skybox>().material);
 
-            // Shared to another account from the browser's message button.
+            // Shared to another account from the browser's message button, once the browser has
+            // the server's answer and shows itself (it stays transparent until then).
             Transform browser = Opened<PmaBrowserView>(UIType.PmaBrowserView).transform;
+            Assert.True(ProgramFixture.Frames(() => browser.GetComponent<PmaBrowserView>().ViewGroup.alpha == 1f));
             ShareToAnotherAccount(browser, "PreviewPanel/QrCodePanel/SendMessageBtn");
             Assert.Equal(1, (int)program.Server.Store.Shares.Last()["Type"]);
             Press(browser, "PreviewPanel/Close");
