@@ -267,7 +267,7 @@ namespace Lanvafen.Tests.ModelTools
         public void ShapesBuiltOnAWallArePickedInTheRoomAndEditedAgain()
         {
             program.SignedIn();
-            Room();
+            string roomId = Room();
             UIManager ui = Singleton<UIManager>.Instance;
             // The far wall's face, clicked in the bird view, goes to the model tool.
             HousePlanTests.ClickIn3D(new Vector3(2, 1.5f, 2.88f));
@@ -306,6 +306,31 @@ namespace Lanvafen.Tests.ModelTools
                 PickAndMove(cylinder, new Vector3(1.8f, 1.6f, 2.88f));
                 view.returnBtn.onClick.Invoke();
                 Settled(CameraView.BirdView);
+
+                // The floor's tool next (the wall's cylinder, picked last, is no longer the
+                // selection there): a cube dropped beside the lamp over the middle of the floor,
+                // where the floor's paving area (made as the paving tools opened) has its centre,
+                // is picked in the top view and edited again.
+                GameObject floor = GameObject.Find("floor_" + roomId);
+                Vector3 middle = floor.GetComponent<Renderer>().bounds.center;
+                ui.GetController(UIType.CameraNavView).View.transform.Find("view/TopView").GetComponent<Button>().onClick.Invoke();
+                Settled(CameraView.TopView);
+                HousePlanTests.ClickIn3D(new Vector3(3.4f, 0, 0.6f));
+                Assert.Same(floor, ((MenuDecorateView)ui.GetController(UIType.MenuDecorateView).View).detail.Target);
+                view = ModelTool();
+                InputHost.MousePosition = Screen(middle + new Vector3(0.45f, 0, -0.4f));
+                Click(view.d3Model.Find("101").gameObject);
+                PlayerLoopHost.RunFrame();
+                LeftClick();
+                LowPolyController onFloor = Assert.Single(BuiderModelManager.Instance.currentModel.polys.Values);
+                view.returnBtn.onClick.Invoke();
+                Settled(CameraView.TopView);
+                Bounds built = BuiderModelManager.Instance.currentModel.model.GetComponent<Collider>().bounds;
+                Assert.True(built.Contains(new Vector3(middle.x, built.center.y, middle.z)));
+                view = Remodel(onFloor);
+                Assert.Same(floor, GlobalValue._2DParent.GetComponent<PolyBuildering>().attach);
+                view.returnBtn.onClick.Invoke();
+                Settled(CameraView.TopView);
             }
             finally
             {
@@ -361,6 +386,30 @@ namespace Lanvafen.Tests.ModelTools
 
                 view.saveBtn.onClick.Invoke();
                 Assert.Contains(HousePlanHelper.Plan.Decors, d => d.AttachId == ceiling.name);
+
+                // An area drawn with the square toggle (two corners, a right click to end) and
+                // picked: the line toggle opens the outline tool on it, whose Save refuses an
+                // outline not drawn yet and leaves the tool open.
+                view.squareTg.isOn = true;
+                foreach (Vector3 corner in new[] { new Vector3(1, h, 1), new Vector3(3, h, 2) })
+                {
+                    InputHost.MousePosition = Screen(corner);
+                    PlayerLoopHost.RunFrame();
+                    LeftClick();
+                }
+                InputHost.PressOnce(KeyCode.Mouse1);
+                PlayerLoopHost.RunFrames(3);
+                view.squareTg.isOn = false;
+                InputHost.MousePosition = Screen(new Vector3(2, h, 1.5f));
+                PlayerLoopHost.RunFrame();
+                LeftClick();
+                Assert.Single(model.areas.Values, a => a.selected);
+                view.lineTg.isOn = true;
+                var outline = (CustonDrawLineView)ui.GetController(UIType.CustonDrawLineView).View;
+                outline.saveButton.onClick.Invoke();
+                Assert.True(ui.LoadedUI(UIType.CustonDrawLineView));
+                outline.closeButton.onClick.Invoke();
+                view.lineTg.isOn = false;
 
                 // Twice: Return goes back to the bottom view, where a click on the moulding opens
                 // its model's menu, whose Modeling opens the editor again with it.
@@ -514,10 +563,14 @@ namespace Lanvafen.Tests.ModelTools
                     Click(material.gameObject);
                     edit.baseColorInput.SubmitText(ColorUtility.ToHtmlStringRGBA(colours[material.name]));
                 }
-                // Oak's tiling X slid to 3 in the panel: the material repeats its texture 3 times across.
+                // Oak's tiling X slid to 3 in the panel: the material repeats its texture 3 times
+                // across; its Y typed 2.5, then Steel's X typed 4 (the Oak field losing the focus).
                 Click(settings.grid.Find("Oak").gameObject);
                 edit.baseTillXSliderGroups.GetComponentInChildren<Slider>().value = 3;
                 Assert.Equal(3f, ModelEditModel.Instance.selected.mainTextureScale.x);
+                edit.baseTillYSliderGroups.GetComponentInChildren<InputField>().SubmitText("2.5");
+                Click(settings.grid.Find("Steel").gameObject);
+                edit.baseTillXSliderGroups.GetComponentInChildren<InputField>().SubmitText("4");
 
                 var styles = (ModelStyleEditView)ui.GetController(UIType.ModelStyleEditView).View;
                 // The style's picture: the capture panel's "local upload" of a picture of the user's.
@@ -556,7 +609,7 @@ namespace Lanvafen.Tests.ModelTools
                 foreach (var m in config.Materials)
                 {
                     Assert.Equal(colours[m.Name], new Color(m.BaseColor.R, m.BaseColor.G, m.BaseColor.B));
-                    Assert.Equal(m.Name == "Oak" ? 3f : 1f, m.MainTilling.X);
+                    Assert.Equal(m.Name == "Oak" ? (3f, 2.5f) : (4f, 1f), (m.MainTilling.X, m.MainTilling.Y));
                 }
                 Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
             }
