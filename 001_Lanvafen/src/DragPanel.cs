@@ -37,6 +37,11 @@ public class DragPanel
     private bool outOfPanel;
     private int createdFrame = -1;
     private bool creatingFromDrag;
+    /// <summary>
+    /// A picture was made in this drag: one that the owner took away (the scene took the item
+    /// over) is not made again while the drag goes on.
+    /// </summary>
+    private bool madeInDrag;
 
     public DragPanel(RectTransform panel, Direction direction, bool dragAnyDirection = false)
     {
@@ -52,6 +57,7 @@ public class DragPanel
     {
         pressed = PressedObject(eventData);
         dragging = true;
+        madeInDrag = false;
         if (dragAnyDirection && !m_DraggingIcon)
         {
             CreateFromPressed();
@@ -59,7 +65,8 @@ public class DragPanel
     }
 
     /// <summary>
-    /// Follows the pointer; without a picture yet, a move along the pull-out direction makes one.
+    /// Follows the pointer; without a picture yet in this drag, a move along the pull-out direction
+    /// makes one.
     /// </summary>
     public void Drag(PointerEventData eventData)
     {
@@ -67,7 +74,7 @@ public class DragPanel
         {
             BeginDrag(eventData);
         }
-        if (!m_DraggingIcon && eventData != null)
+        if (!m_DraggingIcon && !madeInDrag && eventData != null)
         {
             Vector2 delta = eventData.delta;
             bool along = direction == Direction.Honrizontal
@@ -237,6 +244,7 @@ public class DragPanel
         }
         // A picture made by a drag is dropped when the drag ends, not by a later click.
         creatingFromDrag = true;
+        madeInDrag = true;
         try
         {
             RawImage rawImage = pressed.GetComponentInChildren<RawImage>();

@@ -231,8 +231,9 @@ namespace Lanvafen.Tests.Decorating
         /// <summary>
         /// Drags a card out of its list and releases it over the room, as a user does: the
         /// button goes down on the card (the UI), the pointer moves out over the room and the good is
-        /// handed to the scene, which loads its model; held there, the model follows the pointer; then
-        /// the button is released. Answers the item placed in the room.
+        /// handed to the scene (once, though the drag goes on over some frames), which loads its model;
+        /// held there, the model follows the pointer; then the button is released. Answers the item
+        /// placed in the room.
         /// </summary>
         private static DecorateItem DragInto(Room room, MatItem item, string style)
         {
@@ -242,19 +243,23 @@ namespace Lanvafen.Tests.Decorating
             InputHost.MousePosition = over + new Vector3(-200, 0, 0);
             UnityEngine.EventSystems.EventSystem.current.pointerOverGameObject = true;
             ProgramFixture.Frames(() => false, 2);
-            GoodsItem handed = null;
-            Action<GoodsItem> toScene = g => handed = g;
+            var handed = new List<GoodsItem>();
+            Action<GoodsItem> toScene = handed.Add;
             EventDispatcher.AddListener(MyEventType.DragModelToScene, toScene);
             var press = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = InputHost.MousePosition, delta = new Vector2(30, 0), pointerPress = item.gameObject, pointerDrag = item.gameObject };
             InputHost.SetKey(KeyCode.Mouse0, true);
             item.OnPointerDown(press);
             ProgramFixture.Frames(() => false, 1);
             UnityEngine.EventSystems.EventSystem.current.pointerOverGameObject = false;
-            InputHost.MousePosition = press.position = over;
-            item.OnDrag(press);
-            Assert.True(ProgramFixture.Frames(() => handed != null));
+            for (int step = 3; step >= 0; step--)
+            {
+                InputHost.MousePosition = press.position = over - new Vector3(10 * step, 0, 0);
+                item.OnDrag(press);
+                ProgramFixture.Frames(() => false, 1);
+            }
+            Assert.True(ProgramFixture.Frames(() => handed.Count > 0));
             EventDispatcher.RemoveListener(MyEventType.DragModelToScene, toScene);
-            Assert.Equal(style, handed.StyleId);
+            Assert.Equal(style, Assert.Single(handed).StyleId);
             Assert.True(ProgramFixture.Frames(() => (DecorateManager.newobj as GameObject)?.GetComponent<TemItemComponent>() != null, 100));
             ProgramFixture.Frames(() => false, 2);
             InputHost.SetKey(KeyCode.Mouse0, false);
