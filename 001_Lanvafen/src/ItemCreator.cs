@@ -29,7 +29,10 @@ public class ItemCreator : IItemCreator
         // Layer-3-and-lower resources, such as surface types, cannot be dropped on outdoor floor.
         if (!HitTram || (HitTram.tag == "OutdoorFloor" && arg1.ResType <= 3))
             return "error";
-        InputManager.Instance.tempforbit = true;
+        // The release still to come (the button held: a door dragged in, a picture dropped by a
+        // click) is skipped; a drop made on the release, after the release was handled, or from a
+        // button (a copy) leaves the next click alone.
+        InputManager.Instance.tempforbit = Input.GetMouseButton(0) || DataManager.IsVR();
         return DecorateItemCreator(arg1, HitTram.gameObject, layer, false);
     }
     //进入创建的入口

@@ -296,13 +296,13 @@ namespace Lanvafen.Tests.Decorating
         }
 
         /// <summary>
-        /// Clicks the item where it is seen (again when the first click only ended a drop or
-        /// picked something else) until its menu is open; answers the menu.
+        /// Clicks the item where it is seen, unless it is picked with its menu open already (a
+        /// click then would put it down); one click opens its menu. Answers the menu.
         /// </summary>
         private static Transform ClickOpens(DecorateItem item)
         {
             Func<bool> opened = () => GameobjectManager.Furniture?.decitem == item && Singleton<UIManager>.Instance.LoadedUI(UIType.MenuDecorateView);
-            for (int i = 0; i < 2 && !opened(); i++) HousePlanTests.ClickIn3D(CombineMeshes.GetBounds(item.itemgameobj).center);
+            if (!opened()) HousePlanTests.ClickIn3D(CombineMeshes.GetBounds(item.itemgameobj).center);
             Assert.True(opened());
             return Opened<MenuDecorateView>(UIType.MenuDecorateView).transform;
         }
