@@ -37,6 +37,19 @@ namespace LanvafenServer
             return Ids(text).Select(x => { int i; return int.TryParse(x, out i) ? i : 0; });
         }
 
+        /// <summary>The extent of an .obj's vertices in cm (x, depth, height: its y is up), or null for data with none.</summary>
+        static string ObjSize(byte[] data)
+        {
+            var points = new List<float[]>();
+            foreach (string[] t in Encoding.UTF8.GetString(data).Split('\n').Select(l => l.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)))
+            {
+                var p = new float[3];
+                if (t.Length >= 4 && t[0] == "v" && Enumerable.Range(0, 3).All(i => float.TryParse(t[i + 1], NumberStyles.Float, CultureInfo.InvariantCulture, out p[i]))) points.Add(p);
+            }
+            Func<int, float> extent = i => (points.Max(p => p[i]) - points.Min(p => p[i])) * 100;
+            return points.Count == 0 ? null : string.Format(CultureInfo.InvariantCulture, "({0:F3}, {1:F3}, {2:F3})", extent(0), extent(2), extent(1));
+        }
+
         /// <summary>"(1.0, 2.0, 3.0)" (Vector3.ToString) as {X, Y, Z}; anything else as zeros.</summary>
         static JObject Vector(string text)
         {
@@ -911,6 +924,9 @@ namespace LanvafenServer
                 }
                 foreach (var f in new[] { "tags", "attributes", "size", "angle", "fileguid", "sourceid" }) a.Fields[f] = r.Str(f);
                 foreach (var f in new[] { "category", "accesslevel", "allowcopy", "attachlayer" }) a.Fields[f] = r.Int(f);
+                // Processing an uploaded model measures it: an asset added with no size (as an upload is) takes its .obj's.
+                if (Vector((string)a.Fields["size"]).PropertyValues().All(v => (float)v == 0) && store.Files.TryGetValue((string)a.Fields["fileguid"] ?? string.Empty, out var model))
+                    a.Fields["size"] = ObjSize(model.Data) ?? (string)a.Fields["size"];
                 // Library 0 names none (an own model's upload, its size step, a copy): the asset keeps
                 // its library, and a new one is filed in the goods library.
                 int library = r.Int("library");

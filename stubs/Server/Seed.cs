@@ -68,15 +68,21 @@ namespace LanvafenServer
         };
 
         /// <summary>
-        /// A default model's file: an .obj box of the size (cm; x and y across, z up, as a model is made and its size
-        /// given), standing on its origin, or hanging from it for a ceiling's lamp or cornice.
+        /// A default model's file of a layer: an .obj box of the size (cm; x and y across, z up, as an asset's size is
+        /// given), standing on its origin, or hanging from it for a ceiling's lamp or cornice. It is laid out as an .obj
+        /// is (y up), but for a skirting's or cornice's run, which is made lying (z up), as the program turns it -90° on x
+        /// along each wall.
         /// </summary>
-        public static byte[] Box(string size, bool hangs)
+        public static byte[] Box(string size, string layer)
         {
+            bool hangs = layer == "DD" || layer == "DJ", lying = layer == "TJ" || layer == "DJ";
             float[] s = size.Trim('(', ')').Split(',').Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) / 100f).ToArray();
             var obj = new System.Text.StringBuilder();
             for (int i = 0; i < 8; i++)
-                obj.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "v {0} {1} {2}\n", ((i & 1) - 0.5f) * s[0], ((i >> 1 & 1) - 0.5f) * s[1], ((i >> 2) - (hangs ? 1 : 0)) * s[2]);
+            {
+                float across = ((i >> 1 & 1) - 0.5f) * s[1], up = ((i >> 2) - (hangs ? 1 : 0)) * s[2];
+                obj.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "v {0} {1} {2}\n", ((i & 1) - 0.5f) * s[0], lying ? across : up, lying ? up : across);
+            }
             obj.Append("f 1 3 4 2\nf 5 6 8 7\nf 1 2 6 5\nf 3 7 8 4\nf 1 5 7 3\nf 2 4 8 6\n");
             return System.Text.Encoding.UTF8.GetBytes(obj.ToString());
         }
@@ -173,7 +179,7 @@ namespace LanvafenServer
                 {
                     foreach (var name in names.Split(' '))
                     {
-                        string link = store.SaveFile(type == "Texture" ? image : Box(size, layer == "DD" || layer == "DJ"), type == "Texture" ? "png" : null, "asset");
+                        string link = store.SaveFile(type == "Texture" ? image : Box(size, layer), type == "Texture" ? "png" : null, "asset");
                         var asset = new Asset { Guid = Store.NewGuid(), Number = store.NextId(), Owner = string.Empty, Modified = System.DateTime.Now };
                         asset.Fields["accesslevel"] = 2;
                         asset.Fields["category"] = 0;

@@ -235,7 +235,7 @@ namespace Lanvafen.Tests.Decorating
         /// held there, the model follows the pointer; then the button is released. Answers the item
         /// placed in the room.
         /// </summary>
-        private static DecorateItem DragInto(Room room, MatItem item, string style)
+        internal static DecorateItem DragInto(Room room, MatItem item, string style)
         {
             // Behind the room's middle, where the lamp hangs.
             Vector3 over = Camera.main.WorldToScreenPoint(room.roomcenter + new Vector3(0, 0, 0.7f));
@@ -276,7 +276,7 @@ namespace Lanvafen.Tests.Decorating
         /// The soft furnishings' library opened (the decorate bar's button) and a good's name
         /// searched; answers its card.
         /// </summary>
-        private static MatItem LibraryCard(string name)
+        internal static MatItem LibraryCard(string name)
         {
             Singleton<UIManager>.Instance.ShowUI(UIType.MaterialLibraryView, null, new object[] { "soft" });
             var library = Opened<MaterialLibraryView>(UIType.MaterialLibraryView);
@@ -891,7 +891,7 @@ namespace Lanvafen.Tests.Decorating
             asset.Fields["size"] = model ?? "(60, 60, 1)";
             if (model != null)
             {
-                string link = program.Server.Store.SaveFile(LanvafenServer.Seed.Box(model, false), string.Empty, "bundles");
+                string link = program.Server.Store.SaveFile(LanvafenServer.Seed.Box(model, layer?.ToString()), string.Empty, "bundles");
                 asset.Fields["fileguid"] = link.Substring(link.LastIndexOf('/') + 1);
             }
             asset.Fields["angle"] = "(0, 0, 0)";

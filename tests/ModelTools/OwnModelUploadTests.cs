@@ -34,14 +34,14 @@ namespace Lanvafen.Tests.ModelTools
 
         private static T Shown<T>(UIType type) where T : ViewPresenter => (T)Singleton<UIManager>.Instance.GetController(type).View;
 
-        /// <summary>A new folder holding a flat .obj of the given width (m), depth 0.4 and height 0.45.</summary>
-        private string Obj(string name, string width)
+        /// <summary>A new folder holding a flat .obj of the given width (m), depth 0.4 and height (0.45; y is up).</summary>
+        private string Obj(string name, string width, string height = "0.45")
         {
             program.SignedIn();
             string folder = Path.Combine(program.WorkingFolder, "own-" + System.Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             string obj = Path.Combine(folder, name + ".obj");
-            File.WriteAllText(obj, "# " + folder + "\no " + name + "\nv 0 0 0\nv " + width + " 0 0\nv " + width + " 0 0.4\nv 0 0.45 0\nf 1 2 3\nf 1 2 4\n");
+            File.WriteAllText(obj, "# " + folder + "\no " + name + "\nv 0 0 0\nv " + width + " 0 0\nv " + width + " 0 0.4\nv 0 " + height + " 0\nf 1 2 3\nf 1 2 4\n");
             return obj;
         }
 
@@ -60,7 +60,7 @@ namespace Lanvafen.Tests.ModelTools
             if (!ui.LoadedUI(UIType.NewPurePersonalView)) ui.ShowUI(UIType.NewPurePersonalView);
             var home = Shown<NewPurePersonalView>(UIType.NewPurePersonalView);
             home.modelBtn.button.onClick.Invoke();
-            string name = "凳" + System.Guid.NewGuid().ToString("N").Substring(0, 6);
+            string name = "凳" + System.Guid.NewGuid().ToString("N").Substring(0, 6), tall = null;
             try
             {
                 foreach (string n in new[] { "1", "2" })
@@ -69,7 +69,8 @@ namespace Lanvafen.Tests.ModelTools
                     Assert.True(ProgramFixture.Frames(() => ui.LoadedUI(UIType.MyGoodView)));
                     Click(Shown<MyGoodView>(UIType.MyGoodView).transform.Find("ScrollViewBg/AddGoodBtn").gameObject);
                     var upload = Shown<UploadResourceView>(UIType.UploadResourceView);
-                    FileBrowser.NextPath = Obj("stool" + n, "0.4");
+                    // The second stands 1.8 m tall.
+                    FileBrowser.NextPath = Obj("stool" + n, "0.4", n == "1" ? "0.45" : "1.8");
                     Click(upload._uploadModel.gameObject);
                     ResourceItem item = UploadResourceModel.Instance.ResourceItemList.Last();
                     ResourceItemView row = upload.itemViews.Last();
@@ -91,6 +92,7 @@ namespace Lanvafen.Tests.ModelTools
                     styles.submitAndExit.onClick.Invoke();
                     MaterialList style = ModelEditModel.Instance.materialDto.Styles[ModelEditModel.Instance.idStyle];
                     Assert.True(ProgramFixture.Frames(() => !string.IsNullOrEmpty(style.Id) && !ui.LoadedUI(UIType.ModelEditView)));
+                    tall = style.Id;
                 }
 
                 // Both are goods of the library, found by their names.
@@ -100,10 +102,23 @@ namespace Lanvafen.Tests.ModelTools
                 Assert.True(ProgramFixture.Frames(() => library.supScrollView.content.Cast<Transform>()
                     .Select(c => c.Find("Name").GetComponent<Text>().text).OrderBy(t => t).SequenceEqual(new[] { name + "1", name + "2" })));
                 library.closeBtn.button.onClick.Invoke();
+
+                // The tall one, dragged from the library into a room, stands there 1.8 m tall, the size
+                // its asset is given (cm: length, width, height).
+                Lanvafen.Tests.HousePlans.HousePlanTests.NewPlan(program);
+                Lanvafen.Tests.HousePlans.HousePlanTests.DrawRoom(0, 0, 4, 3);
+                Lanvafen.Tests.HousePlans.HousePlanTests.Go3D();
+                Room room = Common.CurPlan.roomsmanager.Rooms.First(r => r.roomtype != RoomsType.DefaultSpace);
+                DecorateItem placed = Lanvafen.Tests.Decorating.DecoratingTests.DragInto(room, Lanvafen.Tests.Decorating.DecoratingTests.LibraryCard(name + "2"), tall);
+                Bounds stands = CombineMeshes.GetBounds(placed.itemgameobj);
+                Assert.True((new Vector3(0.4f, 1.8f, 0.4f) - stands.size).magnitude < 1e-3f, stands.size.ToString("F3"));
+                Assert.Equal(0f, stands.min.y, 3);
+                Assert.Equal(new Vector3(40, 40, 180), placed.itemsize);
                 Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
             }
             finally
             {
+                while (Singleton<MainModel>.Instance.planInfos.Count > 0) Lanvafen.Tests.HousePlans.HousePlanTests.ClosePlan();
                 ui.DestroyUI(UIType.MaterialLibraryView);
                 ui.DestroyUI(UIType.UploadResourceView);
                 // The model library tab closed by its close button.

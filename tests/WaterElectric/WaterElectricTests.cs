@@ -389,7 +389,7 @@ namespace Lanvafen.Tests.WaterElectric
             asset.Styles.Add(style);
             lock (program.Server.Store)
             {
-                string link = program.Server.Store.SaveFile(System.Text.Encoding.UTF8.GetBytes("v -0.1 -0.1 0\nv 0.1 0.1 0.05\n"), string.Empty, "bundles");
+                string link = program.Server.Store.SaveFile(System.Text.Encoding.UTF8.GetBytes("v -0.1 0 -0.1\nv 0.1 0.05 0.1\n"), string.Empty, "bundles");
                 asset.Fields["fileguid"] = link.Substring(link.LastIndexOf('/') + 1);
                 program.Server.Store.Assets.Add(asset);
             }

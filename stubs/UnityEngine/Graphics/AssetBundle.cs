@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine.AssetBundle, AssetBundleCreateRequest, AssetBundleRequest): a bundle is art in Unity's
 // own format, which is not read; any data loads as a bundle whose assets are blank placeholders, a box (mesh and renderer, no
 // collider, as an imported model has none) with its own material under the asked name (the bundle's name when all are asked
-// for): the extent of a model file's vertices (an .obj's "v" lines, x turned as Unity imports it), taken as a model is made (z up,
-// as the asset's size is given) and so turned -90° on x as Unity imports such a model, or a unit cube for other data. Data that is an image
+// for): the extent of a model file's vertices (an .obj's "v" lines, y up and x turned, as Unity imports an .obj and so as a bundle
+// built from one holds it), or a unit cube for other data. Data that is an image
 // (PNG, JPG: an uploaded texture, served as sent) loads as a bundle holding that texture, or a cubemap when the image is six
 // square faces side by side (+x, -x, +y, -y, +z, -z), as Unity imports a cube texture laid out in a row.
 using System;
@@ -77,7 +77,6 @@ namespace UnityEngine
             var box = new Mesh { name = assetName };
             box.CombineMeshes(new[] { new CombineInstance { mesh = filter.sharedMesh, transform = Matrix4x4.TRS(m_Model.center, Quaternion.identity, m_Model.size) } });
             filter.sharedMesh = box;
-            cube.transform.localRotation = Quaternion.Euler(-90f, 0f, 0f);
             var material = new Material(Shader.Find("Standard")) { name = assetName };
             cube.GetComponent<MeshRenderer>().sharedMaterial = material;
             m_Assets[assetName] = cube;
