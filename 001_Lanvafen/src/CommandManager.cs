@@ -376,6 +376,15 @@ public class ReplaceItemCommand : Command
         if (olditem != null && olditem != Decitem)
         {
             ItemCommands.TakeOut(olditem);
+            // As DecorateItem.Replace does: a good takes the old one's place as it stood (turned,
+            // scaled, facing); the replaceable kinds are laid anew.
+            if (!(Decitem is IReplaceable))
+            {
+                Decitem.itemangle = olditem.itemangle;
+                Decitem.itemscale = olditem.itemscale;
+                Decitem.itemdir = olditem.itemdir;
+                Decitem.isreplacemodle = true;
+            }
         }
         Decitem.CreateItem(Decitem.itempath, true);
     }

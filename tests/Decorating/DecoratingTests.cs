@@ -367,7 +367,8 @@ namespace Lanvafen.Tests.Decorating
                 Assert.Same(bed, Common.DM.FindAItem(bed.itemid));
                 Near(at, obj.transform.position);
 
-                // Replace opens the list of the bed's category; the other bed chosen there takes its place.
+                // Replace opens the list of the bed's category; the other bed chosen there takes its
+                // place, standing there turned as the bed was.
                 Press(ClickOpens(bed), "buttons/Replace");
                 Assert.True(ProgramFixture.Frames(() => Singleton<UIManager>.Instance.LoadedUI(UIType.ReplaceGoodsView)));
                 var list = Opened<ReplaceGoodsView>(UIType.ReplaceGoodsView).supScrollView.content;
@@ -379,6 +380,8 @@ namespace Lanvafen.Tests.Decorating
                 ProgramFixture.Frames(() => false, 5);
                 Assert.Null(Common.DM.FindAItem(bed.itemid));
                 Near(new Vector3(at.x, 0, at.z), replaced.itemgameobj.transform.position);
+                Near(new Vector3(2, 0.45f, 1.6f), CombineMeshes.GetBounds(replaced.itemgameobj).size);
+                Assert.Equal(0f, CombineMeshes.GetBounds(replaced.itemgameobj).min.y, 3);
                 Singleton<UIManager>.Instance.DestroyUI(UIType.ReplaceGoodsView);
                 ClickOpens(replaced);
             }
