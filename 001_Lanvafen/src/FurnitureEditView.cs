@@ -134,7 +134,8 @@ public class FurnitureEditView : ViewPresenter
     }
 
     /// <summary>
-    /// Drops the panels and handlers bound for the last picked item.
+    /// Drops the panels and handlers bound for the last picked item (the panel shown stays, for the
+    /// next item's to replace).
     /// </summary>
     public void OnDisableClear()
     {
@@ -156,7 +157,6 @@ public class FurnitureEditView : ViewPresenter
             dynamicShowPlane = null;
         }
         panoramicBtn.onClick.RemoveListener(SetPanoramicClick);
-        curSelectUI = UIType.None;
     }
 
     /// <summary>

@@ -351,6 +351,13 @@ namespace Lanvafen.Tests.Decorating
                 Press(menu, "buttons/Rotate");
                 ProgramFixture.Frames(() => false, 60);
                 Near(new Vector3(1.8f, 0.5f, 2), CombineMeshes.GetBounds(bed.itemgameobj).size);
+                // The tools bar's undo turns it back, its redo turns it again.
+                foreach (var (tool, turned) in new[] { ("Undo", new Vector3(2, 0.5f, 1.8f)), ("Redo", new Vector3(1.8f, 0.5f, 2)) })
+                {
+                    PressTool("DownTools/" + tool);
+                    ProgramFixture.Frames(() => false, 60);
+                    Near(turned, CombineMeshes.GetBounds(bed.itemgameobj).size);
+                }
                 Func<int> beds = () => room.decorateplan.decorateitems.Where(i => i.styleid == style && i.itemgameobj).Select(i => i.itemgameobj).Distinct().Count();
                 Press(menu, "buttons/Copy");
                 Assert.True(ProgramFixture.Frames(() => beds() == 2));

@@ -28,8 +28,9 @@ namespace Lanvafen.HouseBox
         public FurnitureEditController() : base(UIType.FurnitureEditView, UILayer.Back, UIDepth.Back) { }
         public override void PassValue(params object[] args)
         {
-            // Adds one more listener on every call, so repeated PassValue calls stack handlers on
-            // the panoramic button.
+            // The handlers bound for the last picked item go first, so that each change of this one
+            // is handled (and undone) once.
+            furnitureEditView.OnDisableClear();
             furnitureEditView.panoramicBtn.onClick.AddListener(furnitureEditView.SetPanoramicClick);
 
             Singleton<UIManager>.Instance.HideUI(UIType.PictureAdjustView);
