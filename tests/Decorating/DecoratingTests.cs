@@ -231,10 +231,11 @@ namespace Lanvafen.Tests.Decorating
         /// <summary>
         /// Drags a card out of its list and releases it over the room, as a user does: the
         /// button goes down on the card (the UI), the pointer moves out over the room and the good is
-        /// handed to the scene, which loads its model; held there, the model follows the pointer; then
-        /// the button is released. Answers the item placed in the room.
+        /// handed to the scene (once, though the drag goes on over some frames), which loads its model;
+        /// held there, the model follows the pointer; then the button is released. Answers the item
+        /// placed in the room.
         /// </summary>
-        private static DecorateItem DragInto(Room room, MatItem item, string style)
+        internal static DecorateItem DragInto(Room room, MatItem item, string style)
         {
             // Behind the room's middle, where the lamp hangs.
             Vector3 over = Camera.main.WorldToScreenPoint(room.roomcenter + new Vector3(0, 0, 0.7f));
@@ -242,19 +243,23 @@ namespace Lanvafen.Tests.Decorating
             InputHost.MousePosition = over + new Vector3(-200, 0, 0);
             UnityEngine.EventSystems.EventSystem.current.pointerOverGameObject = true;
             ProgramFixture.Frames(() => false, 2);
-            GoodsItem handed = null;
-            Action<GoodsItem> toScene = g => handed = g;
+            var handed = new List<GoodsItem>();
+            Action<GoodsItem> toScene = handed.Add;
             EventDispatcher.AddListener(MyEventType.DragModelToScene, toScene);
             var press = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = InputHost.MousePosition, delta = new Vector2(30, 0), pointerPress = item.gameObject, pointerDrag = item.gameObject };
             InputHost.SetKey(KeyCode.Mouse0, true);
             item.OnPointerDown(press);
             ProgramFixture.Frames(() => false, 1);
             UnityEngine.EventSystems.EventSystem.current.pointerOverGameObject = false;
-            InputHost.MousePosition = press.position = over;
-            item.OnDrag(press);
-            Assert.True(ProgramFixture.Frames(() => handed != null));
+            for (int step = 3; step >= 0; step--)
+            {
+                InputHost.MousePosition = press.position = over - new Vector3(10 * step, 0, 0);
+                item.OnDrag(press);
+                ProgramFixture.Frames(() => false, 1);
+            }
+            Assert.True(ProgramFixture.Frames(() => handed.Count > 0));
             EventDispatcher.RemoveListener(MyEventType.DragModelToScene, toScene);
-            Assert.Equal(style, handed.StyleId);
+            Assert.Equal(style, Assert.Single(handed).StyleId);
             Assert.True(ProgramFixture.Frames(() => (DecorateManager.newobj as GameObject)?.GetComponent<TemItemComponent>() != null, 100));
             ProgramFixture.Frames(() => false, 2);
             InputHost.SetKey(KeyCode.Mouse0, false);
@@ -271,7 +276,7 @@ namespace Lanvafen.Tests.Decorating
         /// The soft furnishings' library opened (the decorate bar's button) and a good's name
         /// searched; answers its card.
         /// </summary>
-        private static MatItem LibraryCard(string name)
+        internal static MatItem LibraryCard(string name)
         {
             Singleton<UIManager>.Instance.ShowUI(UIType.MaterialLibraryView, null, new object[] { "soft" });
             var library = Opened<MaterialLibraryView>(UIType.MaterialLibraryView);
@@ -291,13 +296,13 @@ namespace Lanvafen.Tests.Decorating
         }
 
         /// <summary>
-        /// Clicks the item where it is seen (again when the first click only ended a drop or
-        /// picked something else) until its menu is open; answers the menu.
+        /// Clicks the item where it is seen, unless it is picked with its menu open already (a
+        /// click then would put it down); one click opens its menu. Answers the menu.
         /// </summary>
         private static Transform ClickOpens(DecorateItem item)
         {
             Func<bool> opened = () => GameobjectManager.Furniture?.decitem == item && Singleton<UIManager>.Instance.LoadedUI(UIType.MenuDecorateView);
-            for (int i = 0; i < 2 && !opened(); i++) HousePlanTests.ClickIn3D(CombineMeshes.GetBounds(item.itemgameobj).center);
+            if (!opened()) HousePlanTests.ClickIn3D(CombineMeshes.GetBounds(item.itemgameobj).center);
             Assert.True(opened());
             return Opened<MenuDecorateView>(UIType.MenuDecorateView).transform;
         }
@@ -346,6 +351,13 @@ namespace Lanvafen.Tests.Decorating
                 Press(menu, "buttons/Rotate");
                 ProgramFixture.Frames(() => false, 60);
                 Near(new Vector3(1.8f, 0.5f, 2), CombineMeshes.GetBounds(bed.itemgameobj).size);
+                // The tools bar's undo turns it back, its redo turns it again.
+                foreach (var (tool, turned) in new[] { ("Undo", new Vector3(2, 0.5f, 1.8f)), ("Redo", new Vector3(1.8f, 0.5f, 2)) })
+                {
+                    PressTool("DownTools/" + tool);
+                    ProgramFixture.Frames(() => false, 60);
+                    Near(turned, CombineMeshes.GetBounds(bed.itemgameobj).size);
+                }
                 Func<int> beds = () => room.decorateplan.decorateitems.Where(i => i.styleid == style && i.itemgameobj).Select(i => i.itemgameobj).Distinct().Count();
                 Press(menu, "buttons/Copy");
                 Assert.True(ProgramFixture.Frames(() => beds() == 2));
@@ -362,7 +374,8 @@ namespace Lanvafen.Tests.Decorating
                 Assert.Same(bed, Common.DM.FindAItem(bed.itemid));
                 Near(at, obj.transform.position);
 
-                // Replace opens the list of the bed's category; the other bed chosen there takes its place.
+                // Replace opens the list of the bed's category; the other bed chosen there takes its
+                // place, standing there turned as the bed was.
                 Press(ClickOpens(bed), "buttons/Replace");
                 Assert.True(ProgramFixture.Frames(() => Singleton<UIManager>.Instance.LoadedUI(UIType.ReplaceGoodsView)));
                 var list = Opened<ReplaceGoodsView>(UIType.ReplaceGoodsView).supScrollView.content;
@@ -374,6 +387,8 @@ namespace Lanvafen.Tests.Decorating
                 ProgramFixture.Frames(() => false, 5);
                 Assert.Null(Common.DM.FindAItem(bed.itemid));
                 Near(new Vector3(at.x, 0, at.z), replaced.itemgameobj.transform.position);
+                Near(new Vector3(2, 0.45f, 1.6f), CombineMeshes.GetBounds(replaced.itemgameobj).size);
+                Assert.Equal(0f, CombineMeshes.GetBounds(replaced.itemgameobj).min.y, 3);
                 Singleton<UIManager>.Instance.DestroyUI(UIType.ReplaceGoodsView);
                 ClickOpens(replaced);
             }
@@ -888,7 +903,7 @@ namespace Lanvafen.Tests.Decorating
             asset.Fields["size"] = model ?? "(60, 60, 1)";
             if (model != null)
             {
-                string link = program.Server.Store.SaveFile(LanvafenServer.Seed.Box(model, false), string.Empty, "bundles");
+                string link = program.Server.Store.SaveFile(LanvafenServer.Seed.Box(model, layer?.ToString()), string.Empty, "bundles");
                 asset.Fields["fileguid"] = link.Substring(link.LastIndexOf('/') + 1);
             }
             asset.Fields["angle"] = "(0, 0, 0)";
