@@ -294,7 +294,9 @@ public class Room
     /// <summary>
     /// Moves segment v1–v2 sideways by w toward the room interior. The +90° normal is tried first:
     /// if the midpoint pushed along it falls outside roomvectors, -90° is used. Example: a wall
-    /// from (0,0,0) to (4,0,0) with w 0.1 moves to z = ±0.1, whichever side is inside.
+    /// from (0,0,0) to (4,0,0) with w 0.1 moves to z = ±0.1, whichever side is inside. The point
+    /// tried lies 2w off, past the wall's inner face: at w it lies on the room's inner outline
+    /// (roomvectors), where the rounding of the drawn points picked the side.
     /// </summary>
     private void VectorTranslation(ref Vector3 v1, ref Vector3 v2, float w)
     {
@@ -303,7 +305,7 @@ public class Room
         var dir = (v2 - v1).normalized;
         var temp = dir.Rotate(a).normalized;
 
-        if (!Common.IsInsidePolygon(temp * w + discideposition, roomvectors))
+        if (!Common.IsInsidePolygon(temp * w * 2f + discideposition, roomvectors))
         {
             temp = dir.Rotate(-a).normalized;
         }

@@ -428,11 +428,15 @@ namespace Lanvafen.Tests.Decorating
             Assert.Same(lamp, GameobjectManager.Furniture?.decitem);
             Assert.True(Singleton<UIManager>.Instance.LoadedUI(UIType.MenuDecorateView));
             InputManager.Instance.PickObjectClear();
-            foreach (var (layer, name, at) in new[] { (AttachLayer.TJ, "踢脚线乙", new Vector3(3.875f, 0.05f, 1.5f)), (AttachLayer.DJ, "顶角线乙", new Vector3(3.86f, HouseType.Height - 0.05f, 1.5f)) })
+            foreach (var (layer, name, at, depth) in new[] { (AttachLayer.TJ, "踢脚线乙", new Vector3(3.875f, 0.05f, 1.5f), 0.015f), (AttachLayer.DJ, "顶角线乙", new Vector3(3.86f, HouseType.Height - 0.05f, 1.5f), 0.08f) })
             {
-                // A click on the run along the right wall opens the menu of the room's skirting (cornice).
+                // The skirting (cornice) runs round the room, 3.76 x 2.76 inside its walls, as
+                // deep as its model, along the inner face of every wall.
                 Func<DecorateItem> laid = () => room.decorateplan.decorateitems.SingleOrDefault(i => LayerMask.LayerToName(i.itemlayer) == layer.ToString() && i.itemgameobj);
                 DecorateItem item = laid();
+                Bounds run = CombineMeshes.GetBounds(item.itemgameobj);
+                Near(new Vector3(3.76f + depth, 2f, 2.76f + depth), new Vector3(run.size.x, 2f, run.size.z));
+                // A click on the run along the right wall opens the menu of the room's skirting (cornice).
                 HousePlanTests.ClickIn3D(at);
                 Assert.Same(item, GameobjectManager.Furniture?.decitem);
                 Transform menu = Opened<MenuDecorateView>(UIType.MenuDecorateView).transform;

@@ -418,7 +418,6 @@ namespace Lanvafen.Tests.HousePlans
                 Toggle trace = Find(UIType.ToolsView, "DrawLayout/CopyDraw").GetComponent<Toggle>();
                 trace.isOn = true;
                 PlayerLoopHost.RunFrames(10);
-                float zoom = Layout.orthographicSize;
                 FileBrowser.NextPath = System.IO.Path.Combine(program.WorkingFolder, "trace.png");
                 System.IO.File.WriteAllBytes(FileBrowser.NextPath, new Texture2D(4, 2).EncodeToPNG());
                 Press(UIType.ToolsView, "DrawLayout/CopyDrawPanel/Upload");
@@ -446,9 +445,6 @@ namespace Lanvafen.Tests.HousePlans
                 Assert.False(arrows.gameObject.activeSelf);
                 Press(UIType.ToolsView, "DrawLayout/CopyDrawPanel/Display");
                 trace.isOn = false;
-                // The scale dialog zoomed the plan camera; the zoom is put back as the other tests
-                // found it (the default decoration of a later plan's 3D house is laid out otherwise).
-                ((TopViewBehaviour)CameraControl.Instance.GetCameraBehaviour(CameraView.LayoutView)).OrthographicSize = zoom;
                 Assert.Empty(PlayerLoopHost.Exceptions.Skip(faults));
 
                 HomePlan home = Go3D();
