@@ -224,7 +224,8 @@ public class DataController : Singleton<DataController>
 
     /// <summary>
     /// Wall face objects follow the rooms' faces (new ones made, gone ones removed), take the
-    /// height and width of their walls again and are rebuilt.
+    /// height, width and type (a low wall gets no cornice in 3D) of their walls again and are
+    /// rebuilt.
     /// </summary>
     public void UpdateWallSurfacesData()
     {
@@ -256,6 +257,7 @@ public class DataController : Singleton<DataController>
             {
                 face.Model.Height = wall.Height;
                 face.Model.Width = wall.Width;
+                face.Model.Type = wall.Type;
             }
         }
         foreach (var face in faces.Values)

@@ -513,6 +513,14 @@ namespace Lanvafen.Tests.HousePlans
                 Assert.Equal(((int)WallType.WallShort, 1.5f), (right.Type, right.Height));
                 HomePlan home = Go3D();
                 Assert.Equal(1.5f, home.housetype.walls.Single(w => w.wpm.id == right.WallFaceId).wallheight);
+                // The room's cornice runs along its other walls, not over the low wall.
+                GameObject cornice = home.roomsmanager.Rooms.Single(r => r.roomtype != RoomsType.DefaultSpace).decorateplan.decorateitems
+                    .Single(i => LayerMask.LayerToName(i.itemlayer) == "DJ" && i.itemgameobj).itemgameobj;
+                foreach (var (from, to, over) in new[] { (new Vector3(2, 0, 1.5f), Vector3.right, false), (new Vector3(2, 0, 1.5f), Vector3.back, true) })
+                {
+                    bool met = Physics.Raycast(new Ray(from + Vector3.up * (HouseType.Height - 0.05f), to), out RaycastHit hit, 10f);
+                    Assert.Equal(over, met && hit.transform.IsChildOf(cornice.transform));
+                }
             }
             finally
             {
