@@ -370,8 +370,10 @@ public class StructuralPartController : ISelect
         mesh.triangles = triangles.ToArray();
         mesh.RecalculateNormals();
         mesh.RecalculateBounds();
-        var collider = Obj.GetComponent<MeshCollider>();
-        if (collider == null) collider = Obj.AddComponent<MeshCollider>();
-        collider.sharedMesh = mesh;
+        // A box, as the finish laid on a part in 3D measures its faces by it (SurfaceItem.GetFaceSize).
+        var collider = Obj.GetComponent<BoxCollider>();
+        if (collider == null) collider = Obj.AddComponent<BoxCollider>();
+        collider.center = mesh.bounds.center;
+        collider.size = mesh.bounds.size;
     }
 }

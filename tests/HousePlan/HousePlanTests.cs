@@ -558,6 +558,9 @@ namespace Lanvafen.Tests.HousePlans
                 panel.Find("Title/Rotate").GetComponent<Button>().onClick.Invoke();
                 Assert.Equal(90f, beam.Angle);
                 Assert.Equal((0.24f, 2f), (size(beam).x, size(beam).z), new Near());
+                // Both are built in 3D and finished there, the column standing as high as the storey.
+                Go3D();
+                Assert.Equal((0.6f, HouseType.Height), (size(column).x, size(column).y), new Near());
             }
             finally
             {
