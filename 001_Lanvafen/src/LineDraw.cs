@@ -1195,7 +1195,7 @@ public partial class LineDraw : MonoBehaviour
 	}
 	private void SwitchUnit()
 	{
-		// After a unit change, selected walls redisplay their dimensions.
+		// After a unit or size line change, selected walls redisplay their dimensions.
 		foreach (WallController value in Singleton<WallManager>.Instance.walls[HousePlanHelper.Plan.Id].Values)
 		{
 			if (value.selected)

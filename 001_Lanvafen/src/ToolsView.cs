@@ -96,6 +96,8 @@ public class ToolsView : ViewPresenter
 		component.onValueChanged.AddListener(delegate(int index)
 		{
 			ConfigHelper.SizeLineType = (SizeLineType)index;
+			// As after a unit change, the selected walls show their dimensions anew.
+			EventDispatcher.TriggerEvent(MyEventType.SwitchUnit);
 		});
 		heightInputField.onEndEdit.AddListener(delegate(string value)
 		{

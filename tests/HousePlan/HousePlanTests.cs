@@ -586,13 +586,16 @@ namespace Lanvafen.Tests.HousePlans
 
                 PanelAt(4, 1.5f);
                 Assert.Equal(Length(3f), dimension());
-                // The outside line runs to the outer corners, half a wall further at each end.
+                // The outside line runs to the outer corners, half a wall further at each end; the
+                // selected wall shows it at once, and a tools bar made again keeps the setting.
                 sizeLine.value = (int)SizeLineType.OutsideLine;
                 Assert.Equal(SizeLineType.OutsideLine, ConfigHelper.SizeLineType);
-                PanelAt(4, 1.5f);
                 Assert.Equal(Length(3.24f), dimension());
+                UI.DestroyUI(UIType.ToolsView);
+                UI.ShowUI(UIType.ToolsView);
+                sizeLine = Find(UIType.ToolsView, "DrawLayout/SizeLine").GetComponent<Dropdown>();
+                Assert.Equal((int)SizeLineType.OutsideLine, sizeLine.value);
                 sizeLine.value = (int)SizeLineType.None;
-                PanelAt(4, 1.5f);
                 Assert.Null(dimension());
             }
             finally
