@@ -109,19 +109,17 @@ public static class TabpageManager
                 Singleton<UIManager>.Instance.ShowUI(UIType.DecorateView);
                 break;
             case Tabpage.PlanList:
-                // A page closed over the plan destroys the hidden list (UIManager.DrawOrDecorate);
-                // it is then made again.
-                if (Singleton<UIManager>.Instance.GetController(UIType.NewMyDesignView).View == null)
-                {
-                    Singleton<UIManager>.Instance.ShowUI(UIType.NewMyDesignView);
+                if (Remade(UIType.NewMyDesignView))
                     break;
-                }
                 Singleton<UIManager>.Instance.SetUIDepth(UIType.NewMyDesignView, UIDepth.Forward);
                 Singleton<UIManager>.Instance.Refresh(UIType.NewMyDesignView);
                 break;
             case Tabpage.ModelLibrary:
                 Singleton<UIManager>.Instance.uiMiddle.gameObject.SetActive(true);
                 EnvironmentHelper.SetModelLibraryQuality();
+                // The goods list made again starts the tab afresh, the model editor's views gone too.
+                if (Remade(UIType.MyGoodView, true))
+                    break;
                 // Environment exists only after the model library was opened; without it the style
                 // edit controller is not asked to restore its view.
                 if (MaterialControl.Environment)
@@ -131,6 +129,8 @@ public static class TabpageManager
                 }
                 break;
             case Tabpage.Gallery:
+                if (Remade(UIType.PictureGallerysView))
+                    break;
                 Singleton<UIManager>.Instance.SetUIDepth(UIType.PictureGallerysView, UIDepth.Forward);
                 Singleton<UIManager>.Instance.Refresh(UIType.PictureGallerysView);
                 break;
@@ -144,6 +144,17 @@ public static class TabpageManager
                 break;
         }
         currentTabpage = tabpage;
+    }
+    /// <summary>
+    /// A page closed over a plan destroys every hidden view (UIManager.DrawOrDecorate), a tab's
+    /// among them: its view is then made again, as when the tab was made, and true is answered.
+    /// </summary>
+    private static bool Remade(UIType type, params object[] args)
+    {
+        if (Singleton<UIManager>.Instance.GetController(type).View != null)
+            return false;
+        Singleton<UIManager>.Instance.ShowUI(type, null, args);
+        return true;
     }
     /// <summary>
     /// 取消选中状态，页面未关闭

@@ -478,7 +478,7 @@ namespace Tests.Account
         /// splash logo uploaded) opens from the account screen's admin entry; "launch preview"
         /// shows the launch screen with that logo, and its close button closes it; the page's own
         /// close goes back to the home screen, or, over my designs of an open plan, to the plan,
-        /// my designs listing the plans again after.
+        /// my designs, the gallery and the goods library showing again after.
         /// </summary>
         [Fact]
         public void LaunchPreviewShowsTheCompanysSplashLogo()
@@ -533,6 +533,8 @@ namespace Tests.Account
                 Func<bool> listed = () => UI.GetController(UIType.NewMyDesignView).View is NewMyDesignView my && my.gameObject.activeInHierarchy
                     && my.supScrollView.content.GetComponentsInChildren<NewSingleDesignView>().Any(r => r.info.Id == saved.Id);
                 Singleton<PersonalModel>.Instance.isFirstRequestDesignList = true;
+                bar.modelBtn.button.onClick.Invoke();
+                bar.imageBtn.button.onClick.Invoke();
                 bar.myDesignBtn.button.onClick.Invoke();
                 Until(listed);
                 bar.settingBtn.button.onClick.Invoke();
@@ -542,6 +544,14 @@ namespace Tests.Account
                 Assert.True(Shown<ToolsView>(UIType.ToolsView).gameObject.activeInHierarchy && Shown<DecorateView>(UIType.DecorateView).gameObject.activeInHierarchy);
                 bar.myDesignBtn.button.onClick.Invoke();
                 Until(listed);
+                // So do the gallery, which asks for its galleries again, and the goods library.
+                int galleries = program.Calls("GetGallerys");
+                bar.imageBtn.button.onClick.Invoke();
+                Until(() => program.Calls("GetGallerys") > galleries && UI.GetController(UIType.PictureGallerysView).View is PictureGallerysView g && g.gameObject.activeInHierarchy);
+                bar.modelBtn.button.onClick.Invoke();
+                Assert.True(UI.GetController(UIType.MyGoodView).View is MyGoodView goods && goods.gameObject.activeInHierarchy);
+                foreach (var tab in new[] { Tabpage.ModelLibrary, Tabpage.Gallery })
+                    UIClickListener.Get(bar.tabpages[tab].transform.Find("Close").gameObject).OnClick();
                 UIClickListener.Get(bar.tabpages[Tabpage.PlanList].transform.Find("Close").gameObject).OnClick();
                 Lanvafen.Tests.HousePlans.HousePlanTests.ClosePlan();
             }
