@@ -38,15 +38,19 @@ namespace Tests.Account
             return view;
         }
 
-        /// <summary>Refusals and failures the program reports, while the action runs.</summary>
-        private static List<string> Errors(Action action)
+        /// <summary>Refusals and failures the program reports, while the action runs and until that many came.</summary>
+        private static List<string> Errors(Action action, int count = 0)
         {
             var errors = new List<string>();
             Action<int, string> onError = (code, msg) => errors.Add(msg);
             Action<bool, string> onEndWaiting = (failed, msg) => { if (failed) errors.Add(msg); };
             HTTPEvents.OnErrorEvent += onError;
             HTTPEvents.OnEndWaitingEvent += onEndWaiting;
-            try { action(); }
+            try
+            {
+                action();
+                Until(() => errors.Count >= count);
+            }
             finally
             {
                 HTTPEvents.OnErrorEvent -= onError;
@@ -103,7 +107,7 @@ namespace Tests.Account
                     view.register.button.onClick.Invoke();
                     Until(() => program.Calls("Register") == registers + 1);
                     PlayerLoopHost.RunFrames(5);
-                });
+                }, 1);
                 Assert.Equal(new[] { "验证码错误" }, errors);
                 Assert.True(string.IsNullOrEmpty(Lanvafen.MelvoVio.APIHelper.AccessToken));
 
