@@ -16,12 +16,12 @@ namespace Lanvafen.Tests
     public sealed class ProgramFixture : IDisposable
     {
         public LanvafenServer.ApiServer Server { get; }
-        public StringWriter ServerLog { get; } = new StringWriter();
+        public StringWriter ServerLog { get; } = new SyncedLog();
         public string WorkingFolder { get; } = Path.Combine(Path.GetTempPath(), "lanvafen-tests-" + Guid.NewGuid().ToString("N"));
 
         public ProgramFixture()
         {
-            Server = new LanvafenServer.ApiServer(FreePort(), TextWriter.Synchronized(ServerLog));
+            Server = new LanvafenServer.ApiServer(FreePort(), ((SyncedLog)ServerLog).Writer);
             Server.Start();
             PlayerLoopHost.Initialize(WorkingFolder, Path.Combine(RepoRoot(), "001_Lanvafen", "Resources"));
             new LanvafenPlayer.Scene(typeof(Driver).Assembly).Build(Server.BaseUrl, "test-storage-key");
@@ -97,6 +97,17 @@ namespace Lanvafen.Tests
         private static string RootOf([System.Runtime.CompilerServices.CallerFilePath] string thisFile = "")
         {
             return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(thisFile), "..", ".."));
+        }
+
+        /// <summary>
+        /// The server's log, written from its threads through Writer (which locks itself) and read
+        /// under the same lock, as a read during a write threw.
+        /// </summary>
+        private sealed class SyncedLog : StringWriter
+        {
+            public readonly TextWriter Writer;
+            public SyncedLog() { Writer = Synchronized(this); }
+            public override string ToString() { lock (Writer) return base.ToString(); }
         }
 
         private static int FreePort()
