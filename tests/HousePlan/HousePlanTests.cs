@@ -418,7 +418,6 @@ namespace Lanvafen.Tests.HousePlans
                 Toggle trace = Find(UIType.ToolsView, "DrawLayout/CopyDraw").GetComponent<Toggle>();
                 trace.isOn = true;
                 PlayerLoopHost.RunFrames(10);
-                float zoom = Layout.orthographicSize;
                 FileBrowser.NextPath = System.IO.Path.Combine(program.WorkingFolder, "trace.png");
                 System.IO.File.WriteAllBytes(FileBrowser.NextPath, new Texture2D(4, 2).EncodeToPNG());
                 Press(UIType.ToolsView, "DrawLayout/CopyDrawPanel/Upload");
@@ -446,9 +445,6 @@ namespace Lanvafen.Tests.HousePlans
                 Assert.False(arrows.gameObject.activeSelf);
                 Press(UIType.ToolsView, "DrawLayout/CopyDrawPanel/Display");
                 trace.isOn = false;
-                // The scale dialog zoomed the plan camera; the zoom is put back as the other tests
-                // found it (the default decoration of a later plan's 3D house is laid out otherwise).
-                ((TopViewBehaviour)CameraControl.Instance.GetCameraBehaviour(CameraView.LayoutView)).OrthographicSize = zoom;
                 Assert.Empty(PlayerLoopHost.Exceptions.Skip(faults));
 
                 HomePlan home = Go3D();
@@ -517,6 +513,14 @@ namespace Lanvafen.Tests.HousePlans
                 Assert.Equal(((int)WallType.WallShort, 1.5f), (right.Type, right.Height));
                 HomePlan home = Go3D();
                 Assert.Equal(1.5f, home.housetype.walls.Single(w => w.wpm.id == right.WallFaceId).wallheight);
+                // The room's cornice runs along its other walls, not over the low wall.
+                GameObject cornice = home.roomsmanager.Rooms.Single(r => r.roomtype != RoomsType.DefaultSpace).decorateplan.decorateitems
+                    .Single(i => LayerMask.LayerToName(i.itemlayer) == "DJ" && i.itemgameobj).itemgameobj;
+                foreach (var (from, to, over) in new[] { (new Vector3(2, 0, 1.5f), Vector3.right, false), (new Vector3(2, 0, 1.5f), Vector3.back, true) })
+                {
+                    bool met = Physics.Raycast(new Ray(from + Vector3.up * (HouseType.Height - 0.05f), to), out RaycastHit hit, 10f);
+                    Assert.Equal(over, met && hit.transform.IsChildOf(cornice.transform));
+                }
             }
             finally
             {
@@ -554,6 +558,9 @@ namespace Lanvafen.Tests.HousePlans
                 panel.Find("Title/Rotate").GetComponent<Button>().onClick.Invoke();
                 Assert.Equal(90f, beam.Angle);
                 Assert.Equal((0.24f, 2f), (size(beam).x, size(beam).z), new Near());
+                // Both are built in 3D and finished there, the column standing as high as the storey.
+                Go3D();
+                Assert.Equal((0.6f, HouseType.Height), (size(column).x, size(column).y), new Near());
             }
             finally
             {
@@ -579,13 +586,16 @@ namespace Lanvafen.Tests.HousePlans
 
                 PanelAt(4, 1.5f);
                 Assert.Equal(Length(3f), dimension());
-                // The outside line runs to the outer corners, half a wall further at each end.
+                // The outside line runs to the outer corners, half a wall further at each end; the
+                // selected wall shows it at once, and a tools bar made again keeps the setting.
                 sizeLine.value = (int)SizeLineType.OutsideLine;
                 Assert.Equal(SizeLineType.OutsideLine, ConfigHelper.SizeLineType);
-                PanelAt(4, 1.5f);
                 Assert.Equal(Length(3.24f), dimension());
+                UI.DestroyUI(UIType.ToolsView);
+                UI.ShowUI(UIType.ToolsView);
+                sizeLine = Find(UIType.ToolsView, "DrawLayout/SizeLine").GetComponent<Dropdown>();
+                Assert.Equal((int)SizeLineType.OutsideLine, sizeLine.value);
                 sizeLine.value = (int)SizeLineType.None;
-                PanelAt(4, 1.5f);
                 Assert.Null(dimension());
             }
             finally
