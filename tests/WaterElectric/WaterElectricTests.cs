@@ -503,17 +503,8 @@ namespace Lanvafen.Tests.WaterElectric
             View.BackBtn.onClick.Invoke();
             HousePlanTests.ClosePlan();
 
-            // Opened again from my designs, in 3D, and the mode entered: the same routes are laid.
-            var personal = (NewPurePersonalView)UI.GetController(UIType.NewPurePersonalView).View;
-            Singleton<PersonalModel>.Instance.isFirstRequestDesignList = true;
-            personal.myDesignBtn.button.onClick.Invoke();
-            var my = (NewMyDesignView)UI.GetController(UIType.NewMyDesignView).View;
-            Func<NewSingleDesignView> row = () => my.supScrollView.content.GetComponentsInChildren<NewSingleDesignView>().FirstOrDefault(r => r.info.Id == info.Id);
-            Assert.True(ProgramFixture.Frames(() => row() != null));
-            PlayerLoopHost.RunFrame();
-            UIClickListener.Get(row().transform.Find("StartDesign").gameObject).OnClick();
-            Assert.True(ProgramFixture.Frames(() => Singleton<MainModel>.Instance.planInfos.Count == 1 && HousePlanHelper.PlanInfo.Id == info.Id));
-            UIClickListener.Get(personal.tabpages[Tabpage.PlanList].transform.Find("Close").gameObject).OnClick();
+            // Opened again from recent designs, in 3D, and the mode entered: the same routes are laid.
+            HousePlanTests.Reopen(info.Id);
             HousePlanTests.Go3D();
             Assert.True(ProgramFixture.Frames(() => OnWalls() == 2, 300));
             Enter(fittings);
