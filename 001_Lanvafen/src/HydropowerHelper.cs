@@ -248,7 +248,7 @@ public static class HydropowerHelper
     /// <summary>
     /// Rebuilds when another plan is current or the plan's rooms, walls, doorways or goods have
     /// changed since the last build (a fitting added, moved or deleted), so the tool never routes
-    /// to a fitting that is gone.
+    /// to a fitting that is gone, or the 3D house has loaded more models.
     /// </summary>
     private static void EnsureRooms()
     {
@@ -309,6 +309,10 @@ public static class HydropowerHelper
             }
         }
         hash.Add(HousePlanHelper.FloorHeight);
+        if (Common.DM != null && Common.DM.roomsmanager != null && Common.DM.roomsmanager.Rooms != null)
+        {
+            foreach (var room in Common.DM.roomsmanager.Rooms) hash.Add(room.decorateplan.decorateitems.Count);
+        }
         return hash.ToHashCode();
     }
 
@@ -507,9 +511,10 @@ public static class HydropowerHelper
     }
 
     /// <summary>
-    /// The scene object of the goods: the decorate item's model when the 3D house holds it;
-    /// otherwise a stand-in at the goods' position with a box of the goods' size, so routing works
-    /// before (or without) the model being loaded. Null for goods without a position.
+    /// The scene object of the goods: the decorate item's model when the 3D house holds it; null
+    /// while the plan's own house is still loading it; for a plan not shown in 3D a stand-in at the
+    /// goods' position with a box of the goods' size, so routing works without the models. Null
+    /// for goods without a position.
     /// </summary>
     private static GameObject FindTarget(Goods goods)
     {
@@ -520,6 +525,13 @@ public static class HydropowerHelper
             if (item != null && item.itemgameobj != null)
             {
                 return item.itemgameobj;
+            }
+            // In the plan's own 3D house the fitting is its model: one still loading is left out
+            // until it comes (Signature counts the house's items), as a box at the goods' data
+            // does not end where the model does.
+            if (PlansManager.Instance.curplan.planid == HousePlanHelper.PlanInfo.Id)
+            {
+                return null;
             }
         }
         if (goods.Position == null)
