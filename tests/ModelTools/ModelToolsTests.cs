@@ -320,7 +320,7 @@ namespace Lanvafen.Tests.ModelTools
         }
 
         /// <summary>A click: each of the object's click handlers gets it, as the event system sends it.</summary>
-        private static void Press(Transform button)
+        internal static void Press(Transform button)
         {
             foreach (var handler in button.GetComponents<UnityEngine.EventSystems.IPointerClickHandler>())
             {

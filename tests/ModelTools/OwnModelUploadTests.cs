@@ -2,7 +2,6 @@ using System.IO;
 using System.Linq;
 using Lanvafen.HouseBox.Models;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -21,15 +20,6 @@ namespace Lanvafen.Tests.ModelTools
         public OwnModelUploadTests(ProgramFixture program)
         {
             this.program = program;
-        }
-
-        /// <summary>A click: each of the object's click handlers gets it, as the event system sends it.</summary>
-        private static void Click(GameObject target)
-        {
-            foreach (var handler in target.GetComponents<IPointerClickHandler>())
-            {
-                handler.OnPointerClick(new PointerEventData(EventSystem.current));
-            }
         }
 
         private static T Shown<T>(UIType type) where T : ViewPresenter => (T)Singleton<UIManager>.Instance.GetController(type).View;
@@ -67,17 +57,17 @@ namespace Lanvafen.Tests.ModelTools
                 {
                     // My goods' add button, then the upload list's "upload model" with the file.
                     Assert.True(ProgramFixture.Frames(() => ui.LoadedUI(UIType.MyGoodView)));
-                    Click(Shown<MyGoodView>(UIType.MyGoodView).transform.Find("ScrollViewBg/AddGoodBtn").gameObject);
+                    ModelToolsTests.Press(Shown<MyGoodView>(UIType.MyGoodView).transform.Find("ScrollViewBg/AddGoodBtn"));
                     var upload = Shown<UploadResourceView>(UIType.UploadResourceView);
                     // The second stands 1.8 m tall.
                     FileBrowser.NextPath = Obj("stool" + n, "0.4", n == "1" ? "0.45" : "1.8");
-                    Click(upload._uploadModel.gameObject);
+                    ModelToolsTests.Press(upload._uploadModel.transform);
                     ResourceItem item = UploadResourceModel.Instance.ResourceItemList.Last();
                     ResourceItemView row = upload.itemViews.Last();
                     Assert.True(ProgramFixture.Frames(() => row.inHandle.text == "正常" && row.operationBtn.GetComponentInChildren<Text>().text == "编辑"));
 
                     // Its edit opens the model editor on the new asset.
-                    Click(row.operationBtn.gameObject);
+                    ModelToolsTests.Press(row.operationBtn.transform);
                     Assert.True(ProgramFixture.Frames(() => ui.LoadedUI(UIType.ModelEditView) && UploadModelManager.Instance.personalAssetDetail.Id == item.guid));
 
                     // The style named and given its picture (the capture panel's local upload), then submitted.
@@ -122,7 +112,7 @@ namespace Lanvafen.Tests.ModelTools
                 ui.DestroyUI(UIType.MaterialLibraryView);
                 ui.DestroyUI(UIType.UploadResourceView);
                 // The model library tab closed by its close button.
-                if (home.tabpages.ContainsKey(Tabpage.ModelLibrary)) Click(home.tabpages[Tabpage.ModelLibrary].transform.Find("Close").gameObject);
+                if (home.tabpages.ContainsKey(Tabpage.ModelLibrary)) ModelToolsTests.Press(home.tabpages[Tabpage.ModelLibrary].transform.Find("Close"));
             }
         }
 
@@ -144,7 +134,7 @@ namespace Lanvafen.Tests.ModelTools
                     string obj = Obj("desk", width);
                     Transform upload = ModelToolsTests.UploadButton();
                     FileBrowser.NextPath = obj;
-                    Click(upload.gameObject);
+                    ModelToolsTests.Press(upload);
                     Assert.True(ProgramFixture.Frames(() => ui.GetController(UIType.ModelEditView).View != null));
                     PersonalAssetDetail asset = UploadModelManager.Instance.personalAssetDetail;
                     Assert.True(ProgramFixture.Frames(() => !string.IsNullOrEmpty(asset.File?.Guid)));
@@ -153,7 +143,7 @@ namespace Lanvafen.Tests.ModelTools
                     Transform size = Shown<AdjustOrientationView>(UIType.AdjustOrientationView).transform.Find("AdjustSizePanel");
                     ProgramFixture.Frames(() => false, 5);
                     int added = program.Calls("AddAsset");
-                    Click(size.Find("bg/goEditBtn").gameObject);
+                    ModelToolsTests.Press(size.Find("bg/goEditBtn"));
                     Assert.True(ProgramFixture.Frames(() => !string.IsNullOrEmpty(asset.Id)));
                     Assert.Equal(added + 1, program.Calls("AddAsset"));
                     Assert.NotEqual(last, asset.Id);
