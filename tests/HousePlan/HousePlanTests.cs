@@ -201,15 +201,17 @@ namespace Lanvafen.Tests.HousePlans
         private static float RoomArea(Lanvafen.MelvoVio.Models.Room room) => Singleton<RoomManager>.Instance.rooms[Id][room.Id].Area;
 
         /// <summary>
-        /// A saved plan, the last one saved, opened again from the plan type screen's recent
-        /// designs (the home screen's start design, no plan open).
+        /// A saved plan opened again from the home screen's recent designs (the personal bar's
+        /// home button, no plan open): a shown tile holding its name.
         /// </summary>
         internal static void Reopen(string id)
         {
-            ((NewPurePersonalView)UI.GetController(UIType.NewPurePersonalView).View).startDesginBtn.button.onClick.Invoke();
-            Transform recent = Find(UIType.SelectTypeView, "SelectView/RecentDesignPanel/MyDesign/DesignGrid/Item0");
-            Assert.True(ProgramFixture.Frames(() => recent.GetComponent<SingleSleectView>().housePlanInfo?.Id == id));
-            UIClickListener.Get(recent.gameObject).OnClick();
+            ((NewPurePersonalView)UI.GetController(UIType.NewPurePersonalView).View).LognBtn.button.onClick.Invoke();
+            Transform grid = Find(UIType.NewRichHomeView, "Background/RecentDesignPanel/MyDesign/DesignGrid");
+            SingleMyDesignView tile = null;
+            Assert.True(ProgramFixture.Frames(() => (tile = grid.GetComponentsInChildren<SingleMyDesignView>(true).FirstOrDefault(t => t.housePlanInfo?.Id == id)) != null));
+            Assert.True(tile.gameObject.activeInHierarchy && tile.TipTxt.text.text == tile.housePlanInfo.Name);
+            UIClickListener.Get(tile.gameObject).OnClick();
             Assert.True(ProgramFixture.Frames(() => Singleton<MainModel>.Instance.planInfos.Count > 0 && Id == id));
         }
 
@@ -634,7 +636,7 @@ namespace Lanvafen.Tests.HousePlans
             HousePlanInfo info = HousePlanHelper.PlanInfo;
             Assert.Equal("Flat one", OpenTab.text.text);
 
-            // Closed, and opened again from the plan type screen's recent designs.
+            // Closed, and opened again from the home screen's recent designs.
             ClosePlan();
             Reopen(info.Id);
             Assert.Single(Singleton<MainModel>.Instance.planInfos);
