@@ -116,6 +116,12 @@ public class BaseItemComponent : MonoBehaviour {
             case ObjBehaviour.Copy:
                 ((FurnitureItem)this).CreateCopy();
                 break;
+            case ObjBehaviour.Group:
+                ((GroupsItem)this).CreateGroup();
+                break;
+            case ObjBehaviour.UnGroup:
+                ((GroupsItem)this).DetachGroup();
+                break;
             case ObjBehaviour.Replace:
                 Replace();
                 break;

@@ -330,6 +330,10 @@ public class FurnitureItem : BaseItemComponent, ITransenable, IAnimationbility
                           redoparam = null;
                       });
         }
+        else if (objbehaviour == ObjBehaviour.Group || objbehaviour == ObjBehaviour.UnGroup)
+        {
+            BehaviourRespond(objbehaviour, null, () => { redoparam = null; });
+        }
         else if (objbehaviour == ObjBehaviour.Remove)
         {
             // Set before the command is built so the removed item can be restored by undo.

@@ -654,9 +654,13 @@ public static class HousePlanHelper
         AddDecorateItem(item);
     }
 
+    /// <summary>
+    /// Deletes the item with the id, or the group (a group ungrouped or removed).
+    /// </summary>
     public static void DeleteDecorateItem(string id)
     {
         plan.DecorateList.RemoveAll(m => m.Id == id);
+        plan.GroupsList?.RemoveAll(g => g.Id == id);
         plan.Changed = true;
     }
 

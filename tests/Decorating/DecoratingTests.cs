@@ -426,6 +426,58 @@ namespace Lanvafen.Tests.Decorating
         }
 
         [Fact]
+        public void TwoGoodsGroupedByTheirMenuStayGroupedAfterAReopenAndUngroupSplitsThem()
+        {
+            program.SignedIn();
+            SwitchTo(CameraView.TopView);
+            PlayerLoopHost.Exceptions.Clear();
+            string style = LibraryAsset("长凳甲", Category("床"), "Model", string.Empty, model: "(120, 20, 45)");
+            // Two benches laid across each other (the first turned by its menu): a click on the
+            // second, then a Ctrl+click on the first, makes a group whose menu offers Group.
+            DecorateItem first = DragInto(LivingRoom, LibraryCard("长凳甲"), style);
+            Press(ClickOpens(first), "buttons/Rotate");
+            ProgramFixture.Frames(() => false, 60);
+            InputManager.Instance.PickObjectClear();
+            DecorateItem second = DragInto(LivingRoom, LibraryCard("长凳甲"), style);
+            string[] members = new[] { first.itemid, second.itemid }.OrderBy(n => n).ToArray();
+            HousePlanTests.ClickIn3D(CombineMeshes.GetBounds(second.itemgameobj).center + new Vector3(0.45f, 0, 0));
+            InputHost.SetKey(KeyCode.LeftControl, true);
+            HousePlanTests.ClickIn3D(CombineMeshes.GetBounds(first.itemgameobj).center + new Vector3(0, 0, 0.45f));
+            InputHost.SetKey(KeyCode.LeftControl, false);
+            GameObject group = GameobjectManager.Curpickedobj;
+            Assert.Equal(members, group.transform.Cast<Transform>().Select(t => t.name).OrderBy(n => n));
+            Press(Opened<MenuDecorateView>(UIType.MenuDecorateView).transform, "buttons/Group");
+            Assert.Equal("Group", group.tag);
+            Assert.Contains(LivingRoom.decorateplan.decorateitems, i => i.itemgameobj == group);
+            Assert.Equal(members, Assert.Single(HousePlanHelper.Plan.GroupsList).Members.OrderBy(n => n));
+            InputManager.Instance.PickObjectClear();
+
+            // Saved, closed and opened again, the benches are still one group; a click on one
+            // picks the group, whose UnGroup splits it.
+            int saves = program.Calls("SaveHousePlan");
+            PressTool("DownTools/Save");
+            var box = MessageBoxView.Instance;
+            Assert.True(ProgramFixture.Frames(() => box.gameObject.activeSelf && box.GetComponent<CanvasGroup>().alpha == 1f, 100));
+            box.input.TextContent = "Benches";
+            box.trueAct.button.onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => program.Calls("SaveHousePlan") > saves && !box.gameObject.activeSelf));
+            HousePlanTests.ClosePlan();
+            HousePlanTests.Reopen(housePlanId);
+            HousePlanTests.Go3D();
+            SwitchTo(CameraView.TopView);
+            Func<Transform> parent = () => Common.DM.FindAItem(members[0])?.itemgameobj?.transform.parent;
+            Assert.True(ProgramFixture.Frames(() => parent()?.tag == "Group", 200));
+            Assert.Same(parent(), Common.DM.FindAItem(members[1]).itemgameobj.transform.parent);
+            HousePlanTests.ClickIn3D(CombineMeshes.GetBounds(parent().gameObject).center);
+            Assert.Same(parent().gameObject, GameobjectManager.Curpickedobj);
+            Press(Opened<MenuDecorateView>(UIType.MenuDecorateView).transform, "buttons/UnGroup");
+            Assert.Empty(HousePlanHelper.Plan.GroupsList);
+            Assert.DoesNotContain(LivingRoom.decorateplan.decorateitems, i => i.itemgameobj && i.itemgameobj.tag == "Group");
+            Assert.All(members, m => Assert.Same(LivingRoom.room.transform, Common.DM.FindAItem(m).itemgameobj.transform.parent));
+            Assert.Empty(PlayerLoopHost.Exceptions);
+        }
+
+        [Fact]
         public void TheLampTheSkirtingAndTheCorniceOpenTheirMenusAndTheRunsAreReplaced()
         {
             program.SignedIn();
