@@ -446,8 +446,9 @@ public class RemoveItemCommand : Command
 }
 
 /// <summary>
-/// Copies an item. vpos is where the copy goes (Vector3.one * 100: at the last picked point);
-/// the item's component makes the copy and stores its id in undoparam.
+/// Copies an item. vpos is where the copy goes (Vector3.one * 100: at the last picked point, which
+/// the first copy keeps here for the redo); the item's component makes the copy and stores its id
+/// in undoparam.
 /// </summary>
 public class CopyItemCommand : Command
 {

@@ -617,10 +617,10 @@ public class FurnitureItem : BaseItemComponent, ITransenable, IAnimationbility
     {
         Vector3 pos = gameObject.transform.position;
         // A vpos of (100,100,100) is the marker for no set position, so the copy goes to the last
-        // pick hit point.
+        // pick hit point, which the command keeps for its redo.
         if (((CopyItemCommand)curcommand).vpos == Vector3.one * 100)
         {
-            pos = PickerManager.Hitpoint;
+            pos = ((CopyItemCommand)curcommand).vpos = PickerManager.Hitpoint;
         }
         else
         {

@@ -359,8 +359,17 @@ namespace Lanvafen.Tests.Decorating
                     Near(turned, CombineMeshes.GetBounds(bed.itemgameobj).size);
                 }
                 Func<int> beds = () => room.decorateplan.decorateitems.Where(i => i.styleid == style && i.itemgameobj).Select(i => i.itemgameobj).Distinct().Count();
+                Func<Vector3> copied = () => room.decorateplan.decorateitems.First(i => i.styleid == style && i.itemgameobj && i != bed).itemgameobj.transform.position;
                 Press(menu, "buttons/Copy");
                 Assert.True(ProgramFixture.Frames(() => beds() == 2));
+                Vector3 stood = copied();
+                PressTool("DownTools/Undo");
+                Assert.Equal(1, beds());
+                // Redo, after a click elsewhere on the floor, puts the copy back where it stood.
+                HousePlanTests.ClickIn3D(room.roomcenter + new Vector3(-1.2f, 0, -1));
+                PressTool("DownTools/Redo");
+                Assert.True(ProgramFixture.Frames(() => beds() == 2));
+                Near(stood, copied());
                 PressTool("DownTools/Undo");
                 Assert.Equal(1, beds());
 
