@@ -403,8 +403,8 @@ public class Common
     /// <summary>
     /// Even-odd ray cast on the XZ plane; y is ignored. An edge counts only when point.z falls in
     /// the half-open span (lower z, upper z], so a vertex is never counted twice and horizontal
-    /// edges are skipped, which avoids a divide by zero. A point within 2e-6 on x of an edge
-    /// crossing returns true, so boundary points count as inside.
+    /// edges are skipped, which avoids a divide by zero. A point within 2e-6 of an edge returns
+    /// true, so boundary points count as inside.
     /// </summary>
     public static bool IsInsidePolygon(Vector3 point,Vector3[] polygonvectors)
     {
@@ -413,12 +413,12 @@ public class Common
         bool res = false;
         for ( i = 0; i < len; i++)
         {
+            if (MyMathf.PointToSegDist(point.x, point.z, polygonvectors[i].x, polygonvectors[i].z, polygonvectors[j].x, polygonvectors[j].z) < 0.000002f)
+                return true;
             if ((polygonvectors[i].z < point.z && point.z <= polygonvectors[j].z)
                 || (polygonvectors[j].z < point.z && point.z <= polygonvectors[i].z))
             {
                 float x = polygonvectors[i].x + (point.z - polygonvectors[i].z) / (polygonvectors[j].z - polygonvectors[i].z) * (polygonvectors[j].x - polygonvectors[i].x);
-                if (Mathf.Abs(x - point.x) < 0.000002f)
-                    return true;
                 if (x < point.x)
                     res = !res;
             }

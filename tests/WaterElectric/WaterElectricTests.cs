@@ -319,10 +319,10 @@ namespace Lanvafen.Tests.WaterElectric
     using UnityEngine.UI;
 
     /// <summary>
-    /// The water-and-electricity mode as a user reaches it: a paid workspace, a new plan with a
-    /// 4 m x 3 m room in 3D, the tool bar's Electric entry; fittings dragged from the mode's own
-    /// library (public goods of the 开关插座 category, whose bundles load as the program loads
-    /// every model) onto the room's right wall; the room has its default ceiling lamp.
+    /// The water-and-electricity mode as a user reaches it: a paid workspace, a new plan of an
+    /// 8 m x 4 m rectangle parted by a wall at x = 4 in 3D, the tool bar's Electric entry; fittings
+    /// dragged from the mode's own library (public goods of the 开关插座 category, whose bundles
+    /// load as the program loads every model) onto the walls; each room has its default ceiling lamp.
     /// </summary>
     [Collection("Program")]
     public class WaterElectricModeTests : IDisposable
@@ -341,7 +341,8 @@ namespace Lanvafen.Tests.WaterElectric
             while (Singleton<MainModel>.Instance.planInfos.Count > 0) HousePlanTests.ClosePlan();
             UI.DestroyUI(UIType.ToolsView);
             HousePlanTests.NewPlan(program);
-            HousePlanTests.DrawRoom(0, 0, 4, 3);
+            HousePlanTests.DrawRoom(0, 0, 8, 4);
+            HousePlanTests.DrawLine(4, 0, 4, 4);
             HousePlanTests.Go3D();
             exceptions = PlayerLoopHost.Exceptions.Count;
         }
@@ -437,7 +438,7 @@ namespace Lanvafen.Tests.WaterElectric
             Assert.True(ProgramFixture.Frames(() => OnWalls() == onWalls + 1, 100));
         }
 
-        /// <summary>A strong electric box and a switch on the right wall, as a user drops them there from the library.</summary>
+        /// <summary>A strong electric box and a switch on the west room's right wall, as a user drops them there from the library.</summary>
         private string[] BoxAndSwitch()
         {
             string[] fittings = { Fitting("强电箱"), Fitting("开关") };
@@ -445,6 +446,24 @@ namespace Lanvafen.Tests.WaterElectric
             Drop(library, fittings[0], new Vector3(3.88f, 1.6f, 2.2f));
             Drop(library, fittings[1], new Vector3(3.88f, 1.3f, 0.8f));
             return fittings;
+        }
+
+        /// <summary>
+        /// Saved by the mode's own save button under a typed name, the mode left, the plan closed;
+        /// then opened again from recent designs, in 3D, and the mode entered.
+        /// </summary>
+        private void SaveAndReopen(string[] fittings)
+        {
+            View.SaveBtn.onClick.Invoke();
+            HousePlanTests.Answer(true, "Wired flat");
+            HousePlanInfo info = HousePlanHelper.PlanInfo;
+            Assert.True(ProgramFixture.Frames(() => program.Server.Store.Plans.Any(p => p.Id == info.Id)));
+            View.BackBtn.onClick.Invoke();
+            HousePlanTests.ClosePlan();
+            HousePlanTests.Reopen(info.Id);
+            HousePlanTests.Go3D();
+            Assert.True(ProgramFixture.Frames(() => OnWalls() == fittings.Length, 300));
+            Enter(fittings);
         }
 
         private void NothingThrown() => Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
@@ -462,26 +481,37 @@ namespace Lanvafen.Tests.WaterElectric
         }
 
         [Fact]
-        public void ALampIsLinkedToASwitchByClicksOnTheirIconsInTopView()
+        public void EachRoomsLampIsLinkedToItsSwitchByClicksOnTheirIconsInTopViewAndKeptWhenReopened()
         {
-            BoxAndSwitch();
+            // A switch on each room's back wall, where the wall's face is the room outline's edge along x.
+            string[] fittings = { Fitting("开关"), Fitting("开关") };
+            WaterElectricityLibraryView library = Enter(fittings);
+            Drop(library, fittings[0], new Vector3(2.3f, 1.3f, 3.88f));
+            Drop(library, fittings[1], new Vector3(6.3f, 1.3f, 3.88f));
             View.LampConnectionBtn.onClick.Invoke();
             Assert.True(ProgramFixture.Frames(() => CameraControl.Instance.CurrentView == CameraView.TopView && !CameraControl.Instance.easingCamera.gameObject.activeSelf));
-            // The room's default ceiling lamp, then the switch, each clicked on its icon.
+            // Each room's default ceiling lamp, then the switch in that room, each clicked on its icon.
             LampConnection links = ISingleton<LampConnection>.Instance;
             Transform[] icons = GameObject.Find("SwithAndLampParent").GetComponentsInChildren<LampAndSwithItem>().Select(i => i.transform).ToArray();
-            Transform lamp = icons.Single(t => links.IsLampOrSwith(t.name, HydropowerAssetType.Lamp));
-            Transform swith = icons.Single(t => links.IsLampOrSwith(t.name, HydropowerAssetType.SwitchPanel));
-            foreach (Transform icon in new[] { lamp, swith })
+            var pairs = new List<(string, string)>();
+            foreach (Transform lamp in icons.Where(t => links.IsLampOrSwith(t.name, HydropowerAssetType.Lamp)).ToArray())
             {
-                InputHost.MousePosition = Camera.main.WorldToScreenPoint(icon.position);
-                ProgramFixture.Frames(() => false, 2);
-                InputHost.PressOnce(KeyCode.Mouse0);
-                ProgramFixture.Frames(() => false, 2);
+                Transform swith = icons.Single(t => links.IsLampOrSwith(t.name, HydropowerAssetType.SwitchPanel) && t.position.x < 4 == lamp.position.x < 4);
+                foreach (Transform icon in new[] { lamp, swith })
+                {
+                    InputHost.MousePosition = Camera.main.WorldToScreenPoint(icon.position);
+                    ProgramFixture.Frames(() => false, 2);
+                    InputHost.PressOnce(KeyCode.Mouse0);
+                    ProgramFixture.Frames(() => false, 2);
+                }
+                pairs.Add((lamp.name, swith.name));
+                Assert.Contains(GameObject.Find("LineParent").GetComponentsInChildren<Transform>(), t => t.name == lamp.name + "-0");
             }
-            LampSwiths link = Assert.Single(HydropowerHelper.HydropowerConfig.LampIdSwithsId);
-            Assert.Equal((lamp.name, swith.name), (link.LampId, Assert.Single(link.SwithsId)));
-            Assert.Contains(GameObject.Find("LineParent").GetComponentsInChildren<Transform>(), t => t.name == lamp.name + "-0");
+            Func<(string, string)[]> linked = () => HydropowerHelper.HydropowerConfig.LampIdSwithsId.Select(l => (l.LampId, Assert.Single(l.SwithsId))).ToArray();
+            Assert.Equal(2, pairs.Count);
+            Assert.Equal(pairs, linked());
+            SaveAndReopen(fittings);
+            Assert.Equal(pairs, linked());
             NothingThrown();
         }
 
@@ -494,20 +524,8 @@ namespace Lanvafen.Tests.WaterElectric
             View.AutoConnectionBtn.onClick.Invoke();
             string[] laid = routes();
             Assert.NotEmpty(laid);
-
-            // Saved by the mode's own save button under a typed name, the mode left, the plan closed.
-            View.SaveBtn.onClick.Invoke();
-            HousePlanTests.Answer(true, "Wired flat");
-            HousePlanInfo info = HousePlanHelper.PlanInfo;
-            Assert.True(ProgramFixture.Frames(() => program.Server.Store.Plans.Any(p => p.Id == info.Id)));
-            View.BackBtn.onClick.Invoke();
-            HousePlanTests.ClosePlan();
-
-            // Opened again from recent designs, in 3D, and the mode entered: the same routes are laid.
-            HousePlanTests.Reopen(info.Id);
-            HousePlanTests.Go3D();
-            Assert.True(ProgramFixture.Frames(() => OnWalls() == 2, 300));
-            Enter(fittings);
+            // Saved and opened again: the same routes are laid.
+            SaveAndReopen(fittings);
             Assert.Equal(laid, routes());
             NothingThrown();
         }
