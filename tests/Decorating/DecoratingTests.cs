@@ -672,9 +672,16 @@ namespace Lanvafen.Tests.Decorating
             var sky = Assert.IsType<Cubemap>(HousePlanHelper.Environment.SkyboxMaterial.GetTexture("_Tex"));
             Assert.Equal(Color.red, sky.GetPixel(CubemapFace.PositiveX, 0, 0));
             Assert.All(HousePlanHelper.Plan.EnvironmentSettings.Where(e => e.Time != 21), e => Assert.Equal(day.id, e.SkyboxId));
+            // A click on a time button sets its time and turns the others off; one on stays on.
+            var times = ConfigHelper.EnvironmentProfile.Environments.Select(e => e.Time).ToList();
+            Func<int, UnityEngine.UI.Toggle> timeButton = t => view.transform.Find("Time/Times/" + times.IndexOf(t)).GetComponent<UnityEngine.UI.Toggle>();
+            foreach (int t in new[] { 12, 17, 17, 21 })
+            {
+                timeButton(t).OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+                Assert.Equal(t, HousePlanHelper.Plan.SunLight.Time);
+                Assert.Equal(new[] { t }, times.Where(e => timeButton(e).isOn));
+            }
             // Its night button (21 o'clock) lists the night skyboxes instead and locks the sun.
-            int time = ConfigHelper.EnvironmentProfile.Environments.FindIndex(e => e.Time == 21);
-            view.transform.Find("Time/Times/" + time).GetComponent<UnityEngine.UI.Toggle>().isOn = true;
             Assert.True(ProgramFixture.Frames(() => listed(night.thumb)));
             Assert.Equal((21, false), (HousePlanHelper.Plan.SunLight.Time, view.transform.Find("SunLight").GetComponent<CanvasGroup>().interactable));
             Assert.Empty(PlayerLoopHost.Exceptions);

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.UI.Toggle, ToggleGroup): isOn raises onValueChanged; in a group, turning one on
-// turns the others off, and the last one on cannot be turned off unless the group allows it.
+// turns the others off, and the last one on cannot be turned off unless the group allows it (onValueChanged(true) is raised again).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -52,7 +52,7 @@ namespace UnityEngine.UI
         {
             if (m_IsOn == value) return;
             if (!value && m_Group != null && IsActive() && !m_Group.allowSwitchOff && !m_Group.AnyOtherToggleOn(this))
-                return; // the group needs one toggle on: this one stays on
+                value = true; // the group needs one toggle on: this one stays on, and the click is still reported, as Unity does
             m_IsOn = value;
             if (m_IsOn && m_Group != null && IsActive())
                 m_Group.NotifyToggleOn(this, sendCallback);
