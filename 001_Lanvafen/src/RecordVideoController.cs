@@ -11,12 +11,15 @@ public class RecordVideoController : UIController
     }
 
     /// <summary>
-    /// Leaves recording as the other tools in their own camera view leave: the design screen is
-    /// shown again and the camera goes back to the view it came from.
+    /// Leaves recording as the other tools in their own camera view leave: the design screen and
+    /// the screen the recording was opened from (the effect page, which entering the recording
+    /// camera hid) are shown again and the camera goes back to the view it came from, whose switch
+    /// gives back the tools bar, mini view and camera bar.
     /// </summary>
     private void ReturnBtnClick()
     {
         Singleton<UIManager>.Instance.ShowUI(UIType.DecorateView);
+        Singleton<UIManager>.Instance.ShowUI(preUI);
         Singleton<UIManager>.Instance.DestroyUI(UIType.RecordVideoView);
         CameraControl.Instance.SwitchCameraView(CameraControl.Instance.LastView);
     }

@@ -884,14 +884,17 @@ namespace Lanvafen.Tests.Decorating
             Singleton<UIManager>.Instance.HideUI(UIType.PlanEffectView);
             SwitchTo(CameraView.BirdView);
 
-            // The videos' VR button goes to the recording view, whose return button brings the camera back.
-            Singleton<UIManager>.Instance.ShowUI(UIType.RenderOutputView);
+            // The videos' VR button goes to the recording view, whose return button brings the
+            // camera back to the effect page with the design screens and tools.
+            PressTool("UpTools/Menus/Capture");
             Press(Opened<RenderOutputView>(UIType.RenderOutputView).transform, "Video");
             Press(Opened<PlanEffectView>(UIType.PlanEffectView).transform, "Bottom/VRVideoPanel/VRBtn");
             Assert.True(ProgramFixture.Frames(() => Cameras.CurrentView == CameraView.RecordView && !Cameras.easingCamera.gameObject.activeSelf));
             Press(Opened<RecordVideoView>(UIType.RecordVideoView).transform, "ReturnBtn");
             Assert.True(ProgramFixture.Frames(() => Cameras.CurrentView == CameraView.BirdView && !Cameras.easingCamera.gameObject.activeSelf));
-            Assert.False(Singleton<UIManager>.Instance.LoadedUI(UIType.RecordVideoView));
+            var screens = new[] { UIType.RecordVideoView, UIType.PlanEffectView, UIType.DecorateView, UIType.ToolsView, UIType.MiniView, UIType.CameraNavView };
+            Assert.Equal(new[] { false, true, true, true, true, true }, screens.Select(Singleton<UIManager>.Instance.LoadedUI));
+            Assert.True(Opened<PlanEffectView>(UIType.PlanEffectView).vRVideoPanel.gameObject.activeInHierarchy);
         }
 
         /// <summary>
