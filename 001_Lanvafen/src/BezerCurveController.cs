@@ -250,10 +250,6 @@ public class BezerCurveController
     {
         set
         {
-            if (!value && isOnStraightLine)
-            {
-                curvePos = GetCurveControllerPos;
-            }
             isOnStraightLine = value;
             ChangeCurveControllerColor(value);
             RefreshUI();

@@ -109,7 +109,7 @@ public class CustonDrawLineManager : MonoBehaviour
         m_CurrentSelectedControllers = new List<BezerCurveController>();
         m_CurrentSelectedCurveController = null;
         canvasRectTransform = m_CanvasRectTransform;
-        m_CurrentUICam = Singleton<DataController>.Instance.BuilderUICanvas.GetComponent<Canvas>().worldCamera;
+        m_CurrentUICam = GlobalValue._UIParent.GetComponent<Canvas>().worldCamera;
         m_SelectStartPos = Vector2.zero;
         m_RectSelect = null;
     }
@@ -529,7 +529,7 @@ public class CustonDrawLineManager : MonoBehaviour
             }
             else
             {
-                if (!RectTransformUtility.RectangleContainsScreenPoint(canvasRectTransform, Input.mousePosition, Singleton<DataController>.Instance.BuilderUICanvas.GetComponent<Canvas>().worldCamera))
+                if (!RectTransformUtility.RectangleContainsScreenPoint(canvasRectTransform, Input.mousePosition, m_CurrentUICam))
                     return;
                 if (!RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasRectTransform, Input.mousePosition, m_CurrentUICam, out pos))
                     return;
@@ -554,7 +554,7 @@ public class CustonDrawLineManager : MonoBehaviour
         {
             if (previewController != null && m_CurveControllers.Count > 0)
             {
-                if (!RectTransformUtility.RectangleContainsScreenPoint(canvasRectTransform, Input.mousePosition, Singleton<DataController>.Instance.BuilderUICanvas.GetComponent<Canvas>().worldCamera))
+                if (!RectTransformUtility.RectangleContainsScreenPoint(canvasRectTransform, Input.mousePosition, m_CurrentUICam))
                     return;
                 Vector2 pos;
                 if (!RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasRectTransform, Input.mousePosition, m_CurrentUICam, out pos))
@@ -1202,7 +1202,7 @@ public class CustonDrawLineManager : MonoBehaviour
     /// </summary>
     void DragMovingCanvas()
     {
-        if (canvasRectTransform == null || m_CurrentUICam == null)
+        if (canvasRectTransform == null)
             return;
         if (Input.GetMouseButtonDown(1))
         {

@@ -17,7 +17,7 @@ namespace Tests.CAD
     {
         public CustomOutlineTests(ProgramFixture program)
         {
-            // The editor is a tool of an open plan (Init reads the plan's BuilderUICanvas).
+            // The editor is a tool of an open plan.
             if (HousePlanHelper.PlanInfo == null)
             {
                 HousePlanHelper.Create();

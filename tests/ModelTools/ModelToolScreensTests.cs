@@ -387,33 +387,63 @@ namespace Lanvafen.Tests.ModelTools
                 view.saveBtn.onClick.Invoke();
                 Assert.Contains(HousePlanHelper.Plan.Decors, d => d.AttachId == ceiling.name);
 
-                // An area drawn with the square toggle (two corners, a right click to end) and
-                // picked: the line toggle opens the outline tool on it, whose Save refuses an
-                // outline not drawn yet and leaves the tool open.
-                view.squareTg.isOn = true;
-                foreach (Vector3 corner in new[] { new Vector3(1, h, 1), new Vector3(3, h, 2) })
+                // Twice, an area drawn with the square toggle (two corners, a right click to end)
+                // and picked: the line toggle opens the outline tool on it, whose Save refuses an
+                // outline not drawn yet. Four clicks with the add-vertex toggle on and a right
+                // click draw a closed outline (the second time with its bottom edge bent by the
+                // edge panel's curve button), which Save lofts round the area in its place.
+                int exceptions = PlayerLoopHost.Exceptions.Count;
+                foreach (bool bent in new[] { false, true })
                 {
-                    InputHost.MousePosition = Screen(corner);
+                    view.squareTg.isOn = true;
+                    foreach (Vector3 corner in new[] { new Vector3(1, h, 1), new Vector3(3, h, 2) })
+                    {
+                        InputHost.MousePosition = Screen(corner);
+                        PlayerLoopHost.RunFrame();
+                        LeftClick();
+                    }
+                    InputHost.PressOnce(KeyCode.Mouse1);
+                    PlayerLoopHost.RunFrames(3);
+                    view.squareTg.isOn = false;
+                    InputHost.MousePosition = Screen(new Vector3(2, h, 1.5f));
                     PlayerLoopHost.RunFrame();
                     LeftClick();
+                    Assert.Single(model.areas.Values, a => a.selected);
+                    view.lineTg.isOn = true;
+                    var outline = (CustonDrawLineView)ui.GetController(UIType.CustonDrawLineView).View;
+                    outline.saveButton.onClick.Invoke();
+                    Assert.True(ui.LoadedUI(UIType.CustonDrawLineView));
+                    outline.addControllerToggle.isOn = true;
+                    foreach (Vector2 point in new[] { new Vector2(300, 600), new Vector2(600, 600), new Vector2(600, 400), new Vector2(300, 400) })
+                    {
+                        InputHost.MousePosition = point;
+                        PlayerLoopHost.RunFrame();
+                        LeftClick();
+                    }
+                    InputHost.PressOnce(KeyCode.Mouse1);
+                    PlayerLoopHost.RunFrames(3);
+                    if (bent)
+                    {
+                        // The pointer over the bottom edge (the third vertex's, drawn next to last)
+                        // shows the edge panel, whose curve button bends it.
+                        outline.canvas.transform.GetChild(outline.canvas.transform.childCount - 2).Find("Line0").GetComponent<BezerHandle>().OnPointerEnter(null);
+                        Assert.True(outline.editEdgePanel.gameObject.activeSelf);
+                        outline.turnCurveButton.onClick.Invoke();
+                    }
+                    outline.saveButton.onClick.Invoke();
+                    Assert.False(ui.LoadedUI(UIType.CustonDrawLineView));
+                    view.lineTg.isOn = false;
+                    var shape = Assert.IsType<LoftingTempletCuston>(model.polys.Values.Last().poly);
+                    Assert.Equal(bent ? 5 : 4, shape.PolyMesh.Tangents.Count);
+                    // It hangs from the ceiling, 0.2 m deep, the bent edge 0.05 m deeper at its middle.
+                    Bounds hung = model.polys.Values.Last().model.GetComponentsInChildren<MeshFilter>().Where(f => f.sharedMesh != null).Select(f => f.sharedMesh.bounds).Aggregate((a, c) => { a.Encapsulate(c); return a; });
+                    Assert.Equal(h, hung.max.y, 2);
+                    Assert.Equal(h - (bent ? 0.25f : 0.2f), hung.min.y, 2);
                 }
-                InputHost.PressOnce(KeyCode.Mouse1);
-                PlayerLoopHost.RunFrames(3);
-                view.squareTg.isOn = false;
-                InputHost.MousePosition = Screen(new Vector3(2, h, 1.5f));
-                PlayerLoopHost.RunFrame();
-                LeftClick();
-                Assert.Single(model.areas.Values, a => a.selected);
-                view.lineTg.isOn = true;
-                var outline = (CustonDrawLineView)ui.GetController(UIType.CustonDrawLineView).View;
-                outline.saveButton.onClick.Invoke();
-                Assert.True(ui.LoadedUI(UIType.CustonDrawLineView));
-                outline.closeButton.onClick.Invoke();
-                view.lineTg.isOn = false;
 
                 // Twice: Return goes back to the bottom view, where a click on the moulding opens
-                // its model's menu, whose Modeling opens the editor again with it.
-                int exceptions = PlayerLoopHost.Exceptions.Count;
+                // its model's menu, whose Modeling opens the editor again with them.
+                var shapes = model.polys.Values.ToList();
                 for (int i = 0; i < 2; i++)
                 {
                     view.returnBtn.onClick.Invoke();
@@ -425,7 +455,7 @@ namespace Lanvafen.Tests.ModelTools
                     Assert.True(ProgramFixture.Frames(() => ui.GetController(UIType.CeilingOperationView).View != null));
                     view = (CeilingOperationView)ui.GetController(UIType.CeilingOperationView).View;
                     Settled(CameraView.GoodsView);
-                    Assert.Same(loft, Assert.Single(BuiderModelManager.Instance.currentModel.polys.Values));
+                    Assert.Equal(shapes, BuiderModelManager.Instance.currentModel.polys.Values);
                 }
                 view.returnBtn.onClick.Invoke();
                 Settled(CameraView.BottomView);
