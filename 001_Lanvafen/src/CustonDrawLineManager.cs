@@ -1202,7 +1202,7 @@ public class CustonDrawLineManager : MonoBehaviour
     /// </summary>
     void DragMovingCanvas()
     {
-        if (canvasRectTransform == null)
+        if (canvasRectTransform == null || m_CurrentUICam == null)
             return;
         if (Input.GetMouseButtonDown(1))
         {
