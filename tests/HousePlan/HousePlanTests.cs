@@ -353,6 +353,21 @@ namespace Lanvafen.Tests.HousePlans
             }
         }
 
+        /// <summary>
+        /// DrawView's room library: the pointer on a room's icon (where the UI camera shows it), a
+        /// click, the pointer moved out over the plan (the room is made there and follows it) and
+        /// a click that lays it.
+        /// </summary>
+        private static void DropRoom(string icon, float x, float y)
+        {
+            Transform item = Find(UIType.DrawView, "Widget/" + icon);
+            InputHost.MousePosition = RectTransformUtility.WorldToScreenPoint(UI.uiCamera, item.position);
+            PlayerLoopHost.RunFrame();
+            Click(item);
+            MouseTo(x, y);
+            ClickAt(x, y);
+        }
+
         [Fact]
         public void ANewPlanGetsTwoRoomsByClicksAndAWallOfATypedLength()
         {
@@ -376,6 +391,23 @@ namespace Lanvafen.Tests.HousePlans
                 Assert.Equal(DrawState.none, LineDraw.State);
                 Assert.Contains(WallEnds, w => Close(w.Item1, new Vector2(0, 5)) && Close(w.Item2, new Vector2(2.5f, 5)));
                 Assert.Equal(2, Plan.Rooms.Count);
+
+                // Two rooms of the room library laid beside them, each with its four walls, and
+                // kept by a save and a reopen.
+                DropRoom("Top", -3.5f, 2.2f);
+                DropRoom("Left", -3.5f, -2.5f);
+                Func<string[]> laid = () => Plan.Rooms.Where(r => Plan.Walls.Count(w => r.VertexIds.Contains(w.StartId) && r.VertexIds.Contains(w.EndId)) == 4).Select(r => r.Name).ToArray();
+                Assert.Equal(new[] { "未命名", "未命名", "餐厅", "主卧" }, laid());
+                var wallEnds = WallEnds;
+                int saves = program.Calls("SaveHousePlan");
+                Press(UIType.ToolsView, "DownTools/Save");
+                Answer(true, "Library rooms");
+                Assert.True(ProgramFixture.Frames(() => program.Calls("SaveHousePlan") > saves));
+                string id = Id;
+                ClosePlan();
+                Reopen(id);
+                Assert.Equal(new[] { "未命名", "未命名", "餐厅", "主卧" }, laid());
+                Assert.Equal(wallEnds, WallEnds);
             }
             finally
             {
