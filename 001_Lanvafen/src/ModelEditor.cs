@@ -729,7 +729,7 @@ public class ModelEditor : MonoBehaviour
         RaycastHit hitinfo;
         // Accepts only objects exactly two levels below ProBuilderParent. Edge and vertex handles
         // sit two levels deeper, hence the four parent steps in SelectionEdge and SelectionVertex.
-        if (Physics.Raycast(raycast.origin, raycast.direction, out hitinfo, 100, 1 << GlobalValue.layerToGoods) && hitinfo.transform != map && hitinfo.transform != attach.transform&&hitinfo.transform.parent.parent== Singleton<DataController>.Instance.ProBuilderParent)
+        if (Physics.Raycast(raycast.origin, raycast.direction, out hitinfo, 100, 1 << GlobalValue.layerToGoods) && hitinfo.transform != map.transform && hitinfo.transform != attach.transform&&hitinfo.transform.parent.parent== Singleton<DataController>.Instance.ProBuilderParent)
         {
             pb = hitinfo.transform.gameObject.GetComponent<pb_Object>();
             currentSelection.pb = pb;
@@ -768,7 +768,7 @@ public class ModelEditor : MonoBehaviour
         Ray raycast = m_Camera.ScreenPointToRay(pos);
 
         RaycastHit hitinfo;
-        if (Physics.Raycast(raycast.origin, raycast.direction, out hitinfo, 100, 1 << GlobalValue.layerToGoods) && hitinfo.transform != map && hitinfo.transform != attach.transform && hitinfo.transform.parent.parent == Singleton<DataController>.Instance.ProBuilderParent && hitinfo.transform != showInfoObj.transform)
+        if (Physics.Raycast(raycast.origin, raycast.direction, out hitinfo, 100, 1 << GlobalValue.layerToGoods) && hitinfo.transform != map.transform && hitinfo.transform != attach.transform && hitinfo.transform.parent.parent == Singleton<DataController>.Instance.ProBuilderParent && hitinfo.transform != showInfoObj.transform)
         {
             // The previously selected object joins the group first, then the clicked one; the
             // Contains checks keep the list free of duplicates.
@@ -802,7 +802,6 @@ public class ModelEditor : MonoBehaviour
 
         showInfoObj = selectPb.gameObject;
         selections.Clear();
-        showInfoObj.GetComponent<MeshCollider>().enabled = false;
         State = EditorState.objEditor;
         moveCtr.SetObj = showInfoObj;
         moveCtr.SetOtherObjs = Singleton<BuiderModelManager>.Instance.GetPolyObjs(showInfoObj);
@@ -2085,7 +2084,7 @@ public class ModelEditor : MonoBehaviour
         {
             Ray raycast = m_Camera.ScreenPointToRay(Input.mousePosition);
             RaycastHit hitinfo;
-            if (Physics.Raycast(raycast.origin, raycast.direction, out hitinfo, 100, 1 << GlobalValue.layerToGoods) && hitinfo.transform != map && hitinfo.transform != attach.transform && hitinfo.transform.parent.parent == Singleton<DataController>.Instance.ProBuilderParent)
+            if (Physics.Raycast(raycast.origin, raycast.direction, out hitinfo, 100, 1 << GlobalValue.layerToGoods) && hitinfo.transform != map.transform && hitinfo.transform != attach.transform && hitinfo.transform.parent.parent == Singleton<DataController>.Instance.ProBuilderParent)
             {
                 GameObject secendSelection = hitinfo.transform.gameObject;
                 // The clicked object is operand B and showInfoObj is operand A. The result becomes

@@ -181,9 +181,15 @@ namespace Lanvafen.Tests.ModelTools
                 Assert.Equal(2f, ((ProCylinder)cylinder.poly).Height, 3);
                 Assert.Equal(2f, cylinder.model.GetComponent<MeshFilter>().sharedMesh.bounds.size.y, 3);
 
-                // Each dropped shape is picked by a click on it and moved by dragging it.
+                // A click on the bare floor picks nothing; each dropped shape is picked by a click
+                // on it and moved by dragging it (the cylinder at once, just resized), throwing nothing.
+                int thrown = PlayerLoopHost.Exceptions.Count;
+                InputHost.MousePosition = Screen(new Vector3(2f, 0, 0.5f));
+                LeftClick();
+                PickAndMove(cylinder, new Vector3(2f, 0, 1.2f));
                 PickAndMove(cube, new Vector3(3f, 0, 1f));
                 PickAndMove(cylinder, new Vector3(3f, 0, 2.3f));
+                Assert.Equal(thrown, PlayerLoopHost.Exceptions.Count);
 
                 // Extrusion (the tool bar's button), a click on the cube's top face, and the
                 // gizmo's up handle dragged by 0.5 (the test holds the handle, as the gizmo does
