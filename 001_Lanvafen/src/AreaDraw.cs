@@ -64,6 +64,7 @@ public class AreaDraw : MonoBehaviour
         {
             Singleton<PavingGenerator>.Instance.GenerateFirstArea(attach);
         }
+        SetAreasPickable(true);
     }
 
     /// <summary>
@@ -82,15 +83,30 @@ public class AreaDraw : MonoBehaviour
     }
 
     /// <summary>
-    /// Leaves paving: the drawing stops and the surface's outlines are forgotten.
+    /// Leaves paving: the drawing stops, the surface's outlines are forgotten and the areas no
+    /// longer take clicks.
     /// </summary>
     public void EndPaving()
     {
         Close();
+        SetAreasPickable(false);
         attach = null;
         firstAreaV = new Vector2[0];
         doorAreaV = new List<Vector2[]>();
         firstPaving = false;
+    }
+
+    /// <summary>
+    /// The paving areas (and their bands' pieces) take clicks only while paving; outside it a click
+    /// goes to the floor or wall beneath, as the areas of a plan loaded from the server leave it
+    /// (PavingAreaManager.InstantiatePaving turns their colliders off).
+    /// </summary>
+    private static void SetAreasPickable(bool pickable)
+    {
+        foreach (Collider collider in Singleton<DataController>.Instance.AreasParent.GetComponentsInChildren<Collider>(true))
+        {
+            collider.enabled = pickable;
+        }
     }
 
     private void OnEnable()

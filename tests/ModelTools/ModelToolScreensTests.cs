@@ -230,6 +230,11 @@ namespace Lanvafen.Tests.ModelTools
                 // toggle) the cylinder is picked and moved again.
                 view.returnBtn.onClick.Invoke();
                 Settled(CameraView.TopView);
+                // The floor beside them, paved as the paving tools opened, still opens its own menu.
+                Assert.False(ui.LoadedUI(UIType.MenuDecorateView));
+                HousePlanTests.ClickIn3D(new Vector3(2f, 0, 0.4f));
+                Assert.True(ui.LoadedUI(UIType.MenuDecorateView));
+                Assert.Same(floor, ((MenuDecorateView)ui.GetController(UIType.MenuDecorateView).View).detail.Target);
                 view = Remodel(cube);
                 Assert.Same(floor, GlobalValue._2DParent.GetComponent<PolyBuildering>().attach);
                 view.modelTg.isOn = true;

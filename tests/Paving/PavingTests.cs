@@ -440,6 +440,14 @@ namespace Lanvafen.Tests.Paving
                 Assert.Null(ViewHelper.View);
                 Assert.False(Controller(area).selected);
                 Assert.False(Singleton<UIManager>.Instance.LoadedUI(UIType.JoinGoodsView));
+
+                // The paved floor, clicked again in the bird view, opens its menu.
+                Assert.False(Singleton<UIManager>.Instance.LoadedUI(UIType.MenuDecorateView));
+                HousePlanTests.LookDown();
+                HousePlanTests.ClickIn3D(new Vector3(3, 0, 1));
+                HousePlanTests.LookDown(false);
+                Assert.True(Singleton<UIManager>.Instance.LoadedUI(UIType.MenuDecorateView));
+                Assert.Equal(floorName, ((MenuDecorateView)Singleton<UIManager>.Instance.GetController(UIType.MenuDecorateView).View).detail.Target.name);
             }
             finally
             {
