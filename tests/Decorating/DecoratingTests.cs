@@ -463,13 +463,7 @@ namespace Lanvafen.Tests.Decorating
 
             // Saved, closed and opened again, the benches are still one group; a click on one
             // picks the group, whose UnGroup splits it.
-            int saves = program.Calls("SaveHousePlan");
-            PressTool("DownTools/Save");
-            var box = MessageBoxView.Instance;
-            Assert.True(ProgramFixture.Frames(() => box.gameObject.activeSelf && box.GetComponent<CanvasGroup>().alpha == 1f, 100));
-            box.input.TextContent = "Benches";
-            box.trueAct.button.onClick.Invoke();
-            Assert.True(ProgramFixture.Frames(() => program.Calls("SaveHousePlan") > saves && !box.gameObject.activeSelf));
+            SaveNamed("Benches");
             HousePlanTests.ClosePlan();
             HousePlanTests.Reopen(housePlanId);
             HousePlanTests.Go3D();
@@ -650,13 +644,7 @@ namespace Lanvafen.Tests.Decorating
             Assert.Equal((2.5f, 6f, light.color, false), (kept.Intensity, kept.Range, (Color)kept.Color, kept.Power));
             Assert.False(row.showTogggle.isOn);
             // Saved with the plan (the tools bar's Save asks a new plan's name).
-            int saves = program.Calls("SaveHousePlan");
-            PressTool("DownTools/Save");
-            var box = MessageBoxView.Instance;
-            Assert.True(ProgramFixture.Frames(() => box.gameObject.activeSelf && box.GetComponent<CanvasGroup>().alpha == 1f, 100));
-            box.input.TextContent = "Lit";
-            box.trueAct.button.onClick.Invoke();
-            Assert.True(ProgramFixture.Frames(() => program.Calls("SaveHousePlan") > saves && !box.gameObject.activeSelf));
+            SaveNamed("Lit");
             lock (program.Server.Store) Assert.Equal(2, program.Server.Store.FindPlan(housePlanId).Data["Lights"].Count());
             Singleton<UIManager>.Instance.HideUI(UIType.PictureAdjustView);
             // Put down and clicked again, the light is picked with its icons panel filled again.
@@ -747,6 +735,18 @@ namespace Lanvafen.Tests.Decorating
             Assert.Equal((21, false), (HousePlanHelper.Plan.SunLight.Time, view.transform.Find("SunLight").GetComponent<CanvasGroup>().interactable));
             Assert.Empty(PlayerLoopHost.Exceptions);
             Singleton<UIManager>.Instance.HideUI(UIType.PictureAdjustView);
+        }
+
+        /// <summary>The tools bar's Save of a new plan, under the name typed in the box it asks with.</summary>
+        private void SaveNamed(string name)
+        {
+            int saves = program.Calls("SaveHousePlan");
+            PressTool("DownTools/Save");
+            var box = MessageBoxView.Instance;
+            Assert.True(ProgramFixture.Frames(() => box.gameObject.activeSelf && box.GetComponent<CanvasGroup>().alpha == 1f, 100));
+            box.input.TextContent = name;
+            box.trueAct.button.onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => program.Calls("SaveHousePlan") > saves && !box.gameObject.activeSelf));
         }
 
         private static void PressTool(string path)
