@@ -167,7 +167,6 @@ public class UIController
             return;
         }
         view = Object.Instantiate(prefab, GetLayerParent(), false);
-        view.name = prefab.name;
         // Translated before SetView, so texts the screen sets itself are not overwritten.
         LanguageHelper.ChangeLauguage(view.transform, null);
         SetDepth(uiDepth);

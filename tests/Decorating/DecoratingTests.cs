@@ -733,6 +733,12 @@ namespace Lanvafen.Tests.Decorating
             // Its night button (21 o'clock) lists the night skyboxes instead and locks the sun.
             Assert.True(ProgramFixture.Frames(() => listed(night.thumb)));
             Assert.Equal((21, false), (HousePlanHelper.Plan.SunLight.Time, view.transform.Find("SunLight").GetComponent<CanvasGroup>().interactable));
+            // The panel's Close takes the tab along, no longer open; the panel opened again shows it.
+            Press(Opened<PictureAdjustView>(UIType.PictureAdjustView).transform, "Close");
+            Assert.True(ProgramFixture.Frames(() => Singleton<UIManager>.Instance.IsHideUI(UIType.PictureAdjustView)));
+            Assert.DoesNotContain(UIType.EnvironmentSettingView, Singleton<UIManager>.Instance.UIViews.Where(v => v.Value && v.Value.activeInHierarchy).Select(v => v.Key));
+            PressTool("UpTools/Menus/PostProcessing");
+            Assert.True(ProgramFixture.Frames(() => view.gameObject.activeInHierarchy));
             Assert.Empty(PlayerLoopHost.Exceptions);
             Singleton<UIManager>.Instance.HideUI(UIType.PictureAdjustView);
         }
