@@ -397,14 +397,21 @@ public class PlanEffectController : UIController
         }
 
         // The name, style and tags are taken from the edit fields and the model. Every other field
-        // is sent back from the loaded housePlanInfo. On reply, only the NewMyDesignView list is
-        // refreshed. housePlanInfo itself is not changed here.
+        // is sent back from the loaded housePlanInfo. Once the server has taken the name, the
+        // plan and its tab are renamed, and the NewMyDesignView list is refreshed.
+        var info = housePlanInfo;
         APIHelper.ModifyHousePlan(housePlanInfo.Id, housePlanInfo.CityId,
             name, housePlanInfo.EstateId, housePlanInfo.EstateName, housePlanInfo.HouseLayoutId,
             housePlanInfo.HouseLayoutName, housePlanInfo.InnerArea.ToString(), Singleton<PlanEffectModel>.Instance.styleId, housePlanInfo.Picture,
             housePlanInfo.Scale.ToString(), string.Empty, int.Parse(strNumArray[0]), int.Parse(strNumArray[1]), int.Parse(strNumArray[2]), int.Parse(strNumArray[3]),
             housePlanInfo.AccessLevel, housePlanInfo.Cost, null, Singleton<PlanEffectModel>.Instance.tagStr, (Lanvafen.MelvoVio.Models.Empty r, HTTPStatus s) =>
             {
+                if (s == HTTPStatus.OK)
+                {
+                    info.Name = name;
+                    int i = Singleton<MainModel>.Instance.planInfos.FindIndex(p => p.Id == info.Id);
+                    if (i >= 0) (Singleton<UIManager>.Instance.GetController(UIType.MainView) as MainController).UpdatePlanName(i);
+                }
                 (Singleton<UIManager>.Instance.GetController(UIType.NewMyDesignView) as NewMyDesignController).UpdateInfo();
             });
     }

@@ -697,7 +697,8 @@ namespace Lanvafen.Tests.HousePlans
 
             // The effect page, from the 3D tools' capture panel, opens on its effect tab alone;
             // the plan information tab opens with one click, and a name saved there renames the
-            // plan, nothing thrown while the hidden list is read again.
+            // plan and its tab, nothing thrown while the hidden list is read again; the tools
+            // bar's Save that follows keeps that name on the server, asking for none.
             int exceptions = PlayerLoopHost.Exceptions.Count;
             Press(UIType.ToolsView, "UpTools/Menus/Capture");
             Press(UIType.RenderOutputView, "Effect");
@@ -712,6 +713,7 @@ namespace Lanvafen.Tests.HousePlans
             PlayerLoopHost.RunFrames(3);
             Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
             UI.HideUI(UIType.PlanEffectView);
+            SavedUnderTheNameOnItsTab("Flat three");
             Click(personal.tabpages[Tabpage.PlanList].transform.Find("Close"));
             Assert.False(UI.LoadedUI(UIType.NewMyDesignView));
 
@@ -735,6 +737,7 @@ namespace Lanvafen.Tests.HousePlans
             Assert.True(ProgramFixture.Frames(() => Singleton<PersonalModel>.Instance.designList.Any(p => p.Id == copyId && p.Name == "Flat four")));
             Assert.Contains(Singleton<PersonalModel>.Instance.designList, p => p.Id == info.Id && p.Name == "Flat three");
             UI.HideUI(UIType.PlanEffectView);
+            SavedUnderTheNameOnItsTab("Flat four");
             // The saved plan, opened beside its copy by my designs' own button, is built in 3D.
             personal.myDesignBtn.button.onClick.Invoke();
             my = (NewMyDesignView)UI.GetController(UIType.NewMyDesignView).View;
@@ -794,6 +797,16 @@ namespace Lanvafen.Tests.HousePlans
                 HTTPEvents.OnErrorEvent -= onError;
                 ClosePlan();
             }
+        }
+
+        /// <summary>The open plan's tab shows the name, and the tools bar's Save keeps it on the server without asking for one.</summary>
+        private void SavedUnderTheNameOnItsTab(string name)
+        {
+            Assert.Equal(name, OpenTab.text.text);
+            int saves = program.Calls("SaveHousePlan");
+            Press(UIType.ToolsView, "DownTools/Save");
+            Assert.True(ProgramFixture.Frames(() => program.Calls("SaveHousePlan") > saves, 100));
+            Assert.Equal(name, (string)program.Server.Store.FindPlan(Id).Info["Name"]);
         }
 
         private class Near : IEqualityComparer<(float, float)>, IEqualityComparer<float>
