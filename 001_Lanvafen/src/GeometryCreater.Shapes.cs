@@ -225,18 +225,12 @@ public static partial class GeometryCreater
             {
                 across = Vector2.zero;
             }
-            else if (i == 0)
-            {
-                across = Left(track[1] - p);
-            }
-            else if (i == n - 1)
-            {
-                across = Left(p - track[i - 1]);
-            }
             else
             {
-                Vector2 a = Left(p - track[i - 1]);
-                Vector2 b = Left(track[i + 1] - p);
+                // The track is a closed ring (the loft joins its last point to its first), so the
+                // first and last points are mitred too.
+                Vector2 a = Left(p - track[(i + n - 1) % n]);
+                Vector2 b = Left(track[(i + 1) % n] - p);
                 Vector2 mid = (a + b).normalized;
                 float cos = Vector2.Dot(mid, a);
                 across = cos > 0.1f ? mid / cos : a;
