@@ -116,7 +116,7 @@ public class CommandManager
     }
 
     /// <summary>
-    /// The command for an item behaviour: copies, removals and replacements get their own kinds,
+    /// The command for an item behaviour: copies, removals, groupings and replacements get their own kinds,
     /// anything else (move, turn, scale, mirror, style) a plain Command that restores undoparam
     /// on undo and redoparam on redo.
     /// </summary>
@@ -131,6 +131,10 @@ public class CommandManager
             case ObjBehaviour.Remove:
                 command = new RemoveItemCommand(behaviour, roomid, itemid, undoparam, redoparam);
                 command.Decitem = item;
+                break;
+            case ObjBehaviour.Group:
+            case ObjBehaviour.UnGroup:
+                command = new GroupCommand(behaviour, item, roomid, itemid, undoparam, redoparam);
                 break;
             default:
                 command = new Command(behaviour, item, roomid, itemid, undoparam, redoparam);
@@ -495,6 +499,42 @@ public class CopyItemCommand : Command
     public override bool IsContinuedBy(Command next)
     {
         return false;
+    }
+}
+
+/// <summary>
+/// Groups the picked items (Group) or dissolves a group (UnGroup). Undo does the other, redo the
+/// same again; a dissolved group's object is destroyed, so it is built again from its members as a
+/// saved group is loaded, and saved in the plan's groups.
+/// </summary>
+public class GroupCommand : Command
+{
+    public GroupCommand(ObjBehaviour behaviour, DecorateItem item, string roomid, string itemid, object undoparam, object redoparam)
+        : base(behaviour, item, roomid, itemid, undoparam, redoparam)
+    {
+    }
+
+    public override void UnExecuteCommand()
+    {
+        Group(behaviour == ObjBehaviour.UnGroup);
+    }
+
+    public override void ReExecuteCommand()
+    {
+        Group(behaviour == ObjBehaviour.Group);
+    }
+
+    private void Group(bool on)
+    {
+        if (on)
+        {
+            Decitem.InitItem(null, Vector3.zero, false, Vector3.zero);
+            DataManager.SaveGroupItem((GroupItem)Decitem);
+        }
+        else
+        {
+            ((GroupsItem)Component()).DetachGroup();
+        }
     }
 }
 

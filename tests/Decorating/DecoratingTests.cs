@@ -437,6 +437,14 @@ namespace Lanvafen.Tests.Decorating
         [Fact]
         public void TwoGoodsGroupedByTheirMenuStayGroupedAfterAReopenAndUngroupSplitsThem()
         {
+            // The benches are one group in the scene and in the plan's groups, or apart in both.
+            string[] members = null;
+            Action<bool> grouped = on =>
+            {
+                Transform parent = Assert.Single(members.Select(m => Common.DM.FindAItem(m).itemgameobj.transform.parent).Distinct());
+                Assert.Equal(on, parent != LivingRoom.room.transform && parent.tag == "Group" && LivingRoom.decorateplan.decorateitems.Any(i => i.itemgameobj == parent.gameObject));
+                Assert.Equal(on ? members : new string[0], HousePlanHelper.Plan.GroupsList.SelectMany(g => g.Members).OrderBy(n => n));
+            };
             program.SignedIn();
             SwitchTo(CameraView.TopView);
             PlayerLoopHost.Exceptions.Clear();
@@ -448,7 +456,7 @@ namespace Lanvafen.Tests.Decorating
             ProgramFixture.Frames(() => false, 60);
             InputManager.Instance.PickObjectClear();
             DecorateItem second = DragInto(LivingRoom, LibraryCard("长凳甲"), style);
-            string[] members = new[] { first.itemid, second.itemid }.OrderBy(n => n).ToArray();
+            members = new[] { first.itemid, second.itemid }.OrderBy(n => n).ToArray();
             HousePlanTests.ClickIn3D(CombineMeshes.GetBounds(second.itemgameobj).center + new Vector3(0.45f, 0, 0));
             InputHost.SetKey(KeyCode.LeftControl, true);
             HousePlanTests.ClickIn3D(CombineMeshes.GetBounds(first.itemgameobj).center + new Vector3(0, 0, 0.45f));
@@ -459,6 +467,11 @@ namespace Lanvafen.Tests.Decorating
             Assert.Equal("Group", group.tag);
             Assert.Contains(LivingRoom.decorateplan.decorateitems, i => i.itemgameobj == group);
             Assert.Equal(members, Assert.Single(HousePlanHelper.Plan.GroupsList).Members.OrderBy(n => n));
+            // The tools bar's Undo splits them, its Redo groups them again.
+            PressTool("DownTools/Undo");
+            grouped(false);
+            PressTool("DownTools/Redo");
+            grouped(true);
             InputManager.Instance.PickObjectClear();
 
             // Saved, closed and opened again, the benches are still one group; a click on one
@@ -470,13 +483,25 @@ namespace Lanvafen.Tests.Decorating
             SwitchTo(CameraView.TopView);
             Func<Transform> parent = () => Common.DM.FindAItem(members[0])?.itemgameobj?.transform.parent;
             Assert.True(ProgramFixture.Frames(() => parent()?.tag == "Group", 200));
-            Assert.Same(parent(), Common.DM.FindAItem(members[1]).itemgameobj.transform.parent);
+            grouped(true);
             HousePlanTests.ClickIn3D(CombineMeshes.GetBounds(parent().gameObject).center);
             Assert.Same(parent().gameObject, GameobjectManager.Curpickedobj);
             Press(Opened<MenuDecorateView>(UIType.MenuDecorateView).transform, "buttons/UnGroup");
-            Assert.Empty(HousePlanHelper.Plan.GroupsList);
+            grouped(false);
             Assert.DoesNotContain(LivingRoom.decorateplan.decorateitems, i => i.itemgameobj && i.itemgameobj.tag == "Group");
-            Assert.All(members, m => Assert.Same(LivingRoom.room.transform, Common.DM.FindAItem(m).itemgameobj.transform.parent));
+            // Undo groups them again, Redo splits them, and so they stay after a save and reopen.
+            PressTool("DownTools/Undo");
+            grouped(true);
+            PressTool("DownTools/Redo");
+            grouped(false);
+            int saves = program.Calls("SaveHousePlan");
+            PressTool("DownTools/Save");
+            Assert.True(ProgramFixture.Frames(() => program.Calls("SaveHousePlan") > saves));
+            HousePlanTests.ClosePlan();
+            HousePlanTests.Reopen(housePlanId);
+            HousePlanTests.Go3D();
+            Assert.True(ProgramFixture.Frames(() => members.All(m => Common.DM.FindAItem(m)?.itemgameobj), 200));
+            grouped(false);
             Assert.Empty(PlayerLoopHost.Exceptions);
         }
 
