@@ -1121,7 +1121,7 @@ public class LowPolyController : ISelect
     [ActionName("Close")]
     public void Close()
     {
-
+        UnSelect();
     }
     #region 可变参数房间模型按钮
     /// <summary>

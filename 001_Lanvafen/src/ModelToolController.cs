@@ -252,6 +252,10 @@ public class ModelToolController : UIController
         {
            GlobalValue._2DParent.GetComponent<AreaDraw>().BeginPaving(new object[]{ GlobalValue._2DParent.GetComponent<PolyBuildering>().attach });
         }
+        else
+        {
+            GlobalValue._2DParent.GetComponent<AreaDraw>().EndPaving();
+        }
         (view as ModelToolView).ChangeSelectTypeColor((view as ModelToolView).AreaPartitionTg);
         (view as ModelToolView).AreaPartitionPanel.gameObject.SetActive(isTrue);
         (view as ModelToolView).OperationPanel.gameObject.SetActive(!isTrue);
@@ -264,6 +268,8 @@ public class ModelToolController : UIController
     {
 
         Debug.Log("返回按钮点击");
+        // The area partition, if on, is turned off first, which ends its paving.
+        (view as ModelToolView).AreaPartitionTg.isOn = false;
         // Show DecorateView first, then destroy both modelling views, so the screen is never left
         // without a visible view.
         Singleton<UIManager>.Instance.ShowUI(UIType.DecorateView);

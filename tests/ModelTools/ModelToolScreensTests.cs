@@ -24,11 +24,15 @@ namespace Lanvafen.Tests.ModelTools
             this.program = program;
         }
 
-        /// <summary>A new plan with one 4 x 3 room, shown in 3D; answers the room's id.</summary>
-        private string Room()
+        /// <summary>A new plan with one 4 x 3 room (and a 3 x 3 one beside it), shown in 3D; answers the first room's id.</summary>
+        private string Room(bool neighbour = false)
         {
             HousePlanTests.NewPlan(program);
             HousePlanTests.DrawRoom(0, 0, 4, 3);
+            if (neighbour)
+            {
+                HousePlanTests.DrawRoom(5, 0, 8, 3);
+            }
             HousePlanTests.Go3D();
             Settled(CameraView.BirdView);
             // The plan is one of the user's saved designs, so the tools open without asking to save it.
@@ -60,12 +64,18 @@ namespace Lanvafen.Tests.ModelTools
             PlayerLoopHost.RunFrame();
         }
 
-        /// <summary>A dropped shape picked by a click on it, then dragged by the pointer to a point of the floor.</summary>
+        /// <summary>
+        /// A dropped shape picked by one click on it, which opens its own sizes panel (a cube's
+        /// length, a cylinder's radius), then dragged by the pointer to a point of the floor.
+        /// </summary>
         private static void PickAndMove(LowPolyController shape, Vector3 to)
         {
             InputHost.MousePosition = Screen(shape.model.GetComponent<MeshRenderer>().bounds.center);
             PlayerLoopHost.RunFrame();
             LeftClick();
+            Transform sizes = Assert.IsType<OperationModelView>(ViewHelper.View).sliderList;
+            Assert.Equal(shape.poly is ProCylinder, sizes.Find("Radius").gameObject.activeSelf);
+            Assert.Equal(shape.poly is ProCube, sizes.Find("Length").gameObject.activeSelf);
             InputHost.SetKey(KeyCode.Mouse0, true);
             PlayerLoopHost.RunFrames(2);
             InputHost.MousePosition = Screen(to);
@@ -111,6 +121,24 @@ namespace Lanvafen.Tests.ModelTools
             return (ModelToolView)ui.GetController(UIType.ModelToolView).View;
         }
 
+        /// <summary>
+        /// Each floor, clicked in the top view beside its middle, opens its own menu; no area
+        /// drawing or paving area panel is left on in 3D.
+        /// </summary>
+        private static void FloorMenus(params GameObject[] floors)
+        {
+            UIManager ui = Singleton<UIManager>.Instance;
+            Assert.False(ui.LoadedUI(UIType.MenuDecorateView));
+            foreach (GameObject floor in floors)
+            {
+                HousePlanTests.ClickIn3D(floor.GetComponent<Renderer>().bounds.center - new Vector3(0, 0, 1.1f));
+                Assert.True(ui.LoadedUI(UIType.MenuDecorateView));
+                Assert.Same(floor, ((MenuDecorateView)ui.GetController(UIType.MenuDecorateView).View).detail.Target);
+            }
+            Assert.False(GlobalValue._2DParent.GetComponent<AreaDraw>().enabled);
+            Assert.Null(ViewHelper.View);
+        }
+
         private static Vector3 Screen(Vector3 world) => CameraControl.Instance.GetCamera(CameraView.GoodsView).WorldToScreenPoint(world);
 
         /// <summary>The model editor opened on an imported .obj, as the upload screen opens it; answers its material panel.</summary>
@@ -139,11 +167,20 @@ namespace Lanvafen.Tests.ModelTools
         public void CubeAndCylinderFromTheModelToolAreMovedScaledAndSaved()
         {
             program.SignedIn();
-            string roomId = Room();
+            string roomId = Room(true);
             // The room's floor, clicked in the top view (the camera bar's button), goes to the model tool.
             GameObject floor = GameObject.Find("floor_" + roomId);
             UIManager ui = Singleton<UIManager>.Instance;
             ui.GetController(UIType.CameraNavView).View.transform.Find("view/TopView").GetComponent<Button>().onClick.Invoke();
+            Settled(CameraView.TopView);
+            // The neighbour room's floor first: its menu's Paving opens the paving tools on it
+            // (which give it its paving area), and their Close closes them.
+            HousePlanTests.ClickIn3D(new Vector3(7.4f, 0, 0.6f));
+            var menu = (MenuDecorateView)ui.GetController(UIType.MenuDecorateView).View;
+            GameObject neighbour = menu.detail.Target;
+            menu.transform.Find("buttons/Paving").GetComponent<Button>().onClick.Invoke();
+            Settled(CameraView.PavingView);
+            ui.GetController(UIType.JoinToolView).View.transform.Find("Title/Close").GetComponent<Button>().onClick.Invoke();
             Settled(CameraView.TopView);
             HousePlanTests.ClickIn3D(new Vector3(3, 0, 2));
             Assert.Same(floor, ((MenuDecorateView)ui.GetController(UIType.MenuDecorateView).View).detail.Target);
@@ -225,22 +262,25 @@ namespace Lanvafen.Tests.ModelTools
                 Assert.Equal(0, cube.poly.Type);
                 Assert.Equal(size.y + 0.5f, cube.poly.PolyMesh.Vertices.Max(v => v.Y) - cube.poly.PolyMesh.Vertices.Min(v => v.Y), 3);
 
-                // Back in 3D, a click on the cube opens its model's menu, whose Modeling goes back
-                // to the tool on the floor, where (out of extrusion by the tool bar's model
-                // toggle) the cylinder is picked and moved again.
+                // Back in 3D (the area partition toggle turned on and off before Return), each
+                // room's floor, paved as the paving tools opened, still opens its own menu. A click
+                // on the cube opens its model's menu, whose Modeling goes back to the tool on the
+                // floor, where (out of extrusion by the tool bar's model toggle) the cylinder is
+                // picked and moved again; after a Return with the area partition on, the floors
+                // open their menus too.
+                view.AreaPartitionTg.isOn = true;
+                view.AreaPartitionTg.isOn = false;
                 view.returnBtn.onClick.Invoke();
                 Settled(CameraView.TopView);
-                // The floor beside them, paved as the paving tools opened, still opens its own menu.
-                Assert.False(ui.LoadedUI(UIType.MenuDecorateView));
-                HousePlanTests.ClickIn3D(new Vector3(2f, 0, 0.4f));
-                Assert.True(ui.LoadedUI(UIType.MenuDecorateView));
-                Assert.Same(floor, ((MenuDecorateView)ui.GetController(UIType.MenuDecorateView).View).detail.Target);
+                FloorMenus(floor, neighbour);
                 view = Remodel(cube);
                 Assert.Same(floor, GlobalValue._2DParent.GetComponent<PolyBuildering>().attach);
                 view.modelTg.isOn = true;
                 PickAndMove(cylinder, new Vector3(1.5f, 0, 2.3f));
+                view.AreaPartitionTg.isOn = true;
                 view.returnBtn.onClick.Invoke();
                 Settled(CameraView.TopView);
+                FloorMenus(floor, neighbour);
 
                 // The plan is saved, closed and reopened from the recent designs: its shapes are built again where they were moved.
                 int saves = program.Calls("SaveHousePlan");
@@ -288,19 +328,24 @@ namespace Lanvafen.Tests.ModelTools
             {
                 Assert.Same(face, GlobalValue._2DParent.GetComponent<PolyBuildering>().attach);
                 var model = BuiderModelManager.Instance.currentModel;
-                // A cube and a cylinder are dropped on the wall, and the cube is moved along it.
-                InputHost.MousePosition = Screen(new Vector3(1, 1.6f, 2.88f));
+                // A cube dropped at the middle of the tool's view, the wall's middle, is made
+                // there; a cylinder is dropped beside it. The cube is moved along the wall, then
+                // the cylinder (each picked while the other's panel is open).
+                Vector3 centre = face.GetComponent<Renderer>().bounds.center;
+                InputHost.MousePosition = Screen(centre);
                 Click(view.d3Model.Find("101").gameObject);
                 PlayerLoopHost.RunFrame();
-                InputHost.MousePosition = Screen(new Vector3(2.5f, 1.6f, 2.88f));
-                PlayerLoopHost.RunFrame();
                 LeftClick();
+                Vector3 dropped = Assert.Single(model.polys.Values).model.transform.position;
+                Assert.Equal(centre.x, dropped.x, 1);
+                Assert.Equal(centre.y, dropped.y, 1);
                 InputHost.MousePosition = Screen(new Vector3(1, 1.6f, 2.88f));
                 Click(view.d3Model.Find("401").gameObject);
                 PlayerLoopHost.RunFrame();
                 LeftClick();
                 LowPolyController cube = model.polys.Values.Single(p => p.poly is ProCube), cylinder = model.polys.Values.Single(p => p.poly is ProCylinder);
                 PickAndMove(cube, new Vector3(3.2f, 1.7f, 2.88f));
+                PickAndMove(cylinder, new Vector3(1.2f, 1.6f, 2.88f));
                 view.save.onClick.Invoke();
                 Assert.Equal(face.transform.parent.name + "/" + face.name, HousePlanHelper.Plan.Decors.Single(d => d.Id == model.model.name).AttachId);
 
