@@ -77,7 +77,7 @@ namespace Lanvafen.Tests.WaterElectric
         private static List<WireItem> Wires(string goodsId) =>
             GameObject.Find("PipesAndWires").GetComponentsInChildren<WireItem>(true).Where(w => w && w.modleId == goodsId).ToList();
 
-        private static bool Near(Vector3 a, Vector3 b) => Vector3.Distance(a, b) < Eps;
+        internal static bool Near(Vector3 a, Vector3 b) => Vector3.Distance(a, b) < Eps;
 
         /// <summary>
         /// The straight pieces of a fitting's wire or pipe followed end to end from (next to)
@@ -438,13 +438,22 @@ namespace Lanvafen.Tests.WaterElectric
             Assert.True(ProgramFixture.Frames(() => OnWalls() == onWalls + 1, 100));
         }
 
-        /// <summary>A strong electric box and a switch on the west room's right wall, as a user drops them there from the library.</summary>
-        private string[] BoxAndSwitch()
+        /// <summary>
+        /// A strong electric box, a switch, a water intake and two cold water ports on the west room's
+        /// back wall, a third cold port on the east room's right wall, as a user drops them there from
+        /// the library. (The walls the camera sees from behind, and the west end, where other tests'
+        /// leftovers stand in front of the wall, take no drop.)
+        /// </summary>
+        private string[] BoxSwitchAndWater()
         {
-            string[] fittings = { Fitting("强电箱"), Fitting("开关") };
+            string[] fittings = { Fitting("强电箱"), Fitting("开关"), Fitting("进水"), Fitting("冷水"), Fitting("冷水"), Fitting("冷水") };
             WaterElectricityLibraryView library = Enter(fittings);
-            Drop(library, fittings[0], new Vector3(3.88f, 1.6f, 2.2f));
-            Drop(library, fittings[1], new Vector3(3.88f, 1.3f, 0.8f));
+            Drop(library, fittings[0], new Vector3(3.6f, 1.6f, 3.88f));
+            Drop(library, fittings[1], new Vector3(2.8f, 1.3f, 3.88f));
+            Drop(library, fittings[2], new Vector3(2.3f, 0.3f, 3.88f));
+            Drop(library, fittings[3], new Vector3(1.7f, 0.5f, 3.88f));
+            Drop(library, fittings[4], new Vector3(3.2f, 0.5f, 3.88f));
+            Drop(library, fittings[5], new Vector3(7.88f, 0.5f, 2.0f));
             return fittings;
         }
 
@@ -464,6 +473,35 @@ namespace Lanvafen.Tests.WaterElectric
             HousePlanTests.Go3D();
             Assert.True(ProgramFixture.Frames(() => OnWalls() == fittings.Length, 300));
             Enter(fittings);
+        }
+
+        /// <summary>
+        /// Lamp linking from the mode's button, in top view: each room's default ceiling lamp, then
+        /// the switch in that room, if it has one, each clicked on its icon. Answers the pairs linked
+        /// (lamp, switch).
+        /// </summary>
+        private static List<(string, string)> LinkLamps()
+        {
+            View.LampConnectionBtn.onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => CameraControl.Instance.CurrentView == CameraView.TopView && !CameraControl.Instance.easingCamera.gameObject.activeSelf));
+            LampConnection links = ISingleton<LampConnection>.Instance;
+            Transform[] icons = GameObject.Find("SwithAndLampParent").GetComponentsInChildren<LampAndSwithItem>().Select(i => i.transform).ToArray();
+            var pairs = new List<(string, string)>();
+            foreach (Transform lamp in icons.Where(t => links.IsLampOrSwith(t.name, HydropowerAssetType.Lamp)).ToArray())
+            {
+                Transform swith = icons.SingleOrDefault(t => links.IsLampOrSwith(t.name, HydropowerAssetType.SwitchPanel) && t.position.x < 4 == lamp.position.x < 4);
+                if (swith == null) continue;
+                foreach (Transform icon in new[] { lamp, swith })
+                {
+                    InputHost.MousePosition = Camera.main.WorldToScreenPoint(icon.position);
+                    ProgramFixture.Frames(() => false, 2);
+                    InputHost.PressOnce(KeyCode.Mouse0);
+                    ProgramFixture.Frames(() => false, 2);
+                }
+                pairs.Add((lamp.name, swith.name));
+                Assert.Contains(GameObject.Find("LineParent").GetComponentsInChildren<Transform>(), t => t.name == lamp.name + "-0");
+            }
+            return pairs;
         }
 
         private void NothingThrown() => Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
@@ -488,25 +526,7 @@ namespace Lanvafen.Tests.WaterElectric
             WaterElectricityLibraryView library = Enter(fittings);
             Drop(library, fittings[0], new Vector3(2.3f, 1.3f, 3.88f));
             Drop(library, fittings[1], new Vector3(6.3f, 1.3f, 3.88f));
-            View.LampConnectionBtn.onClick.Invoke();
-            Assert.True(ProgramFixture.Frames(() => CameraControl.Instance.CurrentView == CameraView.TopView && !CameraControl.Instance.easingCamera.gameObject.activeSelf));
-            // Each room's default ceiling lamp, then the switch in that room, each clicked on its icon.
-            LampConnection links = ISingleton<LampConnection>.Instance;
-            Transform[] icons = GameObject.Find("SwithAndLampParent").GetComponentsInChildren<LampAndSwithItem>().Select(i => i.transform).ToArray();
-            var pairs = new List<(string, string)>();
-            foreach (Transform lamp in icons.Where(t => links.IsLampOrSwith(t.name, HydropowerAssetType.Lamp)).ToArray())
-            {
-                Transform swith = icons.Single(t => links.IsLampOrSwith(t.name, HydropowerAssetType.SwitchPanel) && t.position.x < 4 == lamp.position.x < 4);
-                foreach (Transform icon in new[] { lamp, swith })
-                {
-                    InputHost.MousePosition = Camera.main.WorldToScreenPoint(icon.position);
-                    ProgramFixture.Frames(() => false, 2);
-                    InputHost.PressOnce(KeyCode.Mouse0);
-                    ProgramFixture.Frames(() => false, 2);
-                }
-                pairs.Add((lamp.name, swith.name));
-                Assert.Contains(GameObject.Find("LineParent").GetComponentsInChildren<Transform>(), t => t.name == lamp.name + "-0");
-            }
+            List<(string, string)> pairs = LinkLamps();
             Func<(string, string)[]> linked = () => HydropowerHelper.HydropowerConfig.LampIdSwithsId.Select(l => (l.LampId, Assert.Single(l.SwithsId))).ToArray();
             Assert.Equal(2, pairs.Count);
             Assert.Equal(pairs, linked());
@@ -516,17 +536,34 @@ namespace Lanvafen.Tests.WaterElectric
         }
 
         [Fact]
-        public void AutoConnectionsRoutesComeBackWhenTheSavedPlanIsReopened()
+        public void AutoConnectionPipesEachColdPortAndItsRoutesComeBackWhenTheSavedPlanIsReopened()
         {
-            string[] fittings = BoxAndSwitch();
-            Func<string[]> routes = () => GameObject.Find("PipesAndWires").GetComponentsInChildren<WireItem>()
-                .Select(w => w.modleId + ":" + w.StartVertex.ToString("F3") + w.EndVertex.ToString("F3")).OrderBy(r => r).ToArray();
+            string[] fittings = BoxSwitchAndWater();
+            Func<WireItem[]> pieces = () => GameObject.Find("PipesAndWires").GetComponentsInChildren<WireItem>();
+            Func<string[]> routes = () => pieces().Select(w => w.name + " " + w.modleId + ":" + w.StartVertex.ToString("F3") + w.EndVertex.ToString("F3")).OrderBy(r => r).ToArray();
+            // The west room's lamp is linked to its switch, then auto connection is pressed.
+            (string lamp, string swith) = Assert.Single(LinkLamps());
             View.AutoConnectionBtn.onClick.Invoke();
             string[] laid = routes();
-            Assert.NotEmpty(laid);
-            // Saved and opened again: the same routes are laid.
+            // Each cold port has a pipe up into it, leaving the intake's or another port's pipe at a T-piece.
+            HydropowerAsset[] ports = HydropowerHelper.Rooms.SelectMany(r => r.AllAssets).Where(a => a.Type == HydropowerAssetType.ColdWaterPort).ToArray();
+            Assert.Equal(3, ports.Length);
+            Func<Vector3, Vector3, bool> near = WaterElectricTests.Near;
+            foreach (HydropowerAsset port in ports)
+            {
+                WireItem[] pipe = pieces().Where(w => w.modleId == port.Id).ToArray();
+                Assert.Contains(pipe, w => w.isStraight && near(w.EndVertex, port.Target.transform.position));
+                Vector3 tee = Assert.Single(pipe, w => w.name == "Pipe_TShaped(Clone)").StartVertex;
+                Assert.Contains(pipe, w => w.isStraight && near(w.StartVertex, tee) && !near(w.EndVertex, tee));
+                Assert.Contains(pieces(), w => w.modleId != port.Id && w.isStraight && (near(w.StartVertex, tee) || near(w.EndVertex, tee)));
+            }
+            // The lamp link's wire, from the switch over the ceiling to the lamp.
+            Assert.Contains(pieces(), w => w.modleId == lamp && w.isStraight);
+            NothingThrown();
+            // Saved and opened again: the same routes are laid, the lamp link's wire with them.
             SaveAndReopen(fittings);
             Assert.Equal(laid, routes());
+            Assert.Contains(HydropowerHelper.HydropowerConfig.LampIdSwithsId, l => l.LampId == lamp && l.SwithsId.SequenceEqual(new[] { swith }));
             NothingThrown();
         }
     }
