@@ -117,6 +117,8 @@ namespace Lanvafen.Tests.ModelTools
             sphere.Radius = 0.75f; sphere.Subdiv = 3;
             built[CodeGeoEnum.ProIcosphere].CreatIcosphere(sphere);
             Near(new Vector3(1.5f, 1.5f, 1.5f), MeshSize(built[CodeGeoEnum.ProIcosphere].model), 0.1f, "icosphere");
+            // The model, made with no plan open, goes with the test, so no later plan finds it in its way.
+            UnityEngine.Object.Destroy(manager.currentModel.model);
         }
 
         [Fact]
@@ -166,6 +168,7 @@ namespace Lanvafen.Tests.ModelTools
                 for (int i = 0; i + 2 < t.Length; i += 3) area += Vector3.Cross(v[t[i + 1]] - v[t[i]], v[t[i + 2]] - v[t[i]]).magnitude / 2;
             }
             Assert.Equal(0f, area, 4);
+            UnityEngine.Object.Destroy(manager.currentModel.model);
         }
 
         private static LowPoly MakeRect(List<Lanvafen.HouseBox.Models.IVector2> track)
@@ -202,6 +205,7 @@ namespace Lanvafen.Tests.ModelTools
             Assert.Equal(8, corners.Length);
             Near(new Vector3(1, 1, 2), corners[7] - corners[0], 1e-3f, "box diagonal");
             box.DestroyBoundBox();
+            UnityEngine.Object.Destroy(manager.currentModel.model);
         }
 
         private static GameObject ColouredCube(string materialName)

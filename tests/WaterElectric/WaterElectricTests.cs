@@ -441,8 +441,7 @@ namespace Lanvafen.Tests.WaterElectric
         /// <summary>
         /// A strong electric box, a switch, a water intake and two cold water ports on the west room's
         /// back wall, a third cold port on the east room's right wall, as a user drops them there from
-        /// the library. (The walls the camera sees from behind, and the west end, where other tests'
-        /// leftovers stand in front of the wall, take no drop.)
+        /// the library. (The walls the camera sees from behind take no drop.)
         /// </summary>
         private string[] BoxSwitchAndWater()
         {
