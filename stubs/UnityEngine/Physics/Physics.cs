@@ -309,7 +309,13 @@ namespace UnityEngine
             return d.magnitude <= r ? p : c + d.normalized * r;
         }
 
-        /// <summary>Möller–Trumbore; front faces only (clockwise seen from the ray, Unity's winding) unless backfaces are queried.</summary>
+        private const float EdgeMargin = 1e-5f;
+
+        /// <summary>
+        /// Möller–Trumbore; front faces only (clockwise seen from the ray, Unity's winding) unless backfaces are queried.
+        /// A ray through the edge two triangles share hits (a small margin, as the physics engine keeps), so
+        /// the exact middle of a quad, on its diagonal, is not missed.
+        /// </summary>
         public static bool RayTriangle(Vector3 o, Vector3 d, Vector3 a, Vector3 b, Vector3 c, out float t, out float u, out float v)
         {
             t = u = v = 0f;
@@ -320,10 +326,10 @@ namespace UnityEngine
             float inv = 1f / det;
             Vector3 s = o - a;
             u = Vector3.Dot(s, p) * inv;
-            if (u < 0f || u > 1f) return false;
+            if (u < -EdgeMargin || u > 1f + EdgeMargin) return false;
             Vector3 q = Vector3.Cross(s, e1);
             v = Vector3.Dot(d, q) * inv;
-            if (v < 0f || u + v > 1f) return false;
+            if (v < -EdgeMargin || u + v > 1f + EdgeMargin) return false;
             t = Vector3.Dot(e2, q) * inv;
             return t >= 0f;
         }
