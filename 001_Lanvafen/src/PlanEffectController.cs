@@ -397,8 +397,8 @@ public class PlanEffectController : UIController
         }
 
         // The name, style and tags are taken from the edit fields and the model. Every other field
-        // is sent back from the loaded housePlanInfo. Once the server has taken the name, the
-        // plan and its tab are renamed, and the NewMyDesignView list is refreshed.
+        // is sent back from the loaded housePlanInfo. Once the server has taken them, the plan takes
+        // the name, style and tags, its tab is renamed, and the NewMyDesignView list is refreshed.
         var info = housePlanInfo;
         APIHelper.ModifyHousePlan(housePlanInfo.Id, housePlanInfo.CityId,
             name, housePlanInfo.EstateId, housePlanInfo.EstateName, housePlanInfo.HouseLayoutId,
@@ -409,6 +409,8 @@ public class PlanEffectController : UIController
                 if (s == HTTPStatus.OK)
                 {
                     info.Name = name;
+                    info.StyleId = Singleton<PlanEffectModel>.Instance.styleId;
+                    info.Tag = Singleton<PlanEffectModel>.Instance.tagStr;
                     int i = Singleton<MainModel>.Instance.planInfos.FindIndex(p => p.Id == info.Id);
                     if (i >= 0) (Singleton<UIManager>.Instance.GetController(UIType.MainView) as MainController).UpdatePlanName(i);
                 }

@@ -243,7 +243,7 @@ public class TagManagerPanel : MonoBehaviour
         switch (type)
         {
             case 0:
-                TagChangedContrnl(tg, str);
+                TagChangedContrnl(tg, obj.name);
                 break;
             case 1:
                 StyleChangedControl(tg, str);

@@ -698,7 +698,8 @@ namespace Lanvafen.Tests.HousePlans
             // The effect page, from the 3D tools' capture panel, opens on its effect tab alone;
             // the plan information tab opens with one click, and a name saved there renames the
             // plan and its tab, nothing thrown while the hidden list is read again; the tools
-            // bar's Save that follows keeps that name on the server, asking for none.
+            // bar's Save that follows keeps that name, and the style and tag chosen there, on the
+            // server, asking for none.
             int exceptions = PlayerLoopHost.Exceptions.Count;
             Press(UIType.ToolsView, "UpTools/Menus/Capture");
             Press(UIType.RenderOutputView, "Effect");
@@ -708,12 +709,13 @@ namespace Lanvafen.Tests.HousePlans
             Assert.True(effect.planInfoPanel.gameObject.activeSelf);
             effect.editBtn.onClick.Invoke();
             effect.inputField.text = "Flat three";
+            ChooseStyleAndTag(effect, "现代", "朝南");
             effect.saveBtn.onClick.Invoke();
             Assert.True(ProgramFixture.Frames(() => Singleton<PersonalModel>.Instance.designList.Any(p => p.Id == info.Id && p.Name == "Flat three")));
             PlayerLoopHost.RunFrames(3);
             Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
             UI.HideUI(UIType.PlanEffectView);
-            SavedUnderTheNameOnItsTab("Flat three");
+            SavedUnderTheNameOnItsTab("Flat three", "现代", "朝南");
             Click(personal.tabpages[Tabpage.PlanList].transform.Find("Close"));
             Assert.False(UI.LoadedUI(UIType.NewMyDesignView));
 
@@ -725,19 +727,21 @@ namespace Lanvafen.Tests.HousePlans
             Assert.Equal(4, Singleton<WallManager>.Instance.walls[Id].Count);
             Assert.False(Singleton<WallManager>.Instance.walls.ContainsKey(info.Id));
             // The effect page, opened again over the copy, shows the copy, and a name saved there
-            // renames the copy, not the plan it was opened over before.
+            // renames the copy, not the plan it was opened over before; its style and a second tag
+            // are kept beside the tag the copy took from it.
             Press(UIType.ToolsView, "UpTools/Menus/Capture");
             Press(UIType.RenderOutputView, "Effect");
             effect.planInfoTg.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
             Assert.Equal("Flat two", effect.inputField.text);
             effect.editBtn.onClick.Invoke();
             effect.inputField.text = "Flat four";
+            ChooseStyleAndTag(effect, "中式", "临湖");
             effect.saveBtn.onClick.Invoke();
             string copyId = Id;
             Assert.True(ProgramFixture.Frames(() => Singleton<PersonalModel>.Instance.designList.Any(p => p.Id == copyId && p.Name == "Flat four")));
             Assert.Contains(Singleton<PersonalModel>.Instance.designList, p => p.Id == info.Id && p.Name == "Flat three");
             UI.HideUI(UIType.PlanEffectView);
-            SavedUnderTheNameOnItsTab("Flat four");
+            SavedUnderTheNameOnItsTab("Flat four", "中式", "朝南", "临湖");
             // The saved plan, opened beside its copy by my designs' own button, is built in 3D.
             personal.myDesignBtn.button.onClick.Invoke();
             my = (NewMyDesignView)UI.GetController(UIType.NewMyDesignView).View;
@@ -799,14 +803,42 @@ namespace Lanvafen.Tests.HousePlans
             }
         }
 
-        /// <summary>The open plan's tab shows the name, and the tools bar's Save keeps it on the server without asking for one.</summary>
-        private void SavedUnderTheNameOnItsTab(string name)
+        /// <summary>
+        /// On the effect page being edited, a style chosen on its style button's panel, and a tag made
+        /// on its tag button's panel (the panel's create button and input) and chosen there, each
+        /// panel closed by its OK.
+        /// </summary>
+        private static void ChooseStyleAndTag(PlanEffectView effect, string style, string tag)
+        {
+            TagManagerPanel panel = effect.tagManagerPanel;
+            Func<string, GameObject> toggle = label => panel.content.GetComponentsInChildren<Toggle>().FirstOrDefault(t => t.transform.Find("Label").GetComponent<Text>().text == label)?.gameObject;
+            effect.styleModBtn.onClick.Invoke();
+            Paving.PavingTests.Click(toggle(style));
+            panel.sureBtn.onClick.Invoke();
+            effect.tagModBtn.onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => Singleton<TagManager>.Instance.tagsDict.ContainsKey(1)));
+            panel.createBtn.onClick.Invoke();
+            panel.inputField.text = tag;
+            panel.inputField.EndEdit();
+            Assert.True(ProgramFixture.Frames(() => toggle(tag) != null));
+            Paving.PavingTests.Click(toggle(tag));
+            panel.sureBtn.onClick.Invoke();
+        }
+
+        /// <summary>
+        /// The open plan's tab shows the name, and the tools bar's Save keeps it, the style and the
+        /// tags (their ids joined by '_') on the server without asking for a name.
+        /// </summary>
+        private void SavedUnderTheNameOnItsTab(string name, string style, params string[] tags)
         {
             Assert.Equal(name, OpenTab.text.text);
             int saves = program.Calls("SaveHousePlan");
             Press(UIType.ToolsView, "DownTools/Save");
             Assert.True(ProgramFixture.Frames(() => program.Calls("SaveHousePlan") > saves, 100));
-            Assert.Equal(name, (string)program.Server.Store.FindPlan(Id).Info["Name"]);
+            var stored = program.Server.Store.FindPlan(Id).Info;
+            Assert.Equal(name, (string)stored["Name"]);
+            Assert.Equal(ConfigHelper.Category.Styles.Single(s => s.Name == style).Id, (int)stored["StyleId"]);
+            Assert.Equal(string.Join("_", tags.Select(t => Singleton<TagManager>.Instance.tagsDict[1].Single(i => i.Name == t).Id)), (string)stored["Tag"]);
         }
 
         private class Near : IEqualityComparer<(float, float)>, IEqualityComparer<float>

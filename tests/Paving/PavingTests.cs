@@ -289,7 +289,7 @@ namespace Lanvafen.Tests.Paving
         /// <summary>
         /// A click on a UI object: each of its click handlers gets it, as the event system sends it.
         /// </summary>
-        private static void Click(GameObject target)
+        internal static void Click(GameObject target)
         {
             foreach (var handler in target.GetComponents<UnityEngine.EventSystems.IPointerClickHandler>())
             {
