@@ -207,7 +207,9 @@ public static partial class GeometryCreater
 
     /// <summary>
     /// Where one profile point runs along the track: at each track point, moved across the track
-    /// by the profile's x (mitred at corners) and down from height by its y.
+    /// by the profile's x to its right (mitred at corners) and down from height by its y. Tracks
+    /// are kept clockwise seen from above (the IsCW reversals of areas, room outlines and CAD
+    /// outlines), so the right is the inside, where a moulding is tied to its track.
     /// </summary>
     public static List<Vector3> LoftingVerTrack(Vector2 profilePoint, List<Vector2> track, float height)
     {
@@ -229,8 +231,8 @@ public static partial class GeometryCreater
             {
                 // The track is a closed ring (the loft joins its last point to its first), so the
                 // first and last points are mitred too.
-                Vector2 a = Left(p - track[(i + n - 1) % n]);
-                Vector2 b = Left(track[(i + 1) % n] - p);
+                Vector2 a = Right(p - track[(i + n - 1) % n]);
+                Vector2 b = Right(track[(i + 1) % n] - p);
                 Vector2 mid = (a + b).normalized;
                 float cos = Vector2.Dot(mid, a);
                 across = cos > 0.1f ? mid / cos : a;
@@ -262,12 +264,12 @@ public static partial class GeometryCreater
     }
 
     /// <summary>
-    /// Unit normal on the left of a direction.
+    /// Unit normal on the right of a direction (x right, y up).
     /// </summary>
-    private static Vector2 Left(Vector2 d)
+    private static Vector2 Right(Vector2 d)
     {
         d.Normalize();
-        return new Vector2(-d.y, d.x);
+        return new Vector2(d.y, -d.x);
     }
 
     /// <summary>

@@ -495,11 +495,12 @@ namespace Lanvafen.Tests.ModelTools
                     Bounds hung = model.polys.Values.Last().model.GetComponentsInChildren<MeshFilter>().Where(f => f.sharedMesh != null).Select(f => f.sharedMesh.bounds).Aggregate((a, c) => { a.Encapsulate(c); return a; });
                     Assert.Equal(h, hung.max.y, 2);
                     Assert.Equal(h - (bent ? 0.25f : 0.2f), hung.min.y, 2);
-                    // Its rim runs 0.3 m (the outline's width) past every side of the 2 x 1 area, the side
-                    // closing the ring (x = 1, last vertex back to the first) too, mitred at each corner.
-                    Assert.Equal(new[] { 0.7f, 0.7f, 3.3f, 2.3f }, new[] { hung.min.x, hung.min.z, hung.max.x, hung.max.z }.Select(v => (float)System.Math.Round(v, 3)));
+                    // It lies inside the 2 x 1 area, its inner rim 0.3 m (the outline's width) in from
+                    // every side, the side closing the ring (x = 1, last vertex back to the first) too,
+                    // mitred at each corner.
+                    Assert.Equal(new[] { 1f, 1f, 3f, 2f }, new[] { hung.min.x, hung.min.z, hung.max.x, hung.max.z }.Select(v => (float)System.Math.Round(v, 3)));
                     var rim = model.polys.Values.Last().model.GetComponentsInChildren<MeshFilter>().Where(f => f.sharedMesh != null).SelectMany(f => f.sharedMesh.vertices).Select(v => new Vector2(v.x, v.z)).ToList();
-                    Assert.All(new[] { new Vector2(0.7f, 0.7f), new Vector2(3.3f, 0.7f), new Vector2(3.3f, 2.3f), new Vector2(0.7f, 2.3f) }, c => Assert.Contains(rim, v => Vector2.Distance(v, c) < 0.001f));
+                    Assert.All(new[] { new Vector2(1.3f, 1.3f), new Vector2(2.7f, 1.3f), new Vector2(2.7f, 1.7f), new Vector2(1.3f, 1.7f) }, c => Assert.Contains(rim, v => Vector2.Distance(v, c) < 0.001f));
                 }
 
                 // Twice: Return goes back to the bottom view, where a click on the moulding opens
@@ -509,7 +510,7 @@ namespace Lanvafen.Tests.ModelTools
                 {
                     view.returnBtn.onClick.Invoke();
                     Settled(CameraView.BottomView);
-                    HousePlanTests.ClickIn3D(new Vector3(0.05f, h - 0.1f, 1.5f));
+                    HousePlanTests.ClickIn3D(new Vector3(0.15f, h - 0.1f, 1.5f));
                     var menu = (MenuDecorateView)ui.GetController(UIType.MenuDecorateView).View;
                     Assert.Same(model.model, menu.detail.Target);
                     menu.transform.Find("buttons/Modeling").GetComponent<Button>().onClick.Invoke();
