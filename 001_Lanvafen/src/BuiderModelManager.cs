@@ -782,19 +782,17 @@ public class BuiderModelManager : Singleton<BuiderModelManager>
         Outline.Clear();
         if (idstr.Length == 2 && idstr[0] == "ceiling")
         {
-            Lanvafen.MelvoVio.Models.Room room = HousePlanHelper.Plan.Rooms.Find(r => r.Id == idstr[1]);
-            Vector2 _temp;
-            foreach (Wall wall in room.WallSurfaces)
+            // The room's inner outline, as its floor and ceiling are made (a wall surface's
+            // wallVertArray[1] is its start point moved half its width across, not the corner
+            // where its face meets the next one).
+            foreach (Vector2 _temp in HousePlanHelper.GetRoomMeshV(idstr[1]))
             {
-                // Index 1 of each wall surface's vertex array is taken as the outline corner, in
-                // WallSurfaces order.
-                _temp = Helper.Vec3ToVec2(Singleton<WallManager>.Instance.wallSurfaces[HousePlanHelper.PlanInfo.Id][wall.Id].wallVertArray[1]);
                 Outline.Add(_temp);
                 AllVertexList.Add(_temp);
             }
         }
-        // Forced to counter-clockwise; only ceiling objects named "ceiling_<roomId>" fill the
-        // outline, any other name leaves it empty.
+        // Forced to clockwise seen from above (IsCW is true for a counter-clockwise ring); only
+        // ceiling objects named "ceiling_<roomId>" fill the outline, any other name leaves it empty.
         if (MyMathf.IsCW(Outline.ToArray()))
         {
             Outline.Reverse();
@@ -884,7 +882,8 @@ public class BuiderModelManager : Singleton<BuiderModelManager>
     {
         List<Vector2> _temp = new List<Vector2>(vertexs);
         string newIno = GUIDUtility.GUID;
-        // Areas are kept counter-clockwise so later tests see one winding.
+        // Areas are kept clockwise seen from above (IsCW is true for a counter-clockwise ring)
+        // so later tests see one winding.
         if (MyMathf.IsCW(vertexs))
         {
             _temp.Reverse();

@@ -419,14 +419,48 @@ namespace Lanvafen.Tests.ModelTools
             {
                 Settled(CameraView.GoodsView);
                 var model = BuiderModelManager.Instance.currentModel;
-                // Template A picked and dropped on the ceiling: a moulding round the room.
-                InputHost.MousePosition = Screen(new Vector3(2, h, 1.5f));
-                Click(view.ceilingTemPanelRectTransform.Find("TemA").gameObject);
-                PlayerLoopHost.RunFrame();
-                LeftClick();
+                // A template picked and dropped at a point of the ceiling.
+                void Drop(string template, Vector3 at)
+                {
+                    InputHost.MousePosition = Screen(at);
+                    Click(view.ceilingTemPanelRectTransform.Find(template).gameObject);
+                    PlayerLoopHost.RunFrame();
+                    LeftClick();
+                }
+                // An area drawn with the square toggle: two corners, a right click to end.
+                void Area(Vector3 corner, Vector3 other)
+                {
+                    view.squareTg.isOn = true;
+                    foreach (Vector3 c in new[] { corner, other })
+                    {
+                        InputHost.MousePosition = Screen(c);
+                        PlayerLoopHost.RunFrame();
+                        LeftClick();
+                    }
+                    InputHost.PressOnce(KeyCode.Mouse1);
+                    PlayerLoopHost.RunFrames(3);
+                    view.squareTg.isOn = false;
+                }
+                // A moulding's extent.
+                Bounds Hung(LowPolyController l) => l.model.GetComponentsInChildren<MeshFilter>().Where(f => f.sharedMesh != null).Select(f => f.sharedMesh.bounds).Aggregate((a, c) => { a.Encapsulate(c); return a; });
+                // A moulding lies inside the outline x0..x1, z0..z1 (its extent is the outline's), its inner rim
+                // width in from every side, the side closing its ring too, mitred at each corner.
+                void Inside(LowPolyController l, float x0, float z0, float x1, float z1, float width)
+                {
+                    Bounds b = Hung(l);
+                    Assert.Equal(new[] { x0, z0, x1, z1 }, new[] { b.min.x, b.min.z, b.max.x, b.max.z }.Select(v => (float)System.Math.Round(v, 3)));
+                    var rim = l.model.GetComponentsInChildren<MeshFilter>().Where(f => f.sharedMesh != null).SelectMany(f => f.sharedMesh.vertices).Select(v => new Vector2(v.x, v.z)).ToList();
+                    Assert.All(new[] { new Vector2(x0 + width, z0 + width), new Vector2(x1 - width, z0 + width), new Vector2(x1 - width, z1 - width), new Vector2(x0 + width, z1 - width) },
+                        c => Assert.Contains(rim, v => Vector2.Distance(v, c) < 0.001f));
+                }
+
+                // Template A dropped on the ceiling, in no area: a moulding inside the room along its inner
+                // outline (x 0.12..3.88, z 0.12..2.88 in the walls 0.24 m thick), 0.1 m wide.
+                Drop("TemA", new Vector3(2, h, 1.5f));
                 LowPolyController loft = Assert.Single(model.polys.Values);
                 var rect = Assert.IsType<LoftingRect>(loft.poly);
                 Assert.Equal(4, rect.Track.Count);
+                Inside(loft, 0.12f, 0.12f, 3.88f, 2.88f, 0.1f);
 
                 // Picking the moulding shows its sizes (as PolyLofting does); a typed height is applied.
                 ui.ShowUI(UIType.CeilingProfileParamView, null, loft.poly);
@@ -440,28 +474,29 @@ namespace Lanvafen.Tests.ModelTools
                 meshes.ForEach(m => b.Encapsulate(m.bounds));
                 Assert.Equal(0.2f, b.size.y, 2);
 
+                // Template B dropped there lies inside the room along the same outline.
+                Drop("TemB", new Vector3(2, h, 1.5f));
+                Assert.IsType<LoftingTemplet1>(model.polys.Values.Last().poly);
+                Inside(model.polys.Values.Last(), 0.12f, 0.12f, 3.88f, 2.88f, 0.1f);
+                // Template A dropped in an area drawn on the ceiling lies inside the area.
+                Area(new Vector3(0.8f, h, 0.7f), new Vector3(2, h, 2.2f));
+                Drop("TemA", new Vector3(1.4f, h, 1.45f));
+                Assert.IsType<LoftingRect>(model.polys.Values.Last().poly);
+                Inside(model.polys.Values.Last(), 0.8f, 0.7f, 2, 2.2f, 0.1f);
+
                 view.saveBtn.onClick.Invoke();
                 Assert.Contains(HousePlanHelper.Plan.Decors, d => d.AttachId == ceiling.name);
 
-                // Twice, an area drawn with the square toggle (two corners, a right click to end)
-                // and picked: the line toggle opens the outline tool on it, whose Save refuses an
-                // outline not drawn yet. Four clicks with the add-vertex toggle on and a right
-                // click draw a closed outline (the second time with its bottom edge bent by the
-                // edge panel's curve button), which Save lofts round the area in its place.
+                // Twice, an area drawn beside it and picked: the line toggle opens the outline tool
+                // on it, whose Save refuses an outline not drawn yet. Four clicks with the add-vertex
+                // toggle on and a right click draw a closed outline (the second time with its bottom
+                // edge bent by the edge panel's curve button), which Save lofts round the area in its
+                // place.
                 int exceptions = PlayerLoopHost.Exceptions.Count;
                 foreach (bool bent in new[] { false, true })
                 {
-                    view.squareTg.isOn = true;
-                    foreach (Vector3 corner in new[] { new Vector3(1, h, 1), new Vector3(3, h, 2) })
-                    {
-                        InputHost.MousePosition = Screen(corner);
-                        PlayerLoopHost.RunFrame();
-                        LeftClick();
-                    }
-                    InputHost.PressOnce(KeyCode.Mouse1);
-                    PlayerLoopHost.RunFrames(3);
-                    view.squareTg.isOn = false;
-                    InputHost.MousePosition = Screen(new Vector3(2, h, 1.5f));
+                    Area(new Vector3(2.5f, h, 0.7f), new Vector3(3.4f, h, 2.2f));
+                    InputHost.MousePosition = Screen(new Vector3(2.95f, h, 1.45f));
                     PlayerLoopHost.RunFrame();
                     LeftClick();
                     Assert.Single(model.areas.Values, a => a.selected);
@@ -492,15 +527,11 @@ namespace Lanvafen.Tests.ModelTools
                     var shape = Assert.IsType<LoftingTempletCuston>(model.polys.Values.Last().poly);
                     Assert.Equal(bent ? 5 : 4, shape.PolyMesh.Tangents.Count);
                     // It hangs from the ceiling, 0.2 m deep, the bent edge 0.05 m deeper at its middle.
-                    Bounds hung = model.polys.Values.Last().model.GetComponentsInChildren<MeshFilter>().Where(f => f.sharedMesh != null).Select(f => f.sharedMesh.bounds).Aggregate((a, c) => { a.Encapsulate(c); return a; });
+                    Bounds hung = Hung(model.polys.Values.Last());
                     Assert.Equal(h, hung.max.y, 2);
                     Assert.Equal(h - (bent ? 0.25f : 0.2f), hung.min.y, 2);
-                    // It lies inside the 2 x 1 area, its inner rim 0.3 m (the outline's width) in from
-                    // every side, the side closing the ring (x = 1, last vertex back to the first) too,
-                    // mitred at each corner.
-                    Assert.Equal(new[] { 1f, 1f, 3f, 2f }, new[] { hung.min.x, hung.min.z, hung.max.x, hung.max.z }.Select(v => (float)System.Math.Round(v, 3)));
-                    var rim = model.polys.Values.Last().model.GetComponentsInChildren<MeshFilter>().Where(f => f.sharedMesh != null).SelectMany(f => f.sharedMesh.vertices).Select(v => new Vector2(v.x, v.z)).ToList();
-                    Assert.All(new[] { new Vector2(1.3f, 1.3f), new Vector2(2.7f, 1.3f), new Vector2(2.7f, 1.7f), new Vector2(1.3f, 1.7f) }, c => Assert.Contains(rim, v => Vector2.Distance(v, c) < 0.001f));
+                    // It lies inside its area, 0.3 m (the outline's width) in from every side.
+                    Inside(model.polys.Values.Last(), 2.5f, 0.7f, 3.4f, 2.2f, 0.3f);
                 }
 
                 // Twice: Return goes back to the bottom view, where a click on the moulding opens
