@@ -93,6 +93,19 @@ namespace Tests.CAD
                 Assert.False(ui.LoadedUI(UIType.CustonDrawLineView));
                 BuiderModelController shape = BuiderModelManager.Instance.models.Values.Single(m => m.attachId == ceiling);
                 Assert.Equal(new[] { 4, 4 }, shape.polys.Values.Select(p => ((LoftingTempletCuston)p.poly).Track.Count));
+                // Each lies inside the room, each vertex at most the outline's width (1 m) in from the nearest inner face (x 6.12..9.88, z 0.12..2.88),
+                // with a vertex at each inner corner and at each mitred corner 1 m in.
+                foreach (LowPolyController loft in shape.polys.Values)
+                {
+                    var points = loft.model.GetComponentsInChildren<MeshFilter>().Where(f => f.sharedMesh != null)
+                        .SelectMany(f => f.sharedMesh.vertices.Select(v => f.transform.TransformPoint(v))).Select(v => new Vector2(v.x, v.z)).ToList();
+                    Assert.All(points, v => Assert.InRange(new[] { v.x - 6.12f, 9.88f - v.x, v.y - 0.12f, 2.88f - v.y }.Min(), -1e-4f, 1.0001f));
+                    foreach (Vector2 corner in new[] { new Vector2(6.12f, 0.12f), new Vector2(9.88f, 0.12f), new Vector2(9.88f, 2.88f), new Vector2(6.12f, 2.88f),
+                        new Vector2(7.12f, 1.12f), new Vector2(8.88f, 1.12f), new Vector2(8.88f, 1.88f), new Vector2(7.12f, 1.88f) })
+                    {
+                        Assert.Contains(points, v => Vector2.Distance(v, corner) < 1e-3f);
+                    }
+                }
                 view.closeViewButton.onClick.Invoke();
                 HousePlanTests.Go3D();
                 ui.GetController(UIType.ToolsView).View.transform.Find("DownTools/Save").GetComponent<Button>().onClick.Invoke();
