@@ -1056,6 +1056,8 @@ public class BuiderModelManager : Singleton<BuiderModelManager>
         float _area;
         bool overlap = false;
         bool inPolygon = false;
+        // Tracks are kept relative to the model, so the drop point is too.
+        rayPos -= Helper.Vec3ToVec2(currentModel.model.transform.position);
         foreach (LowPolyController poly in currentModel.polys.Values)
         {
             overlap = false;

@@ -474,15 +474,17 @@ namespace Lanvafen.Tests.ModelTools
                 meshes.ForEach(m => b.Encapsulate(m.bounds));
                 Assert.Equal(0.2f, b.size.y, 2);
 
-                // Template B dropped there lies inside the room along the same outline.
+                // Template B dropped there, inside the moulding's track, takes its place along the same outline.
                 Drop("TemB", new Vector3(2, h, 1.5f));
-                Assert.IsType<LoftingTemplet1>(model.polys.Values.Last().poly);
-                Inside(model.polys.Values.Last(), 0.12f, 0.12f, 3.88f, 2.88f, 0.1f);
+                loft = Assert.Single(model.polys.Values);
+                Assert.IsType<LoftingTemplet1>(loft.poly);
+                Inside(loft, 0.12f, 0.12f, 3.88f, 2.88f, 0.1f);
                 // Template A dropped in an area drawn on the ceiling lies inside the area.
                 Area(new Vector3(0.8f, h, 0.7f), new Vector3(2, h, 2.2f));
                 Drop("TemA", new Vector3(1.4f, h, 1.45f));
-                Assert.IsType<LoftingRect>(model.polys.Values.Last().poly);
-                Inside(model.polys.Values.Last(), 0.8f, 0.7f, 2, 2.2f, 0.1f);
+                LowPolyController inArea = Assert.Single(model.polys.Values, l => l != loft);
+                Assert.IsType<LoftingRect>(inArea.poly);
+                Inside(inArea, 0.8f, 0.7f, 2, 2.2f, 0.1f);
 
                 view.saveBtn.onClick.Invoke();
                 Assert.Contains(HousePlanHelper.Plan.Decors, d => d.AttachId == ceiling.name);
