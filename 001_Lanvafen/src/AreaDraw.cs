@@ -132,11 +132,7 @@ public class AreaDraw : MonoBehaviour
         {
             return;
         }
-        if (drawCamera == null)
-        {
-            drawCamera = CameraControl.Instance.GetCamera(CameraView.LayoutView);
-        }
-        Vector3 world = drawCamera.ScreenToWorldPoint((Vector3)mousePosition);
+        Vector3 world = Camera.main.ScreenToWorldPoint((Vector3)mousePosition);
         Vector2 point = new Vector2(world.x, world.z);
         PavingArea target = areas[0];
         for (int i = areas.Count - 1; i > 0; i--)
@@ -198,10 +194,7 @@ public class AreaDraw : MonoBehaviour
 
     private void Update()
     {
-        if (drawCamera == null)
-        {
-            drawCamera = CameraControl.Instance.GetCamera(CameraView.LayoutView);
-        }
+        drawCamera = Camera.main;
         if (State == DrawAreaState.none)
         {
             SelectUpdate();

@@ -14,8 +14,8 @@ public class BirdViewBehaviour : CameraBehaviour
     public float distance = 10f;
     public float minDistance = 0.5f;
     public float maxDistance = 200f;
-    public float minimumY = -89f;
-    public float maximumY = 89f;
+    public float minimumY = -90f;
+    public float maximumY = 90f;
     public bool needDamping = true;
 
     private float currentX;

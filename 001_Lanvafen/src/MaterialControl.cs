@@ -111,6 +111,13 @@ public class MaterialControl : ISelect
         UIManager.Instance.HideUI(UIType.DecorateView);
 
         UIManager.Instance.ShowUI(UIType.JoinToolView, null, goodsObj, goodsId);
+        // The paving view looks straight down, in parallel projection, on the surface's base area
+        // that the paving tools have just laid (a wall's lies unfolded beside it).
+        Bounds bounds = DataController.Instance.AreasParent.Find(PavingAreaManager.Instance.firstArea.Id).GetComponent<MeshRenderer>().bounds;
+        var ctrl = CameraControl.Instance.GetCameraBehaviour(CameraView.PavingView) as BirdViewBehaviour;
+        ctrl.CorrectPosition(bounds.center, bounds.size);
+        ctrl.EulerAnglesNonDamping(new Vector2(0, 90));
+        ctrl.Orthographic = true;
     }
 
     static public void EnterGoodsView(GameObject goodsObj, string planId, DecoData decoData, bool hasExplodedView = false)

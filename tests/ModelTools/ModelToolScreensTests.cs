@@ -88,13 +88,15 @@ namespace Lanvafen.Tests.ModelTools
 
         /// <summary>
         /// The clicked floor's or wall's menu: its paving button opens the paving tools on the
-        /// surface, whose Modeling button takes it to the model tool; answers the tool.
+        /// surface (where paving, if given, is done on them), whose Modeling button takes it to the
+        /// model tool; answers the tool.
         /// </summary>
-        private static ModelToolView ModelTool()
+        private static ModelToolView ModelTool(System.Action<Transform> paving = null)
         {
             UIManager ui = Singleton<UIManager>.Instance;
             ui.GetController(UIType.MenuDecorateView).View.transform.Find("buttons/Paving").GetComponent<Button>().onClick.Invoke();
             Settled(CameraView.PavingView);
+            paving?.Invoke(ui.GetController(UIType.JoinToolView).View.transform);
             InputManager.Instance.PickObjectClear();
             ui.GetController(UIType.JoinToolView).View.transform.Find("Title/Modeling").GetComponent<Button>().onClick.Invoke();
             Assert.False(ui.LoadedUI(UIType.JoinToolView));
@@ -184,7 +186,9 @@ namespace Lanvafen.Tests.ModelTools
             Settled(CameraView.TopView);
             HousePlanTests.ClickIn3D(new Vector3(3, 0, 2));
             Assert.Same(floor, ((MenuDecorateView)ui.GetController(UIType.MenuDecorateView).View).detail.Target);
-            var view = ModelTool();
+            // In the floor's paving tools, an area is drawn (x and z 0.4 to 1.2) before Modeling.
+            Lanvafen.MelvoVio.Models.PavingArea drawn = null;
+            var view = ModelTool(tools => drawn = Paving.PavingTests.DrawRect(tools, new Vector3(0.4f, 0, 0.4f), new Vector3(1.2f, 0, 1.2f)));
             try
             {
                 var model = BuiderModelManager.Instance.currentModel;
@@ -269,6 +273,12 @@ namespace Lanvafen.Tests.ModelTools
                 // picked and moved again; after a Return with the area partition on, the floors
                 // open their menus too.
                 view.AreaPartitionTg.isOn = true;
+                // With the area partition on, a click on the drawn area, where the tool shows it, opens its panel.
+                InputHost.MousePosition = Screen(new Vector3(0.8f, 0, 0.8f));
+                PlayerLoopHost.RunFrame();
+                LeftClick();
+                Assert.IsType<PavingAreaView>(ViewHelper.View);
+                Assert.True(PavingAreaManager.Instance.areas[HousePlanHelper.PlanInfo.Id][drawn.Id].selected);
                 view.AreaPartitionTg.isOn = false;
                 view.returnBtn.onClick.Invoke();
                 Settled(CameraView.TopView);

@@ -297,6 +297,51 @@ namespace Lanvafen.Tests.Paving
             }
         }
 
+        /// <summary>One left click at a point of the screen, the pointer moved there first (so the view takes no drag).</summary>
+        private static void ClickAt(Vector3 screen)
+        {
+            InputHost.MousePosition = new Vector3(screen.x, screen.y, 0);
+            ProgramFixture.Frames(() => false, 1);
+            InputHost.SetKey(KeyCode.Mouse0, true);
+            ProgramFixture.Frames(() => false, 1);
+            InputHost.SetKey(KeyCode.Mouse0, false);
+            ProgramFixture.Frames(() => false, 2);
+        }
+
+        /// <summary>
+        /// The paving tools' pattern button lists the library's tiles offered for it; a click on
+        /// the first one listed picks it up and a click at the screen point lays it on the area.
+        /// </summary>
+        private static void DropTile(Transform tools, string way, Vector3 screen, PavingArea area)
+        {
+            Transform list = tools.Find("ContentBackGroud/ToolArea/ThreePanel/ThreeArea/SupScrollView/Viewport/Content");
+            var before = list.Cast<Transform>().ToList();
+            tools.Find("ContentBackGroud/ToolArea/MainArea/FloorArea/" + way).GetComponent<ToggleButton>().OnClick();
+            Func<PavingItemView> listed = () => list.Cast<Transform>().Where(c => c.gameObject.activeSelf && !before.Any(o => ReferenceEquals(o, c)))
+                .Select(c => c.GetComponent<PavingItemView>()).FirstOrDefault();
+            Assert.True(ProgramFixture.Frames(() => listed() != null));
+            InputHost.MousePosition = screen;
+            listed().OnPointerUp(null);
+            ProgramFixture.Frames(() => false, 3);
+            ClickAt(screen);
+            Assert.True(ProgramFixture.Frames(() => area.PavingWay == way && area.Bricks.Count == 1));
+        }
+
+        /// <summary>
+        /// The paving tools' rectangle button, a click at each of two opposite corners (points of
+        /// the surface's areas, as the view shows them) and a right click; answers the area made.
+        /// </summary>
+        internal static PavingArea DrawRect(Transform tools, Vector3 from, Vector3 to)
+        {
+            var before = HousePlanHelper.Plan.PavingAreas.ToList();
+            tools.Find("ContentBackGroud/ToolArea/MainArea/DivideArea/DrawRect").GetComponent<ToggleButton>().OnClick();
+            ClickAt(Camera.main.WorldToScreenPoint(from));
+            ClickAt(Camera.main.WorldToScreenPoint(to));
+            InputHost.PressOnce(KeyCode.Mouse1);
+            ProgramFixture.Frames(() => false, 2);
+            return Assert.Single(HousePlanHelper.Plan.PavingAreas.Except(before));
+        }
+
         [Fact]
         public void AFloorIsPavedWithALibraryTileInTheChosenPattern()
         {
@@ -331,23 +376,8 @@ namespace Lanvafen.Tests.Paving
                 tools.Find("ContentBackGroud/ToolArea/MainArea/MainToggle/Floor").GetComponent<ToggleButton>().OnClick();
 
                 // A pattern lists the library's tiles offered for it; a click on one picks it up and the
-                // next click on the floor lays it.
-                Transform list = tools.Find("ContentBackGroud/ToolArea/ThreePanel/ThreeArea/SupScrollView/Viewport/Content");
-                Action<string> pave = way =>
-                {
-                    var before = list.Cast<Transform>().ToList();
-                    tools.Find("ContentBackGroud/ToolArea/MainArea/FloorArea/" + way).GetComponent<ToggleButton>().OnClick();
-                    Func<PavingItemView> listed = () => list.Cast<Transform>().Where(c => c.gameObject.activeSelf && !before.Any(o => ReferenceEquals(o, c)))
-                        .Select(c => c.GetComponent<PavingItemView>()).SingleOrDefault();
-                    Assert.True(ProgramFixture.Frames(() => listed() != null));
-                    InputHost.MousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
-                    listed().OnPointerUp(null);
-                    ProgramFixture.Frames(() => false, 3);
-                    InputHost.SetKey(KeyCode.Mouse0, true);
-                    ProgramFixture.Frames(() => false, 1);
-                    InputHost.SetKey(KeyCode.Mouse0, false);
-                    Assert.True(ProgramFixture.Frames(() => area.PavingWay == way && area.Bricks.Count == 1));
-                };
+                // next click on the floor (the middle of the view) lays it.
+                Action<string> pave = way => DropTile(tools, way, new Vector3(Screen.width / 2f, Screen.height / 2f, 0), area);
                 pave("HerringBone");
                 Material laid = Controller(area).Obj.GetComponent<Renderer>().sharedMaterial;
                 Assert.Equal("Paving/HerringBone", laid.shader.name);
@@ -372,18 +402,9 @@ namespace Lanvafen.Tests.Paving
 
                 // A click beside the floor closes the area's panel, a click on the floor selects the
                 // area and opens it, listing the laid tile.
-                Action<float, float> click = (x, y) =>
-                {
-                    InputHost.MousePosition = new Vector3(x, y, 0);
-                    InputHost.SetKey(KeyCode.Mouse0, true);
-                    ProgramFixture.Frames(() => false, 1);
-                    InputHost.SetKey(KeyCode.Mouse0, false);
-                    ProgramFixture.Frames(() => false, 2);
-                };
-                click(1, 1);
+                ClickAt(new Vector3(1, 1, 0));
                 Assert.Null(ViewHelper.View);
-                Vector3 middle = CameraControl.Instance.GetCamera(CameraView.LayoutView).WorldToScreenPoint(new Vector3(2, 0, 1.5f));
-                click(middle.x, middle.y);
+                ClickAt(Camera.main.WorldToScreenPoint(new Vector3(2, 0, 1.5f)));
                 var panel = Assert.IsType<PavingAreaView>(ViewHelper.View).transform;
                 Assert.True(Controller(area).selected);
                 Transform item = panel.Find("StyleArea/ScrollView/Viewport/Content/0");
@@ -451,6 +472,68 @@ namespace Lanvafen.Tests.Paving
             }
             finally
             {
+                HousePlanTests.ClosePlan();
+            }
+        }
+
+        [Fact]
+        public void AreasDrawnOnAFloorAndAWallAreClickedAndPavedWhereThePavingViewShowsThem()
+        {
+            while (Singleton<MainModel>.Instance.planInfos.Count > 0) HousePlanTests.ClosePlan();
+            HousePlanTests.NewPlan(program);
+            string tile = LibraryTile(new Texture2D(2, 2));
+            try
+            {
+                // Two rooms, so that the plan's middle, where the layout view looks, is not the floor's.
+                HousePlanTests.DrawRoom(0, 0, 4, 3);
+                HousePlanTests.DrawRoom(5, 0, 8, 3);
+                HousePlanTests.Go3D();
+                UIManager ui = Singleton<UIManager>.Instance;
+                // The floor (clicked with the bird view turned down), then the far wall's face.
+                foreach (Action surface in new Action[] { () => { HousePlanTests.LookDown(); HousePlanTests.ClickIn3D(new Vector3(3, 0, 1)); HousePlanTests.LookDown(false); },
+                    () => HousePlanTests.ClickIn3D(new Vector3(2, 1.5f, 2.88f)) })
+                {
+                    surface();
+                    ui.GetController(UIType.MenuDecorateView).View.transform.Find("buttons/Paving").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                    Assert.True(ProgramFixture.Frames(() => CameraControl.Instance.CurrentView == CameraView.PavingView && !CameraControl.Instance.easingCamera.gameObject.activeSelf));
+                    Transform tools = ui.GetController(UIType.JoinToolView).View.transform;
+                    PavingArea baseArea = Assert.Single(HousePlanHelper.Plan.PavingAreas, a => a.AttachId == PavingGenerator.Instance.AttachId);
+                    // The surface's base area lies flat (a wall's unfolded beside it), all of it on screen.
+                    Bounds seen = Controller(baseArea).Obj.GetComponent<Renderer>().bounds;
+                    foreach (Vector3 corner in new[] { seen.min, seen.max })
+                    {
+                        Vector3 viewport = Camera.main.WorldToViewportPoint(corner);
+                        Assert.True(viewport.x > 0 && viewport.x < 1 && viewport.y > 0 && viewport.y < 1 && viewport.z > 0, corner + " seen at " + viewport);
+                    }
+
+                    // Two rectangles drawn by clicks are made between the points clicked; a click on
+                    // each opens its panel, and a tile dropped on it paves it.
+                    string[] ways = { "HerringBone", "StackBond" };
+                    for (int i = 0; i < 2; i++)
+                    {
+                        Vector3 from = seen.min + new Vector3(0.5f + 2 * i, 0, 0.5f), to = from + new Vector3(1, 0, 1 + 0.3f * i);
+                        PavingArea drawn = DrawRect(tools, from, to);
+                        Vector2[] outline = Outline(drawn);
+                        Assert.All(new[] { from, to }, c => Assert.Contains(outline, p => Vector2.Distance(p, new Vector2(c.x, c.z)) < 1e-3f));
+                        Assert.Equal((to.x - from.x) * (to.z - from.z), Area(outline), 3);
+                        Vector3 middle = Camera.main.WorldToScreenPoint((from + to) / 2);
+                        ClickAt(middle);
+                        Assert.IsType<PavingAreaView>(ViewHelper.View);
+                        Assert.True(Controller(drawn).selected);
+                        tools.Find("ContentBackGroud/ToolArea/MainArea/MainToggle/Floor").GetComponent<ToggleButton>().OnClick();
+                        DropTile(tools, ways[i], middle, drawn);
+                        tools.Find("ContentBackGroud/ToolArea/MainArea/MainToggle/Divide").GetComponent<ToggleButton>().OnClick();
+                    }
+                    Assert.Empty(baseArea.Bricks);
+                    Assert.Equal(ways, HousePlanHelper.Plan.PavingAreas.Where(a => a.AttachId == baseArea.AttachId && a != baseArea).Select(a => a.PavingWay));
+                    tools.Find("Title/Close").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                    Assert.True(ProgramFixture.Frames(() => CameraControl.Instance.CurrentView == CameraView.BirdView && !CameraControl.Instance.easingCamera.gameObject.activeSelf));
+                }
+            }
+            finally
+            {
+                // The tile leaves the library, which the other paving test lists.
+                lock (program.Server.Store) program.Server.Store.Assets.RemoveAll(a => a.Styles.Any(st => st.Guid == tile));
                 HousePlanTests.ClosePlan();
             }
         }
