@@ -831,13 +831,15 @@ public class BuiderModelManager : Singleton<BuiderModelManager>
         // shallow ones solve for y from x, which avoids dividing by a near-zero run or rise.
         // Example: edge (0,0)-(1,4), click (0.4,2): slope is 4, so x = 2·1/4 = 0.5.
         List<Vector2> _temp;
+        // Track points are relative to the model, so the click is compared in that frame and
+        // handed back in the room's.
+        Vector2 _t = Helper.Vec3ToVec2(currentModel.model.transform.position);
+        Pos -= _t;
         float _x = Pos.x;
         float _y = Pos.y;
         float _ax, _ay, _bx, _by;
         foreach (LowPolyController poly in currentModel.polys.Values)
         {
-            // Track points are relative to the model, unlike the positions AllVertexAdd stores,
-            // which have the model offset added.
             _temp = IVector2ToVector2(LoftingTrack(poly.poly));
             for (int i = 0, n = _temp.Count; i < n; ++i)
             {
@@ -869,6 +871,7 @@ public class BuiderModelManager : Singleton<BuiderModelManager>
                 }
             }
         }
+        Pos += _t;
     }
     #endregion
 

@@ -489,6 +489,17 @@ namespace Lanvafen.Tests.ModelTools
                 loft = Assert.Single(model.polys.Values);
                 Assert.IsType<LoftingTemplet1>(loft.poly);
                 Inside(loft, 0.12f, 0.12f, 3.88f, 2.88f, 0.1f);
+                // Rectangles beside the later areas, clicked within 0.3 m of the tracks' lines relative to the
+                // model (x 1.88, z 1.38), are made where clicked (plan x0, z0, x1, z1); a corner 0.2 m from the
+                // room moulding's track (x 3.7) is made on it (x 3.88).
+                float[] Drawn(Vector3 corner, Vector3 other)
+                {
+                    Area(corner, other);
+                    List<Vector2> v = model.areas.Values.Last().areaVerts;
+                    return new[] { v.Min(p => p.x), v.Min(p => p.y), v.Max(p => p.x), v.Max(p => p.y) }.Select(f => (float)System.Math.Round(f, 3)).ToArray();
+                }
+                Assert.Equal(new[] { 1.6f, 0.45f, 3.88f, 0.55f }, Drawn(new Vector3(1.6f, h, 0.45f), new Vector3(3.7f, h, 0.55f)));
+                Assert.Equal(new[] { 0.45f, 1.2f, 0.6f, 1.8f }, Drawn(new Vector3(0.45f, h, 1.2f), new Vector3(0.6f, h, 1.8f)));
                 // Template A dropped in an area drawn on the ceiling lies inside the area.
                 Area(new Vector3(0.8f, h, 0.7f), new Vector3(2, h, 2.2f));
                 Drop("TemA", new Vector3(1.4f, h, 1.45f));
