@@ -99,11 +99,14 @@ public class AreaDraw : MonoBehaviour
     /// <summary>
     /// The paving areas (and their bands' pieces) take clicks only while paving; outside it a click
     /// goes to the floor or wall beneath, as the areas of a plan loaded from the server leave it
-    /// (PavingAreaManager.InstantiatePaving turns their colliders off).
+    /// (PavingAreaManager.InstantiatePaving turns their colliders off). Leaving paving turns off
+    /// their edges' and corner handles' colliders too; the handles' come back when a drawing is
+    /// done (PavingGenerator.DrawDone), as for the handles of a loaded plan.
     /// </summary>
     private static void SetAreasPickable(bool pickable)
     {
-        foreach (Collider collider in Singleton<DataController>.Instance.AreasParent.GetComponentsInChildren<Collider>(true))
+        Transform areas = Singleton<DataController>.Instance.AreasParent;
+        foreach (Collider collider in (pickable ? areas : areas.parent).GetComponentsInChildren<Collider>(true))
         {
             collider.enabled = pickable;
         }
@@ -240,11 +243,11 @@ public class AreaDraw : MonoBehaviour
                 generator.AddSide(new MyVector2<Vector2>(c, d));
                 generator.AddSide(new MyVector2<Vector2>(d, a));
                 generator.GenerateRectArea();
-                State = DrawAreaState.none;
+                startPoint = GlobalValue.initVec2;
                 break;
             case DrawAreaState.drawcircle:
                 generator.GenerateCircleArea(startPoint, endPoint);
-                State = DrawAreaState.none;
+                startPoint = GlobalValue.initVec2;
                 break;
         }
     }

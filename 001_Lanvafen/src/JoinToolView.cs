@@ -829,7 +829,8 @@ public class JoinToolView : ViewPresenter
     public void OnDivid(GameObject divid)
     {
         // This uses the group's current selection rather than the button that was clicked. When
-        // the selected button is pressed again, the selection may be -1 and no case matches.
+        // the selected button is pressed again (or ExecuteClose turns it off), the selection is -1
+        // and the draw mode ends.
         switch (divideGroup.GetIsOnIndex())
         {
             case 0:
@@ -841,7 +842,9 @@ public class JoinToolView : ViewPresenter
             case 2:
                 AreaDraw.State = DrawAreaState.drawcircle;
                 break;
-
+            default:
+                AreaDraw.State = DrawAreaState.none;
+                break;
         }
     }
     /// <summary>

@@ -188,7 +188,7 @@ namespace Lanvafen.Tests.ModelTools
             Assert.Same(floor, ((MenuDecorateView)ui.GetController(UIType.MenuDecorateView).View).detail.Target);
             // In the floor's paving tools, an area is drawn (x and z 0.4 to 1.2) before Modeling.
             Lanvafen.MelvoVio.Models.PavingArea drawn = null;
-            var view = ModelTool(tools => drawn = Paving.PavingTests.DrawRect(tools, new Vector3(0.4f, 0, 0.4f), new Vector3(1.2f, 0, 1.2f)));
+            var view = ModelTool(tools => drawn = Assert.Single(Paving.PavingTests.DrawRect(tools, true, new Vector3(0.4f, 0, 0.4f), new Vector3(1.2f, 0, 1.2f))));
             try
             {
                 var model = BuiderModelManager.Instance.currentModel;

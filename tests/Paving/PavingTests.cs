@@ -328,18 +328,21 @@ namespace Lanvafen.Tests.Paving
         }
 
         /// <summary>
-        /// The paving tools' rectangle button, a click at each of two opposite corners (points of
-        /// the surface's areas, as the view shows them) and a right click; answers the area made.
+        /// The paving tools' rectangle button pressed once, a click at each corner (points of the
+        /// surface's areas, as the view shows them), two opposite ones a rectangle, and the button
+        /// pressed again to end the mode (a right click when asked); answers the areas made, in order.
         /// </summary>
-        internal static PavingArea DrawRect(Transform tools, Vector3 from, Vector3 to)
+        internal static PavingArea[] DrawRect(Transform tools, bool rightClick, params Vector3[] corners)
         {
             var before = HousePlanHelper.Plan.PavingAreas.ToList();
-            tools.Find("ContentBackGroud/ToolArea/MainArea/DivideArea/DrawRect").GetComponent<ToggleButton>().OnClick();
-            ClickAt(Camera.main.WorldToScreenPoint(from));
-            ClickAt(Camera.main.WorldToScreenPoint(to));
-            InputHost.PressOnce(KeyCode.Mouse1);
+            ToggleButton button = tools.Find("ContentBackGroud/ToolArea/MainArea/DivideArea/DrawRect").GetComponent<ToggleButton>();
+            button.OnClick();
+            foreach (Vector3 corner in corners) ClickAt(Camera.main.WorldToScreenPoint(corner));
+            if (rightClick) InputHost.PressOnce(KeyCode.Mouse1);
+            else button.OnClick();
             ProgramFixture.Frames(() => false, 2);
-            return Assert.Single(HousePlanHelper.Plan.PavingAreas.Except(before));
+            Assert.False(button.isActive);
+            return HousePlanHelper.Plan.PavingAreas.Except(before).ToArray();
         }
 
         [Fact]
@@ -489,6 +492,7 @@ namespace Lanvafen.Tests.Paving
                 HousePlanTests.DrawRoom(5, 0, 8, 3);
                 HousePlanTests.Go3D();
                 UIManager ui = Singleton<UIManager>.Instance;
+                string floorName = "floor_" + Common.CurPlan.roomsmanager.Rooms.First(r => r.roomtype != RoomsType.DefaultSpace).roomname;
                 // The floor (clicked with the bird view turned down), then the far wall's face.
                 foreach (Action surface in new Action[] { () => { HousePlanTests.LookDown(); HousePlanTests.ClickIn3D(new Vector3(3, 0, 1)); HousePlanTests.LookDown(false); },
                     () => HousePlanTests.ClickIn3D(new Vector3(2, 1.5f, 2.88f)) })
@@ -506,13 +510,17 @@ namespace Lanvafen.Tests.Paving
                         Assert.True(viewport.x > 0 && viewport.x < 1 && viewport.y > 0 && viewport.y < 1 && viewport.z > 0, corner + " seen at " + viewport);
                     }
 
-                    // Two rectangles drawn by clicks are made between the points clicked; a click on
-                    // each opens its panel, and a tile dropped on it paves it.
+                    // Two rectangles drawn by clicks after one press of the button (the mode ended by
+                    // the button on the floor, by a right click on the wall) are made between the
+                    // points clicked; a click on each opens its panel, and a tile dropped on it paves it.
                     string[] ways = { "HerringBone", "StackBond" };
+                    Vector3[] corners = new[] { 0, 1 }.SelectMany(i => new[] { seen.min + new Vector3(0.5f + 2 * i, 0, 0.5f), seen.min + new Vector3(1.5f + 2 * i, 0, 1.5f + 0.3f * i) }).ToArray();
+                    PavingArea[] made = DrawRect(tools, baseArea.AttachId != floorName, corners);
+                    Assert.Equal(2, made.Length);
                     for (int i = 0; i < 2; i++)
                     {
-                        Vector3 from = seen.min + new Vector3(0.5f + 2 * i, 0, 0.5f), to = from + new Vector3(1, 0, 1 + 0.3f * i);
-                        PavingArea drawn = DrawRect(tools, from, to);
+                        Vector3 from = corners[2 * i], to = corners[2 * i + 1];
+                        PavingArea drawn = made[i];
                         Vector2[] outline = Outline(drawn);
                         Assert.All(new[] { from, to }, c => Assert.Contains(outline, p => Vector2.Distance(p, new Vector2(c.x, c.z)) < 1e-3f));
                         Assert.Equal((to.x - from.x) * (to.z - from.z), Area(outline), 3);
@@ -528,6 +536,13 @@ namespace Lanvafen.Tests.Paving
                     Assert.Equal(ways, HousePlanHelper.Plan.PavingAreas.Where(a => a.AttachId == baseArea.AttachId && a != baseArea).Select(a => a.PavingWay));
                     tools.Find("Title/Close").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                     Assert.True(ProgramFixture.Frames(() => CameraControl.Instance.CurrentView == CameraView.BirdView && !CameraControl.Instance.easingCamera.gameObject.activeSelf));
+                    if (baseArea.AttachId == floorName)
+                    {
+                        // The floor, clicked at a drawn area's corner, opens its menu.
+                        HousePlanTests.LookDown(); HousePlanTests.ClickIn3D(corners[0]); HousePlanTests.LookDown(false);
+                        Assert.True(ui.LoadedUI(UIType.MenuDecorateView));
+                        Assert.Equal(floorName, ((MenuDecorateView)ui.GetController(UIType.MenuDecorateView).View).detail.Target.name);
+                    }
                 }
             }
             finally
