@@ -902,6 +902,8 @@ public class BuiderModelManager : Singleton<BuiderModelManager>
     public void CreateCircleArea(Vector2 center , Vector2 pos)
     {
         List<Vector2> _temp = GeometryCreater.CirclePointsV2(center, pos);
+        // The ring comes counter-clockwise seen from above; areas are kept clockwise, as CreateArea does.
+        _temp.Reverse();
         string newIno = GUIDUtility.GUID;
         GameObject assetsObject = new GameObject(newIno, typeof(MeshFilter), typeof(MeshRenderer));
         // Circle points are not added to AllVertexList.

@@ -699,6 +699,7 @@ public class PolyLofting : MonoBehaviour
     //圆
     void DrawCircleUpdate()
     {
+        Vector2 mousePos = Helper.Vec3ToVec2(m_Camera.ScreenToWorldPoint(Input.mousePosition));
         if (Input.GetMouseButtonUp(1))
         {
             if (Vector3.Distance(rightKeyPos, Input.mousePosition) < 5)
@@ -715,15 +716,17 @@ public class PolyLofting : MonoBehaviour
         {
             rightKeyPos = Input.mousePosition;
         }
+        //吸附显示线
+        DrawAlignCheck(mousePos);
         if (Input.GetMouseButtonDown(0))
         {
             // Circles can only be started or finished inside the room outline.
-            if (!IsBrushInArea(Input.mousePosition)) return;
+            if (!IsBrushInArea(mousePos)) return;
 
             if (newLine)
             {
                 Vector2 point = Vector2.zero;
-                AlignPoint(out point, Input.mousePosition);
+                AlignPoint(out point, mousePos);
                 if (Vector2.Distance(lastMousePos, point) < Camera.main.orthographicSize * 0.1f)
                 {
                     return;
@@ -735,7 +738,7 @@ public class PolyLofting : MonoBehaviour
             }
             else
             {
-                AlignPoint(out lastMousePos, Input.mousePosition);
+                AlignPoint(out lastMousePos, mousePos);
                 circle.enabled = true;
             }
             PavingGenerator.Instance.ClickPosCheck(ref lastMousePos);
@@ -746,7 +749,7 @@ public class PolyLofting : MonoBehaviour
         if (lastMousePos != GlobalValue.initVec2)
         {
             Vector2 currentPos = Vector2.zero;
-            AlignPoint(out currentPos, Input.mousePosition);
+            AlignPoint(out currentPos, mousePos);
             if (Vector2.Distance(lastMousePos, currentPos) < Camera.main.orthographicSize * 0.1f)
             {
                 return;
@@ -759,7 +762,7 @@ public class PolyLofting : MonoBehaviour
             if (newLine)
             {
                 Vector2 currentPos = Vector2.zero;
-                AlignPoint(out currentPos, Input.mousePosition);
+                AlignPoint(out currentPos, mousePos);
                 if (Vector2.Distance(lastMousePos, currentPos) < Camera.main.orthographicSize * 0.1f)
                 {
                     return;

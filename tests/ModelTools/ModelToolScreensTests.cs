@@ -562,6 +562,34 @@ namespace Lanvafen.Tests.ModelTools
                     Settled(CameraView.GoodsView);
                     Assert.Equal(shapes, BuiderModelManager.Instance.currentModel.polys.Values);
                 }
+                // Twice, with the circle toggle, two clicks inside the room make a circle area centred on the first
+                // through the second (0.3 m away); a first click outside the room (in its wall) makes none, the
+                // second starting one. TemA dropped in the first circle lies inside it, its rim 0.1 m in from the circle.
+                model = BuiderModelManager.Instance.currentModel;
+                view.circleTg.isOn = true;
+                var circles = new List<BuiderAreaController>();
+                foreach (Vector3 c in new[] { new Vector3(0.5f, h, 2.5f), new Vector3(3, h, 2.5f), new Vector3(2, h, 3.1f) })
+                {
+                    var before = model.areas.Values.ToList();
+                    foreach (Vector3 p in new[] { c, c - new Vector3(0, 0, 0.3f) })
+                    {
+                        InputHost.MousePosition = Screen(p);
+                        PlayerLoopHost.RunFrame();
+                        LeftClick();
+                    }
+                    var made = model.areas.Values.Except(before).ToList();
+                    Assert.Equal(c.z > 3 ? 0 : 1, made.Count);
+                    circles.AddRange(made);
+                    Assert.All(made.SelectMany(a => a.areaVerts), v => Assert.Equal(0.3f, Vector2.Distance(v, new Vector2(c.x, c.z)), 2));
+                }
+                view.circleTg.isOn = false;
+                var mouldings = model.polys.Values.ToList();
+                Drop("TemA", new Vector3(0.5f, h, 2.5f));
+                LowPolyController inCircle = Assert.Single(model.polys.Values.Except(mouldings));
+                Assert.DoesNotContain(circles[0], model.areas.Values);
+                Assert.All(inCircle.model.GetComponentsInChildren<MeshFilter>().Where(f => f.sharedMesh != null).SelectMany(f => f.sharedMesh.vertices),
+                    v => Assert.InRange(Vector2.Distance(new Vector2(v.x, v.z), new Vector2(0.5f, 2.5f)), 0.199f, 0.301f));
+
                 view.returnBtn.onClick.Invoke();
                 Settled(CameraView.BottomView);
                 // Two view keys pressed within the camera's ease (top, then bird) end in the bird view.
