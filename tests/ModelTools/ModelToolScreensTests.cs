@@ -579,7 +579,7 @@ namespace Lanvafen.Tests.ModelTools
                 model = BuiderModelManager.Instance.currentModel;
                 view.circleTg.isOn = true;
                 var circles = new List<BuiderAreaController>();
-                foreach (Vector3 c in new[] { new Vector3(0.5f, h, 2.5f), new Vector3(3, h, 2.5f), new Vector3(2, h, 3.1f) })
+                foreach (Vector3 c in new[] { new Vector3(1.2f, h, 2.5f), new Vector3(3, h, 2.5f), new Vector3(2, h, 3.1f) })
                 {
                     var before = model.areas.Values.ToList();
                     foreach (Vector3 p in new[] { c, c - new Vector3(0, 0, 0.3f) })
@@ -595,11 +595,11 @@ namespace Lanvafen.Tests.ModelTools
                 }
                 view.circleTg.isOn = false;
                 var mouldings = model.polys.Values.ToList();
-                Drop("TemA", new Vector3(0.5f, h, 2.5f));
+                Drop("TemA", new Vector3(1.2f, h, 2.5f));
                 LowPolyController inCircle = Assert.Single(model.polys.Values.Except(mouldings));
                 Assert.DoesNotContain(circles[0], model.areas.Values);
                 Assert.All(inCircle.model.GetComponentsInChildren<MeshFilter>().Where(f => f.sharedMesh != null).SelectMany(f => f.sharedMesh.vertices),
-                    v => Assert.InRange(Vector2.Distance(new Vector2(v.x, v.z), new Vector2(0.5f, 2.5f)), 0.199f, 0.301f));
+                    v => Assert.InRange(Vector2.Distance(new Vector2(v.x, v.z), new Vector2(1.2f, 2.5f)), 0.199f, 0.301f));
 
                 view.returnBtn.onClick.Invoke();
                 Settled(CameraView.BottomView);
