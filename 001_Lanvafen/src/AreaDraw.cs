@@ -63,6 +63,7 @@ public class AreaDraw : MonoBehaviour
         if (attach != null)
         {
             Singleton<PavingGenerator>.Instance.GenerateFirstArea(attach);
+            if (!firstPaving) TurnAreas(true);
         }
         SetAreasPickable(true);
     }
@@ -83,17 +84,32 @@ public class AreaDraw : MonoBehaviour
     }
 
     /// <summary>
-    /// Leaves paving: the drawing stops, the surface's outlines are forgotten and the areas no
-    /// longer take clicks.
+    /// Leaves paving: the drawing stops, the surface's areas stand on it again, its outlines are
+    /// forgotten and the areas no longer take clicks.
     /// </summary>
     public void EndPaving()
     {
         Close();
+        if (attach != null) TurnAreas(false);
         SetAreasPickable(false);
         attach = null;
         firstAreaV = new Vector2[0];
         doorAreaV = new List<Vector2[]>();
         firstPaving = false;
+    }
+
+    /// <summary>
+    /// The areas of the surface being paved, with their bands, lie flat (paving true) while its paving
+    /// tools are open, in (x, z) as they are drawn, and stand on the surface by its AngleToAttach
+    /// outside them, turned about the base area's centre as PavingAreaManager.InstantiatePaving
+    /// stands a loaded plan's.
+    /// </summary>
+    private static void TurnAreas(bool paving)
+    {
+        List<PavingArea> areas = HousePlanHelper.Plan.PavingAreas.FindAll(a => a.AttachId == Singleton<PavingGenerator>.Instance.AttachId);
+        areas.AddRange(HousePlanHelper.Plan.PavingAreas.FindAll(a => areas.Exists(b => b.Id == a.AttachId)));
+        Vector3 centre = Singleton<DataController>.Instance.AreasParent.Find(areas[0].Id).GetComponent<MeshRenderer>().bounds.center;
+        Singleton<PavingGenerator>.Instance.RotateWallArea(areas, paving, centre);
     }
 
     /// <summary>

@@ -529,6 +529,55 @@ namespace Lanvafen.Tests.Paving
                     tools.Find("Title/Close").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                     Assert.True(ProgramFixture.Frames(() => CameraControl.Instance.CurrentView == CameraView.BirdView && !CameraControl.Instance.easingCamera.gameObject.activeSelf));
                 }
+
+                // Out of the tools the wall's areas stand in the plane of its inner face; the tools
+                // opened on it again lay them flat where they were drawn, on screen.
+                string wall = PavingGenerator.Instance.AttachId;
+                Func<List<PavingArea>> wallAreas = () => HousePlanHelper.Plan.PavingAreas.FindAll(a => a.AttachId == wall);
+                Func<PavingArea, Bounds> bounds = a => Controller(a).Obj.GetComponent<Renderer>().bounds;
+                Action<int> standing = n =>
+                {
+                    Assert.Equal(n, wallAreas().Count);
+                    Assert.All(wallAreas(), a => Assert.True(bounds(a).size.z < 0.005f && Mathf.Abs(bounds(a).min.z - 2.88f) < 0.005f
+                        && bounds(a).min.y > -0.005f && bounds(a).max.y < 2.905f && bounds(a).min.x > -0.005f && bounds(a).max.x < 4.005f, "standing " + bounds(a)));
+                };
+                Func<Vector3, bool> onScreen = c => { Vector3 v = Camera.main.WorldToViewportPoint(c); return v.x > 0 && v.x < 1 && v.y > 0 && v.y < 1 && v.z > 0; };
+                Func<Transform> openOnWall = () =>
+                {
+                    HousePlanTests.ClickIn3D(new Vector3(2, 1.5f, 2.88f));
+                    ui.GetController(UIType.MenuDecorateView).View.transform.Find("buttons/Paving").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                    Assert.True(ProgramFixture.Frames(() => CameraControl.Instance.CurrentView == CameraView.PavingView && !CameraControl.Instance.easingCamera.gameObject.activeSelf));
+                    Assert.All(wallAreas(), a => Assert.True(bounds(a).size.y < 0.005f && onScreen(bounds(a).min) && onScreen(bounds(a).max) && Vector2.Distance(new Vector2(bounds(a).min.x,
+                        bounds(a).min.z), new Vector2(Outline(a).Min(p => p.x), Outline(a).Min(p => p.y))) < 0.005f, "flat " + bounds(a)));
+                    return ui.GetController(UIType.JoinToolView).View.transform;
+                };
+                Action<Transform> close = t =>
+                {
+                    t.Find("Title/Close").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                    Assert.True(ProgramFixture.Frames(() => CameraControl.Instance.CurrentView == CameraView.BirdView && !CameraControl.Instance.easingCamera.gameObject.activeSelf));
+                };
+                standing(3);
+                // A third rectangle drawn and paved there stands with the others after Close.
+                Transform again = openOnWall();
+                Vector3 start = bounds(wallAreas()[0]).min + new Vector3(0.5f, 0, 2f), end = start + new Vector3(1, 0, 0.7f);
+                PavingArea third = DrawRect(again, start, end);
+                again.Find("ContentBackGroud/ToolArea/MainArea/MainToggle/Floor").GetComponent<ToggleButton>().OnClick();
+                DropTile(again, "StackBond", Camera.main.WorldToScreenPoint((start + end) / 2), third);
+                close(again);
+                standing(4);
+
+                // So after the tools bar's Save and the plan reopened from the server.
+                int saves = program.Calls("SaveHousePlan");
+                ui.GetController(UIType.ToolsView).View.transform.Find("DownTools/Save").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                HousePlanTests.Answer(true, "Paved wall");
+                Assert.True(ProgramFixture.Frames(() => program.Calls("SaveHousePlan") > saves));
+                string plan = HousePlanHelper.PlanInfo.Id;
+                HousePlanTests.ClosePlan();
+                HousePlanTests.Reopen(plan);
+                HousePlanTests.Go3D();
+                Assert.True(ProgramFixture.Frames(() => Main.CurState == ViewState.VOverlook && wallAreas().All(a => PavingAreaManager.Instance.areas[plan].ContainsKey(a.Id))));
+                standing(4);
+                close(openOnWall());
             }
             finally
             {
