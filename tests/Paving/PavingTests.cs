@@ -575,7 +575,7 @@ namespace Lanvafen.Tests.Paving
                 // A third rectangle drawn and paved there stands with the others after Close.
                 Transform again = openOnWall();
                 Vector3 start = bounds(wallAreas()[0]).min + new Vector3(0.5f, 0, 2f), end = start + new Vector3(1, 0, 0.7f);
-                PavingArea third = DrawRect(again, start, end);
+                PavingArea third = Assert.Single(DrawRect(again, true, start, end));
                 again.Find("ContentBackGroud/ToolArea/MainArea/MainToggle/Floor").GetComponent<ToggleButton>().OnClick();
                 DropTile(again, "StackBond", Camera.main.WorldToScreenPoint((start + end) / 2), third);
                 close(again);
