@@ -493,9 +493,9 @@ namespace Lanvafen.Tests.Paving
                 HousePlanTests.Go3D();
                 UIManager ui = Singleton<UIManager>.Instance;
                 string floorName = "floor_" + Common.CurPlan.roomsmanager.Rooms.First(r => r.roomtype != RoomsType.DefaultSpace).roomname;
-                // The floor (clicked with the bird view turned down), then the far wall's face.
-                foreach (Action surface in new Action[] { () => { HousePlanTests.LookDown(); HousePlanTests.ClickIn3D(new Vector3(3, 0, 1)); HousePlanTests.LookDown(false); },
-                    () => HousePlanTests.ClickIn3D(new Vector3(2, 1.5f, 2.88f)) })
+                // The far wall's face, then the floor (clicked with the bird view turned down).
+                foreach (Action surface in new Action[] { () => HousePlanTests.ClickIn3D(new Vector3(2, 1.5f, 2.88f)),
+                    () => { HousePlanTests.LookDown(); HousePlanTests.ClickIn3D(new Vector3(3, 0, 1)); HousePlanTests.LookDown(false); } })
                 {
                     surface();
                     ui.GetController(UIType.MenuDecorateView).View.transform.Find("buttons/Paving").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
@@ -547,7 +547,7 @@ namespace Lanvafen.Tests.Paving
 
                 // Out of the tools the wall's areas stand in the plane of its inner face; the tools
                 // opened on it again lay them flat where they were drawn, on screen.
-                string wall = PavingGenerator.Instance.AttachId;
+                string wall = HousePlanHelper.Plan.PavingAreas.First(a => a.AttachId != floorName).AttachId;
                 Func<List<PavingArea>> wallAreas = () => HousePlanHelper.Plan.PavingAreas.FindAll(a => a.AttachId == wall);
                 Func<PavingArea, Bounds> bounds = a => Controller(a).Obj.GetComponent<Renderer>().bounds;
                 Action<int> standing = n =>
