@@ -50,20 +50,28 @@ public class AreaDraw : MonoBehaviour
     /// The surface being paved (BeginPaving's args[0]).
     /// </summary>
     public GameObject attach;
+    /// <summary>
+    /// True while the surface's areas lie flat for the paving tools (BeginPaving's flat).
+    /// </summary>
+    private bool flat;
     private Camera drawCamera;
     private Vector3 pressPosition;
 
     /// <summary>
-    /// Starts paving the surface given as args[0] (a floor, wall face or ceiling object).
+    /// Starts paving the surface given as args[0] (a floor, wall face or ceiling object); its areas
+    /// lie flat (flat, the paving tools) or stand on it, where the model tool's camera shows them.
     /// </summary>
-    public void BeginPaving(object[] args)
+    public void BeginPaving(object[] args, bool flat = true)
     {
         attach = args != null && args.Length > 0 ? args[0] as GameObject : null;
         State = DrawAreaState.none;
+        this.flat = flat;
         if (attach != null)
         {
             Singleton<PavingGenerator>.Instance.GenerateFirstArea(attach);
-            if (!firstPaving) TurnAreas(true);
+            // A new base area (firstPaving) is made flat, a paved surface's areas stand on it;
+            // either is turned when flat asks for the other.
+            if (flat != firstPaving) TurnAreas(flat);
         }
         SetAreasPickable(true);
     }
@@ -84,13 +92,13 @@ public class AreaDraw : MonoBehaviour
     }
 
     /// <summary>
-    /// Leaves paving: the drawing stops, the surface's areas stand on it again, its outlines are
-    /// forgotten and the areas no longer take clicks.
+    /// Leaves paving: the drawing stops, the surface's areas, if laid flat, stand on it again, its
+    /// outlines are forgotten and the areas no longer take clicks.
     /// </summary>
     public void EndPaving()
     {
         Close();
-        if (attach != null) TurnAreas(false);
+        if (attach != null && flat) TurnAreas(false);
         SetAreasPickable(false);
         attach = null;
         firstAreaV = new Vector2[0];
@@ -101,8 +109,8 @@ public class AreaDraw : MonoBehaviour
     /// <summary>
     /// The areas of the surface being paved, with their bands, lie flat (paving true) while its paving
     /// tools are open, in (x, z) as they are drawn, and stand on the surface by its AngleToAttach
-    /// outside them, turned about the base area's centre as PavingAreaManager.InstantiatePaving
-    /// stands a loaded plan's.
+    /// outside them and in the model tool, turned about the base area's centre as
+    /// PavingAreaManager.InstantiatePaving stands a loaded plan's.
     /// </summary>
     private static void TurnAreas(bool paving)
     {

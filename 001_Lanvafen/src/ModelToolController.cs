@@ -250,7 +250,7 @@ public class ModelToolController : UIController
         GlobalValue._2DParent.GetComponent<AreaDraw>().enabled = isTrue;
         if (isTrue)
         {
-           GlobalValue._2DParent.GetComponent<AreaDraw>().BeginPaving(new object[]{ GlobalValue._2DParent.GetComponent<PolyBuildering>().attach });
+           GlobalValue._2DParent.GetComponent<AreaDraw>().BeginPaving(new object[]{ GlobalValue._2DParent.GetComponent<PolyBuildering>().attach }, false);
         }
         else
         {

@@ -333,10 +333,37 @@ namespace Lanvafen.Tests.ModelTools
             // The far wall's face, clicked in the bird view, goes to the model tool.
             HousePlanTests.ClickIn3D(new Vector3(2, 1.5f, 2.88f));
             GameObject face = ((MenuDecorateView)ui.GetController(UIType.MenuDecorateView).View).detail.Target;
-            var view = ModelTool();
+            // In its paving tools, two rectangles are drawn on the wall's flat base area first.
+            Lanvafen.MelvoVio.Models.PavingArea[] drawn = null;
+            Bounds Seen(Lanvafen.MelvoVio.Models.PavingArea a) => PavingAreaManager.Instance.areas[HousePlanHelper.PlanInfo.Id][a.Id].Obj.GetComponent<Renderer>().bounds;
+            void Standing() => Assert.All(drawn, a => Assert.True(Seen(a).size.z < 0.005f && Mathf.Abs(Seen(a).min.z - 2.88f) < 0.005f, "standing " + Seen(a)));
+            var view = ModelTool(tools =>
+            {
+                Vector3 min = Seen(HousePlanHelper.Plan.PavingAreas.Single(a => a.AttachId == PavingGenerator.Instance.AttachId)).min;
+                drawn = Paving.PavingTests.DrawRect(tools, true, min + new Vector3(0.5f, 0, 0.8f), min + new Vector3(1.5f, 0, 1.8f), min + new Vector3(2.5f, 0, 0.8f), min + new Vector3(3.5f, 0, 1.8f));
+            });
             try
             {
                 Assert.Same(face, GlobalValue._2DParent.GetComponent<PolyBuildering>().attach);
+                // With the area partition on they stand on the wall, and a click on each (the second
+                // first), where the tool shows it, opens its panel; off, they stand there and a click
+                // on the second selects nothing.
+                view.AreaPartitionTg.isOn = true;
+                foreach (var area in drawn.Reverse())
+                {
+                    Standing();
+                    InputHost.MousePosition = Screen(Seen(area).center);
+                    PlayerLoopHost.RunFrame();
+                    LeftClick();
+                    Assert.IsType<PavingAreaView>(ViewHelper.View);
+                    Assert.True(PavingAreaManager.Instance.areas[HousePlanHelper.PlanInfo.Id][area.Id].selected);
+                }
+                view.AreaPartitionTg.isOn = false;
+                Standing();
+                InputHost.MousePosition = Screen(Seen(drawn[1]).center);
+                PlayerLoopHost.RunFrame();
+                LeftClick();
+                Assert.False(PavingAreaManager.Instance.areas[HousePlanHelper.PlanInfo.Id][drawn[1].Id].selected);
                 var model = BuiderModelManager.Instance.currentModel;
                 // A cube dropped at the middle of the tool's view, the wall's middle, is made
                 // there; a cylinder is dropped beside it. The cube is moved along the wall, then
@@ -370,7 +397,17 @@ namespace Lanvafen.Tests.ModelTools
                     Assert.Equal(2, BuiderModelManager.Instance.currentModel.polys.Count);
                 }
                 PickAndMove(cylinder, new Vector3(1.8f, 1.6f, 2.88f));
+                // A Return with the area partition on leaves the areas standing; the paving tools
+                // opened on the wall again lay them flat, on screen.
+                view.AreaPartitionTg.isOn = true;
                 view.returnBtn.onClick.Invoke();
+                Settled(CameraView.BirdView);
+                Standing();
+                HousePlanTests.ClickIn3D(new Vector3(2.5f, 0.5f, 2.88f));
+                ui.GetController(UIType.MenuDecorateView).View.transform.Find("buttons/Paving").GetComponent<Button>().onClick.Invoke();
+                Settled(CameraView.PavingView);
+                Assert.All(drawn, a => Assert.True(Seen(a).size.y < 0.005f && new[] { Seen(a).min, Seen(a).max }.Select(Camera.main.WorldToViewportPoint).All(v => v.x > 0 && v.x < 1 && v.y > 0 && v.y < 1 && v.z > 0), "flat " + Seen(a)));
+                ui.GetController(UIType.JoinToolView).View.transform.Find("Title/Close").GetComponent<Button>().onClick.Invoke();
                 Settled(CameraView.BirdView);
 
                 // The floor's tool next (the wall's cylinder, picked last, is no longer the
