@@ -917,12 +917,13 @@ public static class HousePlanHelper
     }
 
     /// <summary>
-    /// Every edge of every paving area.
+    /// Every edge of the paving areas of one surface (attachId, the surface object's name), with
+    /// their bands, which attach to an area's id.
     /// </summary>
-    public static List<LineSeg> AllLineSeg()
+    public static List<LineSeg> AllLineSeg(string attachId)
     {
         var lines = new List<LineSeg>();
-        foreach (var area in plan.PavingAreas)
+        foreach (var area in plan.PavingAreas.FindAll(a => a.AttachId == attachId || plan.PavingAreas.Exists(b => b.Id == a.AttachId && b.AttachId == attachId)))
         {
             if (area.Lines != null) lines.AddRange(area.Lines);
         }

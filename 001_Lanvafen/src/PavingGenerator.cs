@@ -4142,11 +4142,11 @@ public class PavingGenerator : Singleton<PavingGenerator>
 		}
 		return 1;
 	}
-	public void ClickPosCheck(ref Vector2 Pos)
+	public void ClickPosCheck(ref Vector2 Pos, string attachId)
 	{
 		float tmpX = Pos.x;
 		float tmpY = Pos.y;
-		lines = HousePlanHelper.AllLineSeg();
+		lines = HousePlanHelper.AllLineSeg(attachId);
 		for (int i = 0; i < lines.Count; i++)
 		{
 			MyVector2<Vector2> vertex = PavingAreaManager.Instance.GetLineVertexData(lines[i]);

@@ -732,7 +732,7 @@ public class PolyLofting : MonoBehaviour
                     return;
                 }
                 // The second point is checked and the circle created before lastMousePos is reset.
-                PavingGenerator.Instance.ClickPosCheck(ref point);
+                PavingGenerator.Instance.ClickPosCheck(ref point, attach.name);
                 DrawCircleEnd(lastMousePos, point);
                 lastMousePos = GlobalValue.initVec2;
             }
@@ -741,7 +741,7 @@ public class PolyLofting : MonoBehaviour
                 AlignPoint(out lastMousePos, mousePos);
                 circle.enabled = true;
             }
-            PavingGenerator.Instance.ClickPosCheck(ref lastMousePos);
+            PavingGenerator.Instance.ClickPosCheck(ref lastMousePos, attach.name);
             newLine = !newLine;
             return;
         }

@@ -413,7 +413,24 @@ namespace Lanvafen.Tests.ModelTools
         public void CeilingProfileIsLoftedAlongTheRoomAndItsSizesApplied()
         {
             program.SignedIn();
-            string roomId = Room();
+            string roomId = Room(true);
+            UIManager ui = Singleton<UIManager>.Instance;
+            // Room 1's north wall (clicked in the bird view; its tools ended by a right click) and its floor
+            // (looked down at) paved with a rectangle each, lying flat in the paving view with edges at z 2.3
+            // and 2.25, within 0.1 m of a circle's click below that the ceiling editor must not snap to them.
+            foreach (var (surface, wall, corners) in new (System.Action, bool, Vector3[])[] {
+                (() => HousePlanTests.ClickIn3D(new Vector3(2, 1.5f, 2.88f)), true, new[] { new Vector3(0.6f, 0, 2.3f), new Vector3(1.6f, 0, 3.605f) }),
+                (() => { HousePlanTests.LookDown(); HousePlanTests.ClickIn3D(new Vector3(3, 0, 1)); HousePlanTests.LookDown(false); }, false, new[] { new Vector3(0.6f, 0, 0.9f), new Vector3(1.6f, 0, 2.25f) }) })
+            {
+                surface();
+                ui.GetController(UIType.MenuDecorateView).View.transform.Find("buttons/Paving").GetComponent<Button>().onClick.Invoke();
+                Settled(CameraView.PavingView);
+                Transform tools = ui.GetController(UIType.JoinToolView).View.transform;
+                var drawn = Assert.Single(Paving.PavingTests.DrawRect(tools, wall, corners));
+                Assert.All(corners, c => Assert.Contains(drawn.Vertexs, v => Vector2.Distance((Vector2)v.Data, new Vector2(c.x, c.z)) < 1e-3f));
+                tools.Find("Title/Close").GetComponent<Button>().onClick.Invoke();
+                Settled(CameraView.BirdView);
+            }
             // The room's ceiling, clicked from below (beside its lamp), opens its menu, whose
             // modelling button opens the ceiling editor on it.
             GameObject ceiling = GameObject.Find("ceiling_" + roomId);
@@ -421,7 +438,6 @@ namespace Lanvafen.Tests.ModelTools
             CameraControl.Instance.SwitchCameraView(CameraView.BottomView);
             Settled(CameraView.BottomView);
             HousePlanTests.ClickIn3D(ceiling.GetComponent<Renderer>().bounds.center - new Vector3(1, 0, 0.5f));
-            UIManager ui = Singleton<UIManager>.Instance;
             ui.GetController(UIType.MenuDecorateView).View.transform.Find("buttons/Modeling").GetComponent<Button>().onClick.Invoke();
             Assert.True(ProgramFixture.Frames(() => ui.GetController(UIType.CeilingOperationView).View != null));
             var view = (CeilingOperationView)ui.GetController(UIType.CeilingOperationView).View;
@@ -574,12 +590,15 @@ namespace Lanvafen.Tests.ModelTools
                     Assert.Equal(shapes, BuiderModelManager.Instance.currentModel.polys.Values);
                 }
                 // Twice, with the circle toggle, two clicks inside the room make a circle area centred on the first
-                // through the second (0.3 m away); a first click outside the room (in its wall) makes none, the
-                // second starting one. TemA dropped in the first circle lies inside it, its rim 0.1 m in from the circle.
+                // through the second (0.3 m away), the first circle's not snapped to the floor's and the wall's
+                // paving edges (Control held, not aligned to the area's corner at (0.8, 2.2) either); a first click
+                // outside the room (in its wall) makes none, the second starting one. TemA dropped in the first
+                // circle lies inside it, its rim 0.1 m in from the circle.
                 model = BuiderModelManager.Instance.currentModel;
                 view.circleTg.isOn = true;
+                InputHost.SetKey(KeyCode.LeftControl, true);
                 var circles = new List<BuiderAreaController>();
-                foreach (Vector3 c in new[] { new Vector3(1.2f, h, 2.5f), new Vector3(3, h, 2.5f), new Vector3(2, h, 3.1f) })
+                foreach (Vector3 c in new[] { new Vector3(0.9f, h, 2.3f), new Vector3(3, h, 2.5f), new Vector3(2, h, 3.1f) })
                 {
                     var before = model.areas.Values.ToList();
                     foreach (Vector3 p in new[] { c, c - new Vector3(0, 0, 0.3f) })
@@ -594,12 +613,13 @@ namespace Lanvafen.Tests.ModelTools
                     Assert.All(made.SelectMany(a => a.areaVerts), v => Assert.Equal(0.3f, Vector2.Distance(v, new Vector2(c.x, c.z)), 2));
                 }
                 view.circleTg.isOn = false;
+                InputHost.SetKey(KeyCode.LeftControl, false);
                 var mouldings = model.polys.Values.ToList();
-                Drop("TemA", new Vector3(1.2f, h, 2.5f));
+                Drop("TemA", new Vector3(0.9f, h, 2.3f));
                 LowPolyController inCircle = Assert.Single(model.polys.Values.Except(mouldings));
                 Assert.DoesNotContain(circles[0], model.areas.Values);
                 Assert.All(inCircle.model.GetComponentsInChildren<MeshFilter>().Where(f => f.sharedMesh != null).SelectMany(f => f.sharedMesh.vertices),
-                    v => Assert.InRange(Vector2.Distance(new Vector2(v.x, v.z), new Vector2(1.2f, 2.5f)), 0.199f, 0.301f));
+                    v => Assert.InRange(Vector2.Distance(new Vector2(v.x, v.z), new Vector2(0.9f, 2.3f)), 0.199f, 0.301f));
 
                 view.returnBtn.onClick.Invoke();
                 Settled(CameraView.BottomView);
