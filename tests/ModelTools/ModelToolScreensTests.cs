@@ -669,6 +669,7 @@ namespace Lanvafen.Tests.ModelTools
             }
             finally
             {
+                InputHost.SetKey(KeyCode.LeftControl, false);
                 // What Return does for the editor (see above).
                 ui.DestroyUI(UIType.CeilingOperationView);
                 ui.DestroyUI(UIType.CeilingProfileParamView);
