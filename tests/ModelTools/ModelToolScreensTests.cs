@@ -397,13 +397,14 @@ namespace Lanvafen.Tests.ModelTools
                     Assert.Equal(2, BuiderModelManager.Instance.currentModel.polys.Count);
                 }
                 PickAndMove(cylinder, new Vector3(1.8f, 1.6f, 2.88f));
-                // A Return with the area partition on leaves the areas standing; the paving tools
-                // opened on the wall again lay them flat, on screen.
+                // A Return with the area partition on leaves the areas standing, and a click on one
+                // goes to the wall, whose paving tools opened again lay them flat, on screen.
                 view.AreaPartitionTg.isOn = true;
                 view.returnBtn.onClick.Invoke();
                 Settled(CameraView.BirdView);
                 Standing();
-                HousePlanTests.ClickIn3D(new Vector3(2.5f, 0.5f, 2.88f));
+                HousePlanTests.ClickIn3D(Seen(drawn[0]).center);
+                Assert.Same(face, ((MenuDecorateView)ui.GetController(UIType.MenuDecorateView).View).detail.Target);
                 ui.GetController(UIType.MenuDecorateView).View.transform.Find("buttons/Paving").GetComponent<Button>().onClick.Invoke();
                 Settled(CameraView.PavingView);
                 Assert.All(drawn, a => Assert.True(Seen(a).size.y < 0.005f && new[] { Seen(a).min, Seen(a).max }.Select(Camera.main.WorldToViewportPoint).All(v => v.x > 0 && v.x < 1 && v.y > 0 && v.y < 1 && v.z > 0), "flat " + Seen(a)));
