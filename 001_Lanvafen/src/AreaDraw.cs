@@ -114,8 +114,7 @@ public class AreaDraw : MonoBehaviour
     /// </summary>
     private static void TurnAreas(bool paving)
     {
-        List<PavingArea> areas = HousePlanHelper.Plan.PavingAreas.FindAll(a => a.AttachId == Singleton<PavingGenerator>.Instance.AttachId);
-        areas.AddRange(HousePlanHelper.Plan.PavingAreas.FindAll(a => areas.Exists(b => b.Id == a.AttachId)));
+        List<PavingArea> areas = HousePlanHelper.SurfaceAreas(Singleton<PavingGenerator>.Instance.AttachId);
         Vector3 centre = Singleton<DataController>.Instance.AreasParent.Find(areas[0].Id).GetComponent<MeshRenderer>().bounds.center;
         Singleton<PavingGenerator>.Instance.RotateWallArea(areas, paving, centre);
     }

@@ -917,13 +917,23 @@ public static class HousePlanHelper
     }
 
     /// <summary>
-    /// Every edge of the paving areas of one surface (attachId, the surface object's name), with
-    /// their bands, which attach to an area's id.
+    /// The paving areas of one surface (attachId, the surface object's name), its base area first,
+    /// then their bands, which attach to an area's id.
+    /// </summary>
+    public static List<PavingArea> SurfaceAreas(string attachId)
+    {
+        List<PavingArea> areas = plan.PavingAreas.FindAll(a => a.AttachId == attachId);
+        areas.AddRange(plan.PavingAreas.FindAll(a => areas.Exists(b => b.Id == a.AttachId)));
+        return areas;
+    }
+
+    /// <summary>
+    /// Every edge of the paving areas of one surface, with their bands (SurfaceAreas).
     /// </summary>
     public static List<LineSeg> AllLineSeg(string attachId)
     {
         var lines = new List<LineSeg>();
-        foreach (var area in plan.PavingAreas.FindAll(a => a.AttachId == attachId || plan.PavingAreas.Exists(b => b.Id == a.AttachId && b.AttachId == attachId)))
+        foreach (var area in SurfaceAreas(attachId))
         {
             if (area.Lines != null) lines.AddRange(area.Lines);
         }
