@@ -53,7 +53,7 @@ public class AddProductionController : UIController {
 
                                 // Entries are greyed out using dicRecommendWorks, which on this
                                 // pass is still empty because the recommended list is built below,
-                                // so "已推荐" applies only if entries already exist.
+                                // so recommended entries are greyed out again as that list is built.
                                 if (isFirstSelect)
                                 {
                                     for (int i = 0; i < myHousePlans.Count; i++)
@@ -137,15 +137,23 @@ public class AddProductionController : UIController {
                                         // Throws if the same tile were added twice; each clone is
                                         // new, so keys stay unique.
                                         dicRecommendWorks.Add(recommendWork.gameObject, designArray[i]);
+                                        GameObject selectWork = GetWorkByID(designArray[i]);
+                                        if (selectWork != null)
+                                        {
+                                            selectWork.transform.Find("UnableSelectFlag").gameObject.SetActive(true);
+                                            selectWork.transform.Find("UnableSelectFlag/Text").GetComponent<Text>().text = "已推荐";
+                                            UIClickListener.Get(selectWork).ClickHandler = null;
+                                            selectWork.GetComponent<Button>().enabled = false;
+                                        }
 
                                         RawImage rawImage = recommendWork.Find("RawImage").GetComponent<RawImage>();
                                         Singleton<RawImageManager>.Instance.SetRawImage(RawImageFlag.Picture, plan.Thumb, rawImage, false, null, PlaceHolderType.X4x3);
 
                                         if (ConfigHelper.WebConfig != null)
                                         {
-                                            // A CityId above zero with no matching city makes Find
-                                            // return null, and reading Name then throws.
-                                            string cityName = plan.CityId <= 0 ? "未知" : ConfigHelper.Citys.Find(x =>
+                                            // A CityId above zero with no matching city also shows
+                                            // "未知".
+                                            string cityName = plan.CityId <= 0 || !ConfigHelper.Citys.Exists(x => x.Id == plan.CityId) ? "未知" : ConfigHelper.Citys.Find(x =>
                                             {
                                                 return x.Id == plan.CityId;
                                             }).Name;
@@ -200,7 +208,7 @@ public class AddProductionController : UIController {
 
                                 if (ConfigHelper.WebConfig != null)
                                 {
-                                    string cityName = plan.CityId <= 0 ? "未知" : ConfigHelper.Citys.Find(x =>
+                                    string cityName = plan.CityId <= 0 || !ConfigHelper.Citys.Exists(x => x.Id == plan.CityId) ? "未知" : ConfigHelper.Citys.Find(x =>
                                     {
                                         return x.Id == plan.CityId;
                                     }).Name;
@@ -322,6 +330,12 @@ public class AddProductionController : UIController {
                 {
                     addProductionView.recommendWorksGrid.GetChild(i).GetComponent<RectTransform>().DOAnchorPosY(addProductionView.recommendWorksGrid.GetChild(i).GetComponent<RectTransform>().anchoredPosition.y + 333.34f, 0.5f).Play();
                 }
+            }
+            if (originSibling >= addProductionView.recommendWorksGrid.childCount)
+            {
+                addProductionView.recommendWorksGrid.GetComponent<GridLayoutGroup>().enabled = true;
+                SetViewContent();
+                SetRecommendedWorksGrid();
             }
         }
     }
