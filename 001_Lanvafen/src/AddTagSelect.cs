@@ -27,6 +27,15 @@ public class AddTagSelect :MonoBehaviour
 		UIClickListener.Get(sureBtn).ClickHandler = OnSureBtnClick;
         UIClickListener.Get(colseBtn).ClickHandler += ColseBtnClick;
 		addTagPanel = tagPopup.GetComponent<AddTagPanel>();
+		foreach (OptionBar ob in GetComponentsInChildren<OptionBar>(true))
+		{
+			if (!ob.transform.IsChildOf(tagPopup.transform))
+			{
+				tagOptionBar = ob;
+				tagBar = ob.gameObject;
+				break;
+			}
+		}
 		addTagPanel.onConfirmAction+= TagPanelConfirmCallback;
 	}
 
