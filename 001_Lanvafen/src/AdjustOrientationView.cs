@@ -269,7 +269,7 @@ public class AdjustOrientationView : ViewPresenter
             case AssistPlaneType.Wall:
                 // Wall planes only turn 90 degrees about x and keep the model-origin position;
                 // they get no height offset and no PanelCenter offset.
-                attachPlane.transform.Rotate(new Vector3(90, 0, 0));
+                attachPlane.transform.rotation = Quaternion.Euler(90, 0, 0);
                 break;
             default:
                 attachPlane.transform.rotation = Quaternion.identity;
