@@ -71,6 +71,7 @@ public class ArcUI
         {
             resolution = (int)(MinResolution * m);
         }
+        if (resolution < 1) resolution = 1;
         for (int i = 0; i < resolution; i++)
         {
             float _degree = i * _angle / resolution;
