@@ -13,7 +13,7 @@ namespace AreaSegmentationEditor
         /// <summary>
         /// 区域集合
         /// </summary>
-        List<Area> Areas;
+        List<Area> Areas = new List<Area>();
 
         /// <summary>
         /// 区域材质
@@ -142,7 +142,7 @@ namespace AreaSegmentationEditor
                 for (; lineIndexA < count2; ++lineIndexA)
                 {
                     // A line that holds APoint is not also tested for BPoint. The split check runs
-                    // only in the else branch.
+                    // after each line.
                     if (MyMathf.PointInLineSegment(Areas[i].Lines[lineIndexA].StartPoint, Areas[i].Lines[lineIndexA].EndPoint,APoint))
                     {
                         lineIndexB = lineIndexA;
@@ -153,15 +153,15 @@ namespace AreaSegmentationEditor
                         {
                             lineIndexB2 = lineIndexA;
                         }
+                    }
 
-                        if (lineIndexB != count2 + 1 && lineIndexB2 != count2 + 1)
-                        {
-                            string id1 = Areas[i].Lines[lineIndexB].ID;
-                            string id2 = Areas[i].Lines[lineIndexB2].ID;
-                            Area area = this.SegmentationArea(Areas[i], id1, APoint, id2, BPoint);
-                            Areas.Add(area);
-                            break;
-                        }
+                    if (lineIndexB != count2 + 1 && lineIndexB2 != count2 + 1)
+                    {
+                        string id1 = Areas[i].Lines[lineIndexB].ID;
+                        string id2 = Areas[i].Lines[lineIndexB2].ID;
+                        Area area = this.SegmentationArea(Areas[i], id1, APoint, id2, BPoint);
+                        Areas.Add(area);
+                        break;
                     }
                 }
             }
@@ -253,13 +253,13 @@ namespace AreaSegmentationEditor
                 var line2 = new Line(APoint, BPoint, parent);
                 var line3 = new Line(BPoint, lineB.EndPoint, parent);
                 list.AddRange(new Line[] { line1, line2, line3 });
-                area.Lines.RemoveRange(indexB, count);
+                area.Lines.RemoveRange(indexB, count + 1);
                 // These are separate Line objects from line1 to line3, so the two areas never
                 // share a cut line instance.
-                var line11 = new Line(lineA.StartPoint, APoint, parent);
-                var line22 = new Line(APoint, BPoint, parent);
-                var line33 = new Line(BPoint, lineB.EndPoint, parent);
-                area.Lines.InsertRange(indexA, new Line[] { line11, line22, line33 });
+                var line11 = new Line(lineB.StartPoint, BPoint, parent);
+                var line22 = new Line(BPoint, APoint, parent);
+                var line33 = new Line(APoint, lineA.EndPoint, parent);
+                area.Lines.InsertRange(indexB, new Line[] { line11, line22, line33 });
                 return new Area(list);
             }
             else
@@ -269,7 +269,7 @@ namespace AreaSegmentationEditor
                 var line2 = new Line(BPoint, APoint, parent);
                 var line3 = new Line(APoint, lineA.EndPoint, parent);
                 list.AddRange(new Line[] { line1, line2, line3 });
-                area.Lines.RemoveRange(indexA, count);
+                area.Lines.RemoveRange(indexA, count + 1);
                 var line11 = new Line(lineA.StartPoint, APoint, parent);
                 var line22 = new Line(APoint, BPoint, parent);
                 var line33 = new Line(BPoint, lineB.EndPoint, parent);
