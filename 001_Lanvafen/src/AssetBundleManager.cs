@@ -152,7 +152,7 @@ public static class AssetBundleManager
 
     public static bool BundleExists(string path)
     {
-        return IOHandle.Exists(cacheDirectory + path);
+        return IOHandle.Exists(cacheDirectory + Md5Hash.GetMd5Hash(path));
     }
 
     public static void LoadAsset<T>(string path, string group, System.Action<T> assetObject, bool manualUnloadBundle = false, bool receiveNullValue = false) where T : UnityEngine.Object
@@ -327,7 +327,7 @@ public static class AssetBundleManager
 
         foreach (string key in paths) {
             // Bundles that have not finished loading are skipped, so their count stays as it is.
-            if (assetBundleRefs.TryGetValue(key, out var abRef) && abRef.assetBundle && abRef.groups.ContainsKey(group)) {
+            if (assetBundleRefs.TryGetValue(key, out var abRef) && abRef.isDone && abRef.groups.ContainsKey(group)) {
                 var groups = abRef.groups;
 
                 groups[group]--;
@@ -351,7 +351,7 @@ public static class AssetBundleManager
 
     public static void DestroyByGroup(string group, string path)
     {
-        if (assetBundleRefs.TryGetValue(path, out var abRef) && abRef.assetBundle && abRef.groups.ContainsKey(group)) {
+        if (assetBundleRefs.TryGetValue(path, out var abRef) && abRef.isDone && abRef.groups.ContainsKey(group)) {
             var groups = abRef.groups;
             groups[group]--;
             if (groups[group] == 0) {
@@ -412,11 +412,13 @@ public static class AssetBundleManager
                 yield return null;
             }
             // Checked because the path may have been destroyed while loading; the result is then
-            // dropped.
+            // unloaded.
             if (assetBundleRefs.ContainsKey(path)) {
                 abRef.assetBundle = abRequest.assetBundle;
                 abRef.progress = 1f;
                 abRef.isDone = true;
+            } else if (abRequest.assetBundle) {
+                abRequest.assetBundle.Unload(true);
             }
         } else {
             var www = new WWW(WebConfigHelper.Config.BundlePath + path + ".lanvafen");
@@ -472,6 +474,8 @@ public static class AssetBundleManager
                 abRef.assetBundle = abRequest.assetBundle;
                 abRef.progress = 1f;
                 abRef.isDone = true;
+            } else if (abRequest.assetBundle) {
+                abRequest.assetBundle.Unload(true);
             }
         }
 
