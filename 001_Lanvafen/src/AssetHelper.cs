@@ -360,6 +360,20 @@ public class AssetHelper
     /// <param name="content">返回材料材质球和贴图</param>
     public static void LoadMaterial(string group, string guid, Action<AssetStatus, float> progress, Action<MaterialConfig, Dictionary<string, Texture2D>> content)
     {
+        // A material whose details are already being synced queues its load on that sync.
+        if (allAssets.ContainsKey(guid) && allAssets[guid].Status == AssetStatus.Syncing)
+        {
+            LoadAsset<MaterialConfig>(group, guid, progress,
+                () =>
+                {
+                    if (allAssets[guid].Status != AssetStatus.Failed)
+                    {
+                        content(allAssets[guid].Config as MaterialConfig, allAssets[guid].Textures);
+                    }
+                });
+            return;
+        }
+
         // A material may never have been synced, so its details are synced first. The load then
         // follows in the sync callback.
         SyncAssetDetail(new AssetItem {Id = guid, Flag = string.Empty}, detail =>
@@ -869,21 +883,20 @@ public class AssetHelper
         {
             APIHelper.GetAssetStyleDetails(string.Join(",", guids), (result, status) =>
             {
-                // A null result marks every requested guid as Failed. Their queued callbacks run
-                // first, so those callers see the earlier status. Unloaded guids end the loop
-                // early.
+                // A null result marks every requested guid as Failed. The status is set first, so
+                // their queued callbacks see Failed. Unloaded guids are skipped.
                 if (result == null)
                 {
                     foreach (string errorGuid in guids)
                     {
                         if (!allAssets.ContainsKey(errorGuid))
                         {
-                            return;
+                            continue;
                         }
                         
                         AssetDetail detail = allAssets[errorGuid];
-                        detail.Success();
                         detail.Update(AssetStatus.Failed, 0);
+                        detail.Success();
                         detail.ClearRegister();
                     }
 
@@ -901,7 +914,7 @@ public class AssetHelper
 
                         if (!allAssets.ContainsKey(assetDetail.Id))
                         {
-                            return;
+                            continue;
                         }
                         
                         AssetDetail detail = allAssets[assetDetail.Id];
