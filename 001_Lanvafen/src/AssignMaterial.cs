@@ -233,7 +233,7 @@ public class AssignMaterial
             {
                 if (Material.ContainsKey(mesh.name))
                 {
-                    InfoToMaterial(mesh.sharedMaterial, Material[mesh.name], texList, myMats, matAction: (mat) => {
+                    InfoToMaterial(meshInfo.mat, Material[mesh.name], texList, myMats, matAction: (mat) => {
                         actionNumber++;
                         if (actionNumber.Equals(masList.Count))
                         {
@@ -656,12 +656,12 @@ public class AssignMaterial
             unityItem.sharedMaterials = mats;
         }
         int actionNubmer = 0;
+        bool isColorChage = false;
         // Configs whose names are not found count as done right away. If none match, the mesh-name
         // fallback runs when index 0 is reached.
         for (int a = materials.Count - 1; a >= 0; a--)
         {
             var matInfo = materials[a];
-            bool isColorChage = false;
             if (materialList.ContainsKey(matInfo.Name))
             {
                 var material = materialList[matInfo.Name];
@@ -680,7 +680,7 @@ public class AssignMaterial
             else
             {
                 // This pre-count can push actionNubmer up to materials.Count before any load
-                // callback fires. If the fallback also runs, matAction may be called twice.
+                // callback fires. The fallback runs only when no config matched.
                 actionNubmer++;
               
                 if (a.Equals(0)&&!isColorChage)
