@@ -1516,7 +1516,7 @@ public class BuiderModelManager : Singleton<BuiderModelManager>
         {
             for (int j = 0, m = lines.Count; j < m; ++j)
             {
-                if (i != j)
+                if (i != j && j != (i + 1) % n && i != (j + 1) % m)
                 {
                     bool _temp =  MyMathf.LineSegmentIsCross(
                         areaVerts[lines[i].lineStartIndex],
@@ -1524,9 +1524,12 @@ public class BuiderModelManager : Singleton<BuiderModelManager>
                         areaVerts[lines[j].lineStartIndex],
                         areaVerts[lines[j].lineEndIndex]
                         );
-                    // Returns on the first pair with i != j, so only edges 0 and 1 are ever
-                    // compared.
-                    return _temp;
+                    // Edges sharing a vertex are skipped; any other crossing pair rejects the
+                    // area.
+                    if (_temp)
+                    {
+                        return true;
+                    }
                 }
             }
         }
