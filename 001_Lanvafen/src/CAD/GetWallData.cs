@@ -155,8 +155,7 @@ namespace CAD
                     wall.width = distance;
                     // If the start of line i is nearer the start of line i+1, the lines run the
                     // same way and starts are paired. If it is nearer the end, start pairs with
-                    // end. When both distances are equal, neither branch sets positions, yet the
-                    // wall is still added.
+                    // end. When both distances are equal, no wall is added.
                     if (Mathf.Abs(pos0 - pos1) < Mathf.Abs(pos0 - pos2))
                     {
                         // 以下方向为主
@@ -197,6 +196,10 @@ namespace CAD
                         wall.startPos /= 2;// 线在数据偏移值1/2宽处
                         wall.endPos /= 2;// 线在数据偏移值1/2宽处
                     }
+                    else
+                    {
+                        continue;
+                    }
                     walls.Add(wall);
                 }
             }
@@ -214,10 +217,13 @@ namespace CAD
             {
                 if (wallWidth[index, 0] == 0 || distance < wallWidth[index, 0])
                 {
-                    wallWidth[index + 1, 0] = wallWidth[index, 0];
-                    wallWidth[index + 1, 1] = wallWidth[index, 1];
+                    for (int k = wallWidth.GetLength(0) - 1; k > index; k--)
+                    {
+                        wallWidth[k, 0] = wallWidth[k - 1, 0];
+                        wallWidth[k, 1] = wallWidth[k - 1, 1];
+                    }
                     wallWidth[index, 0] = distance;
-                    wallWidth[index, 1] += 1;
+                    wallWidth[index, 1] = 1;
                 }
                 else if (distance == wallWidth[index, 0])
                 {
@@ -236,7 +242,7 @@ namespace CAD
                 if (wallWidth[index, 0] == 0 || distance < wallWidth[index, 0])
                 {
                     wallWidth[index, 0] = distance;
-                    wallWidth[index, 1] += 1;
+                    wallWidth[index, 1] = 1;
                 }
                 else if (distance == wallWidth[index, 0])
                 {
