@@ -48,7 +48,12 @@ public class CADPreviewController : UIController
     private void OpenDXF()
     {
         //获取打开的DXF文件路径
-        DXFFilePath = FileBrowser.OpenFileDialog("DXF files (*.dxf)\0*.dxf", "打开");
+        string path = FileBrowser.OpenFileDialog("DXF files (*.dxf)\0*.dxf", "打开");
+        if (string.IsNullOrEmpty(path))
+        {
+            return;
+        }
+        DXFFilePath = path;
 
         // Runs before LoadDXF, the same call CloseView makes on exit.
         Manager.Instance.Destroy();

@@ -8,6 +8,10 @@ public class TestCAD : MonoBehaviour
         if (GUI.Button(new Rect(100, 100, 150,  90), "打开"))
         {
             string path = FileBrowser.OpenFileDialog("DXF files (*.dxf)\0*.dxf", "打开");
+            if (string.IsNullOrEmpty(path))
+            {
+                return;
+            }
             Manager.Instance.LoadDXF(path);
             // The first Canvas found is used; with no Canvas in the scene, reading transform
             // throws.
