@@ -64,15 +64,17 @@ public class CameraMove : MonoBehaviour
         }
         if (Mathf.Abs(offsetY) > 0.1f)
         {
-            rotationY -= offsetY;
+            rotationY += offsetY;
         }
 
         rotationX = ClampAngle(rotationX, minimumX, maximumX);
         rotationY = ClampAngle(rotationY, minimumY, maximumY);
 
-        // Both yaw and pitch go on the camera here, while SetStartingPoint and CorrectPosition put
-        // yaw on this transform.
-        Quaternion localQuaternionY = Quaternion.Euler(rotationY, rotationX, 0);
+        // Yaw goes on this transform and pitch on the camera, as in SetStartingPoint and
+        // CorrectPosition.
+        Quaternion newQuaternionX = Quaternion.AngleAxis(rotationX, Vector3.up);
+        Quaternion localQuaternionY = Quaternion.AngleAxis(rotationY, Vector3.left);
+        transform.localRotation = newQuaternionX;
         myCamera.transform.localRotation = localQuaternionY;
     }
 
