@@ -78,7 +78,8 @@ public class CameraSettingView : ViewPresenter{
 
     private void DefaluetBtnClick() {
         HightInputChanged("1.2");
-        eyeToggle.isOn = !eyeToggle.isOn;
+        eyeToggle.isOn = true;
+        EyeToggleChanged(true);
     }
 
     protected override void WhenStart()
@@ -190,6 +191,7 @@ public class CameraSettingView : ViewPresenter{
             Debug.Log("超过房屋的高度");
             
             hightInputField.text = (height + 0.1f).ToString();
+            arg0 = (height + 0.1f).ToString();
         }
         
         roofSlider.value =(float.Parse(arg0) - 0.1f) /height;
