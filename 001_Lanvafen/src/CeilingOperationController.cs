@@ -238,7 +238,7 @@ public class CeilingOperationController : UIController
     private void OnCeilingToggleValueChanged(Toggle toggle)
     {
         //如果是透视视角的话强制转为正交视角
-        if (!isOrthographicView)
+        if (!isOrthographicView && toggle.isOn)
         {
             // Switching to orthographic turns currentToggle off, so the triggering toggle is
             // turned back on here. This nests another call to this handler.
