@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using WELDAREX.Extand;
@@ -28,7 +29,7 @@ public class Common
     #region base
     public static HomePlan CurPlan{
         get{ return PlansManager.Instance.curplan;}
-        set{ CurPlan = value; }
+        set{ PlansManager.Instance.curplan = value; }
     }
 
     /// <summary>
@@ -243,13 +244,13 @@ public class Common
     public static Vector3 String2Vector(string v)
     {
         var vectorstr = v.Split(',');
-        return new Vector3(float.Parse(vectorstr[0]), float.Parse(vectorstr[1]), float.Parse(vectorstr[2]));
+        return new Vector3(float.Parse(vectorstr[0], CultureInfo.InvariantCulture), float.Parse(vectorstr[1], CultureInfo.InvariantCulture), float.Parse(vectorstr[2], CultureInfo.InvariantCulture));
     }
 
 
     public static string VectorToString(Vector3 v3)
     {
-        string str = v3.x.ToString() + "," + v3.y.ToString() + "," + v3.z.ToString();
+        string str = v3.x.ToString(CultureInfo.InvariantCulture) + "," + v3.y.ToString(CultureInfo.InvariantCulture) + "," + v3.z.ToString(CultureInfo.InvariantCulture);
         return str;
     }
 
