@@ -163,8 +163,12 @@ public class CompanyContent : ViewPresenter
                 companyNameInput.TextContent = c.CompanyName;
                 nameInput.TextContent = c.Contact;
                 phoneInput.TextContent = c.ContactPhone;
-                // Sets only the label text, so year.value still points at the first option.
-                year.itemText.text = c.Established.ToString();
+                // Selects the option whose text matches the saved year, so Apply sends that year.
+                int savedYear = year.options.FindIndex(o => o.text == c.Established.ToString());
+                if (savedYear >= 0)
+                {
+                    year.value = savedYear;
+                }
                 string[] temp = c.ServedAreas.Split('_');
                 var toggleButtons = zoneContent.GetComponentsInChildren<ToggleButton>();
                 for (int i = 0; i < temp.Length; i++)
