@@ -381,11 +381,15 @@ public class CoordinateAxis
             Vector3 delta = Vector3.Project(worldpos - screentoworldpoint, GameobjectManager.Instance.gameObject.transform.forward);
             xyz1.transform.position += (delta);
             screentoworldpoint = worldpos;
-            // The z branch uses the y components of the tip offsets, not their length. If the
-            // press offset has no y, this divides by zero.
-            float pre = (oridata[0] - xyz2.transform.position).y;
+            // The z branch uses the length of the tip offsets along the object's forward axis,
+            // like the x and y branches.
+            float pre = (oridata[0] - xyz2.transform.position).magnitude;
 
-            float cur = (xyz1.transform.position - xyz2.transform.position).y;
+            float cur = (xyz1.transform.position - xyz2.transform.position).magnitude;
+            if (Vector3.Angle(xyz1.transform.position - xyz2.transform.position, GameobjectManager.Instance.gameObject.transform.forward) > 90)
+            {
+                cur = -cur;
+            }
 
             float rst = cur / pre;
 
