@@ -852,7 +852,7 @@ public class CustonDrawLineManager : MonoBehaviour
                 offset = new Vector2(0, mousePos.y - m_CurveControllers[0].Pos.y);
                 return offset;
             }
-            offset = Adsorb(mousePos);
+            offset = Adsorb(mousePos, controller);
         }
 
         if (IsLinesCorss(offset, controller, true))
@@ -1021,8 +1021,8 @@ public class CustonDrawLineManager : MonoBehaviour
 
         // Both neighbouring edges are converted to metres. For example, 1200 UI units at scale 1
         // is 1.2 m, which is over the 1 m limit, so the drag is cancelled.
-        float length1 = (Vector2.Distance(controller.Pos, controller.GetLastController.Pos) / 1000) / controller.GetScaleFactor;
-        float length2 = (Vector2.Distance(controller.GetNextController.Pos, controller.GetNextController.GetNextController.Pos) / 1000) / controller.GetScaleFactor;
+        float length1 = (Vector2.Distance(controller.Pos + offset, controller.GetLastController.Pos) / 1000) / controller.GetScaleFactor;
+        float length2 = (Vector2.Distance(controller.GetNextController.Pos + offset, controller.GetNextController.GetNextController.Pos) / 1000) / controller.GetScaleFactor;
         if (length1 > 1 || length2 > 1)
         {
             HTTPEvents.InfoTipsHandle(InfoStr.The_Length_Is_More_Than_1_Meters);
@@ -1157,7 +1157,7 @@ public class CustonDrawLineManager : MonoBehaviour
         if (isOverLength)
         {
             HTTPEvents.InfoTipsHandle(InfoStr.The_Length_Is_More_Than_1_Meters);
-            Moving(-offset, controller);
+            Moving(m_CurveControllers.IndexOf(controller) == 0 ? offset : -offset, controller);
         }
 
         bool isBeyondNote1 = false;
@@ -1172,7 +1172,7 @@ public class CustonDrawLineManager : MonoBehaviour
         if (isBeyondNote1)
         {
             HTTPEvents.InfoTipsHandle("非法拖动(超过天花板基线)");
-            Moving(-offset, controller);
+            Moving(m_CurveControllers.IndexOf(controller) == 0 ? offset : -offset, controller);
         }
     }
 
