@@ -600,6 +600,11 @@ public class DataManager
         }, (UnityEngine.Object itemobj) =>
         {
             AssetAttribute attr = AssetHelper.GetAssetAttribute(styleid);
+            if (attr == null)
+            {
+                action.Invoke(null, path);
+                return;
+            }
             itemobjtype = (int)attr.ResType;
             // ResType above 3 is handled as a GameObject: it is moved 1000 up and 1000 along z,
             // then deactivated before the callback. An empty path tells the caller the bundle load
@@ -645,7 +650,10 @@ public class DataManager
             {
                 case AssetStatus.StartDownload:
                     AssetAttribute attr = AssetHelper.GetAssetAttribute(decoData.styleid);
-                    itemobjtype = (int)attr.ResType;
+                    if (attr != null)
+                    {
+                        itemobjtype = (int)attr.ResType;
+                    }
                     break;
                 case AssetStatus.Downloading:
                     DownLoadProgress = progress;
