@@ -45,10 +45,13 @@ public class DecorateController : UIController
             //单独拿出来进行操作
             togButton[3].ClickAction = GetOneDecorateMenu;
             // The loop stops one short of the end, so the last button never gets GetDecorateMenu.
-            // Index 3 gets both its own handler and GetDecorateMenu unless it is the last button.
+            // Index 3 keeps only its own handler and never gets GetDecorateMenu.
             for (int i = 0; i < togButton.Length - 1; i++)
             {
-                togButton[i].ClickAction += GetDecorateMenu;
+                if (i != 3)
+                {
+                    togButton[i].ClickAction += GetDecorateMenu;
+                }
             }
 
             curSelectItem = togButton[3].gameObject;
