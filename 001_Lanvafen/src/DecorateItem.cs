@@ -632,7 +632,7 @@ public class DecorateItem : DecorateBase
     /// Converts a normalized room position into a world position. Each axis of "relative" runs from
     /// -1 to 1 across the room's largest rectangle. Only the AKeyDecorate and isrenew branches
     /// rescale from an old size to a new one. Other furniture, ceiling and wall-decor items get
-    /// realsize from the rotated room size. All remaining types leave realsize at zero.
+    /// realsize from the rotated room size. All remaining types keep realsize equal to the old size.
     /// </summary>
     public Vector3 CaculateRealPos(Vector3 relative)
     {
@@ -655,6 +655,10 @@ public class DecorateItem : DecorateBase
         else if (itemtype == ItemType.im_jiaju || itemtype == ItemType.im_ceiling || itemtype == ItemType.im_walldecor)
         {
             realsize = (ExMath.VectorRotate(oldsize, rotangle)).Abs();
+        }
+        else
+        {
+            realsize = oldsize;
         }
         // This recomputes pos from the unrotated "relative" and rotates it inside the helper, so
         // the rotated value from line 588 is replaced here.
