@@ -21,6 +21,7 @@ public class DesignInfoController : UIController {
     public override void PassValue(object[] args) {
         if (view != null && args != null && args.Length > 0) {
             designInfo = (DesignWorkInfo) args[0];
+            dicThumb.Clear();
             FillInfo(designInfo);
 
             (view as DesignInfoView).designWorkInfo = designInfo;
