@@ -86,8 +86,8 @@ public class DoorItem : BaseItemComponent,IAnimationbility
             if(CameraControl.Instance.CurrentView == CameraView.VRView)
             {
                 //对应开门、关门动画的状态
-                var i = int.Parse(result.ToString());
-                if ((dooranim.reverse && i == 1) || (!dooranim.reverse && i == 0))
+                int i;
+                if (int.TryParse(result.ToString(), out i) && ((dooranim.reverse && i == 1) || (!dooranim.reverse && i == 0)))
                     return;
             }
             SwitchBehavious();
