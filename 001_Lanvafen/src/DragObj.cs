@@ -56,9 +56,12 @@ public class DragObj : MonoBehaviour
 
     private void OnMouseDrags(GameObject obj)
     {
-        // If nothing on layer 10 is hit, posPoint keeps its last value, so the object stays at the
+        // If nothing on layer 10 is hit, the object is not moved, so it stays at the
         // last floor point.
-        Physics.Raycast(clickRay, out posPoint, Mathf.Infinity, mask.value);
+        if (!Physics.Raycast(clickRay, out posPoint, Mathf.Infinity, mask.value))
+        {
+            return;
+        }
         var posVec3 = posPoint.point;
         // Height is kept, so only the horizontal position follows the cursor.
         posVec3 = new Vector3(posVec3.x, transform.position.y, posVec3.z);
