@@ -74,9 +74,9 @@ public class Driver : MonoBehaviour
       yield return null;
     }
     if (!String.IsNullOrEmpty(WebConfigHelper.Config.LatestVersion) && !String.IsNullOrEmpty(ConfigHelper.Version)) {
-      string lValue = WebConfigHelper.Config.LatestVersion.Replace(".", String.Empty);
-      string hValue = ConfigHelper.Version.Replace(".", String.Empty);
-      if (Int32.Parse(lValue) > Int32.Parse(hValue)) {
+      string lValue = WebConfigHelper.Config.LatestVersion;
+      string hValue = ConfigHelper.Version;
+      if (CompareVersion(lValue, hValue) > 0) {
         Lanvafen.MelvoVio.APIHelper.CheckForUpdates(ConfigHelper.Platform, ConfigHelper.Version, 0, SystemInfo.operatingSystem, (result, status) => {
           if (status == HTTPStatus.OK && !String.IsNullOrEmpty(result.Address)) {
             Singleton<UIManager>.Instance.ShowUI(UIType.CheckForUpdateView, null, result);
@@ -188,6 +188,19 @@ public class Driver : MonoBehaviour
     } else {
       unityAction();
     }
+  }
+
+  private static int CompareVersion(string a, string b) {
+    var pa = a.Split('.');
+    var pb = b.Split('.');
+    for (int i = 0; i < Math.Max(pa.Length, pb.Length); i++) {
+      int va = i < pa.Length && pa[i].Length > 0 ? Int32.Parse(pa[i]) : 0;
+      int vb = i < pb.Length && pb[i].Length > 0 ? Int32.Parse(pb[i]) : 0;
+      if (va != vb) {
+        return va.CompareTo(vb);
+      }
+    }
+    return 0;
   }
 
   private bool WantsToQuit() {
