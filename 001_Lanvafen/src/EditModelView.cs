@@ -83,14 +83,14 @@ public class EditModelView : ViewPresenter
             DirectoryInfo direction = new DirectoryInfo(path);
             FileInfo[] files = direction.GetFiles("*", SearchOption.AllDirectories);
 
-            // Deletes by file name directly under the folder, so files in subfolders are found by
-            // the search but not removed, and Directory.Delete then throws if anything is left.
+            // Deletes by file name directly under the folder; the recursive Directory.Delete then
+            // removes whatever is left in subfolders.
             for (int i = 0; i < files.Length; i++)
             {
                 File.Delete(path + "/" + files[i].Name);
             }
 
-            Directory.Delete(path);
+            Directory.Delete(path, true);
         }
 
         UploadModelManager.Instance.CleanObj();
