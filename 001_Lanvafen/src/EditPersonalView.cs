@@ -58,9 +58,14 @@ public class EditPersonalView : PersonalNextView
         if (s == HTTPStatus.OK)
         {
             companyInput.text = r.Company;
-            // Only the caption text is set, not dropdown.value, so the selected index stays at 0
-            // while the caption shows the saved years.
+            // The caption shows the saved years, and the selected index is moved to the matching
+            // option when one exists.
             dropdown.captionText.text = r.WorkingYears + "年";
+            int yearIndex = tempNames.FindIndex(x => x.StartsWith(r.WorkingYears + "年"));
+            if (yearIndex >= 0)
+            {
+                dropdown.value = yearIndex;
+            }
             if (!string.IsNullOrEmpty(r.ServedAreas))
             {
                 // Served cities arrive as ids joined by '_', for example "101_205" gives two city
@@ -177,9 +182,14 @@ public class EditPersonalView : PersonalNextView
         if (int.TryParse(cityid, out cityID))
         {
             string name = doubledropbox.IdFindCity(cityID);
+            // serviceExperDic is keyed by city name, so a later id that resolves to a name already
+            // shown is skipped.
+            if (doubledropbox.serviceExperDic.ContainsKey(name))
+            {
+                Destroy(item);
+                return;
+            }
             doubledropbox.serviceIDlist.Add(cityID);
-            // serviceExperDic is keyed by city name, so two ids that resolve to the same name make
-            // Add throw.
             doubledropbox.serviceExperDic.Add(name, item);
             Text text = item.transform.Find("Text").GetComponent<Text>();
             text.text = name;
