@@ -232,12 +232,8 @@ public class EditPlanController : UIController
 
 	private void GoDecorateHandler(GameObject obj)
 	{
-		editPlanEffectItemList.Clear();
-		editPlanEffectItemDic.Clear();
-		editPlanEffectScrollViewList.Clear();
-
-		// A plan that is already open in the editor is not opened twice. The lists have already
-		// been cleared at this point, even when the method returns early.
+		// A plan that is already open in the editor is not opened twice. The lists are cleared
+		// only when the method does not return early.
 		foreach (HousePlanInfo house in Singleton<MainModel>.Instance.planInfos)
 		{
 			if (house.Id == editPlanView.housePlanInfo.Id)
@@ -247,6 +243,9 @@ public class EditPlanController : UIController
 			}
 
 		}
+		editPlanEffectItemList.Clear();
+		editPlanEffectItemDic.Clear();
+		editPlanEffectScrollViewList.Clear();
 		Singleton<MyDesignModel>.Instance.OpenPlan(editPlanView.housePlanInfo);
 		CloseViewHandler(editPlanView.close.gameObject);
 	}
@@ -1004,10 +1003,9 @@ public class EditPlanController : UIController
 		// Each cell is a 16:9 unit scaled by numPer, and 144 = 16 × 9 is the area of one unit.
 		// Example: a 1000×600 area with 10 pictures gives 600000 / 1440 = 416 (integer division),
 		// whose square root is about 20.4.
-		double numPer = System.Math.Sqrt(scrollAreaSize / (144 * editPlanEffectItemList.Count));
+		double numPer = System.Math.Sqrt(scrollAreaSize / (144 * System.Math.Max(1, editPlanEffectItemList.Count)));
 		// Floor(20.4) = 20 gives a width of 320 and a height of 180. The caps of 483 and 273 only
-		// take effect when there are few pictures. An empty picture list makes the divisor zero
-		// and throws.
+		// take effect when there are few pictures. An empty picture list is counted as one.
 		perWidth = (int)System.Math.Floor(numPer) * 16 > 483 ? 483 : (int)System.Math.Floor(numPer) * 16;
 		perHeight = (int)System.Math.Floor(numPer) * 9 > 273 ? 273 : (int)System.Math.Floor(numPer) * 9;
 		// This is the number of cells per row. With a 1000 width and 320 cells it comes to 3.
@@ -1178,10 +1176,8 @@ public class EditPlanController : UIController
 		for (int i = 0; i < editPlanView.leftToggleGroup.childCount;i++)
 		{
 			string s = editPlanView.leftToggleGroup.GetChild(i).GetComponentInChildren<Text>().text;
-			// This is a substring match, so a room whose name contains another room's name also
-			// has its count reduced. With rooms "Bed" and "Bedroom", deleting a "Bed" picture
-			// lowers both labels by one.
-			if (s.Contains(name))
+			// The room name before the first space must match exactly.
+			if (s.Split(' ')[0].Equals(name))
 			{
 				int num = int.Parse(s.Split(' ')[2])-1;
 				editPlanView.leftToggleGroup.GetChild(i).GetComponentInChildren<Text>().text = name + "  " + num;
@@ -1202,10 +1198,10 @@ public class EditPlanController : UIController
 		for (int i = 0; i < editPlanView.leftToggleGroup.childCount; i++)
 		{
 			string s = editPlanView.leftToggleGroup.GetChild(i).GetComponentInChildren<Text>().text;
-			// Contains plus break destroys only the first label whose text includes the name.
+			// Only the first label whose room name matches exactly is destroyed.
 			// Object.Destroy is deferred until the end of the frame, so childCount does not change
 			// during this loop.
-			if (s.Contains(name))
+			if (s.Split(' ')[0].Equals(name))
 			{
 				Object.Destroy(editPlanView.leftToggleGroup.GetChild(i).gameObject);
 				break;
