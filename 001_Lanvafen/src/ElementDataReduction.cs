@@ -205,7 +205,8 @@ public class ElementDataReduction
 
         Transform rigTr = null;
         Vector3 tmpPos = model.transform.position;
-        // The model is moved to the origin but its position is never put back in this method.
+        // The model is moved to the origin while elements are added and its position is put back
+        // before returning.
         model.transform.position = Vector3.zero;
         rigTr = model.transform;
 
@@ -263,6 +264,7 @@ public class ElementDataReduction
                 useList.Add(go);
             }
         }
+        model.transform.position = tmpPos;
         return useList;
     }
 
