@@ -324,7 +324,10 @@ public class ElementItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
                 else
                 {
                     elementModel = GameObject.Instantiate(copyElement);
+                    elementModel.transform.parent = tv.transform.parent;
+                    elementModel.transform.localPosition = tv.transform.localPosition;
                     elementModel.transform.localScale = copyElement.transform.localScale;
+                    elementModel.transform.localEulerAngles = tv.transform.localEulerAngles;
                 }
                 // The replacement TV gets a fresh Standard material, so the VideoPlayer's material
                 // override does not change the original TV's shared material.
