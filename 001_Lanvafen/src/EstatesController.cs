@@ -158,11 +158,11 @@ public class EstatesController : UIController
     private void LayoutClick(GameObject go)
     {
         var layout = go.GetComponent<LayoutItem>().layout;
-        // Clicking the selected floor plan again clears the layout filter by setting its id to 0
-        // rather than dropping the selection.
+        // Clicking the selected floor plan again clears the layout filter by selecting a new
+        // layout whose id is 0.
         if (selectLayout == layout)
         {
-            selectLayout.Id = 0;
+            selectLayout = new HouseLayout();
         }
         else
             selectLayout = layout;
@@ -246,17 +246,17 @@ public class EstatesController : UIController
         {
             cacheTex.Add(url);
         }
-        // Past 36 entries the 36 oldest thumbnails are released in one batch and dropped from the
+        // Past 36 entries the oldest thumbnails beyond the limit are released and dropped from the
         // list.
         if (cacheTex.Count > cacheMax)
         {
-            string[] arry = new string[cacheMax];
+            string[] arry = new string[cacheTex.Count - cacheMax];
             for (int i = 0; i < arry.Length; i++)
             {
                 arry[i] = cacheTex[i];
             }
             Singleton<RawImageManager>.Instance.DestroyTex(arry);
-            cacheTex.RemoveRange(0, cacheMax);
+            cacheTex.RemoveRange(0, arry.Length);
         }
     }
 
