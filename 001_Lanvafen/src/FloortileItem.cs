@@ -62,6 +62,7 @@ internal class FloortileItem : TextureItem, IReplaceable
 
         var gds = GameobjectManager.Furniture.decitem as TextureItem;
         itemmat.CopyPropertiesFromMaterial(gds.itemmat);
+        itemtex = itemmat.mainTexture;
         itemscale = gds.itemscale;
         decorateplan.room.mfloor.SetFloorTexture(itemtex, itemsize.Mul(itemscale), decorateplan.room.roomsize);
 

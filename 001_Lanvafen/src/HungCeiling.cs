@@ -59,6 +59,7 @@ internal class HungCeiling : TextureItem, IReplaceable
 
         var gds = GameobjectManager.Furniture.decitem as TextureItem;
         itemmat.CopyPropertiesFromMaterial(gds.itemmat);
+        itemtex = itemmat.mainTexture;
         itemscale = gds.itemscale;
         decorateplan.room.mceiling.SetFloorTexture(itemtex, itemsize.Mul(itemscale), decorateplan.room.roomsize);
 
