@@ -48,6 +48,15 @@ public class FurnitureItem : BaseItemComponent, ITransenable, IAnimationbility
             objinside = new GameobjectKeepInsideBehavious(transform);
     }
 
+    private void OnEnable()
+    {
+        // TemItemComponent has its own Awake and makes objrotate only in Start.
+        if (objrotate == null)
+            return;
+        objrotate.BehaviceCallBack -= RotateCB;
+        objrotate.BehaviceCallBack += RotateCB;
+    }
+
     private void Start()
     {
         // Skirting, shade horn and window items get no move or keep-out behaviour, so objtrans and
@@ -418,10 +427,11 @@ public class FurnitureItem : BaseItemComponent, ITransenable, IAnimationbility
             if (dooranim != null)
             {
                 SwitchBehavious += dooranim.PlayAnimation3;
+                isswitchapi = true;
             }
         });
-        // Read right away, before the delayed callback can set dooranim, so a door animation found
-        // later is not counted here.
+        // Read right away, before the delayed callback can set dooranim; a door animation found
+        // later is counted there.
         isswitchapi = ElementDataReduction.GetIsElement(decitem.Decodata) ||
             dooranim != null || ((gameObject.GetComponent<ModelScaleTool>() && gameObject.GetComponent<ModelScaleTool>().GetCodeAnimation()));
         if (gameObject.GetComponent<ModelScaleTool>() && gameObject.GetComponent<ModelScaleTool>().GetCodeAnimation())
@@ -649,7 +659,7 @@ public class FurnitureItem : BaseItemComponent, ITransenable, IAnimationbility
     }
     IEnumerator RangeDetection(System.Action act)
     {
-        if (!GameobjectManager.Instance || decitem.itemtype == ItemType.im_skirting || decitem.itemtype == ItemType.im_shadehorn)
+        if (!GameobjectManager.Instance || objinside == null || decitem.itemtype == ItemType.im_skirting || decitem.itemtype == ItemType.im_shadehorn)
             yield break;
         if (decitem.decorateplan.room.roomtype == RoomsType.DefaultSpace)
         {
