@@ -21,9 +21,10 @@ public class General : MonoBehaviour
             if (instance == null)
             {
                 GameObject gameobject = GameObject.Find("Main");
-                // The ?? test skips Unity's overloaded null, so a destroyed General is not
+                // The != test uses Unity's overloaded null, so a missing or destroyed General is
                 // replaced by a new one here.
-                instance = gameobject.GetComponent<General>() ?? gameobject.AddComponent<General>();
+                General found = gameobject.GetComponent<General>();
+                instance = found != null ? found : gameobject.AddComponent<General>();
             }
             return instance;
         }

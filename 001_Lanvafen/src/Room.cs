@@ -826,7 +826,9 @@ public class Area
     /// </summary>
     public void DrawRect(GameObject attch, int i)
     {
-        DrawLines drawLines = attch.GetComponent<DrawLines>() ?? attch.AddComponent<DrawLines>();
+        DrawLines drawLines = attch.GetComponent<DrawLines>();
+        if (drawLines == null)
+            drawLines = attch.AddComponent<DrawLines>();
 
         drawLines.RectPoints(V3A);
 
