@@ -40,6 +40,7 @@ public class EmailGetCode : MonoBehaviour
                 text.color = new Color32(150, 150, 150, 255);
                 text.fontSize = 28;
                 button.interactable = false;
+                MiniMonoBehaviour.Instance.StopCoroutine(routine);
                 // A fresh iterator is needed because a finished one cannot be restarted.
                 routine = TimeCount();
                 // Runs on a shared host object, so it keeps going after this object is disabled

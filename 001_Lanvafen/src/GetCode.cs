@@ -47,6 +47,7 @@ public class GetCode : MonoBehaviour
 				text.color = new Color32(150, 150, 150, 255);
 				text.fontSize = 28;
 				button.interactable = false;
+				MiniMonoBehaviour.Instance.StopCoroutine(routine);
 				routine = TimeCount();
 				// Runs on MiniMonoBehaviour, so the countdown does not depend on this object's
 				// active state. OnDestroy stops it.

@@ -35,6 +35,7 @@ public class VerifyGetCode : MonoBehaviour {
                 text.fontSize = 28;
                 button.interactable = false;
 
+                MJSingleton<MiniMonoBehaviour>.Instance.StopCoroutine(routine);
                 routine = TimeCount();
                 // The coroutine runs on the shared MiniMonoBehaviour rather than this object, so
                 // it is stopped explicitly in OnDestroy.
