@@ -57,10 +57,11 @@ public class GoodsView : PersonalNextView
     }
 
     /// <summary>
-    /// Reloads the list on each enable; rows already in the grid are not removed here.
+    /// Reloads the list on each enable; rows already in the grid are removed first.
     /// </summary>
     private void OnEnable()
     {
+        DestroyAllChild();
         ShowMyGoods();
     }
 
