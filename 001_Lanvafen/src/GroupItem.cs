@@ -103,9 +103,13 @@ class GroupItem : DecorateItem, ITransableItem {
 		}
 		dir = (dir * -1).normalized;
 		dis = dir.Mul(_bound.size * 0.5f);
+		Vector3 shift = _bound.center + dis - itemgameobj.transform.position;
 		itemgameobj.transform.position = _bound.center + dis;
+		foreach (Transform child in itemgameobj.transform) {
+			child.position -= shift;
+		}
 
-		itemgameobj.GetComponent<BoxCollider>().center -= dis;
+		itemgameobj.GetComponent<BoxCollider>().center = itemgameobj.transform.InverseTransformPoint(_bound.center);
 		itemsize = _bound.size;
 	}
 
