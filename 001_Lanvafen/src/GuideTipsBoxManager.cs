@@ -246,9 +246,12 @@ public class GuideTipsBoxManager : MonoBehaviour
                 {
                     guideTipsViewDic[aliasName].tipsDescribe = tipsDescribe;
                 }
-                // Needs Init to have registered the anchor for this alias first, or the lookup
-                // throws.
-                Display(curGuideTipsViewObj[aliasName].transform, guideTipsViewDic[aliasName], knowAction, nextTimeAction);
+                // Needs Init to have registered the anchor for this alias first, or nothing is
+                // shown.
+                if (curGuideTipsViewObj.ContainsKey(aliasName))
+                {
+                    Display(curGuideTipsViewObj[aliasName].transform, guideTipsViewDic[aliasName], knowAction, nextTimeAction);
+                }
             }
         }
     }
