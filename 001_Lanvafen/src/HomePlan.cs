@@ -38,9 +38,8 @@ public class HomePlan
         decoratemanager = new DecorateManager(housetype, roomsmanager);
         commandmanager = new CommandManager();
 
-        // Looks up the Sun under HouseType.House, which ShowPlan sets. At construction time that
-        // is the path of whichever plan was shown last.
-        ISingleton<LightManager>.Instance.InitPlanLight(planid, GameObject.Find(HouseType.House + "/Lights/Sun"));
+        // Looks up the Sun under this plan's own root path, the same path ShowPlan sets.
+        ISingleton<LightManager>.Instance.InitPlanLight(planid, GameObject.Find("Homes/" + planid + "/Lights/Sun"));
     }
 
     public void GoToHome()
@@ -154,11 +153,11 @@ public class HomePlan
     }
     public IEnumerator IECreateHome()
     {
-        yield return null;
-
         // Set before the build starts, so a second CreateHome call in the same frame does not
         // start another build.
         isdecorated = true;
+        yield return null;
+
         HouseTypeConstruct();
         roomsmanager.InitHouseRooms();
         Common.Coroutine(IEHousetypeDecorate());
@@ -192,9 +191,9 @@ public class HomePlan
         ISingleton<LightManager>.Instance.SwichPlanLighs(planid, false);
 
         plantime = DataManager.GetPlanTime();
+        SwitchQuality(EnvironmentHelper.Quality.ToString());
         EnterTimeManager(plantime);
         SwitchRenderState(Main.CurState);
-        SwitchQuality(EnvironmentHelper.Quality.ToString());
     }
     internal void HidePlan()
     {
