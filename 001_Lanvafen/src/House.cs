@@ -195,6 +195,6 @@ public class Floor
     /// </summary>
     public void SetFloorTexture(Vector3 size)
     {
-        mfloor.transform.GetComponent<Renderer>().material.mainTextureScale = new Vector2(areasize.x / (size.y == 1 ? size.z : size.y), areasize.z / (size.x)) * 100;
+        mfloor.transform.GetComponent<Renderer>().material.mainTextureScale = new Vector2(areasize.x / (size.y == 1 ? size.z : size.x), areasize.z / (size.y)) * 100;
     }
 }
