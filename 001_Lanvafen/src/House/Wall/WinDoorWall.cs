@@ -321,12 +321,12 @@ namespace House.Wall
                 // GameObject.Find finds active objects only, so they are looked up under the house.
                 GameObject Filllights = GameObject.Find(HouseType.House).transform.Find("Lights/FilllightSFX").gameObject;
                 GameObject Addslight;
-                // Lights are named by doorid under FilllightSFX, so an existing one is moved and
-                // re-aimed instead of duplicated.
-                if (!Filllights.transform.Find(doorid))
+                // Lights are named by the doorway's own id under FilllightSFX, so an existing one is
+                // moved and re-aimed instead of duplicated.
+                if (!Filllights.transform.Find(door.doorframe.id))
                 {
                     Addslight = Common.Instantiate(Global.FilllightPath);
-                    Addslight.name = doorid;
+                    Addslight.name = door.doorframe.id;
                     Addslight.transform.position = temp_ori;
 
                     float angle = WELDAREX.Extand.ExVector.Angle(Addslight.transform.forward, dir);
@@ -338,7 +338,7 @@ namespace House.Wall
                 }
                 else
                 {
-                    Addslight = Filllights.transform.Find(doorid).gameObject;
+                    Addslight = Filllights.transform.Find(door.doorframe.id).gameObject;
                     Addslight.transform.position = temp_ori;
 
                     float angle = WELDAREX.Extand.ExVector.Angle(Addslight.transform.forward, dir);
