@@ -49,7 +49,9 @@ public class ImageView : ViewPresenter
 
     public void RemoveAllListenter()
     {
-        // If no handler was ever added, ClickHandler is null and this throws.
+        // If no handler was ever added, ClickHandler is null and there is nothing to remove.
+        if (UIClickListener.Get(gameObject).ClickHandler == null)
+            return;
         object[] delay = UIClickListener.Get(gameObject).ClickHandler.GetInvocationList();
         for (int i = 0; i < delay.Length; i++)
         {

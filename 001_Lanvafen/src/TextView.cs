@@ -44,7 +44,9 @@ public class TextView : ViewPresenter
 
     public void RemoveAllListenter()
     {
-        // An empty event is null here, so calling this before any AddClickListener throws.
+        // An empty event is null here, so before any AddClickListener there is nothing to remove.
+        if (UIClickListener.Get(gameObject).ClickHandler == null)
+            return;
         object[] delay = UIClickListener.Get(gameObject).ClickHandler.GetInvocationList();
         for (int i = 0; i < delay.Length; i++)
         {
