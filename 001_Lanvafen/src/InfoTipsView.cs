@@ -47,6 +47,15 @@ public class InfoTipsView : MonoBehaviour
         progressBar = transform.Find("ProgressBar").GetComponent<Image>();
     }
 
+    private void OnDestroy()
+    {
+        HTTPEvents.OnStartWaitingEvent -= OnStartWaitingEvent;
+        HTTPEvents.OnEndWaitingEvent -= OnEndWaitingEvent;
+        HTTPEvents.OnInfoTipsEvent -= OnInfoTipsEvent;
+        HTTPEvents.OnErrorEvent -= OnErrorEvent;
+        HTTPEvents.OnWarningTipsEvent -= OnWarningEvent;
+    }
+
     private void OnInfoTipsEvent(string tips)
     {
         TipsAnima(TipType.Info, LanguageHelper.GetInfoString(tips));
