@@ -727,6 +727,11 @@ public class InputManager : MonoBehaviour
         internal static void PickedGroup(GameObject curobj)
         {
             groupobj = curobj;
+            if (groupobj && groupobj.GetComponent<GroupsItem>())
+            {
+                groupitem = groupobj.GetComponent<GroupsItem>().decitem as GroupItem;
+                roomofgroup = groupitem.decorateplan.room.roomname;
+            }
         }
     }
 
