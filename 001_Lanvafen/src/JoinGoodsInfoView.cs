@@ -26,6 +26,7 @@ public class JoinGoodsInfoView : MonoBehaviour
     Button rightBtn;
     GameObject mask;
     RectTransform content;
+    int styleRequestId;
 
     void Awake()
     {
@@ -107,11 +108,12 @@ public class JoinGoodsInfoView : MonoBehaviour
             Destroy(tran.gameObject);
         }
 
-        // Everything below runs only when the style request returns OK with a non-null list; any
-        // other reply leaves the popup showing with an empty list.
+        // Everything below runs only when the latest style request returns OK with a non-null
+        // list; any other reply leaves the popup showing with an empty list.
+        int requestId = ++styleRequestId;
         APIHelper.GetAssetStyles(info.Id, (detail, status) =>
         {
-            if (status == HTTPStatus.OK && detail != null)
+            if (requestId == styleRequestId && status == HTTPStatus.OK && detail != null)
             {
 
                 Singleton<RawImageManager>.Instance.SetRawImage(RawImageFlag.Goods, info.Thumb, goodImage);

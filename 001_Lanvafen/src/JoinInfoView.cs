@@ -41,6 +41,8 @@ public class JoinInfoView: ViewPresenter
 
     private static Action<AssetDetail> detailHandler;
 
+    private int styleRequestId;
+
     private void Awake()
     {
         conent = transform.Find("StyleItemList/Content").gameObject;
@@ -108,9 +110,10 @@ public class JoinInfoView: ViewPresenter
             Destroy(item.gameObject);
         }
 
+        int requestId = ++styleRequestId;
         APIHelper.GetAssetStyles(info.Id, (detail, status) =>
         {
-            if (status == HTTPStatus.OK && detail != null)
+            if (requestId == styleRequestId && status == HTTPStatus.OK && detail != null)
             {
                 RawImageManager.Instance.SetRawImage(RawImageFlag.Goods, info.Thumb, goodImage);
                 goodImage.name = info.Id.ToString();
