@@ -87,8 +87,14 @@ public class JoinToolModel : Singleton<JoinToolModel>
             resType = WebConfigHelper.GetLibraryTypeId(LibraryType.Paving); 
         }
 
+        // Any selected filter options replace the option id derived from the paving name.
+        if (filterDict.Count!=0)
+        {
+            optionIds = TransformFileter(filterDict);
+        }
+
         // Fetches 16 favourites per page; failed requests never call action.
-        APIHelper.GetFavoriteAssets(cateid, page, 16, keyword, brandID, TransformFileter(filterDict), TransformFileter(stylefilterDict), string.Empty, 0, string.Empty, WebConfigHelper.GetLibraryTypeId(LibraryType.Goods), (list,status) =>
+        APIHelper.GetFavoriteAssets(cateid, page, 16, keyword, brandID, optionIds, TransformFileter(stylefilterDict), string.Empty, 0, string.Empty, resType, (list,status) =>
         {
             if (status==HTTPStatus.OK)
             {
