@@ -376,16 +376,33 @@ public class LampConnection : ISingleton<LampConnection>
                 Object.Destroy(modelIdLineObjsDict[id][i].gameObject);
             }
             string[] nameId = id.Split('-');
+            modelIdLineObjsDict.Remove(id);
             for (int i = 0; i < LampIdSwithIds.Count; i++)
             {
                 if (LampIdSwithIds[i].LampId == nameId[0])
                 {
-                    LampIdSwithIds[i].SwithsId.RemoveAt(int.Parse(nameId[1]));
+                    int index = int.Parse(nameId[1]);
+                    LampIdSwithIds[i].SwithsId.RemoveAt(index);
+                    // Later switches moved down one place, so their keys and line names follow.
+                    for (int k = index + 1; k <= LampIdSwithIds[i].SwithsId.Count; k++)
+                    {
+                        string oldKey = nameId[0] + "-" + k;
+                        string newKey = nameId[0] + "-" + (k - 1);
+                        if (modelIdLineObjsDict.ContainsKey(oldKey))
+                        {
+                            List<LineItem> items = modelIdLineObjsDict[oldKey];
+                            modelIdLineObjsDict.Remove(oldKey);
+                            modelIdLineObjsDict.Add(newKey, items);
+                            foreach (LineItem item in items)
+                            {
+                                item.gameObject.name = newKey;
+                            }
+                        }
+                    }
                     break;
                 }
             }
             HydropowerHelper.HydropowerConfig.LampIdSwithsId = LampIdSwithIds;
-            modelIdLineObjsDict.Remove(id);
         }
     }
 
@@ -502,9 +519,9 @@ public class LampConnection : ISingleton<LampConnection>
                 {
                     HydropowerAsset lamp = GetLampModelByLampID(LampIdSwithIds[i].LampId);
                     HydropowerAsset swith = GetSwithModelBySwithId(LampIdSwithIds[i].SwithsId[j]);
-                    // Missing switches come back with a null Id, so this check skips links to
-                    // switches that are no longer in the plan.
-                    if (lamp != null && swith.Id != null)
+                    // Missing lamps and switches come back with a null Id, so this check skips
+                    // links to assets that are no longer in the plan.
+                    if (lamp.Id != null && swith.Id != null)
                     {
                         GetVectorsForLampAndSwithAndLoad(lamp, swith);
                     }
