@@ -278,6 +278,10 @@ public class LanguageEntryModel : Singleton<LanguageEntryModel>
         KeyValuesNode value = new KeyValuesNode();
         value.Key = keyValuePair.Key;
         value.Value = string.Empty;
+        if (!copyLanguageDict.ContainsKey(viewName))
+        {
+            copyLanguageDict[viewName] = new KeyValuesInfo { ConfigInfo = new List<KeyValuesNode>() };
+        }
         copyLanguageDict[viewName].ConfigInfo.Add(value);
         return value;
     }
