@@ -221,7 +221,6 @@ namespace Lanvafen.MelvoVio
                 Singleton<UIManager>.Instance.ShowUI(UIType.EditModelView, null, -1);
             }
             Singleton<UIManager>.Instance.HideUI(UIType.MyGoodView);
-            Singleton<UIManager>.Instance.ShowUI(UIType.EditModelView, null, Singleton<UploadModelManager>.Instance.personalAssetDetail.Id);
             (Singleton<UIManager>.Instance.GetController(UIType.NewPurePersonalView) as NewPurePersonalController).AddTitle(Tabpage.ModelLibrary);
             CameraControl.Instance.EnableBehaviour = true;
         }
