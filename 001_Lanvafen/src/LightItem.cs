@@ -165,7 +165,7 @@ public class LightItem : LightN
                     // Fallback when a node path has no match: stored records for this object are
                     // re-pathed to the lights by index, in the same order. This assumes there are
                     // at least as many lights as records.
-                    List<Lighting> list_lt = HousePlanHelper.Plan.Lights.FindAll(x => x.Id == lightob.name);
+                    List<Lighting> list_lt = HousePlanHelper.Plan.Lights.FindAll(x => x.Id == lightob.name && x.Type != 2);
                     for (int i = 0; i < list_lt.Count; i++)
                     {
                         list_lt[i].Node = UtilityTool.GetNodePath(lightob.gameObject, lights[i].gameObject);
@@ -191,7 +191,7 @@ public class LightItem : LightN
                             HousePlanHelper.Plan.Lights.Add(lt);
                         }
                     }
-                    var list = HousePlanHelper.Plan.Lights.FindAll(x => x.Id == lightob.name);
+                    var list = HousePlanHelper.Plan.Lights.FindAll(x => x.Id == lightob.name && x.Type != 2);
                     for (int i = 0; i < list.Count; i++)
                     {
                         lights[i].range = list[i].Range;
@@ -410,11 +410,11 @@ public class LightItem : LightN
         // child instead of from lightob.
         if (lightob.transform.GetChild(0).gameObject.name == "New Game Object")
         {
-            lightcom = lightob.transform.GetChild(0).transform.Find(lightbehaviou.Node).GetComponent<Light>();
+            lightcom = lightob.transform.GetChild(0).transform.Find(lightbehaviou.Node)?.GetComponent<Light>();
         }
         else
         {
-            lightcom = lightob.transform.Find(lightbehaviou.Node).GetComponent<Light>();
+            lightcom = lightob.transform.Find(lightbehaviou.Node)?.GetComponent<Light>();
         }
 
 
