@@ -95,17 +95,17 @@ public class LightManItem : ViewPresenter
         // CanChooseLights runs only when nothing is selected yet.
         if (this.SelectedCount == 0)
         {
-            CameraControl.Instance.lightManageBehaviour.CanChooseLights(this.lighting.Id);
+            CameraControl.Instance.lightManageBehaviour.CanChooseLights(this.lighting.Id + this.lighting.Node);
         }
         // Both branches make the same call, so isOne currently changes nothing.
         if (isOne)
         {
-            // Passes the Id alone, while ItemSelected passes Id plus Node.
-            CameraControl.Instance.lightManageBehaviour.ChangeOneSelect(this.lighting.Id);
+            // Passes Id plus Node, as ItemSelected does.
+            CameraControl.Instance.lightManageBehaviour.ChangeOneSelect(this.lighting.Id + this.lighting.Node);
         }
         else
         {
-            CameraControl.Instance.lightManageBehaviour.ChangeOneSelect(this.lighting.Id);
+            CameraControl.Instance.lightManageBehaviour.ChangeOneSelect(this.lighting.Id + this.lighting.Node);
         }
     }
 
