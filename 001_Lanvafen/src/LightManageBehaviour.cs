@@ -203,7 +203,7 @@ public class LightManageBehaviour :MonoBehaviour
             float cameraHeight = height * Screen.height / 1536;
             float hCameraWidth = (width - offset) / height * cameraHeight;
             myCamera.rect = new Rect(0, (Screen.height - cameraHeight) / Screen.height,
-               1 - (Screen.width - hCameraWidth) / Screen.width, 1 - (Screen.height - 520 * Screen.height / 1536) / Screen.height);
+               1 - (Screen.width - hCameraWidth) / Screen.width, 1 - (Screen.height - cameraHeight) / Screen.height);
             screenWidth = Screen.width;
             screenHeight = Screen.height;
         }
