@@ -107,9 +107,12 @@ public class LightingInfoController:UIController
         // Only the first light's values fill the panel; other selected lights keep their own until
         // a control is changed.
         lightingInfoview.palettesubView.InitByColor(lightingList[0].Color);
-        lightingInfoview.brightnessInput.text = lightingList[0].Intensity.ToString();
-        lightingInfoview.angleInput.text = lightingList[0].Angle.ToString();
-        lightingInfoview.rangeInput.text = lightingList[0].Range.ToString();
+        lightingInfoview.brightnessSlider.SetValueWithoutNotify(lightingList[0].Intensity);
+        lightingInfoview.brightnessInput.SetTextWithoutNotify(lightingList[0].Intensity.ToString());
+        lightingInfoview.angleSlider.SetValueWithoutNotify(lightingList[0].Angle);
+        lightingInfoview.angleInput.SetTextWithoutNotify(lightingList[0].Angle.ToString());
+        lightingInfoview.rangeSlider.SetValueWithoutNotify(lightingList[0].Range);
+        lightingInfoview.rangeInput.SetTextWithoutNotify(lightingList[0].Range.ToString());
         lightingInfoview.lightNameInput.text = lightingList[0].Name;
 
         // Type 0 turns the range controls on and angle off, type 2 the reverse and hides shadows,

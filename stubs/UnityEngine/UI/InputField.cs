@@ -99,6 +99,11 @@ namespace UnityEngine.UI
             set { SetText(value, true); }
         }
 
+        public void SetTextWithoutNotify(string input)
+        {
+            SetText(input, false);
+        }
+
         private void SetText(string value, bool sendCallback)
         {
             string v = Validate(value ?? string.Empty);
