@@ -392,6 +392,8 @@ public partial class LineDraw : MonoBehaviour
 			State = DrawState.none;
 			showInfoObj = null;
 			draging = false;
+			dragDraw = false;
+			go = null;
 		}
 		else
 		{
