@@ -204,7 +204,7 @@ public class LowPolyController : ISelect
     }
     public void CreatPrism(ProPrism pro)
     {
-        pb_Object pb = pb_ShapeGenerator.PrismGenerator(new Vector3(pro.Length, pro.Width, pro.Height));
+        pb_Object pb = pb_ShapeGenerator.PrismGenerator(new Vector3(pro.Length, pro.Height, pro.Width));
         ChangeModel(pb);
     }
     public void CreatCylinder(ProCylinder pro)
@@ -243,8 +243,8 @@ public class LowPolyController : ISelect
 
     #region 可变参数房间模型
     /// <summary>
-    /// Rebuilds from poly.Type. Custom, Arch, Icosphere and Torus have no case here, so setters for
-    /// those rely on their own calls or change nothing visible.
+    /// Rebuilds from poly.Type. Custom has no case here, so setters for it rely on their own calls
+    /// or change nothing visible.
     /// </summary>
     public void CreatePoly()
     {
@@ -267,6 +267,15 @@ public class LowPolyController : ISelect
                 break;
             case (int)PolygonType.Cone:
                 CreatCone(poly as ProCone);
+                break;
+            case (int)PolygonType.Arch:
+                CreatArch(poly as ProArch);
+                break;
+            case (int)PolygonType.Icosphere:
+                CreatIcosphere(poly as ProIcosphere);
+                break;
+            case (int)PolygonType.Torus:
+                CreatTorus(poly as ProTorus);
                 break;
             case (int)PolygonType.LoftBase8000:
             case (int)PolygonType.LoftingRect:
@@ -885,7 +894,7 @@ public class LowPolyController : ISelect
     {
         Mesh mesh = trf.gameObject.GetComponent<MeshFilter>().sharedMesh;
         MeshCollider mc = trf.gameObject.GetComponent<MeshCollider>();
-        if (mc.sharedMesh != mesh)
+        if (mc != null && mc.sharedMesh != mesh)
         {
 
             mc.sharedMesh = mesh;
@@ -1062,7 +1071,7 @@ public class LowPolyController : ISelect
     public void InHorizontalCircumference(float value)
     {
         (poly as ProTorus).InHorizontalCircumference = value;
-        // Torus is rebuilt directly because CreatePoly has no Torus case.
+        // Torus is rebuilt directly.
         CreatTorus(poly as ProTorus);
         model.gameObject.layer = GlobalValue.layerToGoods;
         GlobalValue._2DParent.GetComponent<ModelEditor>().SelectionPb(model);

@@ -84,7 +84,7 @@ namespace Lanvafen.Tests.ModelTools
             var prism = (ProPrism)built[CodeGeoEnum.ProPrism].poly;
             prism.Length = 2; prism.Width = 0.5f; prism.Height = 1;
             built[CodeGeoEnum.ProPrism].CreatPrism(prism);
-            Near(new Vector3(2, 0.5f, 1), MeshSize(built[CodeGeoEnum.ProPrism].model), 1e-3f, "prism");
+            Near(new Vector3(2, 1, 0.5f), MeshSize(built[CodeGeoEnum.ProPrism].model), 1e-3f, "prism");
 
             var cylinder = (ProCylinder)built[CodeGeoEnum.ProCylinder].poly;
             cylinder.Radius = 0.4f; cylinder.Height = 2; cylinder.Subdiv = 16;
