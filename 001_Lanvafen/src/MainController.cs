@@ -550,7 +550,7 @@ public class MainController : UIController
         Singleton<MainModel>.Instance.DeletePlan(index, isSelect);
 
         // Buttons are listed in sibling order, and that order must match the tab indices. This is
-        // why the removed tab is moved to sibling 1 later. The shown tabs are counted also while
+        // why the removed tab is moved just after the remaining tabs later. The shown tabs are counted also while
         // the tab bar itself is hidden (VR, or the main view hidden).
         List<ToggleButton> buttons = new List<ToggleButton>(mainView.housePlans.GetComponentsInChildren<ToggleButton>(true)).FindAll(b => b.gameObject.activeSelf);
         ToggleButton button = buttons[index];
@@ -568,9 +568,9 @@ public class MainController : UIController
         CanvasGroup group = button.transform.GetComponent<CanvasGroup>();
         group.DOFade(0, 0.3f).OnComplete(() =>
         {
-            // The hidden tab is moved near the front and its alpha is reset, so it can be reused
-            // for the next new plan.
-            button.transform.SetSiblingIndex(1);
+            // The hidden tab is moved just after the remaining tabs and its alpha is reset, so it
+            // can be reused for the next new plan.
+            button.transform.SetSiblingIndex(buttons.Count);
             button.transform.gameObject.SetActive(false);
             group.alpha = 1f;
             //切换
