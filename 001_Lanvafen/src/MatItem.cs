@@ -64,7 +64,7 @@ public class MatItem : MonoBehaviour, IDragHandler, IEndDragHandler, IPointerDow
             GoodsItem good = (GoodsItem)detail;
             // Leaving the panel hands large non-MD, non-CK items to the scene outside VR. The icon
             // is destroyed because the scene takes over.
-            if (good.ResType > 10 && good.Layer != "MD" && good.Layer != "CK" && CameraControl.Instance.CurrentView != CameraView.VRView)
+            if (good != null && good.ResType > 10 && good.Layer != "MD" && good.Layer != "CK" && CameraControl.Instance.CurrentView != CameraView.VRView)
             {
                 if(good.Parts!=null)
                 {
