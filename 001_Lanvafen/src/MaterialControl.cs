@@ -127,6 +127,7 @@ public class MaterialControl : ISelect
         Lanvafen.HouseBox.APIHelper.GetPersonalAssetDetail(UploadModelManager.Instance.assetId, (person, status) =>
         {
             ModelEditModel.Instance.isOpenView = false;
+            if (status != HTTPStatus.Success || person == null) { return; }
             var pasd = person;
             UploadModelManager.Instance.personal = person;
             UploadModelManager.Instance.PlanId = HousePlanHelper.Plan.Id;
@@ -197,7 +198,7 @@ public class MaterialControl : ISelect
                 // The first vertex normal sets the viewing direction. The orthographic camera sits
                 // 100 units out along it and looks back at the mesh centre, facing that face.
                 Vector3[] p = goodsObj.GetComponent<MeshFilter>().mesh.normals;
-                Vector3 c = goodsObj.GetComponent<MeshFilter>().mesh.bounds.center;
+                Vector3 c = goodsObj.transform.TransformPoint(goodsObj.GetComponent<MeshFilter>().mesh.bounds.center);
                 Camera cameraGood = CameraControl.Instance.GetCamera(CameraView.GoodsView);
 
                 cameraGood.orthographic = true;
@@ -364,8 +365,8 @@ public class MaterialControl : ISelect
             {
                 string path = ConfigHelper.WebConfig.BundlePath + bundle;
                 ModelConfig config = StorageHelper.Read<ModelConfig>(modelConfig, true);
-                // If no config is cached locally, it is fetched and cached. InitModelStyle still
-                // runs when the fetch gives null, and it receives the null config.
+                // If no config is cached locally, it is fetched and cached. InitModelStyle does not
+                // run when the fetch gives null.
                 if (config == null)
                 {
                     Lanvafen.MelvoVio.APIHelper.GetGoodsModelConfig(modelConfig, (result, status) =>
@@ -374,8 +375,8 @@ public class MaterialControl : ISelect
                         {
                             config = result;
                             StorageHelper.Save(result, modelConfig);
+                            InitModelStyle(target, assetObjects, config, styleId, resType, path);
                         }
-                        InitModelStyle(target, assetObjects, config, styleId, resType, path);
                     });
                 }
                 else
