@@ -878,14 +878,23 @@ public class MaterialLibraryController : UIController
         int currentPage = tempIndex / 16 + 1;
         materialLibraryView.supScrollView.CurPage = currentPage;
 
-        // Only the page that held the deleted row is fetched again. The dictionary is rebuilt from
-        // that page alone, so it restarts at key 0 rather than at the page's first absolute index.
+        // Only the page that held the deleted row is fetched again. Rows from earlier pages are
+        // kept, and that page's rows are stored from the page's first absolute index.
         Singleton<MaterialLibraryModel>.Instance.GetFavoriteAssets(currentPage, (assetItems) =>
         {
-            Singleton<MaterialLibraryModel>.Instance.AssetItemDict = new Dictionary<int, AssetItem>();
+            int pageStart = (currentPage - 1) * 16;
+            var keptDict = new Dictionary<int, AssetItem>();
+            foreach (var pair in Singleton<MaterialLibraryModel>.Instance.AssetItemDict)
+            {
+                if (pair.Key < pageStart)
+                {
+                    keptDict.Add(pair.Key, pair.Value);
+                }
+            }
+            Singleton<MaterialLibraryModel>.Instance.AssetItemDict = keptDict;
             for (int i = 0; i < assetItems.Items.Count; i++)
             {
-                Singleton<MaterialLibraryModel>.Instance.AssetItemDict.Add(i, assetItems.Items[i]);
+                Singleton<MaterialLibraryModel>.Instance.AssetItemDict.Add(pageStart + i, assetItems.Items[i]);
             }
             materialLibraryView.supScrollView.CurCount = Singleton<MaterialLibraryModel>.Instance.AssetItemDict.Count;
             // CurPage moves past the page just reloaded, so the next BeginChangePage asks for the
