@@ -995,7 +995,7 @@ public static class ModelEditHelper
             }
             else
             {
-                GetTexture2d("_OcclusionMap", mesh, Textures);
+                GetTexture2d("_SpecGlossMap", mesh, Textures);
             }
         }
     }
@@ -1042,7 +1042,7 @@ public static class ModelEditHelper
             }
             else
             {
-                GetTexture2d("_OcclusionMap", mesh, 0);
+                GetTexture2d("_SpecGlossMap", mesh, 0);
             }
         }
     }
