@@ -1148,7 +1148,8 @@ public class ModelEditor : MonoBehaviour
             if (State != EditorState.multiple)
             {
                 // Scaling moves the center, so the gizmo is placed on it again.
-                SetCenter();
+                if (state != EditorState.edgeEditor && state != EditorState.pointEditor)
+                    SetCenter();
                 UpdateDrawModelLength();
             }
             if (state != EditorState.objEditor)
@@ -1199,9 +1200,10 @@ public class ModelEditor : MonoBehaviour
         List<pb_Edge> edges = pb_WingedEdge.GetWingedEdges(currentSelection.pb, false).Select(y => y.edge.local).ToList();
         edgeEditor.Clear();
         MyVector2<Vector3> _edgeEditor;
+        Matrix4x4 localToWorld = currentSelection.pb.transform.localToWorldMatrix;
         foreach (pb_Edge _edge in edges)
         {
-            _edgeEditor = new MyVector2<Vector3>(pb.vertices[_edge.x], pb.vertices[_edge.y]);
+            _edgeEditor = new MyVector2<Vector3>(localToWorld * pb.vertices[_edge.x], localToWorld * pb.vertices[_edge.y]);
             if (IncludeEdge(_edgeEditor))
             {
                 edgeEditor.Add(_edgeEditor);
@@ -2217,7 +2219,7 @@ public class ModelEditor : MonoBehaviour
             ViewHelper.Close();
             Singleton<BuiderModelManager>.Instance.currentModel.polys[currentSelection.pb.name].Select();
         }
-        else if (Input.GetKeyUp(KeyCode.Delete) && currentSelection.pb)
+        else if (Input.GetKeyUp(KeyCode.Delete) && currentSelection.pb && !UIUtility.IsFocusOnInputField)
         {
             Singleton<BuiderModelManager>.Instance.Delete(currentSelection.pb);
             DrawBoundBoxOfSelectedModel.Instance.SetBoundBoxActive = false;
