@@ -203,7 +203,7 @@ public class ModelScaleTool : MonoBehaviour
             }
             else if (name.StartsWith("F"))
             {
-                item.localPosition -= new Vector3(0, axis.z, widthOrHeigth);
+                item.localPosition -= new Vector3(0, axis.z + widthOrHeigth, 0);
                 time = (oldAxis.z + widthOrHeigth) / widthOrHeigth * speed;                
             }
             else if (name.StartsWith("B"))
@@ -380,7 +380,7 @@ public class ModelScaleTool : MonoBehaviour
                 }
                 else if (currentName.Equals("_D"))
                 {
-                    tempBoneArr[i].localPosition = oldPos[currentName] - new Vector3(0, boneAxis.y / xyOrZ, 0);
+                    tempBoneArr[i].localPosition = oldPos[currentName];
                 }
                 else if (currentName.Equals("_F"))
                 {
@@ -415,7 +415,7 @@ public class ModelScaleTool : MonoBehaviour
             // another copy.
             Destroy(target.gameObject);
         }
-        var render1 = target.GetComponentInChildren<SkinnedMeshRenderer>();
+        var render1 = target.GetComponentInChildren<SkinnedMeshRenderer>(true);
         if (!render1)
         {
             return;
