@@ -741,7 +741,10 @@ public class ModelStyleEditController : UIController
     /// </summary>
     private void preserHandler()
     {
-        Singleton<ModelEditModel>.Instance.SetHighlight(string.Empty, Singleton<ModelEditModel>.Instance.selected.name);
+        if (Singleton<ModelEditModel>.Instance.selected != null)
+        {
+            Singleton<ModelEditModel>.Instance.SetHighlight(string.Empty, Singleton<ModelEditModel>.Instance.selected.name);
+        }
         Singleton<ModelEditModel>.Instance.GetMaterial(Singleton<ModelEditModel>.Instance.oldModelStyleItem.styleID, true);
         CropViewEventHandler();
         (view as ModelStyleEditView).addRenderingBtn.gameObject.SetActive(false);
