@@ -51,7 +51,7 @@ public class ModelStyleItem : MonoBehaviour
 
     /// <summary>
     /// A style with no texture info keeps its placeholder image. A loaded texture is also copied
-    /// into the shared selection frame.
+    /// into the shared selection frame while this style is selected.
     /// </summary>
     public void FillInfo(string styleID, RawImage selectRawimage, GameObject addRenderingBtn, Texture2DInfo texture2DInfo, Action action, Action<int> deleteAction, bool useDefaultName = false)
     {
@@ -71,8 +71,11 @@ public class ModelStyleItem : MonoBehaviour
                     var await = loader[WebConfigHelper.Config.PicturePath + texture2DInfo.Path, t =>
                     {
                         rawImage.texture = t;
-                        selectRawimage.texture = t;
-                        selectRawimage.gameObject.SetActive(true);
+                        if (Singleton<ModelEditModel>.Instance.idStyle == styleID)
+                        {
+                            selectRawimage.texture = t;
+                            selectRawimage.gameObject.SetActive(true);
+                        }
                     }];
                 }
             }
