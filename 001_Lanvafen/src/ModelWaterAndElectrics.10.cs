@@ -164,19 +164,27 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
                     else
                     {
                         doorHoleForDifferentRoom.Add(fromToRoomsListForSmallElectric[i].doorHole);
-                        smallElectricModelVectorsForTwoRooms.AddRange(GetFromToRoomVectorForSmallElectric(fromWalls
+                        List<Vector3> roomVectors = GetFromToRoomVectorForSmallElectric(fromWalls
                             , fromToRoomsListForSmallElectric[i], fromPointForSmallElectric,
-                            fromWalls.IndexOf(GetWallByID(fromToRoom.ToWallId)), isUpForModel, height, distanceToWall, true)
-                        );
+                            fromWalls.IndexOf(GetWallByID(fromToRoom.ToWallId)), isUpForModel, height, distanceToWall, true);
+                        if (roomVectors == null)
+                        {
+                            return;
+                        }
+                        smallElectricModelVectorsForTwoRooms.AddRange(roomVectors);
                     }
                 }
                 else
                 {
                     doorHoleForDifferentRoom.Add(fromToRoomsListForSmallElectric[i].doorHole);
-                    smallElectricModelVectorsForTwoRooms.AddRange(GetFromToRoomVectorForSmallElectric(fromWalls
+                    List<Vector3> roomVectors = GetFromToRoomVectorForSmallElectric(fromWalls
                         , fromToRoomsListForSmallElectric[i], fromPointForSmallElectric,
-                        fromWalls.IndexOf(GetWallByID(fromToRoom.ToWallId)), isUpForModel, height, distanceToWall, true)
-                    );
+                        fromWalls.IndexOf(GetWallByID(fromToRoom.ToWallId)), isUpForModel, height, distanceToWall, true);
+                    if (roomVectors == null)
+                    {
+                        return;
+                    }
+                    smallElectricModelVectorsForTwoRooms.AddRange(roomVectors);
                 }
                 SortModelsAndLoadWire(fromToRoomsListForSmallElectric[i], height, toModels, isUpForModel,
                         smallElectricModelVectorsForTwoRooms, distanceToWall, doorHoleForDifferentRoom);
@@ -190,6 +198,7 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
             if (fromToRoomsListForSmallElectric[i].FromRoomId == nextRoomId &&
                 fromToRoomsListForSmallElectric[i].FromWallIndex == fromWalls.IndexOf(GetWallByID(s.fromWallId)) &&
                 fromToRoomsListForSmallElectric[i].ToRoomId != fromRoomId &&
+                fromToRoomsListForSmallElectric[i].ToRoomId != lastRoomId &&
                 fromToRoomsListForSmallElectric[i].doorHole.NextRoomId == s.nextRoomId)
             {
                 if (outModelForSameDoorHole.Id != null)
@@ -209,19 +218,27 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
                     }
                     else
                     {
-                        smallElectricModelVectorsForTwoRooms.AddRange(GetFromToRoomVectorForSmallElectric(fromWalls
+                        List<Vector3> roomVectors = GetFromToRoomVectorForSmallElectric(fromWalls
                             , fromToRoomsListForSmallElectric[i], fromPointForSmallElectric,
-                            fromWalls.IndexOf(GetWallByID(fromToRoom.ToWallId)), isUpForModel, height, distanceToWall, true)
-                        );
+                            fromWalls.IndexOf(GetWallByID(fromToRoom.ToWallId)), isUpForModel, height, distanceToWall, true);
+                        if (roomVectors == null)
+                        {
+                            return;
+                        }
+                        smallElectricModelVectorsForTwoRooms.AddRange(roomVectors);
                         doorHoleForDifferentRoom.Add(fromToRoomsListForSmallElectric[i].doorHole);
                     }
                 }
                 else
                 {
-                    smallElectricModelVectorsForTwoRooms.AddRange(GetFromToRoomVectorForSmallElectric(fromWalls
+                    List<Vector3> roomVectors = GetFromToRoomVectorForSmallElectric(fromWalls
                         , fromToRoomsListForSmallElectric[i], fromPointForSmallElectric,
-                        fromWalls.IndexOf(GetWallByID(fromToRoom.ToWallId)), isUpForModel, height, distanceToWall, true)
-                    );
+                        fromWalls.IndexOf(GetWallByID(fromToRoom.ToWallId)), isUpForModel, height, distanceToWall, true);
+                    if (roomVectors == null)
+                    {
+                        return;
+                    }
+                    smallElectricModelVectorsForTwoRooms.AddRange(roomVectors);
                     doorHoleForDifferentRoom.Add(fromToRoomsListForSmallElectric[i].doorHole);
                 }
 
@@ -237,6 +254,7 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
         {
             if (fromToRoomsListForSmallElectric[i].FromRoomId == nextRoomId &&
                 fromToRoomsListForSmallElectric[i].ToRoomId != fromRoomId &&
+                fromToRoomsListForSmallElectric[i].ToRoomId != lastRoomId &&
                 fromToRoomsListForSmallElectric[i].doorHole.NextRoomId == s.nextRoomId)
             {
                 if (outModelForSameDoorHole.Id != null)
@@ -256,19 +274,27 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
                     }
                     else
                     {
-                        smallElectricModelVectorsForTwoRooms.AddRange(GetFromToRoomVectorForSmallElectric(fromWalls
+                        List<Vector3> roomVectors = GetFromToRoomVectorForSmallElectric(fromWalls
                             , fromToRoomsListForSmallElectric[i], fromPointForSmallElectric,
-                            fromWalls.IndexOf(GetWallByID(fromToRoom.ToWallId)), isUpForModel, height, distanceToWall, true)
-                        );
+                            fromWalls.IndexOf(GetWallByID(fromToRoom.ToWallId)), isUpForModel, height, distanceToWall, true);
+                        if (roomVectors == null)
+                        {
+                            return;
+                        }
+                        smallElectricModelVectorsForTwoRooms.AddRange(roomVectors);
                         doorHoleForDifferentRoom.Add(fromToRoomsListForSmallElectric[i].doorHole);
                     }
                 }
                 else
                 {
-                    smallElectricModelVectorsForTwoRooms.AddRange(GetFromToRoomVectorForSmallElectric(fromWalls
+                    List<Vector3> roomVectors = GetFromToRoomVectorForSmallElectric(fromWalls
                         , fromToRoomsListForSmallElectric[i], fromPointForSmallElectric,
-                        fromWalls.IndexOf(GetWallByID(fromToRoom.ToWallId)), isUpForModel, height, distanceToWall, true)
-                    );
+                        fromWalls.IndexOf(GetWallByID(fromToRoom.ToWallId)), isUpForModel, height, distanceToWall, true);
+                    if (roomVectors == null)
+                    {
+                        return;
+                    }
+                    smallElectricModelVectorsForTwoRooms.AddRange(roomVectors);
                     doorHoleForDifferentRoom.Add(fromToRoomsListForSmallElectric[i].doorHole);
                 }
                 GetVectorsForSmallElectricInDifferentRooms(fromToRoomsListForSmallElectric[i].ToRoomId,
