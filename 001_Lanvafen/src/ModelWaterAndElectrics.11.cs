@@ -150,10 +150,9 @@ public partial class ModelWaterAndElectrics: ISingleton<ModelWaterAndElectrics>
                         {
                             ModelVectors.AddRange(list);
                         }
-                        // This loop includes FromWallIndex, so at k = FromWallIndex the corner
-                        // toward k - 1 is also added. If FromWallIndex is 0 this reads walls[-1].
-                        // The left-side loop below uses > instead.
-                        for (int k = walls.Count - 1; k >= fromToRooms.FromWallIndex; k--)
+                        // This loop stops above FromWallIndex, so the exit wall's corner is left
+                        // to the shared ending, as in the left-side loop below.
+                        for (int k = walls.Count - 1; k > fromToRooms.FromWallIndex; k--)
                         {
                             if (height != 0)
                             {
