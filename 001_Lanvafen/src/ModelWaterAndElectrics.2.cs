@@ -83,9 +83,8 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
                      electriclModelVectorsForFixed[list.Key][indexTwo]) * 0.5f;
                 modelWiresAndPipesDict[list.Key.Id][list.Value].ResetPos(
                     modelWiresAndPipesDict[list.Key.Id][list.Value].transform.position, true);
-                // The fixed index 1 matches the vertex that GetRelatedModels binds in its
-                // perpendicular case.
-                ReSetRelatedWires(list.Key, 1, modelWiresAndPipesDict[list.Key.Id][list.Value]);
+                // indexOne is the vertex that GetRelatedModels bound for this model.
+                ReSetRelatedWires(list.Key, indexOne, modelWiresAndPipesDict[list.Key.Id][list.Value]);
             }
             else
             {
@@ -288,7 +287,7 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
                             if (j.Key.Id == modelWires[i].modleId)
                             {
                                 index = j.Value.IndexOf(modelWires[i].LastEndVertex);
-                                if (!horizontalRelatedModel.ContainsKey(j.Key.Id) && index >= 0)
+                                if (!horizontalRelatedModel.ContainsKey(j.Key.Id) && index >= 1)
                                 {
                                     j.Value[index] = item.StartVertex;
                                     if (modelWires[i].IsXAxis)
