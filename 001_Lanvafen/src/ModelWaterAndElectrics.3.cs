@@ -726,6 +726,10 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
       }
     }
     //tip:排序
+    if (distanceList.Count == 0)
+    {
+      return default(FromToWallId);
+    }
     distanceList.Sort();
     //tip:返回最小值
     return new FromToWallId(distanceIdDict[distanceList[0]], fromToWallIdDict[distanceIdDict[distanceList[0]]]);

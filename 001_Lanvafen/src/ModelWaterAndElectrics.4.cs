@@ -24,6 +24,10 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
         // Recursive calls pass a neighbour room and keep appending to the same list.
         if (fromRoomId == fromModels[0].RoomId)
         {
+            if (fromToWallId == null)
+            {
+                return;
+            }
             modelVectorsForTwoRooms = new List<Vector3>();
             fromToRooms = GetFromToRoomsByFromRoomIdAndFromWallIndex(fromRoomId, fromWalls.IndexOf(GetWallByID(fromToWallId.fromWallId)), fromToRoomsListForWater, string.Empty);
             modelVectorsForTwoRooms.AddRange(GetVectorsFromNearestModelToWall(fromModels, fromWalls, fromToRooms, isUpForModel, height));
@@ -87,7 +91,7 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
         for (int i = 0; i < fromToRoomsListForWater.Count; i++)
         {
             if (fromToRoomsListForWater[i].FromRoomId == newFromRoomId &&
-            fromToRoomsListForWater[i].FromWallIndex == fromWalls.IndexOf(GetWallByID(fromToWallId.fromWallId))
+            fromToWallId != null && fromToRoomsListForWater[i].FromWallIndex == fromWalls.IndexOf(GetWallByID(fromToWallId.fromWallId))
             && fromToRoomsListForWater[i].ToRoomId != fromRoomId)
             {
                 modelVectorsForTwoRooms.AddRange(
