@@ -92,7 +92,7 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
         {
             if (fromToRoomsListForWater[i].FromRoomId == newFromRoomId &&
             fromToWallId != null && fromToRoomsListForWater[i].FromWallIndex == fromWalls.IndexOf(GetWallByID(fromToWallId.fromWallId))
-            && fromToRoomsListForWater[i].ToRoomId != fromRoomId)
+            && fromToRoomsListForWater[i].ToRoomId != (newFromRoomId == fromRoomId ? lastRoomId : fromRoomId))
             {
                 modelVectorsForTwoRooms.AddRange(
                     GetFromToRoomVectorAndLoadPipe(fromWalls, fromToRoomsListForWater[i], fromPoint,
@@ -109,7 +109,7 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
         // the method returns and adds nothing for the remaining rooms.
         for (int i = 0; i < fromToRoomsListForWater.Count; i++)
         {
-            if (fromToRoomsListForWater[i].FromRoomId == newFromRoomId && fromToRoomsListForWater[i].ToRoomId != fromRoomId)
+            if (fromToRoomsListForWater[i].FromRoomId == newFromRoomId && fromToRoomsListForWater[i].ToRoomId != (newFromRoomId == fromRoomId ? lastRoomId : fromRoomId))
             {
                 modelVectorsForTwoRooms.AddRange(
                     GetFromToRoomVectorAndLoadPipe(fromWalls, fromToRoomsListForWater[i], fromPoint,
@@ -718,7 +718,10 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
             // key so the model at the smallest distance can be looked up after sorting.
             float distance = Vector2.Distance(Helper.Vec3ToVec2(fromModel.Target.transform.position), Helper.Vec3ToVec2(models[i].Target.transform.position));
             distances[i] = distance;
-            dick.Add(distance, models[i]);
+            if (!dick.ContainsKey(distance))
+            {
+                dick.Add(distance, models[i]);
+            }
         }
         Array.Sort(distances);
 
