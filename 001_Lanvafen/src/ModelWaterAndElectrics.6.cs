@@ -551,7 +551,7 @@ public partial class ModelWaterAndElectrics : ISingleton <ModelWaterAndElectrics
         if (rightForStrongBoxForFixed.Count > 1)
         {
 
-            for (int i = 0; i < rightForStrongBoxForFixed.Count; i++)
+            for (int i = 0, n = rightForStrongBoxForFixed.Count; n > 0; i++, n--)
             {
                 if (rightForStrongBoxForFixed[i].Type == HydropowerAssetType.SwitchPanel || rightForStrongBoxForFixed[i].Type == HydropowerAssetType.WeakElectricBox || rightForStrongBoxForFixed[i].Type == HydropowerAssetType.SmallPowerSocket)
                 {
@@ -562,6 +562,7 @@ public partial class ModelWaterAndElectrics : ISingleton <ModelWaterAndElectrics
                     a = rightForStrongBoxForFixed[rightForStrongBoxForFixed.Count - 1];
                     rightForStrongBoxForFixed.Remove(a);
                     rightForStrongBoxForFixed.Insert(rightForStrongBoxForFixed.Count - 1, a);
+                    i--;
                 }
             }
             
@@ -815,7 +816,7 @@ public partial class ModelWaterAndElectrics : ISingleton <ModelWaterAndElectrics
         }
         if (rightForStrongBoxForFixed.Count > 1)
         {
-            for (int i = 0; i < rightForStrongBoxForFixed.Count; i++)
+            for (int i = 0, n = rightForStrongBoxForFixed.Count; n > 0; i++, n--)
             {
                 if (rightForStrongBoxForFixed[i].Type == HydropowerAssetType.SwitchPanel || rightForStrongBoxForFixed[i].Type == HydropowerAssetType.WeakElectricBox || rightForStrongBoxForFixed[i].Type == HydropowerAssetType.SmallPowerSocket)
                 {
@@ -826,6 +827,7 @@ public partial class ModelWaterAndElectrics : ISingleton <ModelWaterAndElectrics
                     a = rightForStrongBoxForFixed[rightForStrongBoxForFixed.Count - 1];
                     rightForStrongBoxForFixed.Remove(a);
                     rightForStrongBoxForFixed.Insert(rightForStrongBoxForFixed.Count - 1, a);
+                    i--;
                 }
             }
         }
