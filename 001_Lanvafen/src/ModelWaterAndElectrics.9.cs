@@ -46,6 +46,7 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
         // Each entry is the path index one before the first point matched to a door hole. The main
         // loop reads entries e to e+3 as the climb through that opening.
         List<int> vectorIndex = new List<int>();
+        List<HydropowerDoorHole> matchedDoorHoles = new List<HydropowerDoorHole>();
         if (isUpForModel)
         {
             if (modelsDoorHolesDict.ContainsKey(model))
@@ -114,6 +115,7 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
                         if (index1 != -1)
                         {
                             vectorIndex.Add(index1);
+                            matchedDoorHoles.Add(doorHole);
                         }
                     }
                 }
@@ -188,6 +190,7 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
                         if (index1 != -1)
                         {
                             vectorIndex.Add(index1);
+                            matchedDoorHoles.Add(doorHole);
                         }
                     }
                 }
@@ -210,11 +213,10 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
                     for (int j = 0; j < vectorIndex.Count; j++)
                     {
                         // vectorIndex[j] + 1 undoes the one-step shift, so the reset gets the
-                        // matched point itself. The door hole is taken by the same position j in
-                        // this model's door list, so the two lists are paired by order and not by
-                        // which hole matched.
+                        // matched point itself. The door hole is the one that matched, kept beside
+                        // its index.
                         ResetPosForDoorHoleListFixed(true, distanceToWall, 0.05f, isUpForModel, height,
-                            modelsDoorHolesDict[model][j].AttachedWall.Forward, model,
+                            matchedDoorHoles[j].AttachedWall.Forward, model,
                             vectorIndex[j] + 1, null);
                     }
                 }
@@ -225,7 +227,7 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
             for (int j = 0; j < vectorIndex.Count; j++)
             {
                 ResetPosForDoorHoleListFixed(true, distanceToWall, 0.05f, isUpForModel, height,
-                    modelsDoorHolesDict[model][j].AttachedWall.Forward, model,
+                    matchedDoorHoles[j].AttachedWall.Forward, model,
                     vectorIndex[j] + 1, null);
             }
         }
@@ -699,8 +701,8 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
         Dictionary<HydropowerDoorHole, HydropowerDoorHole> doorHoleDict = new Dictionary<HydropowerDoorHole, HydropowerDoorHole>();
         Dictionary<float, HydropowerDoorHole> doorHoleDict1 = new Dictionary<float, HydropowerDoorHole>();
         List<float> distanceForDoorHole = new List<float>();
-        // Each from-door is paired with the first to-door. This happens only if a from/to record
-        // exists for this room on that door's wall. The door positions are not compared here.
+        // Each from-door is paired with its nearest to-door. This happens only if a from/to record
+        // exists for this room on that door's wall. The door positions decide the pairing.
         for (int i = 0; i < fromDoorHoles.Count; i++)
         {
             for (int j = 0; j < toDoorHoles.Count; j++)
@@ -711,9 +713,13 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
                         fromToRoomsListForSmallElectric[k].FromWallIndex ==
                         HydropowerHelper.idRoomDict[fromRoomId].Walls.IndexOf(fromDoorHoles[i].AttachedWall))
                     {
-                        if (!doorHoleDict.ContainsKey(fromDoorHoles[i]))
+                        if (!doorHoleDict.ContainsKey(fromDoorHoles[i]) ||
+                            Vector2.Distance(Helper.Vec3ToVec2(fromDoorHoles[i].Position),
+                                Helper.Vec3ToVec2(toDoorHoles[j].Position)) <
+                            Vector2.Distance(Helper.Vec3ToVec2(fromDoorHoles[i].Position),
+                                Helper.Vec3ToVec2(doorHoleDict[fromDoorHoles[i]].Position)))
                         {
-                            doorHoleDict.Add(fromDoorHoles[i], toDoorHoles[j]);
+                            doorHoleDict[fromDoorHoles[i]] = toDoorHoles[j];
                             break;
                         }
                     }
