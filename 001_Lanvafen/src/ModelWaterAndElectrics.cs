@@ -392,7 +392,7 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
         // The out value is always assigned, with a new empty asset when no match is found. Callers
         // must rely on the return value, not on a null check.
         model = new HydropowerAsset();
-        if (!waterModelDict.ContainsKey(HydropowerAssetType.Heater))
+        if (!waterModelDict.ContainsKey(HydropowerAssetType.Heater) || !waterModelDict.ContainsKey(type))
         {
             return false;
         }
