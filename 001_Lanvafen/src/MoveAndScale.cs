@@ -22,8 +22,8 @@ public class MoveAndScale : MonoBehaviour
         if (Input.GetMouseButton(1))
         {
             // The view pans only while the right mouse button is held.
-            transform.Translate(transform.right * Input.GetAxis("Mouse X"));
-            transform.Translate(transform.up * Input.GetAxis("Mouse Y"));
+            transform.Translate(transform.right * Input.GetAxis("Mouse X"), Space.World);
+            transform.Translate(transform.up * Input.GetAxis("Mouse Y"), Space.World);
         }
     }
 }
