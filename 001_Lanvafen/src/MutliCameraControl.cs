@@ -133,7 +133,7 @@ public class MutliCameraControl : MonoBehaviour
                 if (index == i)
                 {
                     camera.rect = new Rect(0f, 0f, 0.799f, 1);
-                    camera.GetComponent<CameraBehaviour>().enabled = true;
+                    camera.GetComponent<CameraBehaviour>().enabled = !alreadyHitUI && enableBehaviour;
                     cameraBehaviour = camera.GetComponent<CameraBehaviour>();
                 }
                 else
