@@ -405,7 +405,7 @@ public class MyGood : GoodBase, IDragHandler, IEndDragHandler, IBeginDragHandler
         (y) =>
         {
             // On failure the panel closes and an error is shown; the editor opens only on success.
-            isDownloadSuccess = y;
+            isDownloadSuccess = true;
             modelDownload.SetActive(false);
             if (!y)
             {
@@ -499,6 +499,21 @@ public class MyGood : GoodBase, IDragHandler, IEndDragHandler, IBeginDragHandler
                         link.text = goodsDetails.Link;
                     }
                 });
+            }
+            else
+            {
+                this.selectGoodsDetails.Id = string.Empty;
+                this.selectGoodsDetails.SKU = string.Empty;
+                this.selectGoodsDetails.BrandId = 0;
+                this.selectGoodsDetails.BrandName = string.Empty;
+                this.selectGoodsDetails.BrandSortId = 0;
+                this.selectGoodsDetails.BrandSortName = string.Empty;
+                this.selectGoodsDetails.Price = "0";
+                this.selectGoodsDetails.Link = string.Empty;
+
+                brand.text = string.Empty;
+                price.text = string.Empty;
+                link.text = string.Empty;
             }
         }
         else
