@@ -304,14 +304,14 @@ public partial class MyMathf {
     ///</summary>
     public static float Slope(MyVector2<Vector2> wall) {
 
-        // Near-horizontal is checked first, so a very short wall returns 0. The numerator is
-        // absolute, so swapping the endpoints flips the sign: (0,0)-(2,1) gives -0.5.
+        // Near-horizontal is checked first, so a very short wall returns 0. The sign does not
+        // depend on endpoint order: (0,0)-(2,1) gives 0.5.
         if (Mathf.Abs(wall.x.y - wall.y.y) < 0.01) {
             return 0;
         } else if (Mathf.Abs(wall.x.x - wall.y.x) < 0.01) {
             return 999;
         } else {
-            return Mathf.Abs(wall.x.y - wall.y.y) / (wall.x.x - wall.y.x);
+            return (wall.x.y - wall.y.y) / (wall.x.x - wall.y.x);
         }
     }
 
@@ -1010,9 +1010,8 @@ public partial class MyMathf {
         List<Vector3> list = new List<Vector3>();
         float each = 1f / Sides;
         float t = 0;
-        // The loop starts at 1 with t=0, so it returns Sides points starting at startPos and
-        // ending one step before endPos.
-        for (int i = 1; i <= Sides; i++) {
+        // This returns Sides+1 points from startPos to endPos.
+        for (int i = 0; i <= Sides; i++) {
             Vector3 vec = startPos * Mathf.Pow(1 - t, 2) + 2 * t * (1 - t) * controllerPos + Mathf.Pow(t, 2) * endPos;
             list.Add(vec);
             t += each;
@@ -1083,28 +1082,28 @@ public partial class MyMathf {
         } else if (dir >= 337.5 || dir < 22.5) {
             return new Vector2(currentPos.x, lastPointPos.y);
         } else if (dir >= 22.5 && dir < 67.5) {
-            dir = 45;
+            dir = 45 * Mathf.Deg2Rad;
             float x = distance * Mathf.Sin(dir);
             float y = Mathf.Abs(distance * Mathf.Cos(dir));
             return new Vector2(lastPointPos.x - y, lastPointPos.y + x);
         } else if (dir >= 67.5 && dir < 112.5) {
             return new Vector2(lastPointPos.x, currentPos.y);
         } else if (dir >= 112.5 && dir < 157.5) {
-            dir = 45;
+            dir = 45 * Mathf.Deg2Rad;
             float x = distance * Mathf.Sin(dir);
             float y = distance * Mathf.Cos(dir);
             return new Vector2(lastPointPos.x + y, lastPointPos.y + x);
         } else if (dir >= 157.5 && dir < 202.5) {
             return new Vector2(currentPos.x, lastPointPos.y);
         } else if (dir >= 202.5 && dir < 247.5) {
-            dir = 45;
+            dir = 45 * Mathf.Deg2Rad;
             float x = distance * Mathf.Sin(dir);
             float y = Mathf.Abs(distance * Mathf.Cos(dir));
             return new Vector2(lastPointPos.x + y, lastPointPos.y - x);
         } else if (dir >= 247.5 && dir < 292.5) {
             return new Vector2(lastPointPos.x, currentPos.y);
         } else {
-            dir = 45;
+            dir = 45 * Mathf.Deg2Rad;
             float x = distance * Mathf.Sin(dir);
             float y = Mathf.Abs(distance * Mathf.Cos(dir));
             return new Vector2(lastPointPos.x - y, lastPointPos.y - x);
@@ -1140,7 +1139,7 @@ public partial class MyMathf {
     /// <returns></returns>
     public static float GetPointYValueFromTheLine(Vector2 startPos, Vector2 endPos, float x) {
         float ak = (endPos.y - startPos.y) / (endPos.x - startPos.x);
-        return -(ak * x);
+        return startPos.y + ak * (x - startPos.x);
     }
 
     /// <summary>
@@ -1152,7 +1151,7 @@ public partial class MyMathf {
     /// <returns></returns>
     public static float GetPointXValueFromTheLine(Vector2 startPos, Vector2 endPos, float y) {
         float ak = (endPos.y - startPos.y) / (endPos.x - startPos.x);
-        return -y / ak;
+        return startPos.x + (y - startPos.y) / ak;
     }
 
     /// <summary>
