@@ -73,10 +73,11 @@ public class MyToggle : MonoBehaviour
 
     private void ClickAnim(GameObject go)
     {
-        var curPosY = go.transform.localPosition.y;
+        go.transform.DOKill();
+        var curPosY = yPos;
         go.transform.localPosition = new Vector3(go.transform.localPosition.x, yPos - 10,
             go.transform.localPosition.z);
-        // Tweens back to the height read before the drop, not to yPos.
+        // Tweens back to the rest height yPos.
         go.transform.DOLocalMoveY(curPosY, 0.2f).Play();
     }
 

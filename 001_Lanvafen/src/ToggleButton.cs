@@ -58,8 +58,7 @@ public class ToggleButton : MonoBehaviour
         }
 
         rectTransform = transform as RectTransform;
-        // The resting y is captured once. Each press snaps to 10 below it, then tweens back to the
-        // y it had at the click.
+        // The resting y is captured once. Each press snaps to 10 below it, then tweens back to it.
         yPos = rectTransform.localPosition.y;
     }
 
@@ -86,7 +85,8 @@ public class ToggleButton : MonoBehaviour
 
     private void ClickAnim(GameObject go)
     {
-        var locationV = go.transform.localPosition.y;
+        go.transform.DOKill();
+        var locationV = yPos;
         go.transform.localPosition = new Vector3(go.transform.localPosition.x, yPos - 10f,
             go.transform.localPosition.z);
         go.transform.DOLocalMoveY(locationV, 0.2f).Play();

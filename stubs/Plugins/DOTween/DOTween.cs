@@ -69,6 +69,21 @@ namespace DG.Tweening
             active.Remove(t);
         }
 
+        /// <summary>Kills the running tweens of a target and answers how many there were.</summary>
+        internal static int Kill(object target, bool complete)
+        {
+            int count = 0;
+            foreach (Tween t in active.ToArray())
+            {
+                if (t.target == target && !t.killed)
+                {
+                    t.Kill(complete);
+                    count++;
+                }
+            }
+            return count;
+        }
+
         /// <summary>One frame: every tween made before this frame moves by Time.deltaTime.</summary>
         internal static void Update()
         {

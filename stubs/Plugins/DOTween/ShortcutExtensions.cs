@@ -11,6 +11,11 @@ namespace DG.Tweening
 
         static Tweener Target(Tweener t, object target) { t.target = target; return t; }
 
+        public static int DOKill(this Component target, bool complete = false)
+        {
+            return TweenManager.Kill(target, complete);
+        }
+
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
         {
             return Target(DOTween.To(() => target.position, v => target.position = Snap(v, snapping), endValue, duration), target);
