@@ -578,6 +578,11 @@ public class NewPurePersonalController : UIController
             tabList.Add(tab);
         }
 
+        if (tabList.Count == 0)
+        {
+            return;
+        }
+
         // IndexOf gives -1 when the current tabpage has no toggle, so the +1 lands on the first
         // tab. With three tabs and the current at index 2, the index becomes 3 and wraps to 0.
         var index = tabList.IndexOf(TabpageManager.currentTabpage) + 1;
