@@ -131,10 +131,10 @@ public class NewRichHomeControll : UIController
 
     /// <summary>
     /// Returns the Package of the workspace matching the id; Find returns null when none matches,
-    /// so this dereference needs a matching workspace.
+    /// in which case an empty string is returned.
     /// </summary>
     String GetWorkspace(string id) {
-        return UserHelper.User.Workspaces.Find(x => x.Id == id).Package;
+        return UserHelper.User.Workspaces.Find(x => x.Id == id)?.Package ?? string.Empty;
 
     }
 
@@ -227,7 +227,7 @@ public class NewRichHomeControll : UIController
 
     /// <summary>
     /// Unlike GetPersonInfo, a missing workspace leaves the old workspace text in place instead of
-    /// throwing.
+    /// clearing it.
     /// </summary>
     public void UpdateInfoName()
     {
