@@ -28,7 +28,7 @@ public class NewRichHomeModel : Singleton<NewRichHomeModel>
         {
             if(status == HTTPStatus.OK)
             {
-                Singleton<RichHomeModel>.Instance.designWorks = list;
+                designWorks = list;
                 action.Invoke(list);
             }
         });
