@@ -190,14 +190,15 @@ public class NewSetSize : MonoBehaviour
         #region 长度滑动条
         lengthSliderGroups.InitValue = tmpLength;
         lengthSliderGroups.MinValue = 0;
-        // With the ratio lock on, the other dimension is set to the same value, not scaled in
-        // proportion, so 2 by 1 becomes 3 by 3 when length is set to 3.
+        // With the ratio lock on, the other dimension is scaled in proportion, so 2 by 1 becomes
+        // 3 by 1.5 when length is set to 3.
         lengthSliderGroups.endValue = x =>
         {
+            float oldLength = ModelEditHelper.length;
             ModelEditHelper.length = x;
             if (constraint.isOn)//等比例锁开启时，同步宽度
             {
-                ModelEditHelper.width = x;
+                ModelEditHelper.width = oldLength != 0 ? ModelEditHelper.width * x / oldLength : x;
                 widthSliderGroups.InitValue = ModelEditHelper.width;
             }
             ModelEditHelper.SettingScale();
@@ -208,10 +209,11 @@ public class NewSetSize : MonoBehaviour
         widthSliderGroups.MinValue = 0;
         widthSliderGroups.endValue = x =>
         {
+            float oldWidth = ModelEditHelper.width;
             ModelEditHelper.width = x;
             if (constraint.isOn)//等比例锁开启时，同步长度
             {
-                ModelEditHelper.length = x;
+                ModelEditHelper.length = oldWidth != 0 ? ModelEditHelper.length * x / oldWidth : x;
                 lengthSliderGroups.InitValue = ModelEditHelper.length;
             }
             ModelEditHelper.SettingScale();
