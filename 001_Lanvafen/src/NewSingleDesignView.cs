@@ -646,6 +646,7 @@ public class NewSingleDesignView : ViewPresenter, IBeginDragHandler, IDragHandle
         // index is the start of the unpinned block, found before this design is marked unpinned.
         // This design sits above it in the pinned block.
         int index = Singleton<PersonalModel>.Instance.designList.FindIndex(x => x.Topped == 0);
+        if (index < 0) index = Singleton<PersonalModel>.Instance.designList.Count;
         int index1 = Singleton<PersonalModel>.Instance.designList.FindIndex(x => x.Id == info.Id);
         Singleton<PersonalModel>.Instance.designList[index1].Topped = 0;
         List<HousePlanInfo> listInfo = Singleton<PersonalModel>.Instance.designList.GetRange(index, Singleton<PersonalModel>.Instance.designList.Count - index);
