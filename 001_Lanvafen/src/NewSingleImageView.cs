@@ -70,6 +70,7 @@ public class NewSingleImageView : ViewPresenter
         // has changed and the stored id may no longer match a child.
         if (imageId != null)
         {
+            DestroyShow();
             imageId = null;
         }
             this.info = info;
