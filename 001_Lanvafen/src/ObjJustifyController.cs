@@ -195,21 +195,21 @@ public class ObjJustifyController
         if (distance < targetDistance + objDistance + AdsorbDistance)
         {
 
-            Vector3 lbT = objMatrix * (new Vector3(-objMeshSize.x / 2, objMeshSize.y / 2, objMeshSize.x / 2) + objMeshCenter);
-            Vector3 ltT = objMatrix * (new Vector3(-objMeshSize.x / 2, -objMeshSize.y / 2, objMeshSize.x / 2) + objMeshCenter);
+            Vector3 lbT = objMatrix * (new Vector3(-objMeshSize.x / 2, objMeshSize.y / 2, objMeshSize.z / 2) + objMeshCenter);
+            Vector3 ltT = objMatrix * (new Vector3(-objMeshSize.x / 2, -objMeshSize.y / 2, objMeshSize.z / 2) + objMeshCenter);
             Vector3 rbB = objMatrix * (new Vector3(objMeshSize.x / 2, objMeshSize.y / 2, -objMeshSize.z / 2) + objMeshCenter);
             Vector3 ltB = objMatrix * (new Vector3(objMeshSize.x / 2, objMeshSize.y / 2, objMeshSize.z / 2) + objMeshCenter);
             Vector3 rtF = objMatrix * (new Vector3(-objMeshSize.x / 2, -objMeshSize.y / 2, -objMeshSize.z / 2) + objMeshCenter);
             Vector3 rtB = objMatrix * (new Vector3(objMeshSize.x / 2, -objMeshSize.y / 2, -objMeshSize.z / 2) + objMeshCenter);
             Vector3 lbB = objMatrix * (new Vector3(-objMeshSize.x / 2, objMeshSize.y / 2, -objMeshSize.z / 2) + objMeshCenter);
-            Vector3 lbB2 = objMatrix * (new Vector3(-objMeshSize.x / 2, objMeshSize.y / 2, -objMeshSize.z / 2) + objMeshCenter);
+            Vector3 lbB2 = objMatrix * (new Vector3(objMeshSize.x / 2, -objMeshSize.y / 2, objMeshSize.z / 2) + objMeshCenter);
             //六个面的中心点坐标
             Vector3 lCenter = objMatrix * (new Vector3(objMeshSize.x / 2, 0, 0) + objMeshCenter);
             Vector3 rCenter = objMatrix * (new Vector3(-objMeshSize.x / 2, 0, 0) + objMeshCenter);
-            Vector3 tCenter = objMatrix * (new Vector3(0, objMeshSize.x / 2, 0) + objMeshCenter);
-            Vector3 bCenter = objMatrix * (new Vector3(0, -objMeshSize.x / 2, 0) + objMeshCenter);
-            Vector3 fCenter = objMatrix * (new Vector3(0, 0, -objMeshSize.x / 2) + objMeshCenter);
-            Vector3 bcCenter = objMatrix * (new Vector3(0, 0, objMeshSize.x / 2) + objMeshCenter);
+            Vector3 tCenter = objMatrix * (new Vector3(0, objMeshSize.y / 2, 0) + objMeshCenter);
+            Vector3 bCenter = objMatrix * (new Vector3(0, -objMeshSize.y / 2, 0) + objMeshCenter);
+            Vector3 fCenter = objMatrix * (new Vector3(0, 0, -objMeshSize.z / 2) + objMeshCenter);
+            Vector3 bcCenter = objMatrix * (new Vector3(0, 0, objMeshSize.z / 2) + objMeshCenter);
 
             // Every object point is shifted again by the candidate position, after the matrix has
             // already placed it in world space.
@@ -231,21 +231,21 @@ public class ObjJustifyController
             // order for both arrays.
             Vector3[] objPoints = { lbT, ltT, rbB, ltB, rtF, rtB, lbB, lbB2, lCenter, rCenter, tCenter, bCenter, fCenter, bcCenter };
 
-            Vector3 ltT2 = (Vector3)(targetMatrix * (new Vector3(-targetMeshSize.x / 2, targetMeshSize.y / 2, targetMeshSize.x / 2) + targetMeshCenter)) + targetPointPos;
-            Vector3 lbT2 = (Vector3)(targetMatrix * (new Vector3(-targetMeshSize.x / 2, -targetMeshSize.y / 2, targetMeshSize.x / 2) + targetMeshCenter)) + targetPointPos;
+            Vector3 ltT2 = (Vector3)(targetMatrix * (new Vector3(-targetMeshSize.x / 2, targetMeshSize.y / 2, targetMeshSize.z / 2) + targetMeshCenter)) + targetPointPos;
+            Vector3 lbT2 = (Vector3)(targetMatrix * (new Vector3(-targetMeshSize.x / 2, -targetMeshSize.y / 2, targetMeshSize.z / 2) + targetMeshCenter)) + targetPointPos;
             Vector3 rtB2 = (Vector3)(targetMatrix * (new Vector3(targetMeshSize.x / 2, targetMeshSize.y / 2, -targetMeshSize.z / 2) + targetMeshCenter)) + targetPointPos;
             Vector3 rbT2 = (Vector3)(targetMatrix * (new Vector3(targetMeshSize.x / 2, targetMeshSize.y / 2, targetMeshSize.z / 2) + targetMeshCenter)) + targetPointPos;
             Vector3 rbB2 = (Vector3)(targetMatrix * (new Vector3(-targetMeshSize.x / 2, -targetMeshSize.y / 2, -targetMeshSize.z / 2) + targetMeshCenter)) + targetPointPos;
             Vector3 rtB3 = (Vector3)(targetMatrix * (new Vector3(targetMeshSize.x / 2, -targetMeshSize.y / 2, -targetMeshSize.z / 2) + targetMeshCenter)) + targetPointPos;
-            Vector3 rtB4 = (Vector3)(targetMatrix * (new Vector3(targetMeshSize.x / 2, -targetMeshSize.y / 2, -targetMeshSize.z / 2) + targetMeshCenter)) + targetPointPos;
-            Vector3 rtB5 = (Vector3)(targetMatrix * (new Vector3(targetMeshSize.x / 2, -targetMeshSize.y / 2, -targetMeshSize.z / 2) + targetMeshCenter)) + targetPointPos;
+            Vector3 rtB4 = (Vector3)(targetMatrix * (new Vector3(-targetMeshSize.x / 2, targetMeshSize.y / 2, -targetMeshSize.z / 2) + targetMeshCenter)) + targetPointPos;
+            Vector3 rtB5 = (Vector3)(targetMatrix * (new Vector3(targetMeshSize.x / 2, -targetMeshSize.y / 2, targetMeshSize.z / 2) + targetMeshCenter)) + targetPointPos;
             //六个面的中心点坐标
             Vector3 lCenter2 = (Vector3)(targetMatrix * (new Vector3(targetMeshSize.x / 2, 0, 0) + targetMeshCenter)) + targetPointPos;
             Vector3 rCenter2 = (Vector3)(targetMatrix * (new Vector3(-targetMeshSize.x / 2, 0, 0) + targetMeshCenter)) + targetPointPos;
-            Vector3 tCenter2 = (Vector3)(targetMatrix * (new Vector3(0, targetMeshSize.x / 2, 0) + targetMeshCenter)) + targetPointPos;
-            Vector3 bCenter2 = (Vector3)(targetMatrix * (new Vector3(0, -targetMeshSize.x / 2, 0) + targetMeshCenter)) + targetPointPos;
-            Vector3 fCenter2 = (Vector3)(targetMatrix * (new Vector3(0, 0, -targetMeshSize.x / 2) + targetMeshCenter)) + targetPointPos;
-            Vector3 bcCenter2 = (Vector3)(targetMatrix * (new Vector3(0, 0, targetMeshSize.x / 2) + targetMeshCenter)) + targetPointPos;
+            Vector3 tCenter2 = (Vector3)(targetMatrix * (new Vector3(0, targetMeshSize.y / 2, 0) + targetMeshCenter)) + targetPointPos;
+            Vector3 bCenter2 = (Vector3)(targetMatrix * (new Vector3(0, -targetMeshSize.y / 2, 0) + targetMeshCenter)) + targetPointPos;
+            Vector3 fCenter2 = (Vector3)(targetMatrix * (new Vector3(0, 0, -targetMeshSize.z / 2) + targetMeshCenter)) + targetPointPos;
+            Vector3 bcCenter2 = (Vector3)(targetMatrix * (new Vector3(0, 0, targetMeshSize.z / 2) + targetMeshCenter)) + targetPointPos;
             Vector3[] targetPoints = { ltT2, lbT2, rtB2, rbT2, rbB2, rtB3, rtB4, rtB5, lCenter2, rCenter2, tCenter2, bCenter2, fCenter2, bcCenter2 };
 
             // Each entry packs the object point index in x, the neighbour point index in y and
