@@ -140,6 +140,7 @@ public class OptionBar : MonoBehaviour
         {
             newOption = optionPool[0];
             optionPool.Remove(newOption);
+            newOption.SetParent(transform,false);
         }
         else
         {
