@@ -84,7 +84,15 @@ public class PaletteSubView : MonoBehaviour, IPointerDownHandler, IDragHandler, 
 					hexColorChange = true;
 					color = c;
 					colorPicker.anchoredPosition = new Vector2(color.Hue / 359f * width, color.Saturation * height);
-					brightnessSlider.value = color.Brightness;
+					if (brightnessSlider.value != color.Brightness)
+					{
+						brightnessSlider.value = color.Brightness;
+					}
+					else
+					{
+						hueSaturationGraphic.color = color;
+						ColorChanged();
+					}
 					brightnessGraphic.color = color;
 				}
 			}
