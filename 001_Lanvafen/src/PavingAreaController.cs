@@ -2334,7 +2334,7 @@ public class PavingAreaController : ISelect
             }
             else
             {
-                renderer.sharedMaterial.SetFloat("_AngleBrickSize", (Model.AngleBrickSize.X / value.x) * 0.5f);
+                renderer.sharedMaterial.SetFloat("_AngleBrickSize", (Model.AngleBrickSize.X / value.x) * 2);
             }
 
             int count = Model.Bricks.Count - 1;
