@@ -370,8 +370,9 @@ public class PavingAreaManager : Singleton<PavingAreaManager>
     /// </summary>
     public void PavingUpdate()
     {
-        // No paving on this plan, so pending offsets are left in place.
+        // No paving on this plan, so pending offsets are discarded.
         if (Singleton<PavingAreaManager>.Instance.areas[HousePlanHelper.PlanInfo.Id].Count == 0) {
+            changeAreas[HousePlanHelper.PlanInfo.Id].Clear();
             return;
         }
         List<PavingArea> pavingAreas = new List<PavingArea>();
@@ -868,7 +869,8 @@ public class PavingAreaManager : Singleton<PavingAreaManager>
             // on the parent's surface.
             firstArea = HousePlanHelper.Plan.PavingAreas.Find(a => a.Id == pavingArea.AttachId);
             firstArea = HousePlanHelper.Plan.PavingAreas.Find(a => a.AttachId == firstArea.AttachId);
-            areas[HousePlanHelper.PlanInfo.Id][pavingArea.AttachId].waves.Add(pavingArea);
+            if (!areas[HousePlanHelper.PlanInfo.Id][pavingArea.AttachId].waves.Contains(pavingArea))
+                areas[HousePlanHelper.PlanInfo.Id][pavingArea.AttachId].waves.Add(pavingArea);
         }
         else
         {
