@@ -76,6 +76,7 @@ public class PavingGenerator : Singleton<PavingGenerator>
                 {
                     // A circle's outline is approximated by sampled points joined into a closed
                     // ring.
+                    vers.Clear();
                     Vector3[] bools = GeometryCreater.CirclePoints((Vector2)l.Center, start, 0);
                     foreach (Vector3 v in bools)
                     {
@@ -125,6 +126,7 @@ public class PavingGenerator : Singleton<PavingGenerator>
                 end = (Vector2)AllVertexs.Find(v => v.Id == l.End).Data;
                 if (l.Rad != 0)
                 {
+                    vers.Clear();
                     Vector3[] bools = GeometryCreater.CirclePoints((Vector2)l.Center, start, 0);
                     foreach (Vector3 v in bools)
                     {
@@ -183,10 +185,11 @@ public class PavingGenerator : Singleton<PavingGenerator>
 		}
 		for (int i = 0, j = areaList.Count; i < j; i++)
 		{
-			// A circle area adds only its centre, as a Vertex with no id. Other areas add their
+			// A circle area adds its vertices and its centre, as a Vertex with no id. Other areas add their
 			// vertices plus those of their waves.
 			if (areaList[i].Lines.Count > 0 && areaList[i].Lines[0].Rad != 0)
 			{
+				AllVertexs.AddRange(areaList[i].Vertexs);
 				AllVertexs.Add(new Vertex(areaList[i].Lines[0].Center));
 			}
 			else
@@ -2292,7 +2295,7 @@ public class PavingGenerator : Singleton<PavingGenerator>
                 {
 					if (currDirt == new Vector2(0, 1) || currDirt == new Vector2(0, -1))
 					{
-						if(currLine.A.x > otherLine.A.x)
+						if(currLine.A.x > minLine.A.x)
                         {
 							return new Vector2(pos.x - minAlignDis, pos.y);
                         }
@@ -2303,7 +2306,7 @@ public class PavingGenerator : Singleton<PavingGenerator>
 					}
 					else 
 					{
-						if (currLine.A.y > otherLine.A.y)
+						if (currLine.A.y > minLine.A.y)
 						{
 							return new Vector2(pos.x, pos.y - minAlignDis);
 						}
@@ -3766,6 +3769,12 @@ public class PavingGenerator : Singleton<PavingGenerator>
 		foreach (var v in areaCon.Model.Vertexs)
 		{
 			vers.Add((Vector2)v.Data);
+		}
+		//判断是否是顺时针
+		if (!IsCW(vers.ToArray()))
+		{
+			vers.Reverse();
+			isHave = true;
 		}
 		for (int i = 0, j = vers.Count; i < j; i++)
 		{
