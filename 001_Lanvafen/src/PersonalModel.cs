@@ -236,6 +236,19 @@ public class PersonalModel : Singleton<PersonalModel>
 				}
 			}
 		}
+		else if (styleId == 0 && accesslevel == 0 && tagID != 0)
+		{
+			foreach (HousePlanInfo item in Singleton<PersonalModel>.Instance.designList)
+			{
+				for (int i = 0; i < item.Tag.Split('_').Length; i++)
+				{
+					if (item.Tag.Split('_')[i] == tagID.ToString())
+					{
+						designList.Add(item);
+					}
+				}
+			}
+		}
 		else if (styleId == 0 && accesslevel == 0 && tagID == 0)
 		{
 
