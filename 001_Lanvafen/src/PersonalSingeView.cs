@@ -79,12 +79,12 @@ public class PersonalSingeView : MonoBehaviour, IBeginDragHandler, IDragHandler,
     }
 
     /// <summary>
-    /// Toggles the plan in or out of the shared recommendWorksList. The five-item check comes
-    /// first, so once five are chosen even unselecting is refused.
+    /// Toggles the plan in or out of the shared recommendWorksList. The five-item check applies
+    /// only when adding a plan, so unselecting is always allowed.
     /// </summary>
     private void OnWorkClick(GameObject go)
     {
-        if (Singleton<PersonalModel>.Instance.recommendWorksList.Count >= 5)
+        if (Singleton<PersonalModel>.Instance.recommendWorksList.Count >= 5 && !IsRecommendWork(info.Id))
         {
             MessageBoxView.DisplayWithContent(MessageInfoStr.Prompt, MessageInfoStr.Restricted_Works_Added,
                 string.Empty, MessageInfoStr.Sure, string.Empty);
