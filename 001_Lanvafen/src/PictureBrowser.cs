@@ -82,11 +82,8 @@ public class PictureBrowser : MonoBehaviour
             Singleton<RawImageManager>.Instance.SetRawImage( RawImageFlag.Picture, texPath[nextidnex], view, false, () => { UIUtility.ImageResize(view); }, PlaceHolderType.X16x9);
             dots.GetChild(nextidnex).GetComponent<Image>().sprite = dotSprite[1];
             scrollViewPage.MaxPageCount = texPath.Length;
-            // A page index equal to the new count resets to page 1.
-            if(scrollViewPage.curPageIndex == texPath.Length)
-            {
-                scrollViewPage.curPageIndex = 1;
-            }
+            // The 1-based page index follows the picture now shown.
+            scrollViewPage.curPageIndex = nextidnex + 1;
         }
     }
 
