@@ -72,6 +72,7 @@ public class PictureGallerysItem : MonoBehaviour, IBeginDragHandler, IDragHandle
             // Texture is cleared so a reused cell that showed a picture cannot be clicked open as
             // a header.
             rawImage.texture = null;
+            sendName = string.Empty;
             headInfo.gameObject.SetActive(true);
             label.transform.parent.gameObject.SetActive(false);
             rawImage.transform.gameObject.SetActive(false);
