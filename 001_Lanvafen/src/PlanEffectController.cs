@@ -437,7 +437,7 @@ public class PlanEffectController : UIController
     {
         Debug.Log("获取回调");
         DeleteContentItem((view as PlanEffectView).effectContent, effectPicture);
-        DeleteContentItem((view as PlanEffectView).panoramaPanel, effectPicture);
+        DeleteContentItem((view as PlanEffectView).panContent, effectPicture);
         DeleteContentItem((view as PlanEffectView).scrollContent, effectPicture);
         SetPictureNumber();
     }
@@ -448,7 +448,7 @@ public class PlanEffectController : UIController
     /// </summary>
     private void DeleteContentItem(Transform tra, EffectPicture effectPicture)
     {
-        RawImageItem[] items = tra.GetComponentsInChildren<RawImageItem>();
+        RawImageItem[] items = tra.GetComponentsInChildren<RawImageItem>(true);
         List<RawImageItem> itemLsit = new List<RawImageItem>();
         for (int i = 0; i < items.Length; i++)
         {
