@@ -119,6 +119,7 @@ public class PlanEffectModel : Singleton<PlanEffectModel> {
             if (status == HTTPStatus.Success) {
                 // The lists are rebuilt rather than cleared, so references handed out earlier,
                 // such as PhotoEditorModel.pics, keep the old contents.
+                this.navPicture = null;
                 this.effectPictureList = new List<EffectPicture>();
                 this.effectOnePicList = new List<EffectPicture>();
                 this.panoramaList = new List<EffectPicture>();
