@@ -76,12 +76,17 @@ public class PlottingScaleController : UIController
         // An empty entry is taken as 1.0 in display units.
         if (string.IsNullOrEmpty(scale.TextContent))
         {
-            scale.TextContent = "1.0";
+            scale.TextContent = 1.0f.ToString();
         }
         Texture2D tex = (targetObj.GetComponent<MeshRenderer>()).material.mainTexture as Texture2D;
 
-        // float.Parse throws on non-numeric text, leaving the temporary wall in place.
-        float value = float.Parse(scale.TextContent) / ConfigHelper.Unit.Factor;
+        // Non-numeric text is rejected and the view stays open for another entry.
+        float parsed;
+        if (!float.TryParse(scale.TextContent, out parsed))
+        {
+            return;
+        }
+        float value = parsed / ConfigHelper.Unit.Factor;
         PlottingScaleSetting(value, tex);
         DestroyTempWall(true);
         // An image already uploaded has a link passed in, so only the plan info is updated;

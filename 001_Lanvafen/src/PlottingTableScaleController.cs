@@ -122,7 +122,7 @@ public class PlottingTableScaleController : UIController
         // shown there is not seen.
         if (string.IsNullOrEmpty(scale.textComponent.text))
         {
-            scale.textComponent.text = "1.0";
+            scale.textComponent.text = 1.0f.ToString();
         }
 
         Texture2D tex = (targetObj.GetComponent<MeshRenderer>()).material.mainTexture as Texture2D;
