@@ -220,7 +220,7 @@ public class PmaBrowserController : UIController
     private void Descript(string value)
     {
         // Empty input or an unchanged description sends no request.
-        if (String.IsNullOrEmpty(value) || curDescript.Equals(value))
+        if (curEffectPicture == null || String.IsNullOrEmpty(value) || curDescript.Equals(value))
             return;
         curDescript = value;
         APIHelper.ModifyEffectPicture(curEffectPicture.Id,
@@ -232,12 +232,16 @@ public class PmaBrowserController : UIController
     //点击打开uri
     private void OpenUrl()
     {
+        if (curEffectPicture == null)
+            return;
         Application.OpenURL(curEffectPicture.Link);
     }
 
     //转发给好友
     private void SendMessage()
     {
+        if (curEffectPicture == null)
+            return;
         Singleton<UIManager>.Instance.ShowUI(UIType.MessageShareView, null, curEffectPicture,
         HousePlanHelper.PlanInfo.Name + " " + curEffectPicture.Name);
     }
