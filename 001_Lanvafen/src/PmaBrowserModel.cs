@@ -102,7 +102,7 @@ public class PmaBrowserModel : Singleton<PmaBrowserModel>
             HousePlanHelper.Plan.Id,
             roomId,
             roomName,
-            string.Empty,
+            description,
             position,
             angle,
             thumbnail.EncodeToJPG(90),
