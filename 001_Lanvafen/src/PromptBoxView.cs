@@ -240,6 +240,8 @@ public class PromptBoxView : ViewPresenter
 
                 context1.gameObject.SetActive(false);
                 context2.gameObject.SetActive(false);
+                context1.transform.parent.parent.gameObject.SetActive(false);
+                context2.transform.parent.parent.gameObject.SetActive(false);
 
                 // 有两个btn的
                 trueAct.transform.parent.gameObject.SetActive(false);
