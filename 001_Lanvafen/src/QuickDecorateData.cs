@@ -54,11 +54,12 @@ public class QuickDecorateData
         if (!string.IsNullOrEmpty(copyroomid))
         {
             var copyRoom = copyplan.Rooms.Find(m => m.Id == copyroomid);
-            if (copyRoom != null)
+            // targetRoomId is null or empty here, so the room with the same id in the current
+            // plan is the target; in the copied plan itself that is the source room, which is
+            // skipped as a copy onto itself is above.
+            if (copyRoom != null && curplan.Id != copyplan.Id && curplan.Rooms.Exists(m => m.Id == copyroomid))
             {
-                // targetRoomId is null or empty here, so the target room lookup inside
-                // CopyRoomDecorate finds nothing.
-                CopyRoomDecorate(targetRoomId, copyroomid, copyplan);
+                CopyRoomDecorate(copyroomid, copyroomid, copyplan);
             }
             return;
         }
@@ -196,8 +197,8 @@ public class QuickDecorateData
                 }
 
                 // With no match at all, the room's decoration is deleted. The size is taken from
-                // the source room at the same index, and the method ends once that index runs past
-                // the remaining source ids.
+                // the source room at the same index, and that step is skipped once that index runs
+                // past the remaining source ids.
                 if (num == 0)
                 {
                     List<Goods> decorates = HousePlanHelper.DecorateList(curids[i]);
@@ -207,7 +208,7 @@ public class QuickDecorateData
                     }
 
                     if (i >= copyids.Count)
-                        return;
+                        continue;
                     var copyplanversion = HousePlanHelper.ShortVersion(copyHousePlan.Version);
                     var size = copyHousePlan.RoomSize(curids[i], copyids[i], copyplanversion);
                     MJSingleton<MiniMonoBehaviour>.Instance.StartCoroutine(YieldTrigger(curids[i], copyplanversion, size));
@@ -324,7 +325,7 @@ public class QuickDecorateData
 
         // Cloned so that the id and attach id rewrites below do not change the source plan.
         goodss = Helper.Clone(copyHousePlan.DecorateList(originroom1.Id));
-        lights = copyHousePlan.Lights ?? new List<Lighting>();
+        lights = Helper.Clone(copyHousePlan.Lights ?? new List<Lighting>());
         var newlights = new List<Lighting>();
         for (int i = 0; i < goodss.Count; i++)
         {
