@@ -49,8 +49,11 @@ public class RawImageView : ViewPresenter
 
     public void RemoveAllListenter()
     {
-        // Throws when no click handler is subscribed, because the event is then null.
-        object[] delay = UIClickListener.Get(gameObject).ClickHandler.GetInvocationList();
+        // Does nothing when no click handler is subscribed, because the event is then null.
+        var handler = UIClickListener.Get(gameObject).ClickHandler;
+        if (handler == null)
+            return;
+        object[] delay = handler.GetInvocationList();
         for (int i = 0; i < delay.Length; i++)
         {
             UIClickListener.Get(gameObject).ClickHandler -= delay[i] as System.Action<GameObject>;
