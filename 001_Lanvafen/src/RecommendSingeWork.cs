@@ -52,18 +52,17 @@ public class RecommendSingeWork : MonoBehaviour, IBeginDragHandler, IDragHandler
     void SetStickClick()
     {
         Debug.Log("置顶");
-        // When the name is not in the list this yields 0, and the swap below leaves the list
+        // When the name is not in the list this yields 0, and the move below leaves the list
         // unchanged.
         int index = GetIndexToRecomedList();
         string changeWorksCode = string.Empty;
-        // Swaps rather than shifts: the previous first work takes this item's old slot, e.g.
-        // [a,b,c] pinning c gives [c,b,a].
-        changeWorksCode = Singleton<PersonalModel>.Instance.recommendWorksList[0];
-        Singleton<PersonalModel>.Instance.recommendWorksList[0] = Singleton<PersonalModel>.Instance.recommendWorksList[index];
-        Singleton<PersonalModel>.Instance.recommendWorksList[index] = changeWorksCode;
+        // Shifts rather than swaps: this item moves to the front and the others move down, e.g.
+        // [a,b,c] pinning c gives [c,a,b].
+        changeWorksCode = Singleton<PersonalModel>.Instance.recommendWorksList[index];
+        Singleton<PersonalModel>.Instance.recommendWorksList.RemoveAt(index);
+        Singleton<PersonalModel>.Instance.recommendWorksList.Insert(0, changeWorksCode);
         OnSubmitBtnClick();
-        // The view instead moves this item to the front and shifts the others, so the on-screen
-        // order can differ from the list after the swap.
+        // The view likewise moves this item to the front and shifts the others, matching the list.
         transform.SetAsFirstSibling();
     }
     private int GetIndexToRecomedList()
