@@ -370,7 +370,7 @@ public class JoinGoodsController : UIController
 
     /// <summary>
     /// Filter box callback: brand, brand sort, tag and both filter maps replace the current ones,
-    /// then page 1 reloads.
+    /// then page 1 of the active source (favourites or the catalogue) reloads.
     /// </summary>
     private void ActionHandler(int arg1, int arg2, int tagId, Dictionary<int, string> arg4, Dictionary<int, string> arg5)
     {
@@ -379,7 +379,14 @@ public class JoinGoodsController : UIController
         tag = tagId;
         filterDict = arg4;
         stylefilterDict = arg5;
-        FillScrollView();
+        if (!joinGoodsView.collectionTg.isOn)
+        {
+            FillScrollView();
+        }
+        else
+        {
+            Collect();
+        }
     }
 
     private void BeginChangePage()

@@ -133,8 +133,8 @@ public class ReplaceGoodsController : UIController
     }
 
     /// <summary>
-    /// Called by the style filter box; replaces all filter state and reloads from the non-favourite
-    /// source.
+    /// Called by the style filter box; replaces all filter state and reloads whichever source is
+    /// active: favourites or the catalogue.
     /// </summary>
     private void ActionHandler(int arg1, int arg2, int tagId, Dictionary<int, string> arg4, Dictionary<int, string> arg5)
     {
@@ -143,7 +143,14 @@ public class ReplaceGoodsController : UIController
         tag = tagId;
         filterDict = arg4;
         stylefilterDict = arg5;
-        FillScrollView(id);
+        if (!replaceGoodsView.collectionTg.isOn)
+        {
+            FillScrollView(id);
+        }
+        else
+        {
+            Collect();
+        }
     }
 
     /// <summary>
