@@ -43,7 +43,7 @@ public class RichHomeModel : Singleton<RichHomeModel>
     /// </summary>
     public void GetCompany(int index, System.Action<Company> callback)
     {
-        if(index >= companys.Count)
+        if(index >= companys.Count || companys[index] == null)
         {
             APIHelper.GetCompanys(string.Empty, index / 8 + 1, 8, delegate (Companys c, HTTPStatus s)
             {
@@ -54,8 +54,10 @@ public class RichHomeModel : Singleton<RichHomeModel>
                     // maxCompany takes the count reported by the response, not the size of the
                     // cached list.
                     maxCompany = c.Count;
-                    companys.AddRange(c.Items);
-                    callback(companys[index]);
+                    int start = index / 8 * 8;
+                    while (companys.Count < start + c.Items.Count) companys.Add(null);
+                    for (int i = 0; i < c.Items.Count; i++) companys[start + i] = c.Items[i];
+                    if (index < companys.Count && companys[index] != null) callback(companys[index]);
                 }
             });
         }
