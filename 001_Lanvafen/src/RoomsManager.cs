@@ -227,7 +227,7 @@ public class RoomsManager
     public void RemoveRooms()
     {
         // Rooms shrinks during this loop because DeleteRoom(Room) ends up calling Rooms.Remove.
-        for (int i = 0; i < Rooms.Count; i++)
+        for (int i = Rooms.Count - 1; i >= 0; i--)
         {
             DeleteRoom(Rooms[i]);
         }
