@@ -436,6 +436,7 @@ public class ScreenItem : MonoBehaviour
         ClearData();
         if (brand.Sorts.Count == 0)
         {
+            styleFilterBox.UpdateStyleFilterBoxContent();
             return;
         }
         foreach (var item in brand.Sorts)
