@@ -575,8 +575,8 @@ public class ScrollViewEx : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         GameObject newChild = null;
         if (childPool.Count > 0)
         {
-            // Unlike GetChildFromPool, this reactivates the child, which matters for children
-            // deactivated by MoveChildToPool.
+            // This reactivates the child, which matters for children deactivated by
+            // MoveChildToPool.
             newChild = childPool[0];
             childPool.RemoveAt(0);
         }
@@ -604,6 +604,7 @@ public class ScrollViewEx : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         {
             newChild = childPool[0];
             childPool.RemoveAt(0);
+            newChild.SetActive(true);
         }
         else
         {
