@@ -373,6 +373,7 @@ public class SelectBrand : MonoBehaviour {
         brandSortInputField.text = string.Empty;
         brandSortId = -1;
         brandSortName = string.Empty;
+        brandSortList = new List<BrandSort>();
         if (string.IsNullOrEmpty(value))
         {
             brandSortInputField.interactable = false;
@@ -419,6 +420,7 @@ public class SelectBrand : MonoBehaviour {
             instanceItem.name = brands[i].Id.ToString();
             UIClickListener.Get(instanceItem).ClickHandler = BrandClick;
         }
+        ChangeSelectPanel(brands.Count);
     }
 
     void BrandClick(GameObject obj)
@@ -450,9 +452,8 @@ public class SelectBrand : MonoBehaviour {
 
     void ChangeSelectPanel(int count)
     {
-        // Scales the panel's current height by the count, so the result depends on the height it
-        // had before.
-        selectPanel.sizeDelta = new Vector2(selectPanel.sizeDelta.x, count * selectPanel.sizeDelta.y);
+        // Sizes the panel to hold count items of the template height.
+        selectPanel.sizeDelta = new Vector2(selectPanel.sizeDelta.x, count * selectItemHeight);
     }
 
     void CreateBrandSorts(List<BrandSort> brandSorts)
@@ -468,6 +469,7 @@ public class SelectBrand : MonoBehaviour {
             instanceItem.name = brandSorts[i].Id.ToString();
             UIClickListener.Get(instanceItem).ClickHandler = BrandSortClick;
         }
+        ChangeBrandSortPanel(brandSorts.Count);
     }
 
     void BrandSortClick(GameObject obj)
@@ -493,7 +495,7 @@ public class SelectBrand : MonoBehaviour {
 
     void ChangeBrandSortPanel(int count)
     {
-        brandSortPanel.sizeDelta = new Vector2(brandSortPanel.sizeDelta.x, count * brandSortPanel.sizeDelta.y);
+        brandSortPanel.sizeDelta = new Vector2(brandSortPanel.sizeDelta.x, count * brandSortItemHeight);
     }
 
 }
