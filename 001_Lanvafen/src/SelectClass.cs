@@ -70,6 +70,8 @@ public class SelectClass : MonoBehaviour {
     private void ClickAction(int id,string txtName)
     {
         secondName = txtName; 
+        iThird = 0;
+        thirdName = null;
         var list = WebConfigHelper.GetCategorysByMajorId(id);
         UpDataThirdLevel(list);
     }
