@@ -174,29 +174,29 @@ public class SelectStyleAttributes : MonoBehaviour {
                 var result = attributes.Find(x => x == info.Id);
                 if (result != 0)
                 {
-                    info.gameObject.GetComponent<MyToggle>().IsOn(true);
-                    if (atriButeInfos.ContainsKey(info.Id))
+                    if (atriButeInfos.ContainsKey(info.ParentId))
                     {
                         atriButeInfos[info.ParentId].GetComponent<MyToggle>().IsOn(false);
-                        atriButeInfos.Remove(info.Id);
+                        atriButeInfos.Remove(info.ParentId);
                     }
-                    atriButeInfos.Add(info.Id, info.gameObject);
+                    atriButeInfos.Add(info.ParentId, info.gameObject);
+                    info.gameObject.GetComponent<MyToggle>().IsOn(true);
 
                 }
                 else
                 {
                     info.gameObject.GetComponent<MyToggle>().IsOn(false);
-                    if (atriButeInfos.ContainsKey(info.Id))
+                    if (atriButeInfos.ContainsKey(info.ParentId) && atriButeInfos[info.ParentId] == info.gameObject)
                     {
-                        atriButeInfos.Remove(info.Id);
+                        atriButeInfos.Remove(info.ParentId);
                     }
                 }
             }
             else {
                 info.gameObject.GetComponent<MyToggle>().IsOn(false);
-                if (atriButeInfos.ContainsKey(info.Id))
+                if (atriButeInfos.ContainsKey(info.ParentId) && atriButeInfos[info.ParentId] == info.gameObject)
                 {
-                    atriButeInfos.Remove(info.Id);
+                    atriButeInfos.Remove(info.ParentId);
                 }
             }
         }
