@@ -171,9 +171,8 @@ public class SetOrientationPanel : MonoBehaviour
                 attachPlane.transform.position += new Vector3(0, yValue, 0) + EditModelManager.instance.PanelCenter;
                 break;
             case AssistPlaneType.Wall:
-                // Wall only rotates; it adds no offset and the rotation is relative to the model's
-                // orientation.
-                attachPlane.transform.Rotate(new Vector3(90, 0, 0));
+                // Wall only rotates; it adds no offset and turns 90 degrees about x.
+                attachPlane.transform.rotation = Quaternion.Euler(90, 0, 0);
                 break;
             default:
                 attachPlane.transform.rotation = Quaternion.identity;
