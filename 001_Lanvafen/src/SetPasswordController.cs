@@ -98,7 +98,7 @@ public class SetPasswordController : UIController
 			return;
 		}
 		// The length limit is 6 to 16 characters inclusive.
-		if (code.Length < 6 || code.Length > 16)
+		if (password.Length < 6 || password.Length > 16)
 		{
 			HTTPEvents.ErrorHandle((int)HTTPError.Other, InfoStr.Psw_Limit);
 			return;
