@@ -69,6 +69,9 @@ public class SetSunView : ViewPresenter, IPointerDownHandler
         if (LineDraw.State != DrawState.none)
             return;
 
+        if (down && !Input.GetMouseButton(0))
+            down = false;
+
         // A drag starts only once the pointer moves more than 1 pixel from where it went down.
         if (down && Vector3.Distance(Input.mousePosition, lastMouseDownPos) > 1)
         {
