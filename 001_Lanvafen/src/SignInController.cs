@@ -110,6 +110,10 @@ public class SignInController : UIController {
 
             // Limited-time tasks are every task whose Alias starts with "TimeLimit", one list item
             // per task, in list order.
+            if (scoreTasks == null) {
+                return;
+            }
+
             var models = scoreTasks.FindAll(m=>m.Alias.StartsWith("TimeLimit"));
 
             for (int i = 0; i < models.Count; i++) {
@@ -147,13 +151,17 @@ public class SignInController : UIController {
                 return;
             }
 
-            // Unlike the limited-time tab, this fills the cards on every open and adds another
-            // click listener each time.
+            // Unlike the limited-time tab, this fills the cards on every open; the invite listener
+            // is replaced and the other click listeners are added again each time.
             signInView.dailyTaskPanel.gameObject.SetActive(value);
             signInView.dailyTasks.transform.Find("Label").GetComponent<Text>().color = selectColor;
             signInView.dailyTasks.transform.Find("Icon").GetComponent<Image>().color = selectColor;
 
             //刷新界面
+            if (scoreTasks == null) {
+                return;
+            }
+
             var inviteRegister = scoreTasks.Find(c=>c.Alias == "InviteRegister");
             // A task missing from the server list hides its card; the Alias strings must match the
             // server's exactly.
@@ -161,6 +169,7 @@ public class SignInController : UIController {
                 Singleton<RawImageManager>.Instance.SetRawImage(RawImageFlag.Picture, inviteRegister.Thumb, signInView.goToInvite.Find("Icon").GetComponent<RawImage>());
                 signInView.goToInvite.Find("Title").GetComponent<Text>().text = inviteRegister.Name;
                 signInView.goToInvite.Find("Details").GetComponent<Text>().text = inviteRegister.Summary;
+                signInView.goToInvite.Find("Button").GetComponent<Button>().onClick.RemoveAllListeners();
                 signInView.goToInvite.Find("Button").GetComponent<Button>().onClick.AddListener(() => {
                     Application.OpenURL(inviteRegister.Link);
                 });
@@ -227,6 +236,10 @@ public class SignInController : UIController {
             signInView.advancedTasks.transform.Find("Icon").GetComponent<Image>().color = selectColor;
 
             //刷新界面
+            if (scoreTasks == null) {
+                return;
+            }
+
             var houseDesign = scoreTasks.Find(c => c.Alias == "HouseDesign");
             if (houseDesign != null) {
                 Singleton<RawImageManager>.Instance.SetRawImage(RawImageFlag.Picture, houseDesign.Thumb, signInView.goHouseDesign.Find("Icon").GetComponent<RawImage>());
@@ -250,7 +263,7 @@ public class SignInController : UIController {
 
     //刷新连续签到界面
     void RefreshSignInPanel() {
-        // Stored even when null, so SignInClickHandler dereferences it without a check.
+        // Stored even when null; SignInClickHandler checks it before use.
         var dailyCheckIn = scoreTasks.Find(c => c.Alias == "DailyCheckIn");
         signInScoreTask = dailyCheckIn;
 
@@ -309,6 +322,9 @@ public class SignInController : UIController {
 
     //签到事件
     void SignInClickHandler() {
+        if (signInScoreTask == null) {
+            return;
+        }
         APIHelper.DoWaiting();
         APIHelper.ApplyScoreTask(signInScoreTask.Id, (e, s) => {
             if (s == HTTPStatus.OK) {
