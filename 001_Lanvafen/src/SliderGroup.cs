@@ -56,6 +56,7 @@ public class SliderGroup
         if (plusTrans)
         {
             plus = plusTrans.GetComponent<Button>();
+            plus.onClick.RemoveAllListeners();
             plus.onClick.AddListener(delegate {
                 // One step is 0.001 base units after scaling. With a factor of 1000 that moves the
                 // slider by 1. The slider clamps the result to its range.
@@ -66,6 +67,7 @@ public class SliderGroup
         if (minusTrans)
         {
             minus = minusTrans.GetComponent<Button>();
+            minus.onClick.RemoveAllListeners();
             minus.onClick.AddListener(delegate {
                 slider.value -= 0.001f * unitFactor;
                 input.text = slider.value.ToString(format);
@@ -144,6 +146,7 @@ public class SliderGroup
         if (plusTrans)
         {
             plus = plusTrans.GetComponent<Button>();
+            plus.onClick.RemoveAllListeners();
             plus.onClick.AddListener(delegate {
                 slider.value += 0.01f;
                 input.text = slider.value.ToString(format);
@@ -152,6 +155,7 @@ public class SliderGroup
         if (minusTrans)
         {
             minus = minusTrans.GetComponent<Button>();
+            minus.onClick.RemoveAllListeners();
             minus.onClick.AddListener(delegate {
                 slider.value -= 0.01f;
                 input.text = slider.value.ToString(format);
@@ -208,6 +212,7 @@ public class SliderGroup
         {
             plus = plusTrans.GetComponent<Button>();
 
+            plus.onClick.RemoveAllListeners();
             plus.onClick.AddListener(delegate {
                 slider.value += 1;
                 input.text = slider.value.ToString();
@@ -217,6 +222,7 @@ public class SliderGroup
         {
             minus = minusTrans.GetComponent<Button>();
 
+            minus.onClick.RemoveAllListeners();
             minus.onClick.AddListener(delegate {
                 slider.value -= 1;
                 input.text = slider.value.ToString();
