@@ -27,6 +27,7 @@ public class SortInfoView : ViewPresenter
     private RectTransform m_Transform;
     private RectTransform content;
     private Lanvafen.HouseBox.Models.AssetItem assetItem;
+    private int styleRequestId;
     private void Awake()
     {
         content = transform.Find("StyleItemList/Content").GetComponent<RectTransform>();
@@ -123,9 +124,10 @@ public class SortInfoView : ViewPresenter
             Destroy(child.gameObject);
         }
 
+        var requestId = ++styleRequestId;
         APIHelper.GetAssetStyles(info.Id, (detail, status) =>
         {
-            if (status == HTTPStatus.OK && detail != null)
+            if (status == HTTPStatus.OK && detail != null && requestId == styleRequestId)
             {
                 RawImageManager.Instance.SetRawImage(RawImageFlag.Goods, info.Thumb, goodImage);
                 goodImage.name = info.Id.ToString();
