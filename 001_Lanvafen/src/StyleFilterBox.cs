@@ -109,8 +109,9 @@ public class StyleFilterBox : MonoBehaviour
     {
         Debug.Log("清空筛选项按钮");
 
-        // tagID is kept, so a cleared box still reports the last tag.
+        // Every selection, including the tag, is reset.
         brandID = -1;
+        tagID = -1;
         brandsortID = -1;
         filterDict = new Dictionary<int, string>();
         stylefilterDict = new Dictionary<int, string>();
