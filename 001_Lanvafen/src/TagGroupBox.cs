@@ -133,6 +133,8 @@ public class TagGroupBox : ViewPresenter
                 }
                 lastItemPost = CreateItem(infoList, lastItemPost, i);
             }
+            // Stored oldest first, as AddItem and ChangeTagPosition expect.
+            toggleList.Reverse();
         }
         else
         {
