@@ -152,8 +152,8 @@ public class TagGroupBoxExtend : ViewPresenter
 
     public void AddItem(DropBoxItemInfo info)
     {
-        // When full, the tag is dropped silently. OnEndEditAddItemHandler still clears the input
-        // and raises OnEditEndHandler afterwards.
+        // When full, the tag is dropped silently. OnEndEditAddItemHandler checks the same limit
+        // before calling here, so it leaves the input and listeners untouched when full.
         if (imageList.Count >= TagNumMax)
         {
             return;
@@ -211,6 +211,10 @@ public class TagGroupBoxExtend : ViewPresenter
         if (Singleton<TagManager>.Instance.tagsDict[type].Find(c => c.Name == info.name) != null)
         {
             HTTPEvents.ErrorHandle(-1, InfoStr.This_Label_Has_Been_Repeated);
+            return;
+        }
+        if (imageList.Count >= TagNumMax)
+        {
             return;
         }
         AddItem(info);
