@@ -48,9 +48,14 @@ public class TagManager : Singleton<TagManager>
                 if (status == HTTPStatus.OK)
                 {
                     tagList = list;
-                    // Dictionary.Add throws if the type was already added, e.g. by AddTag while
-                    // the fetch was running.
-                    tagsDict.Add(type, list);
+                    // The type may already have been added, e.g. by AddTag while the fetch was
+                    // running; its tags are kept alongside the fetched ones.
+                    List<TagItem> added;
+                    if (tagsDict.TryGetValue(type, out added))
+                        foreach (var item in added)
+                            if (!list.Exists(t => t.Id == item.Id))
+                                list.Add(item);
+                    tagsDict[type] = list;
                     actions(tagList);
                     // Removes the combined delegate from itself, leaving null so queued callbacks
                     // are not called again on the next fetch.
@@ -60,6 +65,10 @@ public class TagManager : Singleton<TagManager>
                     }
                     isGetTagsing = false;
                     Debug.Log("获取数据成功");
+                }
+                else
+                {
+                    isGetTagsing = false;
                 }
             });
         }
