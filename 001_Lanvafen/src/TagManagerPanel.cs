@@ -196,6 +196,8 @@ public class TagManagerPanel : MonoBehaviour
             // int.Parse throws when curTag is not an integer, including when it is empty.
             if (style.Id==int.Parse(curTag))
             {
+                this.style.Id = style.Id;
+                this.style.Name = style.Name;
                 obj.isOn = true;
                 obj.transform.Find("Label").GetComponent<Text>().color = Color.black;
             }
