@@ -51,6 +51,8 @@ public class TagManagerView : PersonalNextView
         InputField currentInputField = go.transform.parent.GetComponent<InputField>();
         currentInputField.interactable = true;
         currentInputField.ActivateInputField();
+        currentInputField.onValueChanged.RemoveAllListeners();
+        currentInputField.onEndEdit.RemoveAllListeners();
         // Warns as soon as the text passes the limit and refocuses the field after the prompt.
         currentInputField.onValueChanged.AddListener(delegate (string currentStr)
         {
