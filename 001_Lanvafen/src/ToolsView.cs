@@ -320,9 +320,8 @@ public class ToolsView : ViewPresenter
 		{
 			if (Input.GetKey(KeyCode.LeftControl))
 			{
-				// Left Shift is not excluded here, so Ctrl+Shift+S runs Save and then PlanSaveAs
-				// in the same frame.
-				if (Input.GetKeyDown(KeyCode.S))
+				// Left Shift is excluded here, so Ctrl+Shift+S runs only PlanSaveAs.
+				if (!Input.GetKey(KeyCode.LeftShift) && Input.GetKeyDown(KeyCode.S))
 				{
 					MenuBarBehaviour.Save();
 				}
