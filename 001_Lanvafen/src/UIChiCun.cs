@@ -42,13 +42,23 @@ public class UIChiCun : MonoBehaviour
     }
     void Update()
     {
-        // The label is repositioned only on frames where the scroll wheel moves, which is when the
-        // layout camera zooms.
+        // The label is repositioned on frames where the scroll wheel moves or the layout camera
+        // has moved or zoomed.
         update = MJInput.GetAxisScrollWheel() != 0;
         if (!(showChicun && m_Camera.enabled)) return;
+        Vector3 camPos = m_Camera.transform.position;
+        float camSize = m_Camera.orthographic ? m_Camera.orthographicSize : m_Camera.fieldOfView;
+        if (camPos != lastCamPos || camSize != lastCamSize)
+        {
+            update = true;
+            lastCamPos = camPos;
+            lastCamSize = camSize;
+        }
         if (update)
             UpdatePos();
     }
+    Vector3 lastCamPos;
+    float lastCamSize;
     Vector2 offset;
     void UpdatePos()
     {
