@@ -397,6 +397,7 @@ public class UIManager : Singleton<UIManager>
         // for this type until it is registered again.
         uiControllerDic[type].Dispose();
         
+        uiViews.Remove(type);
         uiControllerDic.Remove(type);
     }
 
