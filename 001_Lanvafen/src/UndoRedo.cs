@@ -63,7 +63,13 @@ public class UndoRedo {
         }
 
         var step = _forward.Pop();
-        step.Forward();
+        bool wasRollback = rollback;
+        rollback = true;
+        try {
+            step.Forward();
+        } finally {
+            rollback = wasRollback;
+        }
         _history.Push(step);
         // Redoes through non-keyframe steps until a keyframe step has been applied, mirroring
         // rollback grouping.
