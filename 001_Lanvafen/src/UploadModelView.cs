@@ -424,6 +424,10 @@ public class UploadModelView : PersonalNextView
                             AddFiles(result);
                             AddPersonalGood(result.Guid);
                         }
+                        else
+                        {
+                            uploadPanel.SetActive(false);
+                        }
                     });
                 }
                 else
@@ -431,6 +435,10 @@ public class UploadModelView : PersonalNextView
                     AddFiles(r);
                     AddPersonalGood(r.Guid);
                 }
+            }
+            else
+            {
+                uploadPanel.SetActive(false);
             }
         });
     }
@@ -693,7 +701,7 @@ public class UploadModelView : PersonalNextView
                         type = "_OcclusionMap";
                     }
                     else continue;
-                    LoadTex(path + "/" + filelist[i], type, meshList[fileNameArray[k]], filelist[i]);
+                    LoadTex(Directory.GetFiles(path, filelist[i], SearchOption.AllDirectories)[0].Replace("\\", "/"), type, meshList[fileNameArray[k]], filelist[i]);
                 }
             }
         }
@@ -765,10 +773,9 @@ public class UploadModelView : PersonalNextView
                     mat.SetTexture(type, matTex);
                 }
                 string folder = MJPath.TemporaryCacheFilePath + "Model";
-                // The cached file keeps the text after the first dot as its extension, so
-                // "c:/m/wood_main.jpg" is stored as md5 + ".jpg". A folder name containing a dot
-                // would change this.
-                string k = MJPath.TemporaryCacheFilePath + "Model/" + md5 + "." + (path.Split('.'))[1];
+                // The cached file keeps the file's extension, so
+                // "c:/m/wood_main.jpg" is stored as md5 + ".jpg".
+                string k = MJPath.TemporaryCacheFilePath + "Model/" + md5 + Path.GetExtension(path);
                 if (!Directory.Exists(folder)) Directory.CreateDirectory(folder);
                 File.Copy(path, k, true);                                 //将选中的个例文件复制到缓存  名字改为MD5
                 // The check is repeated before adding, so the same key is never added twice to
