@@ -58,6 +58,7 @@ public class UploadPanItem : MonoBehaviour
         Debug.Log("删除按钮的点击");
         // Alpha 0 hides the empty slot rather than showing a white box.
         rawImage.color = new Color(1, 1, 1, 0);
+        Destroy(rawImage.texture);
         rawImage.texture = null;
         corssAddBtn.gameObject.SetActive(true);
         corssSubBtn.gameObject.SetActive(false);
