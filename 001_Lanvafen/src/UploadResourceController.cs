@@ -126,20 +126,20 @@ public class UploadResourceController : UIController
 
             fileInfo = new FileInfo(fileNameList[i]);
 
-            // The cast to int limits lengths to about 2 GB; larger files wrap around and give a
-            // wrong or negative size.
+            // The cast to int limits lengths to about 2 GB; the size checks below read the full
+            // length, so a larger file is refused before len is used.
             int len = (int)fileInfo.Length;
 
             // Size is in MB rounded to 3 places, e.g. 157286400 bytes / 1048576 = 150.0, which
             // fails the 100 MB model limit. The logged text always says 100 (or 10 for images)
             // whatever maxSize is.
-            if (Math.Round(len / Mathf.Pow(1024, 2), 3) > maxSize && imageType.Equals("model"))
+            if (Math.Round(fileInfo.Length / Mathf.Pow(1024, 2), 3) > maxSize && imageType.Equals("model"))
             {
                 Debug.Log("所上传模型大小限制在" + 100 + "M以内");
                 HTTPEvents.ErrorHandle(-1, InfoStr.Model_Beyond_The_Limit);
                 continue;
             }
-            else if (Math.Round(len / Mathf.Pow(1024, 2), 3) > maxSize && imageType.Equals("image"))
+            else if (Math.Round(fileInfo.Length / Mathf.Pow(1024, 2), 3) > maxSize && imageType.Equals("image"))
             {
                 Debug.Log("所上传图片大小限制在" + 10 + "M以内");
                 HTTPEvents.ErrorHandle(-1, InfoStr.Image_Beyond_The_Limit);
