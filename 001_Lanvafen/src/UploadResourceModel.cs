@@ -151,9 +151,8 @@ public class UploadResourceModel : Singleton<UploadResourceModel>
                     string fileName = Path.GetFileName(resourceItem.path);
 
                     resourceItem.uploadProgress = 0;
-                    // Called without a null check, unlike the later success path, so this needs a
-                    // subscriber (the view only subscribes while enabled).
-                    OnProgress(index, resourceItem);
+                    // Skipped when nothing is subscribed (the view only subscribes while enabled).
+                    OnProgress?.Invoke(index, resourceItem);
 
                     APIHelper.ProgressAction((float upload, float download) =>
                     {
@@ -165,7 +164,7 @@ public class UploadResourceModel : Singleton<UploadResourceModel>
                         // Derives sent bytes from the fraction, e.g. 0.3 of 2000000 bytes gives
                         // 600000, which feeds GetUploadTotalProgress.
                         resourceItem.curUploadLength = Mathf.RoundToInt(upload * resourceItem.length);
-                        OnProgress(index, resourceItem);
+                        OnProgress?.Invoke(ResourceItemList.IndexOf(resourceItem), resourceItem);
                     });
 
                     //如果是上传.obj文件的话就优先检测是否有 .mtl
@@ -197,13 +196,14 @@ public class UploadResourceModel : Singleton<UploadResourceModel>
                       resourceItem.inHandle = "处理中...";
                       resourceItem.status = 3;
 
-                      // The index captured at upload start is reused here, so a row deleted in the
-                      // meantime may update the wrong view.
-                      AddAsset(result.Guid, index, resourceItem);
+                      // The index is looked up again because rows may have been deleted since the
+                      // upload started.
+                      int curIndex = ResourceItemList.IndexOf(resourceItem);
+                      AddAsset(result.Guid, curIndex, resourceItem);
 
                       if (OnProgress != null)
                       {
-                          OnProgress(index, resourceItem);
+                          OnProgress(curIndex, resourceItem);
                       }
                       else
                       {
@@ -216,7 +216,7 @@ public class UploadResourceModel : Singleton<UploadResourceModel>
                       resourceItem.inHandle = "上传失败";
                       resourceItem.status = -1;
 
-                      OnProgress(index, resourceItem);
+                      OnProgress?.Invoke(ResourceItemList.IndexOf(resourceItem), resourceItem);
                   }
               });
                 }
@@ -230,7 +230,7 @@ public class UploadResourceModel : Singleton<UploadResourceModel>
                     resourceItem.status = 3;
 
                     resourceItem.uploadProgress = -1;
-                    OnProgress(index, resourceItem);
+                    OnProgress?.Invoke(index, resourceItem);
 
                     AddAsset(assetFile.Guid, index, resourceItem);
                 }
@@ -266,7 +266,7 @@ public class UploadResourceModel : Singleton<UploadResourceModel>
                     {
                         resourceItem.inHandle = "添加失败";
                         resourceItem.status = -2;
-                        OnProgress(index, resourceItem);
+                        OnProgress?.Invoke(index, resourceItem);
                     }
 
                 });
@@ -315,7 +315,7 @@ public class UploadResourceModel : Singleton<UploadResourceModel>
                         break;
                 }
 
-                OnProgress(index, resourceItem);
+                OnProgress?.Invoke(index, resourceItem);
             }
 
         });
