@@ -92,9 +92,8 @@ public class WALL
                 // The angle between directions pointing away from the shared node: 90 for a
                 // right-angle corner, 180 for a straight run.
                 float angle = Vector3.Angle(normal1, normal2);
-                // A straight run needs no joint. This returns rather than continues, so the other
-                // node is skipped on this call.
-                if (angle == 180) return;
+                // A straight run needs no joint. This moves on to the other node.
+                if (angle == 180) continue;
                 // Both walls are trimmed, each by half the other's thickness, so the two ends
                 // meet.
                 AdjustWallCorner(node.vertex, normal2, wall2.wallwidth, angle);
