@@ -296,6 +296,7 @@ namespace WELDAREX.Extand
                     world.x = transform.position.x;
                     temv.x = 0;
                 }
+                world += temv;
             }
             else
             {
