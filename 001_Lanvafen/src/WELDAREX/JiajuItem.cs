@@ -89,7 +89,7 @@ namespace WELDAREX
 			{
 				if (DecorateManager.IsWallFace(this.itemframobj))
 				{
-					Bound bound = (this.baseitem as FurnitureItem).Bounds2Bound(this.itemgameobj.transform.GetComponent<Collider>().bounds);
+					Bound bound = (this.baseitem as FurnitureItem).Bounds2Bound(this.ColliderBounds());
 					UnityEngine.Vector3[] boundVectors = (this.baseitem as FurnitureItem).GetBoundVectors(bound);
 					UnityEngine.Vector3[] vector3Array = boundVectors;
 					int num = 0;
@@ -152,13 +152,26 @@ namespace WELDAREX
 			bound.boundsize = new UnityEngine.Vector3(bound.boundsize.x, bound.boundsize.z, bound.boundsize.y);
 			this.itemgameobj.GetComponent<BoxCollider>().center = new UnityEngine.Vector3(0f, 0f, bound.boundsize.z * 0.5f);
 			this.itemgameobj.GetComponent<BoxCollider>().size = bound.boundsize;
-			// The box is left disabled.
+			// The box is left disabled; its bounds are read through ColliderBounds.
 			this.itemgameobj.GetComponent<BoxCollider>().enabled = false;
+		}
+
+		/// <summary>
+		/// A "nocombine" box is kept disabled and is enabled only while its bounds are read, as
+		/// GameobjectKeepInsideBehavious.GetBounbbox does.
+		/// </summary>
+		private UnityEngine.Bounds ColliderBounds()
+		{
+			UnityEngine.Collider collider = this.itemgameobj.GetComponent<Collider>();
+			if (this.itemgameobj.tag == "nocombine") collider.enabled = true;
+			UnityEngine.Bounds bounds = collider.bounds;
+			if (this.itemgameobj.tag == "nocombine") collider.enabled = false;
+			return bounds;
 		}
 
 		public void InitBounds(UnityEngine.Vector3 pos)
 		{
-			UnityEngine.Vector3 size = this.itemgameobj.GetComponent<Collider>().bounds.size;
+			UnityEngine.Vector3 size = this.ColliderBounds().size;
 			UnityEngine.Vector3 vector3 = pos;
 			this.area = new Area(vector3, size.x, size.z, 0);
 		}
