@@ -186,9 +186,9 @@ namespace WELDAREX
 				}
 				else
 				{
-					if (this.itemgameobj.GetComponent<Animation>())
+					if (this.itemgameobj.GetComponentInChildren<Animation>())
 					{
-						this.itemgameobj.GetComponent<Animation>().enabled = true;
+						this.itemgameobj.GetComponentInChildren<Animation>().enabled = true;
 					}
 					this.doorway.isouthome = false;
 				}
@@ -205,9 +205,9 @@ namespace WELDAREX
 			// Depth is rounded down to a multiple of 10 in tenths, e.g. itemsize.z 21.4 gives 214
 			// → 210.
 			int num = (int)vector3.z / 10 * 10;
-			// This compares the raw itemsize.z against the rounded tenths value, not the vector3.z
+			// This compares the unrounded depth in tenths (vector3.z) against the rounded tenths
 			// value.
-			if (item.itemsize.z - (float)num > 3f)
+			if (vector3.z - (float)num > 3f)
 			{
 				num = (int)vector3.z;
 			}
