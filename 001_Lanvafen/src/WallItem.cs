@@ -32,7 +32,7 @@ public class WallItem : BaseItemComponent
         else if (objbehaviour == ObjBehaviour.Rotate)
         {
             decitem.itempos.z += Global.TextureRotateAngle; //基于生成旋转，生成角度恒定不变
-            // Only itemframobj is rotated here, while SetParam rotates itemgameobj.
+            // Only itemframobj is rotated here, as in SetParam.
             TextureRotate(Global.TextureRotateAngle, decitem.itemframobj);
         }
         else if (objbehaviour == ObjBehaviour.Remove)
@@ -63,7 +63,7 @@ public class WallItem : BaseItemComponent
         base.SetParam(decoratesize, ditem);
         // Obparam is filled before the rotation and offset are applied, using the stored itempos.
         ItemInit();
-        TextureRotate(ditem.itempos.z, decitem.itemgameobj);
+        TextureRotate(ditem.itempos.z, decitem.itemframobj);
         StartCoroutine(MaterialTrans((Vector2)decitem.itempos));
     }
 
