@@ -137,10 +137,11 @@ class WalldecorItem : DecorateItem, IBoundsArea, ITransableItem {
 			pos2 = Common.CaculateRealPos(pos, decorateplan.room.maxrectarea._center, decorateplan.room.maxrectarea._size);
 			pos2.y = pos.y;
 		} else if (pos.z > 500f || itempos.z > 500f) {
+			Vector3 facepos = pos;
 			if (pos.z > 500f) {
-				pos -= new Vector3(0, 0, regfactor);
+				facepos -= new Vector3(0, 0, regfactor);
 			}
-			pos2 = RenewPosition(pos);
+			pos2 = RenewPosition(facepos);
 		} else {
 			pos2 = CaculateRealPos(pos);
 			pos2.y = pos.y;
