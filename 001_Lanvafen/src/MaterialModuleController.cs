@@ -113,10 +113,12 @@ public partial class MaterialModuleController : UIController
     }
 
     /// <summary>
-    /// Reloads page 1 using the filters stored in the model's id and keyword fields.
+    /// Reloads page 1 of the model's category (id), dropping a search's keyword and brand.
     /// </summary>
     private void GetAssetItems()
     {
+        Singleton<MaterialModuleModel>.Instance.keyword = string.Empty;
+        Singleton<MaterialModuleModel>.Instance.brandId = -1;
         Singleton<MaterialModuleModel>.Instance.GetAssetItems(1, (assetItems) =>
         {
             // Old items and their thumbnails are released before the dictionary is replaced,
@@ -137,6 +139,10 @@ public partial class MaterialModuleController : UIController
     }
     private void GetAssetItems(string keyword,int type,int brand)
     {
+        // The search is kept in the model, so later pages (SupScrollBeginChangePage) follow it.
+        Singleton<MaterialModuleModel>.Instance.id = type;
+        Singleton<MaterialModuleModel>.Instance.keyword = keyword;
+        Singleton<MaterialModuleModel>.Instance.brandId = brand;
         // 获取素材数据
         Singleton<MaterialModuleModel>.Instance.GetAssetItems(type, 1, 32, keyword, string.Empty,string.Empty,string.Empty,0, string.Empty, WebConfigHelper.GetLibraryTypeId(LibraryType.Material),brand,-1, (assetItems) =>
         {

@@ -17,6 +17,7 @@ public class MaterialModuleModel:Singleton<MaterialModuleModel>
     public int id;
     private int pageSize = 32;
     public string keyword = string.Empty;
+    public int brandId = -1;
 
     public Dictionary<int, AssetItem> AssetItemDict = new Dictionary<int, AssetItem>();
     /// <summary>
@@ -27,7 +28,7 @@ public class MaterialModuleModel:Singleton<MaterialModuleModel>
     public void GetAssetItems(int page, Action<AssetItems> action)
     {
         // Failed requests are dropped silently, so the callback runs only on success.
-        APIHelper.GetAssetItems(id, page, pageSize, keyword, string.Empty, string.Empty, string.Empty,0, string.Empty, WebConfigHelper.GetLibraryTypeId(LibraryType.Material), -1, -1, (assetItems, status) =>
+        APIHelper.GetAssetItems(id, page, pageSize, keyword, string.Empty, string.Empty, string.Empty,0, string.Empty, WebConfigHelper.GetLibraryTypeId(LibraryType.Material), brandId, -1, (assetItems, status) =>
         {
             if (status == HTTPStatus.Success)
             {

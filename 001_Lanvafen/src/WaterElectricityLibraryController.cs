@@ -12,10 +12,12 @@ using UnityEngine.UI;
 public class WaterElectricityLibraryController : UIController
 {
     /// <summary>
-    /// Category of the current listing. SupScrollBeginChangePage reads it, so later pages always
-    /// use this category with no keyword or brand.
+    /// Category of the current listing. SupScrollBeginChangePage reads it together with
+    /// curKeyword and curBrandId, so later pages follow the current query.
     /// </summary>
     private int curId;
+    private string curKeyword = string.Empty;
+    private int curBrandId = -1;
     /// <summary>
     /// Tracks whether the panel is slid in. SetView sets it to true, and each close-button press
     /// flips it.
@@ -69,6 +71,8 @@ public class WaterElectricityLibraryController : UIController
         }
         else
         {
+              curKeyword = keyword;
+              curBrandId = -1;
               // The first page is always 1 with 24 items. An empty keyword returns early, so
               // clearing the search box leaves the last results showing.
               UpdateScrollView(curId, 1, 24, keyword, -1, (AssetItems assetItems) =>
@@ -99,6 +103,9 @@ public class WaterElectricityLibraryController : UIController
 
     private void TypeHandler(int id)
     {
+        curId = id;
+        curKeyword = string.Empty;
+        curBrandId = -1;
         UpdateScrollView(id, 1, 24, string.Empty, -1, (AssetItems assetItems) =>
         {
             assetItemDict = new Dictionary<int, AssetItem>();
@@ -124,6 +131,8 @@ public class WaterElectricityLibraryController : UIController
     {
         // Brand search passes -1 for the category, so it searches across categories. curId is left
         // unchanged.
+        curKeyword = string.Empty;
+        curBrandId = id;
         UpdateScrollView(-1, 1, 24, string.Empty, id, (AssetItems assetItems) =>
         {
             assetItemDict = new Dictionary<int, AssetItem>();
@@ -186,6 +195,8 @@ public class WaterElectricityLibraryController : UIController
 
     private void RefreshScrollView(int id)
     {
+        curKeyword = string.Empty;
+        curBrandId = -1;
         UpdateScrollView(id, 1, 24, string.Empty, -1, (AssetItems assetItems) =>
         {
             assetItemDict = new Dictionary<int, AssetItem>();
@@ -232,7 +243,7 @@ public class WaterElectricityLibraryController : UIController
 
     private void SupScrollBeginChangePage()
     {
-        UpdateScrollView(curId, waterElectricityLibraryView.supScrollView.CurPage, 24, string.Empty, -1, assetItems =>
+        UpdateScrollView(curBrandId == -1 ? curId : -1, waterElectricityLibraryView.supScrollView.CurPage, 24, curKeyword, curBrandId, assetItems =>
         {
             // An empty page means the end of the results, so the count is not changed.
             if (assetItems.Items.Count == 0)
