@@ -150,11 +150,11 @@ public class WireItem : MonoBehaviour {
             {
                 if (IsXAxis)
                 {
-                    endVertex.x = start.x;
+                    endVertex.x = end.x;
                 }
                 else
                 {
-                    endVertex.z = start.z;
+                    endVertex.z = end.z;
                 }
                 transform.position = (startVertex + endVertex) * 0.5f;
                 transform.localScale = new Vector3(Vector3.Distance(startVertex, endVertex) * GetScaleX(startVertex, endVertex), 0.5f, 0.5f);
