@@ -47,6 +47,12 @@ namespace Tests.CAD
                 toggles[1].isOn = false;
                 Assert.False(panel.Find("FURN").gameObject.activeSelf);
 
+                // Cancelling the open dialog keeps the drawing and its layers (the wall import below reads it).
+                FileBrowser.NextPath = null;
+                view.openDXFFileButton.onClick.Invoke();
+                Assert.Equal(new[] { "WALL", "FURN" }, Enumerable.Range(0, panel.childCount).Select(i => panel.GetChild(i).name));
+                Assert.Equal("WALL", view.dropdown.captionText.text);
+
                 // A layer without walls (FURN: one line) adds nothing.
                 view.dropdown.value = 1;
                 view.getWallDataButton.onClick.Invoke();
@@ -112,6 +118,38 @@ namespace Tests.CAD
                 HousePlanTests.Answer(true, "CAD ceiling");
                 Assert.True(ProgramFixture.Frames(() => program.Server.Store.FindPlan(HousePlanHelper.PlanInfo.Id)?.Data?["Decors"]?
                     .Any(d => (string)d["Id"] == shape.model.name && (string)d["AttachId"] == ceiling) == true));
+            }
+            finally
+            {
+                if (ui.LoadedUI(UIType.CADPreview)) ((CADPreview)ui.GetController(UIType.CADPreview).View).closeViewButton.onClick.Invoke();
+                HousePlanTests.ClosePlan();
+            }
+        }
+
+        [Fact]
+        public void EveryWallWidthOfTheLayerGivesItsWalls()
+        {
+            UIManager ui = Singleton<UIManager>.Instance;
+            try
+            {
+                HousePlanTests.NewPlan(program);
+                ui.ShowUI(UIType.CADPreview);
+                var view = (CADPreview)ui.GetController(UIType.CADPreview).View;
+                // Lines x = 0 / 240 (y 1000..3000), then y = 0 / 370 / 490 (x 0..4000): widths 240, 370 and 120 in that order, a smaller one after two larger.
+                FileBrowser.NextPath = CadImportTests.Data("widths.dxf");
+                view.openDXFFileButton.onClick.Invoke();
+                view.getWallDataButton.onClick.Invoke();
+                // One wall for each pair, beside the layer in the preview and in the plan (metres), each along its pair's middle.
+                Assert.Equal(1 + 3, view.transform.Find("CADPanel").childCount);
+                var plan = HousePlanHelper.Plan;
+                var walls = plan.Walls.Select(w => (plan.GetVertexData(w.StartId), plan.GetVertexData(w.EndId))).ToList();
+                Assert.Equal(3, walls.Count);
+                foreach (var (a, b) in new[] { (new Vector2(0.12f, 1), new Vector2(0.12f, 3)), (new Vector2(0, 0.185f), new Vector2(4, 0.185f)),
+                    (new Vector2(0, 0.43f), new Vector2(4, 0.43f)) })
+                {
+                    Assert.Contains(walls, w => (Vector2.Distance(w.Item1, a) < 1e-4f && Vector2.Distance(w.Item2, b) < 1e-4f)
+                        || (Vector2.Distance(w.Item1, b) < 1e-4f && Vector2.Distance(w.Item2, a) < 1e-4f));
+                }
             }
             finally
             {
