@@ -696,6 +696,26 @@ namespace Lanvafen.Tests.Decorating
             Light reopened = DecorateManager.GetItemGameObject(kept.Id).GetComponentInChildren<Light>(true);
             Assert.Equal((2.5f, false), (reopened.intensity, reopened.enabled));
             Assert.Empty(PlayerLoopHost.Exceptions);
+
+            // The other light picked alone, the changed one added with Ctrl, then the other taken
+            // out and back in with Ctrl: the panel is filled from the changed light, first of the
+            // two, and the other keeps its own brightness.
+            var other = manager.norContent.Cast<Transform>().Select(r => r.GetComponent<LightManItem>()).Single(r => r != row);
+            float own = other.lighting.Intensity;
+            Assert.NotEqual(2.5f, own);
+            other.itemToggle.isOn = true;
+            InputHost.SetKey(KeyCode.LeftControl, true);
+            ProgramFixture.Frames(() => false, 2);
+            row.itemToggle.isOn = true;
+            other.itemToggle.isOn = false;
+            other.itemToggle.isOn = true;
+            ProgramFixture.Frames(() => false, 2);
+            InputHost.SetKey(KeyCode.LeftControl, false);
+            Assert.Equal(new[] { row.lighting, other.lighting }, Singleton<LightManageModel>.Instance.selectlightingList);
+            Assert.Equal("2.5", Opened<LightingInfoView>(UIType.LightingInfoView).brightnessInput.text);
+            Light otherLight = DecorateManager.GetItemGameObject(other.lighting.Id).GetComponentInChildren<Light>(true);
+            Assert.Equal((own, own), (other.lighting.Intensity, otherLight.intensity));
+            Assert.Empty(PlayerLoopHost.Exceptions);
             Singleton<UIManager>.Instance.HideUI(UIType.PictureAdjustView);
         }
 
