@@ -334,8 +334,14 @@ namespace Lanvafen.Tests.Paving
         /// </summary>
         internal static PavingArea[] DrawRect(Transform tools, bool rightClick, params Vector3[] corners)
         {
+            return DrawWith(tools, "DrawRect", rightClick, corners);
+        }
+
+        /// <summary>As DrawRect, with the named draw button of the paving tools.</summary>
+        private static PavingArea[] DrawWith(Transform tools, string buttonName, bool rightClick, params Vector3[] corners)
+        {
             var before = HousePlanHelper.Plan.PavingAreas.ToList();
-            ToggleButton button = tools.Find("ContentBackGroud/ToolArea/MainArea/DivideArea/DrawRect").GetComponent<ToggleButton>();
+            ToggleButton button = tools.Find("ContentBackGroud/ToolArea/MainArea/DivideArea/" + buttonName).GetComponent<ToggleButton>();
             button.OnClick();
             foreach (Vector3 corner in corners) ClickAt(Camera.main.WorldToScreenPoint(corner));
             if (rightClick) InputHost.PressOnce(KeyCode.Mouse1);
@@ -475,6 +481,47 @@ namespace Lanvafen.Tests.Paving
             }
             finally
             {
+                HousePlanTests.ClosePlan();
+            }
+        }
+
+        [Fact]
+        public void ACircleDrawnOnAFloorIsMadeAroundTheFirstClick()
+        {
+            while (Singleton<MainModel>.Instance.planInfos.Count > 0) HousePlanTests.ClosePlan();
+            HousePlanTests.NewPlan(program);
+            try
+            {
+                HousePlanTests.DrawRoom(0, 0, 4, 3);
+                HousePlanTests.Go3D();
+                HousePlanTests.LookDown();
+                HousePlanTests.ClickIn3D(new Vector3(3, 0, 1));
+                HousePlanTests.LookDown(false);
+                Singleton<UIManager>.Instance.GetController(UIType.MenuDecorateView).View.transform.Find("buttons/Paving").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                Assert.True(ProgramFixture.Frames(() => CameraControl.Instance.CurrentView == CameraView.PavingView && !CameraControl.Instance.easingCamera.gameObject.activeSelf));
+                Transform tools = Singleton<UIManager>.Instance.GetController(UIType.JoinToolView).View.transform;
+                PavingArea baseArea = Assert.Single(HousePlanHelper.Plan.PavingAreas, a => a.AttachId == PavingGenerator.Instance.AttachId);
+                PlayerLoopHost.Exceptions.Clear();
+
+                // The circle button, a click at the centre and one on the rim 0.8 m to its right.
+                Vector3 centre = Controller(baseArea).Obj.GetComponent<Renderer>().bounds.min + new Vector3(1.5f, 0, 1.5f);
+                PavingArea circle = Assert.Single(DrawWith(tools, "DrawCircle", false, centre, centre + new Vector3(0.8f, 0, 0)));
+                Assert.Empty(PlayerLoopHost.Exceptions);
+                LineSeg rim = Assert.Single(circle.Lines);
+                Assert.True(rim.Rad != 0);
+                Assert.True(Vector2.Distance((Vector2)rim.Center, new Vector2(centre.x, centre.z)) < 0.01f, "centre " + (Vector2)rim.Center);
+                Assert.All(circle.Vertexs, v => Assert.Equal(0.8f, Vector2.Distance((Vector2)v.Data, new Vector2(centre.x, centre.z)), 2));
+                // Its mesh fills the disc.
+                Assert.Equal(Mathf.PI * 0.64f, Triangles(Controller(circle)).Sum(Area), 1);
+            }
+            finally
+            {
+                // The tools are closed before the plan is.
+                if (Singleton<UIManager>.Instance.LoadedUI(UIType.JoinToolView))
+                {
+                    Singleton<UIManager>.Instance.GetController(UIType.JoinToolView).View.transform.Find("Title/Close").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                    ProgramFixture.Frames(() => CameraControl.Instance.CurrentView == CameraView.BirdView && !CameraControl.Instance.easingCamera.gameObject.activeSelf);
+                }
                 HousePlanTests.ClosePlan();
             }
         }
