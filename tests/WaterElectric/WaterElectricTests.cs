@@ -490,17 +490,21 @@ namespace Lanvafen.Tests.WaterElectric
             {
                 Transform swith = icons.SingleOrDefault(t => links.IsLampOrSwith(t.name, HydropowerAssetType.SwitchPanel) && t.position.x < 4 == lamp.position.x < 4);
                 if (swith == null) continue;
-                foreach (Transform icon in new[] { lamp, swith })
-                {
-                    InputHost.MousePosition = Camera.main.WorldToScreenPoint(icon.position);
-                    ProgramFixture.Frames(() => false, 2);
-                    InputHost.PressOnce(KeyCode.Mouse0);
-                    ProgramFixture.Frames(() => false, 2);
-                }
+                Click(lamp.position);
+                Click(swith.position);
                 pairs.Add((lamp.name, swith.name));
                 Assert.Contains(GameObject.Find("LineParent").GetComponentsInChildren<Transform>(), t => t.name == lamp.name + "-0");
             }
             return pairs;
+        }
+
+        /// <summary>A left click on the point of the scene.</summary>
+        private static void Click(Vector3 at)
+        {
+            InputHost.MousePosition = Camera.main.WorldToScreenPoint(at);
+            ProgramFixture.Frames(() => false, 2);
+            InputHost.PressOnce(KeyCode.Mouse0);
+            ProgramFixture.Frames(() => false, 2);
         }
 
         private void NothingThrown() => Assert.Equal(string.Empty, string.Join("\n", PlayerLoopHost.Exceptions.Skip(exceptions)));
@@ -529,6 +533,31 @@ namespace Lanvafen.Tests.WaterElectric
             Func<(string, string)[]> linked = () => HydropowerHelper.HydropowerConfig.LampIdSwithsId.Select(l => (l.LampId, Assert.Single(l.SwithsId))).ToArray();
             Assert.Equal(2, pairs.Count);
             Assert.Equal(pairs, linked());
+            // The west lamp is linked to the east switch too; its first line (to its own switch) is
+            // clicked and deleted, it is linked to its own switch again, then its first line (now
+            // the east switch's) is deleted. It is left with its own switch, drawn as its first line.
+            Func<string, Vector3> icon = id => GameObject.Find("SwithAndLampParent").GetComponentsInChildren<LampAndSwithItem>().Single(i => i.name == id).transform.position;
+            (string lamp, string own) = pairs.Single(p => icon(p.Item1).x < 4);
+            string other = pairs.Single(p => p.Item1 != lamp).Item2;
+            Func<LineItem[]> lines = () => GameObject.Find("LineParent").GetComponentsInChildren<LineItem>().Where(l => l.name.StartsWith(lamp)).ToArray();
+            Action deleteFirst = () =>
+            {
+                LineItem[] dashes = lines().Where(l => l.name == lamp + "-0").ToArray();
+                Click(dashes[dashes.Length / 2].transform.position);
+                InputHost.PressOnce(KeyCode.Delete);
+                ProgramFixture.Frames(() => false, 2);
+            };
+            Click(icon(lamp));
+            Click(icon(other));
+            deleteFirst();
+            Assert.Equal(new[] { other }, HydropowerHelper.HydropowerConfig.LampIdSwithsId.Single(l => l.LampId == lamp).SwithsId);
+            Click(icon(lamp));
+            Click(icon(own));
+            NothingThrown();
+            deleteFirst();
+            Assert.Equal(pairs, linked());
+            Assert.NotEmpty(lines());
+            Assert.All(lines(), l => Assert.Equal(lamp + "-0", l.name));
             SaveAndReopen(fittings);
             Assert.Equal(pairs, linked());
             NothingThrown();
@@ -563,6 +592,25 @@ namespace Lanvafen.Tests.WaterElectric
             SaveAndReopen(fittings);
             Assert.Equal(laid, routes());
             Assert.Contains(HydropowerHelper.HydropowerConfig.LampIdSwithsId, l => l.LampId == lamp && l.SwithsId.SequenceEqual(new[] { swith }));
+            NothingThrown();
+        }
+
+        [Fact]
+        public void AutoConnectionWithAHeaterAndAHotPortButNoColdWaterAsksForTheHeater()
+        {
+            // A strong electric box, a switch, a water heater and a hot water port on the west room's
+            // back wall; no cold port and no water intake.
+            string[] fittings = { Fitting("强电箱"), Fitting("开关"), Fitting("热水器"), Fitting("热水") };
+            WaterElectricityLibraryView library = Enter(fittings);
+            Drop(library, fittings[0], new Vector3(3.6f, 1.6f, 3.88f));
+            Drop(library, fittings[1], new Vector3(2.8f, 1.3f, 3.88f));
+            Drop(library, fittings[2], new Vector3(1.0f, 1.5f, 3.88f));
+            Drop(library, fittings[3], new Vector3(1.7f, 0.5f, 3.88f));
+            View.AutoConnectionBtn.onClick.Invoke();
+            // Nothing is laid; the tips bar asks for a heater by the water outlets.
+            Transform tips = UnityEngine.Object.FindObjectOfType<InfoTipsView>().transform;
+            Assert.Equal(LanguageHelper.GetInfoString(InfoStr.Add_Heater), tips.GetChild(tips.childCount - 1).GetComponentInChildren<Text>().text);
+            Assert.Empty(GameObject.Find("PipesAndWires").GetComponentsInChildren<WireItem>());
             NothingThrown();
         }
     }
