@@ -719,6 +719,31 @@ namespace Lanvafen.Tests.HousePlans
             Click(personal.tabpages[Tabpage.PlanList].transform.Find("Close"));
             Assert.False(UI.LoadedUI(UIType.NewMyDesignView));
 
+            // Changed (a wall drawn beside the house, in the plan view), then Ctrl+Shift+S: the
+            // Save As box opens and the stored plan is left as saved; the box is cancelled and
+            // the wall taken back.
+            Press(UIType.MiniView, "GoDraw");
+            Assert.True(ProgramFixture.Frames(() => CameraControl.Instance.CurrentView == CameraView.LayoutView && !CameraControl.Instance.easingCamera.gameObject.activeSelf, 100));
+            DrawLine(6, 0, 7, 0);
+            Assert.Equal(5, Singleton<WallManager>.Instance.walls[Id].Count);
+            string storedFlag = (string)program.Server.Store.FindPlan(info.Id).Data["Flag"];
+            saves = program.Calls("SaveHousePlan");
+            InputHost.SetKey(KeyCode.LeftControl, true);
+            InputHost.SetKey(KeyCode.LeftShift, true);
+            InputHost.PressOnce(KeyCode.S);
+            PlayerLoopHost.RunFrames(2);
+            InputHost.SetKey(KeyCode.LeftShift, false);
+            InputHost.SetKey(KeyCode.LeftControl, false);
+            Assert.True(ProgramFixture.Frames(() => box.gameObject.activeSelf, 100));
+            Assert.Equal("Flat three" + LanguageHelper.Lang("副本"), box.input.TextContent);
+            Assert.False(ProgramFixture.Frames(() => program.Calls("SaveHousePlan") > saves, 60));
+            Assert.Equal(storedFlag, (string)program.Server.Store.FindPlan(info.Id).Data["Flag"]);
+            Answer(false);
+            Assert.Equal(info.Id, Id);
+            Press(UIType.ToolsView, "DownTools/Undo");
+            Assert.Equal(4, Singleton<WallManager>.Instance.walls[Id].Count);
+            Go3D();
+
             // Saved as a copy under a new id, then shown in 3D under it.
             Press(UIType.ToolsView, "DownTools/SaveAs");
             Answer(true, "Flat two");

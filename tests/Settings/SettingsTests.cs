@@ -234,6 +234,53 @@ namespace Tests.Settings
         }
 
         /// <summary>
+        /// A start (its own Player) installed as 1.1.10, on a server offering 1.2.0, compares the
+        /// versions part by part and opens the update screen.
+        /// </summary>
+        [Fact]
+        public void AStartOffersAnUpdateNewerInItsMinorPartThanAnInstalledLongerVersion()
+        {
+            string serverData = Path.Combine(program.WorkingFolder, "server-data-minor");
+            string update = Path.Combine(serverData, "update");
+            Directory.CreateDirectory(update);
+            File.WriteAllText(Path.Combine(update, "version.txt"), "1.2.0");
+            using (var zip = ZipFile.Open(Path.Combine(update, "package.zip"), ZipArchiveMode.Create))
+            using (var writer = new StreamWriter(zip.CreateEntry("Data/version.txt").Open()))
+            {
+                writer.Write("1.2.0");
+            }
+            string data = Path.Combine(program.WorkingFolder, "player-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(data, "Data"));
+            File.WriteAllText(Path.Combine(data, "Data", "version.txt"), "1.1.10");
+            var info = new System.Diagnostics.ProcessStartInfo("dotnet")
+            {
+                WorkingDirectory = ProgramFixture.RepoRoot(),
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            };
+            foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "LanvafenPlayer.dll"), "/s", program.Server.BaseUrl, "--frames", "120", "--data", data, "--key", "test-storage-key" })
+            {
+                info.ArgumentList.Add(arg);
+            }
+            string dataFolder = program.Server.Store.DataFolder;
+            program.Server.Store.DataFolder = serverData;
+            try
+            {
+                using (var player = System.Diagnostics.Process.Start(info))
+                {
+                    string output = player.StandardOutput.ReadToEnd();
+                    Assert.True(player.WaitForExit(60000));
+                    Assert.DoesNotContain("exception:", output);
+                    Assert.Contains("CheckForUpdateView", output.Split('\n').Single(l => l.StartsWith("screens open:")));
+                }
+            }
+            finally
+            {
+                program.Server.Store.DataFolder = dataFolder;
+            }
+        }
+
+        /// <summary>
         /// Paid features: on a free workspace the plan tool bar's VR and electric entries are greyed
         /// and disabled, and hovering one shows a tip whose button opens the purchase; once the test
         /// has made the workspace paid, a new tool bar has them enabled and without tips.
