@@ -24,6 +24,10 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
         // Recursive calls pass a neighbour room and keep appending to the same list.
         if (fromRoomId == fromModels[0].RoomId)
         {
+            if (fromToWallId == null)
+            {
+                return;
+            }
             modelVectorsForTwoRooms = new List<Vector3>();
             fromToRooms = GetFromToRoomsByFromRoomIdAndFromWallIndex(fromRoomId, fromWalls.IndexOf(GetWallByID(fromToWallId.fromWallId)), fromToRoomsListForWater, string.Empty);
             modelVectorsForTwoRooms.AddRange(GetVectorsFromNearestModelToWall(fromModels, fromWalls, fromToRooms, isUpForModel, height));
@@ -87,8 +91,8 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
         for (int i = 0; i < fromToRoomsListForWater.Count; i++)
         {
             if (fromToRoomsListForWater[i].FromRoomId == newFromRoomId &&
-            fromToRoomsListForWater[i].FromWallIndex == fromWalls.IndexOf(GetWallByID(fromToWallId.fromWallId))
-            && fromToRoomsListForWater[i].ToRoomId != fromRoomId)
+            fromToWallId != null && fromToRoomsListForWater[i].FromWallIndex == fromWalls.IndexOf(GetWallByID(fromToWallId.fromWallId))
+            && fromToRoomsListForWater[i].ToRoomId != (newFromRoomId == fromRoomId ? lastRoomId : fromRoomId))
             {
                 modelVectorsForTwoRooms.AddRange(
                     GetFromToRoomVectorAndLoadPipe(fromWalls, fromToRoomsListForWater[i], fromPoint,
@@ -105,7 +109,7 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
         // the method returns and adds nothing for the remaining rooms.
         for (int i = 0; i < fromToRoomsListForWater.Count; i++)
         {
-            if (fromToRoomsListForWater[i].FromRoomId == newFromRoomId && fromToRoomsListForWater[i].ToRoomId != fromRoomId)
+            if (fromToRoomsListForWater[i].FromRoomId == newFromRoomId && fromToRoomsListForWater[i].ToRoomId != (newFromRoomId == fromRoomId ? lastRoomId : fromRoomId))
             {
                 modelVectorsForTwoRooms.AddRange(
                     GetFromToRoomVectorAndLoadPipe(fromWalls, fromToRoomsListForWater[i], fromPoint,
@@ -714,7 +718,10 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
             // key so the model at the smallest distance can be looked up after sorting.
             float distance = Vector2.Distance(Helper.Vec3ToVec2(fromModel.Target.transform.position), Helper.Vec3ToVec2(models[i].Target.transform.position));
             distances[i] = distance;
-            dick.Add(distance, models[i]);
+            if (!dick.ContainsKey(distance))
+            {
+                dick.Add(distance, models[i]);
+            }
         }
         Array.Sort(distances);
 
