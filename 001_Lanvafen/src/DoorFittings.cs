@@ -200,10 +200,11 @@ class DoorFittings : DecorateItem
     }
     public override bool PreBuild(ref GameObject attchob, int layer)
     {
-        // A successful base check onto a doorbox is refused. Every other case, including a failed
-        // base check, returns true.
-        bool canbuild = base.PreBuild(ref attchob, layer);
-        if (canbuild)
+        // The base check returns true when the attach object is not on the given layer. That case
+        // returns false (the fitting can be placed) when the attach object is a doorbox. Every
+        // other case, including a passed base check, returns true (it cannot be placed).
+        bool otherlayer = base.PreBuild(ref attchob, layer);
+        if (otherlayer)
         {
             if (attchob.name.Contains("doorbox"))
             {
