@@ -49,8 +49,8 @@ public static class DrawHelper
     /// </summary>
     static DrawHelper()
     {
-        // Type 0 is the default, so guide lines are placed outside the walls until a caller
-        // switches to another type.
+        // Type 0 (the centre-line mode) is the default, so the drawn points are the wall centres
+        // until a caller switches to the inner-wall mode (1).
         DrawHelper.Type = 0;
         DrawHelper.Width = 0.24f;
         DrawHelper.Orthogonality = true;
@@ -156,8 +156,8 @@ public static class DrawHelper
         {
             rectVerts[i] = rectVert[i];
         }
-        // For inner lines (Type 1), the rectangle is shrunk by half a wall width so the size lines
-        // lie on the inner faces.
+        // For inner lines (Type 1), the rectangle is grown outward by half a wall width, so the
+        // wall lines run along the wall centres and their inner faces lie on the drawn corners.
         if (Type == 1)
         {
             InnerRectLines(ref rectVerts);
@@ -196,8 +196,8 @@ public static class DrawHelper
     private static void InnerRectLines(ref Vector2[] rectVert)
     {
         // The signs of the diagonal from corner 2 to corner 0 decide which way each corner moves
-        // inward. Example: with Width 0.24, corner 0 at (2,2) and corner 2 at (0,0), corner 0
-        // becomes (1.88,1.88) and corner 2 becomes (0.12,0.12).
+        // outward. Example: with Width 0.24, corner 0 at (2,2) and corner 2 at (0,0), corner 0
+        // becomes (2.12,2.12) and corner 2 becomes (-0.12,-0.12).
         Vector2 pos = rectVert[0] - rectVert[2];
         Vector2 m_pos = new Vector2(0.5f * Width, 0.5f * Width);
         if (pos.x < 0)

@@ -1312,9 +1312,9 @@ public partial class LineDraw : MonoBehaviour
 	}
 	private void ChangeInnerRect()
 	{
-		// Insets both diagonal corners by half the wall width toward the centre. For example, with
-		// a width of 0.24 each corner moves 0.12 on both axes, so the inner faces of the walls lie
-		// on the drawn outline.
+		// Moves both diagonal corners outward, away from the centre, by half the wall width. For
+		// example, with a width of 0.24 each corner moves 0.12 on both axes, so the inner faces of
+		// the walls lie on the drawn outline.
 		Vector2 vector = rectVert[0] - rectVert[2];
 		Vector2 vector2 = new Vector2(0.5f * DrawHelper.Width, 0.5f * DrawHelper.Width);
 		if (vector.x < 0f)
