@@ -35,8 +35,6 @@ public class CeilingOperationController : UIController
         public string Name;//候选对象名字
         public bool isOn;//是否选中
     }
-    //保存记录所有类别对应的数量
-    private static Dictionary<string, int> bzf;
     //当前选中的toggle
     private Toggle currentToggle;
 

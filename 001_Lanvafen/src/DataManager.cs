@@ -18,7 +18,6 @@ public class DataManager
     /// loads.
     /// </summary>
     public static float DownLoadProgress = 0;
-    static Dictionary<string, int> ctj;
 
     /// <summary>
     /// String-keyed dispatcher. Arguments are cast by position, so a missing or wrongly typed objs

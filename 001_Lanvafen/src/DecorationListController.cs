@@ -5,8 +5,6 @@ using UnityEngine.Events;
 
 public class DecorationListController : UIController {
 
-    private static UnityAction bgt;
-
     public DecorationListController()
         : base(UIType.DecorationListView, UILayer.Forward, UIDepth.Forward) {
         // With this set, closing goes through NeedJudgeView to ask about unsaved changes.

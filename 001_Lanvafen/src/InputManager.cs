@@ -27,7 +27,6 @@ public class InputManager : MonoBehaviour
     public static bool IsCtrl = false;
 
     //当前选中的物体
-    private static InputClickEvent cvj;
     public GameObject curobj;
     public bool testupdate;
     public bool forbit = false;

@@ -15,7 +15,6 @@ using DG.Tweening;
 public class ReadCreator : IItemCreator
 {
     public Room room;
-    static Action ctm;
     public void Begin()
     {
         // ReadConfig1 starts the next item only once loadedcound plus errorcound equals the number

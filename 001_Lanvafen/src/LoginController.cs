@@ -10,7 +10,6 @@ public class LoginController : UIController {
     }
 
     public static System.Action loginCallback;
-    private static System.Action bsd;
 
     public override void PassValue(params object[] args)
     {

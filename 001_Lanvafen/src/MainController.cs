@@ -18,8 +18,6 @@ public class MainController : UIController
     /// </summary>
     private bool isAnim = false;
 
-    private static Action bsl;
-
     public bool isOne = true;
 
     MainView mainView;

@@ -77,7 +77,6 @@ public class PersonalHomeView : PersonalNextView
     private Dictionary<GameObject, string> dicAllWorks = new Dictionary<GameObject, string>();
 
     public List<HousePlanInfo> myHousePlans;
-    private static Action<Lanvafen.HouseBox.Models.Empty, HTTPStatus> ckb;
 
     /// <summary>
     /// Polls each frame to close the work picker or the panorama tips when a click lands outside

@@ -43,10 +43,6 @@ public class PhotoEditorView : ViewPresenter
 
     public Button updateBtn;
 
-    /// <summary>
-    /// Picture viewer panel: pages through pictures, previews panoramas and fades in and out.
-    /// </summary>
-    static Action cky;
     protected override void WhenAwake()
     {
         // Starts transparent so Show can fade it in.

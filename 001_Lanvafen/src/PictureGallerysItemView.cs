@@ -10,7 +10,6 @@ public class PictureGallerysItemView : ViewPresenter
     public ButtonView download;
     public ButtonView close;
     public TextView descript;
-    static Action cle;
     protected override void WhenAwake()
     {
         // Starts transparent so Show can fade it in.

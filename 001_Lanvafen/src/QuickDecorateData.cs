@@ -71,7 +71,6 @@ public class QuickDecorateData
     
     #region 更新整个户型的样本
 
-    private static System.Action ctk;
     
     /// <summary>
     /// Two chained async calls: resolve the template to a design work plan, then fetch that plan.

@@ -10,7 +10,6 @@ using UnityEngine.UI;
 /// </summary>
 public class RegisterController : UIController
 {
-    private static Action cmb;
     public RegisterController(UIType type, UILayer layer, UIDepth depth) : base(type, layer, depth) { }
 
 

@@ -287,7 +287,6 @@ public class WaterElectricityItem : MonoBehaviour, IDragHandler, IEndDragHandler
         dragItem.BeginDrag(eventData);
     }
 
-    private static Action<AssetDetail> csp;
     private bool isDraging;
 
     public void OnPointerUp(PointerEventData eventData)//点击事件，尝试着放到场景
