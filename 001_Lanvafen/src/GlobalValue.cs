@@ -124,19 +124,19 @@ public class GlobalValue
     /// </summary>
     public static int layerToUI = LayerMask.NameToLayer("UI");
     /// <summary>
-    /// 户型场景 Layer
+    /// 地面 Layer (floors)
     /// </summary>
     public static int layerToDM = LayerMask.NameToLayer("DM");
     /// <summary>
-    /// 报价场景 Layer
+    /// 墙面 Layer (wall faces)
     /// </summary>
     public static int layerToQM = LayerMask.NameToLayer("QM");
     /// <summary>
-    /// 方案缩略场景 Layer
+    /// 拼花 Layer (paving areas, their tiles, edges and handles)
     /// </summary>
     public static int layerToPH = LayerMask.NameToLayer("PH");
     /// <summary>
-    /// 渲染场景 Layer
+    /// 顶面 Layer (ceilings)
     /// </summary>
     public static int layerToDD = LayerMask.NameToLayer("DD");
     /// <summary>
