@@ -14,8 +14,8 @@ public class BasicItemComponent : BaseItemComponent
     {
     }
     void Awake() {
-        // Basic models always go on layer 8, and each one starts with a fresh, empty DecorateItem.
-        transform.gameObject.layer = 8;
+        // Basic models always go on the Goods layer, and each one starts with a fresh, empty DecorateItem.
+        transform.gameObject.layer = GlobalValue.layerToGoods;
         decitem = new DecorateItem();
     }
     public override void ItemInit()

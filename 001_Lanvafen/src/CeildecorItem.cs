@@ -12,8 +12,8 @@ class CeildecorItem : DecorateItem,ITransableItem {
         base.InitItem(hitobname, angle, write, pos);
         itemtype = ItemType.im_ceiling;
         MeshMaterial();
-		// Layer 14 keeps the ceiling item apart from other raycast layers.
-		itemgameobj.layer = 14;
+		// The ceiling (DD) layer keeps the ceiling item apart from other raycast layers.
+		itemgameobj.layer = GlobalValue.layerToDD;
         if (write)
             itemdir = PickerManager.Hitnormal;
         if (itemlight != null)

@@ -187,8 +187,8 @@ public class DecorateManager
     public IEnumerator UpdateRoomDecorate(string roomid)
     {
         yield return null;
-        // Layer 9 is removed from the picker mask before the room is rebuilt.
-        PickerManager.LayerMask = ~(1 << 9);
+        // The 2D layer is removed from the picker mask before the room is rebuilt.
+        PickerManager.LayerMask = ~(1 << GlobalValue.layerTo2D);
         Room room = roomsmanager.FindRoom(roomid);
         if (room.Isfirst)
         {
@@ -266,9 +266,9 @@ public class DecorateManager
 
     GameObject GetHomeWall(GameObject hitobj)
     {
-        // A hit on a child named "bk" on layer 12 is replaced by the wall it belongs to, looked up
-        // through the parent's name. All other hits are returned unchanged.
-        if (hitobj.name == "bk" && hitobj.layer == 12)
+        // A hit on a child named "bk" on the wall (QM) layer is replaced by the wall it belongs to,
+        // looked up through the parent's name. All other hits are returned unchanged.
+        if (hitobj.name == "bk" && hitobj.layer == GlobalValue.layerToQM)
         {
             hitobj = this.FindWall(hitobj.transform.parent.name);
         }
@@ -289,9 +289,9 @@ public class DecorateManager
             return (attchob.parent.parent.GetComponent<BaseItemComponent>() as WallItem).roomid;
         }
         
-        // "bk" pieces on layer 12 have no room id of their own, so the lookup recurses on the wall
-        // found under "Walls/" with the same name as the parent.
-        if (attchob.name == "bk" && attchob.gameObject.layer == 12)
+        // "bk" pieces on the wall (QM) layer have no room id of their own, so the lookup recurses on
+        // the wall found under "Walls/" with the same name as the parent.
+        if (attchob.name == "bk" && attchob.gameObject.layer == GlobalValue.layerToQM)
         {
             return GetRoomname(housetype.HouseObj.transform.Find("Walls/" + attchob.parent.name));
         }
@@ -391,11 +391,11 @@ public class DecorateManager
         room.roomsize = Common.V2ToV3(size);
         // The room height always follows the storey height, whatever the size passed in.
         room.roomsize.y = housetype.storeyheight;
-        // Only children on layer 8 are repositioned after resizing. Each is expected to carry a
-        // FurnitureItem.
+        // Only children on the Goods layer are repositioned after resizing. Each is expected to carry
+        // a FurnitureItem.
         foreach (Transform itemTran in room.room.transform)
         {
-            if (itemTran.gameObject.layer == 8)
+            if (itemTran.gameObject.layer == GlobalValue.layerToGoods)
             {
                 itemTran.GetComponent<FurnitureItem>().decitem.ResetPos();
             }

@@ -38,13 +38,13 @@ public class FrameItem : BaseItemComponent
             Scale = (Vector3)(object)result;
             decitem.itemscale = Scale;
             Size = decitem.itemsize.Mul(Scale);
-            // Layer 10 is the floor and layer 14 is the ceiling; the scaled size retiles the
+            // The DM layer is the floor and the DD layer the ceiling; the scaled size retiles the
             // matching room texture.
-            if (gameObject.layer == 10)
+            if (gameObject.layer == GlobalValue.layerToDM)
             {
                 decitem.decorateplan.room.mfloor.SetFloorTexture(Size);
             }
-            else if (gameObject.layer == 14)
+            else if (gameObject.layer == GlobalValue.layerToDD)
             {
                 decitem.decorateplan.room.mceiling.SetFloorTexture(Size);
             }

@@ -56,7 +56,7 @@ public class GameobjectManager : MonoBehaviour
         Furniture = GetComponent<BaseItemComponent>();
         // A wall's face (under the wall surfaces) stands for its wall, found by the face's parent
         // name as DecorateManager.GetHomeWall finds it, as its finish attaches to it.
-        if (Furniture == null && name == GlobalValue.BK && gameObject.layer == 12 && Common.CurPlan != null)
+        if (Furniture == null && name == GlobalValue.BK && gameObject.layer == GlobalValue.layerToQM && Common.CurPlan != null)
         {
             Furniture = Common.CurPlan.housetype.FindWall(transform.parent.name)?.wall.GetComponent<BaseItemComponent>();
         }

@@ -64,7 +64,7 @@ public class Ceiling
         // height.
         mceiling.transform.position = new Vector3(0, HouseType.Height, 0);
         mceiling.transform.parent = ceiling.transform;
-        mceiling.layer = 14;
+        mceiling.layer = GlobalValue.layerToDD;
         SetMaterial(material);
 
         if (mceiling.GetComponent<FrameItem>() == null)
@@ -157,7 +157,7 @@ public class Floor
 
             mfloor.transform.parent = floors.transform;
             mfloor.transform.localPosition = Vector3.zero;
-            mfloor.layer = 10;
+            mfloor.layer = GlobalValue.layerToDM;
             mfloor.EXCreateComponent<MeshCollider>();
             mfloor.AddComponent<FrameItem>().roomid = roomid;
             // The floor is hidden because it serves as a layer-10 raycast target. Its

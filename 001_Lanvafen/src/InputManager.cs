@@ -428,7 +428,7 @@ public class InputManager : MonoBehaviour
     {
         if (PickerManager.HitObj == null)
             return true;
-        if (PickerManager.HitObj.GetComponentInParent<BaseItemComponent>() || PickerManager.HitObj.layer == 12)
+        if (PickerManager.HitObj.GetComponentInParent<BaseItemComponent>() || PickerManager.HitObj.layer == GlobalValue.layerToQM)
             return true;
         return false;
     }

@@ -247,8 +247,8 @@ public class LampConnection : ISingleton<LampConnection>
         //判断鼠标是否点击
         Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
         RaycastHit hit;
-        // As every pick in the top view, the ray passes the 2D plan (layer 9) that lies over the house.
-        if (Physics.Raycast(ray, out hit, Mathf.Infinity, ~(1 << 9)))
+        // As every pick in the top view, the ray passes the 2D plan (its own layer) that lies over the house.
+        if (Physics.Raycast(ray, out hit, Mathf.Infinity, ~(1 << GlobalValue.layerTo2D)))
         {
             if (hit.transform.GetComponent<LampAndSwithItem>())
             {

@@ -89,8 +89,8 @@ namespace House.Wall
                 wall.AddComponent<WallItem>().wall = this;
             }
 
-            // Layer 12 is the mask WinDoorWall.GetOppositeDistance casts against.
-            wall.layer = 12;
+            // The wall (QM) layer is the mask WinDoorWall.GetOppositeDistance casts against.
+            wall.layer = GlobalValue.layerToQM;
         }
 
         private void AddCollider()
@@ -196,7 +196,7 @@ namespace House.Wall
             // the floor layer. The front face wins if both hit, and null means neither lands on
             // this room's floor.
             Vector3 start = f_face.facecenter + new Vector3(0, 1, 0) + f_face.Normal * 0.1f;  //起始点
-            Transform hitsth = PickerManager.RayHit(1 << 10, start, Vector3.down);
+            Transform hitsth = PickerManager.RayHit(1 << GlobalValue.layerToDM, start, Vector3.down);
 
             if (hitsth != null && hitsth.name == "floor_" + roomid)
             {

@@ -314,7 +314,7 @@ namespace House.Wall
 
             // Probes the floor one wall width beyond the opening along dir. A light is placed only
             // when that floor is tagged OutdoorFloor.
-            GameObject nearby = GetNearby(1 << 10, temp_ori + dir * WallWidth);
+            GameObject nearby = GetNearby(1 << GlobalValue.layerToDM, temp_ori + dir * WallWidth);
             if (nearby.tag == "OutdoorFloor")
             {
                 // The fill lights are switched off (inactive) once the house is built, and
@@ -374,7 +374,7 @@ namespace House.Wall
 
         private float GetOppositeDistance(Vector3 ori, Vector3 dir)
         {
-            int layerm = 1 << 12; //墙壁图层
+            int layerm = 1 << GlobalValue.layerToQM; //墙壁图层
             RaycastHit hit;
 
             PickerManager.RayHit(layerm, ori, -dir, out hit);
