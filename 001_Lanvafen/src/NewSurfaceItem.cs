@@ -116,7 +116,8 @@ internal class NewSurfaceItem : TextureItem, IReplaceable
     }
 
     /// <summary>
-    /// Building on layer 200 is refused.
+    /// Building is allowed on layer 200 only: false lets the item be placed, and any other layer
+    /// returns true (it cannot be placed).
     /// </summary>
     public override bool PreBuild(ref GameObject attchob, int layer)
     {

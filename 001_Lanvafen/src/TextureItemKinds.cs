@@ -245,7 +245,8 @@ internal class DoorHeadItem : TextureItem, IReplaceable,IDoorBelongto
 
     public override bool PreBuild(ref GameObject attchob, int layer)
     {
-        // Reverses the base result, so a true from the base stops the build.
+        // Reverses the base result: a true from the base (the attach object is on another layer)
+        // lets the item be placed, and an attach object on the same layer stops the build.
         if (base.PreBuild(ref attchob, layer))
             return false;
 

@@ -165,7 +165,8 @@ namespace WELDAREX
 
 		public override bool PreBuild(ref UnityEngine.GameObject attchob, int layer)
 		{
-			// An item attached to a parented "bk" object is refused.
+			// Only a parented "bk" object takes the item: false lets it be placed there, and any
+			// other attach object returns true (it cannot be placed).
 			if (attchob.name == "bk" && attchob.transform.parent)
 			{
 				return false;
