@@ -463,8 +463,8 @@ public static class DrawHelper
     private static void CorrectLinePoints(ref Vector2 start, ref Vector2 end, out Vector3 point1, out Vector3 point2)
     {
         var normalVector = (start - end).normalized;
-        // This takes the perpendicular to the line direction, rotated clockwise from start→end.
-        // Example: for the direction (1,0) it gives (0,-1).
+        // This takes the perpendicular to the line direction, turned a quarter counter-clockwise
+        // (to the left) from start→end. Example: from start (0,0) to end (1,0) it gives (0,1).
         normalVector = new Vector2(normalVector.y, -normalVector.x);
         var offsetValue = normalVector * Width * 0.5f;
         if (Type == 1)
