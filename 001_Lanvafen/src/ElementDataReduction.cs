@@ -116,9 +116,9 @@ public class ElementDataReduction
                 {
                     bool isActive = tv.gameObject.activeInHierarchy;
                     tv.SetActive(!isActive);
-                    GameObject gllb = GetElemetObj(model.transform, element.Name);
-                    // gllb is not null-checked; the original must exist whenever its clone does.
-                    gllb.SetActive(isActive);
+                    GameObject original = GetElemetObj(model.transform, element.Name);
+                    // original is not null-checked; it must exist whenever its clone does.
+                    original.SetActive(isActive);
                 }
             }
             else
@@ -165,8 +165,8 @@ public class ElementDataReduction
                 {
                     bool isActive = tv.gameObject.activeInHierarchy;
                     tv.SetActive(!isActive);
-                    GameObject gllb = GetElemetObj(model.transform, element.Name);
-                    gllb.SetActive(isActive);
+                    GameObject original = GetElemetObj(model.transform, element.Name);
+                    original.SetActive(isActive);
                 }
             }
             else
