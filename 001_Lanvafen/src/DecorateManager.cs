@@ -649,7 +649,7 @@ public class DecorateManager
         private void InstanceBox(DecoData arg1)
         {
             go = Resources.Load("Perfab/LoadProgress") as GameObject;
-            go = UnityEngine.Object.Instantiate(go) as GameObject;
+            go = UnityEngine.Object.Instantiate(go);
 
             int layer = arg1.itemlayer;
             Vector3 obj_size = arg1.itemsize;

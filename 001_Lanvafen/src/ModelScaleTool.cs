@@ -421,7 +421,7 @@ public class ModelScaleTool : MonoBehaviour
             return;
         }
         // 复制用来操作
-        GameObject obj = GameObject.Instantiate(target.gameObject) as GameObject;
+        GameObject obj = GameObject.Instantiate(target.gameObject);
         obj.transform.parent = target.parent;
         obj.gameObject.SetActive(true);
         var renders = obj.GetComponentsInChildren<SkinnedMeshRenderer>();

@@ -956,7 +956,7 @@ public partial class MyMathf {
     }
 
     private static float Multiply(Vector2 sp, Vector2 ep, Vector2 op) {
-        return ((float)(sp.x - op.x) * (ep.y - op.y) - (float)(ep.x - op.x) * (sp.y - op.y));
+        return ((sp.x - op.x) * (ep.y - op.y) - (ep.x - op.x) * (sp.y - op.y));
     }
 
     ///<summary>

@@ -179,7 +179,7 @@ public class NewEstatesController : UIController
         }
         for (int i = 0; i < num; i++)
         {
-            var hotObj = UnityEngine.Object.Instantiate(newEstatesView.hotGame, newEstatesView.floorItem.transform) as GameObject;
+            var hotObj = UnityEngine.Object.Instantiate(newEstatesView.hotGame, newEstatesView.floorItem.transform);
             hotObj.GetComponent<Text>().text = Items[i].Name;
             hotObj.GetComponent<HotFloor>().estatesID = Items[i].Id;
             UIClickListener.Get(hotObj).ClickHandler = HotFloorClick;

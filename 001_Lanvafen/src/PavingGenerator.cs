@@ -2863,7 +2863,7 @@ public class PavingGenerator : Singleton<PavingGenerator>
 				continue;
 
 			// 求交点的 X 坐标 -------------------------------------------------------------- 
-			float x = (float)(p.y - p1.y) * (float)(p2.x - p1.x) / (float)(p2.y - p1.y) + p1.x;
+			float x = (p.y - p1.y) * (p2.x - p1.x) / (p2.y - p1.y) + p1.x;
 
 			// 只统计p1p2与p向右射线的交点 
 			if (x > p.x)

@@ -179,7 +179,7 @@ public class SortInfoView : ViewPresenter
                 }
                 for (int i = 0; i < detail.Count; i++)
                 {
-                    GameObject go = UnityEngine.Object.Instantiate(rawImage, conent.transform) as GameObject;
+                    GameObject go = UnityEngine.Object.Instantiate(rawImage, conent.transform);
 
                     go.gameObject.SetActive(true);
                     AssetStyleItem item = go.GetComponent<AssetStyleItem>();
