@@ -91,11 +91,10 @@ namespace WELDAREX
 				{
 					Bound bound = (this.baseitem as FurnitureItem).Bounds2Bound(this.ColliderBounds());
 					UnityEngine.Vector3[] boundVectors = (this.baseitem as FurnitureItem).GetBoundVectors(bound);
-					UnityEngine.Vector3[] vector3Array = boundVectors;
 					int num = 0;
-					while (num < (int)vector3Array.Length)
+					while (num < boundVectors.Length)
 					{
-						if (Common.DM.PointInRoom(vector3Array[num]) == base.decorateplan.room)
+						if (Common.DM.PointInRoom(boundVectors[num]) == base.decorateplan.room)
 						{
 							num++;
 						}

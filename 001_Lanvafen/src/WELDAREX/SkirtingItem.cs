@@ -102,7 +102,6 @@ namespace WELDAREX
 					{
 						ExVector.XYZ(ownwall.inside.mapnode1.vertex, 1)
 					};
-					List<UnityEngine.Vector3> vector32 = vector3s;
 					// Each door edge is projected onto the wall line, so the point list runs
 					// start, door1 left, door1 right, …, end.
 					for (int k = 0; k < doorWays.Count; k++)
@@ -111,21 +110,21 @@ namespace WELDAREX
 						vector33 = vector33.normalized;
 						UnityEngine.Vector3 vector34 = doorWays[k].doorpos - vector33 * doorWays[k].doorwidth * 0.5f;
 						UnityEngine.Vector3 vector35 = doorWays[k].doorpos + vector33 * doorWays[k].doorwidth * 0.5f;
-						UnityEngine.Vector3 item1 = ExVector.XYZ(ownwall.inside.mapnode2.vertex, 1) - vector32[0];
-						vector34 -= vector32[0];
-						vector34 = UnityEngine.Vector3.Project(vector34, item1) + vector32[0];
-						vector35 -= vector32[0];
-						vector35 = UnityEngine.Vector3.Project(vector35, item1) + vector32[0];
-						vector32.Add(vector34);
-						vector32.Add(vector35);
+						UnityEngine.Vector3 item1 = ExVector.XYZ(ownwall.inside.mapnode2.vertex, 1) - vector3s[0];
+						vector34 -= vector3s[0];
+						vector34 = UnityEngine.Vector3.Project(vector34, item1) + vector3s[0];
+						vector35 -= vector3s[0];
+						vector35 = UnityEngine.Vector3.Project(vector35, item1) + vector3s[0];
+						vector3s.Add(vector34);
+						vector3s.Add(vector35);
 					}
-					vector32.Add(ExVector.XYZ(ownwall.inside.mapnode2.vertex, 1));
+					vector3s.Add(ExVector.XYZ(ownwall.inside.mapnode2.vertex, 1));
 					// N doors give N+1 segments built from point pairs (0,1), (2,3), …;
 					// overlapping doors give bad segments.
-					for (int l = 0; l <= (int)doorWays.Count; l++)
+					for (int l = 0; l <= doorWays.Count; l++)
 					{
-						UnityEngine.Vector3 vector36 = vector32[l * 2];
-						UnityEngine.Vector3 vector37 = vector32[l * 2 + 1];
+						UnityEngine.Vector3 vector36 = vector3s[l * 2];
+						UnityEngine.Vector3 vector37 = vector3s[l * 2 + 1];
 						float single1 = UnityEngine.Vector3.Distance(vector36, vector37);
 						vector36 = (vector36 + vector37) * 0.5f;
 						this.CreateSkir(vector36, single1, single, gameObject2);
@@ -244,7 +243,7 @@ namespace WELDAREX
 			skir.transform.localEulerAngles = new UnityEngine.Vector3(270f, angle, 0f);
 			UnityEngine.Mesh mesh = skir.GetComponent<MeshFilter>().mesh;
 			UnityEngine.Vector3[] vertices = mesh.vertices;
-			for (int i = 0; i < (int)vertices.Length; i++)
+			for (int i = 0; i < vertices.Length; i++)
 			{
 				// Vertices are snapped to ±length/2 along X, so the mesh fits the segment exactly;
 				// the texture tiles once per item width in metres.

@@ -134,12 +134,11 @@ namespace WELDAREX
 					// fittingslist is ';'-separated records; the third ','-separated field is the
 					// id of a fitting item, and records with fewer fields are ignored.
 					string[] strArrays = this.fittingslist.Split(new char[] { ';' });
-					if ((int)strArrays.Length > 0)
+					if (strArrays.Length > 0)
 					{
-						string[] strArrays1 = strArrays;
-						for (int j = 0; j < strArrays1.Length; j++)
+						for (int j = 0; j < strArrays.Length; j++)
 						{
-							string str = strArrays1[j];
+							string str = strArrays[j];
 							if (str.Split(new char[] { ',' }).Length > 2)
 							{
 								string str1 = str.Split(new char[] { ',' })[2];
