@@ -985,9 +985,9 @@ public class DecoratePlan//存储一个房间中的装修物体信息
 
     private float GetAngle(Vector3 v1, Vector3 v2)
     {
-        // 57.29578 converts radians to degrees. The sign becomes negative when the cross product
+        // Mathf.Rad2Deg converts radians to degrees. The sign becomes negative when the cross product
         // points up (+y). Zero-length vectors give NaN.
-        float angle = Mathf.Acos(Vector3.Dot(v1, v2) / (v1.magnitude * v2.magnitude)) * 57.29578f;
+        float angle = Mathf.Acos(Vector3.Dot(v1, v2) / (v1.magnitude * v2.magnitude)) * Mathf.Rad2Deg;
         if (Vector3.Cross(v1, v2).y > 0)
             angle *= -1;
         return angle;

@@ -79,17 +79,16 @@ public partial class MyMathf {
     public static Vector2 LineSegmentCrossPoint(Vector2 a, Vector2 b, Vector2 c, Vector2 d) {
 
         if (a == b || c == d) {
-            return new Vector2(-1000, -1000);
+            return GlobalValue.initVec2;
         }
         float u, v, w;
         u = (a.x - c.x) * (b.y - c.y) - (a.y - c.y) * (b.x - c.x);
         v = (a.x - d.x) * (b.y - d.y) - (a.y - d.y) * (b.x - d.x);
         w = (c.x - a.x) * (d.y - a.y) - (c.y - a.y) * (d.x - a.x);
 
-        // The two ways to miss return different values, (-1000,-1000) and GlobalValue.initVec2, so
-        // callers must test for both.
+        // Every way to miss returns GlobalValue.initVec2, (-1000,-1000).
         if (u * v >= 0) {
-            return new Vector2(-1000, -1000);
+            return GlobalValue.initVec2;
         }
 
         float LastVal = w + u - v;
@@ -665,7 +664,7 @@ public partial class MyMathf {
         float degree = 0;
         // This folds to a line angle in [0,180). With direction (1,0), the vectors to (1,-1) and
         // (-1,1) both give 135.
-        float r = GetCosRadian(v1, v2, direction) * 57.29578f;
+        float r = GetCosRadian(v1, v2, direction) * Mathf.Rad2Deg;
 
         if (v2.y >= v1.y) {
             degree = r;
@@ -684,7 +683,7 @@ public partial class MyMathf {
     public static float GetDegree_360(Vector2 v1, Vector2 v2, Vector2 direction) {
         float degree = 0;
         // With direction (1,0), (0,0)→(1,-1) gives 315. A full 360 wraps to 0.
-        float r = GetCosRadian(v1, v2, direction) * 57.29578f;
+        float r = GetCosRadian(v1, v2, direction) * Mathf.Rad2Deg;
 
         if (v2.y >= v1.y) {
             degree = r;

@@ -254,16 +254,15 @@ public class PavingAreaManager : Singleton<PavingAreaManager>
         List<int> crossIndex = new List<int>();
         List<Vector2> crossPoint = new List<Vector2>();
 
-        // LineSegmentCrossPoint returns (-1000,-1000) when the segments do not meet; any other
-        // value is a crossing.
-        Vector2 initVec2 = new Vector2(-1000, -1000);
+        // LineSegmentCrossPoint returns GlobalValue.initVec2, (-1000,-1000), when the segments do
+        // not meet; any other value is a crossing.
         int vertexCount = vertexs.Count;
         // The scan starts at 1, so the segment from point 0 to point 1 is never tested; the wrap
         // to index 0 comes from the modulo on the last point.
         for (int i = 1; i < vertexCount; i++)
         {
             Vector2 cross = MyMathf.LineSegmentCrossPoint(lineStart, lineEnd, vertexs[i],vertexs[(i + 1) % vertexCount]);
-            if (cross != initVec2)
+            if (cross != GlobalValue.initVec2)
             {
                 crossPoint.Add(cross);
                 crossIndex.Add(i);

@@ -106,7 +106,7 @@ namespace WELDAREX
 					// start, door1 left, door1 right, …, end.
 					for (int k = 0; k < doorWays.Count; k++)
 					{
-						UnityEngine.Vector3 vector33 = UnityEngine.Vector3.right.Rotate(doorWays[k].angle * 0.0174532924f);
+						UnityEngine.Vector3 vector33 = UnityEngine.Vector3.right.Rotate(doorWays[k].angle * UnityEngine.Mathf.Deg2Rad);
 						vector33 = vector33.normalized;
 						UnityEngine.Vector3 vector34 = doorWays[k].doorpos - vector33 * doorWays[k].doorwidth * 0.5f;
 						UnityEngine.Vector3 vector35 = doorWays[k].doorpos + vector33 * doorWays[k].doorwidth * 0.5f;
