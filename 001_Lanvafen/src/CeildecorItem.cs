@@ -54,12 +54,12 @@ class CeildecorItem : DecorateItem,ITransableItem {
             return posin;
         }
         // Without a ceiling frame, the ceiling collider is added only long enough to raycast under
-        // the mouse (mask 16384 is layer 14), then removed at once.
+        // the mouse (on the ceiling (DD) layer), then removed at once.
         if (!itemframe.Contains("ceiling_")) {
             itemframe = ("ceiling_" + decorateplan.room.roomname);
             GameObject _room = GameObject.Find(itemframe);
             _room.AddComponent<BoxCollider>();
-            posin = PickerManager.RayHit(Camera.main, 16384, 0).point;
+            posin = PickerManager.RayHit(Camera.main, 1 << GlobalValue.layerToDD, 0).point;
             UnityEngine.Object.DestroyImmediate(_room.transform.GetComponent<BoxCollider>());
 
         } else if(pos.y == 0){

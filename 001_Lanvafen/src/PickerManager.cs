@@ -383,7 +383,7 @@ public class PickerManager
         // Starts 1 unit above the object and dis units along z, then casts straight down up to
         // Distance.
         Vector3 startpoint = cenob.transform.position + new Vector3(0, 1, 1 * dis);
-        RayHit(1024, startpoint, new Vector3(0, -100, 0), out hit);
+        RayHit(1 << GlobalValue.layerToDM, startpoint, new Vector3(0, -100, 0), out hit);
         return hit.transform;
     }
 

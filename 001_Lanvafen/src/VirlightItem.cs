@@ -51,7 +51,7 @@ class VirlightItem : DecorateItem, IEnableHidden,ITransableItem {
             itemframe = ("ceiling_" + decorateplan.room.roomname);
             GameObject _room = GameObject.Find(itemframe);
             _room.AddComponent<BoxCollider>();
-            posin = PickerManager.RayHit(Camera.main, 16384, 0).point;
+            posin = PickerManager.RayHit(Camera.main, 1 << GlobalValue.layerToDD, 0).point;
             UnityEngine.Object.DestroyImmediate(_room.transform.GetComponent<BoxCollider>());
 
         } 
