@@ -132,8 +132,8 @@ public class TexturesPanel : MonoBehaviour
         else
             image.name = string.Empty;//防止当前状态没有隐藏按钮的背景图
         //判读是否启用
-        bool isEnable = texture == null;
-        image.gameObject.SetActive(!isEnable);
+        bool noTexture = texture == null;
+        image.gameObject.SetActive(!noTexture);
         if (image.gameObject.activeInHierarchy)
         {
             btn.GetComponent<Image>().enabled = false;
