@@ -519,7 +519,7 @@ public class DataController : Singleton<DataController>
     /// True when the drag left the drawing invalid (a wall too short, or walls crossing), so the
     /// caller takes it back.
     /// </summary>
-    public bool EffectiveDrag()
+    public bool InvalidDrag()
     {
         var walls = HousePlanHelper.Plan.Walls;
         foreach (var wall in walls)

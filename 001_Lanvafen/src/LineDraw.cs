@@ -284,7 +284,7 @@ public partial class LineDraw : MonoBehaviour
 			{
 				if (!GlobalValue.copySetting)
 				{
-					if (Singleton<DataController>.Instance.EffectiveDrag())
+					if (Singleton<DataController>.Instance.InvalidDrag())
 					{
 						if (dragDraw)
 						{

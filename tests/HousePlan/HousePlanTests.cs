@@ -181,7 +181,7 @@ namespace Lanvafen.Tests.HousePlans
         private static void EndDrag()
         {
             var dc = Singleton<DataController>.Instance;
-            Assert.False(dc.EffectiveDrag());
+            Assert.False(dc.InvalidDrag());
             Singleton<DataGenerator>.Instance.MoveUpdate();
             Singleton<VertexManager>.Instance.DrawDownVertexSet();
             Singleton<DataGenerator>.Instance.UpdateAllVertexList();
