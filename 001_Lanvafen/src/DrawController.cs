@@ -158,7 +158,7 @@ public class DrawController : UIController
         if (condition.index == 0)
         {
             LineDraw.State = DrawState.drawline;
-            SetOrthoToggleActive(false);
+            HideOrthoToggle(false);
             SetActiveWallAttributesPanel(true);
         }
         else if (condition.index == 1)
@@ -169,7 +169,7 @@ public class DrawController : UIController
         {
             LineDraw.State = DrawState.drawrect;
             SetActiveWallAttributesPanel(true);
-            SetOrthoToggleActive(true);
+            HideOrthoToggle(true);
         }
 
     }
@@ -284,29 +284,29 @@ public class DrawController : UIController
         (view as DrawView).wallAttributesPanel.SetActive(active);
         if (active == false)
         {
-            // Hiding the wall panel also runs SetOrthoToggleActive(false), which restores the
+            // Hiding the wall panel also runs HideOrthoToggle(false), which restores the
             // right-angle toggle and the width of the panel.
-            SetOrthoToggleActive(false);
+            HideOrthoToggle(false);
         }
     }
 
     /// <summary>
     /// 设置矩形绘制面板的显示
     /// </summary>
-    /// <param name="active"></param>
-    private void SetOrthoToggleActive(bool active)
+    /// <param name="hide"></param>
+    private void HideOrthoToggle(bool hide)
     {
-        // active=true hides the toggle and active=false shows it; a call that would not change
+        // hide=true hides the toggle and hide=false shows it; a call that would not change
         // visibility returns early, so the width is never adjusted twice.
-        if ((view as DrawView).orthoToggle.gameObject.activeSelf != active)
+        if ((view as DrawView).orthoToggle.gameObject.activeSelf != hide)
         {
             return;
         }
         // The toggle's own width is subtracted from drawWallPanel when it is hidden and added back
         // when it is shown; for example, a 60 wide toggle shrinks a 400 panel to 340.
         var width = (view as DrawView).orthoToggle.GetComponent<RectTransform>().sizeDelta.x;
-        (view as DrawView).orthoToggle.gameObject.SetActive(!active);
-        width = active ? width * -1 : width;
+        (view as DrawView).orthoToggle.gameObject.SetActive(!hide);
+        width = hide ? width * -1 : width;
         (view as DrawView).drawWallPanel.GetComponent<RectTransform>().sizeDelta += new Vector2(width, 0);
     }
 
