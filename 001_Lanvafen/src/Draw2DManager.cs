@@ -180,7 +180,7 @@ public class Draw2DManager : Singleton<Draw2DManager>
         if (!m_CurrentScreenCameraIsOrthoGraphoic && m_OutStruckController != null)
         {
             //判断PointDate 对应屏幕范围是否在屏幕内
-            m_IsControllerShow = !IsPointDataInScreen;
+            m_IsControllerShow = !IsPointDataOffScreen;
             m_OutStruckController.Active = m_IsControllerShow;
             for (int i = 0, length = m_InputFieldControllers.Count; i < length; i++)
             {
@@ -938,9 +938,9 @@ public class Draw2DManager : Singleton<Draw2DManager>
 
 
     /// <summary>
-    /// 根据点集合 判断是否在屏幕范围内
+    /// 根据点集合 判断是否有点在屏幕范围外
     /// </summary>
-    private bool IsPointDataInScreen
+    private bool IsPointDataOffScreen
     {
         get
         {
