@@ -181,16 +181,8 @@ namespace Tests.Settings
         [Fact]
         public void AnUpdateIsOfferedDownloadedInstalledAndItsReleaseNotesShownByTheRestart()
         {
-            string serverData = Path.Combine(program.WorkingFolder, "server-data");
-            string update = Path.Combine(serverData, "update");
-            Directory.CreateDirectory(update);
-            File.WriteAllText(Path.Combine(update, "version.txt"), "1.0.1");
-            File.WriteAllText(Path.Combine(update, "notes.txt"), "修复了已知问题");
-            using (var zip = ZipFile.Open(Path.Combine(update, "package.zip"), ZipArchiveMode.Create))
-            using (var writer = new StreamWriter(zip.CreateEntry("Data/version.txt").Open()))
-            {
-                writer.Write("1.0.1");
-            }
+            string serverData = ServeUpdate("server-data", "1.0.1");
+            File.WriteAllText(Path.Combine(serverData, "update", "notes.txt"), "修复了已知问题");
             // The launcher of the updater as the Player lays it out, restarting the Player on this folder.
             LanvafenPlayer.Program.LayOutAutoUpdate(new[] { typeof(LanvafenPlayer.Program).Assembly.Location, "/s", program.Server.BaseUrl,
                 "--key", "test-storage-key", "--data", program.WorkingFolder, "--frames", "60" });
@@ -240,15 +232,7 @@ namespace Tests.Settings
         [Fact]
         public void AStartOffersAnUpdateNewerInItsMinorPartThanAnInstalledLongerVersion()
         {
-            string serverData = Path.Combine(program.WorkingFolder, "server-data-minor");
-            string update = Path.Combine(serverData, "update");
-            Directory.CreateDirectory(update);
-            File.WriteAllText(Path.Combine(update, "version.txt"), "1.2.0");
-            using (var zip = ZipFile.Open(Path.Combine(update, "package.zip"), ZipArchiveMode.Create))
-            using (var writer = new StreamWriter(zip.CreateEntry("Data/version.txt").Open()))
-            {
-                writer.Write("1.2.0");
-            }
+            string serverData = ServeUpdate("server-data-minor", "1.2.0");
             string data = Path.Combine(program.WorkingFolder, "player-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(data, "Data"));
             File.WriteAllText(Path.Combine(data, "Data", "version.txt"), "1.1.10");
@@ -278,6 +262,22 @@ namespace Tests.Settings
             {
                 program.Server.Store.DataFolder = dataFolder;
             }
+        }
+
+        /// <summary>A server data folder (under the working folder) whose update/ offers the version,
+        /// with a package that carries it in Data/version.txt.</summary>
+        private string ServeUpdate(string folder, string version)
+        {
+            string serverData = Path.Combine(program.WorkingFolder, folder);
+            string update = Path.Combine(serverData, "update");
+            Directory.CreateDirectory(update);
+            File.WriteAllText(Path.Combine(update, "version.txt"), version);
+            using (var zip = ZipFile.Open(Path.Combine(update, "package.zip"), ZipArchiveMode.Create))
+            using (var writer = new StreamWriter(zip.CreateEntry("Data/version.txt").Open()))
+            {
+                writer.Write(version);
+            }
+            return serverData;
         }
 
         /// <summary>
