@@ -32,6 +32,8 @@ public class UploadPnaPictureController : UIController
 
     protected override void SetView()
     {
+        // A new view's slots are empty, so the faces recorded for the last one are dropped.
+        Singleton<UploadPnaPictureModel>.Instance.InitDict();
         (view as UploadPnaPictureView).close.onClick.AddListener(CloseBtnClick);
         (view as UploadPnaPictureView).saveBtn.onClick.AddListener(SaveBtnClick);
         (view as UploadPnaPictureView).previewBtn.onClick.AddListener(PreviewBtnClick);

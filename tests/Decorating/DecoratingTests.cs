@@ -993,6 +993,28 @@ namespace Lanvafen.Tests.Decorating
             ShareToAnotherAccount(browser, "PreviewPanel/QrCodePanel/SendMessageBtn");
             Assert.Equal(1, (int)program.Server.Store.Shares.Last()["Type"]);
             Press(browser, "PreviewPanel/Close");
+
+            // The upload panel, its cube's six faces filled and closed, opens again empty: one
+            // face added there is not enough to save.
+            string face = System.IO.Path.Combine(program.WorkingFolder, "face.png");
+            System.IO.File.WriteAllBytes(face, new Texture2D(2, 2).EncodeToPNG());
+            Func<Transform> upload = () => { Press(effects, "Bottom/PanoramaPanel/UploadBtn"); return Opened<UploadPnaPictureView>(UIType.UploadPnaPictureView).transform; };
+            Transform panel = upload();
+            foreach (string side in new[] { "Left", "Right", "Forward", "Back", "Down", "Up" })
+            {
+                FileBrowser.NextPath = face;
+                Press(panel, "UploadPnaPanel/CubePanel/CubePicture/" + side + "Raw/CorssAddBtn");
+            }
+            Press(panel, "UploadPnaPanel/Close");
+            panel = upload();
+            FileBrowser.NextPath = face;
+            Press(panel, "UploadPnaPanel/CubePanel/CubePicture/LeftRaw/CorssAddBtn");
+            var errors = new List<string>();
+            Action<int, string> onError = (c, e) => errors.Add(e);
+            HTTPEvents.OnErrorEvent += onError;
+            try { Press(panel, "UploadPnaPanel/SaveBtn"); } finally { HTTPEvents.OnErrorEvent -= onError; }
+            Assert.Equal(new[] { InfoStr.Please_Fill_In_6_Pictures }, errors);
+            Press(panel, "UploadPnaPanel/Close");
             Singleton<UIManager>.Instance.HideUI(UIType.PlanEffectView);
             SwitchTo(CameraView.BirdView);
 
