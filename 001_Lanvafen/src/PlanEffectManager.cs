@@ -210,6 +210,8 @@ public class PlanEffectManager : MonoBehaviour {
         foreach (GameObject effecPanoItem in this.panoItemDict.Values) {
             DequeuePool(effecPanoItem, panoramaPool, panoQueue);
         }
+        this.effectItemDict.Clear();
+        this.panoItemDict.Clear();
     }
 
     //设置效果图的位置
