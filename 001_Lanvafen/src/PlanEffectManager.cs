@@ -181,11 +181,13 @@ public class PlanEffectManager : MonoBehaviour {
         if (this.effectItemDict.ContainsKey(effectPicture.Id)) {
             GameObject effectItemGameObj = this.effectItemDict[effectPicture.Id];
             DequeuePool(effectItemGameObj, effectPool, effectQueue);
+            this.effectItemDict.Remove(effectPicture.Id);
         }
 
         if (this.panoItemDict.ContainsKey(effectPicture.Id)) {
             GameObject effectItemGameObj = this.panoItemDict[effectPicture.Id];
             DequeuePool(effectItemGameObj, panoramaPool, panoQueue);
+            this.panoItemDict.Remove(effectPicture.Id);
         }
     }
 

@@ -945,10 +945,13 @@ namespace Lanvafen.Tests.Decorating
             Assert.Equal((1920, 1080), Stored((string)plan.Pictures.Last()["Picture"]));
             // The effect page lists it.
             Assert.Single(Opened<PlanEffectView>(UIType.PlanEffectView).effectContent.Cast<Transform>(), r => r.GetComponent<RawImageItem>().effectPicture.Picture == (string)plan.Pictures.Last()["Picture"]);
-            // Its marker on the plan, taken down with all and put up again, is shown again.
+            // Its marker on the plan, taken down and put up again, alone or with all, is shown again.
             var marks = PlanEffectManager.Instance;
             Transform shown = marks.transform.parent.parent.Find("List/EffectPicList");
             var pictureList = Singleton<PlanEffectModel>.Instance.effectOnePicList;
+            Assert.Equal(pictureList.Count, shown.childCount);
+            marks.DeleteEffectPicItem(pictureList.Last());
+            marks.CreateEffectPicItem(pictureList.Last(), 1);
             Assert.Equal(pictureList.Count, shown.childCount);
             marks.DeleteAllPicItem();
             marks.CreateList(pictureList, 1);
