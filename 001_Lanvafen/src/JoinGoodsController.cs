@@ -282,7 +282,7 @@ public class JoinGoodsController : UIController
             }
             string[] arr = togg.name.ToString().Split('|');
             APIHelper.GetAssetItems(AssetHelper.GetAssetAttribute(id.ToString()).Category, 1, 16, keyword, TransformFileter(filterDict), TransformFileter(stylefilterDict), spaceID, tag, string.Empty,
-                WebConfigHelper.GetLibraryTypeId(LibraryType.Goods), -1, -1, (list, status) =>
+                WebConfigHelper.GetLibraryTypeId(LibraryType.Goods), brandId, brandsortid, (list, status) =>
             {
                 switch (status)
                 {
@@ -342,7 +342,7 @@ public class JoinGoodsController : UIController
         // Rebuilds the style filter box each reload, using the private-toggle state.
         joinGoodsView.styleFilterBox.FillItem(WebConfigHelper.GetCategoryByAlias(this.brickType), joinGoodsView.privateTg.isOn, ActionHandler);
         APIHelper.GetAssetItems(WebConfigHelper.GetCategoryByAlias(this.brickType).Id, 1, 16, keyword, TransformFileter(filterDict), TransformFileter(stylefilterDict),
-            spaceID, tag, string.Empty, WebConfigHelper.GetLibraryTypeId(LibraryType.Goods), -1, -1, (list, status) =>
+            spaceID, tag, string.Empty, WebConfigHelper.GetLibraryTypeId(LibraryType.Goods), brandId, brandsortid, (list, status) =>
             {
                 switch (status)
                 {
@@ -392,7 +392,7 @@ public class JoinGoodsController : UIController
     private void BeginChangePage()
     {
         APIHelper.GetAssetItems(WebConfigHelper.GetCategoryByAlias(brickType).Id, (view as JoinGoodsView).supScrollView.CurPage, 16, keyword, TransformFileter(filterDict), TransformFileter(stylefilterDict),
-            spaceID, tag, string.Empty, WebConfigHelper.GetLibraryTypeId(LibraryType.Goods), -1, -1, (list, status) =>
+            spaceID, tag, string.Empty, WebConfigHelper.GetLibraryTypeId(LibraryType.Goods), brandId, brandsortid, (list, status) =>
             {
                 switch (status)
                 {

@@ -442,6 +442,17 @@ namespace Lanvafen.Tests.Paving
                 Transform goods = Singleton<UIManager>.Instance.GetController(UIType.JoinGoodsView).View.transform;
                 Func<Transform> listedGoods = () => goods.Find("ThreeArea/SupScrollView/Viewport/Content").Cast<Transform>().FirstOrDefault(c => c.gameObject.activeSelf && c.Find("Name").GetComponent<UnityEngine.UI.Text>().text == "灰砖");
                 Assert.True(ProgramFixture.Frames(() => listedGoods() != null));
+                // A brand's name typed in its search box lists that brand's tiles: none, for a new
+                // brand; an empty search lists them all again.
+                string brandName = "品牌" + Guid.NewGuid().ToString("N").Substring(0, 6);
+                lock (program.Server.Store) { program.Server.Store.Brands.Add(new Newtonsoft.Json.Linq.JObject { ["Id"] = program.Server.Store.NextId(), ["Name"] = brandName, ["Logo"] = string.Empty, ["Sorts"] = new Newtonsoft.Json.Linq.JArray() }); program.Server.Store.CategoryChanged(); }
+                WebConfigHelper.Sync();
+                Assert.True(ProgramFixture.Frames(() => WebConfigHelper.Category.Brands.Any(b => b.Name == brandName)));
+                var goodsView = (JoinGoodsView)Singleton<UIManager>.Instance.GetController(UIType.JoinGoodsView).View;
+                goodsView.searchInfoBox.searchInput.SubmitText(brandName);
+                Assert.True(ProgramFixture.Frames(() => goodsView.noText.gameObject.activeSelf));
+                goodsView.searchInfoBox.searchInput.SubmitText(string.Empty);
+                Assert.True(ProgramFixture.Frames(() => !goodsView.noText.gameObject.activeSelf && listedGoods() != null));
                 Click(listedGoods().gameObject);
                 Assert.True(ProgramFixture.Frames(() => area.Bricks[0].StyleId == other));
                 Assert.Equal(("灰砖", 2), (item.Find("NameText").GetComponent<UnityEngine.UI.Text>().text, laid.GetTexture("_MainTex").width));
