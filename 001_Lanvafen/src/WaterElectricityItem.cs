@@ -198,8 +198,9 @@ public class WaterElectricityItem : MonoBehaviour, IDragHandler, IEndDragHandler
 
         this.index = index;
         InfoViewAction = action;
-        // isCollect is not reset here, so it keeps its value from the previous fill. It starts
-        // true, so a tile's first fill shows the star orange.
+        // The library lists no favourites, so each fill starts the star white, whatever the tile
+        // showed before.
+        isCollect = false;
         isCollectView = isCollect;
         this.item = item;
         gameObject.name = index.ToString();

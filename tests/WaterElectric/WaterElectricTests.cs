@@ -515,6 +515,12 @@ namespace Lanvafen.Tests.WaterElectric
             string box = Fitting("强电箱");
             WaterElectricityLibraryView library = Enter(box);
             NothingThrown();
+            // The tile's star, not lit for a good that is no favourite, makes it one.
+            Transform star = library.supScrollView.content.GetComponentsInChildren<WaterElectricityItem>().Single(t => t.transform.Find("Name").GetComponent<Text>().text == box).transform.Find("CollectBtn");
+            Assert.Equal(Color.white, star.Find("Image").GetComponent<Image>().color);
+            int favourites = program.Calls("FavoriteAsset");
+            star.GetComponent<Button>().onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => program.Calls("FavoriteAsset") == favourites + 1));
             Drop(library, box, new Vector3(3.88f, 1.6f, 2f));
             HydropowerAsset placed = HydropowerHelper.Rooms.SelectMany(r => r.WallAssets.Values.SelectMany(a => a)).Single();
             Assert.Equal(HydropowerAssetType.StrongElectricBox, placed.Type);
