@@ -92,7 +92,7 @@ public class SetPasswordController : UIController
 			HTTPEvents.ErrorHandle((int)HTTPError.Other, InfoStr.Empty_Pwd);
 			return;
 		}
-		if (code != password)
+		if (password != (view as SetPasswordView).configPasswordInput.TextContent)
 		{
 			HTTPEvents.ErrorHandle((int)HTTPError.Other, InfoStr.Pwd_Diff);
 			return;

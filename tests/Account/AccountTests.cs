@@ -294,10 +294,11 @@ namespace Tests.Account
                 setEmail.submitBtn.button.onClick.Invoke();
                 Until(() => ServerAccount(email) != null);
 
-                // Password: verify, then the new one typed twice.
+                // Password: verify, then the code received and the new one typed twice.
                 var setPassword = Verified<SetPasswordView>(info.setPwd, newPhone, UIType.SetPasswordView);
-                setPassword.codeInput.TextContent = "newpass99";
+                setPassword.codeInput.TextContent = program.LastCode(newPhone);
                 setPassword.passwordInput.TextContent = "newpass99";
+                setPassword.configPasswordInput.TextContent = "newpass99";
                 setPassword.submitBtn.button.onClick.Invoke();
                 Until(() => !UI.LoadedUI(UIType.SetPasswordView));
 
