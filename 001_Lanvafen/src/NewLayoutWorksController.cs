@@ -34,9 +34,7 @@ public class NewLayoutWorksController : UIController {
         newLayoutWorksView.searchBtn.onClick.AddListener(SearchClick);
         newLayoutWorksView.closeBtn.AddClickListener(CloseBtnClick);
         newLayoutWorksView.supScrollView.BeginChangePage = BeginChangeScrollView;
-        // Before an item is filled, every thumbnail the model holds is released.
         newLayoutWorksView.supScrollView.FillItem = delegate (int index,Transform tra) {
-            Singleton<NewLayoutWorksModel>.Instance.ReleaseTexture();
             NewWorksView work = tra.GetComponent<NewWorksView>();
             if (Singleton<NewLayoutWorksModel>.Instance.designWorKDict.ContainsKey(index))
             {
@@ -85,7 +83,8 @@ public class NewLayoutWorksController : UIController {
             if (status == 0)
             {
                 // A new dictionary replaces the old one only on success, so a failed request
-                // leaves the old results in place.
+                // leaves the old results in place; the old results' thumbnails are released first.
+                Singleton<NewLayoutWorksModel>.Instance.ReleaseTexture();
                 Singleton<NewLayoutWorksModel>.Instance.designWorKDict = new System.Collections.Generic.Dictionary<int, DesignWork>();
                 for (int i = 0; i < list.Items.Count; i++)
                 {

@@ -253,6 +253,33 @@ namespace Tests.Browsing
         /// <summary>
         /// Waits until the list shows just the works named (in name order) and checks it does.
         /// </summary>
+        /// <summary>
+        /// A layout's works list shows each work's picture: filling one row keeps the others'.
+        /// </summary>
+        [Fact]
+        public void LayoutWorksShowEveryPicture()
+        {
+            program.SignInNew();
+            byte[] thumb = new Texture2D(4, 4).EncodeToPNG();
+            HousePlanInfo[] saved = new HousePlanInfo[2];
+            for (int i = 0; i < 2; i++)
+            {
+                int n = i;
+                var info = new HousePlanInfo { Name = "湖景" + n, EstateId = 1, HouseLayoutId = 1 };
+                Lanvafen.MelvoVio.APIHelper.SaveHousePlan(info, new HousePlan(), thumb, (r, s) => saved[n] = r);
+                Assert.True(ProgramFixture.Frames(() => saved[n] != null));
+            }
+            Estate("湖畔花园", 310100, saved[0]);
+            PublicWorks(saved);
+            Singleton<NewLayoutWorksModel>.Instance.searchName = string.Empty;
+            Singleton<NewLayoutWorksModel>.Instance.selectId = -1;
+            var works = Open<NewLayoutWorksView>(UIType.NewLayoutWorksView, new HouseLayout { Id = 1 }, 1);
+            ShowsWorks(works.supScrollView, "湖景0", "湖景1");
+            Func<bool> pictures = () => works.supScrollView.content.GetComponentsInChildren<NewWorksView>().All(w => w.picture.texture && w.picture.texture.width == 4);
+            Assert.True(ProgramFixture.Frames(pictures));
+            UI.DestroyUI(UIType.NewLayoutWorksView);
+        }
+
         private static void ShowsWorks(SupScrollView list, params string[] names)
         {
             Func<string[]> shown = () => list.content.GetComponentsInChildren<NewWorksView>().Select(w => w.workName.text).OrderBy(n => n).ToArray();
