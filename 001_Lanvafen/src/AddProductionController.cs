@@ -16,8 +16,8 @@ public class AddProductionController : UIController {
     List<HousePlanInfo> myHousePlans;
 
     /// <summary>
-    /// True until the selectable list is first built; OnDeleteRecommendWorkBtnClick skips
-    /// re-enabling a selectable entry while still true.
+    /// True until this view's selectable list is built (set again when the view is destroyed);
+    /// OnDeleteRecommendWorkBtnClick skips re-enabling a selectable entry while still true.
     /// </summary>
     bool isFirstSelect = true;
 
@@ -32,9 +32,9 @@ public class AddProductionController : UIController {
             APIHelper.DoWaiting();
             APIHelper.GetDesignerHome((DesignerHome r, HTTPStatus s) => {
                 if (s == HTTPStatus.OK) {
-                    // The plan list is fetched once and cached in PersonalModel; later openings
-                    // use the cache.
-                    if (Singleton<PersonalModel>.Instance.isFirstRequestDesignList)
+                    // The plan list is cached in PersonalModel; it is fetched again while this
+                    // view's selectable list is not built, as only the fetch builds it.
+                    if (Singleton<PersonalModel>.Instance.isFirstRequestDesignList || isFirstSelect)
                     {
                         // The argument 0 is passed to the API as given; the list is then reversed
                         // into infos, e.g. [a,b,c] becomes [c,b,a].
@@ -235,6 +235,9 @@ public class AddProductionController : UIController {
 
     public override void DestroyView(Action callback = null) {
         if (view != null) {
+            isFirstSelect = true;
+            dicAllWorks.Clear();
+            dicRecommendWorks.Clear();
             base.DestroyView(callback);
         }
     }

@@ -68,5 +68,27 @@ namespace Tests.Screens
             Assert.Equal((2, 4), (result.width, result.height));
             Assert.All(result.GetPixels(), c => Assert.Equal(Color.red, c));
         }
+
+        /// <summary>
+        /// Recommended works: each opening of the screen lists the designer's plans to pick from,
+        /// also when the plan list is already cached.
+        /// </summary>
+        [Fact]
+        public void AddProductionListsThePlansAtEveryOpening()
+        {
+            program.SignInNew();
+            HousePlanInfo saved = null;
+            Lanvafen.MelvoVio.APIHelper.SaveHousePlan(new HousePlanInfo { Name = "推荐方案", AccessLevel = 2 }, new HousePlan(), null, (r, s) => saved = r);
+            Assert.True(ProgramFixture.Frames(() => saved != null));
+            Singleton<PersonalModel>.Instance.isFirstRequestDesignList = true;
+            for (int i = 0; i < 2; i++)
+            {
+                Singleton<UIManager>.Instance.ShowUI(UIType.AddProductionView);
+                var view = (AddProductionView)Singleton<UIManager>.Instance.GetController(UIType.AddProductionView).View;
+                Assert.True(ProgramFixture.Frames(() => view.workSelectGrid.childCount == 1), "opening " + i);
+                Singleton<UIManager>.Instance.DestroyUI(UIType.AddProductionView);
+                ProgramFixture.Frames(() => false, 2);
+            }
+        }
     }
 }
