@@ -251,9 +251,6 @@ namespace Tests.Browsing
         }
 
         /// <summary>
-        /// Waits until the list shows just the works named (in name order) and checks it does.
-        /// </summary>
-        /// <summary>
         /// A layout's works list shows each work's picture: filling one row keeps the others'.
         /// </summary>
         [Fact]
@@ -280,6 +277,9 @@ namespace Tests.Browsing
             UI.DestroyUI(UIType.NewLayoutWorksView);
         }
 
+        /// <summary>
+        /// Waits until the list shows just the works named (in name order) and checks it does.
+        /// </summary>
         private static void ShowsWorks(SupScrollView list, params string[] names)
         {
             Func<string[]> shown = () => list.content.GetComponentsInChildren<NewWorksView>().Select(w => w.workName.text).OrderBy(n => n).ToArray();

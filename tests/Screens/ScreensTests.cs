@@ -71,7 +71,7 @@ namespace Tests.Screens
 
         /// <summary>
         /// Recommended works: each opening of the screen lists the designer's plans to pick from,
-        /// also when the plan list is already cached.
+        /// also when the plan list is already cached, and a plan picked there is recommended.
         /// </summary>
         [Fact]
         public void AddProductionListsThePlansAtEveryOpening()
@@ -86,6 +86,9 @@ namespace Tests.Screens
                 Singleton<UIManager>.Instance.ShowUI(UIType.AddProductionView);
                 var view = (AddProductionView)Singleton<UIManager>.Instance.GetController(UIType.AddProductionView).View;
                 Assert.True(ProgramFixture.Frames(() => view.workSelectGrid.childCount == 1), "opening " + i);
+                // The plan, picked, joins the recommended works.
+                UIClickListener.Get(view.workSelectGrid.GetChild(0).gameObject).OnClick();
+                Assert.Equal(2, view.recommendWorksGrid.childCount);
                 Singleton<UIManager>.Instance.DestroyUI(UIType.AddProductionView);
                 ProgramFixture.Frames(() => false, 2);
             }
