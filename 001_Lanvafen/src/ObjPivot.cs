@@ -13,13 +13,9 @@ public static class ObjPivot
     /// <returns>轴心位置</returns>
     public static Vector3 GetObjPivot(GameObject obj)
     {
-        Vector3[] vertices = obj.GetComponent<MeshFilter>().mesh.vertices;
-        Vector3 vertices_Obj = Vector3.zero;
-        for (int i = 0; i < vertices.Length; i++)
-        {
-            vertices_Obj = vertices_Obj + vertices[i];
-        }
-        vertices_Obj = vertices_Obj / vertices.Length;
+        // The centre of the mesh's bounds, whose size the pivot methods measure from (a vertex
+        // average leans towards where the vertices crowd).
+        Vector3 vertices_Obj = obj.GetComponent<MeshFilter>().mesh.bounds.center;
 
         return vertices_Obj;
     }
@@ -65,8 +61,8 @@ public static class ObjPivot
     {
         Mesh mesh = obj.GetComponent<MeshFilter>().mesh;
         Vector3 size = mesh.bounds.size;
-        // The target is expressed as an offset from the vertex mean. Example: height 2 with the
-        // mean at the origin gives a shift of (0, 1, 0), so the bottom ends up at y = 0.
+        // The target is expressed as an offset from the bounds centre. Example: height 2 with the
+        // centre at the origin gives a shift of (0, 1, 0), so the bottom ends up at y = 0.
         Vector3 newPivot = new Vector3(0, size.y / 2, 0);
 
         Vector3 vertices_Obj = GetObjPivot(obj);
@@ -160,7 +156,7 @@ public static class ObjPivot
     {
         Mesh mesh = obj.GetComponent<MeshFilter>().mesh;
         Vector3 size = mesh.bounds.size;
-        // A zero target moves the vertex mean onto the transform origin.
+        // A zero target moves the bounds centre onto the transform origin.
         Vector3 newPivot = new Vector3(0, 0, 0);
 
         Vector3 vertices_Obj = GetObjPivot(obj);
@@ -176,7 +172,7 @@ public static class ObjPivot
     {
         Mesh mesh = obj.GetComponent<MeshFilter>().mesh;
         Vector3 size = mesh.bounds.size;
-        // pos is in the mesh's local space and is where the vertex mean ends up, not a world
+        // pos is in the mesh's local space and is where the bounds centre ends up, not a world
         // position.
         Vector3 newPivot = pos;
 

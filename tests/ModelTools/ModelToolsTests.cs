@@ -111,6 +111,11 @@ namespace Lanvafen.Tests.ModelTools
             torus.InHorizontalCircumference = 360; torus.InVerticalCircumference = 360; torus.InSmooth = true;
             built[CodeGeoEnum.ProTorus].CreatTorus(torus);
             Near(new Vector3(2.4f, 0.4f, 2.4f), MeshSize(built[CodeGeoEnum.ProTorus].model), 1e-3f, "torus");
+            // A half tube (its vertices crowd towards the top) still stands on its base, centred.
+            torus.InVerticalCircumference = 180;
+            built[CodeGeoEnum.ProTorus].CreatTorus(torus);
+            Bounds half = built[CodeGeoEnum.ProTorus].model.GetComponent<MeshFilter>().sharedMesh.bounds;
+            Near(new Vector3(0, 0.1f, 0), half.center, 1e-3f, "half torus centre");
 
             // A subdivided icosahedron only comes near its sphere.
             var sphere = (ProIcosphere)built[CodeGeoEnum.ProIcosphere].poly;
