@@ -93,7 +93,7 @@ public static class ObjPivot
     {
         Mesh mesh = obj.GetComponent<MeshFilter>().mesh;
         Vector3 size = mesh.bounds.size;
-        Vector3 newPivot = new Vector3(-size.x / 2, 0, 0);
+        Vector3 newPivot = new Vector3(size.x / 2, 0, 0);
 
         Vector3 vertices_Obj = GetObjPivot(obj);
 
@@ -109,7 +109,7 @@ public static class ObjPivot
     {
         Mesh mesh = obj.GetComponent<MeshFilter>().mesh;
         Vector3 size = mesh.bounds.size;
-        Vector3 newPivot = new Vector3(size.x / 2, 0, 0);
+        Vector3 newPivot = new Vector3(-size.x / 2, 0, 0);
 
         Vector3 vertices_Obj = GetObjPivot(obj);
 

@@ -116,6 +116,12 @@ namespace Lanvafen.Tests.ModelTools
             built[CodeGeoEnum.ProTorus].CreatTorus(torus);
             Bounds half = built[CodeGeoEnum.ProTorus].model.GetComponent<MeshFilter>().sharedMesh.bounds;
             Near(new Vector3(0, 0.1f, 0), half.center, 1e-3f, "half torus centre");
+            // The left pivot puts the origin on the left face (-x), the right one on the right face.
+            GameObject cubeObj = built[CodeGeoEnum.ProCube].model.gameObject;
+            ObjPivot.SetObjPivotOnLeftCenter(cubeObj);
+            Near(new Vector3(0, -0.75f, -1.5f), cubeObj.GetComponent<MeshFilter>().mesh.bounds.min, 1e-3f, "left pivot");
+            ObjPivot.SetObjPivotOnRightCenter(cubeObj);
+            Near(new Vector3(0, 0.75f, 1.5f), cubeObj.GetComponent<MeshFilter>().mesh.bounds.max, 1e-3f, "right pivot");
 
             // A subdivided icosahedron only comes near its sphere.
             var sphere = (ProIcosphere)built[CodeGeoEnum.ProIcosphere].poly;
