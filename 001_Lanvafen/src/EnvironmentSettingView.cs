@@ -216,6 +216,8 @@ public class EnvironmentSettingView : ViewPresenter
         HousePlanHelper.Plan.SunLight.Time = environment.Time;  //方案设置环境的开关时间模板=当前选中的环境开关时间项
         environmentSetting = HousePlanHelper.Plan.EnvironmentSettings.Find((m) => m.Time == environment.Time);   //找到方案设置对应的环境设置项
         HousePlanHelper.Environment = environmentSetting;   //重新赋值当前环境配置项
+        // The setter puts a copy in the plan in its place; the copy is what the plan saves.
+        environmentSetting = HousePlanHelper.Plan.EnvironmentSettings.Find((m) => m.Time == environment.Time);
         environmentConfig = HousePlanHelper.Environment;    //使用当前HousePlanHelper.Environment模块的环境配置项
 
         // Scenes are rebuilt only on the first call or when moving into or out of time 21, since

@@ -766,6 +766,9 @@ namespace Lanvafen.Tests.Decorating
             var sky = Assert.IsType<Cubemap>(HousePlanHelper.Environment.SkyboxMaterial.GetTexture("_Tex"));
             Assert.Equal(Color.red, sky.GetPixel(CubemapFace.PositiveX, 0, 0));
             Assert.All(HousePlanHelper.Plan.EnvironmentSettings.Where(e => e.Time != 21), e => Assert.Equal(day.id, e.SkyboxId));
+            // The skybox's turn is kept in the plan's setting of its time, which is saved.
+            view.transform.Find("SkyBox/Slider").GetComponent<UnityEngine.UI.Slider>().value = 0.5f;
+            Assert.Equal(0.5f, HousePlanHelper.Plan.EnvironmentSettings.Find(e => e.Time == 9).SkyboxRotation);
             // A click on a time button sets its time and turns the others off; one on stays on.
             var times = ConfigHelper.EnvironmentProfile.Environments.Select(e => e.Time).ToList();
             Func<int, UnityEngine.UI.Toggle> timeButton = t => view.transform.Find("Time/Times/" + times.IndexOf(t)).GetComponent<UnityEngine.UI.Toggle>();
