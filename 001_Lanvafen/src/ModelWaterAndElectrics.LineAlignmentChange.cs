@@ -40,8 +40,8 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
                     index = i;
                     changedVectors = HydropowerHelper.HydropowerConfig.ModelVectors[i].ModelVectors;
                     // A WeakElectricSocket, or a route whose point count did not change, keeps its
-                    // stored X/Z and takes its heights from the live route point by point; this
-                    // assumes vectors has at least as many points as changedVectors.
+                    // stored X/Z and takes its heights from the live route point by point; a socket
+                    // whose live route has another count (the plan changed) keeps its stored heights.
                     if (item.Type == HydropowerAssetType.WeakElectricSocket || changedVectors.Count == vectors.Count)
                     {
                         for (int j = 0; j < changedVectors.Count; j++)
@@ -49,7 +49,7 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
                             // Heights come from the live route and X/Z from the stored points, so
                             // the horizontal path is kept while the vertical shape follows the
                             // current layout.
-                            float height = vectors[j].y;
+                            float height = changedVectors.Count == vectors.Count ? vectors[j].y : changedVectors[j].Y;
                             newVectors2.Add(new Vector3(changedVectors[j].X, height, changedVectors[j].Z));
                         }
                     }
@@ -74,12 +74,13 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
                     baooardheight = CeilingHeight;
                     changedVectors = HydropowerHelper.HydropowerConfig.ModelVectors[i].ModelVectors;
                     // Unlike mode 0, here non-socket assets are copied point by point even when
-                    // counts differ; only a socket with a changed count is rebuilt.
+                    // counts differ (keeping their stored heights then); only a socket with a
+                    // changed count is rebuilt.
                     if (item.Type != HydropowerAssetType.WeakElectricSocket || changedVectors.Count == vectors.Count)
                     {
                         for (int j = 0; j < changedVectors.Count; j++)
                         {
-                            float height = vectors[j].y;
+                            float height = changedVectors.Count == vectors.Count ? vectors[j].y : changedVectors[j].Y;
                             newVectors2.Add(new Vector3(changedVectors[j].X, height, changedVectors[j].Z));
                         }
                     }

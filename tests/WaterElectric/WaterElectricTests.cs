@@ -310,6 +310,32 @@ namespace Lanvafen.Tests.WaterElectric
             Assert.Empty(Wires(second.Id));
             Assert.True(Near(Top(first), Line(first.Id, Top(box)).Last()));
         }
+
+        [Fact]
+        public void AMovedWeakSocketKeepsItsEditedRouteWhenTheWiresGoToTheFloor()
+        {
+            Add(HydropowerAssetType.StrongElectricBox, west, 1f, 1.6f, 0.2f);
+            Add(HydropowerAssetType.WeakElectricBox, west, 2f, 0.5f, 0.2f);
+            Add(HydropowerAssetType.WeakElectricSocket, west, 0.2f, 0.3f, 3f);
+            Goods socket = Add(HydropowerAssetType.WeakElectricSocket, east, 5.8f, 0.3f, 2f);
+            ModelWaterAndElectrics tool = Standard();
+            // Its route through the door hole was edited (kept with the plan, as a dragged wire's is)...
+            var kept = new[] { (0.2f, 3f), (0.4f, 3f), (0.4f, 3.6f), (2.6f, 3.6f), (2.6f, 2.1f), (3.4f, 2.1f), (3.4f, 3.6f), (5.6f, 3.6f), (5.6f, 2f), (5.8f, 2f) }
+                .Select(p => new IVector3(p.Item1, 0f, p.Item2)).ToList();
+            HydropowerHelper.HydropowerConfig.IsChangedWire = true;
+            HydropowerHelper.HydropowerConfig.ModelVectors = new List<ModelWireVectors> { new ModelWireVectors(socket.Id, kept) };
+            // ...then the socket is moved into the west room, and the wires are laid on the floor
+            // (from the standard layout, as the Floor toggle does).
+            HousePlanHelper.DeleteDecorateItem(socket.Id);
+            HousePlanHelper.AddDecorateItem(new Goods { Id = socket.Id, RoomId = west, ModelConfig = socket.ModelConfig, Position = new IVector3(0.2f, 0.3f, 1.5f), Size = socket.Size });
+            HydropowerHelper.HydropowerConfig.IsChangedLineAlignment = 0;
+            HydropowerHelper.HydropowerConfig.WireAndPipeDirection = 2;
+            tool.Init();
+            Assert.Equal(string.Empty, tool.IsRegularForWaterAndElectric(true));
+            tool.LoadWiresForSameDirectionForFixed(0f, 0.3f, 0.5f, 0.05f, HousePlanHelper.Plan.FloorHeight, true, false);
+            Assert.Equal(kept.Select(v => (Vector3)v), HydropowerHelper.HydropowerConfig.ModelVectors.Single().ModelVectors.Select(v => (Vector3)v));
+            Assert.NotEmpty(Wires(socket.Id));
+        }
     }
 }
 
