@@ -767,8 +767,8 @@ namespace Lanvafen.Tests.Decorating
             Assert.Equal(Color.red, sky.GetPixel(CubemapFace.PositiveX, 0, 0));
             Assert.All(HousePlanHelper.Plan.EnvironmentSettings.Where(e => e.Time != 21), e => Assert.Equal(day.id, e.SkyboxId));
             // The skybox's turn is kept in the plan's setting of its time, which is saved.
-            view.transform.Find("SkyBox/Slider").GetComponent<UnityEngine.UI.Slider>().value = 0.5f;
-            Assert.Equal(0.5f, HousePlanHelper.Plan.EnvironmentSettings.Find(e => e.Time == 9).SkyboxRotation);
+            view.transform.Find("SkyBox/Slider").GetComponent<UnityEngine.UI.Slider>().value = 90f;
+            Assert.Equal(90f, HousePlanHelper.Plan.EnvironmentSettings.Find(e => e.Time == 9).SkyboxRotation);
             // A click on a time button sets its time and turns the others off; one on stays on.
             var times = ConfigHelper.EnvironmentProfile.Environments.Select(e => e.Time).ToList();
             Func<int, UnityEngine.UI.Toggle> timeButton = t => view.transform.Find("Time/Times/" + times.IndexOf(t)).GetComponent<UnityEngine.UI.Toggle>();
@@ -778,6 +778,8 @@ namespace Lanvafen.Tests.Decorating
                 Assert.Equal(t, HousePlanHelper.Plan.SunLight.Time);
                 Assert.Equal(new[] { t }, times.Where(e => timeButton(e).isOn));
             }
+            // The panel, showing each time's sun, left it as the profile has it (noon's is 1.2).
+            Assert.Equal(1.2f, HousePlanHelper.Plan.EnvironmentSettings.Find(e => e.Time == 12).SunIntensity);
             // Its night button (21 o'clock) lists the night skyboxes instead and locks the sun.
             Assert.True(ProgramFixture.Frames(() => listed(night.thumb)));
             Assert.Equal((21, false), (HousePlanHelper.Plan.SunLight.Time, view.transform.Find("SunLight").GetComponent<CanvasGroup>().interactable));
