@@ -598,7 +598,11 @@ public class AssignMaterial
                     {
                         for (int c = 0; c < materials.Count; c++)
                         {
-                            // MeshInfo must not be null here, or this throws.
+                            // A config with no MeshInfo names no mesh to match.
+                            if (materials[c].MeshInfo == null)
+                            {
+                                continue;
+                            }
                             for (int d = 0; d < materials[c].MeshInfo.Count; d++)
                             {
                                 if (mats[a].name.Equals(materials[c].MeshInfo[d] + "Mat"))

@@ -1128,6 +1128,23 @@ namespace Lanvafen.Tests.Decorating
         }
 
         [Fact]
+        public void AStylesMaterialIsMatchedByMeshNamePastAConfigWithNoMeshes()
+        {
+            // A model's material named after its mesh ("<mesh>Mat") takes the config that lists
+            // the mesh, though an earlier config lists none.
+            var model = new GameObject("styled");
+            model.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = "BodyMat" };
+            var configs = new List<Lanvafen.HouseBox.Models.MaterialConfig>
+            {
+                new Lanvafen.HouseBox.Models.MaterialConfig { Name = "Glass" },
+                new Lanvafen.HouseBox.Models.MaterialConfig { Name = "Steel", MeshInfo = new List<string> { "Body" } },
+            };
+            AssignMaterial.AssociatedMat(model, configs);
+            Assert.Equal("Steel", model.GetComponent<MeshRenderer>().sharedMaterial.name);
+            UnityEngine.Object.Destroy(model);
+        }
+
+        [Fact]
         public void ANewPlansSurfacesAreFinishedAndTheirMenusOpenPavingAndModelling()
         {
             program.SignedIn();
