@@ -398,9 +398,6 @@ namespace WELDAREX.Extand
                 if (IsProjectionOverlap(bound, itembound, transform.position + temv))
                 {
                     bounds.Add(bound);
-                    // Stops at the first overlapping support, so the list holds at most one entry
-                    // and the sort has no effect.
-                    break;
                 }
                 
             }
