@@ -158,6 +158,7 @@ public class DecorateManager
         CreatorManager.DecorateFactory(copy, c=> {
             (c as CopyCreator).type = 2;
             (c as CopyCreator).goods = goods;
+            (c as CopyCreator).pos = pos;
         }, () => {
             ret = copy.result;
         });

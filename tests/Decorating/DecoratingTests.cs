@@ -330,6 +330,22 @@ namespace Lanvafen.Tests.Decorating
         }
 
         [Fact]
+        public void ACopyAskedForBesideThePointerIsLaidThere()
+        {
+            program.SignedIn();
+            SwitchTo(CameraView.TopView);
+            string style = LibraryAsset("椅甲", Category("沙发"), "Model", string.Empty, model: "(80, 80, 90)");
+            GoodsItem goods = null;
+            AssetHelper.SyncAssetDetail(new Lanvafen.HouseBox.Models.AssetItem { Id = style, Flag = "1" }, d => goods = (GoodsItem)d);
+            Assert.True(ProgramFixture.Frames(() => goods != null));
+            // The pointer over the floor at (1, 0, 1), the copy asked for 1 m east of it.
+            InputHost.MousePosition = Camera.main.WorldToScreenPoint(new Vector3(1, 0, 1));
+            DecorateItem copy = Common.DM.CreateCopy(goods, string.Empty, new Vector3(1, 0, 0));
+            Assert.True(ProgramFixture.Frames(() => copy.itemgameobj));
+            Near(new Vector3(2, 0, 1), copy.itemgameobj.transform.position, 0.05f);
+        }
+
+        [Fact]
         public void GoodsDraggedFromTheLibraryInTopViewStandOnTheFloorAndTheirMenusTurnCopyReplaceRemoveAndUndo()
         {
             Room[] rooms = TwoRoomsAndABed(CameraView.TopView, "床乙", out string style);
