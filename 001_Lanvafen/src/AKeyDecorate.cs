@@ -18,7 +18,7 @@ class AKeyDecorate
 	/// <summary>
 	/// Rotates the decoration up to four times looking for a layout that does not block a door,
 	/// recording the rotation with the least summed overlap. If every rotation blocks, it resets
-	/// the angle, pushes items off the doors, and rotates back to the best recorded step.
+	/// the angle, rotates back to the best recorded step, and pushes items off the doors.
 	/// </summary>
 	public void AKeyObscuredProc(int rotatetimes)
     {
@@ -30,11 +30,11 @@ class AKeyDecorate
 
 			if (DoorObscured)//门口遮挡
 			{
-				AvoidDoor();
 				// minoverlaptime counts rotations from 1, so one less rotation from angle zero
-				// restores that layout.
+				// restores that layout; its items are then pushed off the doors.
 				for (int i = 0; i < minoverlaptime - 1; i++)
 					room.decorateplan.DecorateRotate();
+				AvoidDoor();
 			}
 			curminoverlap = 1000;
 			minoverlaptime = 0;

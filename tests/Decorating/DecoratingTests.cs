@@ -612,6 +612,37 @@ namespace Lanvafen.Tests.Decorating
         }
 
         [Fact]
+        public void TheOneKeyPassTurnsTheGoodsToTheLeastBlockedLayoutThenPushesThemOffTheDoors()
+        {
+            // A door in the middle of each wall (MiniView's 2D button, a door dropped there, 3D again).
+            program.SignedIn();
+            Singleton<UIManager>.Instance.GetController(UIType.MiniView).View.transform.Find("GoDraw").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(ProgramFixture.Frames(() => Cameras.CurrentView == CameraView.LayoutView && !Cameras.easingCamera.gameObject.activeSelf, 100));
+            foreach (var (x, y) in new[] { (2f, 0f), (4f, 1.5f), (2f, 3f), (0f, 1.5f) })
+                Singleton<DoorwayManager>.Instance.CreateDoorway(Guid.NewGuid().ToString("N"), DoorwayType.单开门, new Vector2(x, y));
+            HousePlanTests.Go3D();
+            SwitchTo(CameraView.TopView);
+            // An armchair behind the room's middle stands in front of the back door, and turned a
+            // quarter at a time, in front of each other door (least of all the side ones).
+            string style = LibraryAsset("armchair", Category("沙发"), "Model", string.Empty, model: "(80, 80, 90)");
+            DragInto(LivingRoom, LibraryCard("armchair"), style);
+            Opened<MaterialLibraryView>(UIType.MaterialLibraryView).closeBtn.button.onClick.Invoke();
+            const System.Reflection.BindingFlags own = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            Type pass = typeof(DecoratePlan).Assembly.GetType("AKeyDecorate");
+            // The pass's own measure: the area by which the goods stand in front of doors.
+            Func<float> blocking = () =>
+            {
+                object check = Activator.CreateInstance(pass, LivingRoom);
+                pass.GetMethod("DoorBeObscured", own, null, Type.EmptyTypes, null).Invoke(check, null);
+                return (float)pass.GetField("minoverlap", own).GetValue(check);
+            };
+            Assert.True(blocking() > 0.01f);
+            // The one-key pass leaves it in front of no door (at most touching a door's space).
+            typeof(DecoratePlan).GetMethod("AKeyObscuredProc", own).Invoke(LivingRoom.decorateplan, null);
+            Assert.True(blocking() < 1e-4f, blocking().ToString());
+        }
+
+        [Fact]
         public void ALightIsAddedAndChangedFromTheLightManager()
         {
             // A second room beside the first (MiniView's 2D button, the rectangle tool, 3D again).
