@@ -64,8 +64,9 @@ class AKeyDecorate
 
     void DoorBeObscured()//门口障碍物检测
     {
-		// Reset before the summing pass so the total holds only the current rotation.
+		// Reset before the summing pass so the total and the flag hold only the current rotation.
 		minoverlap = 0;
+		DoorObscured = false;
         foreach (DecorateItem item in room.decorateplan.decorateitems)//循环所有摆放物
         {
 			DoorBeObscured(item, item.itemgameobj.transform.position);

@@ -625,7 +625,7 @@ namespace Lanvafen.Tests.Decorating
             // An armchair behind the room's middle stands in front of the back door, and turned a
             // quarter at a time, in front of each other door (least of all the side ones).
             string style = LibraryAsset("armchair", Category("沙发"), "Model", string.Empty, model: "(80, 80, 90)");
-            DragInto(LivingRoom, LibraryCard("armchair"), style);
+            DecorateItem chair = DragInto(LivingRoom, LibraryCard("armchair"), style);
             Opened<MaterialLibraryView>(UIType.MaterialLibraryView).closeBtn.button.onClick.Invoke();
             const System.Reflection.BindingFlags own = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
             Type pass = typeof(DecoratePlan).Assembly.GetType("AKeyDecorate");
@@ -640,6 +640,14 @@ namespace Lanvafen.Tests.Decorating
             // The one-key pass leaves it in front of no door (at most touching a door's space).
             typeof(DecoratePlan).GetMethod("AKeyObscuredProc", own).Invoke(LivingRoom.decorateplan, null);
             Assert.True(blocking() < 1e-4f, blocking().ToString());
+            // Moved clear of the doors, the next pass leaves it where it stands.
+            Vector3 clear = new Vector3(2.5f, 0, 1.5f);
+            chair.itemgameobj.transform.position = clear;
+            chair.relativepos = LivingRoom.decorateplan.InCaculateRealPos(clear);
+            Quaternion turned = chair.itemgameobj.transform.rotation;
+            typeof(DecoratePlan).GetMethod("AKeyObscuredProc", own).Invoke(LivingRoom.decorateplan, null);
+            Near(clear, chair.itemgameobj.transform.position);
+            Assert.Equal(turned, chair.itemgameobj.transform.rotation);
         }
 
         [Fact]
