@@ -334,7 +334,7 @@ namespace Lanvafen.Tests.Decorating
         {
             program.SignedIn();
             SwitchTo(CameraView.TopView);
-            string style = LibraryAsset("椅甲", Category("沙发"), "Model", string.Empty, model: "(80, 80, 90)");
+            string style = LibraryAsset("方椅", Category("沙发"), "Model", string.Empty, model: "(80, 80, 90)");
             GoodsItem goods = null;
             AssetHelper.SyncAssetDetail(new Lanvafen.HouseBox.Models.AssetItem { Id = style, Flag = "1" }, d => goods = (GoodsItem)d);
             Assert.True(ProgramFixture.Frames(() => goods != null));
@@ -624,8 +624,8 @@ namespace Lanvafen.Tests.Decorating
             SwitchTo(CameraView.TopView);
             // An armchair behind the room's middle stands in front of the back door, and turned a
             // quarter at a time, in front of each other door (least of all the side ones).
-            string style = LibraryAsset("armchair", Category("沙发"), "Model", string.Empty, model: "(80, 80, 90)");
-            DecorateItem chair = DragInto(LivingRoom, LibraryCard("armchair"), style);
+            string style = LibraryAsset("单人椅", Category("沙发"), "Model", string.Empty, model: "(80, 80, 90)");
+            DecorateItem chair = DragInto(LivingRoom, LibraryCard("单人椅"), style);
             Opened<MaterialLibraryView>(UIType.MaterialLibraryView).closeBtn.button.onClick.Invoke();
             const System.Reflection.BindingFlags own = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
             Type pass = typeof(DecoratePlan).Assembly.GetType("AKeyDecorate");
