@@ -14,8 +14,8 @@ public class UploadPnaPictureModel : Singleton<UploadPnaPictureModel>
     /// </summary>
     public int type = 0;
     /// <summary>
-    /// Stays empty until the first RecordTexture, so IsNullDict is true and lookups by face name
-    /// fail before then.
+    /// Stays empty until the upload panel's view is made or the first RecordTexture, so IsNullDict
+    /// is true and lookups by face name fail before then.
     /// </summary>
     public Dictionary<string, byte[]> bytesDict = new Dictionary<string, byte[]>();
     public EffectPicture picInfo;
@@ -131,7 +131,7 @@ public class UploadPnaPictureModel : Singleton<UploadPnaPictureModel>
 
     public void RemoveTextureInfo(string posName)
     {
-        // Throws if called before any RecordTexture has built the keys.
+        // Throws if called before the upload panel or a RecordTexture has built the keys.
         bytesDict[posName] = null;
     }
 
