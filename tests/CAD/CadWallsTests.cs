@@ -94,6 +94,13 @@ namespace Tests.CAD
                 outline = (CustonDrawLineView)ui.GetController(UIType.CustonDrawLineView).View;
                 Assert.Equal(21, outline.canvas.transform.Cast<Transform>().Count(t => t.name == "BezerCurve"));
                 outline.saveButton.onClick.Invoke();
+                // A layer of arcs alone, a ring of 200 as two half rounds (18 chords each), is an outline too (closed unsaved here).
+                FileBrowser.NextPath = CadImportTests.Data("round.dxf");
+                view.openDXFFileButton.onClick.Invoke();
+                view.importLayerDataButton.onClick.Invoke();
+                outline = (CustonDrawLineView)ui.GetController(UIType.CustonDrawLineView).View;
+                Assert.Equal(36, outline.canvas.transform.Cast<Transform>().Count(t => t.name == "BezerCurve"));
+                outline.closeButton.onClick.Invoke();
 
                 // Both saved (the tool closes) stand round the room's four corners on its ceiling's shape, which the saved plan holds.
                 Assert.False(ui.LoadedUI(UIType.CustonDrawLineView));

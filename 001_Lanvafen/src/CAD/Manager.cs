@@ -211,10 +211,19 @@ namespace CAD
 
             
 
-            // Seeds the outline with the first line; the chain grows from its end point.
-            data.Add(lines[0].startPoint);
-            data.Add(lines[0].endPoint);
-            lines.RemoveAt(0);
+            // Seeds the outline with the first line, or with the first arc's points when the layer
+            // has no lines; the chain grows from its end point.
+            if (lines.Count != 0)
+            {
+                data.Add(lines[0].startPoint);
+                data.Add(lines[0].endPoint);
+                lines.RemoveAt(0);
+            }
+            else
+            {
+                data.AddRange(arcs[0].points);
+                arcs.RemoveAt(0);
+            }
             int err = 10; //误差像素
 
             bool flag = false; //线循环标志
