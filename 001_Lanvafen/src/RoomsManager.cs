@@ -340,12 +340,14 @@ public class RoomsManager
     }
     /// <summary>
     /// Depth-first search from map_Node back to orinode that never steps straight back over the
-    /// side it arrived on (nside). The side ids come out in reverse order, the last side taken
-    /// first. There is no visited set, so a graph with a cycle that never reaches orinode can
-    /// recurse without end.
+    /// side it arrived on (nside) nor into a node it has already entered (visited), so a cycle
+    /// that never reaches orinode ends the branch. The side ids come out in reverse order, the
+    /// last side taken first.
     /// </summary>
-    List<int> GetMinPath(Map_Node map_Node, Map_Node orinode, int nside)
+    List<int> GetMinPath(Map_Node map_Node, Map_Node orinode, int nside, HashSet<Map_Node> visited = null)
     {
+        visited = visited ?? new HashSet<Map_Node>();
+        if (!visited.Add(map_Node)) { return null; }
         Map_Side[] sides = map_Node.belongtos.ToArray();
         for (int i = 0; i < sides.Length; i++)
         {
@@ -362,7 +364,7 @@ public class RoomsManager
         {
             if (sides[i].sideid != nside)
             {
-                List<int> sideslist = GetMinPath(sides[i].GetNextNode(map_Node), orinode, sides[i].sideid);
+                List<int> sideslist = GetMinPath(sides[i].GetNextNode(map_Node), orinode, sides[i].sideid, visited);
                 if (sideslist != null)
                 {
                     sideslist.Add(sides[i].sideid);
