@@ -602,7 +602,7 @@ public class PolyLofting : MonoBehaviour
             if (newLine)
             {
                 Vector2 point = Vector2.zero;
-                AlignPoint(out point, Input.mousePosition);
+                AlignPoint(out point, mousePos);
 
                 DataGenerator.Instance.ClickPosCheck(ref point, 0.01f);
                 if (Vector2.Distance(lastMousePos, point) < Camera.main.orthographicSize * 0.1f)

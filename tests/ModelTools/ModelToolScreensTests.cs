@@ -518,6 +518,23 @@ namespace Lanvafen.Tests.ModelTools
                         c => Assert.Contains(rim, v => Vector2.Distance(v, c) < 0.001f));
                 }
 
+                // A corner pressed 0.16 m in from the east wall, the pointer dragged 0.23 m into the wall (nearer
+                // the corner than a second corner may be) and released there: no rectangle is made, though the
+                // preview outside the room runs to the outline's nearest corner.
+                view.squareTg.isOn = true;
+                InputHost.MousePosition = Screen(new Vector3(3.72f, h, 1.5f));
+                PlayerLoopHost.RunFrame();
+                InputHost.SetKey(KeyCode.Mouse0, true);
+                PlayerLoopHost.RunFrames(2);
+                InputHost.MousePosition = Screen(new Vector3(3.95f, h, 1.5f));
+                PlayerLoopHost.RunFrames(2);
+                InputHost.SetKey(KeyCode.Mouse0, false);
+                PlayerLoopHost.RunFrames(2);
+                InputHost.PressOnce(KeyCode.Mouse1);
+                PlayerLoopHost.RunFrames(3);
+                view.squareTg.isOn = false;
+                Assert.Empty(model.areas);
+
                 // Template A dropped on the ceiling, in no area: a moulding inside the room along its inner
                 // outline (x 0.12..3.88, z 0.12..2.88 in the walls 0.24 m thick), 0.1 m wide.
                 Drop("TemA", new Vector3(2, h, 1.5f));
