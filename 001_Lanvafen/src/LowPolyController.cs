@@ -691,24 +691,15 @@ public class LowPolyController : ISelect
         vertexlists.Add(GeometryCreater.LoftingVerTrack(profile[index], cTrack, HousePlanHelper.FloorHeight));
         vertexlists.Add(GeometryCreater.LoftingVerTrack(profile[(index + 1) % profile.Count], cTrack, HousePlanHelper.FloorHeight));
         // One light is created per track point and parented under the wall child for this profile
-        // edge. On later calls the existing lights are reparented and moved, so their count stays
-        // at the track length from the first call.
-        if (lights == null)//没有生成过灯光
+        // edge. Each edge's lights are added after those of the edges before it, so every edge
+        // keeps its own.
+        int first = lights == null ? 0 : lights.Length;
+        System.Array.Resize(ref lights, first + cTrack.Count);
+        for (int i = 0, j = cTrack.Count; i < j; i++)
         {
-            lights = new GameObject[cTrack.Count];
-            for (int i = 0, j = cTrack.Count; i < j; i++)
-            {
-                lights[i] = Object.Instantiate(Mlight, Vector3.zero, Quaternion.Euler(new Vector3(-90, 0, 0))) as GameObject;
-                lights[i].layer = GlobalValue.layerToGoods;
-                lights[i].transform.parent = lightParent;
-            }
-        }
-        else//生成过灯光
-        {
-            for (int i = 0, j = cTrack.Count; i < j; i++)
-            {
-                lights[i].transform.parent = lightParent;
-            }
+            lights[first + i] = Object.Instantiate(Mlight, Vector3.zero, Quaternion.Euler(new Vector3(-90, 0, 0))) as GameObject;
+            lights[first + i].layer = GlobalValue.layerToGoods;
+            lights[first + i].transform.parent = lightParent;
         }
 
         for (int i = 0, j = cTrack.Count; i < j; i++)
@@ -720,8 +711,8 @@ public class LowPolyController : ISelect
             Vector3 size = new Vector3();
             Vector3 position = new Vector3();
             MyMathf.AreaLight(profileLine, ref size, ref position);
-            AreaLight light = lights[i].GetComponent<AreaLight>();
-            lights[i].transform.position = position;
+            AreaLight light = lights[first + i].GetComponent<AreaLight>();
+            lights[first + i].transform.position = position;
             light.m_Size = size;
         }
 
@@ -826,8 +817,7 @@ public class LowPolyController : ISelect
         }
     }
     /// <summary>
-    /// Adds lights for each stored edge. Each call reparents the shared lights array, so they end
-    /// up under the last edge in the list.
+    /// Adds lights for each stored edge.
     /// </summary>
     public void OpenLights()
     {

@@ -151,6 +151,19 @@ namespace Lanvafen.Tests.ModelTools
             Assert.Equal(0.3f, templet.OnceLength);
             Assert.Equal(0.05f, templet.SecondHeight);
             Assert.Equal(4, templet.Track.Count);
+            // A template whose lower blocks stand out beyond the ones above, opened with its lights on, has a
+            // light at each track point along each of its two recesses (profile edges 2 and 4).
+            var lit = new LowPoly
+            {
+                Id = GUIDUtility.GUID, Type = (int)PolygonType.LoftingTemplet3, Details = new List<float> { 0.1f, 0.2f, 0.3f, 0.05f, 0.05f, 0.05f },
+                Position = Vector3.zero, Rotation = Vector3.zero, Scale = Vector3.one,
+                PolyMesh = new PolyMesh { Vertices = track.Select(v => (Lanvafen.HouseBox.Models.IVector3)new Vector3(v.X, v.Y, 0)).ToList() },
+            };
+            var lightOn = new InteractionElement { Node = lit.Id, Light = new LightElement { Cookie = "1" } };
+            manager.currentModel.LoadModel(new List<LowPoly> { lit }, new StyleConfig { InteractionElements = new List<InteractionElement> { lightOn } }, GlobalValue.layerToGoods);
+            LowPolyController lamps = manager.currentModel.polys[lit.Id];
+            Assert.Equal(new[] { 2, 4 }, lamps.lightIndex);
+            Assert.All(lamps.lightIndex, e => Assert.Equal(4, lamps.model.transform.GetChild(e).GetComponentsInChildren<AreaLight>().Length));
             LowPoly rect = MakeRect(track);
             manager.AddLofting(rect);
 
