@@ -217,6 +217,9 @@ public class VRPicker : MonoBehaviour
 
     private void Update()
     {
+        // Polled every frame, so a touch edge, which lasts one frame, is not missed.
+        GetTrackobjInput();
+
         // Looks up to 2 m ahead of the camera on the "MD" layer. hasRayCast makes the door switch
         // fire once per gaze entry and not every frame.
         if (Camera.main && Physics.Raycast(Camera.main.transform.position, Camera.main.transform.forward,out RaycastHit raycastHit, 2.0f,1<<LayerMask.NameToLayer("MD")))
@@ -293,12 +296,6 @@ public class VRPicker : MonoBehaviour
                 }
             }
         }
-    }
-
-    void FixedUpdate()
-    {
-        // Polled in FixedUpdate, so a touch edge that falls between fixed steps can be missed.
-        GetTrackobjInput();
     }
 
     private void OnPadClick(object sender, ClickedEventArgs e)

@@ -920,25 +920,7 @@ namespace Lanvafen.Tests.Decorating
             Assert.Equal((CameraView.BirdView, ViewState.VOverlook, false), (cc.CurrentView, Main.CurState, Application.runInBackground));
 
             // The controllers' picking, with no tracked device behind them, picks nothing.
-            VRPicker picker;
-            using (PlayerLoopHost.LoadingScene())
-            {
-                var rig = new GameObject("VRPicker");
-                var left = new GameObject("Controller (left)");
-                var right = new GameObject("Controller (right)");
-                left.transform.SetParent(rig.transform, false);
-                right.transform.SetParent(rig.transform, false);
-                left.AddComponent<SteamVR_TrackedObject>();
-                picker = rig.AddComponent<VRPicker>();
-                picker.leftController = left.AddComponent<SteamVR_TrackedController>();
-                picker.rightController = right.AddComponent<SteamVR_TrackedController>();
-                picker.RightTrackdeObjec = right.AddComponent<SteamVR_TrackedObject>();
-                picker.leftLaser = left.AddComponent<SteamVR_LaserPointer>();
-                picker.menuMap = new GameObject("menuMap");
-                picker.leftMenuMap = new GameObject("leftMenuMap");
-                picker.rightHint = new GameObject("rightHint");
-                picker.leftHint = new GameObject("leftHint");
-            }
+            VRPicker picker = VRRig();
             GameObject picked = PickerManager.HitObj;
             ProgramFixture.Frames(() => false, 30);
             Assert.Equal(picked, PickerManager.HitObj);
@@ -947,6 +929,66 @@ namespace Lanvafen.Tests.Decorating
             Assert.Empty(PlayerLoopHost.Exceptions);
             UnityEngine.Object.Destroy(picker.gameObject);
             ProgramFixture.Frames(() => false, 2);
+        }
+
+        /// <summary>The VR picker on a rig of two controllers, neither tracked.</summary>
+        private static VRPicker VRRig()
+        {
+            using (PlayerLoopHost.LoadingScene())
+            {
+                var rig = new GameObject("VRPicker");
+                var left = new GameObject("Controller (left)");
+                var right = new GameObject("Controller (right)");
+                left.transform.SetParent(rig.transform, false);
+                right.transform.SetParent(rig.transform, false);
+                left.AddComponent<SteamVR_TrackedObject>();
+                VRPicker picker = rig.AddComponent<VRPicker>();
+                picker.leftController = left.AddComponent<SteamVR_TrackedController>();
+                picker.rightController = right.AddComponent<SteamVR_TrackedController>();
+                picker.RightTrackdeObjec = right.AddComponent<SteamVR_TrackedObject>();
+                picker.leftLaser = left.AddComponent<SteamVR_LaserPointer>();
+                picker.menuMap = new GameObject("menuMap");
+                picker.leftMenuMap = new GameObject("leftMenuMap");
+                picker.rightHint = new GameObject("rightHint");
+                picker.leftHint = new GameObject("leftHint");
+                return picker;
+            }
+        }
+
+        [Fact]
+        public void VRTouchpadShowsTheMapWhileTouchedAtNinetyFramesASecond()
+        {
+            // The right controller tracked, its laser under it; 90 frames a second, more than the 50 physics steps.
+            VRPicker picker = VRRig();
+            picker.RightTrackdeObjec.index = SteamVR_TrackedObject.EIndex.Device1;
+            var laser = new GameObject("New Game Object");
+            laser.transform.SetParent(picker.rightController.transform, false);
+            picker.menuMap.SetActive(false);
+            SteamVR_Controller.Device pad = SteamVR_Controller.Input(1);
+            float step = PlayerLoopHost.FrameStep;
+            PlayerLoopHost.FrameStep = 1f / 90;
+            try
+            {
+                ProgramFixture.Frames(() => false, 60);
+                // A touch and its release, each reported for one frame in which no physics step falls, show the
+                // map and hide the laser, then the reverse.
+                foreach (bool touched in new[] { true, false })
+                {
+                    Assert.True(ProgramFixture.Frames(() => Time.fixedTime + Time.fixedDeltaTime > Time.time + PlayerLoopHost.FrameStep + 1e-4f));
+                    pad.touchState = touched ? SteamVR_Controller.ButtonMask.Touchpad : 0;
+                    PlayerLoopHost.RunFrame();
+                    pad.prevTouchState = pad.touchState;
+                    ProgramFixture.Frames(() => false, 3);
+                    Assert.Equal((touched, !touched), (picker.menuMap.activeSelf, laser.activeSelf));
+                }
+            }
+            finally
+            {
+                PlayerLoopHost.FrameStep = step;
+                pad.touchState = pad.prevTouchState = 0;
+                UnityEngine.Object.Destroy(picker.gameObject);
+                ProgramFixture.Frames(() => false, 2);
+            }
         }
 
         /// <summary>
