@@ -24,7 +24,7 @@ public class JoinGoodsController : UIController
     private int type;
     private string brickType;
 
-    private List<Toggle> toggleList;
+    private List<Toggle> toggleList = new List<Toggle>();
     Color selectColor = new Color(80.0f / 255, 80.0f / 255, 90.0f / 255);
     Color normalColor = new Color(255.0f / 255, 255.0f / 255, 255.0f / 255, 150.0f / 255);
 

@@ -435,6 +435,11 @@ namespace Lanvafen.Tests.Paving
                 Assert.Equal((0.3f, 0.3f), (area.SeamSize, laid.GetFloat("_SeamSize")));
                 Click(panel.Find("SecondToggle/Styleback").gameObject);
 
+                // The goods picker, opened with no arguments, lists nothing and still closes.
+                Singleton<UIManager>.Instance.ShowUI(UIType.JoinGoodsView);
+                Singleton<UIManager>.Instance.DestroyUI(UIType.JoinGoodsView);
+                Assert.Null(Singleton<UIManager>.Instance.GetController(UIType.JoinGoodsView).View);
+
                 // The tile's switch button lists the goods library's tiles; a click on one lays it
                 // in place of the first.
                 Click(item.Find("0|CZ").gameObject);
