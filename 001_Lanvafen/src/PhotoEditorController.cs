@@ -24,6 +24,7 @@ public class PhotoEditorController : UIController
             photoEditorView.delete.onClick.AddListener(Singleton<PhotoEditorModel>.Instance.Delete);
             photoEditorView.setCover.onClick.AddListener(Singleton<PhotoEditorModel>.Instance.SetCover);
             photoEditorView.descript.onEndEdit.AddListener(Singleton<PhotoEditorModel>.Instance.Descript);
+            photoEditorView.descript.onEndEdit.AddListener(Descript);
             photoEditorView.closePanel.AddClickListener(CloseBtnClick);
             photoEditorView.turnEffectPicLeft.onClick.AddListener(TurnEffectPicLeftClick);
             photoEditorView.turnEffectPicRight.onClick.AddListener(TurnEffectPicRightClick);
@@ -153,6 +154,7 @@ public class PhotoEditorController : UIController
             photoEditorView.delete.onClick.RemoveListener(Singleton<PhotoEditorModel>.Instance.Delete);
             photoEditorView.setCover.onClick.RemoveListener(Singleton<PhotoEditorModel>.Instance.SetCover);
             photoEditorView.descript.onEndEdit.RemoveListener(Singleton<PhotoEditorModel>.Instance.Descript);
+            photoEditorView.descript.onEndEdit.RemoveListener(Descript);
             // Notifies the opener before the views are refreshed below.
             if (Singleton<PhotoEditorModel>.Instance.closeCallback != null)
             {
@@ -187,6 +189,7 @@ public class PhotoEditorController : UIController
         Singleton<PhotoEditorModel>.Instance.curPic = Singleton<PhotoEditorModel>.Instance.pics.Find(p => p.Picture == picture);
         photoEditorView.picName.text = Singleton<PhotoEditorModel>.Instance.curPic.Name;
         photoEditorView.descript.text = Singleton<PhotoEditorModel>.Instance.curPic.Description ?? string.Empty;
+        curDescript = photoEditorView.descript.text;
     }
 
     //删除后的回调
@@ -207,12 +210,13 @@ public class PhotoEditorController : UIController
         {
             photoEditorView.picName.text = Singleton<PhotoEditorModel>.Instance.curPic.Name;
             photoEditorView.descript.text = Singleton<PhotoEditorModel>.Instance.curPic.Description ?? string.Empty;
-
+            curDescript = photoEditorView.descript.text;
         }
     }
     private void Descript(string value)
     {
-        // Same rule as the capture editor: empty input and repeats of the last value are ignored.
+        // Same rule as the capture editor: empty input and repeats of the last value are ignored;
+        // the last value is the description the picture on screen was shown with or last given.
         if (string.IsNullOrEmpty(value) || curDescript.Equals(value))
         {
             return;

@@ -534,6 +534,46 @@ namespace Tests.Browsing
         }
 
         /// <summary>
+        /// Photo editor: a description typed for a picture of the plan is kept by the server, for the
+        /// next picture too when it is given the same words.
+        /// </summary>
+        [Fact]
+        public void PhotoEditorDescriptionsAreKeptByTheServer()
+        {
+            program.SignInNew();
+            HousePlanInfo plan = SavePlan("描述方案");
+            foreach (int width in new[] { 4, 6 })
+            {
+                EffectPicture uploaded = null;
+                Lanvafen.MelvoVio.APIHelper.UploadEffectPicture(string.Empty, "效果" + width, new Texture2D(width, 4).EncodeToPNG(), string.Empty, plan.Id, "0,0,0", "0,0,0", 0, -1, "4*4", (r, s) => uploaded = r);
+                Assert.True(ProgramFixture.Frames(() => uploaded != null));
+            }
+            Func<string> described = () =>
+            {
+                lock (program.Server.Store)
+                    return (string)program.Server.Store.Plans.Single(p => p.Id == plan.Id).Pictures.Single(p => (int)p["Id"] == Singleton<PhotoEditorModel>.Instance.curPic.Id)["Description"];
+            };
+            try
+            {
+                Click(Row(MyDesigns(1), "描述方案").Find("Pic"));
+                Assert.True(ProgramFixture.Frames(() => UI.GetController(UIType.PhotoEditorView).View != null && Singleton<PhotoEditorModel>.Instance.curPic != null));
+                var editor = (PhotoEditorView)UI.GetController(UIType.PhotoEditorView).View;
+                string first = Singleton<PhotoEditorModel>.Instance.curPic.Name;
+                editor.descript.SubmitText("朝南采光好");
+                Assert.True(ProgramFixture.Frames(() => described() == "朝南采光好"));
+                editor.turnEffectPicRight.onClick.Invoke();
+                Assert.True(ProgramFixture.Frames(() => Singleton<PhotoEditorModel>.Instance.curPic.Name != first));
+                editor.descript.SubmitText("朝南采光好");
+                Assert.True(ProgramFixture.Frames(() => described() == "朝南采光好"));
+            }
+            finally
+            {
+                UI.DestroyUI(UIType.PhotoEditorView);
+                UI.DestroyUI(UIType.NewMyDesignView);
+            }
+        }
+
+        /// <summary>
         /// Terms: the register screen's service contract link shows the terms the server holds.
         /// </summary>
         [Fact]
