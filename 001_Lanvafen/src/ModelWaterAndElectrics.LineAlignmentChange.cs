@@ -108,17 +108,18 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
                         baooardheight = CeilingHeight;
                     }
                     changedVectors = HydropowerHelper.HydropowerConfig.ModelVectors[i].ModelVectors;
-                    // When counts differ, a socket gets no points at all and its stored route is
-                    // cleared by the write-back.
-                    if (changedVectors.Count == vectors.Count)
+                    // A socket, already on the floor, is copied point by point as in mode 0 (keeping
+                    // its stored heights when the counts differ); any other asset with a changed
+                    // count is rebuilt.
+                    if (item.Type == HydropowerAssetType.WeakElectricSocket || changedVectors.Count == vectors.Count)
                     {
                         for (int j = 0; j < changedVectors.Count; j++)
                         {
-                            float height = vectors[j].y;
+                            float height = changedVectors.Count == vectors.Count ? vectors[j].y : changedVectors[j].Y;
                             newVectors2.Add(new Vector3(changedVectors[j].X, height, changedVectors[j].Z));
                         }
                     }
-                    else if(item.Type != HydropowerAssetType.WeakElectricSocket)
+                    else
                     {
                         
                         newVectors2.AddRange(FromFloorToCeiling(vectors, changedVectors, baooardheight));
@@ -158,7 +159,7 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
                 {
                     index = i;
                     // Same heights as mode 2, but only sockets are reshaped, floor-ward; other
-                    // assets with a changed count end up empty.
+                    // assets, already on the ceiling, are copied point by point as in mode 1.
                     if (item.Type == HydropowerAssetType.WeakElectricSocket)
                     {
                         baooardheight = 0;
@@ -168,15 +169,15 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
                         baooardheight = CeilingHeight;
                     }
                     changedVectors = HydropowerHelper.HydropowerConfig.ModelVectors[i].ModelVectors;
-                    if (changedVectors.Count == vectors.Count)
+                    if (item.Type != HydropowerAssetType.WeakElectricSocket || changedVectors.Count == vectors.Count)
                     {
                         for (int j = 0; j < changedVectors.Count; j++)
                         {
-                            float height = vectors[j].y;
+                            float height = changedVectors.Count == vectors.Count ? vectors[j].y : changedVectors[j].Y;
                             newVectors2.Add(new Vector3(changedVectors[j].X, height, changedVectors[j].Z));
                         }
                     }
-                    else if (item.Type == HydropowerAssetType.WeakElectricSocket)
+                    else
                     {
                         newVectors2.AddRange(FromCeilingToFloor(vectors, changedVectors, baooardheight));
                     }

@@ -336,6 +336,56 @@ namespace Lanvafen.Tests.WaterElectric
             Assert.Equal(kept.Select(v => (Vector3)v), HydropowerHelper.HydropowerConfig.ModelVectors.Single().ModelVectors.Select(v => (Vector3)v));
             Assert.NotEmpty(Wires(socket.Id));
         }
+
+        /// <summary>
+        /// The wires were last laid in the layout from (0 standard, 1 ceiling, 2 floor); the tool's
+        /// screen is opened and the toggle of the layout to (Standard, Ceiling, Floor) turned on, as
+        /// a user does; check runs while the screen is open.
+        /// </summary>
+        private static void Relay(int from, int to, Action check)
+        {
+            HydropowerHelper.HydropowerConfig.WireAndPipeDirection = from;
+            CameraControl.Instance.SetCameraView(CameraView.BlankView);
+            CameraControl.Instance.SwitchCameraView(CameraView.BirdView);
+            UIManager ui = Singleton<UIManager>.Instance;
+            ui.ShowUI(UIType.WaterAndElectricityView);
+            var view = (WaterAndElectricityView)ui.GetController(UIType.WaterAndElectricityView).View;
+            try
+            {
+                view.LineAlignmentBtn.onClick.Invoke();
+                new[] { view.StandardToggle, view.CeilingToggle, view.FloorToggle }[to].isOn = true;
+                check();
+            }
+            finally
+            {
+                ISingleton<ModelWaterAndElectrics>.Instance.ClearAll();
+                ui.DestroyUI(UIType.WaterAndElectricityView);
+                EventDispatcher.TriggerEvent(MyEventType.WaterElectricityTool, false);
+            }
+        }
+
+        [Theory]
+        [InlineData(HydropowerAssetType.WeakElectricSocket, 2)] // from the floor: a socket stays on the floor
+        [InlineData(HydropowerAssetType.HighPowerSocket, 1)] // from the ceiling: the other fittings stay there
+        public void AMovedFittingKeepsItsEditedRouteWhenTheWiresGoBackToStandard(HydropowerAssetType type, int from)
+        {
+            Add(HydropowerAssetType.StrongElectricBox, west, 1f, 1.6f, 0.2f);
+            Add(HydropowerAssetType.WeakElectricBox, west, 2f, 0.5f, 0.2f);
+            Goods fitting = Add(type, east, 5.8f, 0.3f, 2f);
+            // Its route through the door hole was edited in that layout, then it was moved into the west room.
+            float y = type == HydropowerAssetType.WeakElectricSocket ? 0f : HousePlanHelper.Plan.FloorHeight;
+            var kept = new[] { (0.2f, 3f), (0.4f, 3f), (0.4f, 3.6f), (2.6f, 3.6f), (2.6f, 2.1f), (3.4f, 2.1f), (3.4f, 3.6f), (5.6f, 3.6f), (5.6f, 2f), (5.8f, 2f) }
+                .Select(p => new IVector3(p.Item1, y, p.Item2)).ToList();
+            HydropowerHelper.HydropowerConfig.IsChangedWire = true;
+            HydropowerHelper.HydropowerConfig.ModelVectors = new List<ModelWireVectors> { new ModelWireVectors(fitting.Id, kept) };
+            HousePlanHelper.DeleteDecorateItem(fitting.Id);
+            HousePlanHelper.AddDecorateItem(new Goods { Id = fitting.Id, RoomId = west, ModelConfig = fitting.ModelConfig, Position = new IVector3(0.2f, 0.3f, 1.5f), Size = fitting.Size });
+            Relay(from, 0, () =>
+            {
+                Assert.Equal(kept.Select(v => (Vector3)v), HydropowerHelper.HydropowerConfig.ModelVectors.Single().ModelVectors.Select(v => (Vector3)v));
+                Assert.NotEmpty(Wires(fitting.Id));
+            });
+        }
     }
 }
 
