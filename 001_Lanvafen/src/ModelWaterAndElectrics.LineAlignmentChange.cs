@@ -231,10 +231,10 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
     {
         List<Vector3> newVectors2 = new List<Vector3>();
         int j = 0;
-        for (int i = 0; i < changedVectors.Count; i++)
+        for (int i = 0; i < changedVectors.Count && j < vectors.Count; i++)
         {
-            // Needs five points of lookahead, because a branch reads up to changedVectors[i + 6],
-            // and j > 0 so the first point is never folded into a detour.
+            // Needs five points of lookahead (the one branch that reads changedVectors[i + 6] checks
+            // for a sixth), and j > 0 so the first point is never folded into a detour.
             if (i + 5 < changedVectors.Count && j > 0)
             {
                 if (vectors[j].y != changedVectors[i].Y)
@@ -251,7 +251,7 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
                         j += 2;
                         continue;
                     }
-                    else if (changedVectors[i + 3].Y != CeilingHeight && changedVectors[i + 3].Y != height
+                    else if (i + 6 < changedVectors.Count && changedVectors[i + 3].Y != CeilingHeight && changedVectors[i + 3].Y != height
                        && changedVectors[i + 4].Y == changedVectors[i + 3].Y)
                     {
                         newVectors2.Add(new Vector3(changedVectors[i].X, height, changedVectors[i].Z));
@@ -319,11 +319,11 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
             {
                 newVectors2.Add(vectors[j]);
             }
-            else if ((changedVectors[i].X.ToString("F3") != vectors[j].x.ToString("F3") ||
+            else if (i + 1 < changedVectors.Count && (changedVectors[i].X.ToString("F3") != vectors[j].x.ToString("F3") ||
                 changedVectors[i].Z.ToString("F3") != vectors[j].z.ToString("F3")) && vectors[j].y != changedVectors[i].Y)
             {
-                // Reads changedVectors[i + 1] and vectors[j]; on the last stored point this index
-                // is out of range.
+                // Lays the stored leg from i to i + 1 flat at height; the last stored point has no
+                // such leg.
                 newVectors2.Add(new Vector3(changedVectors[i].X, height, changedVectors[i].Z));
                 newVectors2.Add(new Vector3(changedVectors[i + 1].X, height, changedVectors[i + 1].Z));
                 i++;
@@ -338,17 +338,16 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
     }
 
     /// <summary>
-    /// Mirrors FromCeilingToFloor for the climb to height. Its lookahead is guarded on the live
-    /// route (j) instead, so changedVectors[i + 2] is assumed to exist whenever j + 5 &lt;
-    /// vectors.Count.
+    /// Mirrors FromCeilingToFloor for the climb to height. Its lookahead is guarded on both
+    /// routes: five live points (j) and two stored ones (i) ahead.
     /// </summary>
     public List<Vector3> FromFloorToCeiling(List<Vector3> vectors, List<IVector3> changedVectors, float height)
     {
         List<Vector3> newVectors2 = new List<Vector3>();
         int j = 0;
-        for (int i = 0; i < changedVectors.Count; i++)
+        for (int i = 0; i < changedVectors.Count && j < vectors.Count; i++)
         {
-            if (j + 5 < vectors.Count && j > 0)
+            if (j + 5 < vectors.Count && i + 2 < changedVectors.Count && j > 0)
             {
                 if (vectors[j].y != changedVectors[i].Y)
                 {
@@ -484,7 +483,7 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
             }
             // Two consecutive floor points that match the stored heights are copied as a flat
             // pair.
-            if (j + 2 < vectors.Count)
+            if (j + 2 < vectors.Count && i + 1 < changedVectors.Count)
             {
                 if (vectors[j].y == changedVectors[i].Y && vectors[j].y == 0 && vectors[j+1].y==0
                   && vectors[j+1].y == changedVectors[i + 1].Y)
@@ -505,12 +504,11 @@ public partial class ModelWaterAndElectrics : ISingleton<ModelWaterAndElectrics>
                 j++;
                 continue;
             }
-            else if ((changedVectors[i].X.ToString("F3") != vectors[j].x.ToString("F3") ||
+            else if (i + 1 < changedVectors.Count && j + 1 < vectors.Count && (changedVectors[i].X.ToString("F3") != vectors[j].x.ToString("F3") ||
                 changedVectors[i].Z.ToString("F3") != vectors[j].z.ToString("F3")) &&
                 vectors[j].y.ToString("F3") != changedVectors[i].Y.ToString("F3"))
             {
                 newVectors2.Add(new Vector3(changedVectors[i].X, vectors[j].y, changedVectors[i].Z));
-                // Reads index i + 1 and j + 1 with no bounds check.
                 newVectors2.Add(new Vector3(changedVectors[i + 1].X, vectors[j + 1].y, changedVectors[i + 1].Z));
                 i += 1;
                 j += 2;

@@ -386,6 +386,38 @@ namespace Lanvafen.Tests.WaterElectric
                 Assert.NotEmpty(Wires(fitting.Id));
             });
         }
+
+        [Theory]
+        [InlineData(HydropowerAssetType.HighPowerSocket, 0, 2, false)] // over the door's lintel, then down to the floor
+        [InlineData(HydropowerAssetType.HighPowerSocket, 2, 0, false)] // along the floor, then up over the lintel
+        [InlineData(HydropowerAssetType.WeakElectricSocket, 2, 1, true)] // along the floor in one room, then up from the other
+        public void ARouteKeptInOneLayoutIsLaidAgainInAnother(HydropowerAssetType type, int from, int to, bool moved)
+        {
+            Add(HydropowerAssetType.StrongElectricBox, west, 1f, 1.6f, 0.2f);
+            Add(HydropowerAssetType.WeakElectricBox, west, 2f, 0.5f, 0.2f);
+            // High on the east room's wall, or low in the west room (and then moved into the east one).
+            Goods fitting = moved ? Add(type, west, 0.2f, 0.3f, 1.5f) : Add(type, east, 5.8f, 2.3f, 1f);
+            // A weak socket is wired after the strong fittings, so its wires show the layout went through.
+            Goods last = moved ? fitting : Add(HydropowerAssetType.WeakElectricSocket, west, 0.2f, 0.3f, 3f);
+            // The route as laid in the first layout is kept, as a dragged wire's is.
+            Relay(from, from, () =>
+            {
+                PlayerLoopHost.RunFrame(); // the pieces laid on opening the screen go at the end of the frame
+                Vector3 start = Wires(fitting.Id).Where(w => w.isStraight).OrderBy(w => w.WireId).First().StartVertex;
+                HydropowerHelper.HydropowerConfig.ModelVectors = new List<ModelWireVectors> { new ModelWireVectors(fitting.Id, Line(fitting.Id, start).Select(p => new IVector3(p)).ToList()) };
+            });
+            HydropowerHelper.HydropowerConfig.IsChangedWire = true;
+            if (moved)
+            {
+                HousePlanHelper.DeleteDecorateItem(fitting.Id);
+                HousePlanHelper.AddDecorateItem(new Goods { Id = fitting.Id, RoomId = east, ModelConfig = fitting.ModelConfig, Position = new IVector3(5.8f, 0.3f, 2f), Size = fitting.Size });
+            }
+            Relay(from, to, () =>
+            {
+                Assert.NotEmpty(Wires(fitting.Id));
+                Assert.NotEmpty(Wires(last.Id));
+            });
+        }
     }
 }
 
