@@ -28,6 +28,8 @@ public class PhotoEditorController : UIController
             photoEditorView.closePanel.AddClickListener(CloseBtnClick);
             photoEditorView.turnEffectPicLeft.onClick.AddListener(TurnEffectPicLeftClick);
             photoEditorView.turnEffectPicRight.onClick.AddListener(TurnEffectPicRightClick);
+            photoEditorView.uploadBtn.onClick.AddListener(UploadBtnClick);
+            photoEditorView.updateBtn.onClick.AddListener(UpdateBtnClick);
 
             photoEditorView.share.onValueChanged.AddListener(ShareBtnClick);
             photoEditorView.previewBtn.onClick.AddListener(PreviewBtnClick);

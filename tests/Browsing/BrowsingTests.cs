@@ -565,6 +565,9 @@ namespace Tests.Browsing
                 Assert.True(ProgramFixture.Frames(() => Singleton<PhotoEditorModel>.Instance.curPic.Name != first));
                 editor.descript.SubmitText("朝南采光好");
                 Assert.True(ProgramFixture.Frames(() => described() == "朝南采光好"));
+                // A flat picture's update button closes the editor.
+                editor.updateBtn.onClick.Invoke();
+                Assert.True(ProgramFixture.Frames(() => UI.GetController(UIType.PhotoEditorView).View == null));
             }
             finally
             {
